@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 
 // Written from their uses: the field half of the partial class CellFormatWriter (the text section writer,
-// src/MellaRio.Wpf.33.cs), held by no folder. ParseFormat sets the first five, FormatText/CopySection the write cursor, and
+// src/CellFormatWriter.cs), held by no folder. ParseFormat sets the first five, FormatText/CopySection the write cursor, and
 // FormatGeneral (static) the digit mapper. The B twin NumberFormatter4.cs:10-16 (out) declares the first seven in this order:
 // Pieces = sections, LengthForParamsCount = totalLength, Positions = sectionIndexes, Lengths = offsets, Indexes = columnIndexes,
 // CurPieceLength = writePosition, curIndex = markerIndex.

@@ -1,4 +1,4 @@
-// Written from its callers: the fields of the formula number value NumberValue2 (MellaRio.Wpf.33.cs) that its own
+// Written from its callers: the fields of the formula number value NumberValue2 (CellFormatWriter.cs) that its own
 // members and static constructor use but no file declares.
 internal partial class NumberValue2
 {

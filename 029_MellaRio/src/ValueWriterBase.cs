@@ -4,7 +4,7 @@ using System.Text;
 
 // Written from its users: the base of the number-format section writers of the A rendering
 // (CellFormatWriter, GeneralNumberFormat, PiecewiseFunction, ScaledNumberWriter, DateTimeFormatter; made by FormulaParser5.CreateWriter
-// and kept as IPtgFactory there, cast to by Cell.ValueKind2.cs:246 and MellaRio.Wpf.33.cs:150). Members and bodies follow the B rendering's
+// and kept as IPtgFactory there, cast to by Cell.ValueKind2.cs:246 and CellFormatWriter.cs:150). Members and bodies follow the B rendering's
 // base CellValueWriter (CellValueWriter.cs, out), named as the A callers call them: the IPtgFactory members Parser (the section
 // kind; GeneralNumberFormat.cs:31, FormulaParser5.cs:552, PiecewiseFunction.cs:46), TagParser and Register (PiecewiseFunction.cs:204,
 // ArrayNode.cs:656); Format (Cell.ValueKind2.cs:246, GeneralNumberFormat.cs:120, WikiTextParser.cs:70), ParseFormat, GetColumnIndexes, the field context,
