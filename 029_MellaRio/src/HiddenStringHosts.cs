@@ -67,7 +67,7 @@ internal enum TextAlignment2
     Justify
 }
 
-// BlipStoreEntry (BlipType, the bitmap and metafile lists), MellaRio.Wpf.35: the blip store entry's type, the record
+// BlipStoreEntry (BlipType, the bitmap and metafile lists), BitmapBlipRecord: the blip store entry's type, the record
 // instance of OfficeArtFBSE; values of MSOBLIPTYPE (MS-ODRAW 2.4.1).
 internal enum MsoBlipType
 {
