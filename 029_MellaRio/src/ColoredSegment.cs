@@ -1,4 +1,4 @@
-// Written from its caller (OutlineBuilder, src/ORIGINAL_SPR_3355.cs, which GradientShapeBuilder and TableRenderer.DrawContentBox
+// Written from its caller (OutlineBuilder, src/OutlineBuilder.cs, which GradientShapeBuilder and TableRenderer.DrawContentBox
 // call): the linear gradient brush of a cell's gradient fill in the page drawing model (PaintTarget, ClipRegion ...). The colour runs from
 // the start colour at the start point to the end colour at the end point; ClipPath.SetBrush takes it as any other brush.
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Rest of PropertyBag (src/ORIGINAL_SPR_3355.cs): the names its CopyOptions callers give to its fields, in field order.
+// Rest of PropertyBag (src/OutlineBuilder.cs): the names its CopyOptions callers give to its fields, in field order.
 using System.Collections;
 
 internal partial class PropertyBag

@@ -37,7 +37,7 @@ global using BitHelper = global::CellRefCodec;
 // The cell format (XF) class under the name of its CellFormat11.cs rendering (StyleCollection.2, ForwardingContext).
 global using CellFormat11 = global::XlsExtendedFormat;
 // CopyOptions: the copy options the cell, formula and sheet copies take, under the name of its built rendering PropertyBag
-// (src/ORIGINAL_SPR_3355.cs: same (detached, target) constructors, same field order; forwarders in a PropertyBag partial).
+// (src/OutlineBuilder.cs: same (detached, target) constructors, same field order; forwarders in a PropertyBag partial).
 global using CopyOptions = global::PropertyBag;
 // The linked book (SUPBOOK: kind, address, sheet names, external names, cached cell blocks) that the .xlsx external-link
 // reader and the formula/name files name ExternalReference2: Hyperlink3, the one Workbook2 and WorkbookContext hold.
