@@ -1,5 +1,5 @@
 // Rest of SheetRecord (src/SheetRecord.cs, a pivot cache field), written from its callers for the .xls
-// cache reader SheetRecordReader2 (record 199, SXFDB), the SXFDB writer FrameBuilder (spr.2), the .xlsx cache reader
+// cache reader SheetRecordReader2 (record 199, SXFDB), the SXFDB writer FrameBuilder (FrameBuilder), the .xlsx cache reader
 // PivotCacheDefinitionReader, the date grouping CellRangeScanner.ApplyDateFilterToField and the pivot writers CellBlock/SheetRecordWriter.FillOutlineNodes.
 // The values stand in SheetRecord.cs's own fields, which nothing else sets: the SXFDB words in the order the class declares
 // them (recordCount ifdbParent at offset 2, fieldCount ifdbBase at offset 4 - SetExtent -, stringCount catm at offset 12).
