@@ -862,7 +862,7 @@ internal enum DataType2
     Value3 = Type3,
     Value4 = Type4,
     Value5 = Type5,
-    // how many values a piece holds: spr36 tests by number (0 three, 1 four, 2 five, 3 two, 4 six, 5 one) what its twin SheetXmlWriter3.3 names
+    // how many values a piece holds: PieceCollection tests by number (0 three, 1 four, 2 five, 3 two, 4 six, 5 one) what its twin SheetXmlWriter3.3 names
     Triple = Type0,
     Quad = Type1,
     Quint = Type2,
