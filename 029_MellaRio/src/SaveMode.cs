@@ -1,5 +1,5 @@
 // Written from its callers (for ChartElementFormat.Unit and its readers/writers SpreadsheetRecordReader.ReadRecord,
-// MellaRio.2, SheetXmlWriter.FormatValue/10.5, Formatter.ToFillKind, EnumTextConverter2.ColorToArgbHex, SpreadsheetHelpers, spr3e09f9902f5c77ca): the
+// MellaRio.2, SheetXmlWriter.FormatValue/10.5, Formatter.ToFillKind, EnumTextConverter2.ColorToArgbHex, SpreadsheetHelpers, DocumentItem): the
 // axis tick-label position (ECMA-376 ST_TickLblPos; MS-XLS TICK rlt, which the record reader and writer map by name: 0 none,
 // 1 low, 2 high, 3 next to axis). Values in Alignment6's order (high, low, nextTo, none), since Formatter.ToFillKind maps
 // ValueN onto Alignment6.ValueN, the renderers' tick-label position.
