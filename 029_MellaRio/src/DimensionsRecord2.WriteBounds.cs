@@ -1,4 +1,4 @@
-// Written from its caller (ClientSession's ClientSession.SendSessionRequest): the font-basis record filled from the chart layout
+// Written from its caller (ClientSession.SendSessionRequest): the font-basis record filled from the chart layout
 // cursor LayoutCursor, the twin of ColumnBounds that WriteDimensions (DimensionsRecord2.WriteDimensions.cs) takes, field for field
 // (width, height, text height, scale basis, font index). The body is the one of the out second copy of this class
 // (DimensionsRecord2.cs, WriteBounds), which is its only rendering.

@@ -1,4 +1,4 @@
-// Written from its callers (SpreadsheetRecordWriter.WriteColorDetails and ClientSession's
+// Written from its callers (SpreadsheetRecordWriter.WriteColorDetails and
 // ClientSession.SendNotify): the chart frame's fill record GELFRAME (4198) that follows the area format record. Its
 // payload is the fill of the CellFormat2 as fill style properties (an MS-ODRAW property table with its 8-byte header),
 // the reverse of CellFormat2.Build/Load, which read the record back; ModelSerializer.WriteFill, the export the drawing
