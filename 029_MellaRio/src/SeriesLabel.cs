@@ -1,6 +1,6 @@
 using System;
 
-// SeriesLabel is the border-edge holder TextStyle2 (spr.cs) under a second name (same three fields, ColorSpec = ColorValue2);
+// SeriesLabel is the border-edge holder TextStyle2 (ShapeTemplate.cs) under a second name (same three fields, ColorSpec = ColorValue2);
 // these are its shape-border creators.
 internal partial class TextStyle2
 {
