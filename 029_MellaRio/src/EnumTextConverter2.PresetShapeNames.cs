@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 // Written from its callers: the preset geometry of a drawing shape from its DrawingML name (the prst
-// attribute), as the drawing part reader reads it (CellStyleReader.7 ReadDataItems, CellStyleReader.IsSupported). FunctionCode
+// attribute), as the drawing part reader reads it (CellStyleReader.ReadShapes ReadDataItems, CellStyleReader.IsSupported). FunctionCode
 // numbers the presets 1 to 187 in the order of the DrawingML shape-type list (the order PresetShapeCodes in
 // EnumTextConverter2.NoPresetCode and ToScanCode in EnumTextConverter2.ToKeyCode index by: 1 line, 5 rect, 26 roundRect, 35 ellipse, 89 arc,
 // 96 straightConnector1, 132 flowChartProcess); 188 is "no preset", what ShapeLayout2 starts with and the readers skip.
