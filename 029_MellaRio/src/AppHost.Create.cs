@@ -1,5 +1,5 @@
 // Written from its callers: the public conditional formats of a range, made by the application
-// object (XlsRange.5 ConditionalFormats calls Create((ICombinedRange)range); ExcelObjectFactory overrides
+// object (XlsRange.Values ConditionalFormats calls Create((ICombinedRange)range); ExcelObjectFactory overrides
 // CreateConditionalFormatsImpl).
 using MellaRio.Core;
 

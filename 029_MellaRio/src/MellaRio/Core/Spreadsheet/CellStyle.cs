@@ -1,4 +1,4 @@
-// Written from its callers for XlsRange.4 (Style), XlsRange/XlsRange.ParseRangeString (m_style),
+// Written from its callers for XlsRange.RowsAndStyle (Style), XlsRange/XlsRange.ParseRangeString (m_style),
 // RangeCellStyle (RangeCellStyle) and SheetImageRenderer.2 / WorksheetImageRenderer (the cell background):
 // CellStyle is the public IStyle a range hands out, over the single cell's style (CellBaseStyle) or over the
 // styles of all cells of a larger range (StyleArrayWrapper); Wrapped gives the style it stands for.
