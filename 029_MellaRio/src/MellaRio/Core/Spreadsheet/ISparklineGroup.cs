@@ -1,4 +1,4 @@
-// Written from its callers (SparklineGroup, the xlsx sparkline reader WorksheetXmlReader.7, XlsWorksheet
+// Written from its callers (SparklineGroup, the xlsx sparkline reader WorksheetXmlReader.SparklineGroups, XlsWorksheet
 // SparklineGroups, ISparklineList): a sheet's sparkline group as the sheet lists it. The built callers
 // only hold and cast the groups (the writers cast them to SparklineGroup, the one implementation), so it declares
 // no members of its own.

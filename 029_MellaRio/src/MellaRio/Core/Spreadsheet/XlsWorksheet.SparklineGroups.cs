@@ -20,7 +20,7 @@ namespace MellaRio.Core.Spreadsheet
         internal int rowCount = -1;
         internal int colCount = -1;
 
-        // The sheet's sparkline groups (the x14 extension the xlsx reader WorksheetXmlReader.7 fills and the sheet
+        // The sheet's sparkline groups (the x14 extension the xlsx reader WorksheetXmlReader.SparklineGroups fills and the sheet
         // writers WorksheetXmlWriter5.WriteExtensionList / SparklineGroupsWriter write back).
         internal List<ISparklineGroup> SparklineGroups { get; } = new List<ISparklineGroup>();
 
