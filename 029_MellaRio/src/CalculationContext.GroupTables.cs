@@ -5,7 +5,7 @@ using System.Collections;
 internal partial class CalculationContext
 {
     // The formula cells by their key (sheet prefix and cell name), as SymbolTable hands them out.
-    internal Hashtable agca;
+    internal Hashtable cellCache;
     // The named cells, as GetCellNames hands them out.
     internal Hashtable namedCells;
 }

@@ -10,11 +10,11 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (IsStateValid())
             {
                 CalculationContext context = GetCacheForEngine(afps);
-                if (context.agca == null)
+                if (context.cellCache == null)
                 {
-                    context.agca = new Hashtable();
+                    context.cellCache = new Hashtable();
                 }
-                return context.agca;
+                return context.cellCache;
             }
             if (cellCache == null)
             {
