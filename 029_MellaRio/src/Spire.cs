@@ -198,7 +198,7 @@ internal class PageRecord
         record.IsLocked = format.IsUnderlined();
         record.Owner = format.LockState();
         record.Primary = format.apbq();
-        record.Secondary = format.apbp();
+        record.Secondary = format.VerticalAlignmentCode();
         return record;
     }
 }
