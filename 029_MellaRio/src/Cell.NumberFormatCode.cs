@@ -5,7 +5,7 @@
 // has one, else the built-in code of its format index.
 internal partial class Cell
 {
-    internal string sey()
+    internal string NumberFormatCode()
     {
         CellFormat7 format = GetRecord2();
         if (format.Name() != null && format.Name() != "")

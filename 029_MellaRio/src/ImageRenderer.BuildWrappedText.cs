@@ -151,7 +151,7 @@ internal partial class ImageRenderer : CanvasTarget
                     if (cell.Colors() != ValueKind8.Formula || Math.Abs(cell.Shape().ToDouble()) != 0d || cell.IsVisible())
                     {
                         StyledText styled = cell.Shape().FormatWith(parseSettings, cell.Parent());
-                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.Parent.GetCount(null, false) >= 5 || cell.Shape().sey() != RecordTableEnumerator.b("", 11)))
+                        if (!styled.IsDirty() && (cell.Colors() != ValueKind8.DateTime || parseSettings.Parent.GetCount(null, false) >= 5 || cell.Shape().NumberFormatCode() != RecordTableEnumerator.b("", 11)))
                         {
                             segment.Text = styled.Text();
                         }
