@@ -458,7 +458,7 @@ internal class SheetContext2
 			return null;
 		}
 		CellsColor copy = workbook.GetOwner().Document().adbf();
-		copy.bagr(color, bag);
+		copy.CopyColorFrom(color, bag);
 		return copy;
 	}
 }

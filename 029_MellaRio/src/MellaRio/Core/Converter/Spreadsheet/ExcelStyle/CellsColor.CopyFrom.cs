@@ -4,7 +4,7 @@ namespace MellaRio.Core.Converter.Spreadsheet.ExcelStyle
 {
     internal partial class CellsColor
     {
-        internal void bagr(CellsColor source, PropertyBag bag)
+        internal void CopyColorFrom(CellsColor source, PropertyBag bag)
         {
             bagm.CopyFrom(source.bagm);
         }
