@@ -1,6 +1,6 @@
 // Written from its callers: the load side of WorkbookDataHolder, the xlsx package a workbook is
 // read from. XlsWorkbook.DisposeAll (LoadOpenXml) makes it on the input stream and password and has it read the workbook (aiwn,
-// which hands back the theme colours the workbook keeps in bapx); XlsWorkbook.SaveChartAsImage takes the kept package stream (aiwl) to
+// which hands back the theme colours the workbook keeps in themeColors); XlsWorkbook.SaveChartAsImage takes the kept package stream (aiwl) to
 // reload the file for the page exporter. The parts are read over the existing part readers of WorksheetXmlReader:
 // theme (ReadTheme), styles (ReadCellStyles: the cell XF list the sheet readers take through GetStyleList, the dxfs kept
 // for aixr), shared strings (ReadSharedStringIndexes), the workbook part (WriteWorkbook: sheets, names, views), the

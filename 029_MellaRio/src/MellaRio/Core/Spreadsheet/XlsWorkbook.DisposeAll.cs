@@ -173,7 +173,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException(nameof(inputStream));
             this.mFormats.InitializeRecords();
             this.mDataHolder = new WorkbookDataHolder(this, inputStream, password);
-            this.mDataHolder.aiwn(ref this.bapx);
+            this.mDataHolder.aiwn(ref this.themeColors);
         }
 
         /// <summary>

@@ -577,7 +577,7 @@ namespace MellaRio.Core.Spreadsheet
 
         internal System.Drawing.Color GetPaletteColor2(int index)
         {
-            return bapx[index];
+            return themeColors[index];
         }
 
         /// <summary>

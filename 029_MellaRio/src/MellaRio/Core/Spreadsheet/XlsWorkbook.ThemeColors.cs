@@ -9,6 +9,6 @@ namespace MellaRio.Core.Spreadsheet
     public partial class XlsWorkbook
     {
         // The colour scheme of the theme part (ECMA-376 Part 1, 20.1.6.2: dk1, lt1, dk2, lt2, accent1-6, hlink, folHlink).
-        internal List<Color> bapx;
+        internal List<Color> themeColors;
     }
 }
