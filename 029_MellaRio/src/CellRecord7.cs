@@ -87,7 +87,7 @@ internal class CellRecord7
 			{
 				continue;
 			}
-			slots[i] = GetWorkbook().rfe().adpg(other.GetWorkbook().rfe()[i]);
+			slots[i] = GetWorkbook().rfe().IndexOfOrAdd(other.GetWorkbook().rfe()[i]);
 		}
 	}
 

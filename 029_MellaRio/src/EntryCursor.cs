@@ -15,7 +15,7 @@ internal class EntryCursor {
     /// that list changes.
     /// </summary>
     internal void LocateIndex(CellFormat7 shape) {
-        index = owner.host.emy.rlm.jsn().rfe().adpg(shape);
+        index = owner.host.emy.rlm.jsn().rfe().IndexOfOrAdd(shape);
     }
     /// <summary>
     /// Returns null when the cursor is unlocated or its index is past the end of the shape list,

@@ -17,7 +17,7 @@ internal class ItemCursor
 			Position = other.Position;
 			return;
 		}
-		Position = Workbook.rfe().adpg(other.ResolveItem());
+		Position = Workbook.rfe().IndexOfOrAdd(other.ResolveItem());
 	}
 
 	private Workbook2 Workbook
@@ -67,7 +67,7 @@ internal class ItemCursor
 
 	public void SelectItem(CellFormat7 item)
 	{
-		Position = Workbook.rfe().adpg(item);
+		Position = Workbook.rfe().IndexOfOrAdd(item);
 	}
 
 	internal CellFormat7 CurrentItem()

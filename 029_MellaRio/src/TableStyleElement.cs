@@ -48,6 +48,6 @@ internal class TableStyleElement
             nhq = source.nhq;
             return;
         }
-        nhq = Workbook.rfe().adpg(source.Workbook.rfe()[source.nhq]);
+        nhq = Workbook.rfe().IndexOfOrAdd(source.Workbook.rfe()[source.nhq]);
     }
 }
