@@ -63,7 +63,7 @@ internal class PackageLoader
 
         _workbook.adae.ScanFiles();
 
-        _workbook.Sheets().rio().LoadFrom(_workbook.Sheets().rgg());
+        _workbook.Sheets().ExternalLinkList().LoadFrom(_workbook.Sheets().rgg());
         _workbook.Sheets().rft().ouo(true);
 
         ResetSheetCollections();

@@ -352,7 +352,7 @@ internal partial class RecordParser4
         {
             context.rgr().klz((ushort)num, (ushort)j, (ushort)j);
         }
-        context.rio().LoadFrom(context.rgg());
+        context.ExternalLinkList().LoadFrom(context.rgg());
         ReadContainers(oaWorkbook);
         FinishReading();
     }

@@ -1455,7 +1455,7 @@ internal class SheetRecordReader3
         {
             _context.rgr().klz((ushort)linkIndex, (ushort)i, (ushort)i);
         }
-        _context.rio().LoadFrom(_context.rgg());
+        _context.ExternalLinkList().LoadFrom(_context.rgg());
         ReadSheets(reader);
         _context.rdt.Prepare();
     }
