@@ -183,7 +183,7 @@ internal partial class CellStyleReader
 							FilePathInfo info = (FilePathInfo)styles[key];
 							string fileName = PathUtil.GetFileName(info.Path).Replace("a:", "sp:");
 							string path = EnumTextConverter2.NormalizePath(PathUtil.GetDirectoryName(info.Path) + ":" + fileName);
-							shape.Target.eij = path;
+							shape.Target.sourcePartPath = path;
 							CollectNames((XmlElement)node, fileName);
 						}
 					}

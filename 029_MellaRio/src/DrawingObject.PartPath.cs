@@ -3,5 +3,5 @@
 // adds for that element).
 internal partial class DrawingObject
 {
-    internal string eij;
+    internal string sourcePartPath;
 }
