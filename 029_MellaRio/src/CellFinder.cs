@@ -82,7 +82,7 @@ internal class CellFinder
             CellRangeCollection2 comments = this.worksheet.Document().jvh();
             for (int i = 0; i < comments.Count; i++)
             {
-                CellEntry2 entry = comments.mkf(i);
+                CellEntry2 entry = comments.EntryAt(i);
                 this.worksheet.GetCellFlagged(entry.Span, entry.Width, false);
             }
         }

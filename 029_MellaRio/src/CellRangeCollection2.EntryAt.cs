@@ -2,7 +2,7 @@
 // entry (CellEntry2) at an index of the collection (CellRangeCollection2.Cells.cs), its indexer.
 internal partial class CellRangeCollection2
 {
-    internal CellEntry2 mkf(int index)
+    internal CellEntry2 EntryAt(int index)
     {
         return this[index];
     }

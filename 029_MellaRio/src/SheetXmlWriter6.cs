@@ -83,7 +83,7 @@ internal partial class SheetXmlWriter6
 		{
 			for (int i = 0; i < cellWriter.Workbook.Rows().Count; i++)
 			{
-				CellEntry2 entry = cellWriter.Workbook.Rows().mkf(i);
+				CellEntry2 entry = cellWriter.Workbook.Rows().EntryAt(i);
 				if (savedRecords.Count <= 0 || !savedRecords.Contains(entry))
 				{
 					WriteDrawing(entry);

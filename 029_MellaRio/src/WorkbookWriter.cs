@@ -7,7 +7,7 @@ internal partial class WorkbookWriter {
         sheetIndexByName = new System.Collections.Hashtable();
         int i = 0;
         while (i < A_1.Workbook.Rows().Count) {
-            CellEntry2 tSheetSavingExtension = A_1.Workbook.Rows().mkf(i);
+            CellEntry2 tSheetSavingExtension = A_1.Workbook.Rows().EntryAt(i);
             if (sheetIndexByName[tSheetSavingExtension.Label] != null) {
                 i++;
                 continue;
@@ -33,7 +33,7 @@ internal partial class WorkbookWriter {
     private void WriteSheetNameSection() {
         BiffRecord tBOF = new BiffRecord(630);
         tBOF.WriteTo(stream);
-        CellEntry2 tWorksheetBase = parts.Workbook.Rows().mkf(0);
+        CellEntry2 tWorksheetBase = parts.Workbook.Rows().EntryAt(0);
         string tName = tWorksheetBase.Label;
         SheetNameRecord tSheet = new SheetNameRecord(tName);
         tSheet.WriteTo(stream);
@@ -45,7 +45,7 @@ internal partial class WorkbookWriter {
         tBOF.WriteTo(stream);
         int i = 0;
         while (i < parts.Workbook.Rows().Count) {
-            CellEntry2 tWorksheetBase = parts.Workbook.Rows().mkf(i);
+            CellEntry2 tWorksheetBase = parts.Workbook.Rows().EntryAt(i);
             WriteSheet(tWorksheetBase);
             i++;
         }

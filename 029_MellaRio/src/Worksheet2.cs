@@ -176,7 +176,7 @@ internal partial class Worksheet2
             CellEntry2 entry = null;
             for (int i = cellRanges.Count - 1; i >= 0; i--)
             {
-                entry = cellRanges.mkf(i);
+                entry = cellRanges.EntryAt(i);
                 if (entry.Span > 65535 || entry.Width > 255)
                     Sorting().Remove((DrawingObject)entry.Body);
             }

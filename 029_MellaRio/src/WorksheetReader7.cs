@@ -131,7 +131,7 @@ internal class WorksheetReader7
 			return;
 		}
 		int styleIndex = itemIndex.Schema.Rows().AddCellFromAddress(attribute);
-		CellEntry2 cell = itemIndex.Schema.Rows().mkf(styleIndex);
+		CellEntry2 cell = itemIndex.Schema.Rows().EntryAt(styleIndex);
 		if (index < sharedStrings.Count && index >= 0)
 		{
 			cell.Label = (string)sharedStrings[index];

@@ -785,7 +785,7 @@ internal class WorksheetReader8
                 case 6:
                 {
                     int index = this.sheet.Rows().AppendCell(this.rowIndex, this.columnIndex);
-                    this.formulaReader.ReadSheet((DrawingObject) this.sheet.Rows().mkf(index).Body, this.reader);
+                    this.formulaReader.ReadSheet((DrawingObject) this.sheet.Rows().EntryAt(index).Body, this.reader);
                     break;
                 }
                 default:
