@@ -4,7 +4,7 @@ using System.Collections.Generic;
 internal partial class ChartGelFrameRecord
 {
     // The 4 record-header bytes written ahead of the option table (version/instance, type 0xF00B).
-    private byte[] aqai;
+    private byte[] headerBytes;
     // The bytes that follow the option table, written after it unchanged.
     private byte[] aqaj;
     // The drawing options (OptionTable entries) of the fill.

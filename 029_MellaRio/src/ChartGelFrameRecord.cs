@@ -30,7 +30,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
 
     public ChartGelFrameRecord()
     {
-        this.aqai = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
+        this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
         this.aqaj = new byte[0];
         this.aqak = new List<OptionTable.OptionEntry>();
     }
@@ -38,7 +38,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     public ChartGelFrameRecord(int size)
       : base(size)
     {
-        this.aqai = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
+        this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
         this.aqaj = new byte[0];
         this.aqak = new List<OptionTable.OptionEntry>();
     }
@@ -103,7 +103,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
         }
         this.m_iLength += this.aqaj.Length + 8;
         this.Data = new byte[this.m_iLength];
-        this.aqai.CopyTo(this.Data, 0);
+        this.headerBytes.CopyTo(this.Data, 0);
         this.aqaj.CopyTo(this.Data, this.m_iLength - this.aqaj.Length);
         Array.Copy(BitConverter.GetBytes(this.m_iLength - 8 - this.aqaj.Length), 0, this.Data, 4, 4);
         int headerOffset = 8;
