@@ -31,7 +31,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     public ChartGelFrameRecord()
     {
         this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
-        this.aqaj = new byte[0];
+        this.trailingBytes = new byte[0];
         this.aqak = new List<OptionTable.OptionEntry>();
     }
 
@@ -39,7 +39,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
       : base(size)
     {
         this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
-        this.aqaj = new byte[0];
+        this.trailingBytes = new byte[0];
         this.aqak = new List<OptionTable.OptionEntry>();
     }
 
@@ -101,11 +101,11 @@ internal partial class ChartGelFrameRecord : RecordTable3
                 this.m_iLength += entry.Data.Length;
             ++index;
         }
-        this.m_iLength += this.aqaj.Length + 8;
+        this.m_iLength += this.trailingBytes.Length + 8;
         this.Data = new byte[this.m_iLength];
         this.headerBytes.CopyTo(this.Data, 0);
-        this.aqaj.CopyTo(this.Data, this.m_iLength - this.aqaj.Length);
-        Array.Copy(BitConverter.GetBytes(this.m_iLength - 8 - this.aqaj.Length), 0, this.Data, 4, 4);
+        this.trailingBytes.CopyTo(this.Data, this.m_iLength - this.trailingBytes.Length);
+        Array.Copy(BitConverter.GetBytes(this.m_iLength - 8 - this.trailingBytes.Length), 0, this.Data, 4, 4);
         int headerOffset = 8;
         index = 0;
         count = this.aqak.Count;
