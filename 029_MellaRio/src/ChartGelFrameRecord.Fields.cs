@@ -8,5 +8,5 @@ internal partial class ChartGelFrameRecord
     // The bytes that follow the option table, written after it unchanged.
     private byte[] trailingBytes;
     // The drawing options (OptionTable entries) of the fill.
-    private List<OptionTable.OptionEntry> aqak;
+    private List<OptionTable.OptionEntry> options;
 }

@@ -18,13 +18,13 @@ internal partial class ChartGelFrameRecord : RecordTable3
     {
         get
         {
-            return this.aqak;
+            return this.options;
         }
         set
         {
             if (value == null)
                 throw new ArgumentNullException(RecordTableEnumerator.b("", 17));
-            this.aqak = value;
+            this.options = value;
         }
     }
 
@@ -32,7 +32,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     {
         this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
         this.trailingBytes = new byte[0];
-        this.aqak = new List<OptionTable.OptionEntry>();
+        this.options = new List<OptionTable.OptionEntry>();
     }
 
     public ChartGelFrameRecord(int size)
@@ -40,7 +40,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
     {
         this.headerBytes = new byte[4] { (byte)227, (byte)1, (byte)11, (byte)240 };
         this.trailingBytes = new byte[0];
-        this.aqak = new List<OptionTable.OptionEntry>();
+        this.options = new List<OptionTable.OptionEntry>();
     }
 
     public override void AfterDataLoaded()
@@ -65,7 +65,7 @@ internal partial class ChartGelFrameRecord : RecordTable3
         while (offset < end)
         {
             OptionTable.OptionEntry entry = new OptionTable.OptionEntry(this.Data, ref offset);
-            this.aqak.Add(entry);
+            this.options.Add(entry);
             if (entry.IsComplex)
             {
                 uint complexSize = entry.Value;
@@ -73,10 +73,10 @@ internal partial class ChartGelFrameRecord : RecordTable3
             }
         }
         int index = 0;
-        int count = this.aqak.Count;
+        int count = this.options.Count;
         while (index < count)
         {
-            OptionTable.OptionEntry entry = this.aqak[index];
+            OptionTable.OptionEntry entry = this.options[index];
             entry.ReadFromBuffer(this.Data, ref offset);
             ++index;
         }
@@ -91,10 +91,10 @@ internal partial class ChartGelFrameRecord : RecordTable3
         this.m_iLength = 0;
         int dataOffset = 8;
         int index = 0;
-        int count = this.aqak.Count;
+        int count = this.options.Count;
         while (index < count)
         {
-            OptionTable.OptionEntry entry = this.aqak[index];
+            OptionTable.OptionEntry entry = this.options[index];
             this.m_iLength += entry.Serialized.Length;
             dataOffset += entry.Serialized.Length;
             if (entry.Data != null && entry.Data.Length > 0)
@@ -108,10 +108,10 @@ internal partial class ChartGelFrameRecord : RecordTable3
         Array.Copy(BitConverter.GetBytes(this.m_iLength - 8 - this.trailingBytes.Length), 0, this.Data, 4, 4);
         int headerOffset = 8;
         index = 0;
-        count = this.aqak.Count;
+        count = this.options.Count;
         while (index < count)
         {
-            OptionTable.OptionEntry entry = this.aqak[index];
+            OptionTable.OptionEntry entry = this.options[index];
             entry.Serialized.CopyTo(this.Data, headerOffset);
             headerOffset += entry.Serialized.Length;
             if (entry.Data != null && entry.Data.Length > 0)
@@ -164,13 +164,13 @@ internal partial class ChartGelFrameRecord : RecordTable3
     public override object Clone()
     {
         ChartGelFrameRecord gelFrame = (ChartGelFrameRecord)base.Clone();
-        gelFrame.aqak = new List<OptionTable.OptionEntry>();
+        gelFrame.options = new List<OptionTable.OptionEntry>();
         int index = 0;
-        int count = this.aqak.Count;
+        int count = this.options.Count;
         while (index < count)
         {
-            OptionTable.OptionEntry entry = this.aqak[index];
-            gelFrame.aqak.Add((OptionTable.OptionEntry)entry.Clone());
+            OptionTable.OptionEntry entry = this.options[index];
+            gelFrame.options.Add((OptionTable.OptionEntry)entry.Clone());
             ++index;
         }
         return gelFrame;
@@ -193,13 +193,13 @@ internal partial class ChartGelFrameRecord : RecordTable3
                 entry.Value = 65535U;
             if (entry.Id == MsoOptions.GradientColorType)
                 entry.Value = 1U;
-            this.aqak.Insert(index, entry);
+            this.options.Insert(index, entry);
         }
         if (!this.FindEntry(MsoOptions.NoFillHitTest, out index))
         {
             OptionTable.OptionEntry fillHitTest = new OptionTable.OptionEntry();
             fillHitTest.Id = MsoOptions.NoFillHitTest;
-            this.aqak.Insert(index, fillHitTest);
+            this.options.Insert(index, fillHitTest);
         }
     }
 #endif
@@ -207,9 +207,9 @@ internal partial class ChartGelFrameRecord : RecordTable3
     private bool FindEntry(MsoOptions option, out int index)
     {
         index = 0;
-        int count = this.aqak.Count;
-        while (index < count && this.aqak[index].Id != option)
+        int count = this.options.Count;
+        while (index < count && this.options[index].Id != option)
             ++index;
-        return index < this.aqak.Count;
+        return index < this.options.Count;
     }
 }
