@@ -6,7 +6,7 @@ internal partial class Crc32
 {
 	private static uint[] s_zipTable;
 
-	internal static uint zsk(byte[] buffer, int offset, int count, uint crc)
+	internal static uint ZipChecksum(byte[] buffer, int offset, int count, uint crc)
 	{
 		if (s_zipTable == null)
 		{

@@ -113,7 +113,7 @@ internal class EntrySource : Stream
 	public override void Write(byte[] buffer, int offset, int count)
 	{
 		innerStream.Write(buffer, offset, count);
-		checksum = Crc32.zsk(buffer, offset, count, checksum);
+		checksum = Crc32.ZipChecksum(buffer, offset, count, checksum);
 		bytesWritten += count;
 	}
 }

@@ -695,7 +695,7 @@ internal partial class ZipEntry : IDisposable
 				remaining -= actualReadNum;
 				if ((computeCrc == true))
 				{
-					m_crc = Crc32.zsk(btaBuf, 0, actualReadNum, m_crc);
+					m_crc = Crc32.ZipChecksum(btaBuf, 0, actualReadNum, m_crc);
 				}
 			}
 		}
@@ -713,7 +713,7 @@ internal partial class ZipEntry : IDisposable
 				int intRead = m_stream.Read(btaBuf, 0, ChunkSize);
 				tabStream.Write(btaBuf, 0, intRead);
 				remaining -= intRead;
-				m_crc = Crc32.zsk(btaBuf, 0, intRead, m_crc);
+				m_crc = Crc32.ZipChecksum(btaBuf, 0, intRead, m_crc);
 			}
 
 			tabStream.Close();
@@ -747,7 +747,7 @@ internal partial class ZipEntry : IDisposable
 	/// </summary>
 	private void CheckCrc(byte[] A_0)
 	{
-		uint crc = Crc32.zsk(A_0, 0, (int)m_uncompressedSize, 0u);
+		uint crc = Crc32.ZipChecksum(A_0, 0, (int)m_uncompressedSize, 0u);
 		if ((crc != m_crc))
 		{
 			throw new ZipException(spr3780.qjb(8));
