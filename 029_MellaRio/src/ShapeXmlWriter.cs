@@ -260,7 +260,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     int objectId;
     writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("y\\d", 13), namespaceUri);
     WorkbookDataHolder holder = partWriter.GetContext();
-    objectId = holder.aixa() + 1;
+    objectId = holder.GetLastObjectId() + 1;
     holder.aixb(objectId);
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("y\\d", 13), objectId.ToString());
     name = shape.Name;

@@ -5,7 +5,7 @@ internal partial class WorkbookDataHolder
 {
 	private int m_lastObjectId;
 
-	public int aixa()
+	public int GetLastObjectId()
 	{
 		return m_lastObjectId;
 	}
