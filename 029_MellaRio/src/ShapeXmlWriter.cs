@@ -261,7 +261,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("y\\d", 13), namespaceUri);
     WorkbookDataHolder holder = partWriter.GetContext();
     objectId = holder.GetLastObjectId() + 1;
-    holder.aixb(objectId);
+    holder.SetLastObjectId(objectId);
     writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("y\\d", 13), objectId.ToString());
     name = shape.Name;
     if (name != null && name.Length > 0) {

@@ -10,7 +10,7 @@ internal partial class WorkbookDataHolder
 		return m_lastObjectId;
 	}
 
-	public void aixb(int objectId)
+	public void SetLastObjectId(int objectId)
 	{
 		m_lastObjectId = objectId;
 	}
