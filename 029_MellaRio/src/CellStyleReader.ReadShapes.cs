@@ -201,7 +201,7 @@ internal partial class CellStyleReader
             if(s1!=null)
             {
                 extid=(int)s1;
-                workbook.Sheets().riq().Store()[extid-1].IncrementRevision();
+                workbook.Sheets().SheetDrawingGroup().Store()[extid-1].IncrementRevision();
             }
             else
             {
@@ -216,7 +216,7 @@ internal partial class CellStyleReader
                         return;
                     }
                     st.Read(data, 0, (int)img.fjb());
-                    extid=workbook.Sheets().riq().LoadFrom(new MemoryStream(data));
+                    extid=workbook.Sheets().SheetDrawingGroup().LoadFrom(new MemoryStream(data));
                     itemIndex.Document.Cache.Add(extfn, extid);
                 }
             }

@@ -162,12 +162,12 @@ internal partial class ImageRenderer : CanvasTarget
         }
         // The cache is checked before this range test, so cellCache must accept any index passed
         // in, including -1 from callers that subtract one from a count of zero.
-        if (index < 0 || index >= pageMetrics.riq().EnsureStore().Count)
+        if (index < 0 || index >= pageMetrics.SheetDrawingGroup().EnsureStore().Count)
         {
             s.Seek(0L, SeekOrigin.Begin);
             return s;
         }
-        Picture2 pic = pageMetrics.riq().EnsureStore()[index];
+        Picture2 pic = pageMetrics.SheetDrawingGroup().EnsureStore()[index];
         ImageData imageData = RecordList.CreateItemRecord(pic);
         byte[] data = imageData.GetImageBytes();
         if (data == null)

@@ -217,7 +217,7 @@ internal partial class RecordParser4
     {
         for (int sheetIndex = 0; sheetIndex < this.context.Count; sheetIndex++)
         {
-#if MELLARIO_UNSETTLED_DRAWINGGROUP_RESET // .xls load path: WorkbookContext.GetDrawingGroup() (an object with a per-sheet Reset; not the ChunkSet riq(), which has none) is held nowhere
+#if MELLARIO_UNSETTLED_DRAWINGGROUP_RESET // .xls load path: WorkbookContext.GetDrawingGroup() (an object with a per-sheet Reset; not the ChunkSet SheetDrawingGroup(), which has none) is held nowhere
             this.context.GetDrawingGroup().Reset();
 #endif
             object mappedIndex = this.sheetOffsets[(int)reader.GetPosition()];

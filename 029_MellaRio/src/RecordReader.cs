@@ -86,10 +86,10 @@ internal class RecordReader
             if (recordData[2] == 2 && recordData[3] == 240)
             {
                 int drawingId = BitConverter.ToInt16(recordData, offset + 8) >> 4;
-                shapes = new ShapeCollection(workbook, worksheet, workbook.riq(), owner, drawingId);
-                if (drawingId > workbook.riq().Resolver().LastId2)
+                shapes = new ShapeCollection(workbook, worksheet, workbook.SheetDrawingGroup(), owner, drawingId);
+                if (drawingId > workbook.SheetDrawingGroup().Resolver().LastId2)
                 {
-                    workbook.riq().Resolver().LastId2 = (ushort)drawingId;
+                    workbook.SheetDrawingGroup().Resolver().LastId2 = (ushort)drawingId;
                 }
                 SetShapes(shapes);
                 offset += 16;

@@ -95,7 +95,7 @@ internal class EmbeddedObject : DrawingObject
     {
         if (GetEntryIndex() > 0)
         {
-            return GetColumnInfo().riq().EnsureStore()[GetEntryIndex() - 1];
+            return GetColumnInfo().SheetDrawingGroup().EnsureStore()[GetEntryIndex() - 1];
         }
         return null;
     }
@@ -764,7 +764,7 @@ internal class EmbeddedObject : DrawingObject
         m_sLinkPath = source.m_sLinkPath;
         m_bCompObj = source.m_bCompObj;
         m_iIconType = source.m_iIconType;
-        SetEntryIndex(GetColumnInfo().riq().EnsureStore().FindOrAdd(source.GetCurrentEntry(), source.GetEntryIndex(), sameWorkbook));
+        SetEntryIndex(GetColumnInfo().SheetDrawingGroup().EnsureStore().FindOrAdd(source.GetCurrentEntry(), source.GetEntryIndex(), sameWorkbook));
         if (source.m_bynOleData != null)
         {
             m_bynOleData = new byte[source.m_bynOleData.Length];

@@ -254,8 +254,8 @@ internal class SpreadsheetWriter2
   {
     if (this.Table.rir() != null)
     {
-      this.sheetsGraphicsLen = new BlockTable(this.Table.riq());
-      this.sheetsGraphicsLen.CopyFrom(this.Table.riq().Resolver());
+      this.sheetsGraphicsLen = new BlockTable(this.Table.SheetDrawingGroup());
+      this.sheetsGraphicsLen.CopyFrom(this.Table.SheetDrawingGroup().Resolver());
     }
     this.shapeElementsStore = new RecordContext[this.wSheetCount];
     for (int index = 0; index < this.wSheetCount; ++index)
@@ -284,7 +284,7 @@ internal class SpreadsheetWriter2
       this.shapeElementsStore[index].Offset = total;
       if (sheet.CurrentSorting() != null)
       {
-        int end = this.Table.riq().Resolver().ExtendBlock((int) sheet.Sorting().Writer.FormatInfo().Column, total);
+        int end = this.Table.SheetDrawingGroup().Resolver().ExtendBlock((int) sheet.Sorting().Writer.FormatInfo().Column, total);
         if (end != -1)
           sheet.Sorting().Writer.FormatInfo().End = end;
       }
@@ -299,7 +299,7 @@ internal class SpreadsheetWriter2
         endCursor.End = endCursor.End + (filters - 1);
         ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
         startCursor.Start = startCursor.Start + (filters - 1);
-        this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
+        this.Table.SheetDrawingGroup().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
       }
       if (sheet.Rows2().HasOverlap)
       {
@@ -323,7 +323,7 @@ internal class SpreadsheetWriter2
           endCursor.End = endCursor.End + (names.Count() - 1);
           ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
           startCursor.Start = startCursor.Start + (names.Count() - 1);
-          this.Table.riq().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
+          this.Table.SheetDrawingGroup().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
         }
       }
     }
@@ -377,7 +377,7 @@ internal class SpreadsheetWriter2
     }
     if (this.sheetsGraphicsLen != null)
     {
-      this.Table.riq().Resolver().CopyFrom(this.sheetsGraphicsLen);
+      this.Table.SheetDrawingGroup().Resolver().CopyFrom(this.sheetsGraphicsLen);
       return;
     }
     this.Table.rfo((ChunkSet) null);

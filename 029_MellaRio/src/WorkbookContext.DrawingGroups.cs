@@ -1,5 +1,5 @@
 // Written from its callers: the workbook's two drawing groups (MS-XLS MsoDrawingGroup), each a
-// ChunkSet. riq() is the group of the sheets' shapes (Worksheet2.Sorting, RecordReader, SpreadsheetWriter2, ImageRenderer.HasUnsupportedShape,
+// ChunkSet. SheetDrawingGroup() is the group of the sheets' shapes (Worksheet2.Sorting, RecordReader, SpreadsheetWriter2, ImageRenderer.HasUnsupportedShape,
 // CellStyleReader.ReadShapes), made on first use; rir() reads it without making it (SpreadsheetWriter2.prepareShapes). ris() is
 // the group of the header/footer pictures (PageSetup2, RecordParser4.ReadContinueRecord), kind HeaderFooter as
 // RecordParser4.ReadContinueRecord.ReadDrawingGroup tells them apart.
@@ -8,7 +8,7 @@ internal partial class WorkbookContext
     private ChunkSet sheetDrawingGroup;
     private ChunkSet headerFooterDrawingGroup;
 
-    internal ChunkSet riq()
+    internal ChunkSet SheetDrawingGroup()
     {
         if (sheetDrawingGroup == null)
         {

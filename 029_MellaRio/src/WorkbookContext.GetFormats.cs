@@ -284,11 +284,11 @@ internal partial class WorkbookContext
         return ria();
     }
 
-    // The two drawing groups (riq(), ris()) as the .xls reader passes them to ReadDrawingGroup (MSODRAWINGGROUP 0xEB,
+    // The two drawing groups (SheetDrawingGroup(), ris()) as the .xls reader passes them to ReadDrawingGroup (MSODRAWINGGROUP 0xEB,
     // header/footer pictures 0x866).
     internal ChunkSet DrawingGroup()
     {
-        return riq();
+        return SheetDrawingGroup();
     }
 
     internal ChunkSet HeaderFooterDrawingGroup()

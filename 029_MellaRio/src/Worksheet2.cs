@@ -1095,7 +1095,7 @@ internal partial class Worksheet2
     internal ShapeCollection Sorting()
     {
         if (sorting == null)
-            sorting = new ShapeCollection(workbook, this, workbook.riq(), this, -1);
+            sorting = new ShapeCollection(workbook, this, workbook.SheetDrawingGroup(), this, -1);
         return sorting;
     }
 
