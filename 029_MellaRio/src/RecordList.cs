@@ -33,19 +33,19 @@ internal class RecordList : ArrayList
 	/// </summary>
 	internal void AddLeftItems(WorkbookContext context)
 	{
-		if(context.rir()==null)
+		if(context.FindSheetDrawingGroup()==null)
 		{
 			return;
 		}
-		if(context.rir().Store()==null)
+		if(context.FindSheetDrawingGroup().Store()==null)
 		{
 			return;
 		}
-		if(context.rir().Store().Count==0)
+		if(context.FindSheetDrawingGroup().Store().Count==0)
 		{
 			return;
 		}
-		RecordCollection records=context.rir().Store();
+		RecordCollection records=context.FindSheetDrawingGroup().Store();
 		this.CollectRecords(records);
 	}
 

@@ -339,10 +339,10 @@ internal class SheetSerializer
             fragments.WriteFragments(writer);
         }
 
-        if (context.rir() != null)
+        if (context.FindSheetDrawingGroup() != null)
         {
             PageWriter2 pageWriter = new PageWriter2(context, 0);
-            pageWriter.WriteNodes(context.rir());
+            pageWriter.WriteNodes(context.FindSheetDrawingGroup());
             pageWriter.WriteTo(writer);
         }
 

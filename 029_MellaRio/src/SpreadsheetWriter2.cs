@@ -252,7 +252,7 @@ internal class SpreadsheetWriter2
 
   private void prepareShapes()
   {
-    if (this.Table.rir() != null)
+    if (this.Table.FindSheetDrawingGroup() != null)
     {
       this.sheetsGraphicsLen = new BlockTable(this.Table.SheetDrawingGroup());
       this.sheetsGraphicsLen.CopyFrom(this.Table.SheetDrawingGroup().Resolver());

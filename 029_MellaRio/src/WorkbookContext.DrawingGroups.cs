@@ -1,6 +1,6 @@
 // Written from its callers: the workbook's two drawing groups (MS-XLS MsoDrawingGroup), each a
 // ChunkSet. SheetDrawingGroup() is the group of the sheets' shapes (Worksheet2.Sorting, RecordReader, SpreadsheetWriter2, ImageRenderer.HasUnsupportedShape,
-// CellStyleReader.ReadShapes), made on first use; rir() reads it without making it (SpreadsheetWriter2.prepareShapes). ris() is
+// CellStyleReader.ReadShapes), made on first use; FindSheetDrawingGroup() reads it without making it (SpreadsheetWriter2.prepareShapes). ris() is
 // the group of the header/footer pictures (PageSetup2, RecordParser4.ReadContinueRecord), kind HeaderFooter as
 // RecordParser4.ReadContinueRecord.ReadDrawingGroup tells them apart.
 internal partial class WorkbookContext
@@ -17,7 +17,7 @@ internal partial class WorkbookContext
         return sheetDrawingGroup;
     }
 
-    internal ChunkSet rir()
+    internal ChunkSet FindSheetDrawingGroup()
     {
         return sheetDrawingGroup;
     }
