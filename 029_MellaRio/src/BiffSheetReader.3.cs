@@ -369,7 +369,7 @@ internal partial class BiffSheetReader
 
 	private FontFormat GetFormat(int index)
 	{
-		return formatContext.rcs(index);
+		return formatContext.FontAtRecordIndex(index);
 	}
 
 	private ColumnBounds FindEntryByKey(int key)

@@ -377,7 +377,7 @@ internal partial class BiffSheetReader
             start = end;
             end = System.BitConverter.ToUInt16(recordData, offset + 4);
             Segment segment = new Segment(start, end - start, formatContext, true);
-            segment.ajsd().vgh(formatContext.rcs((int)System.BitConverter.ToUInt16(recordData, offset + 2)));
+            segment.ajsd().vgh(formatContext.FontAtRecordIndex((int)System.BitConverter.ToUInt16(recordData, offset + 2)));
             A_0.abhh().Add(segment);
             offset += 4;
         }

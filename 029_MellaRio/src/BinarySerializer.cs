@@ -41,7 +41,7 @@ internal class BinarySerializer
 			if (styleIndex < styleMap.Count)
 			{
 				styleIndex = (int)styleMap[styleIndex];
-				segment.ajsd().vgh(workbook.rcs(styleIndex));
+				segment.ajsd().vgh(workbook.FontAtRecordIndex(styleIndex));
 			}
 			position += 4;
 		}

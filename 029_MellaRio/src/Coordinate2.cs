@@ -40,7 +40,7 @@ internal class Coordinate2
       }
       else
       {
-        source = this.properties.Sheet().Document().rcs(this.currentIndex);
+        source = this.properties.Sheet().Document().FontAtRecordIndex(this.currentIndex);
         this.format.CopyFrom(source);
         this.format.formatData.IsThemeBased = true;
         ColumnBounds bounds = this.properties.Sheet().FindBounds(this.currentIndex);
@@ -58,7 +58,7 @@ internal class Coordinate2
   internal FontFormat GetEntries()
   {
     if (this.format == null && this.currentIndex != -1)
-      return this.properties.Sheet().Document().rcs(this.currentIndex);
+      return this.properties.Sheet().Document().FontAtRecordIndex(this.currentIndex);
     return this.format;
   }
 

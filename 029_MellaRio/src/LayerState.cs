@@ -315,7 +315,7 @@ internal class LayerState
             // the bounds are cloned so this object never shares the workbook's instance.
             if (Index != -1)
             {
-                FontFormat source = GetContext().Document().rcs(Index);
+                FontFormat source = GetContext().Document().FontAtRecordIndex(Index);
                 Content.CopyFrom(source);
                 Content.formatData.IsThemeBased = true;
                 ColumnBounds bounds = GetContext().FindBounds(Index);
@@ -353,7 +353,7 @@ internal class LayerState
         {
             if (Index != -1)
             {
-                return context.Document().rcs(Index);
+                return context.Document().FontAtRecordIndex(Index);
             }
         }
         return Content;

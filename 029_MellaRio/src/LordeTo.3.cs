@@ -165,7 +165,7 @@ internal class Cursor2
         {
             return m_font;
         }
-        return m_sheet.Document().rcs(m_index);
+        return m_sheet.Document().FontAtRecordIndex(m_index);
     }
 
     internal int GetIndex()

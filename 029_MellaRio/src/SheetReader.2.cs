@@ -387,7 +387,7 @@ internal partial class SheetReader
 			{
 				if (reader.LocalName == RecordTableEnumerator.b("ɱì¾ÁÂÀÀÀ¼êÀÔ¿ÇÇ", key))
 				{
-					this.registry.Host.acym().rcs(reader.Value);
+					this.registry.Host.acym().FontAtRecordIndex(reader.Value);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("ɱì¾ÁÂÀÀÀ¼êÀÔ¿ÇÇ", key))
 				{
@@ -399,7 +399,7 @@ internal partial class SheetReader
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("ɱì¾ÁÂÀÀÀ¼êÀÔ¿ÇÇ", key) && reader.Value == RecordTableEnumerator.b("ɱì¾ÁÂÀÀÀ¼êÀÔ¿ÇÇ", key))
 				{
-					this.registry.Host.acym().rcs(true);
+					this.registry.Host.acym().FontAtRecordIndex(true);
 				}
 				else if (reader.LocalName == RecordTableEnumerator.b("ɱì¾ÁÂÀÀÀ¼êÀÔ¿ÇÇ", key))
 				{

@@ -184,7 +184,7 @@ internal class SpreadsheetHelpers
 
     internal static string FormatFormulaArguments(string A_0, string A_1)
     {
-        string[] rcs = null;
+        string[] FontAtRecordIndex = null;
 
         if (A_0 == null || A_0 == "")
             return A_0;
@@ -195,12 +195,12 @@ internal class SpreadsheetHelpers
         if (A_0[0] == '(')
             A_0 = A_0.Substring(1, A_0.Length - 2);
 
-        rcs = A_0.Split(',');
+        FontAtRecordIndex = A_0.Split(',');
         StringBuilder FormulaValue = new StringBuilder();
-        for (int i = 0; i < rcs.Length; i++)
+        for (int i = 0; i < FontAtRecordIndex.Length; i++)
         {
-            AppendReference(FormulaValue, rcs[i], A_1);
-            if (i != rcs.Length - 1)
+            AppendReference(FormulaValue, FontAtRecordIndex[i], A_1);
+            if (i != FontAtRecordIndex.Length - 1)
                 FormulaValue.Append(' ');
         }
         return FormulaValue.ToString();

@@ -190,7 +190,7 @@ internal partial class SpreadsheetXmlReader
 				return;
 			}
 			reader.Read();
-			FontFormat font = context.Book.acym().rcs(0);
+			FontFormat font = context.Book.acym().FontAtRecordIndex(0);
 			System.Collections.ArrayList runs = new System.Collections.ArrayList();
 			while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
 			{
@@ -291,12 +291,12 @@ internal partial class SpreadsheetXmlReader
 			}
 			else
 			{
-				font = context.Book.acym().rcs(0);
+				font = context.Book.acym().FontAtRecordIndex(0);
 			}
 		}
 		else
 		{
-			font = context.Book.acym().rcs(0);
+			font = context.Book.acym().FontAtRecordIndex(0);
 		}
 		if (A_1[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)] != null)
 		{

@@ -3,7 +3,7 @@
 // above 4 sits one place lower in the list, as LordeTo.3.GetLayer, ColumnBounds.GetRenderState and LayoutCursor read it.
 internal partial class Workbook2
 {
-    internal FontFormat rcs(int index)
+    internal FontFormat FontAtRecordIndex(int index)
     {
         return (FontFormat)fge()[(index > 4) ? (index - 1) : index];
     }
