@@ -5,5 +5,5 @@
 // font it settled on, PageSectionStack reads it back.
 internal partial class ConfigBase
 {
-	internal string jcv;
+	internal string fallbackFontName;
 }

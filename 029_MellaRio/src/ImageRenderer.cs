@@ -138,16 +138,16 @@ internal partial class ImageRenderer : CanvasTarget
         pages = Layout.Pages;
         DefaultFont = new FontInfo2((WorkbookContext)null, (object)null);
 
-        if (Workbook.SaveOptions().jcv != null && Workbook.SaveOptions().jcv.Length > 0)
+        if (Workbook.SaveOptions().fallbackFontName != null && Workbook.SaveOptions().fallbackFontName.Length > 0)
         {
-            DefaultFont.FontName(Workbook.SaveOptions().jcv);
+            DefaultFont.FontName(Workbook.SaveOptions().fallbackFontName);
         }
         else
         {
             DefaultFont.FontName(DefaultLabels.PrimaryLabel);
         }
 
-        Workbook.SaveOptions().jcv = DefaultFont.FontName();
+        Workbook.SaveOptions().fallbackFontName = DefaultFont.FontName();
     }
 
     private void AddEvaluationNotice(CanvasTarget target)

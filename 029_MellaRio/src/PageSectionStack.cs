@@ -233,9 +233,9 @@ internal class PageSectionStack
 		{
 			font.FontName(defaultFont.FontName());
 		}
-		else if (XlsWorkbookLoader.IsMatchingFont(converter.SaveOptions().jcv, segment.Token.ToFontStyle(), segment.Text))
+		else if (XlsWorkbookLoader.IsMatchingFont(converter.SaveOptions().fallbackFontName, segment.Token.ToFontStyle(), segment.Text))
 		{
-			font.FontName(converter.SaveOptions().jcv);
+			font.FontName(converter.SaveOptions().fallbackFontName);
 		}
 		else
 		{

@@ -186,9 +186,9 @@ internal partial class SheetImageRenderer
             {
                 segment.Token.SetFontName(defaultFont.FontName());
             }
-            else if (Context.Document().SaveOptions().jcv != null && Context.Document().SaveOptions().jcv.Length > 0)
+            else if (Context.Document().SaveOptions().fallbackFontName != null && Context.Document().SaveOptions().fallbackFontName.Length > 0)
             {
-                segment.Token.SetFontName(Context.Document().SaveOptions().jcv);
+                segment.Token.SetFontName(Context.Document().SaveOptions().fallbackFontName);
             }
             else
             {
