@@ -87,7 +87,7 @@ internal class CellRecord7
 			{
 				continue;
 			}
-			slots[i] = GetWorkbook().rfe().IndexOfOrAdd(other.GetWorkbook().rfe()[i]);
+			slots[i] = GetWorkbook().DifferentialFormats().IndexOfOrAdd(other.GetWorkbook().DifferentialFormats()[i]);
 		}
 	}
 

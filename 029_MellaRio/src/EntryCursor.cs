@@ -15,15 +15,15 @@ internal class EntryCursor {
     /// that list changes.
     /// </summary>
     internal void LocateIndex(CellFormat7 shape) {
-        index = owner.host.emy.rlm.jsn().rfe().IndexOfOrAdd(shape);
+        index = owner.host.emy.rlm.jsn().DifferentialFormats().IndexOfOrAdd(shape);
     }
     /// <summary>
     /// Returns null when the cursor is unlocated or its index is past the end of the shape list,
     /// for example after shapes were removed.
     /// </summary>
     internal CellFormat7 Current() {
-        if (index != -1 && index < owner.host.emy.rlm.jsn().rfe().Count) {
-            return owner.host.emy.rlm.jsn().rfe()[index];
+        if (index != -1 && index < owner.host.emy.rlm.jsn().DifferentialFormats().Count) {
+            return owner.host.emy.rlm.jsn().DifferentialFormats()[index];
         }
         return null;
     }

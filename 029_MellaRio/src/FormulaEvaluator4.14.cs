@@ -90,7 +90,7 @@ internal partial class FormulaEvaluator4
     {
         EntryCursor cursor = new EntryCursor(sheet.eox);
         sheet.eox.adas(cursor);
-        cursor.adan = sheet.emy.rlm.jsn().rfe().IndexOfOrAdd(shape);
+        cursor.adan = sheet.emy.rlm.jsn().DifferentialFormats().IndexOfOrAdd(shape);
         BorderSettings settings = new BorderSettings();
         cursor.adao = settings;
         settings.alsw(false);

@@ -17,7 +17,7 @@ internal class ItemCursor
 			Position = other.Position;
 			return;
 		}
-		Position = Workbook.rfe().IndexOfOrAdd(other.ResolveItem());
+		Position = Workbook.DifferentialFormats().IndexOfOrAdd(other.ResolveItem());
 	}
 
 	private Workbook2 Workbook
@@ -60,14 +60,14 @@ internal class ItemCursor
 		{
 			return item;
 		}
-		CellFormat7 stored = Workbook.rfe()[Position];
+		CellFormat7 stored = Workbook.DifferentialFormats()[Position];
 		item.CopyFrom(stored);
 		return item;
 	}
 
 	public void SelectItem(CellFormat7 item)
 	{
-		Position = Workbook.rfe().IndexOfOrAdd(item);
+		Position = Workbook.DifferentialFormats().IndexOfOrAdd(item);
 	}
 
 	internal CellFormat7 CurrentItem()
@@ -76,11 +76,11 @@ internal class ItemCursor
 		{
 			return pendingItem;
 		}
-		if (Position == -1 || Position >= Workbook.rfe().Count)
+		if (Position == -1 || Position >= Workbook.DifferentialFormats().Count)
 		{
 			return null;
 		}
-		return Workbook.rfe()[Position];
+		return Workbook.DifferentialFormats()[Position];
 	}
 
 	internal void PendingItem(CellFormat7 item)

@@ -325,12 +325,12 @@ internal class CellBorderMatcher
         {
             return true;
         }
-        if (m_rowIndex >= workbook.rfe().Count)
+        if (m_rowIndex >= workbook.DifferentialFormats().Count)
         {
             return true;
         }
 
-        SheetShape expected = workbook.rfe()[m_rowIndex];
+        SheetShape expected = workbook.DifferentialFormats()[m_rowIndex];
         SheetShape actual;
         // When the lookup returns -1, the workbook's default shape stands in for the cell's own.
         int found = context.jsq().aeao(cell, 0, 0);
@@ -444,7 +444,7 @@ internal class CellBorderMatcher
         {
             return;
         }
-        SheetShape shape = workbook.rfe()[m_rowIndex];
+        SheetShape shape = workbook.DifferentialFormats()[m_rowIndex];
         if (m_useDefault)
         {
             // The brush takes the shape's colour object itself rather than a copy of it.

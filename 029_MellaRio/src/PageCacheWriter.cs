@@ -239,7 +239,7 @@ internal partial class PageCacheWriter
 	private void WriteShapes()
 	{
 		int num = 0;
-		ColorList colorList = workbook.acym().rfe();
+		ColorList colorList = workbook.acym().DifferentialFormats();
 		int count = colorList.Count;
 		if (count > 0)
 		{

@@ -282,11 +282,11 @@ internal partial class SheetReader3
         {
             records[index].IsMarked(marked);
             records[index].Depth((short)depth);
-            if (layoutIndex != -1 && layoutIndex < workbook2.jsn().rfe().Count)
+            if (layoutIndex != -1 && layoutIndex < workbook2.jsn().DifferentialFormats().Count)
             {
                 records[index].Index(layoutIndex);
                 records[index].SetLayout(new SheetShape(workbook2.jsn()));
-                records[index].EnsureLayout().CopyFrom(workbook2.jsn().rfe()[layoutIndex]);
+                records[index].EnsureLayout().CopyFrom(workbook2.jsn().DifferentialFormats()[layoutIndex]);
             }
             else if (layout != null)
             {

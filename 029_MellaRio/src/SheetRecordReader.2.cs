@@ -485,9 +485,9 @@ internal partial class SheetRecordReader
 				ByteCodec.ayln(data, kind, first, second, formula);
 				formula.Kind(ByteCodec.aylm(BitConverter.ToInt32(data, 16)));
 				int layoutIndex = BitConverter.ToInt32(data, 8);
-				if (layoutIndex != -1 && layoutIndex < workbook.acym().rfe().Count)
+				if (layoutIndex != -1 && layoutIndex < workbook.acym().DifferentialFormats().Count)
 				{
-					formula.EnsureLayout().amgc(workbook.acym().rfe()[layoutIndex]);
+					formula.EnsureLayout().amgc(workbook.acym().DifferentialFormats()[layoutIndex]);
 				}
 				formula.IsMarked((data[28] & 2) != 0);
 				formula.Depth(BitConverter.ToInt16(data, 12));

@@ -624,7 +624,7 @@ partial class StylesheetWriter
     }
     private void WriteDifferentialFormats(XmlTextWriter writer)
     {
-        ColorList formats = workbook.acym().rfe();
+        ColorList formats = workbook.acym().DifferentialFormats();
         int count = formats.Count;
         if(count != 0)
         {

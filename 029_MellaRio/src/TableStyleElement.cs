@@ -12,7 +12,7 @@ internal class TableStyleElement
 
     private int stripeSize = 1;
 
-    // Index of the element's format in the workbook's differential formats (rfe()); -1 for none.
+    // Index of the element's format in the workbook's differential formats (DifferentialFormats()); -1 for none.
     internal int nhq = -1;
 
     internal TableStyleElement(StyleCollection2 owner, TableStyleElementType type)
@@ -48,6 +48,6 @@ internal class TableStyleElement
             nhq = source.nhq;
             return;
         }
-        nhq = Workbook.rfe().IndexOfOrAdd(source.Workbook.rfe()[source.nhq]);
+        nhq = Workbook.DifferentialFormats().IndexOfOrAdd(source.Workbook.DifferentialFormats()[source.nhq]);
     }
 }

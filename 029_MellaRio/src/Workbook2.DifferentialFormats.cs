@@ -4,7 +4,7 @@
 // the twins of CellRecord7 and EntryCursor.
 internal partial class Workbook2
 {
-    internal DifferentialFormatList rfe()
+    internal DifferentialFormatList DifferentialFormats()
     {
         return sheets.rgy();
     }
