@@ -2,7 +2,7 @@
 // series, then the filled area drawn by ChartLayout3.LayoutChart.DrawSeries) after its twin in the PagePreview rendering,
 // ChartPointBuilder.BuildLinePoints / BuildBarPoints (the same place in the twin dispatch ArrayConstantReader.PaintLayout, beside
 // BuildSeriesPoints = ComputeStackedPoints and BuildPointList = LayoutSeries), with this rendering's members as
-// ChartLayout3.cs/.3.cs name them (GetXAxis/GetTitleBox, IsUpdating + Log10Value, isPrinting, GetIsPinned, GetFillSeries,
+// ChartLayout3.cs/.LayoutChart.cs name them (GetXAxis/GetTitleBox, IsUpdating + Log10Value, isPrinting, GetIsPinned, GetFillSeries,
 // CollectChildLayouts, CellRenderer3 units).
 using System;
 using System.Collections;

@@ -28,7 +28,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 	using System.Collections.Generic;
 	using System.Drawing;
 
-	// Written from its callers (ShapeXmlReader.ReadRunProperties/.7/.10/.11, GradientFillWriter, GradientStopsSerializer, ChartTextAreaWriter.WriteLineJoin, ChartParser.ReadSerieReference):
+	// Written from its callers (ShapeXmlReader.ReadRunProperties/.ReadGradientFill/.ReadShadowElement/.ResolveStyle, GradientFillWriter, GradientStopsSerializer, ChartTextAreaWriter.WriteLineJoin, ChartParser.ReadSerieReference):
 	// the stops of a DrawingML gradient fill (ECMA-376 a:gradFill: a:gsLst, a:lin ang, a:path path with a:fillToRect).
 	// Positions are in 1/1000 percent (0..100000), the angle in 1/60000 degree.
 	public class GradientStops

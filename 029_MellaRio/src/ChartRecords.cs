@@ -1,4 +1,4 @@
-// Written from their callers (RecordFactory, XlsChart.ParseChartRecords/.3, ChartAxesGroup, XlsChartLegendEntry, ErrorBars): chart-stream records. DEFAULTTEXT (MS-XLS 2.4.88, 0x1024): id,
+// Written from their callers (RecordFactory, XlsChart.ParseChartRecords/.CollectSeriesRecords, ChartAxesGroup, XlsChartLegendEntry, ErrorBars): chart-stream records. DEFAULTTEXT (MS-XLS 2.4.88, 0x1024): id,
 // which text the following TEXT records give defaults for (0 to 3; the callers only carry it as a number). SIINDEX (MS-XLS 2.4.274, 0x1065):
 // numIndex, which series data follows (1 values, 2 categories, 3 bubble sizes). SCL (MS-XLS 2.4.247, 0x00A0): the zoom
 // as the fraction nscl / dscl. AXIS (MS-XLS 2.4.11, 0x101D): wType, the axis kind (0 category, 1 value, 2 series),

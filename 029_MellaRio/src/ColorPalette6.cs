@@ -2,7 +2,7 @@
 // (CellFormat2.GetUnderline/SetUnderline, CellFormat9.Comment/SetComment). Values as the code's own tables hold them:
 // 0 none; 1 (cast, solid) as the MS-XLS fls numbers begin; the 48 patterns 2..49 in the order every switch over the enum
 // lists them (Formatter/ShapeConverter/ShapeRenderer4.2/ImageRecordFactory ToHatchStyle; ColorFormatRecord's AreaFormat fls
-// groups sort the same way and give each pattern its MS-XLS fls by look); EnumTextConverter2.PaletteTokens/.10 and CellTokenMapper.ParseErrorCode
+// groups sort the same way and give each pattern its MS-XLS fls by look); EnumTextConverter2.PaletteTokens/.ParseErrorKind and CellTokenMapper.ParseErrorCode
 // print and parse the pattern names by value - 2. Cross is the renderers' name for LargeGrid. ColorN (EnumTextConverter2.ParseErrorKind:
 // CellTokenMapper.ParseErrorCode returns (CommentText)N for the same entries) and UV..UWV (CellTokenMapper.ParseTokenKind4, a hidden-string lookup
 // in value order) are the other names the callers give the same values.

@@ -2,7 +2,7 @@
 // CellRecordWriter (CellRecordWriter.5.cs, out of the build) does the same steps over the other chart model:
 // WriteSummary (twin WriteShapes): the chart's data table (SheetContext.NodeState, shown when IsSelected) to the output's
 //   data-table box (ControlBase: ChartView's CaptionLabel, PagePreview's CellStyle11); the shown flag is the one the
-//   layouts test before they make room for that box (IsPrinting(), ArrayConstantReader.ExtraSpacing/.3), the border line goes to the
+//   layouts test before they make room for that box (IsPrinting(), ArrayConstantReader.ExtraSpacing/.PaintLayout), the border line goes to the
 //   box's Alignment, the font and colour only when the table has its own font, then its four flags in their order.
 // Populate (twin WriteSheetParts for the ChartView page, WriteRangeBounds for the PagePreview page): the drawing objects
 //   placed on the chart (text boxes, pictures, auto shapes; groups and nested shapes left out as there) to the output's own

@@ -1,6 +1,6 @@
 // Class held by no folder, written from its callers: the range a 3-D reference token returns when its
 // sheet reference points into another workbook (Area3DPtg, Reference3dToken.GetRange: the external sheet and the
-// 1-based bounds; Area3dToken and Ref3dPtg, out, name it too), the chart series readers and writers (ChartParser.ReadSerieChildren/.14
+// 1-based bounds; Area3dToken and Ref3dPtg, out, name it too), the chart series readers and writers (ChartParser.ReadSerieChildren/.ReadSerieReference
 // set, ChartXmlWriter.WriteSeriesCell and ChartSeriesXmlWriter.11 read the kind of cached data the series holds: IsNumReference/
 // IsStringReference/IsMultiReference, as XlsRange's) and the pivot cache writer (PivotCacheWriter2: the bounds, its
 // cells, the sheet and so the external book's file). The external sheet (XlsExternWorksheet) holds no cells in this

@@ -1,5 +1,5 @@
 // Written from its callers and implementers: the points of one chart series as CellItem.PointsRef()
-// hands them out (EntryIndexer.Rebuild/.3 loader and writer, the renderers' point counts); implemented by SampleCollection
+// hands them out (EntryIndexer.Rebuild/.WriteRecord loader and writer, the renderers' point counts); implemented by SampleCollection
 // (ChartSeriesGroup's points) and SampleCollection2 (ChartSeries2's points), whose Add(double) and indexer do the work.
 internal interface IFormulaCollection
 {

@@ -3,7 +3,7 @@
 // the chart layouts (ArrayConstantReader.ArrangeLayout, LayoutPlanner, ChartPainter) call it before they place the plot area. It widens the
 // label interval (Copies) and turns automatic labels to 45 or 90 degrees until the labels fit their slots, stores the largest
 // label (rightMargin/bottomMargin), the whole extent (leftMargin/topMargin) and the overhang past the axis ends (labelSpacing/
-// tickLength). Names are mapped as the built siblings map them (LabelRenderer.DrawRadialLabels/.10/.11, LabelRenderer.ColumnLayout MeasureCellSize against
+// tickLength). Names are mapped as the built siblings map them (LabelRenderer.DrawRadialLabels/.ArrangeSizes/.GetLabelInterval, LabelRenderer.ColumnLayout MeasureCellSize against
 // AxisGridPainter.10/.11/.13): Painter() the label style, Copies() the label interval, CenterHorizontally() its auto flag,
 // Scaling() the tick-label position, FitToPage() reversed, IsAutoScaled()/FromLog the log scale, OverlayHost().IsEnabled() the
 // automatic plot-area layout, RulerTopHost() the value axis, CanRenderPage() the renderer kind test, IsPrinting() the

@@ -1,5 +1,5 @@
 // Rest of PivotTableList (whose first part stands among the written files): how the sheet's pivot tables follow rows and columns inserted or deleted
-// (Allocator.ShiftSpans/.13 row shifts as Shift/roe, Allocator.FindMatchingCell's range operation as ApplyRangeChange). Each table moves
+// (Allocator.ShiftSpans/.UpdateRowRange row shifts as Shift/roe, Allocator.FindMatchingCell's range operation as ApplyRangeChange). Each table moves
 // itself (CellRangeScanner.ParseSegment CanMoveRows, CellRangeScanner.CheckBounds CheckBounds) and answers true when the deleted block
 // covers it; such a table leaves the list.
 internal partial class PivotTableList

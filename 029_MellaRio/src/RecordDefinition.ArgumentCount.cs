@@ -1,4 +1,4 @@
-// Written from its callers (for CellRecordEncoder.EncodeSheetArea/.3, CellValueHelpers, FormulaDecoder.ParseFormulaAt and FormulaDecoder3.BuildOffsetMap):
+// Written from its callers (for CellRecordEncoder.EncodeSheetArea/.TokenizeFormula, CellValueHelpers, FormulaDecoder.ParseFormulaAt and FormulaDecoder3.BuildOffsetMap):
 // BinaryConstants is the function table RecordDefinition under the names those renderings give it. The hashed names follow
 // RecordDefinition's declaration order (Code ahvv, Name ahvw, MinArgs ahvx, MaxArgs ahvy, ..., ScalarKinds ahwb, UnsetKinds ahwc,
 // ListKinds ahwd, TripleKinds ahwe, PairKinds ahwf, TripleWithMiddleKinds ahwg, ReversedPairKinds ahwh); the twins agree:

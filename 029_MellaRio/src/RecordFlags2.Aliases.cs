@@ -1,5 +1,5 @@
 // Rest of RecordFlags2 (src/RecordFlags2.cs, the pivot rule SXRULE, record 240), written from its callers: the
-// hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.ReadChildElements/.7, PackageLoader, WorkbookPackageReader)
+// hashed names the rule readers (EmbeddedChartLoader, RecordParser2, SheetXmlReader.ReadChildElements/.ReadStyleSheet, PackageLoader, WorkbookPackageReader)
 // and writers (PropertyRecord4, SheetRecordWriter.TraceOutline) give its fields. They follow RecordFlags2.cs's declaration order
 // (aluv kind, aluw index, alux flags, aluy options, aluz items, alva mode, alvb group, alvc slot, alvd state, alve changed),
 // as PropertyRecord4 writes them: aluv at offset 0 beside index at 1, alux at 2, the count of aluz at 6, and alva, group,

@@ -1,4 +1,4 @@
-// Written from its callers (for the drawing objects DrawingObject.cs/.2/.3 and the drawing writer
+// Written from its callers (for the drawing objects DrawingObject.cs/.SetHeightValue/.Handle2 and the drawing writer
 // SheetXmlWriter6.WriteSheetData): the shape list's owner, workbook and sheet (ShapeCollection.cs) under the hashed names these callers
 // give them, and the list operations of the same hashed names told apart by their arguments (as PropertySet2's axqi/axqh).
 internal partial class ShapeCollection

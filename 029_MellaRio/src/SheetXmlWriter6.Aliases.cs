@@ -1,5 +1,5 @@
 // Rest of SheetXmlWriter6 (the VML drawing part writer of a sheet), written from its callers: the hashed names
-// SheetXmlWriter6.WriteShape/.4/.5/.6/.7 and SheetXmlWriter6.WriteSheetElement give to SheetXmlWriter6.cs's own fields. They follow the fields'
+// SheetXmlWriter6.WriteShape/.WriteDrawing/.WriteSheetData/.BuildWorkbookBlock/.WriteChildElements and SheetXmlWriter6.WriteSheetElement give to SheetXmlWriter6.cs's own fields. They follow the fields'
 // declaration order (cellWriter, xmlDocument = apkp, savedRecords, extraRecords, namespaceUri = apks, attributeName =
 // apkt, XmlPrefix = apku), and the uses agree: apkp.DocumentElement as xmlDocument.DocumentElement; apks for the shape,
 // fill and stroke elements; apkt for the attributes the twin lines (.2:53 and .5:18) qualify with attributeName; apku for

@@ -1,4 +1,4 @@
-// Written from its callers (SpreadsheetRecordReader.ReadRecord/.6, Resources1436.bin.cs): the chart reader's AREAFORMAT
+// Written from its callers (SpreadsheetRecordReader.ReadRecord/.ReadCell, Resources1436.bin.cs): the chart reader's AREAFORMAT
 // (0x100A) reader of a chart element's fill, the reverse of ColorFormatRecord (the writer's record: foreground RGB at 0 and
 // index at 12, background RGB at 4 and index at 14, pattern at 8, flags at 10: 1 automatic, 2 invert if negative), as the
 // twin readers (SheetRecordReader.7 ReadStyleRecord, BiffSheetReader.9 ApplyFormat) read it; the date-axis base unit of

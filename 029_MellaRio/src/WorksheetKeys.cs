@@ -1581,7 +1581,7 @@ internal enum ChartKind
     Value1 = Kind1,
     Value2 = Kind2,
     Value3 = Kind3,
-    // ValueConverter2.StylesContentType ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.LayoutLabels/.7/.10/.12 write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
+    // ValueConverter2.StylesContentType ParseChartType/ToCode map codes 4 to 7 to Value4 to Value7; AxisScaleSolver.ReadRecordTable sets (ChartKind)2 where its twin ArrayConstantReader.SerializeTable sets Standard; the error-bar tests that LabelLayout.LayoutLabels/.InsertByX/.LayoutBarSegments/.LayoutRows write as != (ChartKind)2 are written != None/Hidden/Horizontal/Value in the other chart layouts
     Value4 = 4,
     Value5 = 5,
     Value6 = 6,
@@ -1833,7 +1833,7 @@ internal enum FileFormat2
     Format255 = 0xff,
     // The callers' names, where the twin detectors SpreadsheetUtilities.DetectFileFormat (numbers) and
     // FormatDetector.DetectFormat (names) pair them: a compound (OLE) file, a zip package and its
-    // binary-workbook extensions, and the two byte-order-mark kinds. Workbook2 and XlsWorkbook.SaveChartAsImage/.14 give
+    // binary-workbook extensions, and the two byte-order-mark kinds. Workbook2 and XlsWorkbook.SaveChartAsImage/.BuildIndexMap give
     // the other names of the first two (XlsWorkbook saves Version97to2003 as Xls, otherwise Xlsx).
     Xls = Format5,
     Excel97 = Format5,

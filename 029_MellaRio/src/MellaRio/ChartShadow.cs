@@ -1,4 +1,4 @@
-// Written from its callers (ShapeXmlReader.ReadShapeProperties/.9/.10, ChartEffectParser.9/.10, ChartTextAreaWriter.WriteChartFillBorder/.4/.5/.6, ErrorBars, XlsShape, the chart
+// Written from its callers (ShapeXmlReader.ReadShapeProperties/.ParseBevelType/.ReadShadowElement, ChartEffectParser.9/.10, ChartTextAreaWriter.WriteChartFillBorder/.WriteShadow/.ElementAttributes/.WriteLineJoin, ErrorBars, XlsShape, the chart
 // frame/data-format gaps): the DrawingML shadow (a:outerShdw / a:innerShdw / perspective shadow) and 3-D format (a:sp3d, a:scene3d) of a
 // chart element or shape, their preset enums, and the shape-fill interface the fill readers and writers use.
 using System.Drawing;

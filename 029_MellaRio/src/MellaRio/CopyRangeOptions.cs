@@ -1,4 +1,4 @@
-// Written from its callers (XlsRange.CheckRange/.13/.14, MultiSheetRange, WorksheetTable.SetIndex): what a range copy or
+// Written from its callers (XlsRange.CheckRange/.BindNameEvents/.MoveTo, MultiSheetRange, WorksheetTable.SetIndex): what a range copy or
 // move carries besides the values. A flag set of the object model; no file stores it, so the values are fresh.
 using System;
 

@@ -1,6 +1,6 @@
 // Written from their callers (the .xlsx load and save of embedded and linked OLE objects:
-// WorksheetXmlReader.ReadSparklines/.9 read the sheet's oleObjects element into OleObject; WorksheetPartWriter writes the
-// embedded object's part and reads it back; WorksheetXmlWriter5.WriteExternalLink/.10 write the oleObject elements; OleObjectTypeMapper
+// WorksheetXmlReader.ReadSparklines/.ReadCells read the sheet's oleObjects element into OleObject; WorksheetPartWriter writes the
+// embedded object's part and reads it back; WorksheetXmlWriter5.WriteExternalLink/.WriteOleObjectsElement write the oleObject elements; OleObjectTypeMapper
 // maps the kinds to and from their program ids): an OLE object of a sheet, the sheet's collection of them, and the
 // object kinds. The kinds carry no numbers of their own in the code or the specs (in memory only).
 using System;

@@ -1,7 +1,7 @@
 // Written from its callers: the sheet's auto filter (MS-XLS AutoFilter record / ECMA-376 Part 1 18.3.2 filterColumn):
 // the filter range with one filter column per range column (1-based Index, the xlsx writer writes colId = Index - 1),
 // each with two conditions (doper1/doper2), the and/or join, the simple-equality flags and the top-10 settings; read
-// by the xlsx sheet reader/writer (WorksheetXmlReaderToExcel, WorksheetXmlWriter5.WriteColumnInfo/.20) and XlsAutoFilterCondition.
+// by the xlsx sheet reader/writer (WorksheetXmlReaderToExcel, WorksheetXmlWriter5.WriteColumnInfo/.WriteAutoFilter) and XlsAutoFilterCondition.
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;

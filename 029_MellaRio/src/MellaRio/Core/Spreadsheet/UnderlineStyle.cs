@@ -21,7 +21,7 @@ namespace MellaRio.Core.Spreadsheet
     DoubleWave,
     Word,
     Wave,
-    // the ECMA-376 ST_Underline names the callers use (CellTokenMapper.ParseHexColor/.7) for the same eighteen underlines named above
+    // the ECMA-376 ST_Underline names the callers use (CellTokenMapper.ParseHexColor/.ResolveResultCode) for the same eighteen underlines named above
     Single = Continuous,
     Words = Word,
     Heavy = Thick,

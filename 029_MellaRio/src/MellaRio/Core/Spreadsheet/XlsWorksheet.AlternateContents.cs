@@ -1,4 +1,4 @@
-// Written from its callers (WorksheetXmlWriter5.7/.8): the parts of the sheet's drawing kept as read - the
+// Written from its callers (WorksheetXmlWriter5.7/.WriteShape): the parts of the sheet's drawing kept as read - the
 // mc:AlternateContent choice/fallback parts, two streams per anchor, written back around the anchor's shapes, and
 // the drawing's kept streams (when there are any, every shape goes through the kept-stream writer); null when none.
 using System.Collections.Generic;

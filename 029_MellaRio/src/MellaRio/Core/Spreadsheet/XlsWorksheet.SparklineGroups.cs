@@ -1,4 +1,4 @@
-// Written from its callers (XlsRange.CheckRange/.13/.14, XlsWorkbook.InitializeCollections/.11/.13, the sparkline reader and writers) for
+// Written from its callers (XlsRange.CheckRange/.BindNameEvents/.MoveTo, XlsWorkbook.InitializeCollections/.BuildShapeIndex/.Unprotect, the sparkline reader and writers) for
 // The range operations the sheet does for its ranges (copy and move of cells, freeze panes at a cell, clear
 // a merged area but its first cell, intersect and join two ranges), the sheet saved as and read from separated
 // text, the renumbering of its name references and shared strings, its sparkline groups, and the used size the

@@ -1,4 +1,4 @@
-// Written from its callers (the xlsx reader WorksheetXmlReader.ReadConditionalFormattings/.24, the xlsx writer WorksheetXmlWriter5.SerializeRichString/.20/.21,
+// Written from its callers (the xlsx reader WorksheetXmlReader.ReadConditionalFormattings/.ReadColorScale, the xlsx writer WorksheetXmlWriter5.SerializeRichString/.WriteAutoFilter/.SerializeStandards,
 // CellStyle6.ApplyTo, the format appliers, XlsWorksheetConditionalFormats): a sheet's conditional formats as ECMA-376
 // conditionalFormatting/cfRule. A rule (ConditionalFormatRule) holds the cfRule type, operator, priority, dxfId, its two
 // formulas and the font/fill/border of its differential format; XlsConditionalFormat adds the cfRule attributes text,

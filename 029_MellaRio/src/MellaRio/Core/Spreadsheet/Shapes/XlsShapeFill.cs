@@ -1,4 +1,4 @@
-// Written from its callers (XlsShape, XlsInterior, GradientShapeFill, ExtendedFormat2/XlsExtendedFormat, WorksheetXmlReader.30, ShapeXmlReader.ReadShapeFill/.10/.11,
+// Written from its callers (XlsShape, XlsInterior, GradientShapeFill, ExtendedFormat2/XlsExtendedFormat, WorksheetXmlReader.30, ShapeXmlReader.ReadShapeFill/.ReadShadowElement/.ResolveStyle,
 // ShapeXmlWriter3/.2, ChartTextAreaWriter.WriteLineJoin, ChartEffectParser.10/.11, XlsWorkbook.SetPaletteColor): the fill of a drawing shape or cell gradient, read from and
 // written to the MS-ODRAW fill style property set (ids 0x0180-0x01BF).
 using System;
