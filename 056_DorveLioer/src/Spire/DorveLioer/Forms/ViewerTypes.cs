@@ -1,5 +1,5 @@
 // Small viewer types of 056 held by no folder, written from their callers (VirtualizingPagePanel, Page; the search bars:
-// FoundCharEventHandler and the find result, shaped as their twins in 057 Gaps/ViewerTypes.cs and 061 PageRange.cs).
+// FoundCharEventHandler and the find result, shaped as their twins in 057 ViewerTypes.cs and 061 PageRange.cs).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
