@@ -1,5 +1,5 @@
 // The two link labels 057's VirtualizingPagePanel lays over a page, held by no folder, written from their callers (as their
-// WinForms twins in 056: BookMarkLabel.cs, and HyperlinksLabel in 056 Gaps/ViewerTypes.cs): a transparent label over a
+// WinForms twins in 056: BookMarkLabel.cs, and HyperlinksLabel in 056 ViewerTypes.cs): a transparent label over a
 // hyperlink (LinkData, GoToUrl opens it) and over a bookmark link (the target page and point the viewer scrolls to).
 using System.Diagnostics;
 using System.Windows;

@@ -1,5 +1,5 @@
 // Viewer types of 057 held by no folder, written from their callers (DocDocumentViewer, VirtualizingPagePanel, FontDescriptor,
-// FontHelper): the events' delegates (shapes as their twins in 061 Events.cs and 066 Gaps/ViewerTypes.cs), the zoom modes,
+// FontHelper): the events' delegates (shapes as their twins in 061 Events.cs and 066 ViewerTypes.cs), the zoom modes,
 // the go-to-page arguments, the search result, the font style flags (values as the twin WPFFontStyle in 065
 // SL/Graphics/GraphicsEnums.cs) and the loading-progress looks (twin 061 Enums.cs LoadingProgressStyle).
 using System;
