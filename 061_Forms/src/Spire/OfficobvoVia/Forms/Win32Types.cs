@@ -1,6 +1,6 @@
 // Win32 scroll-bar types of 061 held by no folder, written from their caller DocumentViewer (GetScrollInfo/SetScrollInfo
 // through NativeScrollMethods, the WM_HSCROLL/WM_VSCROLL request codes): the Win32 SCROLLINFO and SB_* values, as their
-// twins in 064 (Win32Utilities.cs) and 056 (Gaps/Win32Types.cs), under the field names 061 uses.
+// twins in 064 (Win32Utilities.cs) and 056 (Win32Types.cs), under the field names 061 uses.
 using System.Runtime.InteropServices;
 using Spire.OfficobvoVia.Forms;
 
