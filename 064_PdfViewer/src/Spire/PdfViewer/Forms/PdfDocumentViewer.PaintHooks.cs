@@ -1,4 +1,4 @@
-// Written from its callers (PdfDocumentViewer.2/.3/.4): the viewer's paint-complete, mouse-state, form-update and annotation steps.
+// Written from its callers (PdfDocumentViewer's render, paint and open code): the viewer's paint-complete, mouse-state, form-update and annotation steps.
 using System.Drawing;
 using System.Windows.Forms;
 
