@@ -26,18 +26,18 @@ internal class ImageHelpers
 
     public static void CmykToRgb(byte cyan, byte magenta, byte yellow, byte black, out byte red, out byte green, out byte blue)
     {
-        float num = cyan / 255f;
-        float num2 = magenta / 255f;
-        float num3 = yellow / 255f;
-        float num4 = black / 255f;
-        float num5 = num * (1f - num4) + num4;
-        float num6 = num2 * (1f - num4) + num4;
-        float num7 = num3 * (1f - num4) + num4;
-        num5 = (1f - num5) * 255f + 0.5f;
-        num6 = (1f - num6) * 255f + 0.5f;
-        num7 = (1f - num7) * 255f + 0.5f;
-        red = (byte)num5;
-        green = (byte)num6;
-        blue = (byte)num7;
+        float cyanLevel = cyan / 255f;
+        float magentaLevel = magenta / 255f;
+        float yellowLevel = yellow / 255f;
+        float blackLevel = black / 255f;
+        float redLevel = cyanLevel * (1f - blackLevel) + blackLevel;
+        float greenLevel = magentaLevel * (1f - blackLevel) + blackLevel;
+        float blueLevel = yellowLevel * (1f - blackLevel) + blackLevel;
+        redLevel = (1f - redLevel) * 255f + 0.5f;
+        greenLevel = (1f - greenLevel) * 255f + 0.5f;
+        blueLevel = (1f - blueLevel) * 255f + 0.5f;
+        red = (byte)redLevel;
+        green = (byte)greenLevel;
+        blue = (byte)blueLevel;
     }
 }
