@@ -53,10 +53,10 @@ internal class TextExportWriter : ExportWriterBase
 
     public string CenterText(string text, char symbol, int width)
     {
-        int num = (width - text.Length) / 2;
-        int num2 = (width - text.Length) - num;
-        string text1 = this.PadLeftText(text, symbol, text.Length + num);
-        return this.PadRightText(text1, symbol, text1.Length + num2);
+        int leftPadding = (width - text.Length) / 2;
+        int rightPadding = (width - text.Length) - leftPadding;
+        string leftPadded = this.PadLeftText(text, symbol, text.Length + leftPadding);
+        return this.PadRightText(leftPadded, symbol, leftPadded.Length + rightPadding);
     }
 
     public virtual string GetAlignmentCode(ColumAlign align)
