@@ -122,10 +122,10 @@ namespace Spire.Spreadsheet.Grid
 			StringBuilder stringBuilder = new StringBuilder(formula);
 			stringBuilder.Replace("True", '\u0084'.ToString()).Replace("False", '\u0085'.ToString()).Replace("Between", '\u0086'.ToString()).Replace("And", '\u0087'.ToString()).Replace("and", '\u0087'.ToString()).Replace("AND", '\u0087'.ToString()).Replace("Or", '\u0088'.ToString()).Replace("or", '\u0088'.ToString()).Replace("OR", '\u0088'.ToString()).Replace("Not", '\u0089'.ToString()).Replace("not", '\u0089'.ToString()).Replace("NOT", '\u0089'.ToString()).Replace("IsNull", '\u008A'.ToString()).Replace("isnull", '\u008A'.ToString()).Replace("ISNULL", '\u008A'.ToString()).Replace("Like", '\u008B'.ToString()).Replace("like", '\u008B'.ToString()).Replace("LIKE", '\u008B'.ToString()).Replace("In", '\u008C'.ToString()).Replace("in", '\u008C'.ToString()).Replace("IN", '\u008C'.ToString()).Replace("IIF", '\u008D'.ToString()).Replace("iif", '\u008D'.ToString()).Replace("Iif", '\u008D'.ToString()).Replace("Trim", '\u008E'.ToString()).Replace("trim", '\u008E'.ToString()).Replace("TRIM", '\u008E'.ToString()).Replace("Len", '\u008F'.ToString()).Replace("len", '\u008F'.ToString()).Replace("LEN", '\u008F'.ToString()).Replace("Substring", '\u0090'.ToString()).Replace("substring", '\u0090'.ToString()).Replace("SUBSTRING", '\u0090'.ToString()).Replace("Convert", '\u0091'.ToString()).Replace("convert", '\u0091'.ToString()).Replace("CONVERT", '\u0091'.ToString()).Replace("#", string.Empty).Replace("'", string.Empty);
 			formula = stringBuilder.ToString();
-			int num = formula.IndexOfAny(CalulationExtensions.FunctionOperators);
-			while (num > -1 && num < formula.Length && error == ExpressionError.None)
+			int functionIndex = formula.IndexOfAny(CalulationExtensions.FunctionOperators);
+			while (functionIndex > -1 && functionIndex < formula.Length && error == ExpressionError.None)
 			{
-				int closing = formula.IndexOf(CloseParenthesis, num + 1);
+				int closing = formula.IndexOf(CloseParenthesis, functionIndex + 1);
 				if (closing != -1)
 				{
 					string remaining = formula.Substring(0, closing);
@@ -141,15 +141,15 @@ namespace Spire.Spreadsheet.Grid
 				}
 				if (closing + 1 >= formula.Length)
 				{
-					num = -1;
+					functionIndex = -1;
 				}
 				else
 				{
-					num = formula.Substring(closing + 1).IndexOfAny(CalulationExtensions.FunctionOperators);
+					functionIndex = formula.Substring(closing + 1).IndexOfAny(CalulationExtensions.FunctionOperators);
 				}
-				if (num > -1)
+				if (functionIndex > -1)
 				{
-					num += closing + 1;
+					functionIndex += closing + 1;
 				}
 			}
 			int close = formula.IndexOf(CloseParenthesis);
@@ -282,48 +282,48 @@ namespace Spire.Spreadsheet.Grid
 		private static bool ReduceOperators(object target, ParameterExpression parameter, bool caseSensitive, ref string formula, char[] operators, char[] allOperators, out ExpressionError error)
 		{
 			error = ExpressionError.None;
-			int num = 0;
-			while (num > -1 && num < formula.Length && error == ExpressionError.None)
+			int operatorIndex = 0;
+			while (operatorIndex > -1 && operatorIndex < formula.Length && error == ExpressionError.None)
 			{
-				num = formula.IndexOfAny(operators);
-				if (num <= -1)
+				operatorIndex = formula.IndexOfAny(operators);
+				if (operatorIndex <= -1)
 				{
 					break;
 				}
-				int start = formula.Substring(0, num).LastIndexOfAny(allOperators);
-				int end = formula.IndexOfAny(allOperators, num + 1);
+				int start = formula.Substring(0, operatorIndex).LastIndexOfAny(allOperators);
+				int end = formula.IndexOfAny(allOperators, operatorIndex + 1);
 				if (end == -1)
 				{
 					end = formula.Length;
 				}
 				Expression expression;
-				if (!CalulationExtensions.FunctionOperators.Contains(formula[num]))
+				if (!CalulationExtensions.FunctionOperators.Contains(formula[operatorIndex]))
 				{
-					string text2 = formula.Substring(start + 1, num - start - 1).Trim();
-					string text3 = formula.Substring(num + 1, end - num - 1).Trim();
-					expression = CalulationExtensions.BuildExpression(target, caseSensitive, parameter, text2, text3, formula[num], ref error);
+					string leftOperand = formula.Substring(start + 1, operatorIndex - start - 1).Trim();
+					string rightOperand = formula.Substring(operatorIndex + 1, end - operatorIndex - 1).Trim();
+					expression = CalulationExtensions.BuildExpression(target, caseSensitive, parameter, leftOperand, rightOperand, formula[operatorIndex], ref error);
 				}
 				else
 				{
-					string text2 = "";
-					string text3 = formula.Substring(num + 1, end - num - 1).Trim();
-					expression = CalulationExtensions.BuildExpression(target, caseSensitive, parameter, text2, text3, formula[num], ref error);
+					string leftOperand = "";
+					string rightOperand = formula.Substring(operatorIndex + 1, end - operatorIndex - 1).Trim();
+					expression = CalulationExtensions.BuildExpression(target, caseSensitive, parameter, leftOperand, rightOperand, formula[operatorIndex], ref error);
 				}
-				int num3 = CalulationExtensions.SubExpressions.Count;
-				string key = '\u0083'.ToString() + num3.ToString() + '\u0083'.ToString();
+				int subExpressionIndex = CalulationExtensions.SubExpressions.Count;
+				string key = '\u0083'.ToString() + subExpressionIndex.ToString() + '\u0083'.ToString();
 				CalulationExtensions.SubExpressions.Add(key, expression);
-				string text = "";
+				string reducedFormula = "";
 				if (start >= 0)
 				{
-					text = formula.Substring(0, start + 1);
+					reducedFormula = formula.Substring(0, start + 1);
 				}
-				text += key;
+				reducedFormula += key;
 				if (end < formula.Length - 1)
 				{
-					text += formula.Substring(end);
+					reducedFormula += formula.Substring(end);
 				}
-				formula = text;
-				num = 0;
+				formula = reducedFormula;
+				operatorIndex = 0;
 			}
 			if (!formula.StartsWith(ExpressionMarker.ToString()) || !formula.EndsWith(ExpressionMarker.ToString()))
 			{
