@@ -335,11 +335,11 @@ namespace Spire.Spreadsheet.Grid
 		private static Expression BuildExpression(object target, bool caseSensitive, ParameterExpression parameter, string leftOperand, string rightOperand, char operatorChar, ref ExpressionError error)
 		{
 			Expression expression = null;
-			Expression expression2 = CalulationExtensions.BuildOperand(target, caseSensitive, parameter, leftOperand, ref error);
-			Expression expression3 = CalulationExtensions.BuildOperand(target, caseSensitive, parameter, rightOperand, ref error);
+			Expression leftExpression = CalulationExtensions.BuildOperand(target, caseSensitive, parameter, leftOperand, ref error);
+			Expression rightExpression = CalulationExtensions.BuildOperand(target, caseSensitive, parameter, rightOperand, ref error);
 			if (!CalulationExtensions.FunctionOperators.Contains(operatorChar))
 			{
-				CalulationExtensions.MatchOperandTypes(ref expression2, ref expression3, ref error);
+				CalulationExtensions.MatchOperandTypes(ref leftExpression, ref rightExpression, ref error);
 			}
 			if (error != ExpressionError.None)
 			{
@@ -350,49 +350,49 @@ namespace Spire.Spreadsheet.Grid
 				switch (operatorChar)
 				{
 				case AddOperator:
-					expression = Expression.Add(expression2, expression3);
+					expression = Expression.Add(leftExpression, rightExpression);
 					break;
 				case SubtractOperator:
-					expression = Expression.Subtract(expression2, expression3);
+					expression = Expression.Subtract(leftExpression, rightExpression);
 					break;
 				case MultiplyOperator:
-					expression = Expression.Multiply(expression2, expression3);
+					expression = Expression.Multiply(leftExpression, rightExpression);
 					break;
 				case DivideOperator:
-					expression = Expression.Divide(expression2, expression3);
+					expression = Expression.Divide(leftExpression, rightExpression);
 					break;
 				case ModuloOperator:
-					expression = Expression.Modulo(expression2, expression3);
+					expression = Expression.Modulo(leftExpression, rightExpression);
 					break;
 				case PowerOperator:
-					expression = Expression.Power(expression2, expression3);
+					expression = Expression.Power(leftExpression, rightExpression);
 					break;
 				case LessOperator:
-					expression = Expression.LessThan(expression2, expression3);
+					expression = Expression.LessThan(leftExpression, rightExpression);
 					break;
 				case EqualOperator:
-					expression = Expression.Equal(expression2, expression3);
+					expression = Expression.Equal(leftExpression, rightExpression);
 					break;
 				case GreaterOperator:
-					expression = Expression.GreaterThan(expression2, expression3);
+					expression = Expression.GreaterThan(leftExpression, rightExpression);
 					break;
 				case GreaterOrEqualOperator:
-					expression = Expression.GreaterThanOrEqual(expression2, expression3);
+					expression = Expression.GreaterThanOrEqual(leftExpression, rightExpression);
 					break;
 				case LessOrEqualOperator:
-					expression = Expression.LessThanOrEqual(expression2, expression3);
+					expression = Expression.LessThanOrEqual(leftExpression, rightExpression);
 					break;
 				case NotEqualOperator:
-					expression = Expression.NotEqual(expression2, expression3);
+					expression = Expression.NotEqual(leftExpression, rightExpression);
 					break;
 				case AndOperator:
-					expression = Expression.And(expression2, expression3);
+					expression = Expression.And(leftExpression, rightExpression);
 					break;
 				case OrOperator:
-					expression = Expression.Or(expression2, expression3);
+					expression = Expression.Or(leftExpression, rightExpression);
 					break;
 				case NotOperator:
-					expression = Expression.Not(expression2);
+					expression = Expression.Not(leftExpression);
 					break;
 				case StringMethodOperator1:
 				case StringMethodOperator2:
@@ -405,14 +405,14 @@ namespace Spire.Spreadsheet.Grid
 						break;
 					}
 					MethodInfo methodInfo = typeof(string).GetMethods().Where(new Func<MethodInfo, bool>(methodMatcher.IsNamedMethod)).FirstOrDefault<MethodInfo>();
-					Type type = expression2.Type;
+					Type type = leftExpression.Type;
 					if (!(type == typeof(string)))
 					{
 						throw new InvalidOperationException("");
 					}
-					expression = Expression.Call(expression2, methodInfo, new Expression[]
+					expression = Expression.Call(leftExpression, methodInfo, new Expression[]
 					{
-						expression3
+						rightExpression
 					});
 					break;
 				}
@@ -429,15 +429,15 @@ namespace Spire.Spreadsheet.Grid
 						break;
 					}
 					PropertyInfo propertyInfo = typeof(DateTime).GetProperties().Where(new Func<PropertyInfo, bool>(propertyMatcher.IsNamedProperty)).FirstOrDefault<PropertyInfo>();
-					Type type2 = expression3.Type;
+					Type type2 = rightExpression.Type;
 					if (type2 == typeof(DateTime))
 					{
-						expression = Expression.Property(expression3, propertyInfo);
+						expression = Expression.Property(rightExpression, propertyInfo);
 					}
 					else if (type2 == typeof(DateTime?))
 					{
 						PropertyInfo valueProperty = typeof(DateTime?).GetProperties().Where(new Func<PropertyInfo, bool>(CalulationExtensions.IsNullableValueProperty)).FirstOrDefault<PropertyInfo>();
-						MemberExpression instance = Expression.Property(expression3, valueProperty);
+						MemberExpression instance = Expression.Property(rightExpression, valueProperty);
 						expression = Expression.Property(instance, propertyInfo);
 					}
 					else
