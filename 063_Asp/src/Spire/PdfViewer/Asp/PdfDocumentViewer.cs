@@ -514,29 +514,29 @@ namespace Spire.PdfViewer.Asp
 			base.RenderContents(writer);
 		}
 
-		internal void LoadFileCached(string A_0, string A_1, int A_2, int A_3)
+		internal void LoadFileCached(string filePath, string password, int firstPage, int lastPage)
 		{
-			VirtualPdfFile = A_0;
-			Password = A_1;
+			VirtualPdfFile = filePath;
+			Password = password;
 			if (CacheNumberImage > 0)
 			{
 				PageCache.ConfigurePages(CacheNumberImage, CacheTime, CacheInterval);
 			}
-			string fileName = UrlHelper.FormatFileLabel(A_0, ZoomFactor);
-			List<string> paths = PageCache.CollectPageRange(imageCache, fileName, A_2, A_3);
+			string fileName = UrlHelper.FormatFileLabel(filePath, ZoomFactor);
+			List<string> paths = PageCache.CollectPageRange(imageCache, fileName, firstPage, lastPage);
 			if (paths != null)
 			{
 				if (paths.Count > 0)
 				{
-					RenderFilePages(A_0, A_1, paths, A_2, A_3);
+					RenderFilePages(filePath, password, paths, firstPage, lastPage);
 					return;
 				}
 			}
-			VirtualPdfFile = A_0;
-			Password = A_1;
+			VirtualPdfFile = filePath;
+			Password = password;
 		}
 
-		internal void RegisterSessionViewer(string A_0)
+		internal void RegisterSessionViewer(string clientId)
 		{
 			int textId = 1;
 			List<string> loadedViewers = this.Context.Session[Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId)] as List<string>;
@@ -544,9 +544,9 @@ namespace Spire.PdfViewer.Asp
 			{
 				loadedViewers = new List<string>();
 			}
-			if (!loadedViewers.Contains(A_0))
+			if (!loadedViewers.Contains(clientId))
 			{
-				loadedViewers.Add(A_0);
+				loadedViewers.Add(clientId);
 			}
 			this.Context.Session[Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId)] = loadedViewers;
 		}
@@ -557,7 +557,7 @@ namespace Spire.PdfViewer.Asp
 			return this.Context.Session[Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId)] as List<string>;
 		}
 
-		private void RenderFilePages(string A_0, string A_1, List<string> A_2, int A_3, int A_4)
+		private void RenderFilePages(string filePath, string password, List<string> pageKeys, int firstPage, int lastPage)
 		{
 			int textId = 6;
 			string physicalPath = HttpContext.Current.Server.MapPath(VirtualPdfFile);
@@ -566,16 +566,16 @@ namespace Spire.PdfViewer.Asp
 				return;
 			}
 			ValidateLicense();
-			if (!string.IsNullOrEmpty(A_1))
+			if (!string.IsNullOrEmpty(password))
 			{
-				document = new PdfDocument(physicalPath, A_1);
+				document = new PdfDocument(physicalPath, password);
 			}
 			else
 			{
 				document = new PdfDocument(physicalPath);
 			}
 			LoadPageBounds();
-			string boundsKey = UrlHelper.GetDisplayName(A_0);
+			string boundsKey = UrlHelper.GetDisplayName(filePath);
 			if (!PageCache.Rectangles.ContainsKey(boundsKey))
 			{
 				PageCache.Rectangles.Add(boundsKey, PageBoundsList.ToArray());
@@ -585,10 +585,10 @@ namespace Spire.PdfViewer.Asp
 			string label = name + Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId) + (ZoomFactor * 100f) + Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId);
 			string key = string.Empty;
 			int countPage = CountPage;
-			for (int number = A_3 - 1; number < A_4; number++)
+			for (int number = firstPage - 1; number < lastPage; number++)
 			{
 				key = label + (number + 1);
-				if (!A_2.Contains(key) || number >= countPage)
+				if (!pageKeys.Contains(key) || number >= countPage)
 				{
 					continue;
 				}
@@ -612,62 +612,62 @@ namespace Spire.PdfViewer.Asp
 			GC.Collect();
 		}
 
-		internal void LoadStreamDocument(Stream A_0, string A_1, string A_2, int A_3, int A_4)
+		internal void LoadStreamDocument(Stream stream, string documentName, string password, int firstPage, int lastPage)
 		{
-			VirtualPdfFile = A_1;
-			Password = A_2;
+			VirtualPdfFile = documentName;
+			Password = password;
 			if (CacheNumberImage > 0)
 			{
 				PageCache.ConfigurePages(CacheNumberImage, CacheTime, CacheInterval);
 			}
 			PageCache.ConfigureStreams(CacheNumberStream, CacheStreamTime, CacheStreamInterval);
-			string fileName = UrlHelper.FormatFileLabel(A_1, ZoomFactor);
-			List<string> paths = PageCache.CollectPageRange(imageCache, fileName, A_3, A_4);
+			string fileName = UrlHelper.FormatFileLabel(documentName, ZoomFactor);
+			List<string> paths = PageCache.CollectPageRange(imageCache, fileName, firstPage, lastPage);
 			if (paths != null)
 			{
 				if (paths.Count > 0)
 				{
-					RenderStreamPages(A_0, A_1, A_2, paths, A_3, A_4);
-					if (!PageCache.Streams.ContainsKey(A_1))
+					RenderStreamPages(stream, documentName, password, paths, firstPage, lastPage);
+					if (!PageCache.Streams.ContainsKey(documentName))
 					{
-						PageCache.AddStream(A_1, A_0);
+						PageCache.AddStream(documentName, stream);
 					}
 					return;
 				}
 			}
-			VirtualPdfFile = A_1;
-			Password = A_2;
+			VirtualPdfFile = documentName;
+			Password = password;
 		}
 
-		private void RenderStreamPages(Stream A_0, string A_1, string A_2, List<string> A_3, int A_4, int A_5)
+		private void RenderStreamPages(Stream stream, string documentName, string password, List<string> pageKeys, int firstPage, int lastPage)
 		{
 			int textId = 18;
-			if (A_0 == null || A_0.Length == 0)
+			if (stream == null || stream.Length == 0)
 			{
 				return;
 			}
 			ValidateLicense();
-			if (!string.IsNullOrEmpty(A_2))
+			if (!string.IsNullOrEmpty(password))
 			{
-				document = new PdfDocument(A_0, A_2);
+				document = new PdfDocument(stream, password);
 			}
 			else
 			{
-				document = new PdfDocument(A_0);
+				document = new PdfDocument(stream);
 			}
 			LoadPageBounds();
-			string boundsKey = A_1;
+			string boundsKey = documentName;
 			if (!PageCache.Rectangles.ContainsKey(boundsKey))
 			{
 				PageCache.Rectangles.Add(boundsKey, PageBoundsList.ToArray());
 			}
-			string name = UrlHelper.FormatFileLabel(A_1, ZoomFactor);
+			string name = UrlHelper.FormatFileLabel(documentName, ZoomFactor);
 			string key = string.Empty;
 			int images = CountPage;
-			for (int number = A_4 - 1; number < A_5; number++)
+			for (int number = firstPage - 1; number < lastPage; number++)
 			{
 				key = name + (number + 1);
-				if (!A_3.Contains(key) || number >= images)
+				if (!pageKeys.Contains(key) || number >= images)
 				{
 					continue;
 				}
@@ -691,11 +691,11 @@ namespace Spire.PdfViewer.Asp
 			GC.Collect();
 		}
 
-		internal Stream CopyStream(Stream A_0)
+		internal Stream CopyStream(Stream stream)
 		{
-			var readBuf = new byte[A_0.Length];
-			A_0.Position = 0;
-			A_0.Read(readBuf, 0, readBuf.Length);
+			var readBuf = new byte[stream.Length];
+			stream.Position = 0;
+			stream.Read(readBuf, 0, readBuf.Length);
 			var ms = new MemoryStream();
 			ms.Write(readBuf, 0, readBuf.Length);
 			readBuf = null;
@@ -833,10 +833,10 @@ namespace Spire.PdfViewer.Asp
 			return paths;
 		}
 
-		private string GetResourceUrl(string A_0)
+		private string GetResourceUrl(string resourceName)
 		{
 			int textId = 2;
-			return this.Page.ClientScript.GetWebResourceUrl(this.GetType(), Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId) + A_0);
+			return this.Page.ClientScript.GetWebResourceUrl(this.GetType(), Spire.PdfViewer.Forms.PdfPagePonit.Unscramble("", textId) + resourceName);
 		}
 
 		public virtual void RaisePostBackEvent(string args)
