@@ -27,11 +27,11 @@ namespace Spire.PdfViewer.Asp
       return;
     }
     
-    internal PdfDocumentAttachmentAnnotation(LanvoDex.Annotations.PdfAttachmentAnnotationWidget A_0, PdfDocument2 A_1, PdfDocumentViewer A_2)
+    internal PdfDocumentAttachmentAnnotation(LanvoDex.Annotations.PdfAttachmentAnnotationWidget widget, PdfDocument2 document, PdfDocumentViewer viewer)
     {
-      this.widget = A_0;
-      this.document = A_1;
-      this.viewer = A_2;
+      this.widget = widget;
+      this.document = document;
+      this.viewer = viewer;
     }
 
     

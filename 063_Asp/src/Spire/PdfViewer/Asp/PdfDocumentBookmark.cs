@@ -246,9 +246,9 @@ namespace Spire.PdfViewer.Asp
       }
     }
     
-    internal PdfDocumentBookmark(PdfBookmark A_0)
+    internal PdfDocumentBookmark(PdfBookmark bookmark)
     {
-      this.bookmark = A_0;
+      this.bookmark = bookmark;
     }
     
     internal PdfDocumentBookmark()
@@ -256,10 +256,10 @@ namespace Spire.PdfViewer.Asp
       return;
     }
     
-    internal PdfDocumentBookmark(int A_0, PdfDocumentViewer A_1)
+    internal PdfDocumentBookmark(int id, PdfDocumentViewer viewer)
     {
-      this.viewer = A_1;
-      this.id = A_0;
+      this.viewer = viewer;
+      this.id = id;
       this.Initialize();
     }
     
@@ -272,11 +272,11 @@ namespace Spire.PdfViewer.Asp
     /// Only the viewer and source bookmark are set here; callers must assign Viewer and Document,
     /// as the relation getters do.
     /// </summary>
-    internal PdfDocumentBookmark CreateBookmark(PdfBookmark A_0, PdfDocumentViewer A_1)
+    internal PdfDocumentBookmark CreateBookmark(PdfBookmark bookmark, PdfDocumentViewer viewer)
     {
       PdfDocumentBookmark a = new PdfDocumentBookmark();
-      a.viewer = A_1;
-      a.bookmark = A_0;
+      a.viewer = viewer;
+      a.bookmark = bookmark;
       return a;
     }
   }

@@ -41,9 +41,9 @@ namespace Spire.PdfViewer.Asp
     /// <summary>
     /// Keeps the given list itself, not a copy; a null list makes Childs throw.
     /// </summary>
-    internal PdfDocumentBookmarkContainer(System.Collections.Generic.List<PdfDocumentBookmark> A_0)
+    internal PdfDocumentBookmarkContainer(System.Collections.Generic.List<PdfDocumentBookmark> children)
     {
-      this.children = A_0;
+      this.children = children;
     }
   }
 }
