@@ -7,24 +7,24 @@ internal class PackedPair {
         this.SecondValue = 0;
     }
 
-    public PackedPair(int A_0, int A_1) {
-        FirstValue = A_0;
-        this.SecondValue = A_1;
+    public PackedPair(int firstValue, int secondValue) {
+        FirstValue = firstValue;
+        this.SecondValue = secondValue;
     }
 
-    public void Write(BitWriter A_0) {
+    public void Write(BitWriter writer) {
         byte @do = this.GetBitCount();
-        A_0.WriteBits(uint.MinValue, (byte) 1);
-        A_0.WriteBit(false);
-        A_0.WriteBit(false);
-        A_0.WriteBit(false);
-        A_0.WriteBit(false);
-        A_0.WriteBit(true);
+        writer.WriteBits(uint.MinValue, (byte) 1);
+        writer.WriteBit(false);
+        writer.WriteBit(false);
+        writer.WriteBit(false);
+        writer.WriteBit(false);
+        writer.WriteBit(true);
         // Five bits hold the width, so it must stay at most 31.
-        A_0.WriteBits((uint) @do, (byte) 5);
+        writer.WriteBits((uint) @do, (byte) 5);
         // The uint cast keeps the two's-complement bit pattern of negative values.
-        A_0.WriteBits((uint) FirstValue, @do);
-        A_0.WriteBits((uint) this.SecondValue, @do);
+        writer.WriteBits((uint) FirstValue, @do);
+        writer.WriteBits((uint) this.SecondValue, @do);
     }
 
     private byte GetBitCount() {
