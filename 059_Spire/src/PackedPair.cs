@@ -13,7 +13,7 @@ internal class PackedPair {
     }
 
     public void Write(BitWriter writer) {
-        byte @do = this.GetBitCount();
+        byte bitCount = this.GetBitCount();
         writer.WriteBits(uint.MinValue, (byte) 1);
         writer.WriteBit(false);
         writer.WriteBit(false);
@@ -21,10 +21,10 @@ internal class PackedPair {
         writer.WriteBit(false);
         writer.WriteBit(true);
         // Five bits hold the width, so it must stay at most 31.
-        writer.WriteBits((uint) @do, (byte) 5);
+        writer.WriteBits((uint) bitCount, (byte) 5);
         // The uint cast keeps the two's-complement bit pattern of negative values.
-        writer.WriteBits((uint) FirstValue, @do);
-        writer.WriteBits((uint) this.SecondValue, @do);
+        writer.WriteBits((uint) FirstValue, bitCount);
+        writer.WriteBits((uint) this.SecondValue, bitCount);
     }
 
     private byte GetBitCount() {
