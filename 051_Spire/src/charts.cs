@@ -169,18 +169,18 @@ internal class RgbColor : System.ICloneable
 	private byte _clr_g;
 	private byte _clr_b;
 
-	public RgbColor( System.Drawing.Color A_0 )
+	public RgbColor( System.Drawing.Color color )
 	{
-		_clr_r = A_0.R;
-		_clr_g = A_0.G;
-		_clr_b = A_0.B;
+		_clr_r = color.R;
+		_clr_g = color.G;
+		_clr_b = color.B;
 	}
 
-	public RgbColor( byte A_0, byte A_1, byte A_2 )
+	public RgbColor( byte red, byte green, byte blue )
 	{
-		_clr_r = A_0;
-		_clr_g = A_1;
-		_clr_b = A_2;
+		_clr_r = red;
+		_clr_g = green;
+		_clr_b = blue;
 	}
 
 	public object Clone()
@@ -253,10 +253,10 @@ internal class ExportStreamWriter : TextExportWriter
 {
 	private PdfContentWriter catVal;
 
-	public ExportStreamWriter( ExportBase A_0, Stream A_1, TextWriter A_2 )
-		: base( A_0, A_1, A_2 )
+	public ExportStreamWriter( ExportBase exporter, Stream stream, TextWriter writer )
+		: base( exporter, stream, writer )
 	{
-		catVal = new PdfContentWriter( A_0, A_1 );
+		catVal = new PdfContentWriter( exporter, stream );
 	}
 
 	public PdfContentWriter Writer2
