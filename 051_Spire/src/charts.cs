@@ -251,19 +251,19 @@ internal class RgbColor : System.ICloneable
 
 internal class ExportStreamWriter : TextExportWriter
 {
-	private PdfContentWriter catVal;
+	private PdfContentWriter contentWriter;
 
 	public ExportStreamWriter( ExportBase exporter, Stream stream, TextWriter writer )
 		: base( exporter, stream, writer )
 	{
-		catVal = new PdfContentWriter( exporter, stream );
+		contentWriter = new PdfContentWriter( exporter, stream );
 	}
 
 	public PdfContentWriter Writer2
 	{
 		get
 		{
-			return catVal;
+			return contentWriter;
 		}
 	}
 }
