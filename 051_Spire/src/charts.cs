@@ -259,7 +259,7 @@ internal class ExportStreamWriter : TextExportWriter
 		contentWriter = new PdfContentWriter( exporter, stream );
 	}
 
-	public PdfContentWriter Writer2
+	public PdfContentWriter ContentWriter
 	{
 		get
 		{
