@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-internal class i
+internal class ThumbnailItem
 {
     private const double CaptionHeight = 18;
     private readonly int pageIndex;
@@ -12,7 +12,7 @@ internal class i
     private BitmapSource image;
     private bool selected;
 
-    public i(int pageIndex, Rect box)
+    public ThumbnailItem(int pageIndex, Rect box)
     {
         this.pageIndex = pageIndex;
         this.box = box;

@@ -22,7 +22,7 @@ class ThumbnailPanel : FrameworkElement
     const int PageSpacing = 8;
     const int CaptionHeight = 18;
     PdfDocumentViewer viewer;
-    List<i> items;
+    List<ThumbnailItem> items;
     List<Rect> pageBoxes;
     /// <summary>
     /// Starts at 8, so thumbnails are drawn at 8% of page size until SetZoomPercent changes it.
@@ -125,7 +125,7 @@ class ThumbnailPanel : FrameworkElement
         Initialize();
         if (items == null || pageBoxes == null)
         {
-            items = new List<i>();
+            items = new List<ThumbnailItem>();
             pageBoxes = new List<Rect>();
         }
         viewer = null;
@@ -135,7 +135,7 @@ class ThumbnailPanel : FrameworkElement
         Initialize();
         if (items == null || pageBoxes == null)
         {
-            items = new List<i>();
+            items = new List<ThumbnailItem>();
             pageBoxes = new List<Rect>();
         }
         SetViewer(A_0);
@@ -205,7 +205,7 @@ class ThumbnailPanel : FrameworkElement
 
                     if (null == items)
                     {
-                        items = new List<i>();
+                        items = new List<ThumbnailItem>();
                     }
                     else
                     {
@@ -248,7 +248,7 @@ class ThumbnailPanel : FrameworkElement
                         // height plus 18.
                         Rect box = new Rect(left, top, width, height + CaptionHeight);
                         pageBoxes.Add(box);
-                        i item = new i(pageIndex, box);
+                        ThumbnailItem item = new ThumbnailItem(pageIndex, box);
                         items.Add(item);
                         // Next box starts one PageSpacing below this one, e.g. top 8, height 80
                         // gives next top 96.
@@ -309,7 +309,7 @@ class ThumbnailPanel : FrameworkElement
     {
         List<int> visiblePages;
         int position, pageIndex;
-        i item;
+        ThumbnailItem item;
         int imageWidth, imageHeight;
         BitmapSource image;
         Rect box;
@@ -445,9 +445,9 @@ class ThumbnailPanel : FrameworkElement
                 if (hitIndex != -1)
                 {
                     viewer.GoToPage(hitIndex + 1);
-                    i previousItem = items[selectedIndex];
+                    ThumbnailItem previousItem = items[selectedIndex];
                     previousItem.ᜀ(false);
-                    i hitItem = items[hitIndex];
+                    ThumbnailItem hitItem = items[hitIndex];
                     hitItem.ᜀ(true);
                     ScrollTo(horizontalOffset, verticalOffset);
                     // Redraws only the old and new selection into the child visual instead of
