@@ -18,12 +18,12 @@ internal class ThumbnailItem
         this.box = box;
     }
 
-    public BitmapSource ᜀ() { return image; }
-    public void ᜀ(BitmapSource value) { image = value; }
-    public void ᜀ(bool value) { selected = value; }
+    public BitmapSource GetImage() { return image; }
+    public void SetImage(BitmapSource value) { image = value; }
+    public void SetSelected(bool value) { selected = value; }
 
     // The image over its caption (the page number); the selected page gets a frame.
-    public void ᜀ(DrawingContext dc)
+    public void Draw(DrawingContext dc)
     {
         Rect picture = new Rect(box.X, box.Y, box.Width, box.Height - CaptionHeight);
         if (image != null)

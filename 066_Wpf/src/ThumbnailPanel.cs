@@ -326,7 +326,7 @@ class ThumbnailPanel : FrameworkElement
                     item = items[pageIndex];
                     // A page image is requested from the viewer once per item and reused until the
                     // next rebuild.
-                    if (null == item.ᜀ())
+                    if (null == item.GetImage())
                     {
                         box = pageBoxes[pageIndex];
                         imageWidth = (int)box.Width;
@@ -334,17 +334,17 @@ class ThumbnailPanel : FrameworkElement
                         // picture.
                         imageHeight = (int)box.Height - CaptionHeight;
                         image = viewer.ᜀ(pageIndex, imageWidth, imageHeight);
-                        item.ᜀ(image);
+                        item.SetImage(image);
                     }
                     if (pageIndex != selectedIndex)
                     {
-                        item.ᜀ(false);
+                        item.SetSelected(false);
                     }
                     else
                     {
-                        item.ᜀ(true);
+                        item.SetSelected(true);
                     }
-                    item.ᜀ(A_0);
+                    item.Draw(A_0);
                     position++;
                 }
             }
@@ -446,15 +446,15 @@ class ThumbnailPanel : FrameworkElement
                 {
                     viewer.GoToPage(hitIndex + 1);
                     ThumbnailItem previousItem = items[selectedIndex];
-                    previousItem.ᜀ(false);
+                    previousItem.SetSelected(false);
                     ThumbnailItem hitItem = items[hitIndex];
-                    hitItem.ᜀ(true);
+                    hitItem.SetSelected(true);
                     ScrollTo(horizontalOffset, verticalOffset);
                     // Redraws only the old and new selection into the child visual instead of
                     // waiting for a full OnRender.
                     DrawingContext drawing = visual.RenderOpen();
-                    previousItem.ᜀ(drawing);
-                    hitItem.ᜀ(drawing);
+                    previousItem.Draw(drawing);
+                    hitItem.Draw(drawing);
                     drawing.Close();
                     selectedIndex = hitIndex;
                     selectingPage = false;
