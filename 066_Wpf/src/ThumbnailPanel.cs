@@ -41,13 +41,13 @@ class ThumbnailPanel : FrameworkElement
         return zoomPercent;
     }
 
-    public void SetZoomPercent(int A_0)
+    public void SetZoomPercent(int percent)
     {
         // Kept before a viewer and boxes exist; the pages are rebuilt once both are there. A
         // negative value is stored as its magnitude.
-        if (zoomPercent != A_0)
+        if (zoomPercent != percent)
         {
-            zoomPercent = Math.Abs(A_0);
+            zoomPercent = Math.Abs(percent);
             if (pageBoxes != null && viewer != null)
                 RebuildPages();
         }
@@ -65,9 +65,9 @@ class ThumbnailPanel : FrameworkElement
     /// While true, OnPageNumberChanged leaves the selection alone, so the GoToPage made by a click
     /// does not move it twice.
     /// </summary>
-    public void SetSelectingPage(bool A_0)
+    public void SetSelectingPage(bool selecting)
     {
-        selectingPage = A_0;
+        selectingPage = selecting;
     }
 
     #endregion
@@ -88,16 +88,16 @@ class ThumbnailPanel : FrameworkElement
         return viewer;
     }
 
-    public void SetViewer(PdfDocumentViewer A_0)
+    public void SetViewer(PdfDocumentViewer newViewer)
     {
-        if (viewer != A_0)
+        if (viewer != newViewer)
         {
             if (viewer != null)
             {
                 viewer.PdfLoaded -= new DocumentOpenedEventHandler(OnPdfLoaded);
                 viewer.PageNumberChanged -= new PageNumberChangedEventHandler(OnPageNumberChanged);
             }
-            viewer = A_0;
+            viewer = newViewer;
             // Handlers move from the previous viewer to the new one, if any.
             if (viewer != null)
             {
@@ -110,10 +110,10 @@ class ThumbnailPanel : FrameworkElement
     #endregion
     #region //选中页偏移
     //选中页偏移
-    public void SetOffsets(double A_0, double A_1)
+    public void SetOffsets(double horizontal, double vertical)
     {
-        horizontalOffset = A_0;
-        verticalOffset = A_1;
+        horizontalOffset = horizontal;
+        verticalOffset = vertical;
     }
 
     #endregion
@@ -130,7 +130,7 @@ class ThumbnailPanel : FrameworkElement
         }
         viewer = null;
     }
-    public ThumbnailPanel(PdfDocumentViewer A_0)
+    public ThumbnailPanel(PdfDocumentViewer documentViewer)
     {
         Initialize();
         if (items == null || pageBoxes == null)
@@ -138,7 +138,7 @@ class ThumbnailPanel : FrameworkElement
             items = new List<ThumbnailItem>();
             pageBoxes = new List<Rect>();
         }
-        SetViewer(A_0);
+        SetViewer(documentViewer);
     }
 
     private void Initialize()
@@ -156,12 +156,12 @@ class ThumbnailPanel : FrameworkElement
     #endregion
 
     #region 事件处理
-    protected void OnPdfLoaded(object A_0, EventArgs A_1)
+    protected void OnPdfLoaded(object sender, EventArgs e)
     {
         selectedIndex = 0;
         RebuildPages();
     }
-    protected void OnPageNumberChanged(object A_0, EventArgs A_1)
+    protected void OnPageNumberChanged(object sender, EventArgs e)
     {
         // selectedIndex is zero-based and CurrentPageNumber one-based, hence the -1.
         if (pageBoxes != null && selectedIndex != viewer.CurrentPageNumber - 1)
@@ -289,10 +289,10 @@ class ThumbnailPanel : FrameworkElement
     #endregion
 
     #region 通过滚动条确定第几页
-    public void ScrollTo(double A_0, double A_1)
+    public void ScrollTo(double horizontal, double vertical)
     {
-        horizontalOffset = A_0;
-        verticalOffset = A_1;
+        horizontalOffset = horizontal;
+        verticalOffset = vertical;
         InvalidateVisual();
     }
     #endregion
@@ -305,7 +305,7 @@ class ThumbnailPanel : FrameworkElement
         DrawPages(context);
     }
 
-    private void DrawPages(DrawingContext A_0)
+    private void DrawPages(DrawingContext dc)
     {
         List<int> visiblePages;
         int position, pageIndex;
@@ -344,7 +344,7 @@ class ThumbnailPanel : FrameworkElement
                     {
                         item.SetSelected(true);
                     }
-                    item.Draw(A_0);
+                    item.Draw(dc);
                     position++;
                 }
             }
@@ -354,7 +354,7 @@ class ThumbnailPanel : FrameworkElement
     #endregion
 
     #region 捕获出现在视图内的页面
-    internal List<int> GetVisiblePages(double A_0)
+    internal List<int> GetVisiblePages(double offset)
     {
         List<int> pages;
         FrameworkElement container;
@@ -370,7 +370,7 @@ class ThumbnailPanel : FrameworkElement
             top = pageBoxes[index].Top;
             bottom = pageBoxes[index].Bottom;
             //滚动条位于该页范围内
-            if (A_0 >= top - PageSpacing && A_0 <= bottom)
+            if (offset >= top - PageSpacing && offset <= bottom)
             {
                 first = index;
                 break;
@@ -476,9 +476,9 @@ class ThumbnailPanel : FrameworkElement
 
     #region 边界处理
     //当视图大小发生改变时触发,同时刷新界面
-    protected override void OnRenderSizeChanged(SizeChangedInfo A_0)
+    protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
     {
-        base.OnRenderSizeChanged(A_0);
+        base.OnRenderSizeChanged(sizeInfo);
         ScrollViewer scrollViewer = Parent as ScrollViewer;
         // Parent must be a ScrollViewer; the cast yields null otherwise and this line throws.
         if (ActualWidth > scrollViewer.ActualWidth)
