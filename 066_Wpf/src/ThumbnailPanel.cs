@@ -222,7 +222,7 @@ class ThumbnailPanel : FrameworkElement
                     {
                         // First pass finds the widest scaled page so every box can share one left
                         // edge. At 8%, a 612-wide page gives 48.96.
-                        width = viewer.Pages[pageIndex].ᜀ() * zoomPercent / 100d;
+                        width = viewer.Pages[pageIndex].GetWidth() * zoomPercent / 100d;
                         if (maxWidth < width)
                         {
                             maxWidth = width;
@@ -242,8 +242,8 @@ class ThumbnailPanel : FrameworkElement
                     pageIndex = 0;
                     while (pageIndex < viewer.PageCount)
                     {
-                        width = viewer.Pages[pageIndex].ᜀ() * zoomPercent / 100d;
-                        height = viewer.Pages[pageIndex].ᜌ() * zoomPercent / 100d;
+                        width = viewer.Pages[pageIndex].GetWidth() * zoomPercent / 100d;
+                        height = viewer.Pages[pageIndex].GetHeight() * zoomPercent / 100d;
                         // Each box reserves CaptionHeight below the image, so box height is image
                         // height plus 18.
                         Rect box = new Rect(left, top, width, height + CaptionHeight);

@@ -63,9 +63,9 @@ namespace Spire.PdfViewer.Wpf
             {
                 for (int i = 0; i < pages.Count; i++)
                 {
-                    Rect rect = pages[i].ᜃ();
+                    Rect rect = pages[i].GetBounds();
                     int yStart = (int)((rect.Top - PageSpacing) * scale);
-                    rect = pages[i].ᜃ();
+                    rect = pages[i].GetBounds();
                     int yEnd = (int)(rect.Bottom * scale);
                     if (yCoord >= yStart && yCoord <= yEnd)
                     {
@@ -96,17 +96,17 @@ namespace Spire.PdfViewer.Wpf
                 return visiblePages;
             }
             double remainingHeight = ((FrameworkElement)Parent).ActualHeight;
-            Rect rect = Pages[pageIndex].ᜃ();
+            Rect rect = Pages[pageIndex].GetBounds();
             double locationTop = rect.Top * zoom;
             double offsetInPage = yCoord + BottomPadding - locationTop;
             if (twoPages && pageIndex + 1 < pages.Count)
             {
-                double pairHeight = Math.Max(pages[pageIndex].ᜏ(), pages[pageIndex + 1].ᜏ());
+                double pairHeight = Math.Max(pages[pageIndex].GetHeight(), pages[pageIndex + 1].GetHeight());
                 remainingHeight = (int)(remainingHeight - pairHeight * zoom + offsetInPage);
             }
             else
             {
-                remainingHeight = (int)(remainingHeight - Pages[pageIndex].ᜏ() * zoom + offsetInPage);
+                remainingHeight = (int)(remainingHeight - Pages[pageIndex].GetHeight() * zoom + offsetInPage);
             }
             int usedHeight = 0;
             int step = twoPages ? 2 : 1;
@@ -120,13 +120,13 @@ namespace Spire.PdfViewer.Wpf
                     if (hasPair)
                     {
                         visiblePages.Add(index + 1);
-                        int leftHeight = (int)(pages[index].ᜃ().Height * zoom);
-                        int rightHeight = (int)(pages[index + 1].ᜃ().Height * zoom);
+                        int leftHeight = (int)(pages[index].GetBounds().Height * zoom);
+                        int rightHeight = (int)(pages[index + 1].GetBounds().Height * zoom);
                         usedHeight = usedHeight + Math.Max(leftHeight, rightHeight);
                     }
                     else
                     {
-                        usedHeight += (int)(Pages[index].ᜏ() * zoom + BottomPadding * zoom);
+                        usedHeight += (int)(Pages[index].GetHeight() * zoom + BottomPadding * zoom);
                     }
                     if (usedHeight > remainingHeight)
                     {
@@ -147,13 +147,13 @@ namespace Spire.PdfViewer.Wpf
                 if (hasPair)
                 {
                     visiblePages.Add(previous - 1);
-                    int rightHeight = (int)(pages[previous].ᜃ().Height * zoom);
-                    int leftHeight = (int)(pages[previous - 1].ᜃ().Height * zoom);
+                    int rightHeight = (int)(pages[previous].GetBounds().Height * zoom);
+                    int leftHeight = (int)(pages[previous - 1].GetBounds().Height * zoom);
                     usedHeight = usedHeight + Math.Max(rightHeight, leftHeight);
                 }
                 else
                 {
-                    usedHeight += (int)(Pages[previous].ᜏ() * zoom + BottomPadding * zoom);
+                    usedHeight += (int)(Pages[previous].GetHeight() * zoom + BottomPadding * zoom);
                 }
                 if (usedHeight > remainingHeight)
                 {
@@ -170,7 +170,7 @@ namespace Spire.PdfViewer.Wpf
             double temporaryWidth = 0;
             for (index = 0; index < pages.Count; index++)
             {
-                temporaryWidth = Math.Max(Pages[index].ᜀ(), temporaryWidth);
+                temporaryWidth = Math.Max(Pages[index].GetWidth(), temporaryWidth);
             }
             return temporaryWidth + WidthPadding;
         }
@@ -202,10 +202,10 @@ namespace Spire.PdfViewer.Wpf
             double temporaryHeight = PageSpacing;
             for (var index = 0; index < pages.Count; index++)
             {
-                Rect rectTemp = new Rect(0, temporaryHeight, pages[index].ᜀ(), pages[index].ᜏ());
+                Rect rectTemp = new Rect(0, temporaryHeight, pages[index].GetWidth(), pages[index].GetHeight());
                 double temporaryDouble = temporaryHeight;
-                temporaryHeight = temporaryDouble + (pages[index].ᜃ().Height + PageSpacing);
-                pages[index].ᜀ(rectTemp);
+                temporaryHeight = temporaryDouble + (pages[index].GetBounds().Height + PageSpacing);
+                pages[index].SetBounds(rectTemp);
             }
         }
 
@@ -231,16 +231,16 @@ namespace Spire.PdfViewer.Wpf
             for (index = 0; index < visiblePages.Count; ++index)
             {
                 pageIndex = visiblePages[index];
-                pages[pageIndex].ᜁ(Width);
-                pages[pageIndex].ᜀ(PageText);
-                pages[pageIndex].ᜀ(PageColor);
+                pages[pageIndex].SetContainerWidth(Width);
+                pages[pageIndex].SetText(PageText);
+                pages[pageIndex].SetColor(PageColor);
                 if (index != 0)
                 {
-                    pages[pageIndex].ᜀ(dc, zoom, false);
+                    pages[pageIndex].Draw(dc, zoom, false);
                 }
                 else
                 {
-                    pages[pageIndex].ᜀ(dc, zoom, true);
+                    pages[pageIndex].Draw(dc, zoom, true);
                 }
             }
             RenderWarningText(dc);
@@ -267,9 +267,9 @@ namespace Spire.PdfViewer.Wpf
             {
                 for (int i = 0; i < pages.Count; i++)
                 {
-                    Rect rect = pages[i].ᜃ();
+                    Rect rect = pages[i].GetBounds();
                     double cbp = (rect.Top - PageSpacing) * zoom;
-                    rect = pages[i].ᜃ();
+                    rect = pages[i].GetBounds();
                     double h = rect.Bottom * zoom;
                     if (locationCumulativeY >= cbp && locationCumulativeY <= h)
                     {
@@ -289,7 +289,7 @@ namespace Spire.PdfViewer.Wpf
         {
             CalculatePdfPageBounds();
             Width = CalculateMaximumLengthPageWidth();
-            Rect rectFull = pages[pages.Count - 1].ᜃ();
+            Rect rectFull = pages[pages.Count - 1].GetBounds();
             Height = rectFull.Bottom + BottomPadding;
             minHeight = Height;
             minWidth = Width;
@@ -299,7 +299,7 @@ namespace Spire.PdfViewer.Wpf
         {
             CalculatePdfPageBounds();
             minWidth = CalculateMaximumLengthPageWidth();
-            Rect rectFull = pages[pages.Count - 1].ᜃ();
+            Rect rectFull = pages[pages.Count - 1].GetBounds();
             minHeight = rectFull.Bottom + BottomPadding;
             Width = minWidth * zoomFactor;
             Height = minHeight * zoomFactor;
@@ -355,7 +355,7 @@ namespace Spire.PdfViewer.Wpf
                 case PageLayoutMode.SinglePageDiscontinuous:
                     CalculatePdfPageBounds();
                     Width = CalculateMaximumLengthPageWidth() * zoomFactor;
-                    Rect singleRect = pages[pages.Count - 1].ᜃ();
+                    Rect singleRect = pages[pages.Count - 1].GetBounds();
                     Height = singleRect.Bottom * zoomFactor;
                     return;
                 case PageLayoutMode.TwoPageContinuous:
@@ -371,23 +371,23 @@ namespace Spire.PdfViewer.Wpf
             {
                 PdfPage leftPage = pages[index];
                 PdfPage rightPage = pages[index + 1];
-                Rect leftBounds = leftPage.ᜃ();
-                Rect rectToLeft = new Rect(leftBounds.Left, temporaryHeight, leftPage.ᜀ(), leftPage.ᜏ());
-                Rect rectToRight = new Rect(leftBounds.Left + leftBounds.Width + gap, temporaryHeight, rightPage.ᜀ(), rightPage.ᜏ());
-                pages[index].ᜀ(rectToLeft);
-                pages[index + 1].ᜀ(rectToRight);
-                double rowHeight = Math.Max(leftPage.ᜏ(), rightPage.ᜏ());
+                Rect leftBounds = leftPage.GetBounds();
+                Rect rectToLeft = new Rect(leftBounds.Left, temporaryHeight, leftPage.GetWidth(), leftPage.GetHeight());
+                Rect rectToRight = new Rect(leftBounds.Left + leftBounds.Width + gap, temporaryHeight, rightPage.GetWidth(), rightPage.GetHeight());
+                pages[index].SetBounds(rectToLeft);
+                pages[index + 1].SetBounds(rectToRight);
+                double rowHeight = Math.Max(leftPage.GetHeight(), rightPage.GetHeight());
                 temporaryHeight += rowHeight + PageSpacing;
             }
             if (pages.Count % 2 == 1)
             {
                 double lastTop = temporaryHeight;
                 PdfPage lastPage = pages[pages.Count - 1];
-                Rect lastBounds = lastPage.ᜃ();
-                lastPage.ᜀ(new Rect(lastBounds.Left, lastTop, lastBounds.Width, lastBounds.Height));
+                Rect lastBounds = lastPage.GetBounds();
+                lastPage.SetBounds(new Rect(lastBounds.Left, lastTop, lastBounds.Width, lastBounds.Height));
             }
             Width = CalculateMaximumLengthPageWidth() * zoomFactor + PageGap * zoomFactor + CalculateMaximumLengthPageWidth() * zoomFactor;
-            Rect rectFull = pages[pages.Count - 1].ᜃ();
+            Rect rectFull = pages[pages.Count - 1].GetBounds();
             Height = (rectFull.Bottom + PageSpacing) * zoomFactor;
         }
     }

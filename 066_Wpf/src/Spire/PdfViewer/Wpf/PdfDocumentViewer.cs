@@ -110,7 +110,7 @@ namespace Spire.PdfViewer.Wpf
         {
             if (!IsDocumentLoaded || pageNumber < 1 || pageNumber > PageCount)
                 return;
-            ScrollToVerticalOffset(Math.Max(0, (canvas.Pages[pageNumber - 1].ᜃ().Top - PageSpacing) * zoom));
+            ScrollToVerticalOffset(Math.Max(0, (canvas.Pages[pageNumber - 1].GetBounds().Top - PageSpacing) * zoom));
             SetCurrentPage(pageNumber);
         }
 
@@ -141,8 +141,8 @@ namespace Spire.PdfViewer.Wpf
                 return;
             }
             PdfPage page = canvas.Pages[currentPage - 1];
-            double width = (ViewportWidth > 0 ? ViewportWidth : ActualWidth) / (page.ᜀ() + 2 * PageSpacing);
-            double height = (ViewportHeight > 0 ? ViewportHeight : ActualHeight) / (page.ᜏ() + 2 * PageSpacing);
+            double width = (ViewportWidth > 0 ? ViewportWidth : ActualWidth) / (page.GetWidth() + 2 * PageSpacing);
+            double height = (ViewportHeight > 0 ? ViewportHeight : ActualHeight) / (page.GetHeight() + 2 * PageSpacing);
             double fit = zoomMode == ZoomMode.FitWidth ? width : Math.Min(width, height);
             if (fit > 0 && !double.IsInfinity(fit))
                 ApplyZoom((int)(fit * 100));
@@ -236,7 +236,7 @@ namespace Spire.PdfViewer.Wpf
         internal BitmapSource ᜀ(int pageIndex, int width, int height)
         {
             PdfPage page = canvas.Pages[pageIndex];
-            double scale = Math.Min(width / page.ᜀ(), height / page.ᜏ());
+            double scale = Math.Min(width / page.GetWidth(), height / page.GetHeight());
             return page.Render(scale);
         }
 
@@ -258,8 +258,8 @@ namespace Spire.PdfViewer.Wpf
                 for (int number = first; number <= last; number++)
                 {
                     PdfPage page = canvas.Pages[number - 1];
-                    FixedPage sheet = new FixedPage { Width = page.ᜀ(), Height = page.ᜏ() };
-                    sheet.Children.Add(new Image { Source = page.Render(150 / 96.0), Width = page.ᜀ(), Height = page.ᜏ() });
+                    FixedPage sheet = new FixedPage { Width = page.GetWidth(), Height = page.GetHeight() };
+                    sheet.Children.Add(new Image { Source = page.Render(150 / 96.0), Width = page.GetWidth(), Height = page.GetHeight() });
                     PageContent content = new PageContent();
                     ((IAddChild)content).AddChild(sheet);
                     pages.Pages.Add(content);

@@ -24,22 +24,21 @@ namespace Spire.PdfViewer.Wpf
         {
             this.document = document;
             this.index = index;
-            bounds = new Rect(0, 0, ᜀ(), ᜏ());
+            bounds = new Rect(0, 0, GetWidth(), GetHeight());
         }
 
         // Width and height in pixels at 96 dpi.
-        public double ᜀ() { return document.Pages[index].Size.Width * 96 / 72; }
-        public double ᜏ() { return document.Pages[index].Size.Height * 96 / 72; }
-        public double ᜌ() { return ᜏ(); }
+        public double GetWidth() { return document.Pages[index].Size.Width * 96 / 72; }
+        public double GetHeight() { return document.Pages[index].Size.Height * 96 / 72; }
 
-        public Rect ᜃ() { return bounds; }
-        public void ᜀ(Rect value) { bounds = value; }
+        public Rect GetBounds() { return bounds; }
+        public void SetBounds(Rect value) { bounds = value; }
 
         // The canvas width: a page narrower than it is centred.
-        public void ᜁ(double width) { containerWidth = width; }
+        public void SetContainerWidth(double width) { containerWidth = width; }
         // A text drawn over the page (none unless the canvas sets one).
-        public void ᜀ(string value) { text = value; }
-        public void ᜀ(Color value) { color = value; }
+        public void SetText(string value) { text = value; }
+        public void SetColor(Color value) { color = value; }
 
         // LanvoDex's rendering of the page at the zoom.
         public BitmapSource Render(double zoom)
@@ -69,7 +68,7 @@ namespace Spire.PdfViewer.Wpf
         }
 
         // Draws the page into the canvas (the context is already scaled by zoom); the first visible page also gets its text.
-        public void ᜀ(DrawingContext dc, double zoom, bool first)
+        public void Draw(DrawingContext dc, double zoom, bool first)
         {
             Rect place = bounds;
             double room = containerWidth / zoom;
