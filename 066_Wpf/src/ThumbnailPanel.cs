@@ -333,7 +333,7 @@ class ThumbnailPanel : FrameworkElement
                         // Image height excludes the caption strip so the caption stays below the
                         // picture.
                         imageHeight = (int)box.Height - CaptionHeight;
-                        image = viewer.ᜀ(pageIndex, imageWidth, imageHeight);
+                        image = viewer.RenderThumbnail(pageIndex, imageWidth, imageHeight);
                         item.SetImage(image);
                     }
                     if (pageIndex != selectedIndex)

@@ -233,7 +233,7 @@ namespace Spire.PdfViewer.Wpf
         }
 
         // A page image for a thumbnail of the given size.
-        internal BitmapSource ᜀ(int pageIndex, int width, int height)
+        internal BitmapSource RenderThumbnail(int pageIndex, int width, int height)
         {
             PdfPage page = canvas.Pages[pageIndex];
             double scale = Math.Min(width / page.GetWidth(), height / page.GetHeight());
