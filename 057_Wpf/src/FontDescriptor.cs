@@ -43,7 +43,7 @@ class FontDescriptor
     {
         if (this.MediaFamily == null)
         {
-            this.Typeface = d.ᜀ(Name(), this.style, out this.MediaFamily);
+            this.Typeface = FontLookup.FindInstalledTypeface(Name(), this.style, out this.MediaFamily);
             if (this.Typeface != null)
             {
                 GlyphTypeface glyphTypeface;

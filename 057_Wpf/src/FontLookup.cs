@@ -1,13 +1,13 @@
-// The font lookup FontDescriptor.Resolve calls (d.ᜀ, held by no folder; first-commit names kept), written from that caller:
+// The font lookup FontDescriptor.Resolve calls, written from that caller:
 // the family of the given name among the fonts installed on the system, with the typeface of the given style, or null (the
 // caller then makes the family from the name itself).
 using System;
 using System.Windows.Media;
 using Spire.DorveLioer.Wpf.Graphics;
 
-internal static class d
+internal static class FontLookup
 {
-    internal static Typeface ᜀ(string name, WpfFontStyle style, out FontFamily family)
+    internal static Typeface FindInstalledTypeface(string name, WpfFontStyle style, out FontFamily family)
     {
         foreach (FontFamily installed in Fonts.SystemFontFamilies)
         {
