@@ -84,21 +84,21 @@ internal class ImageWrapper : IDisposable
     }
     private void DetectFormat()
     {
-        string str = null;
-        bool flag = false;
+        string formatName = null;
+        bool isJpegFormat = false;
         if (this.source == null)
         {
             return;
         }
         else
         {
-            str = this.source.Format.ToString();
+            formatName = this.source.Format.ToString();
             GetImageName(this.source);
-            flag = IsJpeg();
-            if (!flag)
+            isJpegFormat = IsJpeg();
+            if (!isJpegFormat)
             {
-                string key = str;
-                int num2;
+                string key = formatName;
+                int formatIndex;
                 if (FileFormatLookup.cc == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(8);
@@ -110,9 +110,9 @@ internal class ImageWrapper : IDisposable
                     }
                     FileFormatLookup.cc = dictionary;
                 }
-                if ((key != null) && FileFormatLookup.cc.TryGetValue(key, out num2))
+                if ((key != null) && FileFormatLookup.cc.TryGetValue(key, out formatIndex))
                 {
-                    switch (num2)
+                    switch (formatIndex)
                     {
                         case 0:
                         case 1:
