@@ -99,7 +99,7 @@ internal class ImageWrapper : IDisposable
             {
                 string key = formatName;
                 int formatIndex;
-                if (FileFormatLookup.cc == null)
+                if (FileFormatLookup.FormatIndexes == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(8);
                     string[] keys = new string[8] { WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12), WpfFontFamily.TransformAndIntern(string.Empty, 12) };
@@ -108,9 +108,9 @@ internal class ImageWrapper : IDisposable
                     {
                         dictionary.Add(keys[i], values[i]);
                     }
-                    FileFormatLookup.cc = dictionary;
+                    FileFormatLookup.FormatIndexes = dictionary;
                 }
-                if ((key != null) && FileFormatLookup.cc.TryGetValue(key, out formatIndex))
+                if ((key != null) && FileFormatLookup.FormatIndexes.TryGetValue(key, out formatIndex))
                 {
                     switch (formatIndex)
                     {

@@ -1,5 +1,5 @@
 // Two small helpers of 057 held by no folder, written from their callers: FileFormatLookup, the holder of the string-switch
-// table ImageWrapper (Spire.DorveLioer.Wpf.WpfImage2.cs) fills once and reads (its cc field), and VisualContainer, the element
+// table ImageWrapper (Spire.DorveLioer.Wpf.WpfImage2.cs) fills once and reads (its FormatIndexes field), and VisualContainer, the element
 // DocDocumentViewer's print document puts each page's visual in (Add(visual), then a FixedPage child).
 using System.Collections.Generic;
 using System.Windows;
@@ -7,7 +7,7 @@ using System.Windows.Media;
 
 internal static class FileFormatLookup
 {
-    internal static Dictionary<string, int> cc;
+    internal static Dictionary<string, int> FormatIndexes;
 }
 
 namespace Spire.DorveLioer.Wpf
