@@ -289,7 +289,7 @@ internal class ImageWrapper : IDisposable
     {
         FileStream stream;
         string str;
-        int num;
+        int byteCount;
         if (!File.Exists(path))
         {
             return false;
@@ -309,14 +309,14 @@ internal class ImageWrapper : IDisposable
         }
         if (-1 == count)
         {
-            num = (int)stream.Length;
+            byteCount = (int)stream.Length;
         }
         else
         {
-            num = count;
+            byteCount = count;
         }
-        header = new byte[num];
-        stream.Read(header, 0, num);
+        header = new byte[byteCount];
+        stream.Read(header, 0, byteCount);
         stream.Close();
         if ((header[0] == 0xff) && (header[1] == 0xd8) && (header[2] == 0xff))
         {
