@@ -2735,12 +2735,12 @@ namespace Spire.OfficobvoVia.Forms
             if (null != pdfDocument)
             {
                 PageRenderData data = new PageRenderData();
-                data.y(pageIndex);
-                data.y(sizes);
-                data.y(image);
-                data.y(textRegions);
-                data.aa(count);
-                data.y(pageData);
+                data.SetIndex(pageIndex);
+                data.SetSizes(sizes);
+                data.SetImage(image);
+                data.SetRegions(textRegions);
+                data.SetCount(count);
+                data.SetPages(pageData);
                 this.RaisePdfPageImagePainted(data);
             }
         }
@@ -2750,11 +2750,11 @@ namespace Spire.OfficobvoVia.Forms
             if (null != presentation)
             {
                 PageRenderData data = new PageRenderData();
-                data.y(pageIndex);
-                data.y(sizes);
-                data.y(image);
-                data.y(textRegions);
-                data.aa(count);
+                data.SetIndex(pageIndex);
+                data.SetSizes(sizes);
+                data.SetImage(image);
+                data.SetRegions(textRegions);
+                data.SetCount(count);
                 this.RaisePdfPageImagePainted(data);
             }
         }
@@ -2827,10 +2827,10 @@ namespace Spire.OfficobvoVia.Forms
             {
                 return;
             }
-            int page = data.x() + 1;
-            int total = data.ac().Count;
-            Image image = data.y();
-            SizeF[] sizes = data.z();
+            int page = data.GetIndex() + 1;
+            int total = data.GetPages().Count;
+            Image image = data.GetImage();
+            SizeF[] sizes = data.GetSizes();
 
             if (page == 1)
             {
@@ -2840,9 +2840,9 @@ namespace Spire.OfficobvoVia.Forms
                 pagePanel = new DocumentPagePanel();
                 pagePanel.ViewChanged += new StatusEventHandler(this.OnPanelViewChanged);
                 List<PageRenderer> renderers = new List<PageRenderer>();
-                for (int index = 0; index < data.ac().Count; index++)
+                for (int index = 0; index < data.GetPages().Count; index++)
                 {
-                    PdfPageData pageData = data.ac()[index];
+                    PdfPageData pageData = data.GetPages()[index];
                     PageRenderer renderer = new PageRenderer();
                     renderer.BoundsWidth = (float)pageData.__n6b86b273ff34fce19d6b804e();
                     renderer.BoundsHeight = (float)pageData.__n535fa30d7e25dd8a49f15367();
@@ -2854,7 +2854,7 @@ namespace Spire.OfficobvoVia.Forms
             // the end.
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageRegions = data.aa();
+                pagePanel.PageItems[page - 1].PageRegions = data.GetRegions();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.PDF);
             }
             if (page == CurrentPageNumber)
@@ -2886,11 +2886,11 @@ namespace Spire.OfficobvoVia.Forms
             {
                 return;
             }
-            int page = data.x() + 1;
+            int page = data.GetIndex() + 1;
             // The total comes from the length of the sizes array, which the worker created with
             // one entry per slide.
-            int total = data.z().Length;
-            Image image = data.y();
+            int total = data.GetSizes().Length;
+            Image image = data.GetImage();
 
             if (page == 1)
             {
@@ -2900,7 +2900,7 @@ namespace Spire.OfficobvoVia.Forms
                 pagePanel = new DocumentPagePanel();
                 pagePanel.ViewChanged += new StatusEventHandler(this.OnPanelViewChanged);
                 List<PageRenderer> renderers = new List<PageRenderer>();
-                for (int index = 0; index < data.z().Length; index++)
+                for (int index = 0; index < data.GetSizes().Length; index++)
                 {
                     PageRenderer renderer = new PageRenderer();
                     renderer.BoundsWidth = (float)image.Width;
@@ -2911,7 +2911,7 @@ namespace Spire.OfficobvoVia.Forms
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageRegions = data.aa();
+                pagePanel.PageItems[page - 1].PageRegions = data.GetRegions();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, new SizeF(image.Width, image.Height), true, FileType.Ppt);
             }
             if (page == CurrentPageNumber)

@@ -22,18 +22,18 @@ namespace Spire.OfficobvoVia.Forms
         private List<Dictionary<string, RectangleF>> regions;
         private List<PdfPageData> pages = new List<PdfPageData>();
 
-        internal void y(int value) { index = value; }
-        internal void y(SizeF[] value) { sizes = value; }
-        internal void y(Image value) { image = value; }
-        internal void y(List<Dictionary<string, RectangleF>> value) { regions = value; }
-        internal void y(List<PdfPageData> value) { pages = value; }
-        internal void aa(int value) { count = value; }
+        internal void SetIndex(int value) { index = value; }
+        internal void SetSizes(SizeF[] value) { sizes = value; }
+        internal void SetImage(Image value) { image = value; }
+        internal void SetRegions(List<Dictionary<string, RectangleF>> value) { regions = value; }
+        internal void SetPages(List<PdfPageData> value) { pages = value; }
+        internal void SetCount(int value) { count = value; }
 
-        internal int x() { return index; }
-        internal Image y() { return image; }
-        internal SizeF[] z() { return sizes; }
-        internal List<Dictionary<string, RectangleF>> aa() { return regions; }
-        internal List<PdfPageData> ac() { return pages; }
+        internal int GetIndex() { return index; }
+        internal Image GetImage() { return image; }
+        internal SizeF[] GetSizes() { return sizes; }
+        internal List<Dictionary<string, RectangleF>> GetRegions() { return regions; }
+        internal List<PdfPageData> GetPages() { return pages; }
     }
 
     /// <summary>A PDF page measured for the page display.</summary>
