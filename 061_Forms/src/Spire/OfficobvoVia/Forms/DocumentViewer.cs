@@ -2614,11 +2614,11 @@ namespace Spire.OfficobvoVia.Forms
             // is not seen here.
             loadAction.BeginInvoke(null, null);
             loadingIndicator = new LoadingIndicator();
-            loadingIndicator.ii(LoadingProgressStyle.Line);
+            loadingIndicator.SetProgressStyle(LoadingProgressStyle.Line);
             loadingIndicator.Top = (this.Height - loadingIndicator.Height) / 2;
             loadingIndicator.Left = (this.Width - loadingIndicator.Width) / 2;
             this.Controls.Add(loadingIndicator);
-            loadingIndicator.iu();
+            loadingIndicator.StartSpinning();
             // The scroll value is set twice. With ScrollableControl, a first assignment can fail
             // to take effect, and the second makes sure it does.
             this.VerticalScroll.Value = 2;
@@ -2834,7 +2834,7 @@ namespace Spire.OfficobvoVia.Forms
 
             if (page == 1)
             {
-                loadingIndicator.iv();
+                loadingIndicator.StopSpinning();
                 this.Controls.Clear();
                 pagePanel = null;
                 pagePanel = new DocumentPagePanel();
@@ -2894,7 +2894,7 @@ namespace Spire.OfficobvoVia.Forms
 
             if (page == 1)
             {
-                loadingIndicator.iv();
+                loadingIndicator.StopSpinning();
                 this.Controls.Clear();
                 pagePanel = null;
                 pagePanel = new DocumentPagePanel();
@@ -2946,7 +2946,7 @@ namespace Spire.OfficobvoVia.Forms
 
             if (page == 1)
             {
-                loadingIndicator.iv();
+                loadingIndicator.StopSpinning();
                 this.Controls.Clear();
                 pagePanel = null;
                 pagePanel = new DocumentPagePanel();
@@ -2997,7 +2997,7 @@ namespace Spire.OfficobvoVia.Forms
 
             if (page == 1)
             {
-                loadingIndicator.iv();
+                loadingIndicator.StopSpinning();
                 pageSource = data.__ne7f6c011776e8db7cd330b54();
                 this.Controls.Clear();
                 pagePanel = null;

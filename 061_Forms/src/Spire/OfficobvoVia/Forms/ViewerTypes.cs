@@ -93,7 +93,7 @@ namespace Spire.OfficobvoVia.Forms
     {
     }
 
-    /// <summary>The spinner shown while the pages of a document load: ii sets its style, iu starts it, iv stops it.</summary>
+    /// <summary>The spinner shown while the pages of a document load: SetProgressStyle sets its style, StartSpinning starts it, StopSpinning stops it.</summary>
     internal class LoadingIndicator : Control
     {
         private const int Spokes = 12;
@@ -111,9 +111,9 @@ namespace Spire.OfficobvoVia.Forms
             timer.Tick += delegate { step = (step + 1) % Spokes; Invalidate(); };
         }
 
-        internal void ii(LoadingProgressStyle value) { style = value; Invalidate(); }
-        internal void iu() { timer.Start(); }
-        internal void iv() { timer.Stop(); }
+        internal void SetProgressStyle(LoadingProgressStyle value) { style = value; Invalidate(); }
+        internal void StartSpinning() { timer.Start(); }
+        internal void StopSpinning() { timer.Stop(); }
 
         protected override void OnPaint(PaintEventArgs e)
         {
