@@ -165,13 +165,13 @@ class AudioReader
             index = 0;
             while (index < bytesRead - 4)
             {
-                header.a(buffer[index], buffer[index + 1], buffer[index + 2], buffer[index + 3]);
-                if (header.a() && header.p() > 0 && header.j() > 0)
+                header.Load(buffer[index], buffer[index + 1], buffer[index + 2], buffer[index + 3]);
+                if (header.IsValid() && header.GetSampleRate() > 0 && header.GetBitRate() > 0)
                 {
-                    expectedRate = header.p();
-                    expectedChannels = header.g();
-                    expectedKind = header.l();
-                    expectedMode = header.i();
+                    expectedRate = header.GetSampleRate();
+                    expectedChannels = header.GetChannelCount();
+                    expectedKind = header.GetVersion();
+                    expectedMode = header.GetChannelMode();
                     // Rereads the buffer starting at the candidate, so later positions are offsets
                     // from the candidate itself.
                     this.stream.Seek((long) (index + offset), SeekOrigin.Begin);
@@ -184,12 +184,12 @@ class AudioReader
                         // With 128 and 44100, the frame size is 144*128*1000/44100 = 417 after
                         // integer division, plus the value of f(). For rates below 32000 the size
                         // is halved before f() is added.
-                        int frameSize = (0x90 * header.j()) * 0x3e8 / expectedRate;
+                        int frameSize = (0x90 * header.GetBitRate()) * 0x3e8 / expectedRate;
                         if (expectedRate < 32000)
                         {
                             frameSize /= 2;
                         }
-                        frameSize += header.f();
+                        frameSize += header.GetPadding();
                         position += frameSize;
                         // A frame that would extend past the bytes in the buffer ends the check,
                         // which treats the candidate as unconfirmed.
@@ -197,8 +197,8 @@ class AudioReader
                         {
                             break;
                         }
-                        header.a(buffer[position], buffer[position + 1], buffer[position + 2], buffer[position + 3]);
-                        if (!(header.a() & (expectedRate == header.p()) & (expectedChannels == header.g()) & (expectedKind == header.l()) & (expectedMode == header.i())))
+                        header.Load(buffer[position], buffer[position + 1], buffer[position + 2], buffer[position + 3]);
+                        if (!(header.IsValid() & (expectedRate == header.GetSampleRate()) & (expectedChannels == header.GetChannelCount()) & (expectedKind == header.GetVersion()) & (expectedMode == header.GetChannelMode())))
                         {
                             break;
                         }
@@ -238,27 +238,27 @@ class AudioReader
         FrameHeader header = new FrameHeader();
         this.stream.Seek((long) position, SeekOrigin.Begin);
         this.stream.Read(buffer, 0, 4);
-        header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
-        this.sampleRate = header.p();
-        this.channels = header.g();
+        header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
+        this.sampleRate = header.GetSampleRate();
+        this.channels = header.GetChannelCount();
         // Stored as 4 minus i(), and later frames are compared in the same form.
-        this.padding = 4 - header.i();
-        this.layer = header.e();
-        this.bitrate = header.j();
+        this.padding = 4 - header.GetChannelMode();
+        this.layer = header.GetLayer();
+        this.bitrate = header.GetBitRate();
         this.frameCount = 0;
         while (true)
         {
             if (this.frameCount < 100000)
             {
-                bitrates[this.frameCount] = header.j();
+                bitrates[this.frameCount] = header.GetBitRate();
             }
             this.frameCount++;
-            frameSize = (0x90 * header.j()) * 0x3e8 / this.sampleRate;
+            frameSize = (0x90 * header.GetBitRate()) * 0x3e8 / this.sampleRate;
             if (this.sampleRate < 32000)
             {
                 frameSize /= 2;
             }
-            frameSize += header.f();
+            frameSize += header.GetPadding();
             if (frameSize < 1)
             {
                 break;
@@ -270,10 +270,10 @@ class AudioReader
             {
                 break;
             }
-            header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
+            header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
             // The walk stops at the first header whose values differ from the first frame's, so
             // trailing data does not count as frames.
-            if (!(header.a() & (this.sampleRate == header.p()) & (this.channels == header.g()) & (this.layer == header.e()) & (this.padding == (4 - header.i()))))
+            if (!(header.IsValid() & (this.sampleRate == header.GetSampleRate()) & (this.channels == header.GetChannelCount()) & (this.layer == header.GetLayer()) & (this.padding == (4 - header.GetChannelMode()))))
             {
                 break;
             }
@@ -325,18 +325,18 @@ class AudioReader
         {
             return null;
         }
-        header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
-        if (!(header.a() & (this.sampleRate == header.p()) & (this.channels == header.g()) & (this.layer == header.e()) & (this.padding == (4 - header.i()))))
+        header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
+        if (!(header.IsValid() & (this.sampleRate == header.GetSampleRate()) & (this.channels == header.GetChannelCount()) & (this.layer == header.GetLayer()) & (this.padding == (4 - header.GetChannelMode()))))
         {
             return null;
         }
-        this.bitrate = header.j();
+        this.bitrate = header.GetBitRate();
         frameSize = (0x90 * this.bitrate) * 0x3e8 / this.sampleRate;
         if (this.sampleRate < 32000)
         {
             frameSize /= 2;
         }
-        frameSize += header.f();
+        frameSize += header.GetPadding();
         if (frameSize < 1)
         {
             return null;
@@ -366,17 +366,17 @@ class AudioReader
         FrameHeader header = new FrameHeader();
         this.stream.Seek((long) position, SeekOrigin.Begin);
         this.stream.Read(buffer, 0, 4);
-        header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
-        this.bitrate = header.j();
+        header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
+        this.bitrate = header.GetBitRate();
         skipped = 1;
         while (skipped < count)
         {
-            frameSize = (0x90 * header.j()) * 0x3e8 / this.sampleRate;
+            frameSize = (0x90 * header.GetBitRate()) * 0x3e8 / this.sampleRate;
             if (this.sampleRate < 32000)
             {
                 frameSize /= 2;
             }
-            frameSize += header.f();
+            frameSize += header.GetPadding();
             position += frameSize;
             this.stream.Seek((long) position, SeekOrigin.Begin);
             bytesRead = this.stream.Read(buffer, 0, 4);
@@ -384,12 +384,12 @@ class AudioReader
             {
                 break;
             }
-            header.a(buffer[0], buffer[1], buffer[2], buffer[3]);
-            if (!(header.a() & (this.sampleRate == header.p()) & (this.channels == header.g()) & (this.layer == header.e()) & (this.padding == (4 - header.i()))))
+            header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
+            if (!(header.IsValid() & (this.sampleRate == header.GetSampleRate()) & (this.channels == header.GetChannelCount()) & (this.layer == header.GetLayer()) & (this.padding == (4 - header.GetChannelMode()))))
             {
                 break;
             }
-            this.bitrate = header.j();
+            this.bitrate = header.GetBitRate();
             skipped++;
         }
         // Every exit path has just read (or attempted) 4 header bytes, so this steps back to that

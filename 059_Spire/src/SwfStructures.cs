@@ -685,54 +685,54 @@ internal class FrameHeader
 
 	private uint header;
 
-	internal void a(byte b0, byte b1, byte b2, byte b3)
+	internal void Load(byte b0, byte b1, byte b2, byte b3)
 	{
 		header = (uint)(b0 << 24 | b1 << 16 | b2 << 8 | b3);
 	}
 
 	/// <summary>Whether the bytes are a frame header: sync bits, known version, layer III, rates.</summary>
-	internal bool a()
+	internal bool IsValid()
 	{
-		return (header & 0xFFE00000) == 0xFFE00000 && l() != 1 && e() == 3 && j() > 0 && p() > 0;
+		return (header & 0xFFE00000) == 0xFFE00000 && GetVersion() != 1 && GetLayer() == 3 && GetBitRate() > 0 && GetSampleRate() > 0;
 	}
 
 	/// <summary>Version bits: 3 MPEG-1, 2 MPEG-2, 0 MPEG-2.5.</summary>
-	internal int l()
+	internal int GetVersion()
 	{
 		return (int)(header >> 19) & 3;
 	}
 
 	/// <summary>Layer number (3 for layer III).</summary>
-	internal int e()
+	internal int GetLayer()
 	{
 		int bits = (int)(header >> 17) & 3;
 		return bits == 0 ? 0 : 4 - bits;
 	}
 
-	internal int j()
+	internal int GetBitRate()
 	{
 		int index = (int)(header >> 12) & 15;
-		return l() == 3 ? Layer3Rates1[index] : Layer3Rates2[index];
+		return GetVersion() == 3 ? Layer3Rates1[index] : Layer3Rates2[index];
 	}
 
-	internal int p()
+	internal int GetSampleRate()
 	{
 		int rate = SampleRates[(header >> 10) & 3];
-		return l() == 3 ? rate : l() == 2 ? rate / 2 : rate / 4;
+		return GetVersion() == 3 ? rate : GetVersion() == 2 ? rate / 2 : rate / 4;
 	}
 
-	internal int f()
+	internal int GetPadding()
 	{
 		return (int)(header >> 9) & 1;
 	}
 
-	internal int i()
+	internal int GetChannelMode()
 	{
 		return (int)(header >> 6) & 3;
 	}
 
-	internal int g()
+	internal int GetChannelCount()
 	{
-		return i() == 3 ? 1 : 2;
+		return GetChannelMode() == 3 ? 1 : 2;
 	}
 }
