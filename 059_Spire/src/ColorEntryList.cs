@@ -36,7 +36,7 @@ class ColorEntryList
         foreach (object current in this.Entries)
         {
             ColorEntry entry = (ColorEntry) current;
-            writer.WriteBytes(entry.a());
+            writer.WriteBytes(entry.Serialize());
         }
         return writer.Buffer.ToArray();
     }

@@ -45,7 +45,7 @@ class ColorRangeList
         foreach (object current in this.Ranges)
         {
             ColorRange range = (ColorRange) current;
-            writer.WriteBytes(range.a());
+            writer.WriteBytes(range.Serialize());
         }
         return writer.Buffer.ToArray();
     }

@@ -352,7 +352,7 @@ internal class PushValueAction : ScriptAction {
                 int num = encoder.b() + 1;
                 writer.WriteByte(140);
                 writer.WriteUInt16((uint) num);
-                writer.WriteBytes(encoder.a());
+                writer.WriteBytes(encoder.Serialize());
                 break;
         }
         return writer.Buffer.ToArray();
@@ -390,8 +390,8 @@ internal class PushNamedPairAction : ScriptAction {
                     int num = encoder.b() + encoder2.b() + 2;
                     writer.WriteByte(0x83);
                     writer.WriteUInt16((uint) num);
-                    writer.WriteBytes(encoder.a());
-                    writer.WriteBytes(encoder2.a());
+                    writer.WriteBytes(encoder.Serialize());
+                    writer.WriteBytes(encoder2.Serialize());
                     break;
                 }
             case 1:
@@ -810,7 +810,7 @@ internal class GotoLabelAction : ScriptAction {
         int num = encoder.b() + 1;
         writer.WriteByte(0x8b);
         writer.WriteUInt16((uint) num);
-        writer.WriteBytes(encoder.a());
+        writer.WriteBytes(encoder.Serialize());
         return writer.Buffer.ToArray();
     }
 }

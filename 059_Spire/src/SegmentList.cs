@@ -63,19 +63,19 @@ class SegmentList
             if (current is ColorPair)
             {
                 ColorPair pair = (ColorPair) current;
-                writer.WriteBytes(pair.a());
+                writer.WriteBytes(pair.Serialize());
                 continue;
             }
             if (current is Segment)
             {
                 Segment segment = (Segment) current;
-                writer.WriteBytes(segment.a());
+                writer.WriteBytes(segment.Serialize());
                 continue;
             }
             if (current is Block)
             {
                 Block block = (Block) current;
-                writer.WriteBytes(block.a());
+                writer.WriteBytes(block.Serialize());
             }
         }
         return writer.Buffer.ToArray();

@@ -118,7 +118,7 @@ internal class PrefixedStringEncoder
 		return result;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		return Encode();
 	}
@@ -563,7 +563,7 @@ internal class ColorPair
 		this.second = second;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		return new byte[] { 0, first.R, first.G, first.B, first.A, second.R, second.G, second.B, second.A };
 	}
@@ -584,7 +584,7 @@ internal class Segment
 		this.region = region;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		BitWriter writer = new BitWriter();
 		writer.WriteByte(region == Region.Inner ? 0x10u : 0x12u);
@@ -610,7 +610,7 @@ internal class Block
 		this.kind = kind;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		BitWriter writer = new BitWriter();
 		writer.WriteByte(kind == BlockKind.Start ? 0x40u : 0x41u);
@@ -635,7 +635,7 @@ internal class ColorRange
 		this.endColor = endColor;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		BitWriter writer = new BitWriter();
 		writer.WriteUInt16(startWidth);
@@ -665,7 +665,7 @@ internal class ColorEntry
 		this.secondColor = secondColor;
 	}
 
-	internal Array a()
+	internal Array Serialize()
 	{
 		return new byte[] { firstRatio, firstColor.R, firstColor.G, firstColor.B, firstColor.A,
 			secondRatio, secondColor.R, secondColor.G, secondColor.B, secondColor.A };
