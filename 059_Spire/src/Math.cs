@@ -349,7 +349,7 @@ internal class PushValueAction : ScriptAction {
                 PrefixedStringEncoder encoder = new PrefixedStringEncoder(label);
                 // The extra 1 in the length presumably covers a terminator. The byte count itself
                 // comes from the encoder.
-                int num = encoder.b() + 1;
+                int num = encoder.GetByteCount() + 1;
                 writer.WriteByte(140);
                 writer.WriteUInt16((uint) num);
                 writer.WriteBytes(encoder.Serialize());
@@ -387,7 +387,7 @@ internal class PushNamedPairAction : ScriptAction {
                     PrefixedStringEncoder encoder = new PrefixedStringEncoder(url);
                     PrefixedStringEncoder encoder2 = new PrefixedStringEncoder(window);
                     // The payload length is the sum of both encoded strings plus 2.
-                    int num = encoder.b() + encoder2.b() + 2;
+                    int num = encoder.GetByteCount() + encoder2.GetByteCount() + 2;
                     writer.WriteByte(0x83);
                     writer.WriteUInt16((uint) num);
                     writer.WriteBytes(encoder.Serialize());
@@ -807,7 +807,7 @@ internal class GotoLabelAction : ScriptAction {
     internal override Array Encode() {
         BitWriter writer = new BitWriter();
         PrefixedStringEncoder encoder = new PrefixedStringEncoder(label);
-        int num = encoder.b() + 1;
+        int num = encoder.GetByteCount() + 1;
         writer.WriteByte(0x8b);
         writer.WriteUInt16((uint) num);
         writer.WriteBytes(encoder.Serialize());

@@ -124,7 +124,7 @@ internal class PrefixedStringEncoder
 	}
 
 	/// <summary>The byte count of the text without its terminator.</summary>
-	internal int b()
+	internal int GetByteCount()
 	{
 		return bytes.Length;
 	}
