@@ -349,9 +349,9 @@ internal class PushValueAction : ScriptAction {
                 PrefixedStringEncoder encoder = new PrefixedStringEncoder(label);
                 // The extra 1 in the length presumably covers a terminator. The byte count itself
                 // comes from the encoder.
-                int num = encoder.GetByteCount() + 1;
+                int payloadLength = encoder.GetByteCount() + 1;
                 writer.WriteByte(140);
-                writer.WriteUInt16((uint) num);
+                writer.WriteUInt16((uint) payloadLength);
                 writer.WriteBytes(encoder.Serialize());
                 break;
         }
@@ -387,9 +387,9 @@ internal class PushNamedPairAction : ScriptAction {
                     PrefixedStringEncoder encoder = new PrefixedStringEncoder(url);
                     PrefixedStringEncoder encoder2 = new PrefixedStringEncoder(window);
                     // The payload length is the sum of both encoded strings plus 2.
-                    int num = encoder.GetByteCount() + encoder2.GetByteCount() + 2;
+                    int payloadLength = encoder.GetByteCount() + encoder2.GetByteCount() + 2;
                     writer.WriteByte(0x83);
-                    writer.WriteUInt16((uint) num);
+                    writer.WriteUInt16((uint) payloadLength);
                     writer.WriteBytes(encoder.Serialize());
                     writer.WriteBytes(encoder2.Serialize());
                     break;
@@ -807,9 +807,9 @@ internal class GotoLabelAction : ScriptAction {
     internal override Array Encode() {
         BitWriter writer = new BitWriter();
         PrefixedStringEncoder encoder = new PrefixedStringEncoder(label);
-        int num = encoder.GetByteCount() + 1;
+        int payloadLength = encoder.GetByteCount() + 1;
         writer.WriteByte(0x8b);
-        writer.WriteUInt16((uint) num);
+        writer.WriteUInt16((uint) payloadLength);
         writer.WriteBytes(encoder.Serialize());
         return writer.Buffer.ToArray();
     }
