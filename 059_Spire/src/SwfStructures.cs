@@ -190,7 +190,7 @@ internal class Border
 	}
 
 	/// <summary>Adds a bitmap fill placed by the matrix.</summary>
-	internal void a(ushort bitmapId, ChannelState matrix, FillMode mode)
+	internal void AddBitmapFill(ushort bitmapId, ChannelState matrix, FillMode mode)
 	{
 		BitWriter writer = new BitWriter();
 		writer.WriteByte((uint)mode);

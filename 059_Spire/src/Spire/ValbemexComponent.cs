@@ -405,7 +405,7 @@ namespace Spire
 			LineRecord shape = new LineRecord(kk);
 			shape.SetBounds(rect.Left, rect.Right, rect.Top, rect.Bottom);
 			// Bitmap fills measure the bitmap in twips, so a scale of 20 shows one pixel per pixel.
-			shape.Fill.a(bitmapId, new ChannelState { Low = 20, Mid = 20, Offset = rect.Left, Scale = rect.Top }, FillMode.Solid);
+			shape.Fill.AddBitmapFill(bitmapId, new ChannelState { Low = 20, Mid = 20, Offset = rect.Left, Scale = rect.Top }, FillMode.Solid);
 			shape.Endpoints.b(1u);
 			shape.Endpoints.b(rect.Left, rect.Top);
 			shape.Endpoints.a(0, rect.Height);

@@ -174,7 +174,7 @@ namespace Spire
                         cxf.Mid = 20.0;
                         var bzs = new LineRecord(kk);
                         bzs.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
-                        bzs.Fill.a(tmpPicID, cxf, FillMode.Solid);
+                        bzs.Fill.AddBitmapFill(tmpPicID, cxf, FillMode.Solid);
                         // The outline starts at the origin and traces a closed rectangle of the
                         // measured size, down, right, up, then left.
                         bzs.Endpoints.b(1u);
