@@ -273,7 +273,7 @@ internal class Endpoints
 	private uint fillStyle, lineStyle;
 
 	/// <summary>Uses this fill style (1-based, 0 for none) from the next move on.</summary>
-	internal void b(uint style)
+	internal void SetFill(uint style)
 	{
 		fillStyle = style;
 	}
@@ -285,7 +285,7 @@ internal class Endpoints
 	}
 
 	/// <summary>Moves the pen to a point without drawing.</summary>
-	internal void b(double px, double py)
+	internal void MoveTo(double px, double py)
 	{
 		x = BitWriter.ToTwipsInt(px);
 		y = BitWriter.ToTwipsInt(py);
@@ -293,7 +293,7 @@ internal class Endpoints
 	}
 
 	/// <summary>Draws a straight edge by the given offset.</summary>
-	internal void a(double dx, double dy)
+	internal void LineBy(double dx, double dy)
 	{
 		int nx = x + BitWriter.ToTwipsInt(dx), ny = y + BitWriter.ToTwipsInt(dy);
 		records.Add(new int[] { 1, nx - x, ny - y });

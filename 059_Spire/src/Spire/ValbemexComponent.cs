@@ -101,7 +101,7 @@ namespace Spire
 			if (fillStyle != null)
 			{
 				shape.Fill.AddColor(fillStyle.Color);
-				shape.Endpoints.b(1u);
+				shape.Endpoints.SetFill(1u);
 			}
 			if (lineStyle != null)
 			{
@@ -114,14 +114,14 @@ namespace Spire
 
 		protected static void Lines(Endpoints path, PointF[] points, bool close)
 		{
-			path.b(points[0].X, points[0].Y);
+			path.MoveTo(points[0].X, points[0].Y);
 			for (int i = 1; i < points.Length; i++)
 			{
-				path.a(points[i].X - points[i - 1].X, points[i].Y - points[i - 1].Y);
+				path.LineBy(points[i].X - points[i - 1].X, points[i].Y - points[i - 1].Y);
 			}
 			if (close)
 			{
-				path.a(points[0].X - points[points.Length - 1].X, points[0].Y - points[points.Length - 1].Y);
+				path.LineBy(points[0].X - points[points.Length - 1].X, points[0].Y - points[points.Length - 1].Y);
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace Spire
 			double cx = rect.Left + rect.Width / 2.0, cy = rect.Top + rect.Height / 2.0;
 			double rx = rect.Width / 2.0, ry = rect.Height / 2.0;
 			double control = 1.0 / Math.Cos(Math.PI / 8);
-			path.b(cx + rx, cy);
+			path.MoveTo(cx + rx, cy);
 			for (int i = 1; i <= 8; i++)
 			{
 				double middle = (i - 0.5) * Math.PI / 4, angle = i * Math.PI / 4;
@@ -406,12 +406,12 @@ namespace Spire
 			shape.SetBounds(rect.Left, rect.Right, rect.Top, rect.Bottom);
 			// Bitmap fills measure the bitmap in twips, so a scale of 20 shows one pixel per pixel.
 			shape.Fill.AddBitmapFill(bitmapId, new ChannelState { Low = 20, Mid = 20, Offset = rect.Left, Scale = rect.Top }, FillMode.Solid);
-			shape.Endpoints.b(1u);
-			shape.Endpoints.b(rect.Left, rect.Top);
-			shape.Endpoints.a(0, rect.Height);
-			shape.Endpoints.a(rect.Width, 0);
-			shape.Endpoints.a(0, -rect.Height);
-			shape.Endpoints.a(-rect.Width, 0);
+			shape.Endpoints.SetFill(1u);
+			shape.Endpoints.MoveTo(rect.Left, rect.Top);
+			shape.Endpoints.LineBy(0, rect.Height);
+			shape.Endpoints.LineBy(rect.Width, 0);
+			shape.Endpoints.LineBy(0, -rect.Height);
+			shape.Endpoints.LineBy(-rect.Width, 0);
 			frame.placeObject(shape);
 		}
 	}

@@ -177,12 +177,12 @@ namespace Spire
                         bzs.Fill.AddBitmapFill(tmpPicID, cxf, FillMode.Solid);
                         // The outline starts at the origin and traces a closed rectangle of the
                         // measured size, down, right, up, then left.
-                        bzs.Endpoints.b(1u);
-                        bzs.Endpoints.b(0.0, 0.0);
-                        bzs.Endpoints.a(0.0, MeasuredHeight);
-                        bzs.Endpoints.a(MeasuredWidth, 0.0);
-                        bzs.Endpoints.a(0.0, -MeasuredHeight);
-                        bzs.Endpoints.a(-MeasuredWidth, 0.0);
+                        bzs.Endpoints.SetFill(1u);
+                        bzs.Endpoints.MoveTo(0.0, 0.0);
+                        bzs.Endpoints.LineBy(0.0, MeasuredHeight);
+                        bzs.Endpoints.LineBy(MeasuredWidth, 0.0);
+                        bzs.Endpoints.LineBy(0.0, -MeasuredHeight);
+                        bzs.Endpoints.LineBy(-MeasuredWidth, 0.0);
                         frame.placeObject(bzs);
                     }
                 }
