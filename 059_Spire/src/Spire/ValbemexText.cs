@@ -97,14 +97,14 @@ namespace Spire
         /// </summary>
         internal bool Rasterize(ref ExportTag tag, ushort id)
         {
-            ushort num = (ushort)MeasuredWidth;
-            ushort num2 = (ushort)MeasuredHeight;
-            Bitmap image = new Bitmap(num, num2, PixelFormat.Format32bppArgb);
+            ushort bitmapWidth = (ushort)MeasuredWidth;
+            ushort bitmapHeight = (ushort)MeasuredHeight;
+            Bitmap image = new Bitmap(bitmapWidth, bitmapHeight, PixelFormat.Format32bppArgb);
             Graphics graphics = Graphics.FromImage(image);
             Color transparent = Color.FromArgb(0x00, 0, 0, 0);
-            for (int i = 0; i < num2; i++)
+            for (int i = 0; i < bitmapHeight; i++)
             {
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < bitmapWidth; j++)
                 {
                     image.SetPixel(j, i, transparent);
                 }
@@ -113,11 +113,11 @@ namespace Spire
             // left transparent.
             graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
             graphics.DrawString( Content, FontFace, new SolidBrush(TextColor), 0f, 0f );
-            tag = new ExportTag(id, num, num2);
+            tag = new ExportTag(id, bitmapWidth, bitmapHeight);
             int counter = 0;
-            for (int y = 0; y < num2; y++)
+            for (int y = 0; y < bitmapHeight; y++)
             {
-                for (int x = 0; x < num; x++)
+                for (int x = 0; x < bitmapWidth; x++)
                 {
                     Color pixel = image.GetPixel(x, y);
                     int red = pixel.R;
