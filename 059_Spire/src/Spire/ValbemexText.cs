@@ -149,8 +149,8 @@ namespace Spire
         /// </summary>
         internal override void Initialize(FlashFrame frame)
         {
-            ushort tmpPicID = 0;
-            ExportTag pic = null;
+            ushort bitmapId = 0;
+            ExportTag bitmapTag = null;
             // 为注册文本分配ID
             if (kk == 0)
             {
@@ -158,32 +158,32 @@ namespace Spire
                 // 位图文本
                 if (this.IsBitmap)
                 {
-                    tmpPicID = frame.movie.NextCharacterId();
+                    bitmapId = frame.movie.NextCharacterId();
                     // 添加位图
-                    if (Rasterize(ref pic, tmpPicID))
+                    if (Rasterize(ref bitmapTag, bitmapId))
                     {
                         // 添加到数据帧
-                        frame.placeObject(pic);
+                        frame.placeObject(bitmapTag);
                         // 添加图形定义
-                        ChannelState cxf = new ChannelState();
+                        ChannelState fillMatrix = new ChannelState();
                         // The fill is added after the bitmap it refers to, so its id is already
                         // defined in the frame.
-                        cxf.Offset = -0.5;
-                        cxf.Scale = -0.5;
-                        cxf.Low = 20.0;
-                        cxf.Mid = 20.0;
-                        var bzs = new LineRecord(kk);
-                        bzs.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
-                        bzs.Fill.AddBitmapFill(tmpPicID, cxf, FillMode.Solid);
+                        fillMatrix.Offset = -0.5;
+                        fillMatrix.Scale = -0.5;
+                        fillMatrix.Low = 20.0;
+                        fillMatrix.Mid = 20.0;
+                        var shape = new LineRecord(kk);
+                        shape.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
+                        shape.Fill.AddBitmapFill(bitmapId, fillMatrix, FillMode.Solid);
                         // The outline starts at the origin and traces a closed rectangle of the
                         // measured size, down, right, up, then left.
-                        bzs.Endpoints.SetFill(1u);
-                        bzs.Endpoints.MoveTo(0.0, 0.0);
-                        bzs.Endpoints.LineBy(0.0, MeasuredHeight);
-                        bzs.Endpoints.LineBy(MeasuredWidth, 0.0);
-                        bzs.Endpoints.LineBy(0.0, -MeasuredHeight);
-                        bzs.Endpoints.LineBy(-MeasuredWidth, 0.0);
-                        frame.placeObject(bzs);
+                        shape.Endpoints.SetFill(1u);
+                        shape.Endpoints.MoveTo(0.0, 0.0);
+                        shape.Endpoints.LineBy(0.0, MeasuredHeight);
+                        shape.Endpoints.LineBy(MeasuredWidth, 0.0);
+                        shape.Endpoints.LineBy(0.0, -MeasuredHeight);
+                        shape.Endpoints.LineBy(-MeasuredWidth, 0.0);
+                        frame.placeObject(shape);
                     }
                 }
                 // 动态文本
@@ -194,22 +194,22 @@ namespace Spire
                     typefaceCase.IsLocked = FontFace.Bold;
                     typefaceCase.IsVisible = FontFace.Italic;
 
-                    TextStyleRecord tmp = new TextStyleRecord(kk,typefaceId);
-                    tmp.Text = Content;
-                    tmp.Color = TextColor;
+                    TextStyleRecord textStyle = new TextStyleRecord(kk,typefaceId);
+                    textStyle.Text = Content;
+                    textStyle.Color = TextColor;
 
                     // Font height is given in pixels at 96 dpi and converted to points, e.g. 16 px
                     // becomes 12 pt.
-                    tmp.FontHeight = (FontFace.Height * 72.0 / 96.0);
-                    tmp.Margin.XMin = 0.0;
-                    tmp.Margin.YMin = 0.0;
-                    tmp.Margin.XMax = MeasuredWidth;
+                    textStyle.FontHeight = (FontFace.Height * 72.0 / 96.0);
+                    textStyle.Margin.XMin = 0.0;
+                    textStyle.Margin.YMin = 0.0;
+                    textStyle.Margin.XMax = MeasuredWidth;
                     // Two extra units of height are added so the field is taller than the measured
                     // text.
-                    tmp.Margin.YMax = MeasuredHeight + 2.0;
+                    textStyle.Margin.YMax = MeasuredHeight + 2.0;
 
                     frame.placeObject(typefaceCase);
-                    frame.placeObject(tmp);
+                    frame.placeObject(textStyle);
                 }
             }
         }
