@@ -79,7 +79,7 @@ internal class ComponentGroup : ValbemexComponent
 		}
 
 		// The depth is cast to ushort, so values outside 0..65535 wrap.
-		component.c = (ushort)(depth);
+		component.frameDepth = (ushort)(depth);
 		Children.Add(component);
 
 		return true;
@@ -125,29 +125,29 @@ internal class ComponentGroup : ValbemexComponent
 
 			component = (ValbemexComponent)Children[index];
 
-			// A nonzero kk marks a child already registered with the movie; it is not initialized
+			// A nonzero characterId marks a child already registered with the movie; it is not initialized
 			// again.
-			if (component.kk == 0)
+			if (component.characterId == 0)
 			{
 				component.Initialize(movie);
 			}
 		}
 
 		// Children are initialized before this check, so an already registered group still
-		// registers any child added since; only the sprite definition below is skipped once kk is
+		// registers any child added since; only the sprite definition below is skipped once characterId is
 		// set.
-		if (this.kk != 0)
+		if (this.characterId != 0)
 		{
 			return;
 		}
 
 		// Set reference ID.
-		this.kk = movie.movie.NextCharacterId();
+		this.characterId = movie.movie.NextCharacterId();
 
 		// Push a sprite.
 		ContainerRecord sprite;
 
-		sprite = new ContainerRecord(this.kk);
+		sprite = new ContainerRecord(this.characterId);
 
 		// Place VALBEMEX components.
 		for (int index = 0; index < Children.Count; index++)
@@ -156,28 +156,28 @@ internal class ComponentGroup : ValbemexComponent
 
 			component = (ValbemexComponent)Children[index];
 
-			// A child with an empty name gets one built from its reference ID, e.g. kk 7 gives
+			// A child with an empty name gets one built from its reference ID, e.g. characterId 7 gives
 			// "__spe7".
-			if (component.k == "")
+			if (component.instanceName == "")
 			{
-				component.k = "__spe" + component.kk;
+				component.instanceName = "__spe" + component.characterId;
 			}
 
 			// Determine transformation.
 			ChannelState transformation;
 
 			transformation = new ChannelState();
-			transformation.Offset = component.e;
-			transformation.Scale = component.f;
+			transformation.Offset = component.positionX;
+			transformation.Scale = component.positionY;
 			// g and h are divided by 100, so a value of 50 becomes 0.5.
-			transformation.Low = component.g / 100.0;
-			transformation.Mid = component.h / 100.0;
+			transformation.Low = component.scaleXPercent / 100.0;
+			transformation.Mid = component.scaleYPercent / 100.0;
 
 			// Place an VALBEMEX component.
 			FrameRecord @object;
 
-			@object = new FrameRecord(component.kk, component.c);
-			@object.Caption = component.k;
+			@object = new FrameRecord(component.characterId, component.frameDepth);
+			@object.Caption = component.instanceName;
 			@object.Fill = transformation;
 			@object.Border = new ColorTransform(); // Cxform
 

@@ -10,13 +10,13 @@ namespace Spire
 	/// </summary>
 	public abstract class ValbemexComponent
 	{
-		internal ushort c;
-		internal double e;
-		internal double f;
-		internal double g = 100;
-		internal double h = 100;
-		internal string k = "";
-		internal ushort kk;
+		internal ushort frameDepth;
+		internal double positionX;
+		internal double positionY;
+		internal double scaleXPercent = 100;
+		internal double scaleYPercent = 100;
+		internal string instanceName = "";
+		internal ushort characterId;
 
 		/// <summary>
 		/// Gets or sets the transparency in percent: 0 is opaque, 100 invisible.
@@ -27,18 +27,18 @@ namespace Spire
 
 		internal void AddToFrame(FlashFrame frame, ushort depth)
 		{
-			c = depth;
+			frameDepth = depth;
 			Initialize(frame);
-			FrameRecord place = new FrameRecord(kk, c);
-			place.Caption = k;
-			place.Fill = new ChannelState { Offset = e, Scale = f, Low = g / 100.0, Mid = h / 100.0 };
+			FrameRecord place = new FrameRecord(characterId, frameDepth);
+			place.Caption = instanceName;
+			place.Fill = new ChannelState { Offset = positionX, Scale = positionY, Low = scaleXPercent / 100.0, Mid = scaleYPercent / 100.0 };
 			place.Border = new ColorTransform { Alpha = 1.0 - Transparency / 100.0 };
 			frame.placeObject(place);
 		}
 
 		internal void RemoveFromFrame(FlashFrame frame)
 		{
-			frame.placeObject(new IdRecord(c));
+			frame.placeObject(new IdRecord(frameDepth));
 		}
 	}
 
@@ -89,12 +89,12 @@ namespace Spire
 
 		internal override void Initialize(FlashFrame frame)
 		{
-			if (kk != 0)
+			if (characterId != 0)
 			{
 				return;
 			}
-			kk = frame.movie.NextCharacterId();
-			LineRecord shape = new LineRecord(kk);
+			characterId = frame.movie.NextCharacterId();
+			LineRecord shape = new LineRecord(characterId);
 			RectangleF bounds = Bounds();
 			float margin = lineStyle == null ? 0 : (float)lineStyle.Width / 2;
 			shape.SetBounds(bounds.Left - margin, bounds.Right + margin, bounds.Top - margin, bounds.Bottom + margin);
@@ -383,7 +383,7 @@ namespace Spire
 
 		internal override void Initialize(FlashFrame frame)
 		{
-			if (kk != 0)
+			if (characterId != 0)
 			{
 				return;
 			}
@@ -401,8 +401,8 @@ namespace Spire
 				}
 			}
 			frame.placeObject(pixels);
-			kk = frame.movie.NextCharacterId();
-			LineRecord shape = new LineRecord(kk);
+			characterId = frame.movie.NextCharacterId();
+			LineRecord shape = new LineRecord(characterId);
 			shape.SetBounds(rect.Left, rect.Right, rect.Top, rect.Bottom);
 			// Bitmap fills measure the bitmap in twips, so a scale of 20 shows one pixel per pixel.
 			shape.Fill.AddBitmapFill(bitmapId, new ChannelState { Low = 20, Mid = 20, Offset = rect.Left, Scale = rect.Top }, FillMode.Solid);
@@ -432,8 +432,8 @@ namespace Spire
 		{
 			VariableName = variableName;
 			Text = text;
-			e = x;
-			f = y;
+			positionX = x;
+			positionY = y;
 			Width = width;
 			Height = height;
 		}
@@ -456,16 +456,16 @@ namespace Spire
 
 		internal override void Initialize(FlashFrame frame)
 		{
-			if (kk != 0)
+			if (characterId != 0)
 			{
 				return;
 			}
-			kk = frame.movie.NextCharacterId();
+			characterId = frame.movie.NextCharacterId();
 			ushort fontId = frame.movie.NextCharacterId();
 			TextRecord font = new TextRecord(fontId, Font.Name);
 			font.IsLocked = Font.Bold;
 			font.IsVisible = Font.Italic;
-			TextStyleRecord field = new TextStyleRecord(kk, fontId);
+			TextStyleRecord field = new TextStyleRecord(characterId, fontId);
 			field.FontName = VariableName;
 			field.Text = Text;
 			field.Color = Color;

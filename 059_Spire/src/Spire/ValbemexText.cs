@@ -55,8 +55,8 @@ namespace Spire
         public ValbemexText(string s, double x, double y)
         {
             Content = s;
-            base.e = x;
-            base.f = y;
+            base.positionX = x;
+            base.positionY = y;
             UpdateSize();
         }
 
@@ -67,8 +67,8 @@ namespace Spire
         public ValbemexText(string Text, double x, double y, Font font, Color color)
         {
             Content = Text;
-            base.e = x;
-            base.f = y;
+            base.positionX = x;
+            base.positionY = y;
             this.FontFace = font;
             this.TextColor = color;
             UpdateSize();
@@ -145,16 +145,16 @@ namespace Spire
             return true;
         }
         /// <summary>
-        /// Work happens only while kk is still 0, so a second call adds nothing to the frame.
+        /// Work happens only while characterId is still 0, so a second call adds nothing to the frame.
         /// </summary>
         internal override void Initialize(FlashFrame frame)
         {
             ushort bitmapId = 0;
             ExportTag bitmapTag = null;
             // 为注册文本分配ID
-            if (kk == 0)
+            if (characterId == 0)
             {
-                kk = frame.movie.NextCharacterId();
+                characterId = frame.movie.NextCharacterId();
                 // 位图文本
                 if (this.IsBitmap)
                 {
@@ -172,7 +172,7 @@ namespace Spire
                         fillMatrix.Scale = -0.5;
                         fillMatrix.Low = 20.0;
                         fillMatrix.Mid = 20.0;
-                        var shape = new LineRecord(kk);
+                        var shape = new LineRecord(characterId);
                         shape.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
                         shape.Fill.AddBitmapFill(bitmapId, fillMatrix, FillMode.Solid);
                         // The outline starts at the origin and traces a closed rectangle of the
@@ -194,7 +194,7 @@ namespace Spire
                     typefaceCase.IsLocked = FontFace.Bold;
                     typefaceCase.IsVisible = FontFace.Italic;
 
-                    TextStyleRecord textStyle = new TextStyleRecord(kk,typefaceId);
+                    TextStyleRecord textStyle = new TextStyleRecord(characterId,typefaceId);
                     textStyle.Text = Content;
                     textStyle.Color = TextColor;
 
