@@ -510,21 +510,21 @@ internal class ExtraList : HeaderList
 }
 
 /// <summary>
-/// A 32-bit bitmap with alpha (DefineBitsLossless2); il holds its pixels by x and y.
+/// A 32-bit bitmap with alpha (DefineBitsLossless2); Pixels holds its pixels by x and y.
 /// </summary>
 internal class ExportTag
 {
 	internal ushort Id;
 	internal ushort Width;
 	internal ushort Height;
-	internal Color[,] il;
+	internal Color[,] Pixels;
 
 	internal ExportTag(ushort id, ushort width, ushort height)
 	{
 		Id = id;
 		Width = width;
 		Height = height;
-		il = new Color[width, height];
+		Pixels = new Color[width, height];
 	}
 
 	internal Array Serialize()
@@ -535,7 +535,7 @@ internal class ExportTag
 		{
 			for (int x = 0; x < Width; x++)
 			{
-				Color pixel = il[x, y];
+				Color pixel = Pixels[x, y];
 				data[position++] = pixel.A;
 				data[position++] = (byte)(pixel.R * pixel.A / 255);
 				data[position++] = (byte)(pixel.G * pixel.A / 255);

@@ -396,7 +396,7 @@ namespace Spire
 				{
 					for (int x = 0; x < width; x++)
 					{
-						pixels.il[x, y] = scaled.GetPixel(x, y);
+						pixels.Pixels[x, y] = scaled.GetPixel(x, y);
 					}
 				}
 			}

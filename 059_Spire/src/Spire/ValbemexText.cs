@@ -138,7 +138,7 @@ namespace Spire
                             blue = NudgeChannel(blue);
                             break;
                     }
-                    tag.il[x, y] = Color.FromArgb(pixel.A, red, green, blue);
+                    tag.Pixels[x, y] = Color.FromArgb(pixel.A, red, green, blue);
                     counter++;
                 }
             }
