@@ -9,9 +9,9 @@ public sealed class PdfFeatureAttribute : Attribute
 {
     #region Fields
 
-    private string k;
-    private bool l;
-    private int m;
+    private string name;
+    private bool isEnabled;
+    private int order;
 
     #endregion
 
@@ -25,9 +25,9 @@ public sealed class PdfFeatureAttribute : Attribute
     /// <param name="isEnabled">Enabled flag.</param>
     public PdfFeatureAttribute(string name, int order, bool isEnabled)
     {
-        k = name;
-        m = order;
-        l = isEnabled;
+        this.name = name;
+        this.order = order;
+        this.isEnabled = isEnabled;
     }
 
     #endregion
@@ -41,7 +41,7 @@ public sealed class PdfFeatureAttribute : Attribute
     {
         get
         {
-            return k;
+            return name;
         }
     }
 
@@ -52,7 +52,7 @@ public sealed class PdfFeatureAttribute : Attribute
     {
         get
         {
-            return l;
+            return isEnabled;
         }
     }
 
@@ -63,7 +63,7 @@ public sealed class PdfFeatureAttribute : Attribute
     {
         get
         {
-            return m;
+            return order;
         }
     }
 
