@@ -64,10 +64,10 @@ class OleMemoryStream : ChunkedStream
 		{
 			handle.Free();
 		}
-		aw = new System.IO.MemoryStream(buffer);
+		innerStream = new System.IO.MemoryStream(buffer);
 	}
 
-	private System.IO.MemoryStream aw;
+	private System.IO.MemoryStream innerStream;
 
 	[DllImport("ole32.dll", CharSet = CharSet.Unicode)]
 	private static extern int StgOpenStorage(string fileName, IStreamStorage priority, int mode, System.IntPtr exclude, int reserved, out IStreamStorage storage);
@@ -79,44 +79,44 @@ class OleMemoryStream : ChunkedStream
 
 	public override void Close()
 	{
-		aw.Close();
+		innerStream.Close();
 		base.Close();
 	}
 
 	public override int Read(byte[] buffer, int offset, int count)
 	{
-		return aw.Read(buffer, offset, count);
+		return innerStream.Read(buffer, offset, count);
 	}
 
 	public override int Read(byte[] buffer, int count)
 	{
-		return aw.Read(buffer, 0, count);
+		return innerStream.Read(buffer, 0, count);
 	}
 
 	public override void Write(byte[] buffer, int offset, int count)
 	{
-		aw.Write(buffer, offset, count);
+		innerStream.Write(buffer, offset, count);
 	}
 
 	public override int WriteChunk(byte[] buffer, int count)
 	{
-		aw.Write(buffer, 0, count);
+		innerStream.Write(buffer, 0, count);
 		return 0;
 	}
 
 	public override long Seek(long offset, System.IO.SeekOrigin origin)
 	{
-		return aw.Seek(offset, origin);
+		return innerStream.Seek(offset, origin);
 	}
 
 	public override void SetLength(long value)
 	{
-		aw.SetLength(value);
+		innerStream.SetLength(value);
 	}
 
 	public override void Flush()
 	{
-		aw.Flush();
+		innerStream.Flush();
 	}
 
 	public override bool CanRead
@@ -147,7 +147,7 @@ class OleMemoryStream : ChunkedStream
 	{
 		get
 		{
-			return aw.Length;
+			return innerStream.Length;
 		}
 	}
 
@@ -155,11 +155,11 @@ class OleMemoryStream : ChunkedStream
 	{
 		get
 		{
-			return aw.Position;
+			return innerStream.Position;
 		}
 		set
 		{
-			aw.Position = value;
+			innerStream.Position = value;
 		}
 	}
 }
