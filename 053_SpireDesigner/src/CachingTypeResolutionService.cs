@@ -11,17 +11,17 @@ namespace Spire.Designer
 	/// </summary>
 	internal class CachingTypeResolutionService : ITypeResolutionService
 	{
-		private Hashtable km;
+		private Hashtable referencedAssemblies;
 
 		/// <summary>
 		/// An array of referenced assemblies.
 		/// </summary>
 		public Assembly[] GetLoadedAssemblies()
 		{
-			if (km == null) km = new Hashtable();
-			Assembly[] rv = new Assembly[km.Values.Count];
-			km.Values.CopyTo(rv, 0);
-			return rv;
+			if (referencedAssemblies == null) referencedAssemblies = new Hashtable();
+			Assembly[] assemblies = new Assembly[referencedAssemblies.Values.Count];
+			referencedAssemblies.Values.CopyTo(assemblies, 0);
+			return assemblies;
 		}
 
 		/// <summary>
@@ -29,11 +29,11 @@ namespace Spire.Designer
 		/// </summary>
 		public virtual void ReferenceAssembly(AssemblyName name)
 		{
-			if (km == null) km = new Hashtable();
-			if (!km.Contains(name)) 
+			if (referencedAssemblies == null) referencedAssemblies = new Hashtable();
+			if (!referencedAssemblies.Contains(name)) 
 			{
 				// Load it into memory, and reference it by its name.
-				km.Add(name, Assembly.Load(name));
+				referencedAssemblies.Add(name, Assembly.Load(name));
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace Spire.Designer
 		/// <remarks>Also specifies whether the assembly must have been referenced or not.</remarks>
 		public virtual Assembly GetAssembly(AssemblyName name, bool forceLoad)
 		{
-			Assembly a = (km == null) ? null : km[name] as Assembly;
+			Assembly a = (referencedAssemblies == null) ? null : referencedAssemblies[name] as Assembly;
 			if ((a == null) && forceLoad) 
 				 throw new Exception("Assembly '" + name.Name + "' has not been referenced" + 
 					"\r\nRemember to override this IdesignerHost's TypeResolutionSerivce, and control the assemblies referenced explicitly.");
@@ -72,10 +72,10 @@ namespace Spire.Designer
 			Type t = Type.GetType(name, throwOnError, ignoreCase);
 			if (t != null) return t;
 
-			if (km != null) 
+			if (referencedAssemblies != null) 
 			{
 				// Enumerate through the referenced assemblies.
-				foreach (Assembly a in km.Values)
+				foreach (Assembly a in referencedAssemblies.Values)
 				{
 					t = a.GetType(name, throwOnError, ignoreCase);
 					if (t != null) return t;
