@@ -351,10 +351,10 @@ namespace Spire.OfficobvoVia.Forms
                 if (null != pagePanel)
                 {
                     ScrollInfo info = new ScrollInfo();
-                    info.hq = (uint)Marshal.SizeOf(info);
-                    info.hr = Fmask.SIF_ALL;
+                    info.structSize = (uint)Marshal.SizeOf(info);
+                    info.mask = Fmask.SIF_ALL;
                     NativeScrollMethods.GetScrollInfo(Handle, (int)ScrollBarType.Vertical, ref info);
-                    int offset = (info.hv + pageMargin);
+                    int offset = (info.position + pageMargin);
                     return pagePanel.FindLastVisiblePage(offset) + 1;
                 }
                 else
@@ -1254,16 +1254,16 @@ namespace Spire.OfficobvoVia.Forms
         private bool TryGetScrollChange(ref ScrollPosition position)
         {
             ScrollInfo horizontalInfo = new ScrollInfo();
-            horizontalInfo.hq = (uint)Marshal.SizeOf(horizontalInfo);
-            horizontalInfo.hr = Fmask.SIF_ALL;
+            horizontalInfo.structSize = (uint)Marshal.SizeOf(horizontalInfo);
+            horizontalInfo.mask = Fmask.SIF_ALL;
             NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref horizontalInfo);
-            int horizontal = horizontalInfo.hv;
+            int horizontal = horizontalInfo.position;
 
             ScrollInfo verticalInfo = new ScrollInfo();
-            verticalInfo.hq = (uint)Marshal.SizeOf(verticalInfo);
-            verticalInfo.hr = Fmask.SIF_ALL;
+            verticalInfo.structSize = (uint)Marshal.SizeOf(verticalInfo);
+            verticalInfo.mask = Fmask.SIF_ALL;
             NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Vertical, ref verticalInfo);
-            int vertical = verticalInfo.hv;
+            int vertical = verticalInfo.position;
 
             if ((vertical != lastVerticalValue) || (horizontal != lastHorizontalValue))
             {
@@ -1393,8 +1393,8 @@ namespace Spire.OfficobvoVia.Forms
             {
                 // Get scroll info
                 ScrollInfo info = new ScrollInfo();
-                info.hq = (uint)Marshal.SizeOf(info);
-                info.hr = Fmask.SIF_ALL;
+                info.structSize = (uint)Marshal.SizeOf(info);
+                info.mask = Fmask.SIF_ALL;
                 if (message == WmVScroll)
                 {
                     NativeScrollMethods.GetScrollInfo(Handle, (int)ScrollBarType.Vertical, ref info);
@@ -1409,9 +1409,9 @@ namespace Spire.OfficobvoVia.Forms
                     case SBNotification.SB_LINEUP:
                         // Line steps are fixed at 5 units, and wheel steps below are 15 units,
                         // whatever the zoom.
-                        info.hv -= 5; break;
+                        info.position -= 5; break;
                     case SBNotification.SB_LINEDOWN:
-                        info.hv += 5; break;
+                        info.position += 5; break;
                     case SBNotification.SB_PAGEUP:
                         {
                             // Page up and down move by one zoomed page height on the vertical bar.
@@ -1421,11 +1421,11 @@ namespace Spire.OfficobvoVia.Forms
                             if (message == WmVScroll)
                             {
                                 RectangleF bounds = Pages[page - 1].PageBounds;
-                                info.hv -= (int)(bounds.Height * zoomFactor); // Previous Page
+                                info.position -= (int)(bounds.Height * zoomFactor); // Previous Page
                             }
                             else
                             {
-                                info.hv -= (int)(pagePanel.HorizontalPosition * zoomFactor);
+                                info.position -= (int)(pagePanel.HorizontalPosition * zoomFactor);
                             }
                             break;
                         }
@@ -1435,11 +1435,11 @@ namespace Spire.OfficobvoVia.Forms
                             if (message == WmVScroll)
                             {
                                 RectangleF bounds = Pages[page - 1].PageBounds;
-                                info.hv += (int)(bounds.Height * zoomFactor); //Next Page
+                                info.position += (int)(bounds.Height * zoomFactor); //Next Page
                             }
                             else
                             {
-                                info.hv += (int)(pagePanel.HorizontalPosition * zoomFactor);
+                                info.position += (int)(pagePanel.HorizontalPosition * zoomFactor);
                             }
                             break;
                         }
@@ -1448,16 +1448,16 @@ namespace Spire.OfficobvoVia.Forms
                     case SBNotification.SB_THUMBTRACK:
                         // While the thumb is dragged, the tracking position field is used, because
                         // the position field is not updated until the drag ends.
-                        info.hv = info.hw;
+                        info.position = info.trackPosition;
                         break;
                 }
                 if (message == WmVScroll)
                 {
-                    SetScrollValue(ScrollBarType.Vertical, info.hv);
+                    SetScrollValue(ScrollBarType.Vertical, info.position);
                 }
                 else
                 {
-                    SetScrollValue(ScrollBarType.Horizontal, info.hv);
+                    SetScrollValue(ScrollBarType.Horizontal, info.position);
                 }
                 // Invoke on the control's own thread runs the update synchronously before the
                 // message is passed on.
@@ -1466,20 +1466,20 @@ namespace Spire.OfficobvoVia.Forms
             else if (message == WmMouseWheel)
             {
                 ScrollInfo info = new ScrollInfo();
-                info.hq = (uint)Marshal.SizeOf(info);
-                info.hr = Fmask.SIF_ALL;
+                info.structSize = (uint)Marshal.SizeOf(info);
+                info.mask = Fmask.SIF_ALL;
                 NativeScrollMethods.GetScrollInfo(Handle, (int)ScrollBarType.Vertical, ref info);
                 // The sign test uses the whole wParam. The wheel delta sits in the high word, so a
                 // negative value means scrolling toward the user, and the view moves down.
                 if (wParam <= 0)
                 {
-                    info.hv += 15;
+                    info.position += 15;
                 }
                 else
                 {
-                    info.hv -= 15;
+                    info.position -= 15;
                 }
-                SetScrollValue(ScrollBarType.Vertical, info.hv);
+                SetScrollValue(ScrollBarType.Vertical, info.position);
                 this.Invoke(new ScrollUpdateHandler(OnScrollUpdated));
             }
             base.WndProc(ref m);
@@ -1517,16 +1517,16 @@ namespace Spire.OfficobvoVia.Forms
         private Point GetScrollPosition()
         {
             ScrollInfo horizontalInfo = new ScrollInfo();
-            horizontalInfo.hq = (uint)Marshal.SizeOf(horizontalInfo);
-            horizontalInfo.hr = Fmask.SIF_ALL;
+            horizontalInfo.structSize = (uint)Marshal.SizeOf(horizontalInfo);
+            horizontalInfo.mask = Fmask.SIF_ALL;
             NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref horizontalInfo);
-            int horizontal = horizontalInfo.hv;
+            int horizontal = horizontalInfo.position;
 
             ScrollInfo verticalInfo = new ScrollInfo();
-            verticalInfo.hq = (uint)Marshal.SizeOf(verticalInfo);
-            verticalInfo.hr = Fmask.SIF_ALL;
+            verticalInfo.structSize = (uint)Marshal.SizeOf(verticalInfo);
+            verticalInfo.mask = Fmask.SIF_ALL;
             NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Vertical, ref verticalInfo);
-            int vertical = verticalInfo.hv;
+            int vertical = verticalInfo.position;
 
             return new Point(horizontal, vertical);
         }
@@ -1542,19 +1542,19 @@ namespace Spire.OfficobvoVia.Forms
             if (type == ScrollBarType.Vertical)
             {
                 ScrollInfo info = new ScrollInfo();
-                info.hq = (uint)Marshal.SizeOf(info);
-                info.hr = Fmask.SIF_ALL;
+                info.structSize = (uint)Marshal.SizeOf(info);
+                info.mask = Fmask.SIF_ALL;
                 NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Vertical, ref info);
-                position = info.hv;
+                position = info.position;
                 return info;
             }
             else if (type == ScrollBarType.Horizontal)
             {
                 ScrollInfo info = new ScrollInfo();
-                info.hq = (uint)Marshal.SizeOf(info);
-                info.hr = Fmask.SIF_ALL;
+                info.structSize = (uint)Marshal.SizeOf(info);
+                info.mask = Fmask.SIF_ALL;
                 NativeScrollMethods.GetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref info);
-                position = info.hv;
+                position = info.position;
                 return info;
             }
             return new ScrollInfo();
@@ -1568,8 +1568,8 @@ namespace Spire.OfficobvoVia.Forms
         internal void SetScrollValue(ScrollBarType type, float value)
         {
             ScrollInfo info = new ScrollInfo();
-            info.hq = (uint)Marshal.SizeOf(info);
-            info.hr = Fmask.SIF_POS;
+            info.structSize = (uint)Marshal.SizeOf(info);
+            info.mask = Fmask.SIF_POS;
             if (type == ScrollBarType.Vertical)
             {
                 if (value < 0)
@@ -1578,7 +1578,7 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     value = maxVerticalScroll;
                 }
-                info.hv = ((int)(value));
+                info.position = ((int)(value));
                 NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Vertical, ref info, true);
                 if (pagePanel != null && pagePanel.PageItems.Count > 0)
                 {
@@ -1596,7 +1596,7 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     value = maxHorizontalScroll;
                 }
-                info.hv = ((int)(value));
+                info.position = ((int)(value));
                 NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref info, true);
                 horizontalPosition = value;
                 this.Invalidate();
@@ -1630,8 +1630,8 @@ namespace Spire.OfficobvoVia.Forms
                     clientWidth = parentWidth;
                 }
                 ScrollInfo info = new ScrollInfo();
-                info.hq = (uint)Marshal.SizeOf(info);
-                info.hr = Fmask.SIF_RANGE | Fmask.SIF_PAGE | Fmask.SIF_POS;
+                info.structSize = (uint)Marshal.SizeOf(info);
+                info.mask = Fmask.SIF_RANGE | Fmask.SIF_PAGE | Fmask.SIF_POS;
 
                 if (contentWidth <= clientWidth)
                 {
@@ -1642,8 +1642,8 @@ namespace Spire.OfficobvoVia.Forms
                 else
                 {
                     int maximum = contentWidth - clientWidth + contentWidth;
-                    info.hs = 0;
-                    info.ht = maximum;
+                    info.minimum = 0;
+                    info.maximum = maximum;
                     if (horizontalPosition != 0 && maxHorizontalScroll != 0)
                     {
                         horizontalPosition = horizontalPosition * (maximum - contentWidth) / maxHorizontalScroll;
@@ -1656,8 +1656,8 @@ namespace Spire.OfficobvoVia.Forms
                     {
                         horizontalPosition = maximum;
                     }
-                    info.hu = (uint)contentWidth;
-                    info.hv = ((int)(horizontalPosition));
+                    info.pageSize = (uint)contentWidth;
+                    info.position = ((int)(horizontalPosition));
                     maxHorizontalScroll = maximum - contentWidth;
                     NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref info, true);
                 }
@@ -1684,20 +1684,20 @@ namespace Spire.OfficobvoVia.Forms
         internal void SetScrollRange(ScrollBarType type, int minimum, int maximum)
         {
             ScrollInfo info = new ScrollInfo();
-            info.hq = (uint)Marshal.SizeOf(info);
-            info.hs = 0;
-            info.ht = maximum;
-            info.hr = Fmask.SIF_RANGE | Fmask.SIF_PAGE;
+            info.structSize = (uint)Marshal.SizeOf(info);
+            info.minimum = 0;
+            info.maximum = maximum;
+            info.mask = Fmask.SIF_RANGE | Fmask.SIF_PAGE;
             if (type == ScrollBarType.Horizontal)
             {
-                info.hu = (uint)this.ClientSize.Width;
+                info.pageSize = (uint)this.ClientSize.Width;
                 NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref info, true);
                 maxHorizontalScroll = maximum;
                 this.Invalidate();
             }
             else if (type == ScrollBarType.Vertical)
             {
-                info.hu = (uint)this.ClientSize.Height;
+                info.pageSize = (uint)this.ClientSize.Height;
                 maxVerticalScroll = maximum - this.ClientSize.Height;
                 NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Vertical, ref info, true);
                 this.Invalidate();
@@ -1712,11 +1712,11 @@ namespace Spire.OfficobvoVia.Forms
         internal void SetScrollPage(ScrollBarType type, int page)
         {
             ScrollInfo info = new ScrollInfo();
-            info.hq = (uint)Marshal.SizeOf(info);
-            info.hr = Fmask.SIF_PAGE;
+            info.structSize = (uint)Marshal.SizeOf(info);
+            info.mask = Fmask.SIF_PAGE;
             if (type == ScrollBarType.Horizontal)
             {
-                info.hu = (uint)page;
+                info.pageSize = (uint)page;
                 NativeScrollMethods.SetScrollInfo(this.Handle, (int)ScrollBarType.Horizontal, ref info, true);
             }
             else if (type == ScrollBarType.Vertical)
@@ -1817,22 +1817,22 @@ namespace Spire.OfficobvoVia.Forms
                     ScrollInfo horizontalInfo = this.GetScrollBarInfo(ScrollBarType.Horizontal, ref horizontal);
                     ScrollInfo verticalInfo = this.GetScrollBarInfo(ScrollBarType.Vertical, ref vertical);
                     x += horizontal;
-                    if (x > horizontalInfo.ht)
+                    if (x > horizontalInfo.maximum)
                     {
-                        x = horizontalInfo.ht;
+                        x = horizontalInfo.maximum;
                     }
-                    if (x < horizontalInfo.hs)
+                    if (x < horizontalInfo.minimum)
                     {
-                        x = horizontalInfo.hs;
+                        x = horizontalInfo.minimum;
                     }
                     y += vertical;
-                    if (y > verticalInfo.ht)
+                    if (y > verticalInfo.maximum)
                     {
-                        y = verticalInfo.ht;
+                        y = verticalInfo.maximum;
                     }
-                    if (y < verticalInfo.hs)
+                    if (y < verticalInfo.minimum)
                     {
-                        y = verticalInfo.hs;
+                        y = verticalInfo.minimum;
                     }
                     this.ScrollToPosition((double)x, (double)y);
                     mouseDownScreenPosition = location;

@@ -1,19 +1,19 @@
 // Win32 scroll-bar types of 061 held by no folder, written from their caller DocumentViewer (GetScrollInfo/SetScrollInfo
 // through NativeScrollMethods, the WM_HSCROLL/WM_VSCROLL request codes): the Win32 SCROLLINFO and SB_* values, as their
-// twins in 064 (Win32Utilities.cs) and 056 (Win32Types.cs), under the field names 061 uses.
+// twins in 064 (Win32Utilities.cs) and 056 (Win32Types.cs), under the field names of 064's twin.
 using System.Runtime.InteropServices;
 using Spire.OfficobvoVia.Forms;
 
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 internal struct ScrollInfo
 {
-    public uint hq;     // cbSize
-    public Fmask hr;    // fMask
-    public int hs;      // nMin
-    public int ht;      // nMax
-    public uint hu;     // nPage
-    public int hv;      // nPos
-    public int hw;      // nTrackPos
+    public uint structSize;   // cbSize
+    public Fmask mask;        // fMask
+    public int minimum;       // nMin
+    public int maximum;       // nMax
+    public uint pageSize;     // nPage
+    public int position;      // nPos
+    public int trackPosition; // nTrackPos
 }
 
 namespace Spire.OfficobvoVia.Forms
