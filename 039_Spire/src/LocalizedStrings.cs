@@ -131,7 +131,7 @@ internal sealed class LocalizedStrings {
     /// <summary>
     ///   Looks up a localized string.
     /// </summary>
-    static public string GetString3(CultureInfo culture, string name)
+    static public string GetString(CultureInfo culture, string name)
     {
     var manager = getresourceMan;
     if (manager != null)
@@ -154,9 +154,9 @@ internal sealed class LocalizedStrings {
     /// <summary>
     ///   Looks up a localized string.
     /// </summary>
-    static public string GetString2(string name)
+    static public string GetString(string name)
     {
-    return GetString3((CultureInfo)null, name);
+    return GetString((CultureInfo)null, name);
     }
     
     /// <summary>
