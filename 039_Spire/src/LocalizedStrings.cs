@@ -136,16 +136,16 @@ internal sealed class LocalizedStrings {
     var manager = getresourceMan;
     if (manager != null)
     {
-        string result_1 = "";
+        string result = "";
         try
         {
-            result_1 = manager.resourceMan.GetString(name, culture);
+            result = manager.resourceMan.GetString(name, culture);
         }
         catch
         {
-            result_1 = StringResources.ResourceManager().GetString(name);
+            result = StringResources.ResourceManager().GetString(name);
         }
-        return result_1;
+        return result;
     }
 
     return null;
