@@ -251,7 +251,7 @@ internal class DbfWriter: TextExportWriter
 			return;
 		}
 		str = (Exporter() as TextExport).CurrentEncoding.GetString(bytes);
-		Write2(str);
+		Write(str);
 	}
 
 	public int AddSQLRowValueEditor ( ColExport columnExport )

@@ -27,12 +27,12 @@ internal class RtfExportWriter : TextExportWriter
 
     public void WriteDocumentEnd()
     {
-        Write2(HyperlinksCollectionEditor.b("", 18));
+        Write(HyperlinksCollectionEditor.b("", 18));
     }
 
     public void WriteInfoBlock()
     {
-        Write2(HyperlinksCollectionEditor.b("", 17));
+        Write(HyperlinksCollectionEditor.b("", 17));
     }
 
     public void WriteParagraphEnd()
@@ -42,28 +42,28 @@ internal class RtfExportWriter : TextExportWriter
 
     public void WriteHeaderBlock()
     {
-        Write2(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Id));
-        Write2(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Target));
-        Write2(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Row));
+        Write(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Id));
+        Write(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Target));
+        Write(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Row));
         WriteLine(string.Format(HyperlinksCollectionEditor.b("", 12), m_Header.Column));
     }
 
     public void WriteFontTable()
     {
-        Write2(HyperlinksCollectionEditor.b("", 18));
+        Write(HyperlinksCollectionEditor.b("", 18));
         foreach (IniEntry item in m_FontTable)
         {
-            Write2(item.ToDisplayString());
+            Write(item.ToDisplayString());
         }
         WriteLine(HyperlinksCollectionEditor.b("", 18));
     }
 
     public void WriteColorTable()
     {
-        Write2(HyperlinksCollectionEditor.b("", 3));
+        Write(HyperlinksCollectionEditor.b("", 3));
         foreach (RgbColor item in m_ColorTable)
         {
-            Write2(item.Description);
+            Write(item.Description);
         }
         WriteLine(HyperlinksCollectionEditor.b("", 3));
     }

@@ -16,7 +16,7 @@ internal class TextExportWriter : ExportWriterBase
         }
     }
 
-    public void Write2(string text)
+    public void Write(string text)
     {
         this.writer.Write(text);
     }

@@ -21,7 +21,7 @@ internal class XmlTagWriter : TextExportWriter
         {
             builder.Append('>');
         }
-        Write2(builder.ToString());
+        Write(builder.ToString());
     }
 
     public void WriteOpenTag(string tagName, string attributes)
@@ -38,7 +38,7 @@ internal class XmlTagWriter : TextExportWriter
             builder.Append('/');
         }
         builder.Append('>');
-        Write2(builder.ToString());
+        Write(builder.ToString());
     }
 
     public void WriteClosingTag(string tagName)
@@ -48,7 +48,7 @@ internal class XmlTagWriter : TextExportWriter
         builder.Append('/');
         builder.Append(tagName);
         builder.Append('>');
-        Write2(builder.ToString());
+        Write(builder.ToString());
     }
 
     public void WriteEmptyElement(string tagName, string attributes)
@@ -62,7 +62,7 @@ internal class XmlTagWriter : TextExportWriter
         builder.Append(attributes);
         builder.Append('/');
         builder.Append('>');
-        Write2(builder.ToString());
+        Write(builder.ToString());
     }
 
     public void WriteElementAndFlush(string tagName, string attributes)

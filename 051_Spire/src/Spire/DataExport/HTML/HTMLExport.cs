@@ -27,7 +27,7 @@ namespace Spire.DataExport.HTML
 			writer.WriteElementAndFlush("head", string.Empty);
 			writer.WriteEmptyElementAndFlush("meta", "charset=\"" + CurrentEncoding.WebName + "\"");
 			writer.WriteOpenTag("title", string.Empty);
-			writer.Write2(WebUtility.HtmlEncode(title));
+			writer.Write(WebUtility.HtmlEncode(title));
 			writer.WriteClosingTagAndFlush("title");
 			writer.WriteClosingTagAndFlush("head");
 			writer.WriteElementAndFlush("body", string.Empty);
@@ -63,7 +63,7 @@ namespace Spire.DataExport.HTML
 		private void WriteCell(string tag, string text)
 		{
 			writer.WriteOpenTag(tag, string.Empty);
-			writer.Write2(WebUtility.HtmlEncode(text));
+			writer.Write(WebUtility.HtmlEncode(text));
 			writer.WriteClosingTag(tag);
 		}
 	}

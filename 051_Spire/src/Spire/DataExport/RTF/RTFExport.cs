@@ -46,14 +46,14 @@ namespace Spire.DataExport.RTF
 
 		private void WriteParagraph(string[] values)
 		{
-			writer.Write2(writer.GetAlignmentCode(ColumAlign.Left));
+			writer.Write(writer.GetAlignmentCode(ColumAlign.Left));
 			for (int i = 0; i < values.Length; i++)
 			{
 				if (i > 0)
 				{
-					writer.Write2("\\tab ");
+					writer.Write("\\tab ");
 				}
-				writer.Write2(Escape(values[i]));
+				writer.Write(Escape(values[i]));
 			}
 			writer.WriteParagraphEnd();
 		}
