@@ -337,10 +337,10 @@ internal class ImageWrapper : IDisposable
     }
     public void Dispose()
     {
-        this.Dispose2(true);
+        this.Dispose(true);
     }
 
-    protected virtual void Dispose2(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (!this.disposed)
         {
