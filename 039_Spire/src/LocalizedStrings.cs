@@ -11,7 +11,7 @@ internal sealed class LocalizedStrings {
     
     private ResourceManager resourceMan;
 
-    static LocalizedStrings resourceMan1;
+    static LocalizedStrings instance;
     private LocalizedStrings() {
         var manager = FindAssemblyResource(Assembly.GetExecutingAssembly());
         if (manager == null)
@@ -66,7 +66,7 @@ internal sealed class LocalizedStrings {
 
     public static void ReleaseResources()
     {
-        resourceMan1.resourceMan.ReleaseAllResources();
+        instance.resourceMan.ReleaseAllResources();
     }
 
     
@@ -78,11 +78,11 @@ internal sealed class LocalizedStrings {
         get {
             lock (typeof(LocalizedStrings))
             {
-                if (object.ReferenceEquals(resourceMan1, null)) {
+                if (object.ReferenceEquals(instance, null)) {
                     LocalizedStrings temp = new LocalizedStrings();
-                    resourceMan1 = temp;
+                    instance = temp;
                 }
-                return resourceMan1;
+                return instance;
             }
         }
     }
