@@ -73,7 +73,7 @@ internal sealed class LocalizedStrings {
     /// <summary>
     ///   Returns the shared instance, creating it on first use.
     /// </summary>
-    private static LocalizedStrings getresourceMan
+    private static LocalizedStrings Instance
     {
         get {
             lock (typeof(LocalizedStrings))
@@ -92,7 +92,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public string GetFormattedString(CultureInfo culture, string name, params object[] args)
     {
-    var manager = getresourceMan;
+    var manager = Instance;
     if (manager == null)
     {
         return null;
@@ -133,7 +133,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public string GetString(CultureInfo culture, string name)
     {
-    var manager = getresourceMan;
+    var manager = Instance;
     if (manager != null)
     {
         string result = "";
@@ -164,11 +164,11 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public object GetObject(CultureInfo culture, string name)
     {
-    var manager = getresourceMan;
+    var manager = Instance;
 
     if (manager != null)
     {
-        return getresourceMan.resourceMan.GetObject(name, culture);
+        return Instance.resourceMan.GetObject(name, culture);
     }
     return null;
     }
