@@ -27,14 +27,14 @@ internal sealed class LocalizedStrings {
         if (Application.Current == null) return null;
         try
         {
-            var asmName = Application.Current.GetType().Assembly;
+            var applicationAssembly = Application.Current.GetType().Assembly;
             System.Resources.ResourceManager resourceManager = null;
             var found = false;
-            var resources = asmName.GetManifestResourceNames();
+            var resources = applicationAssembly.GetManifestResourceNames();
             for (var i = 0; i < resources.Length; i++)
             {
                 var resourceName = resources[i];
-                if (resourceName.Equals(string.Format("{0}.g.resources", asmName.FullName.Split(',')[0], searchAsmbly.FullName.Split(',')[0])))
+                if (resourceName.Equals(string.Format("{0}.g.resources", applicationAssembly.FullName.Split(',')[0], searchAsmbly.FullName.Split(',')[0])))
                 {
                     found = true;
                     break;
@@ -46,7 +46,7 @@ internal sealed class LocalizedStrings {
             }
             else
             {
-                resourceManager = new System.Resources.ResourceManager(string.Format("{0}.g", asmName.FullName.Split(',')[0], searchAsmbly.FullName.Split(',')[0]), asmName);
+                resourceManager = new System.Resources.ResourceManager(string.Format("{0}.g", applicationAssembly.FullName.Split(',')[0], searchAsmbly.FullName.Split(',')[0]), applicationAssembly);
             }
             CultureInfo culture = CultureInfo.CurrentUICulture;
             if (resourceManager.GetResourceSet(culture, true, true) == null)
