@@ -79,8 +79,7 @@ internal sealed class LocalizedStrings {
             lock (typeof(LocalizedStrings))
             {
                 if (object.ReferenceEquals(instance, null)) {
-                    LocalizedStrings temp = new LocalizedStrings();
-                    instance = temp;
+                    instance = new LocalizedStrings();
                 }
                 return instance;
             }
