@@ -155,7 +155,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public string GetString(string name)
     {
-    return GetString((CultureInfo)null, name);
+    return GetString(null, name);
     }
     
     /// <summary>
@@ -177,7 +177,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public object GetObject(string name)
     {
-    return GetObject((CultureInfo)null, name);
+    return GetObject(null, name);
     }
     
     /// <summary>
@@ -203,7 +203,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public bool GetBoolean(string name)
     {
-    return GetBoolean((CultureInfo)null, name);
+    return GetBoolean(null, name);
     }
     
     /// <summary>
@@ -229,7 +229,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public byte GetByte(string name)
     {
-    return GetByte((CultureInfo)null, name);
+    return GetByte(null, name);
     }
     
     /// <summary>
@@ -255,7 +255,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public char GetChar(string name)
     {
-    return GetChar((CultureInfo)null, name);
+    return GetChar(null, name);
     }
     
     /// <summary>
@@ -281,7 +281,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public double GetDouble(string name)
     {
-    return GetDouble((CultureInfo)null, name);
+    return GetDouble(null, name);
     }
     
     /// <summary>
@@ -307,14 +307,14 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public float GetSingle(string name)
     {
-    return GetSingle((CultureInfo)null, name);
+    return GetSingle(null, name);
     }
     
     /// <summary>
     ///   Looks up a localized int value.
     /// </summary>
     static public int GetInt32(string name) {
-        return GetInt32((CultureInfo)null, name);   
+        return GetInt32(null, name);   
     }
     
     /// <summary>
@@ -340,7 +340,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public long GetInt64(string name)
     {
-    return GetInt64((CultureInfo)null, name);
+    return GetInt64(null, name);
     }
     
     /// <summary>
@@ -384,6 +384,6 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public short GetInt16(string name)
     {
-    return GetInt16((CultureInfo)null, name);
+    return GetInt16(null, name);
     }
 }
