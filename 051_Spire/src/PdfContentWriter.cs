@@ -109,7 +109,7 @@ internal class PdfContentWriter
             int fontLoc = AddObject();
             if(font.AllowCustomFont == false)
             {
-                Write(FormatString("{0} 0 obj << /Type /Font /Subtype /Type1 /Name /{1} /BaseFont /{2} /Encoding /{3} >> endobj\r\n", fontLoc, font.FontName, PdfFontTables.vb[(int)font.PdfFontName], PdfFontTables.vc[(int)font.Encoding]));
+                Write(FormatString("{0} 0 obj << /Type /Font /Subtype /Type1 /Name /{1} /BaseFont /{2} /Encoding /{3} >> endobj\r\n", fontLoc, font.FontName, PdfFontTables.PdfFontStringName[(int)font.PdfFontName], PdfFontTables.PdfEncodingStringName[(int)font.Encoding]));
             }
             else
             {
@@ -119,7 +119,7 @@ internal class PdfContentWriter
                     widths.Append((int)(font.GetWidth(fc) * 1000f / font.CustomFont.Size));
                     widths.Append(' ');
                 }
-                Write(FormatString("{0} 0 obj << /Widths [ {4} ] /FirstChar 0 /Type /Font /Subtype /Type1 /Name /{1} /BaseFont /{2} /Encoding /{3} >> endobj\r\n", fontLoc, font.FontName, GetStringWithReplacements(GetStringWithReplacements(font.CustomFont.Name), font.CustomFont), PdfFontTables.vc[(int)font.Encoding], widths.ToString()));
+                Write(FormatString("{0} 0 obj << /Widths [ {4} ] /FirstChar 0 /Type /Font /Subtype /Type1 /Name /{1} /BaseFont /{2} /Encoding /{3} >> endobj\r\n", fontLoc, font.FontName, GetStringWithReplacements(GetStringWithReplacements(font.CustomFont.Name), font.CustomFont), PdfFontTables.PdfEncodingStringName[(int)font.Encoding], widths.ToString()));
             }
             fontNames.Append(FormatString("/{0} {1} 0 R ", font.FontName, fontLoc));
         }

@@ -99,9 +99,9 @@ namespace Spire.DataExport.PDF
 
 	internal static class PdfFontTables
 	{
-		public static readonly string[] vb = FontTables.PdfFontStringName;
+		public static readonly string[] PdfFontStringName = FontTables.PdfFontStringName;
 
-		public static readonly string[] vc = FontTables.PdfEncodingStringName;
+		public static readonly string[] PdfEncodingStringName = FontTables.PdfEncodingStringName;
 	}
 
 	internal class PageMargins
