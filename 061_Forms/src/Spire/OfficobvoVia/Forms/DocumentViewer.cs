@@ -2696,7 +2696,7 @@ namespace Spire.OfficobvoVia.Forms
 
             for (int index = 0; index < pageCount; index++)
             {
-                sizes[index] = new SizeF((float)pages[index].__n8527a891e224136950ff32ca, (float)pages[index].__ne629fa6598d732768f7c726b);
+                sizes[index] = new SizeF((float)pages[index].Width, (float)pages[index].Height);
             }
 
             for (int index = 0; index < pages.Count; index++)

@@ -20,8 +20,8 @@ namespace Spire.OfficobvoVia.Forms
     /// <summary>One page of a workbook: its width and height in pixels.</summary>
     internal class ExcelPageData
     {
-        public double __n8527a891e224136950ff32ca;
-        public double __ne629fa6598d732768f7c726b;
+        public double Width;
+        public double Height;
     }
 
     /// <summary>One rendered page of a workbook: its index, all page sizes, its image, its areas, the page count and the pages.</summary>
@@ -82,8 +82,8 @@ namespace Spire.OfficobvoVia.Forms
                 ExcelPageData page = new ExcelPageData();
                 using (Image image = sheet.ToImage(0, 0, 0, 0))
                 {
-                    page.__n8527a891e224136950ff32ca = image.Width;
-                    page.__ne629fa6598d732768f7c726b = image.Height;
+                    page.Width = image.Width;
+                    page.Height = image.Height;
                 }
                 pages.Add(page);
             }
