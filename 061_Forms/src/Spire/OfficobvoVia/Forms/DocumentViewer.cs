@@ -2990,15 +2990,15 @@ namespace Spire.OfficobvoVia.Forms
             {
                 return;
             }
-            int page = data.__n4b227777d4dd1fc61c6f884f() + 1;
-            int total = data.__nef2d127de37b942baad06145();
-            Image image = data.__n6b86b273ff34fce19d6b804e();
-            SizeF[] sizes = data.__n4e07408562bedb8b60ce05c1();
+            int page = data.GetIndex() + 1;
+            int total = data.GetPageCount();
+            Image image = data.GetImage();
+            SizeF[] sizes = data.GetSizes();
 
             if (page == 1)
             {
                 loadingIndicator.StopSpinning();
-                pageSource = data.__ne7f6c011776e8db7cd330b54();
+                pageSource = data.GetPageSource();
                 this.Controls.Clear();
                 pagePanel = null;
                 pagePanel = new DocumentPagePanel();
@@ -3017,8 +3017,8 @@ namespace Spire.OfficobvoVia.Forms
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageLayers = data.__n5feceb66ffc86f38d952786c();
-                pagePanel.PageItems[page - 1].PageRegions = data.__nd4735e3a265e16eee03f5971();
+                pagePanel.PageItems[page - 1].PageLayers = data.GetBookmarkTargets();
+                pagePanel.PageItems[page - 1].PageRegions = data.GetRegions();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.Word);
             }
             if (page == CurrentPageNumber)

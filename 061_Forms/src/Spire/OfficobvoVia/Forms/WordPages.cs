@@ -31,13 +31,13 @@ namespace Spire.OfficobvoVia.Forms
             this.sizes = sizes;
         }
 
-        internal int __n4b227777d4dd1fc61c6f884f() { return index; }
-        internal int __nef2d127de37b942baad06145() { return images.Length; }
-        internal Image __n6b86b273ff34fce19d6b804e() { return images[index]; }
-        internal SizeF[] __n4e07408562bedb8b60ce05c1() { return sizes; }
-        internal PageSource __ne7f6c011776e8db7cd330b54() { return new PageSource(); }
-        internal List<Dictionary<string, BookmarkTarget>> __n5feceb66ffc86f38d952786c() { return new List<Dictionary<string, BookmarkTarget>>(); }
-        internal List<Dictionary<string, RectangleF>> __nd4735e3a265e16eee03f5971() { return new List<Dictionary<string, RectangleF>>(); }
+        internal int GetIndex() { return index; }
+        internal int GetPageCount() { return images.Length; }
+        internal Image GetImage() { return images[index]; }
+        internal SizeF[] GetSizes() { return sizes; }
+        internal PageSource GetPageSource() { return new PageSource(); }
+        internal List<Dictionary<string, BookmarkTarget>> GetBookmarkTargets() { return new List<Dictionary<string, BookmarkTarget>>(); }
+        internal List<Dictionary<string, RectangleF>> GetRegions() { return new List<Dictionary<string, RectangleF>>(); }
     }
 
     internal static class WordDocumentCalls
