@@ -2764,13 +2764,13 @@ namespace Spire.OfficobvoVia.Forms
             if (null != workbook)
             {
                 ExcelDocumentData data = new ExcelDocumentData();
-                data.__n5feceb66ffc86f38d952786c(pageIndex);
-                data.__n5feceb66ffc86f38d952786c(sizes);
-                data.__n5feceb66ffc86f38d952786c(image);
-                data.__n5feceb66ffc86f38d952786c(boundsRegions);
-                data.__n5feceb66ffc86f38d952786c(textRegions);
-                data.__n6b86b273ff34fce19d6b804e(count);
-                data.__n5feceb66ffc86f38d952786c(pages);
+                data.SetIndex(pageIndex);
+                data.SetSizes(sizes);
+                data.SetImage(image);
+                data.SetBounds(boundsRegions);
+                data.SetRegions(textRegions);
+                data.SetCount(count);
+                data.SetPages(pages);
                 workbook.__n5feceb66ffc86f38d952786c(data);
             }
         }
@@ -2939,10 +2939,10 @@ namespace Spire.OfficobvoVia.Forms
             {
                 return;
             }
-            int page = data.__n4b227777d4dd1fc61c6f884f() + 1;
-            int total = data.__ne7f6c011776e8db7cd330b54().Count;
-            Image image = data.__n6b86b273ff34fce19d6b804e();
-            SizeF[] sizes = data.__n4e07408562bedb8b60ce05c1();
+            int page = data.GetIndex() + 1;
+            int total = data.GetPages().Count;
+            Image image = data.GetImage();
+            SizeF[] sizes = data.GetSizes();
 
             if (page == 1)
             {
@@ -2952,7 +2952,7 @@ namespace Spire.OfficobvoVia.Forms
                 pagePanel = new DocumentPagePanel();
                 pagePanel.ViewChanged += new StatusEventHandler(this.OnPanelViewChanged);
                 List<PageRenderer> renderers = new List<PageRenderer>();
-                for (int index = 0; index < data.__ne7f6c011776e8db7cd330b54().Count; index++)
+                for (int index = 0; index < data.GetPages().Count; index++)
                 {
                     PageRenderer renderer = new PageRenderer();
                     renderer.BoundsWidth = (float)image.Width;
@@ -2963,7 +2963,7 @@ namespace Spire.OfficobvoVia.Forms
             }
             if (page <= pagePanel.PageItems.Count)
             {
-                pagePanel.PageItems[page - 1].PageRegions = data.__nd4735e3a265e16eee03f5971();
+                pagePanel.PageItems[page - 1].PageRegions = data.GetRegions();
                 pagePanel.PageItems[page - 1].ConfigurePage(image, sizes[page - 1], true, FileType.Excel);
             }
             if (page == CurrentPageNumber)

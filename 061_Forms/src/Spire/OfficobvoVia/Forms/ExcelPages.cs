@@ -35,19 +35,19 @@ namespace Spire.OfficobvoVia.Forms
         private List<Dictionary<string, RectangleF>> regions;
         private List<ExcelPageData> pages;
 
-        internal void __n5feceb66ffc86f38d952786c(int value) { index = value; }
-        internal void __n5feceb66ffc86f38d952786c(SizeF[] value) { sizes = value; }
-        internal void __n5feceb66ffc86f38d952786c(Image value) { image = value; }
-        internal void __n5feceb66ffc86f38d952786c(List<Dictionary<string, PageBoundsData>> value) { bounds = value; }
-        internal void __n5feceb66ffc86f38d952786c(List<Dictionary<string, RectangleF>> value) { regions = value; }
-        internal void __n5feceb66ffc86f38d952786c(List<ExcelPageData> value) { pages = value; }
-        internal void __n6b86b273ff34fce19d6b804e(int value) { count = value; }
+        internal void SetIndex(int value) { index = value; }
+        internal void SetSizes(SizeF[] value) { sizes = value; }
+        internal void SetImage(Image value) { image = value; }
+        internal void SetBounds(List<Dictionary<string, PageBoundsData>> value) { bounds = value; }
+        internal void SetRegions(List<Dictionary<string, RectangleF>> value) { regions = value; }
+        internal void SetPages(List<ExcelPageData> value) { pages = value; }
+        internal void SetCount(int value) { count = value; }
 
-        internal int __n4b227777d4dd1fc61c6f884f() { return index; }
-        internal List<ExcelPageData> __ne7f6c011776e8db7cd330b54() { return pages; }
-        internal Image __n6b86b273ff34fce19d6b804e() { return image; }
-        internal SizeF[] __n4e07408562bedb8b60ce05c1() { return sizes; }
-        internal List<Dictionary<string, RectangleF>> __nd4735e3a265e16eee03f5971() { return regions; }
+        internal int GetIndex() { return index; }
+        internal List<ExcelPageData> GetPages() { return pages; }
+        internal Image GetImage() { return image; }
+        internal SizeF[] GetSizes() { return sizes; }
+        internal List<Dictionary<string, RectangleF>> GetRegions() { return regions; }
     }
 
     internal static class WorkbookCalls
