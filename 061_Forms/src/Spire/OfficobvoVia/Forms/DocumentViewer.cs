@@ -2465,17 +2465,17 @@ namespace Spire.OfficobvoVia.Forms
                 // The order matters. A compound file that holds more than one of these stream
                 // names is classified by the first match, checked as workbook, then word document,
                 // then presentation.
-                if (reader.__n4b227777d4dd1fc61c6f884f().__n6b86b273ff34fce19d6b804e("Workbook"))
+                if (reader.GetRootStorage().ContainsEntry("Workbook"))
                 {
                     type = FileType.Excel;
                     format = MellaRio.ExcelVersion.Version97to2003;
                 }
-                else if (reader.__n4b227777d4dd1fc61c6f884f().__n6b86b273ff34fce19d6b804e("WordDocument"))
+                else if (reader.GetRootStorage().ContainsEntry("WordDocument"))
                 {
                     type = FileType.Word;
                     format = WelriTec.FileFormat.Doc;
                 }
-                else if (reader.__n4b227777d4dd1fc61c6f884f().__n6b86b273ff34fce19d6b804e("PowerPoint Document"))
+                else if (reader.GetRootStorage().ContainsEntry("PowerPoint Document"))
                 {
                     type = FileType.Ppt;
                     format = Spire.Presentation.FileFormat.Ppt97to2003;
@@ -2521,27 +2521,27 @@ namespace Spire.OfficobvoVia.Forms
                     memory.Write(buffer, 0, read);
                 }
                 memory.Seek(0, SeekOrigin.Begin);
-                OleCompoundFile archive = OleCompoundFile.__n7a61b53701befdae0eeeffae(memory);
-                archive.__n02d20bbd7e394ad5999a4ceb();
+                OleCompoundFile archive = OleCompoundFile.Open(memory);
+                archive.ReadParts();
 
-                if (null != archive.__n1a6562590ef19d1045d06c40("xl/workbook.xml") ||
-                    null != archive.__n1a6562590ef19d1045d06c40("xl/workbook.bin"))
+                if (null != archive.GetEntry("xl/workbook.xml") ||
+                    null != archive.GetEntry("xl/workbook.bin"))
                 {
                     type = FileType.Excel;
                     format = MellaRio.ExcelVersion.Version2007;
                     // A binary workbook part wins over the XML one. When it is present the format
                     // is switched from Version2007 to Version2010.
-                    if (null != archive.__n1a6562590ef19d1045d06c40("xl/workbook.bin"))
+                    if (null != archive.GetEntry("xl/workbook.bin"))
                     {
                         format = MellaRio.ExcelVersion.Version2010;
                     }
                 }
-                else if (null != archive.__n1a6562590ef19d1045d06c40("ppt/presentation.xml"))
+                else if (null != archive.GetEntry("ppt/presentation.xml"))
                 {
                     type = FileType.Ppt;
                     format = Spire.Presentation.FileFormat.Auto;
                 }
-                else if (null != archive.__n1a6562590ef19d1045d06c40("word/document.xml"))
+                else if (null != archive.GetEntry("word/document.xml"))
                 {
                     type = FileType.Word;
                     format = WelriTec.FileFormat.Auto;

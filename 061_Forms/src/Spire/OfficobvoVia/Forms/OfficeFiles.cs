@@ -17,7 +17,7 @@ namespace Spire.OfficobvoVia.Forms
         }
 
         /// <summary>The root storage of the file.</summary>
-        internal CompoundStorage __n4b227777d4dd1fc61c6f884f()
+        internal CompoundStorage GetRootStorage()
         {
             return new CompoundStorage(root);
         }
@@ -33,7 +33,7 @@ namespace Spire.OfficobvoVia.Forms
         }
 
         /// <summary>Whether the storage holds an entry of that name.</summary>
-        internal bool __n6b86b273ff34fce19d6b804e(string name)
+        internal bool ContainsEntry(string name)
         {
             return storage.ContainsEntry(name);
         }
@@ -50,19 +50,19 @@ namespace Spire.OfficobvoVia.Forms
         }
 
         /// <summary>The package held in the stream.</summary>
-        internal static OleCompoundFile __n7a61b53701befdae0eeeffae(MemoryStream stream)
+        internal static OleCompoundFile Open(MemoryStream stream)
         {
             return new OleCompoundFile(stream);
         }
 
         /// <summary>Reads the package's part list (InvalidDataException when the stream is no zip package).</summary>
-        internal void __n02d20bbd7e394ad5999a4ceb()
+        internal void ReadParts()
         {
             archive = new ZipArchive(stream, ZipArchiveMode.Read, true);
         }
 
         /// <summary>The part of that name, or null.</summary>
-        internal ZipArchiveEntry __n1a6562590ef19d1045d06c40(string name)
+        internal ZipArchiveEntry GetEntry(string name)
         {
             return archive.GetEntry(name);
         }
