@@ -2643,7 +2643,7 @@ namespace Spire.OfficobvoVia.Forms
             for (int index = 0; index < pdfDocument.Pages.Count; index++)
             {
                 PdfPageData data = new PdfPageData(pdfDocument.Pages[index]);
-                data.__n5feceb66ffc86f38d952786c(pdfDocument.Pages[index], false);
+                data.Measure(pdfDocument.Pages[index], false);
                 pageData.Add(data);
             }
 
@@ -2651,7 +2651,7 @@ namespace Spire.OfficobvoVia.Forms
             // carries the full size array. The first event uses that array to lay out every page.
             for (int index = 0; index < pdfDocument.Pages.Count; index++)
             {
-                sizes[index] = new SizeF((float)pageData[index].__n6b86b273ff34fce19d6b804e(), (float)pageData[index].__n535fa30d7e25dd8a49f15367());
+                sizes[index] = new SizeF((float)pageData[index].GetWidth(), (float)pageData[index].GetHeight());
             }
 
             for (int index = 0; index < pageData.Count; index++)
@@ -2844,8 +2844,8 @@ namespace Spire.OfficobvoVia.Forms
                 {
                     PdfPageData pageData = data.GetPages()[index];
                     PageRenderer renderer = new PageRenderer();
-                    renderer.BoundsWidth = (float)pageData.__n6b86b273ff34fce19d6b804e();
-                    renderer.BoundsHeight = (float)pageData.__n535fa30d7e25dd8a49f15367();
+                    renderer.BoundsWidth = (float)pageData.GetWidth();
+                    renderer.BoundsHeight = (float)pageData.GetHeight();
                     renderers.Add(renderer);
                 }
                 this.SetPages(renderers.ToArray());

@@ -46,14 +46,14 @@ namespace Spire.OfficobvoVia.Forms
         }
 
         /// <summary>Measures the page: its size in points when inPoints is set, else in pixels at 96 dpi (the unit the display lays PDF pages out in).</summary>
-        internal void __n5feceb66ffc86f38d952786c(PdfPageBase page, bool inPoints)
+        internal void Measure(PdfPageBase page, bool inPoints)
         {
             SizeF points = page.Size;
             size = inPoints ? points : new SizeF(points.Width * 96f / 72f, points.Height * 96f / 72f);
         }
 
-        internal double __n6b86b273ff34fce19d6b804e() { return size.Width; }
-        internal double __n535fa30d7e25dd8a49f15367() { return size.Height; }
+        internal double GetWidth() { return size.Width; }
+        internal double GetHeight() { return size.Height; }
     }
 
     /// <summary>The laid-out pages of a rendered Word document (the viewer keeps it; nothing reads it yet).</summary>
