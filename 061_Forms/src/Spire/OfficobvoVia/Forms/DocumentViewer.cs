@@ -2568,12 +2568,12 @@ namespace Spire.OfficobvoVia.Forms
             if (type == FileType.Word)
             {
                 this.ApplyLicense(wordDocument, (Spire.License.LicenseInfo)license, true);
-                wordDocument.__n5feceb66ffc86f38d952786c(new WordEventHandler(this.OnWordPageLoaded));
+                wordDocument.AddPageHandler(new WordEventHandler(this.OnWordPageLoaded));
             }
             else if (type == FileType.Excel)
             {
                 this.ApplyLicense(workbook, (Spire.License.LicenseInfo)license, true);
-                workbook.__n5feceb66ffc86f38d952786c(new WorkbookEventHandler(this.OnExcelPageLoaded));
+                workbook.AddPageHandler(new WorkbookEventHandler(this.OnExcelPageLoaded));
             }
             else if (type == FileType.PDF)
             {
@@ -2690,9 +2690,9 @@ namespace Spire.OfficobvoVia.Forms
         private void LoadWorkbookPages()
         {
             MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
-            pageCount = workbook.__n6b86b273ff34fce19d6b804e();
+            pageCount = workbook.GetPageCount();
             SizeF[] sizes = new SizeF[pageCount];
-            List<ExcelPageData> pages = workbook.__n4b227777d4dd1fc61c6f884f();
+            List<ExcelPageData> pages = workbook.GetPages();
 
             for (int index = 0; index < pageCount; index++)
             {
@@ -2702,7 +2702,7 @@ namespace Spire.OfficobvoVia.Forms
             for (int index = 0; index < pages.Count; index++)
             {
                 MemoryStream stream = new MemoryStream();
-                workbook.__n5feceb66ffc86f38d952786c(index, stream, setting);
+                workbook.SavePageImage(index, stream, setting);
                 Image image = Image.FromStream(stream);
                 List<Dictionary<string, RectangleF>> textRegions = new List<Dictionary<string, RectangleF>>();
                 List<Dictionary<string, PageBoundsData>> boundsRegions = new List<Dictionary<string, PageBoundsData>>();
@@ -2718,7 +2718,7 @@ namespace Spire.OfficobvoVia.Forms
         {
             WelriTec.ToPdfParameterList parameters = new WelriTec.ToPdfParameterList();
             parameters.IsHidden = hiddenText;
-            wordDocument.__n5feceb66ffc86f38d952786c(WelriTec.Documents.ImageType.Bitmap, parameters);
+            wordDocument.RenderPages(WelriTec.Documents.ImageType.Bitmap, parameters);
         }
 
         /// <summary>
@@ -2771,7 +2771,7 @@ namespace Spire.OfficobvoVia.Forms
                 data.SetRegions(textRegions);
                 data.SetCount(count);
                 data.SetPages(pages);
-                workbook.__n5feceb66ffc86f38d952786c(data);
+                workbook.RaisePageLoaded(data);
             }
         }
 

@@ -54,27 +54,27 @@ namespace Spire.OfficobvoVia.Forms
     {
         private static readonly ConditionalWeakTable<Workbook, List<WorkbookEventHandler>> handlers = new ConditionalWeakTable<Workbook, List<WorkbookEventHandler>>();
 
-        /// <summary>Adds a handler called for each page the viewer hands back (__n5feceb66ffc86f38d952786c(ExcelDocumentData)).</summary>
-        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, WorkbookEventHandler handler)
+        /// <summary>Adds a handler called for each page the viewer hands back (RaisePageLoaded).</summary>
+        internal static void AddPageHandler(this Workbook workbook, WorkbookEventHandler handler)
         {
             handlers.GetOrCreateValue(workbook).Add(handler);
         }
 
         /// <summary>Calls the workbook's page handlers with a rendered page.</summary>
-        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, ExcelDocumentData data)
+        internal static void RaisePageLoaded(this Workbook workbook, ExcelDocumentData data)
         {
             foreach (WorkbookEventHandler handler in handlers.GetOrCreateValue(workbook).ToArray())
                 handler(workbook, data);
         }
 
         /// <summary>The number of pages: one a worksheet.</summary>
-        internal static int __n6b86b273ff34fce19d6b804e(this Workbook workbook)
+        internal static int GetPageCount(this Workbook workbook)
         {
             return workbook.Worksheets.Count;
         }
 
         /// <summary>The pages, each worksheet drawn over its used range.</summary>
-        internal static List<ExcelPageData> __n4b227777d4dd1fc61c6f884f(this Workbook workbook)
+        internal static List<ExcelPageData> GetPages(this Workbook workbook)
         {
             List<ExcelPageData> pages = new List<ExcelPageData>();
             foreach (Worksheet sheet in workbook.Worksheets)
@@ -91,7 +91,7 @@ namespace Spire.OfficobvoVia.Forms
         }
 
         /// <summary>Writes the image of the page at index to the stream (PNG) and rewinds the stream.</summary>
-        internal static void __n5feceb66ffc86f38d952786c(this Workbook workbook, int index, Stream stream, ConverterSetting setting)
+        internal static void SavePageImage(this Workbook workbook, int index, Stream stream, ConverterSetting setting)
         {
             workbook.ConverterSetting = setting;
             workbook.Worksheets[index].ToImage(0, 0, 0, 0).Save(stream, ImageFormat.Png);

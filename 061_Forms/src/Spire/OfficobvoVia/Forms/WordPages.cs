@@ -45,13 +45,13 @@ namespace Spire.OfficobvoVia.Forms
         private static readonly ConditionalWeakTable<Document, List<WordEventHandler>> handlers = new ConditionalWeakTable<Document, List<WordEventHandler>>();
 
         /// <summary>Adds a handler called for each page the document renders.</summary>
-        internal static void __n5feceb66ffc86f38d952786c(this Document document, WordEventHandler handler)
+        internal static void AddPageHandler(this Document document, WordEventHandler handler)
         {
             handlers.GetOrCreateValue(document).Add(handler);
         }
 
         /// <summary>Renders the pages of the document and calls its page handlers for each, in page order.</summary>
-        internal static void __n5feceb66ffc86f38d952786c(this Document document, ImageType type, ToPdfParameterList parameters)
+        internal static void RenderPages(this Document document, ImageType type, ToPdfParameterList parameters)
         {
             Image[] images = document.SaveToImages(type);
             SizeF[] sizes = new SizeF[images.Length];
