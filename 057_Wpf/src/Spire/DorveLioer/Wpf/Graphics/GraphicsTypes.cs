@@ -1,4 +1,4 @@
-// The text-format enums of 057's WPFStringFormat (Graphics/WPFGraphics.cs), written from their callers, values as the
+// The text-format enums of 057's WPFStringFormat (Graphics/WPFStringFormat.cs), written from their callers, values as the
 // project's own table of them (065 SL/Graphics/GraphicsEnums.cs); the format flags are the GDI+ string format flags, as
 // LanvoDex names them (062 Gaps/F/RenamedTypes.F.cs).
 global using WPFStringFormatFlags = global::System.Drawing.StringFormatFlags;
