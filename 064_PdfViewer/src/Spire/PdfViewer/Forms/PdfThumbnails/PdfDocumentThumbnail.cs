@@ -402,18 +402,18 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
 
                     // currentSelectedPage still holds the previous page here and is only
                     // reassigned after both items are redrawn.
-                    ThumbnailItem item1 = thumbnailsInformation[currentSelectedPage];
-                    item1.SetSelected(false);
-                    ThumbnailItem item2 = thumbnailsInformation[pageIndex];
-                    item2.SetSelected(true);
+                    ThumbnailItem previousItem = thumbnailsInformation[currentSelectedPage];
+                    previousItem.SetSelected(false);
+                    ThumbnailItem clickedItem = thumbnailsInformation[pageIndex];
+                    clickedItem.SetSelected(true);
                     // Draws straight onto the control instead of waiting for OnPaint, with the
                     // same scroll translation OnPaint applies.
                     Graphics newImage = this.CreateGraphics();
                     
                     Graphics g = newImage;
                     g.TranslateTransform(this.AutoScrollPosition.X, this.AutoScrollPosition.Y);   
-                    item1.Draw(g);
-                    item2.Draw(g);
+                    previousItem.Draw(g);
+                    clickedItem.Draw(g);
                     newImage.Dispose();
 
                     currentSelectedPage = pageIndex;
