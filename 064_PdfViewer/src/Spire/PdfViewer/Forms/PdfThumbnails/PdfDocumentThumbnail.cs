@@ -408,13 +408,12 @@ namespace Spire.PdfViewer.Forms.PdfThumbnails
                     clickedItem.SetSelected(true);
                     // Draws straight onto the control instead of waiting for OnPaint, with the
                     // same scroll translation OnPaint applies.
-                    Graphics newImage = this.CreateGraphics();
+                    Graphics graphics = this.CreateGraphics();
                     
-                    Graphics g = newImage;
-                    g.TranslateTransform(this.AutoScrollPosition.X, this.AutoScrollPosition.Y);   
-                    previousItem.Draw(g);
-                    clickedItem.Draw(g);
-                    newImage.Dispose();
+                    graphics.TranslateTransform(this.AutoScrollPosition.X, this.AutoScrollPosition.Y);   
+                    previousItem.Draw(graphics);
+                    clickedItem.Draw(graphics);
+                    graphics.Dispose();
 
                     currentSelectedPage = pageIndex;
                     isPageClick = false;
