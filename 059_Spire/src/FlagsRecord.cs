@@ -37,7 +37,6 @@ internal class FlagsRecord
     {
       writer.WriteUInt16((uint) this.Value);
     }
-    Array result = BitWriter.EncodeVariableLength(15u, writer.Buffer);
-    return result;
+    return BitWriter.EncodeVariableLength(15u, writer.Buffer);
   }
 }
