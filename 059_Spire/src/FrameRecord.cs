@@ -67,7 +67,6 @@ internal class FrameRecord
     {
       writer.WriteBytes(this.Children.Serialize());
     }
-    Array result = BitWriter.EncodeVariableLength(26u, writer.Buffer);
-    return result;
+    return BitWriter.EncodeVariableLength(26u, writer.Buffer);
   }
 }
