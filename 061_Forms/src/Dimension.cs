@@ -359,8 +359,7 @@ internal struct Dimension : IFormattable
 
 	public static Dimension FromString(string text)
 	{
-		Dimension result = Parse(text);
-		return result;
+		return Parse(text);
 	}
 
 	public void ConvertTo(GraphicsUnit target)
