@@ -10,8 +10,7 @@ internal class UrlHelper
 		{
 			text = HttpContext.Current.Request.Url.Authority;
 		}
-		string result = HttpContext.Current.Request.Url.Scheme + "://" + text;
-		return result;
+		return HttpContext.Current.Request.Url.Scheme + "://" + text;
 	}
 
 	internal static string GetDisplayName(string source)
@@ -48,7 +47,6 @@ internal class UrlHelper
 			zoom * 100f+"",
 			"_"
 		};
-		string result = string.Concat(parts);
-		return result;
+		return string.Concat(parts);
 	}
 }
