@@ -141,8 +141,7 @@ namespace Spire.PdfViewer.Forms
                 thumbnailAbortCallback = new Image.GetThumbnailImageAbort(CanUpdateLayout);
             }
             Image thumbnail = image.GetThumbnailImage(maxWidth, maxHeight, thumbnailAbortCallback, IntPtr.Zero);
-            Image copyImage = (Image)thumbnail.Clone();
-            return copyImage;
+            return (Image)thumbnail.Clone();
         }
 
         public Image[] SaveAsImage(int startIndex, int endIndex)
