@@ -392,8 +392,7 @@ namespace Spire.PdfViewer.Forms
             {
                 CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-                PrintDocument printDocument = this.documentViewer.PrintDocument;
-                return printDocument;
+                return this.documentViewer.PrintDocument;
             }
         }
 
