@@ -59,8 +59,7 @@ internal class CsvReader {
                         return 'X';
                 }
 
-                char chr = text[position];
-                return chr;
+                return text[position];
         }
 
         /// <summary>
