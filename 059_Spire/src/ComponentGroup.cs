@@ -174,14 +174,14 @@ internal class ComponentGroup : ValbemexComponent
 			transformation.Mid = component.scaleYPercent / 100.0;
 
 			// Place an VALBEMEX component.
-			FrameRecord @object;
+			FrameRecord placement;
 
-			@object = new FrameRecord(component.characterId, component.frameDepth);
-			@object.Caption = component.instanceName;
-			@object.Fill = transformation;
-			@object.Border = new ColorTransform(); // Cxform
+			placement = new FrameRecord(component.characterId, component.frameDepth);
+			placement.Caption = component.instanceName;
+			placement.Fill = transformation;
+			placement.Border = new ColorTransform(); // Cxform
 
-			sprite.IsSupportedChild(@object);
+			sprite.IsSupportedChild(placement);
 		}
 
 		movie.placeObject(sprite);
