@@ -5,21 +5,21 @@ using System;
 /// </summary>
 class ChannelState
 {
-    public double Low;
-    public double Mid;
-    public double High;
-    public double Slope;
-    public double Offset;
-    public double Scale;
+    public double ScaleX;
+    public double ScaleY;
+    public double RotateSkew0;
+    public double RotateSkew1;
+    public double TranslateX;
+    public double TranslateY;
 
-    public ChannelState(double low, double mid, double high, double slope, double offset, double scale)
+    public ChannelState(double scaleX, double scaleY, double rotateSkew0, double rotateSkew1, double translateX, double translateY)
     {
-        this.Low = low;
-        this.Mid = mid;
-        this.High = high;
-        this.Slope = slope;
-        this.Offset = offset;
-        this.Scale = scale;
+        this.ScaleX = scaleX;
+        this.ScaleY = scaleY;
+        this.RotateSkew0 = rotateSkew0;
+        this.RotateSkew1 = rotateSkew1;
+        this.TranslateX = translateX;
+        this.TranslateY = translateY;
     }
 
     public ChannelState()
@@ -29,12 +29,12 @@ class ChannelState
 
     public void Reset()
     {
-        this.Low = 0;
-        this.Mid = 0;
-        this.High = 0;
-        this.Slope = 0;
-        this.Offset = 0;
-        this.Scale = 0;
+        this.ScaleX = 0;
+        this.ScaleY = 0;
+        this.RotateSkew0 = 0;
+        this.RotateSkew1 = 0;
+        this.TranslateX = 0;
+        this.TranslateY = 0;
     }
 
     /// <summary>
@@ -43,27 +43,27 @@ class ChannelState
     public bool IsActive()
     {
         bool active = false;
-        if (this.Low != 0)
+        if (this.ScaleX != 0)
         {
             active = true;
         }
-        else if (this.Mid != 0)
+        else if (this.ScaleY != 0)
         {
             active = true;
         }
-        else if (this.High != 0)
+        else if (this.RotateSkew0 != 0)
         {
             active = true;
         }
-        else if (this.Slope != 0)
+        else if (this.RotateSkew1 != 0)
         {
             active = true;
         }
-        else if (this.Offset != 0)
+        else if (this.TranslateX != 0)
         {
             active = true;
         }
-        else if (this.Scale != 0)
+        else if (this.TranslateY != 0)
         {
             active = true;
         }
@@ -98,36 +98,36 @@ class ChannelState
     }
 
     /// <summary>
-    /// Low and Mid form the first optional group, and High and Slope the second. Offset and Scale
+    /// ScaleX and ScaleY form the first optional group, and RotateSkew0 and RotateSkew1 the second. TranslateX and TranslateY
     /// are always written when anything is written. Each group carries a 5-bit width followed by
     /// two values of that width.
     /// </summary>
     public Array Serialize()
     {
         BitWriter writer = new BitWriter();
-        long low = BitWriter.ToFixed16Long(this.Low);
-        long mid = BitWriter.ToFixed16Long(this.Mid);
-        long high = BitWriter.ToFixed16Long(this.High);
-        long slope = BitWriter.ToFixed16Long(this.Slope);
-        long offset = BitWriter.ToTwipsLong(this.Offset);
-        long scale = BitWriter.ToTwipsLong(this.Scale);
+        long scaleX = BitWriter.ToFixed16Long(this.ScaleX);
+        long scaleY = BitWriter.ToFixed16Long(this.ScaleY);
+        long rotateSkew0 = BitWriter.ToFixed16Long(this.RotateSkew0);
+        long rotateSkew1 = BitWriter.ToFixed16Long(this.RotateSkew1);
+        long translateX = BitWriter.ToTwipsLong(this.TranslateX);
+        long translateY = BitWriter.ToTwipsLong(this.TranslateY);
         bool hasFirst = true;
         bool hasSecond = true;
         // A group is left out only when both of its converted values are zero, so a tiny value
         // that rounds to zero also drops it.
-        if (low == 0 && mid == 0)
+        if (scaleX == 0 && scaleY == 0)
         {
             hasFirst = false;
         }
-        if (high == 0 && slope == 0)
+        if (rotateSkew0 == 0 && rotateSkew1 == 0)
         {
             hasSecond = false;
         }
-        byte firstBits = this.GetBitCount(low, mid);
-        byte secondBits = this.GetBitCount(high, slope);
-        byte thirdBits = this.GetBitCount(offset, scale);
+        byte firstBits = this.GetBitCount(scaleX, scaleY);
+        byte secondBits = this.GetBitCount(rotateSkew0, rotateSkew1);
+        byte thirdBits = this.GetBitCount(translateX, translateY);
         // With nothing to write, the record is a single zero byte rather than the flag bits.
-        if (!hasFirst && !hasSecond && offset == 0 && scale == 0)
+        if (!hasFirst && !hasSecond && translateX == 0 && translateY == 0)
         {
             writer.WriteByte(0);
             return writer.Buffer.ToArray();
@@ -136,21 +136,21 @@ class ChannelState
         if (hasFirst)
         {
             writer.WriteBits((uint) firstBits, (byte) 5);
-            writer.WriteBits((uint) low, firstBits);
-            writer.WriteBits((uint) mid, firstBits);
+            writer.WriteBits((uint) scaleX, firstBits);
+            writer.WriteBits((uint) scaleY, firstBits);
         }
         writer.WriteBit(hasSecond);
         if (hasSecond)
         {
             writer.WriteBits((uint) secondBits, (byte) 5);
-            writer.WriteBits((uint) high, secondBits);
-            writer.WriteBits((uint) slope, secondBits);
+            writer.WriteBits((uint) rotateSkew0, secondBits);
+            writer.WriteBits((uint) rotateSkew1, secondBits);
         }
-        // The third group has no presence flag, so its 5-bit width is written even when Offset and
-        // Scale are both zero.
+        // The third group has no presence flag, so its 5-bit width is written even when TranslateX and
+        // TranslateY are both zero.
         writer.WriteBits((uint) thirdBits, (byte) 5);
-        writer.WriteBits((uint) offset, thirdBits);
-        writer.WriteBits((uint) scale, thirdBits);
+        writer.WriteBits((uint) translateX, thirdBits);
+        writer.WriteBits((uint) translateY, thirdBits);
         // Pads the final partial byte so the returned array holds whole bytes.
         writer.Flush();
         return writer.Buffer.ToArray();
@@ -162,12 +162,12 @@ class ChannelState
     internal static ChannelState Clone(ChannelState source)
     {
         return new ChannelState {
-            Low = source.Low,
-            Mid = source.Mid,
-            High = source.High,
-            Slope = source.Slope,
-            Offset = source.Offset,
-            Scale = source.Scale
+            ScaleX = source.ScaleX,
+            ScaleY = source.ScaleY,
+            RotateSkew0 = source.RotateSkew0,
+            RotateSkew1 = source.RotateSkew1,
+            TranslateX = source.TranslateX,
+            TranslateY = source.TranslateY
         };
     }
 }

@@ -167,11 +167,11 @@ internal class ComponentGroup : ValbemexComponent
 			ChannelState transformation;
 
 			transformation = new ChannelState();
-			transformation.Offset = component.positionX;
-			transformation.Scale = component.positionY;
+			transformation.TranslateX = component.positionX;
+			transformation.TranslateY = component.positionY;
 			// g and h are divided by 100, so a value of 50 becomes 0.5.
-			transformation.Low = component.scaleXPercent / 100.0;
-			transformation.Mid = component.scaleYPercent / 100.0;
+			transformation.ScaleX = component.scaleXPercent / 100.0;
+			transformation.ScaleY = component.scaleYPercent / 100.0;
 
 			// Place an VALBEMEX component.
 			FrameRecord placement;

@@ -31,7 +31,7 @@ namespace Spire
 			Initialize(frame);
 			FrameRecord place = new FrameRecord(characterId, frameDepth);
 			place.Caption = instanceName;
-			place.Fill = new ChannelState { Offset = positionX, Scale = positionY, Low = scaleXPercent / 100.0, Mid = scaleYPercent / 100.0 };
+			place.Fill = new ChannelState { TranslateX = positionX, TranslateY = positionY, ScaleX = scaleXPercent / 100.0, ScaleY = scaleYPercent / 100.0 };
 			place.Border = new ColorTransform { Alpha = 1.0 - Transparency / 100.0 };
 			frame.placeObject(place);
 		}
@@ -405,7 +405,7 @@ namespace Spire
 			LineRecord shape = new LineRecord(characterId);
 			shape.SetBounds(rect.Left, rect.Right, rect.Top, rect.Bottom);
 			// Bitmap fills measure the bitmap in twips, so a scale of 20 shows one pixel per pixel.
-			shape.Fill.AddBitmapFill(bitmapId, new ChannelState { Low = 20, Mid = 20, Offset = rect.Left, Scale = rect.Top }, FillMode.Solid);
+			shape.Fill.AddBitmapFill(bitmapId, new ChannelState { ScaleX = 20, ScaleY = 20, TranslateX = rect.Left, TranslateY = rect.Top }, FillMode.Solid);
 			shape.Endpoints.SetFill(1u);
 			shape.Endpoints.MoveTo(rect.Left, rect.Top);
 			shape.Endpoints.LineBy(0, rect.Height);

@@ -168,10 +168,10 @@ namespace Spire
                         ChannelState fillMatrix = new ChannelState();
                         // The fill is added after the bitmap it refers to, so its id is already
                         // defined in the frame.
-                        fillMatrix.Offset = -0.5;
-                        fillMatrix.Scale = -0.5;
-                        fillMatrix.Low = 20.0;
-                        fillMatrix.Mid = 20.0;
+                        fillMatrix.TranslateX = -0.5;
+                        fillMatrix.TranslateY = -0.5;
+                        fillMatrix.ScaleX = 20.0;
+                        fillMatrix.ScaleY = 20.0;
                         var shape = new LineRecord(characterId);
                         shape.SetBounds(0.0, frame.movie.Width, 0.0, frame.movie.Height);
                         shape.Fill.AddBitmapFill(bitmapId, fillMatrix, FillMode.Solid);
