@@ -167,7 +167,7 @@ namespace Spire.PdfViewer.Forms
                 pageNum++;
             }
             this.LayoutPages(pages.ToArray());
-            PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
+            PageCache.SetLayoutMode(pageLayoutMode, zoomScale);
             this.UpdateScrollBars2();
 
             if (documentLoaded && this.document.Pages.Count > 0)
@@ -179,7 +179,7 @@ namespace Spire.PdfViewer.Forms
                 else if (this.pageLayoutMode == PageLayoutMode.SinglePageDiscontinuous)
                 {
                     this.ScrollToPage(pageNumber);
-                    this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                    this.ApplyZoomPercent((int)(zoomScale * 100));
                     return;
                 }
                 else if (this.pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous)
@@ -192,7 +192,7 @@ namespace Spire.PdfViewer.Forms
                     {
                         this.ScrollToPage(pageNumber - 1);
                     }
-                    this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                    this.ApplyZoomPercent((int)(zoomScale * 100));
                     return;
                 }
                 else
@@ -303,7 +303,7 @@ namespace Spire.PdfViewer.Forms
                         }
                         this.Controls.Clear();
                         this.IsSwitchingView = true;
-                        PageCache.RefreshLayout(zoomFactor2);
+                        PageCache.RefreshLayout(zoomScale);
                         this.ScrollToPage(pageMoveToNumber);
                         return;
                     }
@@ -327,7 +327,7 @@ namespace Spire.PdfViewer.Forms
                             base.Cursor = Cursors.Default;
                             this.Controls.Clear();
                             this.IsSwitchingView = true;
-                            PageCache.RefreshLayout(zoomFactor2);
+                            PageCache.RefreshLayout(zoomScale);
                             this.ScrollToPage(pageMoveToNumber);
                         }
                         return;
@@ -346,7 +346,7 @@ namespace Spire.PdfViewer.Forms
                             this.Controls.Clear();
                             this.IsSwitchingView = true;
                             PageCache.ReleasePageResources();
-                            PageCache.RefreshLayout(zoomFactor2);
+                            PageCache.RefreshLayout(zoomScale);
                             this.ScrollToPage(pageMoveToNumber);
                         }
                         return;
@@ -380,13 +380,13 @@ namespace Spire.PdfViewer.Forms
                         if (previousPageLayoutMode == PageLayoutMode.TwoPageContinuous
                             || previousPageLayoutMode == PageLayoutMode.TwoPageDiscontinuous)
                         {
-                            this.PageCache.SetLayoutMode(PageLayoutMode.SinglePageDiscontinuous, zoomFactor2);
-                            this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                            this.PageCache.SetLayoutMode(PageLayoutMode.SinglePageDiscontinuous, zoomScale);
+                            this.ApplyZoomPercent((int)(zoomScale * 100));
                             this.UpdateScrollBars2();
                         }
                         else
                         {
-                            this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                            this.ApplyZoomPercent((int)(zoomScale * 100));
                         }
                         this.ScrollToPage(pageMoveToNumber);
                         this.pageLayoutMode = PageLayoutMode.SinglePageDiscontinuous;
@@ -407,13 +407,13 @@ namespace Spire.PdfViewer.Forms
                         if (previousPageLayoutMode == default(PageLayoutMode)
                             || previousPageLayoutMode == PageLayoutMode.SinglePageDiscontinuous)
                         {
-                            this.PageCache.SetLayoutMode(PageLayoutMode.TwoPageDiscontinuous, zoomFactor2);
-                            this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                            this.PageCache.SetLayoutMode(PageLayoutMode.TwoPageDiscontinuous, zoomScale);
+                            this.ApplyZoomPercent((int)(zoomScale * 100));
                             this.UpdateScrollBars2();
                         }
                         else
                         {
-                            this.ApplyZoomPercent((int)(zoomFactor2 * 100));
+                            this.ApplyZoomPercent((int)(zoomScale * 100));
                         }
                         if (previousPageLayoutMode == default(PageLayoutMode)
                             || previousPageLayoutMode == PageLayoutMode.SinglePageDiscontinuous

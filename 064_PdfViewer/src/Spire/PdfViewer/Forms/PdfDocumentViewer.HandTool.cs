@@ -22,13 +22,13 @@ namespace Spire.PdfViewer.Forms
             int pageNumber = currentPage;
             if (previousMode == PageLayoutMode.SinglePageDiscontinuous || previousMode == PageLayoutMode.SinglePageContinuous)
             {
-                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomFactor2);
+                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomScale);
                 UpdateScrollBars2();
                 ScrollToPage(pageNumber);
             }
             else if (previousMode == PageLayoutMode.TwoPageDiscontinuous)
             {
-                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomFactor2);
+                PageCache.SetLayoutMode(PageLayoutMode.TwoPageContinuous, zoomScale);
                 this.Invalidate();
             }
             pageLayoutMode = PageLayoutMode.TwoPageContinuous;
@@ -63,11 +63,11 @@ namespace Spire.PdfViewer.Forms
             pages[(pageIndex - 2) < 0 ? 0 : (pageIndex - 1)].GetBounds();
             int clientHeight = this.Parent.ClientRectangle.Height;
             Rectangle bounds = PageCache.Pages[pageIndex].GetBounds();
-            double bottomLimit = (bounds.Bottom * zoomFactor2) - clientHeight;
-            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomFactor2);
+            double bottomLimit = (bounds.Bottom * zoomScale) - clientHeight;
+            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomScale);
             bool scrolledPastBottom = !fitsInView && bottomLimit < scrollY;
             bool scrolledPastTop = false;
-            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomFactor2))
+            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomScale))
             {
                 scrolledPastTop = true;
             }
@@ -108,7 +108,7 @@ namespace Spire.PdfViewer.Forms
             }
             int previousIndex = (CurrentPageNumber - 2) < 0 ? 0 : (CurrentPageNumber - 2);
             Rectangle previousBounds = PageCache.Pages[previousIndex].GetBounds();
-            int previousBottom = (int) ((previousBounds.Bottom * zoomFactor2) - clientHeight);
+            int previousBottom = (int) ((previousBounds.Bottom * zoomScale) - clientHeight);
             this.SetScrollBarValue(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, previousBottom);
         }
         private void SwitchToSinglePageContinuous()
@@ -118,14 +118,14 @@ namespace Spire.PdfViewer.Forms
             if (previousMode == PageLayoutMode.TwoPageDiscontinuous || previousMode == PageLayoutMode.TwoPageContinuous)
             {
                 int pageNumber = currentPage;
-                PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
+                PageCache.SetLayoutMode(pageLayoutMode, zoomScale);
                 pageLayoutMode = PageLayoutMode.SinglePageContinuous;
                 UpdateScrollBars2();
                 ScrollToPage(pageNumber);
             }
             else if (previousMode == PageLayoutMode.SinglePageDiscontinuous)
             {
-                PageCache.SetLayoutMode(pageLayoutMode, zoomFactor2);
+                PageCache.SetLayoutMode(pageLayoutMode, zoomScale);
             }
             pageLayoutMode = PageLayoutMode.SinglePageContinuous;
         }
@@ -153,11 +153,11 @@ namespace Spire.PdfViewer.Forms
             PageCache.Pages[(pageIndex - 1) < 0 ? 0 : (pageIndex - 1)].GetBounds();
             int clientHeight = this.Parent.ClientRectangle.Height;
             Rectangle bounds = PageCache.Pages[pageIndex].GetBounds();
-            double bottomLimit = (bounds.Bottom * zoomFactor2) - clientHeight;
-            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomFactor2);
+            double bottomLimit = (bounds.Bottom * zoomScale) - clientHeight;
+            bool fitsInView = clientHeight > (PageCache.Pages[pageIndex].GetHeight() * zoomScale);
             bool scrolledPastBottom = !fitsInView && bottomLimit < scrollY;
             bool scrolledPastTop = false;
-            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomFactor2))
+            if (fitsInView && scrollY > (PageCache.Pages[pageIndex].GetBounds().Top * zoomScale))
             {
                 scrolledPastTop = true;
             }
@@ -196,7 +196,7 @@ namespace Spire.PdfViewer.Forms
                 return;
             }
             Rectangle currentBounds = PageCache.Pages[CurrentPageNumber - 1].GetBounds();
-            int currentBottom = (int) ((currentBounds.Bottom * zoomFactor2) - clientHeight);
+            int currentBottom = (int) ((currentBounds.Bottom * zoomScale) - clientHeight);
             this.SetScrollBarValue(Spire.PdfViewer.Win32Utilities.ScrollBarType.Vertical, currentBottom);
         }
         public PdfDocumentThumbnail GetThumbnailControl()

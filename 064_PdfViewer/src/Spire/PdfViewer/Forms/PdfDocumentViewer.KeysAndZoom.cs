@@ -156,7 +156,7 @@ namespace Spire.PdfViewer.Forms
             if (PageCache == null)
                 return;
             PageCache.PaintPages(e, offsetX, horizontalExtent,
-                zoomFactor2, pageLayoutMode, showPageBorders);
+                zoomScale, pageLayoutMode, showPageBorders);
             OnCompllatePaintPages(e);
         }
 
@@ -227,7 +227,7 @@ namespace Spire.PdfViewer.Forms
 								// This scrolls back by the current page's display height plus 8,
 								// times the zoom. Example: (1056 + 8) * 1.5 = 1596. PageIndex is
 								// 1-based, hence the - 1.
-								int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
+								int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomScale);
 								int verticalPostion = this.VerticalScroll.Value - manyPageScrollHeight;
 								// The value is assigned twice because with AutoScroll a single
 								// assignment can move the content without moving the scroll bar
@@ -261,7 +261,7 @@ namespace Spire.PdfViewer.Forms
                             // On the last page, Page Down does nothing in this view.
                             if (this.PageIndex != this.PageCache.Pages.Count)
                             {
-                                int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomFactor2);
+                                int manyPageScrollHeight = (int)((this.PageCache.Pages[this.PageIndex - 1].GetDisplayHeight() + 8) * this.zoomScale);
                                 int verticalPostion = this.VerticalScroll.Value + manyPageScrollHeight;
                                 this.VerticalScroll.Value = verticalPostion;
                                 this.VerticalScroll.Value = verticalPostion;
@@ -412,7 +412,7 @@ namespace Spire.PdfViewer.Forms
             this.rotation = RotateAngle.RotateAngle0;
             this.viewerMode = Spire.PdfViewer.Forms.PdfViewerMode.PdfViewerMode.MultiPage;
             this.pageLayoutMode = PageLayoutMode.SinglePageContinuous;
-            this.zoomFactor2 = 1.0f;
+            this.zoomScale = 1.0f;
             base.AutoScroll = true;
 
             if (this.IsModeChanging)
@@ -562,7 +562,7 @@ namespace Spire.PdfViewer.Forms
                     this.ApplyZoomPercent((int)(zoom * 100f));
                     // In single-page view the renderer is refreshed with the new factor and the
                     // control is repainted.
-                    this.currentPageView.SetZoom((double)this.zoomFactor2);
+                    this.currentPageView.SetZoom((double)this.zoomScale);
                     this.Invalidate();
                 }
             }
@@ -575,7 +575,7 @@ namespace Spire.PdfViewer.Forms
             // The event reports the factor actually applied, as a percent. Modes other than these
             // three leave the zoom unchanged but still raise it.
             if (this.zoomChangedHandler != null)
-                this.zoomChangedHandler(this, (int)(this.zoomFactor2 * 100f));
+                this.zoomChangedHandler(this, (int)(this.zoomScale * 100f));
 
             this.SaveScrollPosition();
             this.UpdateScrollBars();

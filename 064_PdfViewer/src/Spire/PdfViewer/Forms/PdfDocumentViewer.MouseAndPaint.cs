@@ -277,11 +277,11 @@ namespace Spire.PdfViewer.Forms
 				int ChildWidth = 0;
 				if (this.IsSwitchingView)
 				{
-					ChildWidth = (int)(PageCache.ContentWidth * zoomFactor2);
+					ChildWidth = (int)(PageCache.ContentWidth * zoomScale);
 				}
 				else
 				{
-					ChildWidth = (int)(SinglePagePanel.ContentWidth * zoomFactor2);
+					ChildWidth = (int)(SinglePagePanel.ContentWidth * zoomScale);
 				}
 				int ParentWidth = this.ClientSize.Width;
 				if (ChildWidth > ParentWidth)
@@ -365,11 +365,11 @@ namespace Spire.PdfViewer.Forms
 					{
 						int oldpos = si.position;
 						int height = Pages[PrevPageNum - 1].GetBounds().Height;
-						si.position = oldpos - (int)(height * zoomFactor2);
+						si.position = oldpos - (int)(height * zoomScale);
 					}
 					else
 					{
-						si.position = si.position - (int)(PageCache.ContentWidth * zoomFactor2);
+						si.position = si.position - (int)(PageCache.ContentWidth * zoomScale);
 					}
 					break;
 				case Win32Utilities.SBNotification.SB_PAGEDOWN:
@@ -378,11 +378,11 @@ namespace Spire.PdfViewer.Forms
 					{
 						int Y = si.position;
 						int _height = Pages[CurPageNum - 1].GetBounds().Height;
-						si.position = Y + (int)(_height * zoomFactor2);
+						si.position = Y + (int)(_height * zoomScale);
 					}
 					else
 					{
-						si.position = si.position + (int)(PageCache.ContentWidth * zoomFactor2);
+						si.position = si.position + (int)(PageCache.ContentWidth * zoomScale);
 					}
 					break;
 				case Win32Utilities.SBNotification.SB_THUMBPOSITION:
@@ -490,11 +490,11 @@ namespace Spire.PdfViewer.Forms
 			int ChildWidth = 0;
 			if (this.IsSwitchingView)
 			{
-				ChildWidth = (int)(PageCache.ContentWidth * zoomFactor2);
+				ChildWidth = (int)(PageCache.ContentWidth * zoomScale);
 			}
 			else if (this.currentPageView != null)
 			{
-				ChildWidth = (int)(currentPageView.ContentWidth * zoomFactor2);
+				ChildWidth = (int)(currentPageView.ContentWidth * zoomScale);
 			}
 
 			int ClientWidth = this.ClientSize.Width;

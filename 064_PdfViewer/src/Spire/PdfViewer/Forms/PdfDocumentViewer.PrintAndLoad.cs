@@ -171,9 +171,9 @@ namespace Spire.PdfViewer.Forms
                 this.PageCache.Pages.Add(pages[i]);
             }
 
-            this.PageCache.SetZoom(zoomFactor2);
+            this.PageCache.SetZoom(zoomScale);
             this.PageCache.Viewer = this;
-            List<int> lst = this.PageCache.GetVisiblePages(0, zoomFactor2, this.pageLayoutMode);
+            List<int> lst = this.PageCache.GetVisiblePages(0, zoomScale, this.pageLayoutMode);
 
             for (int i = 0; i < lst.Count; i++)
             {
@@ -243,7 +243,7 @@ namespace Spire.PdfViewer.Forms
                 this.PageCache.Pages.Add(pages[i]);
             }
 
-            this.PageCache.SetZoom(zoomFactor2);
+            this.PageCache.SetZoom(zoomScale);
             this.PageCache.Viewer = this;
 
             PdfViewerMode.PdfViewerMode pm = viewerMode;
@@ -292,8 +292,8 @@ namespace Spire.PdfViewer.Forms
 
         private void FitPageToView(PageItem page)
         {
-            var height = (int)(page.GetHeight() * zoomFactor2);
-            var width = (int)(page.GetWidth() * zoomFactor2);
+            var height = (int)(page.GetHeight() * zoomScale);
+            var width = (int)(page.GetWidth() * zoomScale);
 
             if (height > this.ClientSize.Height)
             {
@@ -324,17 +324,17 @@ namespace Spire.PdfViewer.Forms
             {
                 this.currentPageView.Pages.Clear();
                 this.currentPageView.Pages.Add(page);
-                this.currentPageView.SetZoom(zoomFactor2);
+                this.currentPageView.SetZoom(zoomScale);
                 this.currentPageView.Viewer = this;
-                this.currentPageView.SetZoom((double)zoomFactor2);
+                this.currentPageView.SetZoom((double)zoomScale);
             }
             else
             {
                 this.currentPageView = new PdfPagesPanel();
                 this.currentPageView.Pages.Add(page);
-                this.currentPageView.SetZoom(zoomFactor2);
+                this.currentPageView.SetZoom(zoomScale);
                 this.currentPageView.Viewer = this;
-                this.currentPageView.SetZoom((double)zoomFactor2);
+                this.currentPageView.SetZoom((double)zoomScale);
             }
 
             this.SetScrollBarValue(ScrollBarType.Vertical, 0f);
@@ -347,9 +347,9 @@ namespace Spire.PdfViewer.Forms
             this.currentPageView.Pages.Add(page);
             this.currentPageView.UpdateLayout();
             this.currentPageView.Viewer = this;
-            this.currentPageView.SetOffsetX((int)(this.currentPageView.ContentHeight * zoomFactor2));
-            this.currentPageView.SetOffsetY((int)(this.currentPageView.ContentWidth * zoomFactor2));
-            this.currentPageView.SetZoom((double)zoomFactor2);
+            this.currentPageView.SetOffsetX((int)(this.currentPageView.ContentHeight * zoomScale));
+            this.currentPageView.SetOffsetY((int)(this.currentPageView.ContentWidth * zoomScale));
+            this.currentPageView.SetZoom((double)zoomScale);
 
             VerticalScroll.Value = 0;
             this.Invalidate();
@@ -377,7 +377,7 @@ namespace Spire.PdfViewer.Forms
 
             ZoomMode = ZoomMode.Default;
             documentPath = string.Empty;
-            zoomFactor2 = 1;
+            zoomScale = 1;
 
             BuildPageList();
             InitializobvoVia(EventArgs.Empty);
@@ -424,7 +424,7 @@ namespace Spire.PdfViewer.Forms
             }
 
             this.documentPath = filePath;
-            this.zoomFactor2 = 1;
+            this.zoomScale = 1;
             this.viewerMode = PdfViewerMode.PdfViewerMode.MultiPage;
             this.BuildPageList();
             this.InitializobvoVia(EventArgs.Empty);
@@ -480,7 +480,7 @@ namespace Spire.PdfViewer.Forms
             {
                 if (this.currentPageView != null)
                 {
-                    this.currentPageView.PaintPages(e, this.offsetX, this.horizontalExtent, this.zoomFactor2, this.pageLayoutMode, this.showPageBorders);
+                    this.currentPageView.PaintPages(e, this.offsetX, this.horizontalExtent, this.zoomScale, this.pageLayoutMode, this.showPageBorders);
                     this.UpdateMouseState(e);
                 }
             }

@@ -292,12 +292,12 @@ namespace Spire.PdfViewer.Forms
 
             if (pageNumber < 1)
             {
-                offset = this.PageCache.Pages[0].GetBounds().Top * zoomFactor2;
+                offset = this.PageCache.Pages[0].GetBounds().Top * zoomScale;
             }
             else
             {
                 int index = pageNumber - 1 > this.PageCount - 1 ? this.PageCount - 1 : pageNumber - 1;
-                offset = this.PageCache.Pages[index].GetBounds().Top * zoomFactor2;
+                offset = this.PageCache.Pages[index].GetBounds().Top * zoomScale;
             }
 
             position = (int)offset;
@@ -333,13 +333,13 @@ namespace Spire.PdfViewer.Forms
                     if (previousPageNumber % 2 == 1 && previousPageNumber + 1 == pageNumber)
                     {
                         targetPage = targetPage + 1 > this.PageCount ? this.PageCount : targetPage + 1;
-                        offset = this.PageCache.Pages[targetPage - 1].GetBounds().Top * zoomFactor2;
+                        offset = this.PageCache.Pages[targetPage - 1].GetBounds().Top * zoomScale;
                         this.SetScrollBarValue(Win32Utilities.ScrollBarType.Vertical, offset);
                     }
                     else if (previousPageNumber % 2 == 0 && previousPageNumber - 1 == pageNumber)
                     {
                         targetPage = targetPage - 1 < 0 ? 0 : targetPage - 1;
-                        offset = this.PageCache.Pages[targetPage - 1 < 0 ? 0 : targetPage - 1].GetBounds().Top * zoomFactor2;
+                        offset = this.PageCache.Pages[targetPage - 1 < 0 ? 0 : targetPage - 1].GetBounds().Top * zoomScale;
                         this.SetScrollBarValue(Win32Utilities.ScrollBarType.Vertical, offset);
                     }
                 }

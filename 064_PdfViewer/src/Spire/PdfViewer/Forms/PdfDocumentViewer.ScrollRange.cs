@@ -81,7 +81,7 @@ namespace Spire.PdfViewer.Forms
                 pageCount = currentPageView.Pages.Count;
             }
             Rectangle lastPageBounds = PageCache.Pages[pageCount - 1].GetBounds();
-            int scrollMaxPos = (int)(lastPageBounds.Bottom * zoomFactor2 + pageSpacing);
+            int scrollMaxPos = (int)(lastPageBounds.Bottom * zoomScale + pageSpacing);
             if (!documentLoaded)
             {
                 ApplyScrollRange(ScrollBarType.Vertical, 0, 0);
@@ -95,7 +95,7 @@ namespace Spire.PdfViewer.Forms
             else
             {
                 Rectangle rect = currentPageView.Pages[pageCount - 1].GetBounds();
-                int range = (int)(rect.Bottom * zoomFactor2) - ClientRectangle.Height;
+                int range = (int)(rect.Bottom * zoomScale) - ClientRectangle.Height;
                 ScrollInfo si = new ScrollInfo();
                 si.structSize = (uint)Marshal.SizeOf(si);
                 si.mask = Fmask.SIF_RANGE | Fmask.SIF_PAGE;

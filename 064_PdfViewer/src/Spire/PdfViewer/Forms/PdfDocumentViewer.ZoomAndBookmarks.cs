@@ -22,18 +22,18 @@ namespace Spire.PdfViewer.Forms
             if (percentage <= 10)
                 percentage = 10;
 
-            // The old zoom must be read before zoomFactor2 is overwritten, because it is the
+            // The old zoom must be read before zoomScale is overwritten, because it is the
             // divisor for the rescaled scroll positions.
-            float old_zoom = zoomFactor2;
+            float old_zoom = zoomScale;
             float f = (float)percentage / 100.0f;
-            zoomFactor2 = f;
+            zoomScale = f;
 
             if (!IsSwitchingView)
             {
                 // This branch reads the first page of the single-page view, so that view must hold
                 // at least one page.
                 PageItem pageItem = currentPageView.Pages[0];
-                int height = (int)(pageItem.GetHeight() * zoomFactor2);
+                int height = (int)(pageItem.GetHeight() * zoomScale);
                 pageItem.Release();
 
                 if (height > this.ClientSize.Height)
@@ -72,19 +72,19 @@ namespace Spire.PdfViewer.Forms
                 {
                     // y ends as the tallest zoomed page, which decides below whether any page
                     // overflows the client area.
-                    int temp_y = (int)(PageCache.Pages[i].GetHeight() * zoomFactor2);
+                    int temp_y = (int)(PageCache.Pages[i].GetHeight() * zoomScale);
                     if (temp_y > y) y = temp_y;
                     i++;
                 }
 
                 Rectangle lastBound = PageCache.Pages[PageCache.Pages.Count - 1].GetBounds();
-                int max = (int)(lastBound.Bottom * zoomFactor2 + pageSpacing);
+                int max = (int)(lastBound.Bottom * zoomScale + pageSpacing);
                 // When every page fits, the range is extended by the client height past the last
                 // page's top, so the last page can still be scrolled to the top.
                 if (y < this.ClientSize.Height)
                 {
                     Rectangle topBound = PageCache.Pages[PageCount - 1].GetBounds();
-                    max = this.ClientSize.Height + (int)(topBound.Top * zoomFactor2 + pageSpacing);
+                    max = this.ClientSize.Height + (int)(topBound.Top * zoomScale + pageSpacing);
                 }
 
                 //Update scroll bars..
@@ -197,7 +197,7 @@ namespace Spire.PdfViewer.Forms
                 return;
 
             // GetPageIndexAt is zero-based, so adding 1 makes currentPage one-based.
-            currentPage = PageCache.GetPageIndexAt((double)offset, (double)zoomFactor2) + 1;
+            currentPage = PageCache.GetPageIndexAt((double)offset, (double)zoomScale) + 1;
 
             bool twoPage = pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous
                 ? true
@@ -321,11 +321,11 @@ namespace Spire.PdfViewer.Forms
                 Rectangle bound = PageCache.Pages[pageIndex].GetBounds();
                 // The page's top and the bookmark's Y are both scaled. For example, top 2000, Y
                 // 100 and zoom 1.5 give 3150.
-                float y_bias = bound.Top * zoomFactor2;
-                y_bias = y_bias + location.Y * zoomFactor2;
+                float y_bias = bound.Top * zoomScale;
+                y_bias = y_bias + location.Y * zoomScale;
                 this.SetScrollBarValue(ScrollBarType.Vertical, y_bias);
 
-                int x_bias = (int)(location.X * zoomFactor2);
+                int x_bias = (int)(location.X * zoomScale);
 
                 this.SetScrollBarValue(ScrollBarType.Horizontal, x_bias);
                 this.Invalidate();
@@ -336,9 +336,9 @@ namespace Spire.PdfViewer.Forms
                 // page alone without adding a page top.
                 SelectPage(pageIndex);
 
-                int x_bias = (int)(location.X * zoomFactor2);
+                int x_bias = (int)(location.X * zoomScale);
                 this.SetScrollBarValue(ScrollBarType.Horizontal, x_bias);
-                this.SetScrollBarValue(ScrollBarType.Vertical, (int)(location.Y * zoomFactor2));
+                this.SetScrollBarValue(ScrollBarType.Vertical, (int)(location.Y * zoomScale));
                 this.Invalidate();
             }
 
@@ -443,7 +443,7 @@ namespace Spire.PdfViewer.Forms
                 // Top and Y are summed before scaling. For example, (2000 + 100) * 1.5 = 3150.
                 float y_bias = bound.Top;
                 y_bias += location.Y;
-                y_bias *= zoomFactor2;
+                y_bias *= zoomScale;
                 this.SetScrollBarValue(ScrollBarType.Vertical, y_bias);
 
                 this.Invalidate();
@@ -452,7 +452,7 @@ namespace Spire.PdfViewer.Forms
             {
 
                 SelectPage(PageIndex);
-                this.SetScrollBarValue(ScrollBarType.Vertical, (int)(location.Y * zoomFactor2));
+                this.SetScrollBarValue(ScrollBarType.Vertical, (int)(location.Y * zoomScale));
             }
 
             if (pageNumberChangedHandler != null)

@@ -103,7 +103,7 @@ namespace Spire.PdfViewer.Forms
             this.DoubleBuffered = true;
         }
 
-        private float zoomFactor2 = 1.0f;
+        private float zoomScale = 1.0f;
         private string documentPath = string.Empty;
 
         private void AppendPageIfNeeded(bool rethrow)
@@ -223,7 +223,7 @@ namespace Spire.PdfViewer.Forms
 
         public float ZoomFator
         {
-            get { return zoomFactor2; }
+            get { return zoomScale; }
         }
 
         internal event NavigationButtonStatesChangedHandler NavigationButtonStatesChanged
@@ -293,7 +293,7 @@ namespace Spire.PdfViewer.Forms
                     return currentPageIndex + 1;
                 }
 
-                int pageIndex = PageCache.GetPageIndexAt(offsetX, zoomFactor2) + 1;
+                int pageIndex = PageCache.GetPageIndexAt(offsetX, zoomScale) + 1;
                 bool twoPageLayout = pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous
                     || pageLayoutMode == PageLayoutMode.TwoPageContinuous;
                 int rightLimit = Math.Abs(PageCache.ContentWidth - this.Width);
