@@ -13,7 +13,7 @@ namespace Spire.DorveLioer.Wpf;
 internal partial class Page : Canvas {
 	private double height;
 	private double width;
-	private string strExcMSG;
+	private string exceptionStackTrace;
 	private double pagesMaxWidth;
 	private BitmapSource image;
 	private static Pen borderPen;
@@ -150,7 +150,7 @@ internal partial class Page : Canvas {
 				DrawGround(ctx, selected);
 			}
 		} catch (Exception ex) {
-			strExcMSG = ex.StackTrace;
+			exceptionStackTrace = ex.StackTrace;
 		} finally {
 			Thread.CurrentThread.CurrentCulture = currentCulture;
 		}
