@@ -1,4 +1,4 @@
-using BorderSide = CellFlag; // the cell sides of the binary table sprms (Gaps/CellFlag.cs)
+using BorderSide = CellFlag; // the cell sides of the binary table sprms (CellFlag.cs)
 class CellEntry2
 {
 	readonly int minorKey;

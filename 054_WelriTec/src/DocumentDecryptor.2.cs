@@ -357,7 +357,7 @@ internal class EncryptionTransformInfo
     private int flags;
     private int algorithm;
     private int keyLength = 4;
-    private CipherUtility binaryHelper = new CipherUtility(); // this piece's BinaryHelper is the package cipher helper (Gaps/CipherUtility.cs)
+    private CipherUtility binaryHelper = new CipherUtility(); // this piece's BinaryHelper is the package cipher helper (CipherUtility.cs)
 
     [System.Runtime.CompilerServices.SpecialName]
     internal string Signature()

@@ -1,7 +1,7 @@
 // Written from its caller: the cell records of the .doc row descriptor TableLayout (TableLayout.3), which no
 // built file declares. TableCell2 is a TC80 of sprmTDefTable (54792, [MS-DOC] 2.9.322: tcgrf, wWidth, brcTop, brcLeft,
 // brcBottom, brcRight, 20 bytes, TableLayout.cellRecordSize) with the cell's border colours of sprmTCellBrcTopColor..
-// RightColor (0xD61A-0xD61D, 54810-54813, named so in Gaps/SprmCode.cs). TableLayout.ReadCellAttributes hands the four colour
+// RightColor (0xD61A-0xD61D, 54810-54813, named so in SprmCode.cs). TableLayout.ReadCellAttributes hands the four colour
 // arrays to sii(uint), __n6b86..(uint), __n5fec..(uint), sie(uint) in sprm order (top, left, bottom, right), and
 // WriteCellAttributes takes them back from sie(), sir(), sis(), sit() for the same sprms. The readable twin is 055
 // TableCellDescriptor (the same TC80 with the same four colours, the tcgrf bits and the text direction mapping; not built,

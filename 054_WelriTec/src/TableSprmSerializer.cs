@@ -1,4 +1,4 @@
-using BorderSide = CellFlag; // the cell sides of the binary table sprms (Gaps/CellFlag.cs)
+using BorderSide = CellFlag; // the cell sides of the binary table sprms (CellFlag.cs)
 using System;
 using System.IO;
 

@@ -18,7 +18,7 @@ internal partial class RtfDocumentReader
 	private WelriTec.Documents.Paragraph currentParagraph;
 	private WelriTec.Documents.Paragraph clonedParagraph;
 	private global::ShapeObject currentShape;
-	// The picture or shape properties read so far (Gaps/ListState.cs).
+	// The picture or shape properties read so far (ListState.cs).
 	private ListState layout;
 	private WelriTec.Fields.TextBox currentTextBox;
 	private WelriTec.Fields.DocPicture picture;

@@ -1,5 +1,5 @@
 // Written from its caller, the WPF Word viewer 057 (DocDocumentViewer.LoadFromFile(path, format, validation type)): the file
-// form of LoadFromStream(Stream, FileFormat, XHTMLValidationType) (Gaps/Document.cs), which loads as without the type.
+// form of LoadFromStream(Stream, FileFormat, XHTMLValidationType) (Document.cs), which loads as without the type.
 using WelriTec.Documents;
 
 namespace WelriTec

@@ -1,5 +1,5 @@
 // Written from its callers (the property-set reader PropertyValue.2 GetClipboardValue and the
-// property-type tests in CompoundDocumentFile and Gaps/DocumentProperty): the
+// property-type tests in CompoundDocumentFile and DocumentProperty): the
 // clipboard value of a property set ([MS-OLEPS] 2.11 ClipboardData: Size, Format, Data). The callers named it
 // ClipboardData, which is also the name of the hidden-string helper in this namespace; its other renderings, ClipboardData2
 // and the global CLIPDATA (both out), read and write it only through native handles and base-64 text.

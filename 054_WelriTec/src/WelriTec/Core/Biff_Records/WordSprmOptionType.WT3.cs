@@ -1,4 +1,4 @@
-// Written from its callers (WordSprm.2 GetOptionType, TableProperties, TableLayout.3): the table-position sprm codes, values as Gaps/SprmCode.cs lists them.
+// Written from its callers (WordSprm.2 GetOptionType, TableProperties, TableLayout.3): the table-position sprm codes, values as SprmCode.cs lists them.
 namespace WelriTec.Core.Biff_Records
 {
 	internal enum WordSprmOptionType
