@@ -302,7 +302,7 @@ internal static class SectorHelper
 	}
 }
 
-// The header fields under CompoundStorage's names. The fields of CompoundFileHeader (083_2_3.cs) are read and written at
+// The header fields under CompoundStorage's names. The fields of CompoundFileHeader (CompoundFileHeader.HeaderFields.cs) are read and written at
 // the [MS-CFB] positions, but several are named after their neighbours: SectorCount holds the number of mini FAT sectors
 // (0x40), FatSectorCount the first directory sector (0x30), FatStart the number of FAT sectors (0x2C).
 internal partial class CompoundFileHeader

@@ -1,5 +1,5 @@
 // Written from its callers (the RTF writer RtfExporter.12/.15, the docx/WordML writers and the
-// readers DocxReader.7.3, DocumentTraverser, 083_2_3): the end mark of an editable range, twin of PermissionStart.
+// readers DocxReader.7.3, DocumentTraverser, CompoundFileHeader.HeaderFields.cs): the end mark of an editable range, twin of PermissionStart.
 using WelriTec.Documents;
 
 namespace WelriTec
