@@ -1,4 +1,4 @@
-// The string-switch caches (name -> case index, each filled by its caller on first use) of KeyCodeMap, TextFormatHelpers, EmptyMarker.3, EnumTextConverter.2 and MeasurementParser, which name their holder AlignmentLookup: the holder is LookupTables.
+// The string-switch caches (name -> case index, each filled by its caller on first use) of KeyCodeMap, TextFormatHelpers, EmptyMarker.TextOrientation, EnumTextConverter.2 and MeasurementParser, which name their holder AlignmentLookup: the holder is LookupTables.
 global using AlignmentLookup = LookupTables;
 
 internal partial class LookupTables
