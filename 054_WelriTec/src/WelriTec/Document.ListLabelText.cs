@@ -1,4 +1,4 @@
-// Written from its callers (the HTML writer CharacterFormatSerializer.4, lines 96 and 143): the label
+// Written from its callers (the HTML writer CharacterFormatSerializer.ListItems, lines 96 and 143): the label
 // text of a list paragraph. The other HTML writer rendering (DocumentXmlWriter.8 / .4.2) calls the same three-argument
 // method bjp / bjm for its bullet text; the work is Document.GetListText.
 using WelriTec.Documents;

@@ -1,4 +1,4 @@
-// Written from its callers (the HTML writer CharacterFormatSerializer.3 and .4; its renderings
+// Written from its callers (the HTML writer CharacterFormatSerializer.TextBox and .ListItems; its renderings
 // DocumentXmlWriter2.3 / .3.2 / .4.2 / .8 and 055 DocumentXmlWriter.7.2 / .8 call the same names): the paragraph format a
 // table style gives a paragraph in a cell, whether a paragraph holds a text box, and the label text of a list level.
 using WelriTec.Documents;

@@ -1,4 +1,4 @@
-// Written from its callers (the HTML writer CharacterFormatSerializer.6, the table layout
+// Written from its callers (the HTML writer CharacterFormatSerializer.Tables, the table layout
 // TableLayoutEngine.2.3/.14.2 and the RTF writer RtfExporter.9; the out renderings DocumentExporter.3.2/.3.3 and
 // TableWriter.2 call it too, .3.3 under this name): applies the table's style (TableStyleName) to the table, so that
 // writers and layout that read only the table's own formats see it. The style's table format goes under the table

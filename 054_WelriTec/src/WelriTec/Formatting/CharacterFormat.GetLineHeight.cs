@@ -1,4 +1,4 @@
-// Written from its callers (the HTML writer CharacterFormatSerializer.14; its renderings
+// Written from its callers (the HTML writer CharacterFormatSerializer.ListNumbering; its renderings
 // DocumentXmlWriter2.14 / 055 DocumentXmlWriter.17 call it CharacterProps.GetLineHeight() / CharacterProps.hqm()): the
 // line height of the format's font, which the writer compares with the paragraph's line spacing.
 using System.Drawing;
