@@ -70,7 +70,7 @@ internal partial class DocEnumConverter
 			"Variable", FontPitch.Variable
 		}, FontPitchByName, FontPitchNames);
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // the AlignmentKind3 tables: read only by DocEnumConverter.3 GetCodeName/ParseCode, under #if (called by no file); AlignmentKind3 declared nowhere
+#if WELRITEC_UNCALLED_ENUM_NAMES // the AlignmentKind3 tables: read only by DocEnumConverter.BorderStyles GetCodeName/ParseCode, under #if (called by no file); AlignmentKind3 declared nowhere
 		CollectionUtil.uhh(new object[]
 		{
 			"", AlignmentKind3.None,
