@@ -1,5 +1,5 @@
 /// <summary>
-/// The name some callers give the shared unit converter (UnitConverter.2.2's GetInstance).
+/// The name some callers give the shared unit converter (UnitConverter.SharedInstance's GetInstance).
 /// </summary>
 internal partial class UnitConverter
 {
