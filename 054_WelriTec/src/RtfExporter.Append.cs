@@ -2,10 +2,10 @@
 // (a buffer, text or a writer through Append, AppendText and AppendAll alike), which forward to the declared members.
 internal partial class RtfExporter
 {
-	// Whether the endnote settings have been written (RtfExporter.14 sets it once, .2 clears it, .21 tests it).
+	// Whether the endnote settings have been written (RtfExporter.Footnotes sets it once, .Sections clears it, .TextAndColors tests it).
 	private bool aerg;
 
-	// Permission range ids: the document's id of each permission start, numbered as written (RtfExporter.15).
+	// Permission range ids: the document's id of each permission start, numbered as written (RtfExporter.BookmarksAndPermissions).
 	private System.Collections.Generic.Dictionary<string, int> aern = new System.Collections.Generic.Dictionary<string, int>();
 	// The last permission id given out (NextPermissionId counts up from it).
 	private int aerl;

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF writer's font table RtfExporter.21 GetOrAddEntry and its
+// Written from its callers (the RTF writer's font table RtfExporter.TextAndColors GetOrAddEntry and its
 // field block RtfExporter.cs nameEntries; twin RtfExporter2.18 RegisterStyle): one font of the font table. Nested, as the
 // global NameEntry (NameEntry.cs) is another record (three strings) with the same name.
 internal partial class RtfExporter

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF save RtfExporter.5 WriteSectionProperties:150,154): two settings
+// Written from its callers (the RTF save RtfExporter.SectionProperties WriteSectionProperties:150,154): two settings
 // flags the section writer reads before it writes the page setup. Nothing sets them, so both stay false and the writer
 // writes both control words for every section, as its twins DocumentTextExporter2.4:154-156 and 055 RtfWriter.3:155-157,
 // which write the words after \ltrsect unconditionally.

@@ -1,4 +1,4 @@
-// Written from its callers (RtfExporter.13 WriteGuideArray; the out twins DocumentTextExporter2.9 WriteShapeFlags and
+// Written from its callers (RtfExporter.Shapes WriteGuideArray; the out twins DocumentTextExporter2.9 WriteShapeFlags and
 // ShapePathBuilder.2 EncodePathSegment): the MS-ODRAW MSOPATHINFO value of one path segment (pSegmentInfo,
 // property 326). Every rendering of ShapePathBuilder is out; this holds only the member the built RTF writer calls.
 internal partial class ShapePathBuilder

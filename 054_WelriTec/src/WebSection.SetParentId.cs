@@ -27,7 +27,7 @@ internal partial class WebSection
 		return !this.Borders.NoBorder;
 	}
 
-	// Set when a paragraph in a table cell uses the division (RtfExporter.4, twin RtfWriter method_12(paragraph.IsInCell)).
+	// Set when a paragraph in a table cell uses the division (RtfExporter.ParagraphCss, twin RtfWriter method_12(paragraph.IsInCell)).
 	internal void nfv(bool inCell)
 	{
 		this.isInCell = inCell;

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF writer RtfExporter.17 (fillOpacity), the docx writer
+// Written from its callers (the RTF writer RtfExporter.TextBoxes (fillOpacity), the docx writer
 // DocxPackageWriter.25.2 and the page painters DocumentPainter.15 / _.cs): the opacity of the background fill.
 namespace WelriTec
 {

@@ -1,5 +1,5 @@
 // Written from its callers (the docx writer Core.CommentySaveing WriteComment/WriteCommentBody and the RTF writer
-// RtfExporter.20 WriteComment, as their unbuilt twins DocumentExporter.40/.6.2/.6.3, DocumentXmlWriter.51):
+// RtfExporter.FormFieldsAndComments WriteComment, as their unbuilt twins DocumentExporter.40/.6.2/.6.3, DocumentXmlWriter.51):
 // whether the writer puts the commented range in itself, and the commented range when it spans whole blocks.
 namespace WelriTec.Fields
 {

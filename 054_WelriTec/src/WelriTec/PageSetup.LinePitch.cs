@@ -1,4 +1,4 @@
-// Written from its callers (SectionCodec, the .doc section reader and writer; also read by RtfExporter.7, the layout and the
+// Written from its callers (SectionCodec, the .doc section reader and writer; also read by RtfExporter.PageSetup, the layout and the
 // docx writers): the document grid, right-to-left page, line between columns and page border scope of a section.
 using WelriTec.Documents;
 

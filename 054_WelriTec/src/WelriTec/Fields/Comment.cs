@@ -48,7 +48,7 @@ namespace WelriTec.Fields
 
 		/// <summary>
 		/// The commented range: the paragraph items the comment covers, which stay in their paragraphs (the readers
-		/// DocxReader, SubdocumentWriters add to it, the writers Core.CommentySaveing, RtfExporter.20 write it between
+		/// DocxReader, SubdocumentWriters add to it, the writers Core.CommentySaveing, RtfExporter.FormFieldsAndComments write it between
 		/// the range marks). The comment's own text is <see cref="Body" />.
 		/// </summary>
 		public WelriTec.Collections.ParagraphItemCollection Items

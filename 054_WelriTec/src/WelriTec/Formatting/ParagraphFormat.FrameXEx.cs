@@ -1,4 +1,4 @@
-// Written from its callers (the RTF writer RtfExporter.9): the frame's horizontal position as the
+// Written from its callers (the RTF writer RtfExporter.TableStyles): the frame's horizontal position as the
 // posx value, in twips like its sibling FrameYEx (the special anchors 0, -4 ... -16 are written by their own words).
 namespace WelriTec.Formatting
 {
