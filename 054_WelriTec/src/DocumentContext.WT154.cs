@@ -1,4 +1,4 @@
-// Written from its callers (the VML shape importers ShapeImporter.2/.3/.4/.7/.10) and its implementer (DocumentPartImporter,
+// Written from its callers (the VML shape importers ShapeImporter.ShapeProperties/.ShapeOptions/.WriteShapeOptions/.TypedValues/.ImportShape) and its implementer (DocumentPartImporter,
 // whose explicit members name it): the context the shape importers read through (the document, the attribute
 // reader, images and links by relation id, the shapes and shape types read so far, the text box reader). The members'
 // order and meaning are those of the out-of-build implementer DocumentImportHandler (GetFieldReader, LoadOleObject,

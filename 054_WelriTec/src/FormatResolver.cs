@@ -1,4 +1,4 @@
-// Written from its caller ShapeImporter.4 WriteShapeOptions (the picture of a VML fill, stored on the shape as
+// Written from its caller ShapeImporter.WriteShapeOptions (the picture of a VML fill, stored on the shape as
 // property 4111) and the same statement in its renderings: ImageHolder.NormalizeImageBytes (ShapeAttributeMapper.2:60, also
 // ImageHolder.SetRawBytes), ColorModeResolver.Resolve (ShapeImporter2.3:63) and 055 ImageStreamHelper.ConvertImageBytes (its
 // Data setter). ImageHolder and ImageStreamHelper are out (LanvoDex image internals), ColorModeResolver is held nowhere.

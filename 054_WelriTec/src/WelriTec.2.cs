@@ -227,7 +227,7 @@ internal enum ThemeStyle
 	Two,
 	Three
 }
-#if WELRITEC_UNNAMED_ENUM_COPIES // BorderStyle2 Zero..Three: placeholder repeat of Runtime.cs BorderStyle2 (Style0..Style5); no built file names it (ShapeImporter.8's gradient stops are BorderStyle4)
+#if WELRITEC_UNNAMED_ENUM_COPIES // BorderStyle2 Zero..Three: placeholder repeat of Runtime.cs BorderStyle2 (Style0..Style5); no built file names it (ShapeImporter.StyleEntries's gradient stops are BorderStyle4)
 internal enum BorderStyle2
 {
 	Zero,

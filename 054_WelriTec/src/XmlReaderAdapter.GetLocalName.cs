@@ -170,8 +170,8 @@ internal partial class XmlReaderAdapter
 		return this.MoveToNextContent(A_0);
 	}
 
-	// The shape importers' names for the same walk (ShapeImporter.4/2.3/2.5, ShapeAttributeMapper.2), the current node's
-	// local name (ShapeImporter2.3, over the attributes), and the attribute as a number (ShapeImporter.7; its twin
+	// The shape importers' names for the same walk (ShapeImporter.WriteShapeOptions/2.3/2.5, ShapeAttributeMapper.2), the current node's
+	// local name (ShapeImporter2.3, over the attributes), and the attribute as a number (ShapeImporter.TypedValues; its twin
 	// ShapeAttributeMapper.5 calls GetIntValue for the same keys).
 	public bool ReadToChild(string A_0)
 	{

@@ -4,7 +4,7 @@
 // 1855 (MS-ODRAW pInkData and fInkAnnotation, read and written so by the Escher codec ShapeWriter2.3); the next shape of a
 // text-box chain is key 138 (hspNext: the readers' link step ConvertorBase.ApplyShapeLinks, DocumentReaderBase and
 // DocumentImporterBase set it to the next shape's Id; 055 ShapeObject2.GetNextShapeId reads it); the anchor lock is key 4099
-// (the VML anchorlock readers ShapeImporter.2/ShapeImporter2 set it, the FSPA reader FloatingShapeLayout.ApplyTo fills it
+// (the VML anchorlock readers ShapeImporter.ShapeProperties/ShapeImporter2 set it, the FSPA reader FloatingShapeLayout.ApplyTo fills it
 // from the fAnchorLock bit). Key 1792 has no default in ShapeAttributes: read only when set, as GetDirectShapeAttr does.
 namespace WelriTec.Fields.Shape
 {

@@ -1,4 +1,4 @@
-// Written from its callers (the VML shape importer ShapeImporter.2/.3/.10; the other renderings of the importer call the same
+// Written from its callers (the VML shape importer ShapeImporter.ShapeProperties/.ShapeOptions/.ImportShape; the other renderings of the importer call the same
 // setters SetWidth/SetHeight, ShapeBounds.4, ShapeTransform2): the size setters the importer calls when a
 // style gives width/height or a line's end point fixes the extent, and the group coordinate space (coordorigin, coordsize) as a
 // point and a size over the model's CoordOriginX/Y and CoordSizeWidth/Height.
