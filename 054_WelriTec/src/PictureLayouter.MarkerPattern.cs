@@ -1,5 +1,5 @@
 // Written from its callers: members of PictureLayouter that only its out constructor piece
-// PictureLayouter.cs declares (the built constructor stands in Gaps, beside the layouter factory LayoutBase.ejl).
+// PictureLayouter.cs declares (the built constructor stands in LayoutBase.LayouterFactory.cs, beside the layouter factory LayoutBase.ejl).
 // MarkerPattern: the pattern PictureLayouter.7 (CanFitTextRange) tests trimmed text against before taking the paragraph's
 // right padding off its width (PictureLayouter.cs splitPattern; twin DocumentLayoutHelper udd).
 // Target: the column balancer that runs this layouter (ColumnBalancer.7.3 ProcessLayouter hands itself over; PictureLayouter.4
