@@ -1,4 +1,4 @@
-// BitHelper (054 prspr.cs) stream members under the names the .doc shape anchor (FloatingShapeLayout: the [MS-DOC] FSPA)
+// BitHelper (054 FontTable.cs) stream members under the names the .doc shape anchor (FloatingShapeLayout: the [MS-DOC] FSPA)
 // and the EMF blip header (EmfPictureBlip) call; the project's own little-endian stream reads/writes are BinaryIoHelper's.
 using System.IO;
 

@@ -1,4 +1,4 @@
-// The RTF reader's names for the parts of a field result (cluster_30 FieldResult): its items and their character states.
+// The RTF reader's names for the parts of a field result (FieldResult.cs): its items and their character states.
 internal partial class FieldResult
 {
 	/// <summary>The result's items (text, pictures, objects): Values.</summary>

@@ -1,4 +1,4 @@
-// Written from its callers (the theme font resolvers ThemeResolver.ResolveTypeface and prspr): the
+// Written from its callers (the theme font resolvers ThemeResolver.ResolveTypeface and FontTable.cs): the
 // three languages of the theme fonts (w:themeFontLang, ECMA-376 17.15.1.88) under the names they read them by. The docx
 // reader (DocxReader.ReadLocaleTarget) keeps w:val (the Latin language) as FallbackLocale, w:eastAsia as
 // AlternateLocale and w:bidi as DefaultLocale; the twin FontResolver.LookupFont takes them in the same order (Latin,

@@ -3,7 +3,7 @@
 // that of the twin rendering StyleRecord.cs (out), whose accessors have the same order and carry the field names (StyleId,
 // IsScratch, IsInvalidHeight, HasUpe, IsMassCopy, StyleType, BaseStyleIndex, UpxEndOffset, UpxCount, NextStyleIndex,
 // IsAutoRedefine, IsHidden, LinkedStyleIndex, IsLocked, IsPersonal, IsSemiHidden) and bit masks.
-// The .doc reader's format error (h.cs): WordStyleRecord names it StyleException.
+// The .doc reader's format error (BinaryDocException.cs): WordStyleRecord names it StyleException.
 global using StyleException = BinaryDocException;
 using System;
 

@@ -1,5 +1,5 @@
 // Written from its callers (RtfDocumentReader.17 StartCellContent/OpenTableCell/EnsureTableNesting, the table state
-// TableStateTransition of cluster_34, DocxReader.8.2).
+// TableStateTransition, DocxReader.8.2).
 using WelriTec.Collections;
 using WelriTec.Formatting;
 
