@@ -1,4 +1,4 @@
-// Written from its callers: the column-area members DocumentPaginator.6 (Arrange/GetPageRect) calls and no built piece
+// Written from its callers: the column-area members DocumentPaginator.LayoutDocumentPages (Arrange/GetPageRect) calls and no built piece
 // declares, after the twin piece DocumentLayouter.6 (GetColumnBounds, ResetLayoutState, GetBalancedColumnHeight,
 // CalculateColumnBalance, GetFirstItemHeight, AreColumnWidthsEqual, ShouldStartNewSection) on the paginator's fields.
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Written from its callers (the page images DocumentPaginator.2 EmbedFonts/WriteText/WriteBytes and
+// Written from its callers (the page images DocumentPaginator.RenderPages EmbedFonts/WriteText/WriteBytes and
 // DocumentPaginator.cs CreateLayoutDefaults): the process-wide record of the private and embedded fonts a rendering uses.
 // Its twins are DocumentLayouter.cs (FontRegistry.Enabled, GetResourceTracker().AddFontFile/AddFontData) and PageLayouter.2
 // (DefaultSettings.UsePrivateFonts, CreateDefaultSettings().AddFontPath/AddFontData), which are not built; nothing built

@@ -1,4 +1,4 @@
-// Written from its callers: the page renderer's switches that the paginator's page loops (DocumentPaginator.2/.3) set on it.
+// Written from its callers: the page renderer's switches that the paginator's page loops (DocumentPaginator.RenderPages/.RenderPageRange) set on it.
 internal partial class FontResolver
 {
 	private bool imageMode;

@@ -61,7 +61,7 @@ internal partial class LayoutBlock : IDisposable
         }
     }
 
-#if WELRITEC_LAYOUTBLOCK5_REGIONS_UNUSED // ComputeFrameRegion and ComputeHeaderRegion are called by nothing built, nor are their twins in any rendering (LayoutElement.5 MeasureParagraphs/MeasureHeader, 055 LayoutLine ComputeHeight/ApplyHeaderArea); the paginator (DocumentPaginator.7 LayoutHeader) calls ComputeFooterRegion only
+#if WELRITEC_LAYOUTBLOCK5_REGIONS_UNUSED // ComputeFrameRegion and ComputeHeaderRegion are called by nothing built, nor are their twins in any rendering (LayoutElement.5 MeasureParagraphs/MeasureHeader, 055 LayoutLine ComputeHeight/ApplyHeaderArea); the paginator (DocumentPaginator.ColumnFit LayoutHeader) calls ComputeFooterRegion only
     /// <summary>
     /// Calculates the boundary of framed content.
     /// </summary>

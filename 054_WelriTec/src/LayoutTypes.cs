@@ -92,7 +92,7 @@ internal partial class CollectionSlice
 		return Parent;
 	}
 
-	// BodyLayouter.4/.6, TrySplitLastNode: GetOwner; BodyLayouter.8, DocumentPaginator.5: GetContent.
+	// BodyLayouter.4/.6, TrySplitLastNode: GetOwner; BodyLayouter.8, DocumentPaginator.HeaderFooters: GetContent.
 	internal IIndexedCollection GetOwner()
 	{
 		return Parent;

@@ -1,4 +1,4 @@
-// Written from its callers (DocumentPaginator.2 AddPageToDocument fills one per rendered page and hands it to the document;
+// Written from its callers (DocumentPaginator.RenderPages AddPageToDocument fills one per rendered page and hands it to the document;
 // Interfaces.2 ChangedEventHandler takes it; twins DocumentLayouter.2.3 ItemEventArgs, PageLayouter.2 RenderJob):
 // a rendered page: its index, the page sizes, its image, the floating-object bounds and bookmark entries, the page count and
 // the laid-out pages.

@@ -33,7 +33,7 @@ internal partial class PageLayoutCalculator
 		return FirstPageHeaders;
 	}
 
-	// The stack the paginator places below the footnotes (DocumentPaginator.4 PositionFootnotes).
+	// The stack the paginator places below the footnotes (DocumentPaginator.StartNewPage PositionFootnotes).
 	internal ChildItemList lhp()
 	{
 		return FirstPageFooters;

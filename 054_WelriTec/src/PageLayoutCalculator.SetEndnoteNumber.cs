@@ -1,4 +1,4 @@
-// Written from its callers (the paginator DocumentPaginator.7 ApplyNoteOptions; twin PageLayouter.8, out):
+// Written from its callers (the paginator DocumentPaginator.ColumnFit ApplyNoteOptions; twin PageLayouter.8, out):
 // the page's running endnote number, the page counter held next to the footnote number (Distance, SetFootnoteNumber).
 internal partial class PageLayoutCalculator
 {

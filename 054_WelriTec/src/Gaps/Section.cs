@@ -30,7 +30,7 @@ namespace WelriTec
 
 		/// <summary>
 		/// The section's layout data: its body stacked top to bottom, with the count of pages laid out in the section and
-		/// the column-balance flags (DocumentPaginator.4/.6, BodyLayoutPass.3).
+		/// the column-balance flags (DocumentPaginator.StartNewPage/.LayoutDocumentPages, BodyLayoutPass.3).
 		/// </summary>
 		protected override void CreateLayoutInfo()
 		{

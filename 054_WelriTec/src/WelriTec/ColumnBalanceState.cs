@@ -47,7 +47,7 @@ namespace WelriTec
 		}
 
 		// The copy of the page setup the paginator hands to the document's PageLayout event for the page it starts, as the
-		// handler left it (DocumentPaginator.4 StartNewPage; twins DocumentLayouter.3/.4.3).
+		// handler left it (DocumentPaginator.StartNewPage; twins DocumentLayouter.3/.4.3).
 		internal PageSetup LayoutPageSetup { get; set; }
 
 		// The height of the section's balanced columns.

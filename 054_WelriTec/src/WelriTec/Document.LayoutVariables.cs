@@ -1,5 +1,5 @@
-// Written from its callers (DocumentPaginator.3 TryRender, DocumentPaginator.4 RemoveTemporaryIfFields; twins DocumentLayouter.2/.3):
-// the lists one layout pass gathers on the document, cleared before each pass; and (DocumentPaginator.2 AddPageToDocument;
+// Written from its callers (DocumentPaginator.RenderPageRange TryRender, DocumentPaginator.StartNewPage RemoveTemporaryIfFields; twins DocumentLayouter.2/.3):
+// the lists one layout pass gathers on the document, cleared before each pass; and (DocumentPaginator.RenderPages AddPageToDocument;
 // twins DocumentLayouter.2.3 and PageLayouter.2 OnPageRendered) the event raised for each rendered page.
 namespace WelriTec
 {

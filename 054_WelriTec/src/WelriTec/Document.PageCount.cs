@@ -2,7 +2,7 @@
 // Document.PrintDocument (a System.Drawing.Printing.PrintDocument it gives a printer name, a document name and a copy count
 // and prints); 037 PreviewManager reads PageCount too. The pages are the ones the built paginator lays out
 // (DocumentPaginator.Initialize, as the page-image exporter uses it), measured on bitmap pages as the paginator's own
-// layout-only runs do (DocumentPaginator.6 LayoutDocumentPages/PrepareLayout: imageType = ImageType.Bitmap). The print
+// layout-only runs do (DocumentPaginator.LayoutDocumentPages/PrepareLayout: imageType = ImageType.Bitmap). The print
 // document follows the viewer's print document (061 DocumentViewer.cs PrintDocument/OnBeginPrint/OnQueryPageSettings/
 // OnPrintPage/OnEndPrint): made on first read, the from/to pages of its printer settings, one document page per sheet,
 // landscape for a page wider than tall, disposed after each job; each page is drawn by DocumentPaginator.RenderPage (one

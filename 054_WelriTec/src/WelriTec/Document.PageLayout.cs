@@ -1,4 +1,4 @@
-// Written from its callers: the document's page-layout event, raised as each page is started (DocumentPaginator.4 StartNewPage; twins DocumentLayouter.3/.4.3 OnPageLayout), with the handler type RenderingHandlers declares.
+// Written from its callers: the document's page-layout event, raised as each page is started (DocumentPaginator.StartNewPage; twins DocumentLayouter.3/.4.3 OnPageLayout), with the handler type RenderingHandlers declares.
 using WelriTec.Documents.Rendering;
 
 namespace WelriTec

@@ -94,7 +94,7 @@ internal partial class FontResolver
 		return this.boundsGroups;
 	}
 
-	// The same list under the name DocumentPaginator.3 reads it by.
+	// The same list under the name DocumentPaginator.RenderPageRange reads it by.
 	internal List<Dictionary<string, RectangleF>> GetPageItems()
 	{
 		return this.boundsGroups;

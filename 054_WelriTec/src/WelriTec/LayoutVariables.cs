@@ -1,4 +1,4 @@
-// Written from its callers (DocumentPaginator.3 TryRender, DocumentPaginator.4 RemoveTemporaryIfFields; the names as in the
+// Written from its callers (DocumentPaginator.RenderPageRange TryRender, DocumentPaginator.StartNewPage RemoveTemporaryIfFields; the names as in the
 // twins DocumentLayouter.2/.3, which hold the IF-field list as Document.IfFieldResult in DocumentLayouter.4.3): the
 // lists a layout pass gathers on the document.
 using System.Collections.Generic;

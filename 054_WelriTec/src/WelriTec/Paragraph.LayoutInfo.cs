@@ -77,7 +77,7 @@ namespace WelriTec.Documents
 	}
 }
 
-// How a split paragraph was split (DocumentPaginator.5 tests it against None; twin DocumentLayouter.ClassWithLayout: != 0).
+// How a split paragraph was split (DocumentPaginator.HeaderFooters tests it against None; twin DocumentLayouter.ClassWithLayout: != 0).
 internal enum ParagraphSplitKind
 {
 	None = 0
@@ -91,7 +91,7 @@ internal partial class ParagraphLayoutInfo
 
 	private bool pageBreakPending;
 
-	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.5).
+	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.HeaderFooters).
 	// It is the one flag of the layout data the width readers test before they take the indent offset off the area as well
 	// (FontResolver.31, PictureLayouter.6/.7/.8, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
 	internal bool IsSplit()
@@ -109,7 +109,7 @@ internal partial class ParagraphLayoutInfo
 		return splitKind;
 	}
 
-	// A page break after the paragraph still waits to be applied (DocumentPaginator.5 applies and clears it; ColumnBalancer.19
+	// A page break after the paragraph still waits to be applied (DocumentPaginator.HeaderFooters applies and clears it; ColumnBalancer.19
 	// reads it with HasPageBreakAfter).
 	internal bool IsPageBreakPending()
 	{

@@ -6,7 +6,7 @@ using WelriTec.Fields;
 
 // The section's layout data (Section.CreateLayoutInfo) as the page layouter reads it through Identity(): the count of pages
 // laid out in the section (the twins call it GetPageCount/SetPageCount, PageLayouter.6 and DocumentLayouter.2) and the
-// column-balance state BodyLayoutPass.3 sets and a new page or section clears (DocumentPaginator.4, twin DocumentLayouter.6).
+// column-balance state BodyLayoutPass.3 sets and a new page or section clears (DocumentPaginator.StartNewPage, twin DocumentLayouter.6).
 internal partial class LayoutContainer2
 {
 	private int sectionPageCount;
@@ -34,7 +34,7 @@ internal partial class LayoutContainer2
 		return sectionPageCount;
 	}
 
-	// The section's page count, which the SECTIONPAGES fields of its pages show (DocumentPaginator.7 ApplyItems).
+	// The section's page count, which the SECTIONPAGES fields of its pages show (DocumentPaginator.ColumnFit ApplyItems).
 	internal int GetIndex()
 	{
 		return sectionPageCount;

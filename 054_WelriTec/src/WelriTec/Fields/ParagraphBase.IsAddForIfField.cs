@@ -1,4 +1,4 @@
-// Written from its callers (DocumentPaginator.4 RemoveTemporaryIfFields; twins DocumentLayouter.3/.4.3, PageLayouter.4):
+// Written from its callers (DocumentPaginator.StartNewPage RemoveTemporaryIfFields; twins DocumentLayouter.3/.4.3, PageLayouter.4):
 // true for an item an IF field put in a paragraph for its result, to be taken out after the layout.
 namespace WelriTec.Fields
 {

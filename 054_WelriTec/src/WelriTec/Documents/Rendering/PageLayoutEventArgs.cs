@@ -1,4 +1,4 @@
-// Written from its callers: the argument the document's page-layout event hands over as each page is started (DocumentPaginator.4/PageLayouter.4/DocumentLayouter.3 StartNewPage, RenderingHandlers PageLayoutHandler); a handler may change the page setup the section is laid out with.
+// Written from its callers: the argument the document's page-layout event hands over as each page is started (DocumentPaginator.StartNewPage/PageLayouter.4/DocumentLayouter.3 StartNewPage, RenderingHandlers PageLayoutHandler); a handler may change the page setup the section is laid out with.
 using System;
 
 namespace WelriTec.Documents.Rendering

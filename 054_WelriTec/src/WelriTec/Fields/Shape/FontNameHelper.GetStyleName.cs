@@ -1,4 +1,4 @@
-// Written from its callers: the style part of an embedded font's key as DocumentPaginator.2 registers it, named as
+// Written from its callers: the style part of an embedded font's key as DocumentPaginator.RenderPages registers it, named as
 // FontResolver.28.3's style keys (Bold, Italic, Bold_Italic; none for regular); the CRC maker ByteBlock and the shape value formatters call.
 using WelriTec.Documents;
 

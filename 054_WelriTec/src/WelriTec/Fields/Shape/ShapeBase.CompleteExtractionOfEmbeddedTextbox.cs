@@ -1,4 +1,4 @@
-// Written from its callers (DocumentPaginator.3 DetachShapeTextboxes; twins DocumentLayouter.2/.3.3 ExtractEmbeddedTextboxes,
+// Written from its callers (DocumentPaginator.RenderPageRange DetachShapeTextboxes; twins DocumentLayouter.2/.3.3 ExtractEmbeddedTextboxes,
 // PageLayouter.3).
 namespace WelriTec.Fields.Shape
 {
