@@ -61,8 +61,8 @@ internal partial class ClientLayoutArea
 		return m_bounds;
 	}
 
-	// The active area under the names PictureLayouter.7 (ClientArea, where DocumentLayoutHelper.7 reads hvb) and
-	// PictureLayouter.11 (GetLayoutArea, where DocumentLayoutHelper.11 reads hvb) call it.
+	// The active area under the names PictureLayouter.CanFitTextRange (ClientArea, where DocumentLayoutHelper.7 reads hvb) and
+	// PictureLayouter.Positions (GetLayoutArea, where DocumentLayoutHelper.11 reads hvb) call it.
 	internal RectangleF ClientArea()
 	{
 		return m_bounds;
@@ -86,7 +86,7 @@ internal partial class ClientLayoutArea
 		return m_currentBounds.Width;
 	}
 
-	// The client-area width under the names PictureLayouter.7 (AvailableWidth, for hus), ColumnBalancer.4.2 (GetWidth,
+	// The client-area width under the names PictureLayouter.CanFitTextRange (AvailableWidth, for hus), ColumnBalancer.4.2 (GetWidth,
 	// where ColumnBalancer.4.3 reads hvg) and TableLayoutEngine.7.2 (GetClientWidth, where TableLayoutEngine.11.2 reads hus) call it.
 	internal double AvailableWidth()
 	{

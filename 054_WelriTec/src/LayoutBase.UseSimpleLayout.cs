@@ -1,7 +1,7 @@
 // Written from its callers for the table layouter (TableLayoutEngine.5.2 ApplyCellFrameLayout, .11.2 HandleNotFitted) and
-// the picture layouter (PictureLayouter.2/.8/.11 set IsOverflowing): members of the layouter base in the order the out 055
+// the picture layouter (PictureLayouter.Layout/.SplitRunToFit/.Positions set IsOverflowing): members of the layouter base in the order the out 055
 // LayoutItem2 declares them (UseSimpleLayout, ContentWidth, ContentHeight, Element, IsFinished = hashed eif, eis, eit, eiu, eiv; eiu is
-// jfg; the first three under the 055 names, as eis is also a field name of the picture layouter, PictureLayouter.8).
+// jfg; the first three under the 055 names, as eis is also a field name of the picture layouter, PictureLayouter.SplitRunToFit).
 internal abstract partial class LayoutBase
 {
 	/// <summary>
@@ -12,7 +12,7 @@ internal abstract partial class LayoutBase
 
 	/// <summary>
 	/// Set when a pass ends NotFitted because the item is taller than the whole layout area, so it fits in no area of that size
-	/// (PictureLayouter.2/.8/.11; the out DocumentLayoutHelper.2/.8 set it as eik, the out ColumnBalancer.5.2 hands a child's on).
+	/// (PictureLayouter.Layout/.SplitRunToFit/.Positions; the out DocumentLayoutHelper.2/.8 set it as eik, the out ColumnBalancer.5.2 hands a child's on).
 	/// </summary>
 	protected bool IsOverflowing;
 

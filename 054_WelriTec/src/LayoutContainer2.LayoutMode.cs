@@ -15,7 +15,7 @@ internal partial class LayoutContainer2
 		return lineBreaksSuppressed;
 	}
 
-	// #8: the text of the area is turned, so a picture's height is compared with the area width (PictureLayouter.6; its twins
+	// #8: the text of the area is turned, so a picture's height is compared with the area width (PictureLayouter.FitTabStops; its twins
 	// FloatingLayoutChecker.9 and DocumentLayoutHelper.10 read verticalParagraphText there, which CellLayout.2 sets).
 	internal bool __n2c624232cdd221771294dfbb()
 	{

@@ -47,7 +47,7 @@ internal partial class LayoutContainer2
 	// The pair under the names of the other renderings, matched through their twins: paddings 10/22/ᜤ, margins
 	// 11/23/ᝪ (FloatingLayoutChecker.9:15 = DocumentLayoutHelper.10:37 = FloatingLayoutChecker.10:62 GetPadding;
 	// DocumentPainter.15:170 margin minus cell spacing = the border, as CellLayout.2/.4 set margins; BodyLayouter.3:58 =
-	// DocumentLayouter2.3:59, PictureLayouter.8:141 = FloatingPictureLayout.7.2:90). The out FloatingLayoutChecker.9/.10
+	// DocumentLayouter2.3:59, PictureLayouter.SplitRunToFit:141 = FloatingPictureLayout.7.2:90). The out FloatingLayoutChecker.9/.10
 	// number them 0/1; in the built layouters' numbering 0 and 1 are the flags HasFixedHeight and IsSkipped.
 	internal BorderSpacing __n4fc82b26aecb47d2868c4efb()
 	{

@@ -44,7 +44,7 @@ internal partial class TextSegment
 		return Source;
 	}
 
-	// The run under the picture layouter's names (PictureLayouter.2/.6/.8: hrx; PictureLayouter.5: SourceRange).
+	// The run under the picture layouter's names (PictureLayouter.Layout/.FitTabStops/.SplitRunToFit: hrx; PictureLayouter.WrapWords: SourceRange).
 	internal ITextWidget hrx()
 	{
 		return Source;
@@ -63,7 +63,7 @@ internal partial class TextSegment
 		return Text;
 	}
 
-	// The text under the picture layouter's name (PictureLayouter.2/.6: hrw).
+	// The text under the picture layouter's name (PictureLayouter.Layout/.FitTabStops: hrw).
 	internal string hrw()
 	{
 		return Text;
@@ -183,8 +183,8 @@ internal abstract partial class LayoutBase
 internal partial class PictureLayouter
 {
 	/// <summary>
-	/// The block the picture layouter builds for its item (Layout returns it): PictureLayouter.2/.9/.10/.11 name it
-	/// PageBounds, PictureLayouter.4 LayoutResult: the element the layouter pass builds (eie), which the column balancer reads
+	/// The block the picture layouter builds for its item (Layout returns it): PictureLayouter.Layout/.CalculateWrapBounds/.LayoutPicture/.Positions name it
+	/// PageBounds, PictureLayouter.FitTextToLine LayoutResult: the element the layouter pass builds (eie), which the column balancer reads
 	/// from the child layouter it placed (CurrentBlock, ColumnBalancer.5.3), as ColumnBalancer's PageBounds.
 	/// </summary>
 	private LayoutBlock PageBounds

@@ -115,7 +115,7 @@ internal partial class PageLayoutCalculator
 		return GetRemainingHeight();
 	}
 
-	// The same two under the picture layouter's names (PictureLayouter.10: vku() - HeaderDistance, vkv() - FooterDistance).
+	// The same two under the picture layouter's names (PictureLayouter.LayoutPicture: vku() - HeaderDistance, vkv() - FooterDistance).
 	internal float vku()
 	{
 		return GetHeaderHeight();

@@ -1,4 +1,4 @@
-// Written from its callers: a split text piece as a laid-out leaf item (FloatingLayoutChecker.2 takes the piece as IMeasurable, PictureLayouter.2 as DocElement, DocumentPaginator.HeaderFooters as IHasIdentity).
+// Written from its callers: a split text piece as a laid-out leaf item (FloatingLayoutChecker.2 takes the piece as IMeasurable, PictureLayouter.Layout as DocElement, DocumentPaginator.HeaderFooters as IHasIdentity).
 using System.Drawing;
 
 internal partial class TextSegment : IMeasurable, DocElement

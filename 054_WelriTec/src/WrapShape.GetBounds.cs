@@ -1,5 +1,5 @@
 // Written from its callers: the accessor names of the layouters' wrap region (the Spire.CompoundFile.Doc.ShapeRegion
-// rendering: PictureLayouter.2/.4/.10, ColumnBalancer.2.3/.3.3/.7.3/.9.3/.19) on WrapShape, the page's floating wrap item they hand on.
+// rendering: PictureLayouter.Layout/.FitTextToLine/.LayoutPicture, ColumnBalancer.2.3/.3.3/.7.3/.9.3/.19) on WrapShape, the page's floating wrap item they hand on.
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -27,7 +27,7 @@ internal partial class WrapShape
 
     public void SetRectangles(RectangleF[] value) { Rectangles = value; }
 
-    // laid out in a table cell (PictureLayouter.10: LayoutInCell; the page matches it against the owner's cell)
+    // laid out in a table cell (PictureLayouter.LayoutPicture: LayoutInCell; the page matches it against the owner's cell)
     public bool GetIsActive() { return IsEnabled; }
 
     public void SetIsActive(bool value) { IsEnabled = value; }

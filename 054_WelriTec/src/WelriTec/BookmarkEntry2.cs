@@ -197,7 +197,7 @@ internal abstract partial class LayoutBase
 internal partial class LayoutContainer2
 {
 	/// <summary>
-	/// The paddings of the layout data, as the picture layouter reads them (PictureLayouter.10/.11 Primary(); the twin
+	/// The paddings of the layout data, as the picture layouter reads them (PictureLayouter.LayoutPicture/.Positions Primary(); the twin
 	/// FloatingPictureLayout.12 reads GetPaddings() there).
 	/// </summary>
 	internal BorderSpacing Primary()

@@ -1,12 +1,12 @@
 // Written from its callers: the layout data of the containers the paginator lays out and of the paragraph items, and
-// the layout's leaf-widget interface DocElement on the paragraph items (PictureLayouter.2/.4/.5/.9 and TableLayoutEngine.14.2 cast
+// the layout's leaf-widget interface DocElement on the paragraph items (PictureLayouter.Layout/.FitTextToLine/.WrapWords/.CalculateWrapBounds and TableLayoutEngine.14.2 cast
 // a paragraph item to it and measure it; ITextRenderer extends it).
 // DocElement's members are the item's measuring and drawing steps under hashed names: the out rendering ShapeItem.cs implements
 // them as painter.DrawObject(this, block) / empty / painter.MeasureObject(this) where its built twin WelriTec.ShapeObject2.cs has
 // LayoutElement2.RenderBackground (engine.RenderShape(this, node)) / RenderDecorations (empty) / IMeasurable.Measure
 // (engine.MeasureShape(this)); XmlParagraphItem2.cs (out) implements them as Drawing.DrawImpl / empty / GetSize(painter) where
 // its built twin PictureParagraph.cs has RenderBackground (Shape.DrawImpl) / RenderDecorations / GetSize(layouter). The
-// measuring is IMeasurable.Measure under its readable name (FloatingLayoutChecker.2:5-7 = PictureLayouter.2:15-16).
+// measuring is IMeasurable.Measure under its readable name (FloatingLayoutChecker.2:5-7 = PictureLayouter.Layout:15-16).
 using System.Drawing;
 using Spire.Layouting;
 
@@ -74,7 +74,7 @@ namespace WelriTec.Fields
 		/// <summary>
 		/// The same measuring under its readable name: the column balancer measures any item other than a text run or a piece
 		/// of one as IMeasurable (ColumnBalancer.3.3 MeasureElementSize), and FloatingLayoutChecker.2:5-7 (IMeasurable element =
-		/// (IMeasurable)Owner; element.Measure(...)) is the same statement as PictureLayouter.2:15-16 over DocElement.
+		/// (IMeasurable)Owner; element.Measure(...)) is the same statement as PictureLayouter.Layout:15-16 over DocElement.
 		/// </summary>
 		SizeF IMeasurable.Measure(FontResolver painter)
 		{

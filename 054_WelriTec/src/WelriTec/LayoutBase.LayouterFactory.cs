@@ -16,7 +16,7 @@ internal abstract partial class LayoutBase
 
 	/// <summary>
 	/// Set on a pass that lays the content out again and reuses the bounds the first pass cached (ColumnBalancer.19 hands
-	/// its own flag to each child layouter; PictureLayouter.10 reads it from its balancer).
+	/// its own flag to each child layouter; PictureLayouter.LayoutPicture reads it from its balancer).
 	/// </summary>
 	private bool m_relayout;
 
@@ -99,7 +99,7 @@ internal partial class PictureLayouter
 {
 	internal PictureLayouter(LayoutElement2 item, ILayoutListener2 listener) : base(item, listener) { }
 
-	// The state and the rest under the names PictureLayouter.4/.8/.11 set them by.
+	// The state and the rest under the names PictureLayouter.FitTextToLine/.SplitRunToFit/.Positions set them by.
 	private LayoutState LayoutStatus
 	{
 		get { return eib; }

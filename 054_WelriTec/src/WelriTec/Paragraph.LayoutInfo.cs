@@ -93,7 +93,7 @@ internal partial class ParagraphLayoutInfo
 
 	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.HeaderFooters).
 	// It is the one flag of the layout data the width readers test before they take the indent offset off the area as well
-	// (FontResolver.31, PictureLayouter.6/.7/.8, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
+	// (FontResolver.31, PictureLayouter.FitTabStops/.CanFitTextRange/.SplitRunToFit, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
 	internal bool IsSplit()
 	{
 		return isSplit;

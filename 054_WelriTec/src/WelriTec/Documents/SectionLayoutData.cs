@@ -67,7 +67,7 @@ internal partial class LayoutContainer2
 		balanceRequested = value;
 	}
 
-	// A column break was laid out in the section (BookmarkTextFitter.2; twin Section.IsColumnsBreak, PictureLayouter.2).
+	// A column break was laid out in the section (BookmarkTextFitter.2; twin Section.IsColumnsBreak, PictureLayouter.Layout).
 	internal void __nc2356069e9d1e79ca9243781(bool value)
 	{
 		hasColumnBreak = value;

@@ -1,5 +1,5 @@
 // Written from its callers: a text box as a layout item. ColumnBalancer.4.3 gives a text box that has no shape of its
-// own (one made in code) the leaf layouter, which measures it through DocElement (PictureLayouter.2); its size is the box of its
+// own (one made in code) the leaf layouter, which measures it through DocElement (PictureLayouter.Layout); its size is the box of its
 // format, as the table layouter measures a text box on a line by Format.Width (TableLayoutEngine.14.2).
 using System.Drawing;
 

@@ -1,6 +1,6 @@
 // Written from its callers: the text run as the layout's text widget (ITextWidget: TextSegment.2 cuts pieces
-// of it, PictureLayouter.4/.8 split it and measure it), its members over the renderer's run routines (FontResolver).
-// The layout's other renderings of the same interface (PictureLayouter.8, LayoutBlock.9: ITextElement) name it so.
+// of it, PictureLayouter.FitTextToLine/.SplitRunToFit split it and measure it), its members over the renderer's run routines (FontResolver).
+// The layout's other renderings of the same interface (PictureLayouter.SplitRunToFit, LayoutBlock.9: ITextElement) name it so.
 global using ITextElement = ITextWidget;
 
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Written from its caller: where the page layout placed the shape of a floating picture. The picture layouter
-// sets it from the block it lays the picture out in (PictureLayouter.10); its twins set the same value as StartPoint
+// sets it from the block it lays the picture out in (PictureLayouter.LayoutPicture); its twins set the same value as StartPoint
 // (FloatingPictureLayout.11.2:474, BookmarkTextFitter.10:668, InlineItemLayouter.4:883), as the text box keeps its own
 // (TextBoxFormat.StartPoint).
 using System.Drawing;
