@@ -15,7 +15,7 @@ internal partial class CellLayoutInfo
 	}
 
 	/// <summary>
-	/// The top edge of the cell's content; LayoutBlock.4 moves it to the block top on every pass.
+	/// The top edge of the cell's content; LayoutBlock.MoveChildren moves it to the block top on every pass.
 	/// </summary>
 	internal float GetContentTop()
 	{

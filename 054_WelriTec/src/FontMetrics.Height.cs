@@ -2,10 +2,10 @@
 
 internal partial struct FontMetrics
 {
-	// LayoutElement.6 sets the height with Height(x) where LayoutBlock.6 calls LineHeight(x): content taller than 1.2 font
-	// heights (GetFontHeight() in LayoutBlock.6) takes the ascent's place as the reserve, which Ratio() (the baseline share)
-	// and Capacity() read, and the line height LayoutBlock.8 reads is that content plus the descent (Capacity()): the
-	// content's bottom sits on the baseline, inside the line. LayoutBlock.8's Symbol branch sets the symbol width with
+	// LayoutElement.6 sets the height with Height(x) where LayoutBlock.LayoutPage calls LineHeight(x): content taller than 1.2 font
+	// heights (GetFontHeight() in LayoutBlock.LayoutPage) takes the ascent's place as the reserve, which Ratio() (the baseline share)
+	// and Capacity() read, and the line height LayoutBlock.ComputeLineOffset reads is that content plus the descent (Capacity()): the
+	// content's bottom sits on the baseline, inside the line. LayoutBlock.ComputeLineOffset's Symbol branch sets the symbol width with
 	// Height(x) where the twin LayoutNode.8 calls the setter the run metrics producers set the height with first.
 	internal double Height()
 	{
@@ -28,7 +28,7 @@ internal partial struct FontMetrics
 		return height;
 	}
 
-	// The font's line spacing (LayoutBlock.8 takes it instead of the height when the line has extra spacing).
+	// The font's line spacing (LayoutBlock.ComputeLineOffset takes it instead of the height when the line has extra spacing).
 	internal double GetLineHeight()
 	{
 		return lineSpacing;

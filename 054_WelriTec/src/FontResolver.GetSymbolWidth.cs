@@ -1,4 +1,4 @@
-// Written from its callers (LayoutBlock.8 ComputeLineOffset, LayoutNode.2 Render, ColumnBalancer.7.3): the
+// Written from its callers (LayoutBlock.ComputeLineOffset, LayoutNode.2 Render, ColumnBalancer.7.3): the
 // measuring and drawing steps and the active block list of the page renderer, as the twin renderer ParagraphLayouter (.cs, .30,
 // ITextToImageConverter piece) has them.
 using System.Drawing;

@@ -1,7 +1,7 @@
 // Names the other renderings give the layout data of a node and its four-side spacing: one class each, joined by alias.
 global using BoxSpacing = LayoutContainer2;
 global using LayoutInfo = LayoutContainer2;
-// CellBorderState (CellLayout.2's base; the row and cell data ParagraphLayouter.14/.24/.36, LayoutBlock.4 and
+// CellBorderState (CellLayout.2's base; the row and cell data ParagraphLayouter.14/.24/.36, LayoutBlock.MoveChildren and
 // ITextToImageConverter read) is the table-item layout data 055 CellLayoutInfo (direction constructor, row index,
 // cell vertical alignment), itself over the layout data.
 global using CellBorderState = CellLayoutInfo;

@@ -1,3 +1,3 @@
-// Written from its callers: LayoutBlock.8 MeasureContent names the layout's text run TextRunBase (the run a
+// Written from its callers: LayoutBlock.ComputeLineOffset MeasureContent names the layout's text run TextRunBase (the run a
 // TextSegment is cut from, TextSegment.GetSourceItem()), the text widget interface the other renderings name ITextWidget.
 global using TextRunBase = ITextWidget;

@@ -116,7 +116,7 @@ namespace WelriTec.Fields
 		}
 
 		// An inline picture's layout data marks it as an inline object, the flag the line layout reads as IsFloating
-		// (LayoutBlock.6/.8; IsInlineObject in the twin LayoutElement.6) and the text box's out rendering sets for an inline
+		// (LayoutBlock.LayoutPage/.ComputeLineOffset; IsInlineObject in the twin LayoutElement.6) and the text box's out rendering sets for an inline
 		// text box (TextBoxTable.CreateLayoutInfo): its height is then the line's content height.
 		protected override void CreateLayoutInfo()
 		{

@@ -1,4 +1,4 @@
-// Written from its callers (LayoutBlock.8 ComputeLineOffset; twins LayoutNode.6, LayoutItem.7, BookmarkTextFitter.2, which read it
+// Written from its callers (LayoutBlock.ComputeLineOffset; twins LayoutNode.6, LayoutItem.7, BookmarkTextFitter.2, which read it
 // after IsInCell): the table cell the paragraph stands in, null outside a cell.
 namespace WelriTec.Documents
 {
