@@ -6,7 +6,7 @@ global using PathPoint = AttributePair;
 // AdjustmentItem = AttributePair: the same vertex pair as the Escher array property (055 ArrayProperty, twin BinaryArrayTable) reads and writes it.
 global using AdjustmentItem = AttributePair;
 
-// Written from its callers (PathParser, ShapeImporter2.2/.5/.7, RtfDocumentReader.20; twin PointValue.cs, out of the build): a pair of coordinates, x then y.
+// Written from its callers (PathParser, ShapeImporter2.2/.5/.7, RtfDocumentReader.BordersAndTabs; twin PointValue.cs, out of the build): a pair of coordinates, x then y.
 internal class AttributePair
 {
     private readonly Coordinate first;

@@ -34,11 +34,11 @@ internal struct ListState
 	internal TextWrappingType TextWrappingType;
 	internal bool IsUnderText;
 	internal long OrderIndex;
-	// Set while a list's restart or level text is pending (RtfDocumentReader.3).
+	// Set while a list's restart or level text is pending (RtfDocumentReader.ParseTokens).
 	internal bool RestartPending;
 	internal bool LevelPending;
 
-	// The names the shape-property pieces use (RtfDocumentReader.18 and .22; CopyShapeProperties copies a shape's
+	// The names the shape-property pieces use (RtfDocumentReader.ApplyPageLayout and .ApplyCharacterFormat; CopyShapeProperties copies a shape's
 	// Left/Top, origins, alignments, wrapping, BehindText and ZOrder through them).
 	internal float wla { get { return HorizontalPosition; } set { HorizontalPosition = value; } }
 	internal float wlb { get { return VerticalPosition; } set { VerticalPosition = value; } }
@@ -55,7 +55,7 @@ internal struct ListState
 	internal void wlw(float value) { Height = value; }
 	internal void wlx(float value) { WidthScale = value; }
 	internal void wlv(float value) { HeightScale = value; }
-	// Values RtfDocumentReader.18 keeps from control words whose names are hidden strings; nothing reads them.
+	// Values RtfDocumentReader.ApplyPageLayout keeps from control words whose names are hidden strings; nothing reads them.
 	internal int wli;
 	internal int wlj;
 	internal int wlk;

@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.9 BuildField: case 1 BuildEmbeddedField = table of contents, case 8 AppendHyperlink,
+// Written from its callers (RtfDocumentReader.BuildField: case 1 BuildEmbeddedField = table of contents, case 8 AppendHyperlink,
 // case 9 AppendComplexField = merge field), after the out twins ListFormatter.10 (WriteFieldBlock,
 // CollectFieldChildren, AppendHyperlinkField, AppendMergeField, ExtractFieldArgument)
 // and RtfReader.11, over the reader's own names (GetCurrentParagraph, currentContext, currentPicture, GetFormattingString;

@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.5 ProcessText, lines 152-164).
+// Written from its callers (RtfDocumentReader.ProcessText, lines 152-164).
 using WelriTec.Fields;
 
 internal partial class RtfDocumentReader

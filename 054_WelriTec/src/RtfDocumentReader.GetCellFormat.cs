@@ -8,7 +8,7 @@ using WelriTec.Fields;
 
 internal partial class RtfDocumentReader
 {
-	// Reading-state fields the pieces (RtfDocumentReader.3-.6, .14-.16) use beyond the field blocks of RtfDocumentReader.2
+	// Reading-state fields the pieces (RtfDocumentReader.ParseTokens to .ApplyCharacterProperty, .ApplySectionSetting to .RebuildParagraphs) use beyond the field blocks of RtfDocumentReader.LoadDocument
 	// and Gaps/RtfDocumentReader.cs; types are those the pieces assign or test.
 	private string customPropertyName;
 	private object customPropertyValue;
@@ -66,7 +66,7 @@ internal partial class RtfDocumentReader
 	}
 	private Dictionary<string, string> whc() { return GetListOverrideNames(); }
 	private Dictionary<string, string> GetListOverrideStyleNames() { return GetListOverrideNames(); }
-	// The form-field data of the {\*\formfield} group being read (RtfDocumentReader.3 creates it; .6 fills it; .7/.9 use it).
+	// The form-field data of the {\*\formfield} group being read (RtfDocumentReader.ParseTokens creates it; .ApplyCharacterProperty fills it; .BuildFieldsFromText/.BuildField use it).
 	private ElementSink listFormat;
 
 	// The form-field settings of the {\*\formfield} group (listFormat) put on the field the pieces (.7, .9) append:
@@ -177,7 +177,7 @@ internal partial class RtfDocumentReader
 		public string wjx = string.Empty;
 		public System.DateTime wjy = System.DateTime.MinValue;
 
-		// The rest of the block the format copy (RtfDocumentReader.17 CopyFormat) carries (wik..wjm); no built piece sets
+		// The rest of the block the format copy (RtfDocumentReader.TableCells CopyFormat) carries (wik..wjm); no built piece sets
 		// or reads these. Types and start values by their slots in the reader's readable rendering (ListFormatter.25
 		// FormatState, whose slots match the known fields above): three flags, kerning, alignment, style, left/right
 		// indent, space before/after, scaling.
@@ -269,14 +269,14 @@ internal partial class RtfDocumentReader
 		internal PageOrientation wkm;
 		public bool wkp;
 
-		// Three section flags the section copy (RtfDocumentReader.16 CopySectionState) carries; no built piece sets or
+		// Three section flags the section copy (RtfDocumentReader.RebuildParagraphs CopySectionState) carries; no built piece sets or
 		// reads them (bools in every rendering of that copy; their meaning is not plain).
 		public bool wkg;
 		public bool wkh;
 		public bool wki;
 
 		// The margin and gutter setters of the section copy (its order bottom, left, right, top, gutter is that of
-		// ApplyPageLayout in RtfDocumentReader.18).
+		// ApplyPageLayout in RtfDocumentReader.ApplyPageLayout).
 		public void SetBottomMargin(float? value)
 		{
 			bottomMargin = value;

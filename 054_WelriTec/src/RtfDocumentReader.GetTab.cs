@@ -56,7 +56,7 @@ internal partial class DefaultParagraphFormat
 
 /// <summary>
 /// The control-word index the control-word step (RtfImporter.14 ApplyControlWord) fills on first use. Its own table:
-/// the character-format step RtfDocumentReader.13 keeps another (ahyh), which the out rendering RtfImporter.12 also
+/// the character-format step RtfDocumentReader.ApplyListProperty keeps another (ahyh), which the out rendering RtfImporter.12 also
 /// called KeywordIndex.
 /// </summary>
 internal partial class LookupTables

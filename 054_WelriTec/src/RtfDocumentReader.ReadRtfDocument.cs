@@ -1,6 +1,6 @@
-// Written from its callers (RtfDocumentReader.3 ParseTokens, group end): the group-end handler,
+// Written from its callers (RtfDocumentReader.ParseTokens, group end): the group-end handler,
 // translated from the out twin RtfReader.5 RunStateMachine through the member map of the two group-start routines
-// (RtfReader.4 BeginGroup <-> RtfDocumentReader.4 PushParagraphState) and of the two field blocks (RtfReader.2 <-> RtfDocumentReader.2).
+// (RtfReader.4 BeginGroup <-> RtfDocumentReader.ProcessToken PushParagraphState) and of the two field blocks (RtfReader.2 <-> RtfDocumentReader.LoadDocument).
 using System.Collections.Generic;
 using WelriTec;
 using WelriTec.Documents;

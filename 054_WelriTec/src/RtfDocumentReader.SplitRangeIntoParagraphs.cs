@@ -1,8 +1,8 @@
-// Written from its caller (RtfDocumentReader.9, the end of a field group: the field result text range),
+// Written from its caller (RtfDocumentReader.BuildField, the end of a field group: the field result text range),
 // as the reader's other renderings do it at the same place: 054 RtfReader.10:437 SplitRangeIntoParagraphs (RtfReader.11),
 // ListFormatter.9:407 SplitRangeAtMarker (ListFormatter.10), DocumentConverter.9:451 SplitTextRangeByMarker (DocumentConverter.10).
 // The result text is cut at its first paragraph break; the rest goes, with the items after the range, into a copy of the
-// paragraph that waits in paragraphs until the paragraph end (RtfDocumentReader.21) adds it after the paragraph.
+// paragraph that waits in paragraphs until the paragraph end (RtfDocumentReader.RowAndCellFormats) adds it after the paragraph.
 using WelriTec.Documents;
 using WelriTec.Fields;
 

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF load RtfDocumentReader.3 ParseTokens): the settings flag the RTF
+// Written from its callers (the RTF load RtfDocumentReader.ParseTokens): the settings flag the RTF
 // import sets before it reads (its twins RtfReader.3 and ListFormatter.2 set the same flag as SplitTableBordersInSeparatePage
 // and zfz; the out settings codec DocumentSettingsCodec keeps zfz as bit 2 of the second compatibility flag word).
 using WelriTec;

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF reader RtfDocumentReader.19 and the path builder
+// Written from its callers (the RTF reader RtfDocumentReader.ApplyProperty and the path builder
 // PathElementFactoryContext): whether the shape is extruded (3D on), the drawing property the VML writer
 // VmlShapeWriter.2 reads as key 700 before it writes the extrusion; and whether it casts a shadow, key 574 as the VML style
 // writer ShapeStyleBuilder reads it.

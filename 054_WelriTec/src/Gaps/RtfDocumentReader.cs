@@ -203,7 +203,7 @@ internal partial class RtfDocumentReader
 	private void wgn(WelriTec.Documents.ListStyle listStyle) { currentListStyle = listStyle; }
 	private void wgn(WelriTec.Documents.ListLevel listLevel) { currentListLevel = listLevel; }
 
-	// The destination being read (style sheet, list table, list override table, text, ...): RtfDocumentReader.2
+	// The destination being read (style sheet, list table, list override table, text, ...): RtfDocumentReader.LoadDocument
 	// declares it as parseState; wgv reads it and EnterState sets it (054 .23's GetFormatState/SetFormatState).
 	private ShapeKind wgv() { return parseState; }
 	private void EnterState(ShapeKind state) { parseState = state; }

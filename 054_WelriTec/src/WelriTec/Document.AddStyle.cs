@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.17 PopTableStack lines 340/361: Table.CompleteTable; RtfDocumentReader.5:201 font-table end: Document.AddStyle(BuiltinStyle); RtfDocumentReader.19 group shapes: GroupShape.NumLevel).
+// Written from its callers (RtfDocumentReader.TableCells PopTableStack lines 340/361: Table.CompleteTable; RtfDocumentReader.ProcessText:201 font-table end: Document.AddStyle(BuiltinStyle); RtfDocumentReader.ApplyProperty group shapes: GroupShape.NumLevel).
 using System.Collections.Generic;
 
 namespace WelriTec
@@ -78,7 +78,7 @@ namespace WelriTec.Fields
 {
 	/// <summary>
 	/// An IF field ({ IF expression1 operator expression2 "true text" "false text" }): the readers make it for FieldIf codes
-	/// (RtfDocumentReader.8 BuildIfField, DocxReader.12.2, spr_.2, EndHandler), the layout tests for it (ColumnBalancer.11.2,
+	/// (RtfDocumentReader.CreateField BuildIfField, DocxReader.12.2, spr_.2, EndHandler), the layout tests for it (ColumnBalancer.11.2,
 	/// BodyLayouter); a field like the others otherwise.
 	/// </summary>
 	public class IfField : Field

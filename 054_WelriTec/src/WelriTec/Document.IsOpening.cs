@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.3 ParseTokens, lines 11 and 167).
+// Written from its callers (RtfDocumentReader.ParseTokens, lines 11 and 167).
 namespace WelriTec
 {
 	public partial class Document

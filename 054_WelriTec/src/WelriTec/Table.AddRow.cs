@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.17 StartCellContent/OpenTableCell/EnsureTableNesting, the table state
+// Written from its callers (RtfDocumentReader.TableCells StartCellContent/OpenTableCell/EnsureTableNesting, the table state
 // TableStateTransition, DocxReader.8.2).
 using WelriTec.Collections;
 using WelriTec.Formatting;

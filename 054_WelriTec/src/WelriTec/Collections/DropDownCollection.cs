@@ -19,7 +19,7 @@ namespace WelriTec.Collections
 
 		/// <summary>
 		/// An empty entry list owned by <paramref name="doc" /> (the form-field attribute renderings
-		/// FormFieldAttributes/.2/.3 and FormFieldProperties pass a new document, the RTF reader RtfDocumentReader.15 the one it reads).
+		/// FormFieldAttributes/.2/.3 and FormFieldProperties pass a new document, the RTF reader RtfDocumentReader.ResolveStyleName the one it reads).
 		/// </summary>
 		internal DropDownCollection(Document doc)
 		{

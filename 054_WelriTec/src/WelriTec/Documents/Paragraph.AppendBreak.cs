@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.14 line break with the pending \lbr clear; twin ListFormatter.15:133).
+// Written from its callers (RtfDocumentReader.ApplySectionSetting line break with the pending \lbr clear; twin ListFormatter.15:133).
 
 namespace WelriTec.Documents
 {

@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.5 ProcessText, the \objdata branch; the twins 055 RtfDocumentReader.5.2 SetOleData,
+// Written from its callers (RtfDocumentReader.ProcessText, the \objdata branch; the twins 055 RtfDocumentReader.5.2 SetOleData,
 // RtfImporter.5 AppendData, DocumentConverter.5 AppendObjectData, ListFormatter.5 zq): the object's data
 // from the hex text of an RTF \objdata group, decoded as DocumentIoHelpers reads hex data and kept as read in NativeData.
 namespace WelriTec.Fields

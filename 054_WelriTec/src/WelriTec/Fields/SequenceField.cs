@@ -1,4 +1,4 @@
-// Written from its callers (the readers make it for FieldSequence codes: RtfDocumentReader.8, DocumentConverter.8, RtfImporter.8;
+// Written from its callers (the readers make it for FieldSequence codes: RtfDocumentReader.CreateField, DocumentConverter.8, RtfImporter.8;
 // the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField):
 // a SEQ field.
 using WelriTec.Documents;

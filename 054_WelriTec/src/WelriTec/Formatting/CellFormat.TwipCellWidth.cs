@@ -1,4 +1,4 @@
-// Written from its callers (RtfDocumentReader.16 FinishTableRow, .21 CopyCellFormat; the docx readers' cell autofit).
+// Written from its callers (RtfDocumentReader.RebuildParagraphs FinishTableRow, .RowAndCellFormats CopyCellFormat; the docx readers' cell autofit).
 namespace WelriTec.Formatting
 {
 	public partial class CellFormat

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF readers' \pnlvlcont handling, RtfDocumentReader.15:310).
+// Written from its callers (the RTF readers' \pnlvlcont handling, RtfDocumentReader.ResolveStyleName:310).
 using WelriTec.Documents;
 
 namespace WelriTec.Formatting

@@ -41,7 +41,7 @@ namespace WelriTec.Formatting
 		internal const int ShadingKey = 1460;
 		internal const int MirrorIndentsKey = 1145;
 
-		// Keys the RTF readers test before copying these values (RtfDocumentReader.11 CopyParagraphFormat).
+		// Keys the RTF readers test before copying these values (RtfDocumentReader.ProcessFieldCode CopyParagraphFormat).
 		internal const int PageBreakAfterKey = 13;
 		internal const int ColumnBreakAfterKey = 22;
 		internal const int LeftIndentBiKey = 68;

@@ -1,4 +1,4 @@
-// Written from its callers (the RTF writer RtfExporter.ShouldSkipParagraph and the RTF reader RtfDocumentReader.19):
+// Written from its callers (the RTF writer RtfExporter.ShouldSkipParagraph and the RTF reader RtfDocumentReader.ApplyProperty):
 // whether the shape is laid out in the table cell it is anchored in (fLayoutInCell), the drawing property ShapeObject
 // reads and writes as IsLayoutInCell (key 574).
 namespace WelriTec.Fields.Shape
