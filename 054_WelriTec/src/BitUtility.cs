@@ -47,7 +47,7 @@ internal class BitUtility
 
     public static bool HasAnyBits(int A_0, int A_1)
     {
-        return (A_0 & A_1) != (int)0;
+        return (A_0 & A_1) != 0;
     }
 
     public static bool HasAnyBits(uint A_0, uint A_1)

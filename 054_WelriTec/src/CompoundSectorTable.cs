@@ -274,7 +274,7 @@ internal class CompoundSectorTable
         }
         if (i < lBBufSize)
         {
-            byte[] ldata = BitConverter.GetBytes((int)-1);
+            byte[] ldata = BitConverter.GetBytes(-1);
             while (i < lBBufSize)
             {
                 Buffer.BlockCopy(ldata, 0, pBuf, i, 4);
