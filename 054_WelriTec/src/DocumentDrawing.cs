@@ -246,7 +246,7 @@ internal class DocumentDrawing
         {
             return -1;
         }
-        EscherContainerBase dptContainerClone = (EscherContainerBase)(object)ShapeIndex()[originalShapeId].Duplicate();
+        EscherContainerBase dptContainerClone = (EscherContainerBase)ShapeIndex()[originalShapeId].Duplicate();
         dptContainerClone.TrySetShapeId(newShapeId);
         doc.Escher.AddSubdocumentShape(refDoc, (OfficeArtRecord)dptContainerClone);
         dptContainerClone.hmz(doc);

@@ -351,7 +351,7 @@ internal partial class CustomXmlPart : WelriTec.DocumentObject, IMarkupHolder, W
 
  internal CustomXmlPart CloneCustomXml(bool deep)
  {
-  var clone = (CustomXmlPart)(object)this.Clone();
+  var clone = (CustomXmlPart)this.Clone();
   clone.m_properties = this.m_properties.CloneProperties();
   return clone;
  }
