@@ -233,8 +233,7 @@ internal class DocumentDecryptor
         byte[] value2 = hashAlgorithm.ComputeHash(binaryHelper.Concat(keyData.Salt(), array2));
         value2 = binaryHelper.Resize(value2, keyData.BlockSize(), 0);
         byte[] transformedValue = Decrypt(dataIntegrity.EncryptedHmacValue(), keyData.BlockSize(), secretKey, value2, keyData.HashSize());
-        bool flag2 = binaryHelper.AreEqual(expected, transformedValue);
-        return flag2;
+        return binaryHelper.AreEqual(expected, transformedValue);
     }
 
     private byte[] Decrypt(byte[] data, int blockSize, byte[] key, byte[] iv, int outputLength)

@@ -22,7 +22,6 @@ internal partial class LabeledStream : StreamHolder
 
 	internal StreamHolder Duplicate()
 	{
-		LabeledStream copy = new LabeledStream(ContentStream, BackingLabel);
-		return copy;
+		return new LabeledStream(ContentStream, BackingLabel);
 	}
 }

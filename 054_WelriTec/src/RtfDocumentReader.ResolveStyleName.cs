@@ -61,8 +61,7 @@ internal partial class RtfDocumentReader : IDisposable
         float colSpace = pageLayout.wkq() ?? 0f;
         float tatalGap = pageLayout.wkl.Width - (leftMargin + rightMargin) - colSpace;
         float eachColWidth = tatalGap - (36 * (sectCount - 1));
-        float eachColSpac = eachColWidth / sectCount;
-        return eachColSpac;
+        return eachColWidth / sectCount;
     }
     private void ProcessFieldText(string run)
     {

@@ -303,8 +303,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                 {
                     cg3.Append(controlPrefix + WelriTec.BookmarkStart.b("", 3));
                 }
-                string value3 = cg3.ToString();
-                return value3;
+                return cg3.ToString();
             }
         }
         return string.Empty;

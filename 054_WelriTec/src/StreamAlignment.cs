@@ -14,8 +14,7 @@ internal class StreamAlignment
 	{
 		if (isLargeSector)
 		{
-			long num = (((uint)sector + 1u) * 512u);
-			return num;
+			return (((uint)sector + 1u) * 512u);
 		}
 		return sector * 64u;
 	}
@@ -24,8 +23,7 @@ internal class StreamAlignment
 	{
 		if (isLargeSector)
 		{
-			uint result = (uint)(offset / 512 - 1);
-			return result;
+			return (uint)(offset / 512 - 1);
 		}
 		return (uint)(offset / 64);
 	}

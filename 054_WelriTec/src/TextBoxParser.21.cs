@@ -125,8 +125,7 @@ internal partial class DocxReader : IDisposable
 			}
 			if (shapeBase.ShapeType == ShapeType.OleObject)
 			{
-				DocOleObject oleFormat = (shapeBase as ShapeObject).OleFormat;
-				return oleFormat;
+				return (shapeBase as ShapeObject).OleFormat;
 			}
 			if (shapeBase is ShapeObject && shapeBase.ShapeType == ShapeType.TextBox && (shapeBase as ShapeObject).HasInternalTextbox)
 			{
@@ -178,8 +177,7 @@ internal partial class DocxReader : IDisposable
 		private RPS.ShapeBase ReadShapeBase(MemoryStream stream)
 		{
 			stream.Position = 0L;
-			RPS.ShapeBase result = ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
-			return result;
+			return ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
 		}
 
 		private ParagraphBase ReadFirstShapeParagraph(MemoryStream stream)

@@ -342,8 +342,7 @@ internal class CheckBoxGlyph
 
 	internal CheckBoxGlyph Clone()
 	{
-		CheckBoxGlyph result = (CheckBoxGlyph)MemberwiseClone();
-		return result;
+		return (CheckBoxGlyph)MemberwiseClone();
 	}
 
 	internal string Text

@@ -29,7 +29,6 @@ internal class FlaggedRecord : EscherPropertyBase
 	}
 	internal override EscherPropertyBase Clone()
 	{
-		FlaggedRecord copy = new FlaggedRecord(this.Id(), this.IsBlipId(), flagValue);
-		return copy;
+		return new FlaggedRecord(this.Id(), this.IsBlipId(), flagValue);
 	}
 }
