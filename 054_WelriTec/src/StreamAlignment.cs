@@ -14,7 +14,7 @@ internal class StreamAlignment
 	{
 		if (isLargeSector)
 		{
-			return (((uint)sector + 1u) * 512u);
+			return ((sector + 1u) * 512u);
 		}
 		return sector * 64u;
 	}
