@@ -14,62 +14,62 @@ internal partial class DocxPackageWriter:IDisposable
     {
       private void SaveFormat(TextBoxFormat A_0)
       {
-        string text1 = string.Empty;
-        string style = string.Empty;
-        string positionToStyle = string.Empty;
-        string verticalAlignment1 = string.Empty;
+        string horizontalOriginName = string.Empty;
+        string horizontalAlignmentName = string.Empty;
+        string verticalOriginName = string.Empty;
+        string verticalAlignmentName = string.Empty;
         StringBuilder stringBuilder = new StringBuilder();
         if (A_0.HorizontalOrigin != HorizontalOrigin.Column)
-          text1 = this.HorizontalOriginName(A_0.HorizontalOrigin);
+          horizontalOriginName = this.HorizontalOriginName(A_0.HorizontalOrigin);
         if (A_0.VerticalOrigin != VerticalOrigin.Paragraph)
-          positionToStyle = this.VerticalOriginName(A_0.VerticalOrigin);
+          verticalOriginName = this.VerticalOriginName(A_0.VerticalOrigin);
         if (A_0.HorizontalAlignment != ShapeHorizontalAlignment.None)
-          style = A_0.HorizontalAlignment.ToString();
+          horizontalAlignmentName = A_0.HorizontalAlignment.ToString();
         if (A_0.VerticalAlignment != ShapeVerticalAlignment.None)
-          verticalAlignment1 = A_0.VerticalAlignment.ToString();
+          verticalAlignmentName = A_0.VerticalAlignment.ToString();
         Color color = Color.Empty;
         if (A_0.TextWrappingStyle != TextWrappingStyle.Inline)
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-        float num1 = A_0.HorizontalPosition;
-        stringBuilder.Append(num1.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2)));
+        float horizontalPosition = A_0.HorizontalPosition;
+        stringBuilder.Append(horizontalPosition.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2)));
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-        float num4 = A_0.VerticalPosition;
-        stringBuilder.Append(num4.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2)));
+        float verticalPosition = A_0.VerticalPosition;
+        stringBuilder.Append(verticalPosition.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2)));
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
         StringBuilder stringBuilder2 = stringBuilder;
-        float num2 = A_0.Width;
-        string str2 = num2.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2));
-        stringBuilder2.Append(str2);
+        float width = A_0.Width;
+        string widthText = width.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2));
+        stringBuilder2.Append(widthText);
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
         StringBuilder stringBuilder3 = stringBuilder;
-        float num3 = A_0.Height;
-        string str3 = num3.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2));
-        stringBuilder3.Append(str3);
+        float height = A_0.Height;
+        string heightText = height.ToString().Replace(BookmarkStart.b("\uE82B", 2), BookmarkStart.b("\uE82B", 2));
+        stringBuilder3.Append(heightText);
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
         if (A_0.OrderIndex != 0L)
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2) + A_0.OrderIndex.ToString() + BookmarkStart.b("\uE82B", 2));
         else if (A_0.IsBelowText)
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-        if (text1.Length != 0)
+        if (horizontalOriginName.Length != 0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(text1);
+          stringBuilder.Append(horizontalOriginName);
         }
-        if (positionToStyle.Length != 0)
+        if (verticalOriginName.Length != 0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(positionToStyle);
+          stringBuilder.Append(verticalOriginName);
         }
-        if (style.Length != 0)
+        if (horizontalAlignmentName.Length != 0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(style);
+          stringBuilder.Append(horizontalAlignmentName);
         }
-        if (verticalAlignment1.Length != 0)
+        if (verticalAlignmentName.Length != 0)
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
-          stringBuilder.Append(verticalAlignment1);
+          stringBuilder.Append(verticalAlignmentName);
         }
         if (A_0.ParentTextBox.ShapePr.HasKey(1986))
         {
@@ -90,10 +90,10 @@ internal partial class DocxPackageWriter:IDisposable
         {
           stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
           StringBuilder stringBuilder1 = stringBuilder;
-          float num = A_0.Rotation;
+          float rotation = A_0.Rotation;
           CultureInfo invariantCulture = CultureInfo.InvariantCulture;
-          string str = num.ToString((IFormatProvider) invariantCulture);
-          stringBuilder1.Append(str);
+          string rotationText = rotation.ToString((IFormatProvider) invariantCulture);
+          stringBuilder1.Append(rotationText);
         }
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
         stringBuilder.Append(this.FormatWrapMode(A_0.TextBoxWrapMode));
