@@ -196,19 +196,19 @@ internal partial class DocxPackageWriter : IDisposable
 
     private void WriteInset(TextBox textBox)
     {
-        float num = textBox.Format.InternalMargin.Left;
-        float num2 = textBox.Format.InternalMargin.Top;
-        float num3 = textBox.Format.InternalMargin.Right;
-        float num4 = textBox.Format.InternalMargin.Bottom;
-        num = (float)Math.Round(num, 3);
-        num2 = (float)Math.Round(num2, 3);
-        num3 = (float)Math.Round(num3, 3);
-        num4 = (float)Math.Round(num4, 3);
+        float left = textBox.Format.InternalMargin.Left;
+        float top = textBox.Format.InternalMargin.Top;
+        float right = textBox.Format.InternalMargin.Right;
+        float bottom = textBox.Format.InternalMargin.Bottom;
+        left = (float)Math.Round(left, 3);
+        top = (float)Math.Round(top, 3);
+        right = (float)Math.Round(right, 3);
+        bottom = (float)Math.Round(bottom, 3);
         string value = string.Empty;
-        value = value + XmlConvert.ToString(num) + "mm";
-        value = value + XmlConvert.ToString(num2) + "mm";
-        value = value + XmlConvert.ToString(num3) + "mm";
-        value = value + XmlConvert.ToString(num4) + "mm";
+        value = value + XmlConvert.ToString(left) + "mm";
+        value = value + XmlConvert.ToString(top) + "mm";
+        value = value + XmlConvert.ToString(right) + "mm";
+        value = value + XmlConvert.ToString(bottom) + "mm";
         writer.aext("inset", value);
     }
 
