@@ -51,18 +51,18 @@ internal partial class DocxPackageWriter : System.IDisposable
 		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)]);
 		if (characterFormat.HasValue(380))
 		{
-			string text = FormatLocaleId((int)characterFormat.LocaleIdASCII);
-			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text);
+			string asciiLocale = FormatLocaleId((int)characterFormat.LocaleIdASCII);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], asciiLocale);
 		}
 		if (characterFormat.HasValue(390))
 		{
-			string text2 = FormatLocaleId((int)characterFormat.LocaleIdFarEast);
-			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text2);
+			string farEastLocale = FormatLocaleId((int)characterFormat.LocaleIdFarEast);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], farEastLocale);
 		}
 		if (characterFormat.HasValue(340))
 		{
-			string text3 = FormatLocaleId((int)characterFormat.LocaleIdBi);
-			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text3);
+			string bidiLocale = FormatLocaleId((int)characterFormat.LocaleIdBi);
+			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], bidiLocale);
 		}
 		writer.WriteEndElement();
 	}
@@ -75,12 +75,12 @@ internal partial class DocxPackageWriter : System.IDisposable
 	private void WriteSpacingValues(LocaleFormatSetter locales)
 	{
 		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)]);
-		string text = FormatLocaleId((int)locales.GetLocaleIdAscii());
-		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text);
-		string text2 = FormatLocaleId((int)locales.GetLocaleIdFarEast());
-		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text2);
-		string text3 = FormatLocaleId((int)locales.GetLocaleIdBi());
-		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], text3);
+		string asciiLocale = FormatLocaleId((int)locales.GetLocaleIdAscii());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], asciiLocale);
+		string farEastLocale = FormatLocaleId((int)locales.GetLocaleIdFarEast());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], farEastLocale);
+		string bidiLocale = FormatLocaleId((int)locales.GetLocaleIdBi());
+		writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], bidiLocale);
 		writer.WriteEndElement();
 	}
 #endif
