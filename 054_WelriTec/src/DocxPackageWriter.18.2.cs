@@ -15,8 +15,8 @@ internal partial class DocxPackageWriter : IDisposable
 		stringBuilder.Append(BookmarkStart.b("", num));
 		if (A_0.ShapeWidthInPixels != -1)
 		{
-			float num3 = A_0.ShapeWidthInPixels / 20f;
-			stringBuilder.Append(XmlConvert.ToString(num3));
+			float width = A_0.ShapeWidthInPixels / 20f;
+			stringBuilder.Append(XmlConvert.ToString(width));
 		}
 		else
 		{
@@ -26,8 +26,8 @@ internal partial class DocxPackageWriter : IDisposable
 		stringBuilder.Append(BookmarkStart.b("", num));
 		if (A_0.ShapeHeightInPixels != -1)
 		{
-			float num2 = A_0.ShapeHeightInPixels / 20f;
-			stringBuilder.Append(XmlConvert.ToString(num2));
+			float height = A_0.ShapeHeightInPixels / 20f;
+			stringBuilder.Append(XmlConvert.ToString(height));
 		}
 		else
 		{
@@ -76,38 +76,38 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (A_0.ScalingAuto)
 		{
-			float num3 = document.LastSection.PageSetup.ClientWidth;
-			float num2 = num3 / A_0.WordPicture.Width * 100f;
+			float clientWidth = document.LastSection.PageSetup.ClientWidth;
+			float scale = clientWidth / A_0.WordPicture.Width * 100f;
 			if (A_0.WordPicture.Width < A_0.WordPicture.Height)
 			{
-				float num5 = document.LastSection.PageSetup.ClientHeight;
-				num2 = num5 / A_0.WordPicture.Height * 100f;
+				float clientHeight = document.LastSection.PageSetup.ClientHeight;
+				scale = clientHeight / A_0.WordPicture.Height * 100f;
 			}
-			A_0.WordPicture.WidthScale = num2;
-			A_0.WordPicture.HeightScale = num2;
+			A_0.WordPicture.WidthScale = scale;
+			A_0.WordPicture.HeightScale = scale;
 			A_0.ScalingAuto = false;
 		}
-		float num6;
+		float width;
 		if (A_0.Scaling == 0f || A_0.Scaling == 100f)
 		{
-			num6 = A_0.WordPicture.Width;
+			width = A_0.WordPicture.Width;
 		}
 		else
 		{
-			num6 = A_0.WordPicture.Width * (A_0.Scaling / 100f);
+			width = A_0.WordPicture.Width * (A_0.Scaling / 100f);
 		}
-		stringBuilder.Append(num6.ToString().Replace(BookmarkStart.b("", num4), BookmarkStart.b("", num4)));
+		stringBuilder.Append(width.ToString().Replace(BookmarkStart.b("", num4), BookmarkStart.b("", num4)));
 		stringBuilder.Append(BookmarkStart.b("", num4));
-		float num;
+		float height;
 		if (A_0.Scaling == 0f || A_0.Scaling == 100f)
 		{
-			num = A_0.WordPicture.Height;
+			height = A_0.WordPicture.Height;
 		}
 		else
 		{
-			num = A_0.WordPicture.Height * (A_0.Scaling / 100f);
+			height = A_0.WordPicture.Height * (A_0.Scaling / 100f);
 		}
-		stringBuilder.Append(num.ToString().Replace(BookmarkStart.b("", num4), BookmarkStart.b("", num4)));
+		stringBuilder.Append(height.ToString().Replace(BookmarkStart.b("", num4), BookmarkStart.b("", num4)));
 		if (A_0.WordPicture.TextWrappingStyle == TextWrappingStyle.Inline)
 		{
 			stringBuilder.Append(BookmarkStart.b("", num4));
