@@ -149,18 +149,18 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aexu(Constants.rFonts, this.namespaceMap[Constants.rFonts]);
         if (format.HasValue(380))
         {
-            string str = this.LocaleIdToName((int) format.LocaleIdASCII);
-            this.writer.aexs(Constants.Attr_eastAsia, Constants.Attr_eastAsia, this.namespaceMap[Constants.Attr_eastAsia], str);
+            string asciiLocale = this.LocaleIdToName((int) format.LocaleIdASCII);
+            this.writer.aexs(Constants.Attr_eastAsia, Constants.Attr_eastAsia, this.namespaceMap[Constants.Attr_eastAsia], asciiLocale);
         }
         if (format.HasValue(390))
         {
-            string str2 = this.LocaleIdToName((int) format.LocaleIdFarEast);
-            this.writer.aexs(Constants._hAnsi, Constants._hAnsi, this.namespaceMap[Constants.Attr_eastAsia], str2);
+            string farEastLocale = this.LocaleIdToName((int) format.LocaleIdFarEast);
+            this.writer.aexs(Constants._hAnsi, Constants._hAnsi, this.namespaceMap[Constants.Attr_eastAsia], farEastLocale);
         }
         if (format.HasValue(340))
         {
-            string str3 = this.LocaleIdToName((int) format.LocaleIdBi);
-            this.writer.aexs(Constants.Attr_cs, Constants.Attr_cs, this.namespaceMap[Constants.Attr_eastAsia], str3);
+            string bidiLocale = this.LocaleIdToName((int) format.LocaleIdBi);
+            this.writer.aexs(Constants.Attr_cs, Constants.Attr_cs, this.namespaceMap[Constants.Attr_eastAsia], bidiLocale);
         }
         this.writer.aexs();
     }
