@@ -13,8 +13,8 @@ internal partial class DocxPackageWriter : IDisposable
         if (flag)
         {
             this.writer.aexu(BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)]);
-            bool flag2 = A_0.AllowContextualAlternates;
-            if (!flag2)
+            bool allowContextualAlternates = A_0.AllowContextualAlternates;
+            if (!allowContextualAlternates)
             {
                 this.writer.aexs(BookmarkStart.b("", num), BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)], BookmarkStart.b("", num));
             }
@@ -27,8 +27,8 @@ internal partial class DocxPackageWriter : IDisposable
         int num = 6;
         this.writer.aexu(BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)]);
         this.writer.aexs(BookmarkStart.b("", num), BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)], this.GetTextureValue(A_0.TextureStyle));
-        bool flag = A_0.ForeColor != Color.Empty;
-        if (flag)
+        bool hasForeColor = A_0.ForeColor != Color.Empty;
+        if (hasForeColor)
         {
             this.writer.aexr(BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)], this.ColorToHex(A_0.ForeColor));
         }
@@ -40,8 +40,8 @@ internal partial class DocxPackageWriter : IDisposable
                 this.writer.aexr(BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)], BookmarkStart.b("", num));
             }
         }
-        bool flag2 = A_0.TextBackgroundColor != Color.Empty;
-        if (flag2)
+        bool hasTextBackgroundColor = A_0.TextBackgroundColor != Color.Empty;
+        if (hasTextBackgroundColor)
         {
             this.writer.aexr(BookmarkStart.b("", num), this.namespaceMap[BookmarkStart.b("", num)], this.ColorToHex(A_0.TextBackgroundColor));
         }
