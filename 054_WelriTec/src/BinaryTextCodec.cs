@@ -93,14 +93,14 @@ internal class BinaryTextCodec
 	}
 	internal static void WriteFixedUnicode(string text, BinaryWriter writer, int fieldSize)
 	{
-		int num = fieldSize / 2 - 1;
-		int num2 = Math.Min(text.Length, num);
-		writer.Write((ushort)num2);
+		int maxChars = fieldSize / 2 - 1;
+		int charCount = Math.Min(text.Length, maxChars);
+		writer.Write((ushort)charCount);
 		byte[] bytes = BinaryTextCodec.unicode.GetBytes(text);
-		int num3 = num2 * 2;
-		writer.Write(bytes, 0, num3);
-		int num4 = fieldSize - num3 - 2;
-		writer.Write(new byte[num4]);
+		int byteCount = charCount * 2;
+		writer.Write(bytes, 0, byteCount);
+		int paddingSize = fieldSize - byteCount - 2;
+		writer.Write(new byte[paddingSize]);
 	}
 	internal static string ReadUnicodeField(BinaryReader reader, int byteCount)
 	{
