@@ -45,24 +45,24 @@ internal class CharOrderComparer : IComparer
 		{
 			return 1;
 		}
-		string text = (string)A_0;
-		string text2 = (string)A_1;
-		int length = text.Length;
-		int length2 = text2.Length;
-		int num = 0;
-		int num2 = 0;
-		while (num < length && num2 < length2)
+		string first = (string)A_0;
+		string second = (string)A_1;
+		int firstLength = first.Length;
+		int secondLength = second.Length;
+		int firstIndex = 0;
+		int secondIndex = 0;
+		while (firstIndex < firstLength && secondIndex < secondLength)
 		{
-			int num3 = GetCharOrder(text[num]);
-			int num4 = GetCharOrder(text2[num2]);
-			if (num3 != num4)
+			int firstOrder = GetCharOrder(first[firstIndex]);
+			int secondOrder = GetCharOrder(second[secondIndex]);
+			if (firstOrder != secondOrder)
 			{
-				return num3 - num4;
+				return firstOrder - secondOrder;
 			}
-			num++;
-			num2++;
+			firstIndex++;
+			secondIndex++;
 		}
-		return length - length2;
+		return firstLength - secondLength;
 	}
 
 	private static int GetCharOrder(char A_0)
