@@ -22,12 +22,12 @@ internal static PropertyPair Parse(string text)
     {
         return null;
     }
-    string text1 = array[0].Trim();
-    string text2 = array[1].Trim();
+    string name = array[0].Trim();
+    string value = array[1].Trim();
     // A part that is blank after trimming yields null rather than a pair.
-    if (!string.IsNullOrEmpty(text1) && !string.IsNullOrEmpty(text2))
+    if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(value))
     {
-        return new PropertyPair(text1, text2);
+        return new PropertyPair(name, value);
     }
     return null;
 }
