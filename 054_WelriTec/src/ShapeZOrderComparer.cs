@@ -51,9 +51,9 @@ internal class ShapeZOrderComparer : IComparer
 			// back to Id for ShapeBase items, otherwise they stay tied.
 			if (originalOrder != null)
 			{
-				int num2 = originalOrder.IndexOf(first);
-				int num3 = originalOrder.IndexOf(second);
-				num = num2.CompareTo(num3);
+				int firstIndex = originalOrder.IndexOf(first);
+				int secondIndex = originalOrder.IndexOf(second);
+				num = firstIndex.CompareTo(secondIndex);
 			}
 			else if (x is ShapeBase && y is ShapeBase)
 			{
