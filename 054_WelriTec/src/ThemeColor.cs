@@ -98,12 +98,12 @@ internal partial class ThemeColor
         }
         try
         {
-            string str = hexColor.Substring(0, 2);
-            string str1 = hexColor.Substring(2, 2);
-            string str2 = hexColor.Substring(4, 2);
-            int red = int.Parse(str, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            int green = int.Parse(str1, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            int blue = int.Parse(str2, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            string redHex = hexColor.Substring(0, 2);
+            string greenHex = hexColor.Substring(2, 2);
+            string blueHex = hexColor.Substring(4, 2);
+            int red = int.Parse(redHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            int green = int.Parse(greenHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            int blue = int.Parse(blueHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             return Color.FromArgb(red, green, blue);
         }
         catch
