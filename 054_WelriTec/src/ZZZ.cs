@@ -141,11 +141,11 @@ class HexConverter
 
 	private static Color HexToColor(string A_0)
 	{
-		int num = ParseHex(A_0);
-		int num2 = (num & 0xFF0000) >> 16;
-		int num3 = (num & 0xFF00) >> 8;
-		int num4 = num & 0xFF;
-		return Color.FromArgb(num2, num3, num4);
+		int rgb = ParseHex(A_0);
+		int red = (rgb & 0xFF0000) >> 16;
+		int green = (rgb & 0xFF00) >> 8;
+		int blue = rgb & 0xFF;
+		return Color.FromArgb(red, green, blue);
 	}
 
 	private static bool IsSixDigitHex(string A_0)
