@@ -129,12 +129,12 @@ internal class ThemeEntry
 		}
 		try
 		{
-			string value = color.Substring(0, 2);
-			string value2 = color.Substring(2, 2);
-			string value3 = color.Substring(4, 2);
-			int red = int.Parse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			int green = int.Parse(value2, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			int blue = int.Parse(value3, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+			string redHex = color.Substring(0, 2);
+			string greenHex = color.Substring(2, 2);
+			string blueHex = color.Substring(4, 2);
+			int red = int.Parse(redHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+			int green = int.Parse(greenHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+			int blue = int.Parse(blueHex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 			return Color.FromArgb(red, green, blue);
 		}
 		catch
