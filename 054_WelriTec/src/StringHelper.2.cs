@@ -39,27 +39,27 @@ internal partial class StringHelper
 		{
 			return false;
 		}
-		int num = Math.Min(strA.Length, length);
-		int num2 = Math.Min(strB.Length, length);
-		if (num != num2)
+		int lengthA = Math.Min(strA.Length, length);
+		int lengthB = Math.Min(strB.Length, length);
+		if (lengthA != lengthB)
 		{
 			return false;
 		}
-		for (int i = 0, j = 0; i < num && j < num2; i++, j++)
+		for (int i = 0, j = 0; i < lengthA && j < lengthB; i++, j++)
 		{
-			int num3 = strA[i];
-			int num4 = strB[j];
-			if ((num3 | num4) > 127)
+			int charA = strA[i];
+			int charB = strB[j];
+			if ((charA | charB) > 127)
 			{
-				if (num3 != num4)
+				if (charA != charB)
 				{
-					num3 = char.ToUpper((char)num3, CultureInfo.InvariantCulture);
-					num4 = char.ToUpper((char)num4, CultureInfo.InvariantCulture);
-					if (num3 != num4)
+					charA = char.ToUpper((char)charA, CultureInfo.InvariantCulture);
+					charB = char.ToUpper((char)charB, CultureInfo.InvariantCulture);
+					if (charA != charB)
 					{
-						num3 = char.ToLower((char)num3, CultureInfo.InvariantCulture);
-						num4 = char.ToLower((char)num4, CultureInfo.InvariantCulture);
-						if (num3 != num4)
+						charA = char.ToLower((char)charA, CultureInfo.InvariantCulture);
+						charB = char.ToLower((char)charB, CultureInfo.InvariantCulture);
+						if (charA != charB)
 						{
 							return false;
 						}
@@ -68,15 +68,15 @@ internal partial class StringHelper
 			}
 			else
 			{
-				if (num3 >= 97 && num3 <= 122)
+				if (charA >= 97 && charA <= 122)
 				{
-					num3 ^= 32;
+					charA ^= 32;
 				}
-				if (num4 >= 97 && num4 <= 122)
+				if (charB >= 97 && charB <= 122)
 				{
-					num4 ^= 32;
+					charB ^= 32;
 				}
-				if (num3 != num4)
+				if (charA != charB)
 				{
 					return false;
 				}
