@@ -9,7 +9,7 @@ using WelriTec.Fields;
 internal partial class RtfDocumentReader
 {
 	// Reading-state fields the pieces (RtfDocumentReader.ParseTokens to .ApplyCharacterProperty, .ApplySectionSetting to .RebuildParagraphs) use beyond the field blocks of RtfDocumentReader.LoadDocument
-	// and Gaps/RtfDocumentReader.cs; types are those the pieces assign or test.
+	// and RtfDocumentReader.GetCurrentParagraph.cs; types are those the pieces assign or test.
 	private string customPropertyName;
 	private object customPropertyValue;
 	private Spire.CompoundFile.Doc.PropertyType customPropertyType;
@@ -43,8 +43,8 @@ internal partial class RtfDocumentReader
 	// \cellx (.17) stores the cell's format and starts the next one; the cell width check (.21) reads the row's layout.
 	private void PushCellFormat(WelriTec.Formatting.CellFormat format) { SetCellFormat(format); }
 	private WelriTec.Formatting.RowFormat GetCurrentTableFormat() { return GetRowFormat(); }
-	// The destination state EnterState sets (Gaps/RtfDocumentReader.cs wgv): the control-word dispatch (.11) switches on the
-	// states EnterState sets, the group end (.3) tests the list states.
+	// The destination state EnterState sets (RtfDocumentReader.GetCurrentParagraph.cs wgv): the control-word dispatch (.ProcessFieldCode) switches on the
+	// states EnterState sets, the group end (.ParseTokens) tests the list states.
 	private ShapeKind GetState() { return wgv(); }
 	private ShapeKind GetDestinationKind() { return wgv(); }
 	// The font-table entry (currentEntry) and colour-table entry (currentField) under their short names: the list level's font

@@ -16,7 +16,7 @@ namespace WelriTec
 	{
 		/// <summary>
 		/// The document's layout data: its sections stacked top to bottom (the paginator lays the document out as a container,
-		/// as it does a section: Gaps/Section.cs).
+		/// as it does a section: Section.Body.cs).
 		/// </summary>
 		protected override void CreateLayoutInfo()
 		{

@@ -1,4 +1,4 @@
-// Written from its callers: the style members the readers and writers name that Gaps/Style.cs lacks (istd, base istd, stk, built-in flag, table-style bytes, the factory the readers call).
+// Written from its callers: the style members the readers and writers name that Style.StyleId.cs lacks (istd, base istd, stk, built-in flag, table-style bytes, the factory the readers call).
 using WelriTec.Core.Biff_Records;
 
 namespace WelriTec.Documents
