@@ -85,18 +85,18 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
       // Bit 14 is passed through to the entry as its flag, bit 15 marks embedded binary data, and
       // the low 14 bits give the record key, so keys range from 0 to 16383.
       int key = int16 & 16383;
-      bool flag1 = (int16 & 16384) != 0;
-      bool flag2 = (int16 & 32768) != 0;
+      bool isBlipId = (int16 & 16384) != 0;
+      bool hasBinaryData = (int16 & 32768) != 0;
       if (stream.Read(numArray, 0, 4) != 4)
         throw new InvalidDataException();
       uint size = BitConverter.ToUInt32(numArray, 0);
-      if (flag2)
+      if (hasBinaryData)
       {
         // The declared size must fit in what remains of the section, otherwise the later data read
         // would overrun the record area.
         if ((long) size > num - stream.Position)
           throw new InvalidDataException();
-        Add(key, (EscherPropertyBase) new BinaryBlip(key, flag1, (int) size));
+        Add(key, (EscherPropertyBase) new BinaryBlip(key, isBlipId, (int) size));
         // The embedded data sits after all headers, so the header loop must stop that many bytes
         // earlier; for example a 100-byte section holding one 6-byte header with size 40 ends the
         // header loop at offset 60.
@@ -117,7 +117,7 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
         {
           this.lastKey = key;
         }
-        Add(key, (EscherPropertyBase) new FlaggedRecord(key, flag1, size));
+        Add(key, (EscherPropertyBase) new FlaggedRecord(key, isBlipId, size));
       }
     }
     // Data blocks are read only after every header, in ascending key order, so their order on disk
