@@ -300,15 +300,15 @@ namespace WelriTec
 			{
 				throw new ArgumentNullException(BookmarkStart.DecryptString("", 16));
 			}
-			ushort num = BinaryRecord3.ReadUInt16(stream);
-			int num2 = num * 2;
-			if (num2 + stream.Position > stream.Length)
+			ushort charCount = BinaryRecord3.ReadUInt16(stream);
+			int byteCount = charCount * 2;
+			if (byteCount + stream.Position > stream.Length)
 			{
 				return string.Empty;
 			}
-			byte[] array = new byte[num2];
-			int num3 = stream.Read(array, 0, num2);
-			if (num3 != num2)
+			byte[] array = new byte[byteCount];
+			int bytesRead = stream.Read(array, 0, byteCount);
+			if (bytesRead != byteCount)
 			{
 				throw new Exception(BookmarkStart.DecryptString("", 16));
 			}
