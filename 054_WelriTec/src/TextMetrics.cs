@@ -65,15 +65,15 @@ internal class TextMetrics : IDisposable
 	{
 		get
 		{
-			int num = this.font.FontFamily.GetEmHeight(this.font.Style);
-			double num2 = (double)(this.font.SizeInPoints * num) / num;
+			int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
+			double emSizePoints = (double)(this.font.SizeInPoints * emHeight) / emHeight;
 			GraphicsUnit pageUnit = this.graphics.PageUnit;
 			switch (pageUnit)
 			{
 				case GraphicsUnit.Pixel:
-					return this.converter.ToPixels(num2, PrintUnits.Point);
+					return this.converter.ToPixels(emSizePoints, PrintUnits.Point);
 				case GraphicsUnit.Point:
-					return num2;
+					return emSizePoints;
 			}
 			throw new NotImplementedException();
 		}
@@ -146,14 +146,14 @@ internal class TextMetrics : IDisposable
 	{
 		int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
 		int cellAscent = this.font.FontFamily.GetCellAscent(this.font.Style);
-		double num3 = (double)(this.font.SizeInPoints * cellAscent) / emHeight;
+		double ascentPoints = (double)(this.font.SizeInPoints * cellAscent) / emHeight;
 		GraphicsUnit pageUnit = this.graphics.PageUnit;
 		switch (pageUnit)
 		{
 			case GraphicsUnit.Pixel:
-				return this.converter.ToPixels(num3, PrintUnits.Point);
+				return this.converter.ToPixels(ascentPoints, PrintUnits.Point);
 			case GraphicsUnit.Point:
-				return num3;
+				return ascentPoints;
 		}
 		throw new NotImplementedException();
 	}
@@ -163,19 +163,19 @@ internal class TextMetrics : IDisposable
 		int cellAscent = this.font.FontFamily.GetCellAscent(this.font.Style);
 		int cellDescent = this.font.FontFamily.GetCellDescent(this.font.Style);
 		int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
-		int num2 = cellAscent + cellDescent - emHeight;
-		int num3 = num2 / 2;
-		int num4 = num2 - num3;
-		cellAscent += num3;
-		cellDescent += num4;
-		double num5 = (double)(this.font.SizeInPoints * cellAscent) / emHeight;
+		int excessHeight = cellAscent + cellDescent - emHeight;
+		int excessAbove = excessHeight / 2;
+		int excessBelow = excessHeight - excessAbove;
+		cellAscent += excessAbove;
+		cellDescent += excessBelow;
+		double ascentPoints = (double)(this.font.SizeInPoints * cellAscent) / emHeight;
 		GraphicsUnit pageUnit = this.graphics.PageUnit;
 		switch (pageUnit)
 		{
 			case GraphicsUnit.Pixel:
-				return this.converter.ToPixels(num5, PrintUnits.Point);
+				return this.converter.ToPixels(ascentPoints, PrintUnits.Point);
 			case GraphicsUnit.Point:
-				return num5;
+				return ascentPoints;
 		}
 		throw new NotImplementedException();
 	}
@@ -184,14 +184,14 @@ internal class TextMetrics : IDisposable
 	{
 		int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
 		int cellDescent = this.font.FontFamily.GetCellDescent(this.font.Style);
-		double num3 = (double)(this.font.SizeInPoints * cellDescent) / emHeight;
+		double descentPoints = (double)(this.font.SizeInPoints * cellDescent) / emHeight;
 		GraphicsUnit pageUnit = this.graphics.PageUnit;
 		switch (pageUnit)
 		{
 			case GraphicsUnit.Pixel:
-				return this.converter.ToPixels(num3, PrintUnits.Point);
+				return this.converter.ToPixels(descentPoints, PrintUnits.Point);
 			case GraphicsUnit.Point:
-				return num3;
+				return descentPoints;
 		}
 		throw new NotImplementedException();
 	}
@@ -201,19 +201,19 @@ internal class TextMetrics : IDisposable
 		int cellAscent = this.font.FontFamily.GetCellAscent(this.font.Style);
 		int cellDescent = this.font.FontFamily.GetCellDescent(this.font.Style);
 		int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
-		int num2 = cellAscent + cellDescent - emHeight;
-		int num3 = num2 / 2;
-		int num4 = num2 - num3;
-		cellAscent += num3;
-		cellDescent += num4;
-		double num5 = (double)(this.font.SizeInPoints * cellDescent) / emHeight;
+		int excessHeight = cellAscent + cellDescent - emHeight;
+		int excessAbove = excessHeight / 2;
+		int excessBelow = excessHeight - excessAbove;
+		cellAscent += excessAbove;
+		cellDescent += excessBelow;
+		double descentPoints = (double)(this.font.SizeInPoints * cellDescent) / emHeight;
 		GraphicsUnit pageUnit = this.graphics.PageUnit;
 		switch (pageUnit)
 		{
 			case GraphicsUnit.Pixel:
-				return this.converter.ToPixels(num5, PrintUnits.Point);
+				return this.converter.ToPixels(descentPoints, PrintUnits.Point);
 			case GraphicsUnit.Point:
-				return num5;
+				return descentPoints;
 		}
 		throw new NotImplementedException();
 	}
@@ -226,14 +226,14 @@ internal class TextMetrics : IDisposable
 		}
 		int emHeight = this.font.FontFamily.GetEmHeight(this.font.Style);
 		int lineSpacing = this.font.FontFamily.GetLineSpacing(this.font.Style);
-		double num3 = (double)(this.font.SizeInPoints * lineSpacing) / emHeight;
+		double lineSpacingPoints = (double)(this.font.SizeInPoints * lineSpacing) / emHeight;
 		GraphicsUnit pageUnit = this.graphics.PageUnit;
 		switch (pageUnit)
 		{
 			case GraphicsUnit.Pixel:
-				return this.converter.ToPixels(num3, PrintUnits.Point);
+				return this.converter.ToPixels(lineSpacingPoints, PrintUnits.Point);
 			case GraphicsUnit.Point:
-				return num3;
+				return lineSpacingPoints;
 		}
 		throw new NotImplementedException();
 	}
