@@ -1,6 +1,6 @@
 // Written from its callers: the member the docx picture reader DocxXmlReader.2 (a DocxReader
 // half) calls that no built file holds, after its twin in the other renderings: IsExpectedElement (WordXmlImporter.31
-// HasMatchingAttribute). TryReadParagraphItem, ReadChromaKey (DocxParser.4) and ImportPicture (DocxParser.2.2) are the
+// HasMatchingAttribute). TryReadParagraphItem, ReadChromaKey (DocxReader.ReadPictureEffects) and ImportPicture (DocxReader.ImportDocument) are the
 // originals, built as DocxReader halves.
 using System.IO;
 using System.Xml;

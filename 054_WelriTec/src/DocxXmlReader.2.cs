@@ -11,7 +11,7 @@ using WelriTec.Fields;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_DOCXXMLREADER2_SEEKELEMENT_COPY // the same reader stands built as DocxParser.2's FindElement (TextBoxParser.28's twin)
+#if WELRITEC_DOCXXMLREADER2_SEEKELEMENT_COPY // the same reader stands built as DocxReader.FindElement (TextBoxParser.28's twin)
     private bool SeekElement(XmlReader reader, string localName, string prefix)
     {
         reader.MoveToContent();

@@ -1,4 +1,4 @@
-// Written from its callers: the docx reader's ApplyNames (DocxParser.2.2, a DocxReader half) marks the
+// Written from its callers: the docx reader's ApplyNames (DocxReader.ImportDocument, a DocxReader half) marks the
 // relation id that names a form control of the part on the picture paragraph, as its twin WordXmlReader.10.3 ApplyMatchingName
 // does (RelationId).
 
