@@ -1,5 +1,5 @@
 // Written from its caller (DocxPackageWriter.49.2's w:em writer): the emphasis mark's w:val, the reverse of the docx reader's
-// ParseEmphasisMark (TextBoxParser.45): none, dot, comma, circle, underDot (ECMA-376 ST_Em).
+// ParseEmphasisMark (DocxReader.ReadCharacterFormat): none, dot, comma, circle, underDot (ECMA-376 ST_Em).
 internal partial class DocxPackageWriter
 {
 	private string ToAttributeValue(WelriTec.Documents.Emphasis value)

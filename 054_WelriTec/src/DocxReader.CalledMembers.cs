@@ -1003,7 +1003,7 @@ internal partial class DocxReader
         }
     }
 
-#if WELRITEC_GAP_READTABLEWRAP // repeat of TextBoxParser.13 ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 names
+#if WELRITEC_GAP_READTABLEWRAP // repeat of DocxReader.ReadTablePositioning ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 names
 	// from WordXmlReader.5.3.cs
     private void ReadTableWrap( XmlReader reader, Table table )
     {

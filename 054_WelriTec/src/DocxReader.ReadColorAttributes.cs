@@ -1,5 +1,5 @@
 // Written from its callers (the docx styles reader DocxReader.19 ReadTableFormat / ReadStyle and
-// TextBoxParser.43 ReadStyle): the table style's readers no built DocxReader half holds, as their twins in the docx reader's
+// DocxReader.ApplyBaseStyles ReadStyle): the table style's readers no built DocxReader half holds, as their twins in the docx reader's
 // other renderings do it: the shading of w:tblPr into the table format (DocumentXmlReader.42 ReadColorAttributes,
 // WordXmlImporter.42 ReadCharacterColors: back colour 108, fore colour 111, texture 110; the table's own ReadRowShading
 // reads back colour and texture only), and the style's w:tcPr into its cell format (WordXmlImporter.42 ReadBorderProperties

@@ -31,7 +31,7 @@ internal partial class DocxReader
 	// The document settings the settings reader (ReadSettings, DocxReader.13) keeps until ApplyPageSetup
 	// (DocxReader.2) hands them to every section, and the fldLock flag (DocxReader.8.3), are the own DocxReader.26
 	// fields (HasSectionsLoaded, ShouldSkipSection, HasPendingNode, IsCompatibilityMode, ThemeFontName,
-	// HasHeaderFooterSection; isFieldEnd), as the twins DocxReader.22/.3.2 and TextBoxParser.17 name them.
+	// HasHeaderFooterSection; isFieldEnd), as the twins DocxReader.22/.3.2 and DocxReader.ReadParagraphBody name them.
 
 	/// <summary>
 	/// Enters the prefix map of a part: PushNamespace (DocxReader.16), by the name DocxReader.2/.3/.12 call.

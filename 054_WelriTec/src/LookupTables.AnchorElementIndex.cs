@@ -1,5 +1,5 @@
 // Written from its callers: the anchor child-element table the docx picture anchor reader
-// ReadPictureAnchor (TextBoxParser.32, a DocxReader half) fills on first use and looks element names up in.
+// ReadPictureAnchor (DocxReader.ReadPictureAnchor, a DocxReader half) fills on first use and looks element names up in.
 using System.Collections.Generic;
 
 internal partial class LookupTables

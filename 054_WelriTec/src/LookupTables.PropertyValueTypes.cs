@@ -1,5 +1,5 @@
 // Written from its caller: the custom-property value-type table the docx custom properties reader
-// ReadPropertyValue (TextBoxParser.38, a DocxReader half) fills on first use and looks the vt: element names up in.
+// ReadPropertyValue (DocxReader.CustomXmlParts, a DocxReader half) fills on first use and looks the vt: element names up in.
 using System.Collections.Generic;
 
 internal partial class LookupTables

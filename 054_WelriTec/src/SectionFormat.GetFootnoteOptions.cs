@@ -55,7 +55,7 @@ internal partial class SectionFormat
 		return GetEndnoteOptions();
 	}
 
-	// The docx section reader (TextBoxParser.55) sets the grid type through the overloaded setter aguz (SectionFormat.cs).
+	// The docx section reader (DocxReader.ReadPageNumberStyle) sets the grid type through the overloaded setter aguz (SectionFormat.cs).
 	internal void aguz(GridPitchType value)
 	{
 		SetGridType(value);

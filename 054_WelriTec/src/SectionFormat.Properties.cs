@@ -221,7 +221,7 @@ internal partial class SectionFormat : WordAttrCollection
 		this[OrientationKey] = value;
 	}
 
-	// The docx/WordML section readers (TextBoxParser.55/.56, ParagraphRunHelper) set each value through one overloaded
+	// The docx/WordML section readers (DocxReader.ReadPageNumberStyle/.ReadSection, ParagraphRunHelper) set each value through one overloaded
 	// name, chosen by the value's type.
 	internal void aguz(PageOrientation value)
 	{

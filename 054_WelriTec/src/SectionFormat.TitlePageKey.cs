@@ -1,4 +1,4 @@
-// Written from its callers (the docx section readers TextBoxParser.52/.55/.56, DocxReader.12/.21,
+// Written from its callers (the docx section readers DocxReader.ReadHeaderFooter/.ReadPageNumberStyle/.ReadSection, DocxReader.12/.21,
 // DocxReader's written half and WordposDocument): the section values they set, under the keys the binary section reader
 // (SectionPropertyHandler) stores the same sprms at. The TextBoxParser rendering sets most of them through overloaded
 // hashed names; its twins WordposDocument (columns, margins, page size), DocxReader.12 (element switch) and
@@ -155,7 +155,7 @@ internal partial class SectionFormat
 		return m_pageBorders;
 	}
 
-	// The rest of the overloaded setter aguz (SectionFormat.cs) the docx section reader TextBoxParser.55 calls.
+	// The rest of the overloaded setter aguz (SectionFormat.cs) the docx section reader DocxReader.ReadPageNumberStyle calls.
 	internal void aguz(PageAlignment value)
 	{
 		SetVerticalAlignment(value);

@@ -1,4 +1,4 @@
-// Written from its callers (the docx run-font reader TextBoxParser.48 and its twins WordMLReader.2.2,
+// Written from its callers (the docx run-font reader DocxReader.ReadUnderline and its twins WordMLReader.2.2,
 // 055 WordXmlReader.15): the font a theme font name (w:asciiTheme, w:hAnsiTheme, w:eastAsiaTheme, w:cstheme) stands for.
 using WelriTec.Documents;
 

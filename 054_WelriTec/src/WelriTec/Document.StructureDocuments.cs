@@ -8,7 +8,7 @@
 // Document.DocOleObjects / HasDocOleObject for the WordML writer (WordMlWriter 160/944: the w:docOleData storage; its archive,
 // EmbeddedObjectExporter.BuildArchive, holds one storage per object under its key): the OLE objects of the document under
 // their storage names (o:OLEObject ObjectID, the .doc ObjectPool storage), found in the document tree.
-// ListFormat(Document, ParagraphStyle) for the docx reader's paragraph-format revision (TextBoxParser.50; its renderings
+// ListFormat(Document, ParagraphStyle) for the docx reader's paragraph-format revision (DocxReader.ReadParagraphRevision; its renderings
 // WordXmlReader.13.2/.18, CharacterFormatReader.48, WordXmlImporter.48 make it the same way): a style's list format, owned
 // by the style as ParagraphStyle.ListFormat's is.
 using System;

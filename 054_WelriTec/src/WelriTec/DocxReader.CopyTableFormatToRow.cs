@@ -2,8 +2,8 @@
 // format a new row starts from (DocxReader.8.2 w:tr and the sdt row reader; its body as the twins TextBoxParser.11
 // ApplyTableBorders and spr_.22 CopyTableFormatToRow, both out, have it); RowFormat.Scaling, the table width scale in
 // percent the twins copy onto the row beside the format's values; Border.IsRead, set while a reader reads the border
-// (TextBoxParser.47 ReadBorder; 055 RowFormatSprmCodec keeps and restores it); Style.BuiltinStyles, the built-in style
-// names by their lower-case form, which the style readers (TextBoxParser.43 and its renderings) give a built-in style
+// (DocxReader.ReadCharacterRevision ReadBorder; 055 RowFormatSprmCodec keeps and restores it); Style.BuiltinStyles, the built-in style
+// names by their lower-case form, which the style readers (DocxReader.ApplyBaseStyles and its renderings) give a built-in style
 // read under a differently cased name.
 using System;
 using System.Collections.Generic;

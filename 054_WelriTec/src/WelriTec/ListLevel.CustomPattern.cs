@@ -31,7 +31,7 @@ namespace WelriTec.Documents
 	}
 }
 
-// Written from its callers: the VML fill reader (TextBoxParser.25 ReadBackground2; twins WordXmlImporter.25,
+// Written from its callers: the VML fill reader (DocxReader.ReadTextBoxContent ReadBackground2; twins WordXmlImporter.25,
 // Core.CreateShapeReader) keeps the fill's recolor and rotate flags, and the text box fill writer (DocxPackageWriter.25.2
 // WriteFillFormat; twin .23 WriteFill) writes them back on the fill element.
 namespace WelriTec

@@ -1,5 +1,5 @@
 // Written from its callers (the docx section writer DocxPackageWriter.40.2 and the docx section reader
-// TextBoxParser.55; its twins DocumentXmlWriter.56, the WordML and .doc readers use it alike): whether the section numbers its
+// DocxReader.ReadPageNumberStyle; its twins DocumentXmlWriter.56, the WordML and .doc readers use it alike): whether the section numbers its
 // lines, set when a reader meets the line numbering element.
 namespace WelriTec
 {

@@ -1,4 +1,4 @@
-// Written from its callers: the anchor reader ReadPictureAnchor (TextBoxParser.32, a DocxReader half)
+// Written from its callers: the anchor reader ReadPictureAnchor (DocxReader.ReadPictureAnchor, a DocxReader half)
 // and DocxParser set a picture's scale, as a percentage, where the shape's own width/height (keys 4131/4132) were read first.
 namespace WelriTec.Fields
 {

@@ -1,4 +1,4 @@
-// Written from its callers: the docx run-colour reader TextBoxParser.45 (and its renderings WordXmlReader.10.2/
+// Written from its callers: the docx run-colour reader DocxReader.ReadCharacterFormat (and its renderings WordXmlReader.10.2/
 // .15.3, CharacterFormatReader.42, WordXmlImporter.43, CharacterPropertyReader) set it when w:color is "auto"; the HTML writers
 // DocumentXmlWriter.13.2/.18 read it to write black. No other name for it stands in any file.
 namespace WelriTec.Formatting
