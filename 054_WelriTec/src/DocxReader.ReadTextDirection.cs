@@ -1,4 +1,4 @@
-// Written from its callers (the docx reader's cell properties DocxReader_Free ReadCellProperties, w:textDirection):
+// Written from its callers (the docx reader's cell properties DocxReader.ReadCell ReadCellProperties, w:textDirection):
 // the cell text direction reader, taken from its WordXmlReader rendering (WordXmlReader.17.cs, out; twins DocxReader.5.3,
 // spr_.11, out); its name table is AttributeLookup.TextDirectionMap.
 using System;

@@ -1,6 +1,6 @@
 // Written from its callers (the docx reader and the WordML writer): the footnote and endnote options
 // kept in a section format. WordMlWriter reads them as lsf() (footnotes) and ᜯ() (endnotes), its twin WordMlWriter.2 as
-// GetFootnoteOptions()/GetEndnoteOptions(); the docx reader's other rendering (internal.class.spr_) names the footnote ones lrx(),
+// GetFootnoteOptions()/GetEndnoteOptions(); the docx reader's other rendering (DocxReader.ReadNoteSettings) names the footnote ones lrx(),
 // DocxReader.17.2 and spr_.6.2 lsa().
 using WelriTec;
 using WelriTec.Documents;

@@ -1,6 +1,6 @@
 // The general helpers (Utilities.cs, the same class under another name) under the names their StringHelper callers use, told apart
 // by argument types: nnn/nno/gnl argument checks, nnn/gnl byte-availability test, gnl stream peek and copy, gnm field dump and sector
-// count, nnr hex digit value, nnn truncation to int (ValueConverter2); and under the plain names other callers use (internal.gen's
+// count, nnr hex digit value, nnn truncation to int (ValueConverter2); and under the plain names other callers use (CompoundFile2.cs's
 // Copy/Pad/CountBlocks are CompoundStorage's CopyStream/AlignStreamLength/CeilingDivide).
 using System.IO;
 

@@ -91,7 +91,7 @@ namespace WelriTec
 	}
 }
 
-// Written from its callers: the docx cell-properties reader (DocxReader_Free ReadCellProperties, w:hideMark) sets it;
+// Written from its callers: the docx cell-properties reader (DocxReader.ReadCell ReadCellProperties, w:hideMark) sets it;
 // the key is the one the binary table reader and writer keep the cell's hide-mark flag under (TableReader.2: sprmTCellHideMark).
 namespace WelriTec.Formatting
 {
