@@ -11,7 +11,7 @@ internal class BackgroundPainter
 		return color.R * 0.299 + color.G * 0.587 + color.B * 0.114 < 128.0;
 	}
 
-	// The same rule under the names the other renderings call it by (spr᪼/spr᪺ ᜦ.ᜀ, FontResolver.21 etl).
+	// The same rule under the names the other renderings call it by (spr᪼/spr᪺ ᜦ.ᜀ, FontResolver.FillCellTexture etl).
 	internal bool ᜀ(Color color)
 	{
 		return IsDarkColor(color);

@@ -154,7 +154,7 @@ internal class ClipController
 		}
 	}
 
-	// The same fills, pictures and lines under the names the FontResolver rendering calls them by (FontResolver.16/.21/.23/.24/.26).
+	// The same fills, pictures and lines under the names the FontResolver rendering calls them by (FontResolver.DrawDistributedText/.FillCellTexture/.MeasureColumnEdges/.DrawPageBorders/.CreateFadedBitmap).
 	internal void FillRectangle(Color color, RectangleF bounds)
 	{
 		ᜀ(color, bounds);

@@ -1,4 +1,4 @@
-// Written from its callers (FontResolver.28 GetFontMetrics/GetFamilyMetrics and the cj/ck renderings): the em size and name of a font family, cached per FontFamily.
+// Written from its callers (FontResolver.GetRangeMetrics GetFontMetrics/GetFamilyMetrics and the cj/ck renderings): the em size and name of a font family, cached per FontFamily.
 internal struct FontFamilyMetrics
 {
 	private int emSize;

@@ -1,6 +1,6 @@
 // Run font metrics of the FontResolver page renderer (height, ascent, descent, size, em size, line spacing in points), filled by GetFontMetrics/GetRunFontMetrics.
 // Ascent and descent are FontMetrics.cs's lowerBound/upperBound: Ratio() = lowerBound / (lowerBound + upperBound) is the
-// ascent share FontResolver.6 takes as eqz / (eqz + erd), and CombineMaxima pairs the raise (floor) with lowerBound and the lowering
+// ascent share FontResolver.AdjustTextRuns takes as eqz / (eqz + erd), and CombineMaxima pairs the raise (floor) with lowerBound and the lowering
 // (ceiling) with upperBound; LayoutBlock.LayoutPage takes the raise against the descent and the lowering against the ascent (twin ContentLayouter.6).
 internal partial struct FontMetrics
 {

@@ -1,6 +1,6 @@
-// Written from its callers (FontResolver.33's line numbers): the baseline share of a line's height.
+// Written from its callers (FontResolver.DrawLineNumbers's line numbers): the baseline share of a line's height.
 // The twin LayoutElement.8 calls Ratio() LineSpacingFactor() where LayoutBlock.ComputeLineOffset multiplies the line height by Ratio();
-// FontResolver.33 multiplies the same GetLineHeight() by it under the same IsActive() test as LayoutBlock.ComputeLineOffset.
+// FontResolver.DrawLineNumbers multiplies the same GetLineHeight() by it under the same IsActive() test as LayoutBlock.ComputeLineOffset.
 internal partial struct FontMetrics
 {
 	internal double GetLineSpacingFactor()

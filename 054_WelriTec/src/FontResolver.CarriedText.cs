@@ -1,4 +1,4 @@
-// Written from its callers (ColumnBalancer.2.3 rra(), FontResolver.16/.17/.19 carriedText): the paginator whose column
+// Written from its callers (ColumnBalancer.2.3 rra(), FontResolver.DrawDistributedText/.RotatePoint/.DrawTextLine carriedText): the paginator whose column
 // cursor a layout pass moves, and the text a field-marker run carries in its place.
 using WelriTec;
 
@@ -30,7 +30,7 @@ internal partial class FontResolver
 internal partial class FontResolver
 {
 	/// <summary>
-	/// The text that stands for the 0x16 marker of an underlined run (FontResolver.19; the twin ParagraphLayouter's
+	/// The text that stands for the 0x16 marker of an underlined run (FontResolver.DrawTextLine; the twin ParagraphLayouter's
 	/// NoBreakSpaceText): a no-break space, so the underline is drawn under it.
 	/// </summary>
 	private string secondaryText = '\u00A0'.ToString();

@@ -1,7 +1,7 @@
-// Written from its callers: FontResolver.32 FitTextToWidth calls these by the names FindTrailingBreak and FindWrapIndex.
+// Written from its callers: FontResolver.BuildTocFromField FitTextToWidth calls these by the names FindTrailingBreak and FindWrapIndex.
 // Copied from FontResolver.36 (out: its own rendering of the renderer): FindTrailingBreak = FindSpaceBoundary (the length of the
 // next space-ended piece, the loop of twin FontResolver.35 MeasureWrappedWidth), FindWrapIndex = WrapLine (same 9 arguments, as
-// FontResolver.35 calls it). Only the measurer's type and names differ: ISizeProvider.MeasureText (FontResolver.32's measurer) for
+// FontResolver.35 calls it). Only the measurer's type and names differ: ISizeProvider.MeasureText (FontResolver.BuildTocFromField's measurer) for
 // the hashed measure call, HasWideCharacter for IsSingleByteText (the same test: a character beyond Latin-1).
 using System;
 using System.Drawing;

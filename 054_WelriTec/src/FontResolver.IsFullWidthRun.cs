@@ -1,8 +1,8 @@
-// Written from its caller: FontResolver.9 RenderTextRange calls elx(range, ref text, true) where its twins call
+// Written from its caller: FontResolver.RenderTextRange calls elx(range, ref text, true) where its twins call
 // GetSpacingCount (FontResolver.9.2), CountSpacingChars (FontResolver.6.3), InsertSpacingAndCount (ParagraphLayouter.11).
 // Copied from FontResolver.29.2 GetSpacingCount/IsFullWidthRun/IsDoubleByteChar/IsWhitespaceChar (out: its own rendering of
 // the renderer); only the measuring names differ: GetUsePsConversion, GetTextRangeFont, MeasureText/MeasureFormattedText and
-// carriedText, as FontResolver.9 measures where FontResolver.9.2 uses UseFontHandles, MeasureText/MeasureTextWithFont, fallbackText.
+// carriedText, as FontResolver.RenderTextRange measures where FontResolver.9.2 uses UseFontHandles, MeasureText/MeasureTextWithFont, fallbackText.
 using System.Drawing;
 using WelriTec.Fields;
 

@@ -57,13 +57,13 @@ internal partial class FontResolver
         return this.canvas != null;
     }
 
-    // The canvas under the name the drawing and measuring pieces (FontResolver.18, .19, .27 ...) call it by.
+    // The canvas under the name the drawing and measuring pieces (FontResolver.DrawText, .DrawTextLine, .MeasureString ...) call it by.
     internal Graphics eml()
     {
         return this.canvas;
     }
 
-    // Text measurement under the name the layout callers use: MeasureString7 of FontResolver.27.
+    // Text measurement under the name the layout callers use: MeasureString7 of FontResolver.MeasureString.
     internal SizeF MeasureText(string text, Font font, StringFormat format)
     {
         return this.MeasureString7(text, font, format);
@@ -78,7 +78,7 @@ internal partial class FontResolver
     }
 
     // Whether the page goes to the PostScript canvas instead of a Graphics: the PS-conversion switch of the paginator
-    // (FontResolver.26 draws on the canvas exactly when GetUsePsConversion() is set).
+    // (FontResolver.CreateFadedBitmap draws on the canvas exactly when GetUsePsConversion() is set).
     internal bool IsCanvasOutput()
     {
         return GetUsePsConversion();
@@ -90,7 +90,7 @@ internal partial class FontResolver
         return first.BorderType == second.BorderType && first.Color == second.Color && first.LineWidth == second.LineWidth;
     }
 
-    // Draws one border line on the page (as FontResolver.9/.20/.24 and the other renderings call it); a cleared border, and a border of no
+    // Draws one border line on the page (as FontResolver.RenderTextRange/.DrawParagraphBorder/.DrawPageBorders and the other renderings call it); a cleared border, and a border of no
     // style that has no width, draws nothing.
     internal void DrawBorderLine(Border border, PointF start, PointF end)
     {
@@ -102,13 +102,13 @@ internal partial class FontResolver
         this.eml().DrawLine(pen, start, end);
     }
 
-    // The metrics GetFontMetrics (FontResolver.28) worked out for each font, kept for the resolver's life.
+    // The metrics GetFontMetrics (FontResolver.GetRangeMetrics) worked out for each font, kept for the resolver's life.
     internal Dictionary<Font, FontMetrics> GetFontMetricsCache()
     {
         return this.fontMetricsCache;
     }
 
-    // Run fonts by name/size/style key (GetOrCacheFont, FontResolver.31) and their metrics (GetRunFontMetrics, FontResolver.28).
+    // Run fonts by name/size/style key (GetOrCacheFont, FontResolver.ResolveFontRun) and their metrics (GetRunFontMetrics, FontResolver.GetRangeMetrics).
     private Dictionary<string, ResolvedFont> fontCache = new Dictionary<string, ResolvedFont>();
     private Dictionary<ResolvedFont, FontMetrics> resolvedFontMetricsCache = new Dictionary<ResolvedFont, FontMetrics>();
 
@@ -122,7 +122,7 @@ internal partial class FontResolver
         return this.resolvedFontMetricsCache;
     }
 
-    // The run font of a text range / the font of a character format, under the name FontResolver.10 calls them by.
+    // The run font of a text range / the font of a character format, under the name FontResolver.DrawRun calls them by.
     internal ResolvedFont GetResolvedFont(WelriTec.Fields.TextRange range)
     {
         return this.GetTextRangeFont(range);
@@ -133,7 +133,7 @@ internal partial class FontResolver
         return this.ResolveDefaultFont(format);
     }
 
-    // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.25 reads GetDepth() parity
+    // The page being drawn: the paginator hands it over as it sets its own depth (FontResolver.ComputeWatermarkBounds reads GetDepth() parity
     // as the page number for mirrored margins).
     internal void SetPageNumber(int value)
     {

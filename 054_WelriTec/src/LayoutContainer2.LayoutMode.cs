@@ -8,7 +8,7 @@ global using LayoutMode2 = Spire.Layouting.ChildrenLayoutDirection;
 internal partial class LayoutContainer2
 {
 	// The item is left out of the flow: not laid out, adding nothing to a line's height (BodyLayouter.4/.8, LayoutNode.3,
-	// FontResolver.6/.7; twin ParagraphLayouter.8 reads IsSkipped there). It is the layout data's first
+	// FontResolver.AdjustTextRuns/.TabLayout; twin ParagraphLayouter.8 reads IsSkipped there). It is the layout data's first
 	// flag, which the shape paragraph twins clear when they hold a picture or shape (ImageParagraph names it IsSuppressLineNumbers).
 	internal bool IsSkipped()
 	{

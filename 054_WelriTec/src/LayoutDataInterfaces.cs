@@ -4,7 +4,7 @@
 // (the twin TabStopLayout.2 extends ChildLayoutBase, the same class).
 global using BlockSpacing = LayoutContainer2;
 // The four-side spacing CellFormat2's StartRange/EndRange and the layout data's spacing getters return (read with
-// GetLeft/GetTop/GetRight/GetBottom, FontResolver.31).
+// GetLeft/GetTop/GetRight/GetBottom, FontResolver.ResolveFontRun).
 global using SpacingMetrics = BorderSpacing;
 
 // ShapeObject2 draws itself in its laid-out node (its own RenderBackground/RenderDecorations, the owner's drawing steps
@@ -14,7 +14,7 @@ internal partial class ShapeObject2 : IHasIdentity, LayoutElement2
 {
 }
 
-// The layout data as the spacing pair (CellFormat2): FontResolver.31 reads StartRange + EndRange where its twin FontResolver.15
+// The layout data as the spacing pair (CellFormat2): FontResolver.ResolveFontRun reads StartRange + EndRange where its twin FontResolver.SplitTextByMatches
 // reads Paddings + Margins.
 internal partial class LayoutContainer2 : WelriTec.CellFormat2
 {
@@ -35,7 +35,7 @@ internal partial class LayoutContainer2 : WelriTec.CellFormat2
 
 	/// <summary>
 	/// The cell's border room, kept as the margins (CellLayout.2 sets them; FloatingLayoutChecker.10 adds it to the padding as
-	/// FontResolver.15 adds Margins).
+	/// FontResolver.SplitTextByMatches adds Margins).
 	/// </summary>
 	internal BorderSpacing GetBorders()
 	{
@@ -67,7 +67,7 @@ internal partial class BorderSpacing
 		return left + right;
 	}
 
-	// The four sides under the names the page renderer reads them by (FontResolver.4/.5/.20: top ipt, bottom ipx, right ipv;
+	// The four sides under the names the page renderer reads them by (FontResolver.CalculateParagraphBounds/.ArrangeWrappedObjects/.DrawParagraphBorder: top ipt, bottom ipx, right ipv;
 	// BookmarkTextFitter.10 adds ipq + ipv to a width and ipt + ipx to a height).
 	internal double ipq()
 	{

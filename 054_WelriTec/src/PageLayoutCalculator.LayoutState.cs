@@ -7,7 +7,7 @@ using WelriTec.Documents;
 internal partial class PageLayoutCalculator
 {
 	// The section a node's page lays out and the part of the page being drawn, under the names the paragraph drawing reads them
-	// by through LayoutNode.itz() (FontResolver.4 lih()/lhk() = ParagraphLayouter.5 Section.SourceSection()/DrawState).
+	// by through LayoutNode.itz() (FontResolver.CalculateParagraphBounds lih()/lhk() = ParagraphLayouter.5 Section.SourceSection()/DrawState).
 	internal WelriTec.Interface.ISection lih()
 	{
 		return SectionSource;

@@ -1,4 +1,4 @@
-// Written from its callers: the list-number drawing state of the paragraph layout data (FontResolver.8/.9, twin DocumentPainter.7) and the renderer's paragraph content top (port of FontResolver.18.3 ComputeBorderOffset).
+// Written from its callers: the list-number drawing state of the paragraph layout data (FontResolver.DrawListNumber/.RenderTextRange, twin DocumentPainter.7) and the renderer's paragraph content top (port of FontResolver.18.3 ComputeBorderOffset).
 using WelriTec;
 using WelriTec.Documents;
 using WelriTec.Fields;
@@ -38,7 +38,7 @@ internal partial class ParagraphLayoutInfo
 
 internal partial class FontResolver
 {
-	// Top of a paragraph's first inline content, where its borders and shading start (FontResolver.2/.4/.20): the
+	// Top of a paragraph's first inline content, where its borders and shading start (FontResolver.LayoutParagraph/.CalculateParagraphBounds/.DrawParagraphBorder): the
 	// LayoutNode port of the out FontResolver.18.3 ComputeBorderOffset(LayoutItem) (itg/itk/itl/iue/ite = itw/iua/iub/iuu/itu;
 	// the split text piece TextFragment.mku() = TextSegment.Source; the text widget DocumentElement2 = ITextWidget;
 	// the layout data's pbc() = ParagraphLayoutInfo.DrawTopBorder, as ParagraphLayoutFormatter and ParagraphLayoutInfo.2 use them).

@@ -106,7 +106,7 @@ internal class ResolvedFont : IDisposable
 		return this.MeasureString(text);
 	}
 
-	// The same members under the names the cj/ck renderings and ParagraphLayouter call them by (twin FontResolver.28 GetRunFontMetrics).
+	// The same members under the names the cj/ck renderings and ParagraphLayouter call them by (twin FontResolver.GetRangeMetrics GetRunFontMetrics).
 	internal string ᜀ() { return this.GetName(); }
 
 	internal float ᜑ() { return this.GetSize(); }
@@ -173,7 +173,7 @@ internal class ResolvedFontFamily
 		return this.family.GetLineSpacing(this.style);
 	}
 
-	// The same members under the names the renderings call them by (twin FontResolver.28).
+	// The same members under the names the renderings call them by (twin FontResolver.GetRangeMetrics).
 	internal string ᜀ() { return this.GetName(); }
 
 	internal int ᜃ() { return this.GetEmSize(); }
@@ -228,7 +228,7 @@ internal class FontBuilder
 		return this.font.GetLineSpacing();
 	}
 
-	// The same members under the names the cj/ck renderings call them by (twin FontResolver.28 GetFontMetrics).
+	// The same members under the names the cj/ck renderings call them by (twin FontResolver.GetRangeMetrics GetFontMetrics).
 	internal ResolvedFont ᜊ() { return this.Build(); }
 
 	internal ResolvedFont ᜐ() { return this.GetFont(); }

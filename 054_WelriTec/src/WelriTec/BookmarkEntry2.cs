@@ -1,4 +1,4 @@
-// Written from its callers (FontResolver.8/.32, DocumentPaginator, the layouters and writers): the page link entry, the paragraph/table layout state and the layout data of a layouter's owner.
+// Written from its callers (FontResolver.DrawListNumber/.BuildTocFromField, DocumentPaginator, the layouters and writers): the page link entry, the paragraph/table layout state and the layout data of a layouter's owner.
 using System.Drawing;
 
 /// <summary>
@@ -209,7 +209,7 @@ internal partial class LayoutContainer2
 internal partial class ParagraphLayoutInfo
 {
 	// Method-style names the column balancer, the floating checker and the page renderer read these values under
-	// (FontResolver.8 pcw() is the list number alignment, as the twin DocumentPainter.7 reads info.NumberAlignment).
+	// (FontResolver.DrawListNumber pcw() is the list number alignment, as the twin DocumentPainter.7 reads info.NumberAlignment).
 	internal bool IsKeepLinesTogether()
 	{
 		return KeepLines;

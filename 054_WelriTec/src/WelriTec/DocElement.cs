@@ -105,7 +105,7 @@ namespace WelriTec.Fields
 		}
 
 		// A picture laid out on a page draws itself on its block, as a shape does (ShapeObject2: engine.RenderShape) and as a
-		// hyperlink draws its picture (FontResolver.10); RenderPicture2 leaves pictures behind or in front of the text alone.
+		// hyperlink draws its picture (FontResolver.DrawRun); RenderPicture2 leaves pictures behind or in front of the text alone.
 		void LayoutElement2.RenderBackground(FontResolver painter, LayoutBlock block)
 		{
 			painter.RenderPicture2(this, block, true);

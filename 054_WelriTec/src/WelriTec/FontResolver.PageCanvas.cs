@@ -25,19 +25,19 @@ internal partial class FontResolver
 	private Dictionary<System.Drawing.FontFamily, FontFamilyMetrics> familyMetricsCache = new Dictionary<System.Drawing.FontFamily, FontFamilyMetrics>();
 
 	/// <summary>
-	/// The text range being drawn (FontResolver.9 RenderTextRange and .11 RenderMergeField set it; .16/.28 read its
+	/// The text range being drawn (FontResolver.RenderTextRange and .RenderShape RenderMergeField set it; .DrawDistributedText/.GetRangeMetrics read its
 	/// paragraph and hyperlink).
 	/// </summary>
 	internal TextRange SelectedRange;
 
 	/// <summary>
-	/// The paragraph being laid out and drawn (FontResolver.2 LayoutParagraph sets it).
+	/// The paragraph being laid out and drawn (FontResolver.LayoutParagraph sets it).
 	/// </summary>
 	internal Paragraph CurrentParagraph;
 
 	/// <summary>
-	/// Bounds of the paragraph being laid out (FontResolver.2 LayoutParagraph sets them); a table-of-contents link takes
-	/// them as its source area (FontResolver.32).
+	/// Bounds of the paragraph being laid out (FontResolver.LayoutParagraph sets them); a table-of-contents link takes
+	/// them as its source area (FontResolver.BuildTocFromField).
 	/// </summary>
 	private RectangleF CurrentBounds;
 
@@ -68,7 +68,7 @@ internal partial class FontResolver
 	}
 
 	/// <summary>
-	/// The family metrics GetFontMetrics/GetFamilyMetrics (FontResolver.28) worked out for each font family.
+	/// The family metrics GetFontMetrics/GetFamilyMetrics (FontResolver.GetRangeMetrics) worked out for each font family.
 	/// </summary>
 	internal Dictionary<System.Drawing.FontFamily, FontFamilyMetrics> GetFamilyMetricsCache()
 	{
@@ -84,7 +84,7 @@ internal partial class FontResolver
 	private float rightBorderX = float.MinValue;
 
 	/// <summary>
-	/// The link areas of the page (url or file path and its bounds) CollectHyperlink gathers (FontResolver.32
+	/// The link areas of the page (url or file path and its bounds) CollectHyperlink gathers (FontResolver.BuildTocFromField
 	/// AddBoundsGroup); the paginator hands them to the page it exports.
 	/// </summary>
 	private List<Dictionary<string, RectangleF>> boundsGroups = new List<Dictionary<string, RectangleF>>();
@@ -251,7 +251,7 @@ internal partial class CharacterFormatAdapter
 		return (CharacterFormatAdapter)MemberwiseClone();
 	}
 
-	// The format's double strikethrough (FontResolver.14 draws the run's strike lines by it).
+	// The format's double strikethrough (FontResolver.ImageEffects draws the run's strike lines by it).
 	internal bool IsDoubleStrikeout()
 	{
 		return this.GetCharacterFormat().DoubleStrike;

@@ -93,7 +93,7 @@ internal partial class ParagraphLayoutInfo
 
 	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.HeaderFooters).
 	// It is the one flag of the layout data the width readers test before they take the indent offset off the area as well
-	// (FontResolver.31, PictureLayouter.FitTabStops/.CanFitTextRange/.SplitRunToFit, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
+	// (FontResolver.ResolveFontRun, PictureLayouter.FitTabStops/.CanFitTextRange/.SplitRunToFit, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
 	internal bool IsSplit()
 	{
 		return isSplit;
@@ -121,8 +121,8 @@ internal partial class ParagraphLayoutInfo
 		pageBreakPending = value;
 	}
 
-	// The values under the names the page renderer reads them by (FontResolver.2/.4/.6/.20, which cast the same layout data as
-	// FontResolver.6:3 does): the alignment the line was laid out with (mirrored for right-to-left; the twins ParagraphLayouter.3
+	// The values under the names the page renderer reads them by (FontResolver.LayoutParagraph/.CalculateParagraphBounds/.AdjustTextRuns/.DrawParagraphBorder, which cast the same layout data as
+	// FontResolver.AdjustTextRuns:3 does): the alignment the line was laid out with (mirrored for right-to-left; the twins ParagraphLayouter.3
 	// and FontResolver.2.2 read GetHorizontalAlignment/GetAlignment there), the line spacing and its rule, and the left edge a
 	// framed paragraph's border box is moved to.
 	internal WelriTec.Documents.HorizontalAlignment pay()

@@ -1,7 +1,7 @@
 // Written from its callers (the built table layouter TableLayoutEngine .2.3, .3.2, .4.2, .6.2,
 // .7.2 and .11.2, which reach the table being laid out as the table model ITableModel (cells by row and column, rows,
 // row and grid-column counts) and its layout state ITableLayout; the twins name the same model TableModel
-// (TableRowLayout.4/.7/.9, FontResolver.22): the table itself is both.
+// (TableRowLayout.4/.7/.9, FontResolver.DrawCellBorders): the table itself is both.
 using WelriTec.Formatting;
 
 namespace WelriTec

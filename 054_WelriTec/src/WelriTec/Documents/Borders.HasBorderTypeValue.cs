@@ -1,4 +1,4 @@
-// Written from its callers (the RTF writer RtfExporter.CellFormat and the cell layouters FontResolver.22,
+// Written from its callers (the RTF writer RtfExporter.CellFormat and the cell layouters FontResolver.DrawCellBorders,
 // spr_.7, spr_.7.2: a row with table exceptions draws its own borders when they show a line or name a style): whether a
 // border style is set on one of the outer borders itself (none and cleared included), not inherited.
 using WelriTec.Formatting;

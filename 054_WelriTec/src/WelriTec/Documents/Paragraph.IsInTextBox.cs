@@ -1,4 +1,4 @@
-// Written from its callers: the page renderer FontResolver.4 (paragraph border bounds; twin ParagraphLayouter.5:190
+// Written from its callers: the page renderer FontResolver.CalculateParagraphBounds (paragraph border bounds; twin ParagraphLayouter.5:190
 // names it IsInTextBox, twin FontResolver.2.3:146) trims a body paragraph's border at the next column only when the paragraph
 // does not stand in a text box. A text box's content stands in the TextBox's body or in its text-box table (TextBoxTable,
 // IsTextBox), as the twin 055 DocumentLayoutHelper.IsInTextBox(Table) tests a table through its enclosing cells.

@@ -33,7 +33,7 @@ namespace WelriTec.Fields
 			return context.MeasureText(this, text);
 		}
 
-		// The measuring the renderer's fitting routines call the run by (FontResolver.32 FitTextToWidth, FitTextSegment).
+		// The measuring the renderer's fitting routines call the run by (FontResolver.BuildTocFromField FitTextToWidth, FitTextSegment).
 		SizeF ISizeProvider.MeasureText(FontResolver context, string text)
 		{
 			return context.MeasureText(this, text);

@@ -543,7 +543,7 @@ namespace WelriTec.Formatting
 		}
 
 		// HasSameBorders and HasSameIndents under the names of the layouters' other renderings (the same test at the same
-		// place: ParagraphLayouter.5 / FontResolver.4, ParagraphLayouter.21 / cj, ParagraphFormat2 / ParagraphLayout /
+		// place: ParagraphLayouter.5 / FontResolver.CalculateParagraphBounds, ParagraphLayouter.21 / cj, ParagraphFormat2 / ParagraphLayout /
 		// ParagraphLayoutInfo.2).
 		internal bool ajex(ParagraphFormat other) { return HasSameBorders(other); }
 
