@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.27.DecryptIfEncrypted and its twin DocumentXmlReader.2.2, which
+// Written from its callers (DocxReader.LoadFromFile.DecryptIfEncrypted and its twin DocumentXmlReader.2.2, which
 // ask the byte helper, AgileCipher = CipherUtility, which of the two password encryptions a package uses before choosing the
 // decryptor): the kind is read from the version of the EncryptionInfo stream (MS-OFFCRYPTO 2.3.4.5 standard: major 2, 3 or 4,
 // minor 2; 2.3.4.10 agile: 4.4). Any other version, or no such stream, gives the default value, which no caller handles.

@@ -1,4 +1,4 @@
-// Written from its callers (WebSettings.Helper / FindSection, WebSection.Helper and DocxReader.2 Apply): the list of
+// Written from its callers (WebSettings.Helper / FindSection, WebSection.Helper and DocxReader.ProcessSettingsPackage Apply): the list of
 // HTML divisions (WebSection) of the web settings, or the divisions nested in one division; the document's own list kind.
 using WelriTec;
 using WelriTec.Collections;
@@ -9,7 +9,7 @@ internal class DocumentHelper : CollectionEx
 	{
 	}
 
-	// DocxReader.2: a division read from w:divs (w:div) joins the list.
+	// DocxReader.ProcessSettingsPackage: a division read from w:divs (w:div) joins the list.
 	internal void Apply(WebSection division)
 	{
 		this.InnerList.Add(division);

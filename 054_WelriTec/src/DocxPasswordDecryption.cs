@@ -1,5 +1,5 @@
 // Written from its callers (the docx password decryptors DocumentDecryptor.3 (standard) and
-// EncryptionHandler (agile), which DocxReader.27.DecryptIfEncrypted runs).
+// EncryptionHandler (agile), which DocxReader.LoadFromFile.DecryptIfEncrypted runs).
 // Properties.Resources.ClipboardData: the standard decryptor's stream/storage names and messages stand as this resource
 // string, a hidden-string helper of the same kind as ClipboardData.b/GetString; like them it gives an empty string.
 // The agile descriptor (MS-OFFCRYPTO 2.3.4.10 XmlEncryptionDescriptor) is DocumentXmlSerializer, whose parts the callers name
@@ -31,7 +31,7 @@ namespace WelriTec
 	public partial class Document
 	{
 		// Written from its callers (057 DocDocumentviewer, 061 DocumentViewer/OfficobvoVia/DocumentToolbar): loading with
-		// the open password of an encrypted package, which the docx reader hands its decryptor (DocxReader.27).
+		// the open password of an encrypted package, which the docx reader hands its decryptor (DocxReader.LoadFromFile).
 		public void LoadFromFile(string fileName, FileFormat fileFormat, string password)
 		{
 			Password = password;

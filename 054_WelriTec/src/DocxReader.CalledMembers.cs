@@ -22,8 +22,8 @@ using WelriTec;
 
 internal partial class DocxReader
 {
-	// The reading state its pieces use stands in DocxReader.26: the w:sectPrChange flag is inHeaderFooter (set by
-	// DocxReader.21; a gap inHeading here was set by nothing), the relationship targets found and the external
+	// The reading state its pieces use stands in DocxReader.Fields: the w:sectPrChange flag is inHeaderFooter (set by
+	// DocxReader.ReadHeadersFooters; a gap inHeading here was set by nothing), the relationship targets found and the external
 	// relationship flags are NameList and FieldFlags (as this file's rels reader fills them).
 
 	// from WordXmlReader.16.cs
@@ -1003,7 +1003,7 @@ internal partial class DocxReader
         }
     }
 
-#if WELRITEC_GAP_READTABLEWRAP // repeat of DocxReader.ReadTablePositioning ReadTextWrapping(XmlReader, Table), which DocxReader.6.3 names
+#if WELRITEC_GAP_READTABLEWRAP // repeat of DocxReader.ReadTablePositioning ReadTextWrapping(XmlReader, Table), which DocxReader.ReadTableElement names
 	// from WordXmlReader.5.3.cs
     private void ReadTableWrap( XmlReader reader, Table table )
     {
@@ -1490,13 +1490,13 @@ internal partial class DocxReader
 		}
 	}
 
-	// The paragraph-items reader under the name DocxReader.7 and .10.2 call it by: DocxReader.4.3's ReadParagraphContent(reader,
+	// The paragraph-items reader under the name DocxReader.ReadBackground and .ReadField call it by: DocxReader.ReadParagraphContent(reader,
 	// items) is the same member (the WordXmlReader rendering, 055 WordXmlReader.3, names it ReadParagraphItems).
 	private void ReadParagraphItems(XmlReader reader, ParagraphItemCollection items)
 	{
 		this.ReadParagraphContent(reader, items);
 	}
-	// The wrap-text side of a wp:wrapSquare/wrapTight/wrapThrough (DocxReader.14.2) under its name in DocxReader.8.
+	// The wrap-text side of a wp:wrapSquare/wrapTight/wrapThrough (DocxReader.ParseTextBoxElement) under its name in DocxReader.ReadWidthPercent.
 	private WelriTec.Documents.TextWrappingType ReadWrapTextType(XmlReader reader)
 	{
 		return this.ParseTextWrappingType(reader);

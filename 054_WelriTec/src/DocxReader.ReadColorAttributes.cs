@@ -1,4 +1,4 @@
-// Written from its callers (the docx styles reader DocxReader.19 ReadTableFormat / ReadStyle and
+// Written from its callers (the docx styles reader DocxReader.ReadStyle ReadTableFormat / ReadStyle and
 // DocxReader.ApplyBaseStyles ReadStyle): the table style's readers no built DocxReader half holds, as their twins in the docx reader's
 // other renderings do it: the shading of w:tblPr into the table format (DocumentXmlReader.42 ReadColorAttributes,
 // WordXmlImporter.42 ReadCharacterColors: back colour 108, fore colour 111, texture 110; the table's own ReadRowShading

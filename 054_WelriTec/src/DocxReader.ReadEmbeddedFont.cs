@@ -1,5 +1,5 @@
-// Written from its callers (the docx font-table reader DocxReader.3.3): the read of one embedded
-// font file (w:embedRegular/Bold/Italic/BoldItalic) into the font's data, as its twins do it for FontInfo (DocxReader.6.2
+// Written from its callers (the docx font-table reader DocxReader.PackageParts): the read of one embedded
+// font file (w:embedRegular/Bold/Italic/BoldItalic) into the font's data, as its twins do it for FontInfo (DocxReader.ReadFontEntry
 // ReadFontFile, built; TextBoxParser.6 ReadEmbeddedFont, out of the build): the part is looked up by its relationship
 // id, de-obfuscated with the font key and stored as OpenType data of the given style.
 using System.Xml;

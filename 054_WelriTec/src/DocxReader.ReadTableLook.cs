@@ -8,7 +8,7 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadChildElements/ReadRowFormatRevision/ReadTableLookOption: repeats of DocxReader.6.3 ReadTableElement/ReadRowRevision/ReadTableOptions (the w:tblPr reader the docx load reaches, DocxReader.8.2); named by nothing else
+#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadChildElements/ReadRowFormatRevision/ReadTableLookOption: repeats of DocxReader.ReadTableElement/ReadRowRevision/ReadTableOptions (the w:tblPr reader the docx load reaches, DocxReader.ReadTable); named by nothing else
 	private void ReadChildElements(XmlReader reader, IDocumentObject owner)
 	{
 		int stringKey = 4;
@@ -234,7 +234,7 @@ internal partial class DocxReader : IDisposable
 			|| val == BookmarkStart.b("", stringKey);
 	}
 
-#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadLookFlag/ReadCellMargins: repeats of DocxReader.6.3 ReadLookFlags/ReadCellPaddings; named by nothing built
+#if WELRITEC_TEXTBOXPARSER_12_REPEATS // ReadLookFlag/ReadCellMargins: repeats of DocxReader.ReadTableElement ReadLookFlags/ReadCellPaddings; named by nothing built
 	private string ReadLookFlag(XmlReader reader, string name)
 	{
 		int stringKey = 14;

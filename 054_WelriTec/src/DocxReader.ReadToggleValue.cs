@@ -8,7 +8,7 @@ using System.Xml;
 internal partial class DocxReader
 {
 	/// <summary>
-	/// The prefix map of the part being read (the pieces of DocxReader.16 keep it in attributeNames).
+	/// The prefix map of the part being read (the pieces of DocxReader.ReadDropDownList keep it in attributeNames).
 	/// </summary>
 	private Dictionary<string, string> namespaceUris
 	{
@@ -16,7 +16,7 @@ internal partial class DocxReader
 	}
 
 	/// <summary>
-	/// An on/off property: ParseBoolValue (DocxReader.21.2).
+	/// An on/off property: ParseBoolValue (DocxReader.LoadImage).
 	/// </summary>
 	private bool ReadToggleValue(XmlReader reader)
 	{
@@ -28,13 +28,13 @@ internal partial class DocxReader
 		return ParseBoolValue(reader);
 	}
 
-	// The document settings the settings reader (ReadSettings, DocxReader.13) keeps until ApplyPageSetup
-	// (DocxReader.2) hands them to every section, and the fldLock flag (DocxReader.8.3), are the own DocxReader.26
+	// The document settings the settings reader (ReadSettings, DocxReader.ReadSettings) keeps until ApplyPageSetup
+	// (DocxReader.ProcessSettingsPackage) hands them to every section, and the fldLock flag (DocxReader.ReadRubyContainer), are the own DocxReader.Fields
 	// fields (HasSectionsLoaded, ShouldSkipSection, HasPendingNode, IsCompatibilityMode, ThemeFontName,
 	// HasHeaderFooterSection; isFieldEnd), as the twins DocxReader.22/.3.2 and DocxReader.ReadParagraphBody name them.
 
 	/// <summary>
-	/// Enters the prefix map of a part: PushNamespace (DocxReader.16), by the name DocxReader.2/.3/.12 call.
+	/// Enters the prefix map of a part: PushNamespace (DocxReader.ReadDropDownList), by the name DocxReader.ProcessSettingsPackage/.LoadTheme/.12 call.
 	/// </summary>
 	private void EnterNamespace(XmlReader reader, string tag)
 	{
@@ -42,7 +42,7 @@ internal partial class DocxReader
 	}
 
 	/// <summary>
-	/// Reads the settings part: its root element's children through ReadSettings (DocxReader.13), inside the
+	/// Reads the settings part: its root element's children through ReadSettings (DocxReader.ReadSettings), inside the
 	/// part's prefix map (the twin rendering's ReadFromStream, CharacterFormatReader.54).
 	/// </summary>
 	private void LoadSettings(Stream stream)
@@ -64,20 +64,20 @@ internal partial class DocxReader
 		PopNamespace();
 	}
 
-	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.26), by the
-	// method names DocxReader.10.2/.8.x call.
+	// The field being read and the open fields: the field block's CurrentField/FieldStack (DocxReader.Fields), by the
+	// method names DocxReader.ReadField/.ReadWidthPercent.x call.
 	private WelriTec.Fields.Field GetCurrentField() { return CurrentField; }
 	// DocxReader.11.2's name for it (CharacterFormatReader.17 calls CurrentField() at the same spot).
 	private WelriTec.Fields.Field fka() { return CurrentField; }
 	private Stack<WelriTec.Fields.Field> GetFieldStack() { return FieldStack; }
 
 	/// <summary>
-	/// The current element with its subtree, copied to a stream: CaptureNodeToStream (DocxReader.22.2).
+	/// The current element with its subtree, copied to a stream: CaptureNodeToStream (DocxReader.ParseScaledValue).
 	/// </summary>
 	private System.IO.MemoryStream CaptureNode(XmlReader reader) { return CaptureNodeToStream(reader); }
 
 	/// <summary>
-	/// A font signature field (usb0..3, csb0..1) as bytes: WriteHexBytesReversed (DocxReader.6.2).
+	/// A font signature field (usb0..3, csb0..1) as bytes: WriteHexBytesReversed (DocxReader.ReadFontEntry).
 	/// </summary>
 	private void HexToBytesReversed(string hex, byte[] buffer, int offset) { WriteHexBytesReversed(hex, buffer, offset); }
 	/// <summary>
@@ -101,7 +101,7 @@ internal partial class DocxReader
 	{
 		return ReadAttributeValue(reader, localName, namespaceUri);
 	}
-	// The paragraph-item steps of DocxReader.15 under the names DocxReader.10.2/.14.3 call (the twin rendering
+	// The paragraph-item steps of DocxReader.ReadVariables under the names DocxReader.ReadField/.ReadRun call (the twin rendering
 	// TextBoxParser.60 names the plain add AddParagraphItem(item, items) and the full one AppendParagraphItem).
 	private void AppendParagraph(WelriTec.Fields.ParagraphBase item, WelriTec.Collections.ParagraphItemCollection items) { AddItem(item, items); }
 	private void AddParagraphItem(WelriTec.Fields.ParagraphBase item, WelriTec.Collections.ParagraphItemCollection items) { AppendItem(item, items); }
@@ -122,8 +122,8 @@ internal partial class DocxReader
 
 	/// <summary>
 	/// Image key -> index of the image among the document's images, so each image part is added once: the field block's
-	/// Counters (DocxReader.26; the twin block, CharacterFormatReader.cs, names the same field NameIndexes), by the
-	/// method name DocxReader.7/.15 and DocumentPartImporter call.
+	/// Counters (DocxReader.Fields; the twin block, CharacterFormatReader.cs, names the same field NameIndexes), by the
+	/// method name DocxReader.ReadBackground/.ReadVariables and DocumentPartImporter call.
 	/// </summary>
 	internal Dictionary<string, int> NameIndexes() { return Counters; }
 

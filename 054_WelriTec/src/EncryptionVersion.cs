@@ -1,4 +1,4 @@
-// Written from their callers (DocumentEncryptor, the .doc decryptor; DocxReader.27, the docx password check).
+// Written from their callers (DocumentEncryptor, the .doc decryptor; DocxReader.LoadFromFile, the docx password check).
 using System;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Written from its callers (the docx font-table reader DocxReader.6.2 ReadFontFile and
+// Written from its callers (the docx font-table reader DocxReader.ReadFontEntry ReadFontFile and
 // DocxReader.ReadEmbeddedFont): the de-obfuscation of an embedded font part (ECMA-376 Part 1, 17.8.1 Font Embedding): the
 // font key GUID, read as 32 hex digits from right to left, gives 16 bytes that are XORed over the first 32 bytes.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (the docx section readers DocxReader.ReadHeaderFooter/.ReadPageNumberStyle/.ReadSection, DocxReader.12/.21,
+// Written from its callers (the docx section readers DocxReader.ReadHeaderFooter/.ReadPageNumberStyle/.ReadSection, DocxReader.12/.ReadHeadersFooters,
 // DocxReader's written half and WordposDocument): the section values they set, under the keys the binary section reader
 // (SectionPropertyHandler) stores the same sprms at. The TextBoxParser rendering sets most of them through overloaded
 // hashed names; its twins WordposDocument (columns, margins, page size), DocxReader.12 (element switch) and

@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.5 ReadShape: a header's watermark shape; out DocumentConverter, DocumentBuilder.2, WordXmlReader.4.2):
+// Written from its callers (DocxReader.ReadParagraph ReadShape: a header's watermark shape; out DocumentConverter, DocumentBuilder.2, WordXmlReader.4.2):
 // the watermark a header shape stands for, read off the shape's own keys as WordChunkReader.CreateTextWatermark/CreatePictureWatermark read the .doc shape's.
 using WelriTec;
 using WelriTec.Documents;

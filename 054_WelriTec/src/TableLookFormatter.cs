@@ -25,7 +25,7 @@ internal static class PositionConverter
 internal static class TableLookFormatter
 {
 	// The look flags as the file keeps them: the two band bits inverted (TableStyleOptionsHelper.ToStyleFlags,
-	// StyleFlags.2 ToNativeValue; DocxReader.6.3 reads them back with ^ 1536).
+	// StyleFlags.2 ToNativeValue; DocxReader.ReadTableElement reads them back with ^ 1536).
 	internal static int ToLookFlags(WelriTec.Documents.Convertors.TableStyleOptions options)
 	{
 		return (int)options ^ 0x600;

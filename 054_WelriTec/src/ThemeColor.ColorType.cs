@@ -1,7 +1,7 @@
 using WelriTec;
 
 /// <summary>
-/// The names the docx theme reader (DocxReader.3) and writer (DocumentExporter.48) give a theme colour: they held
+/// The names the docx theme reader (DocxReader.LoadTheme) and writer (DocumentExporter.48) give a theme colour: they held
 /// it under the name FontEntry, with get/set methods.
 /// </summary>
 internal partial class ThemeColor

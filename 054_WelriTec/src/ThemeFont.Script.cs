@@ -1,7 +1,7 @@
 using WelriTec;
 
 /// <summary>
-/// The names the docx theme reader (DocxReader.3) and writer (DocumentExporter.48) give a theme font: they held it
+/// The names the docx theme reader (DocxReader.LoadTheme) and writer (DocumentExporter.48) give a theme font: they held it
 /// under the name FontFace, with get/set methods. Its name is the element it was read from (latin, ea, cs, font).
 /// </summary>
 internal partial class ThemeFont

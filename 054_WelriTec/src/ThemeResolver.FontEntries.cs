@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// The document's theme (Document.Themes) under the names the docx theme reader (DocxReader.3) and writer
+/// The document's theme (Document.Themes) under the names the docx theme reader (DocxReader.LoadTheme) and writer
 /// (DocumentExporter.48) call its tables by: the colour scheme, the major and minor font schemes and the parts kept
 /// as they were read (the format scheme).
 /// </summary>

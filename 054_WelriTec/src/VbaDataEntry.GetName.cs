@@ -1,4 +1,4 @@
-// Written from its callers (the docx vbaData part: the reader DocxReader.3.3 ReadVbaData and the
+// Written from its callers (the docx vbaData part: the reader DocxReader.PackageParts and the
 // writer DocxPackageWriter.4 SaveDocumentEvents, as the twin writer DocumentFieldWriter.5 names them): one wne:mcd entry
 // of Document.VbaData, its name, encryption flag and command group, kept in the entry's three texts in the order the
 // reader takes them.

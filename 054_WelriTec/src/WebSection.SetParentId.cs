@@ -1,4 +1,4 @@
-// Written from its callers (the docx reader DocxReader.3 ReadMarginSettings (w:div, parent id), the RTF
+// Written from its callers (the docx reader DocxReader.LoadTheme ReadMarginSettings (w:div, parent id), the RTF
 // reader RtfDocumentReader.OverrideLevelFormat (division border keyword) and the RTF writer RtfExporter/.4 (border flag, paragraph in a cell);
 // the members they name that WebSection lacks).
 internal partial class WebSection

@@ -35,7 +35,7 @@ internal static class XmlReaderFactory
 	// XmlReaderAdapter (ContentReaderBase): over a part's stream, or over XML text with its prefix table.
 	internal static XmlReader vao(Stream stream) { return Create(stream); }
 	internal static XmlReader vao(string text, Hashtable namespaces) { return XmlUtilities.CreateXmlTextReader(text, namespaces); }
-	// The part's bytes (DocxReader.3.3; the twins' ToArray): read from the start, the stream left where it was.
+	// The part's bytes (DocxReader.PackageParts; the twins' ToArray): read from the start, the stream left where it was.
 	internal static byte[] ᜂ(Stream stream) { long position = stream.Position; byte[] data = Utilities.ReadAllBytesFromStream(stream); stream.Position = position; return data; }
 	internal static XmlWriter cmi(Stream stream, Encoding encoding) { return Create(stream, encoding); }
 	internal static XmlWriter cnm(Stream stream, Encoding encoding) { return Create(stream, encoding); }

@@ -2,7 +2,7 @@
 // cell writer; the out renderings DocxPackageWriter.8/.10.2/.11.2/.11.3/.12.2, DocumentExporter.10/.11 and 055 SaveToXamlImpl
 // call the same pair under other names): the first and the last item of the body's paragraphs. The reader puts the marks
 // that stand before the first paragraph or after the last one (permission starts/ends, bookmarks) into those paragraphs
-// (DocxReader.7.2 AddPermissionStarts/AddBookmarks); the writer takes a permission range (or, for a content-control cell,
+// (DocxReader.AddBookmarks AddPermissionStarts/AddBookmarks); the writer takes a permission range (or, for a content-control cell,
 // a bookmark) that spans the whole body out to the body's own level.
 using WelriTec.Documents;
 

@@ -1,5 +1,5 @@
 // Written from its callers: the ColumnFirst/ColumnLast setters the docx readers use
-// (DocxReader.10.2 ReadBookmarkStart, w:colFirst/w:colLast), kept as the "first,last" string under key 243 that the getters split.
+// (DocxReader.ReadField ReadBookmarkStart, w:colFirst/w:colLast), kept as the "first,last" string under key 243 that the getters split.
 namespace WelriTec
 {
 	public partial class BookmarkStart

@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.3.3 LoadCustomXmlParts; twins WordXmlImporter.5, XmlOpc, 055 CustomXmlReader):
+// Written from its callers (DocxReader.PackageParts LoadCustomXmlParts; twins WordXmlImporter.5, XmlOpc, 055 CustomXmlReader):
 // the OOXML custom XML data part (customXml/itemN.xml, ECMA-376 Part 1 15.2.5) kept as its bytes, and the document's list of
 // them. The twins name it CustomXmlPart, a name the other files use for the custom XML node (BookmarkSource) as well.
 // Id and Schemas written from their callers (DocxReader.ReadCustomXmlPart/ReadSchemas in DocxReader.CustomXmlParts: itemProps).

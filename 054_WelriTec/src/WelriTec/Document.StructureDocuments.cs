@@ -1,4 +1,4 @@
-// Written from its callers: for the docx reader DocxReader.14.3 GetStructureBody (a w:sdt in a body, header,
+// Written from its callers: for the docx reader DocxReader.ReadRun GetStructureBody (a w:sdt in a body, header,
 // comment, footnote or control: Body.GetStructureDocument, Section.GetBodyStructure; the twins' Flush/atm/FlushBody/cbg), and
 // for the writers (WordMlWriter's VisitStructureDocumentTag*, 055 DocumentExporter.2/.3/.4, OpenDocumentWriter) that call
 // UpdateDataBinding before they write a content control. The four built control classes implement IStructureDocument, the

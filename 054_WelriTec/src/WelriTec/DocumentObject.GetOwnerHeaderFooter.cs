@@ -1,6 +1,6 @@
 // DocumentObject.GetOwnerHeaderFooter / ParagraphItemCollection.GetOwnerHeaderFooter: written from their callers (the
 // docx writer's watermark and header pieces DocxPackageWriter.17.2/.17.3/.19.2/.52.2 and the docx reader's
-// header shapes DocxReader.5): the header or footer a node stands in, directly or through table cells, text boxes and
+// header shapes DocxReader.ReadParagraph): the header or footer a node stands in, directly or through table cells, text boxes and
 // content controls; null in the main body, notes and comments.
 namespace WelriTec
 {

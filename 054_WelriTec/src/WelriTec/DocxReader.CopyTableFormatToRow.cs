@@ -1,5 +1,5 @@
 // Written from its callers (the docx load DocxReader): DocxReader.CopyTableFormatToRow, the table
-// format a new row starts from (DocxReader.8.2 w:tr and the sdt row reader; its body as the twins TextBoxParser.11
+// format a new row starts from (DocxReader.ReadTable w:tr and the sdt row reader; its body as the twins TextBoxParser.11
 // ApplyTableBorders and spr_.22 CopyTableFormatToRow, both out, have it); RowFormat.Scaling, the table width scale in
 // percent the twins copy onto the row beside the format's values; Border.IsRead, set while a reader reads the border
 // (DocxReader.ReadCharacterRevision ReadBorder; 055 RowFormatSprmCodec keeps and restores it); Style.BuiltinStyles, the built-in style

@@ -1,5 +1,5 @@
 // Written from its callers (the RTF writer RtfExporter.ShouldSkipParagraph/.BookmarksAndPermissions, the docx/WordML writers and the
-// readers DocxReader.7.3, DocumentTraverser, CompoundFileHeader.HeaderFields.cs): the end mark of an editable range, twin of PermissionStart.
+// readers DocxReader.ReadBookmarkContainer, DocumentTraverser, CompoundFileHeader.HeaderFields.cs): the end mark of an editable range, twin of PermissionStart.
 using WelriTec.Documents;
 
 namespace WelriTec

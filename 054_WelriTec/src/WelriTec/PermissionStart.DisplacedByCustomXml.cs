@@ -1,4 +1,4 @@
-// Written from its callers (the readers DocumentTraverser and DocxReader.10.2 and the writers
+// Written from its callers (the readers DocumentTraverser and DocxReader.ReadField and the writers
 // WordMlWriter and DocxPackageWriter.9.2): where custom XML displaces the permission start, as BookmarkStart and
 // PermissionEnd keep it.
 namespace WelriTec

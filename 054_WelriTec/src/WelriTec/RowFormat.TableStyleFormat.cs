@@ -1,6 +1,6 @@
 // Written from its callers: the docx table style writers (DocxPackageWriter.47.3 WriteTableProperties /
 // WriteParagraphProperties / WriteCellProperties, called by the style writer .45.2) read a table style's table and row
-// format (RowFormat) for w:tblPr / w:trPr; the style reader (DocxReader.19 ReadTableFormat / ReadTextProperties) fills them.
+// format (RowFormat) for w:tblPr / w:trPr; the style reader (DocxReader.ReadStyle ReadTableFormat / ReadTextProperties) fills them.
 // Twins: DocumentXmlWriter.66 WriteRowProperties (IsHeader, IsHidden, IsBreakAcrossPages), 055 Styles (shading keys 108/111/110),
 // DocxPackageWriter.46.2 / DocumentExporter.50 (band sizes under 4500/4510). The package writer's latent styles as read.
 using System.Drawing;
@@ -88,7 +88,7 @@ namespace WelriTec.Documents
 }
 
 // The items of an inline content control are paragraph items (SDTInlineContent.Items; its callers DocxPackageWriter.30/.9.2,
-// DocxReader.14.3, TextConverter take them as a ParagraphItemCollection).
+// DocxReader.ReadRun, TextConverter take them as a ParagraphItemCollection).
 namespace WelriTec.Collections
 {
 	public partial class ParagraphItemCollection

@@ -1,4 +1,4 @@
-// Written from its callers: the docx readers' positional tab (w:ptab): DocxReader.16.2 and WordXmlReader.7.3
+// Written from its callers: the docx readers' positional tab (w:ptab): DocxReader.ReadFrameProperties and WordXmlReader.7.3
 // keep the tab's relativeTo (margin or indent) on the tab stop they add, and mark the tab run they add (WordXmlReader.7.3).
 using WelriTec.Documents;
 using System.IO;
@@ -37,7 +37,7 @@ namespace WelriTec.Fields
 	}
 }
 
-// Written from its callers: the docx settings reader DocxReader.13 keeps w:hideSpellingErrors, the
+// Written from its callers: the docx settings reader DocxReader.ReadSettings keeps w:hideSpellingErrors, the
 // linguistic-data switch (also kept by DocumentSettingsSerializer.2, out) and the settings element's own attributes.
 internal partial class SettingsModel
 {
@@ -49,7 +49,7 @@ internal partial class SettingsModel
 	internal bool HideSpellingErrors { get; set; }
 
 	/// <summary>
-	/// Linguistic data is embedded in the document (DocxReader.13 stores the inverse of the element it reads).
+	/// Linguistic data is embedded in the document (DocxReader.ReadSettings stores the inverse of the element it reads).
 	/// </summary>
 	internal bool EmbedLinguisticData { get; set; }
 
@@ -66,7 +66,7 @@ internal partial class SettingsModel
 	}
 }
 
-// Written from its callers: DocxReader.20 ApplyFontStyle notes each font (name, style) the runs use; the
+// Written from its callers: DocxReader.ParseTextEffect ApplyFontStyle notes each font (name, style) the runs use; the
 // HTML and EPUB exporters (HtmlExporter, EpubExporter, out) read the list back.
 namespace WelriTec
 {
@@ -114,7 +114,7 @@ namespace WelriTec.Formatting
 	}
 }
 
-// Written from its callers: the docx paragraph-items readers (DocxReader.4.3 and its twin DocxReader.10.2) mark the
+// Written from its callers: the docx paragraph-items readers (DocxReader.ReadParagraphContent and its twin DocxReader.ReadField) mark the
 // paragraph when they add an inline content control (w:sdt in a paragraph) to it.
 namespace WelriTec.Documents
 {
@@ -127,7 +127,7 @@ namespace WelriTec.Documents
 	}
 }
 
-// Written from its callers: the docx readers (DocxReader.7 ReadBackground, 055 tron) keep a text box's pattern fill
+// Written from its callers: the docx readers (DocxReader.ReadBackground, 055 tron) keep a text box's pattern fill
 // element as read and the pattern picture it names; the docx writer (DocxPackageWriter.25.2 WriteFillFormat/WritePatternFill)
 // writes the element back, or the picture in its place. The readers' other name PatternFill2010 is pointed here.
 namespace WelriTec

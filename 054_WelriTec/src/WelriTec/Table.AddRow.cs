@@ -1,5 +1,5 @@
 // Written from its callers (RtfDocumentReader.TableCells StartCellContent/OpenTableCell/EnsureTableNesting, the table state
-// TableStateTransition, DocxReader.8.2).
+// TableStateTransition, DocxReader.ReadTable).
 using WelriTec.Collections;
 using WelriTec.Formatting;
 

@@ -1,7 +1,7 @@
 // Written from its callers (the docx writers DocxPackageWriter.15/.15.3, DocumentFieldWriter.16,
 // DocumentExporter.17 and 055 spr_.14, the grid helper 055 TableGridLayout and the readers ShapeXmlReader.13 and
 // DocumentXmlReader_ClipboardContentHandler): the widths of the table's grid columns (w:gridCol w:w, in twips) as the
-// docx readers keep them, the list under key 5103 of the table format (DocxReader.8.2 sets it, DocxReader.9.2 fills it);
+// docx readers keep them, the list under key 5103 of the table format (DocxReader.ReadTable sets it, DocxReader.ReadRowLayout fills it);
 // and, for the table layout (TableLayoutEngine.13.2, the twins TableLayoutEngine.17/.16.2, TableRowLayout.15/.17,
 // TableCellLayout.11/.12, FloatingTableLayout.13/.15), GrowAuotFit: the document's compatibility option GrowAutoFit.
 using System.Collections;

@@ -1,5 +1,5 @@
 // Written from its callers (the table-grid sync TableGridWriter.ApplyRowDefaults and the WordML
-// row-revision writer RowFormatRevisionWriter): TableRow.CompleteRow, the end of a row the readers build (DocxReader.8.2;
+// row-revision writer RowFormatRevisionWriter): TableRow.CompleteRow, the end of a row the readers build (DocxReader.ReadTable;
 // its twins DocumentConverter and DocumentBuilder.2 call it row.CompleteRow / row.UpdateCellWidths, which the grid
 // helpers TableGridSerializer and RtfTableGridHelper name UpdateCellWidths(row) = TableGridWriter.ApplyRowDefaults);
 // TableCell.SetCellWidth (width and its unit); CellFormat.RevisedPr (as RowFormat.RevisedPr);

@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.4.3 ReadCommentReplies, Core.CommentySaveing WriteCommentsExtendedPart/WriteReplies,
+// Written from its callers (DocxReader.ReadParagraphContent ReadCommentReplies, Core.CommentySaveing WriteCommentsExtendedPart/WriteReplies,
 // BodyTableReader): the done state and the replies of a comment, as the comments-extended part
 // (w15:commentEx done, paraIdParent) holds them.
 using System.Collections.Generic;

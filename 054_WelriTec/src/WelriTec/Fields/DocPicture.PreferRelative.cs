@@ -1,4 +1,4 @@
-// Written from its callers: the docx picture readers (DocxReader.8 ReadPictureLocks, twin WordXmlImporter.30,
+// Written from its callers: the docx picture readers (DocxReader.ReadWidthPercent ReadPictureLocks, twin WordXmlImporter.30,
 // which clear the VML preferrelative flag on the picture itself) and the docx writer (DocxPackageWriter.32, which writes it
 // back when cleared); the w:drawing picture reader (DocxXmlReader.2, twin TextBoxParser.29) gives the picture itself as its
 // image data, as a shape names its picture (ShapeBase.ImageData).

@@ -120,7 +120,7 @@ namespace WelriTec.Fields
 		/// <summary>
 		/// The picture's entry for the document's image store (the .doc, docx, RTF and HTML writers key images by it):
 		/// made over the picture bytes on first use, in the document's store (Document.Images, one entry per content),
-		/// whose index the docx readers note to give the same part's next picture (DocxReader.15 LoadPicture); setting
+		/// whose index the docx readers note to give the same part's next picture (DocxReader.ReadVariables LoadPicture); setting
 		/// it takes the entry's bytes as the picture bytes.
 		/// </summary>
 		internal ImageData ImageRecord

@@ -1,4 +1,4 @@
-// Written from its callers (the docx load DocxReader.7.2/.9.2/.12.2, the page renderer and the
+// Written from its callers (the docx load DocxReader.AddBookmarks/.ReadRowLayout/.ProcessFields, the page renderer and the
 // field result collectors): a field from its kind and code, the items a field spans, the local-link flag of a
 // hyperlink, the code text with the codes of the fields nested in it, and the result of a date or time field.
 using System;

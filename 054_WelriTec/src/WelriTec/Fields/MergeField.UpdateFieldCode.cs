@@ -1,4 +1,4 @@
-// Written from its callers (the docx load DocxReader.12.2/DocxReader.ReadParagraphBody and the field
+// Written from its callers (the docx load DocxReader.ProcessFields/DocxReader.ReadParagraphBody and the field
 // builders): a merge field takes its data field name and its \b / \f texts from its code (ECMA-376 17.16.5.35).
 using System.Collections.Generic;
 using System.Text;
