@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.58.2, DocxPackageWriter.54.2, PropertyFormatter): the names the docx
+// Written from its callers (DocxPackageWriter.WriteCustomProperties, DocxPackageWriter.WriteFrame, PropertyFormatter): the names the docx
 // package writer and the shape property formatter write. Values: the ECMA-376 Part 1 literal where the name and the use agree
 // (22.2 extended properties, 22.3 custom properties, 22.4 variant types, ST_TabTlc, ST_TabJc), else the twin renderings'
 // literals (055 WelriTec/Writing14/xsdhk1Parts.cs for the part writer, ValueFormatter for PropertyFormatter).
@@ -71,7 +71,7 @@ internal static class Constants
 	internal const string TabList = "num";
 	internal const string TabDefault = "clear";
 
-	// DocxPackageWriter.54.2 (language ids, on/off flags): each name stands for an element or attribute name and a prefix key
+	// DocxPackageWriter.WriteFrame (language ids, on/off flags): each name stands for an element or attribute name and a prefix key
 	internal const string rFonts = "";
 	internal const string Attr_eastAsia = "";
 	internal const string _hAnsi = "";

@@ -49,7 +49,7 @@ internal partial class DocEnumConverter
 		}
 #endif
 
-#if WELRITEC_UNCALLED_ENUM_NAMES // FormatAnchorKind/ParseAnchorKind: called by no built file (DocxPackageWriter.24 has its own); AnchorKind here has no Auto/Before/After
+#if WELRITEC_UNCALLED_ENUM_NAMES // FormatAnchorKind/ParseAnchorKind: called by no built file (DocxPackageWriter.WriteTextBoxStyle has its own); AnchorKind here has no Auto/Before/After
 		internal static string FormatAnchorKind(AnchorKind anchorKind)
 		{
 			switch (anchorKind)

@@ -1,4 +1,4 @@
-// Written from its caller (DocxPackageWriter.49.2's w:em writer): the emphasis mark's w:val, the reverse of the docx reader's
+// Written from its caller (DocxPackageWriter.WriteCharacterProperties's w:em writer): the emphasis mark's w:val, the reverse of the docx reader's
 // ParseEmphasisMark (DocxReader.ReadCharacterFormat): none, dot, comma, circle, underDot (ECMA-376 ST_Em).
 internal partial class DocxPackageWriter
 {

@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.29.3 RegisterKeyword, DocxPackageWriter.59 WriteEntryTable, DocxPackageWriter.57.2
+// Written from its callers (DocxPackageWriter.RegisterKeyword, DocxPackageWriter.WriteDocumentEntries WriteEntryTable, DocxPackageWriter.WriteAllProperties
 // WriteAllProperties): the file extensions of the embedded objects the writer has written (RegisterKeyword adds
 // each once, from the object's ProgID), and the [Content_Types].xml Default entry WriteEntryTable writes for each of them
 // (its content type first, as the twin DocumentFieldWriter.58 passes it, then the extension).

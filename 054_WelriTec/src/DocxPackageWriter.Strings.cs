@@ -1,4 +1,4 @@
-// Hidden-string holders the docx package writers read (DocxPackageWriter.44.3 spr3141.acnp(1, n) table entries, DocxPackageWriter.52.2
+// Hidden-string holders the docx package writers read (DocxPackageWriter.WriteSettingsPart spr3141.acnp(1, n) table entries, DocxPackageWriter.WriteParagraphFormat
 // spr11981.z16), held by no folder. As with the other hidden-string holders, no text is decoded or filled in: the table lookup and
 // the field give the empty string, as the blanked literals around them do.
 internal partial class spr3141

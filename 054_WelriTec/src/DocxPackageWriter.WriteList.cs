@@ -1,4 +1,4 @@
-// Written from its caller (DocxPackageWriter.52.2 WriteParagraphFormat: the paragraph's list, or its revised list on the
+// Written from its caller (DocxPackageWriter.WriteParagraphFormat: the paragraph's list, or its revised list on the
 // revision pass): WriteList and the revision-aware WriteListStyle as the out rendering DocxPackageWriter.ParagraphFormat.cs
 // has them (.56.cs WriteListProperties the same); Styles.cjl there is Styles.Insert, the name the built WriteListFormat (.54.3) uses.
 using WelriTec;

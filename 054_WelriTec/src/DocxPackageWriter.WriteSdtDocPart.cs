@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.10.3 WriteSdtControl), after the out-of-build twin DocxPackageWriter.9.3 (hidden strings kept as given).
+// Written from its callers (DocxPackageWriter.WriteSdtProperties WriteSdtControl), after the out-of-build twin DocxPackageWriter.9.3 (hidden strings kept as given).
 using System;
 using WelriTec;
 using WelriTec.Collections;

@@ -1,4 +1,4 @@
-// Written from its caller (DocxPackageWriter.27 ProcessOleObject), after the out-of-build twins SaveAsConverter
+// Written from its caller (DocxPackageWriter.CopyAttributesAndCollect ProcessOleObject), after the out-of-build twins SaveAsConverter
 // WriteOleObject and DocumentXmlWriter.40 WriteOleObject (hidden strings kept as given): the run holding the object, its
 // shape with the object's picture, then the object element naming the shape.
 using WelriTec;

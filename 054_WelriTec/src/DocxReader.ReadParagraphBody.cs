@@ -10,7 +10,7 @@ using WelriTec.Interface;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_TEXTBOXPARSER_17_REPEATS // GetContentKind, ReadParagraphBody, ReadParagraphItems, ProcessFieldInstruction, ProcessFieldElement, HasTocElement: repeats of DocxReader.ReadRubyContainer ParseRubyAlign/ReadRubyContainer/ReadRubyText/ProcessFieldContent/ReadFieldInstruction/HasDocumentElement, called only from TextBoxParser.16 (out) and DocxReader.ParseVerticalOrigin ReadStyledTextRun (no built caller); the docx load (WordXmlReader.7.3 ReadRunElement, DocxReader.ReadRun ReadTextRun) reaches the .8.3 ones; ProcessTocField below stays
+#if WELRITEC_TEXTBOXPARSER_17_REPEATS // GetContentKind, ReadParagraphBody, ReadParagraphItems, ProcessFieldInstruction, ProcessFieldElement, HasTocElement: repeats of DocxReader.ReadRubyContainer ParseRubyAlign/ReadRubyContainer/ReadRubyText/ProcessFieldContent/ReadFieldInstruction/HasDocumentElement, called only from TextBoxParser.16 (out) and DocxReader.ParseVerticalOrigin ReadStyledTextRun (no built caller); the docx load (WordXmlReader.7.3 ReadRunElement, DocxReader.ReadRun ReadTextRun) reaches the .ReadRubyContainer ones; ProcessTocField below stays
 	private RubyAlign GetContentKind(string tagName)
 	{
 		switch (tagName)

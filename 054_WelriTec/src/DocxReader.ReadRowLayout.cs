@@ -13,7 +13,7 @@ using WelriTec.Formatting;
 
 internal partial class DocxReader : IDisposable
 {
-#if WELRITEC_DOCXREADER_9_2_REPEATS // SetVerticalPosition, ReadRowShading, ReadRowLayout: repeats of DocxReader.ReadTablePositioning ApplyVerticalPosition/ReadBackground/ReadLayoutType (which hold the hidden attribute names; these hold plain or emptied ones that match nothing); the reached w:tblPr reader DocxReader.ReadTableElement names the .13 ones
+#if WELRITEC_DOCXREADER_9_2_REPEATS // SetVerticalPosition, ReadRowShading, ReadRowLayout: repeats of DocxReader.ReadTablePositioning ApplyVerticalPosition/ReadBackground/ReadLayoutType (which hold the hidden attribute names; these hold plain or emptied ones that match nothing); the reached w:tblPr reader DocxReader.ReadTableElement names the .ReadSettings ones
 private void SetVerticalPosition(WelriTec.Formatting.RowFormat.TablePositioning positioning, string value)
 {
     if (value == "always")

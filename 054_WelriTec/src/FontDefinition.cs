@@ -1,4 +1,4 @@
-// RTF font-table entry ({\fonttbl} item): control word, font number, name, code page; plain names as 055 RtfDocumentReader.14, short names as 054 RtfDocumentReader .3/.5/.13/.14.
+// RTF font-table entry ({\fonttbl} item): control word, font number, name, code page; plain names as 055 RtfDocumentReader.14, short names as 054 RtfDocumentReader .ParseTokens/.ProcessText/.ApplyListProperty/.ApplySectionSetting.
 internal class FontDefinition
 {
     private string controlWord;

@@ -1,6 +1,6 @@
 // Written from its callers (the shape-group callers that name it ShapeGroup: DocumentVisitor2.VisitShapeGroup/LeaveShapeGroup,
-// WordMlWriter, TextConverter, ShapeImporter.ImportShape, RtfExporter.ShouldSkipParagraph/.Shapes, DocxPackageWriter.27.2/.35.2, ShapeLayout.2, ...):
-// the group shape stands once, as GroupShape (GroupShape.2.cs, a ShapeObject, as DocxPackageWriter.37.2 casts it);
+// WordMlWriter, TextConverter, ShapeImporter.ImportShape, RtfExporter.ShouldSkipParagraph/.Shapes, DocxPackageWriter.VerticalOriginName/.GetPictureContainer, ShapeLayout.2, ...):
+// the group shape stands once, as GroupShape (GroupShape.2.cs, a ShapeObject, as DocxPackageWriter.GetPictureLayout casts it);
 // ShapeGroup is its other name, and the child shapes the group holds (a written ShapeGroup class, now out) are here.
 global using ShapeGroup = global::GroupShape;
 

@@ -1,4 +1,4 @@
-// Written from its callers: ImageHash.Compute (DocxPackageWriter.6: one package part per distinct picture) and ImageData.IsMetafile (.6: metafile or bitmap part extension).
+// Written from its callers: ImageHash.Compute (DocxPackageWriter.ExportDocument: one package part per distinct picture) and ImageData.IsMetafile (.6: metafile or bitmap part extension).
 using System;
 using System.Drawing.Imaging;
 using System.Security.Cryptography;

@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.62.2 ReadXmlTextValues): the string-switch cache
+// Written from its callers (DocxPackageWriter.FindPrecedingTocField ReadXmlTextValues): the string-switch cache
 // of the element names whose relationship ids it collects (filled by the caller on first use).
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.28 CreateEmbeddedStream/FindClassIdForObject, DocxReader.ReadNotes ReadOleObject,
+// Written from its callers (DocxPackageWriter.WriteObjectProperties CreateEmbeddedStream/FindClassIdForObject, DocxReader.ReadNotes ReadOleObject,
 // OleObjectData: the compound file they name OleCompoundFile, OffsetCalculator and BlockLocator): an OLE compound
 // file ([MS-CFB]) held in memory over the built COM structured-storage stream CompoundFileStream (ole32: Windows only), its
 // root storage the built IReader over a COM storage (ComStorage), its directory the entries of the storage tree (name, class id).

@@ -18,7 +18,7 @@ internal partial class OpcPackage
 
 	internal void AddParts(List<DocumentPart> parts) { VisitEntries(parts); }
 
-	// The FolderTree rendering's names (DocxPackageWriter.2 builds the flat-XML part list with them).
+	// The FolderTree rendering's names (DocxPackageWriter.WriteXmlPart builds the flat-XML part list with them).
 	internal void AddChildren(ZipArchive archive) { VisitItems(archive); }
 	internal List<DocumentPart> ListChildItems() { return GetEntries(); }
 }

@@ -55,7 +55,7 @@ internal partial class RtfDocumentReader
 	private void wgs(RtfColor entry) { currentField = entry; }
 	// The list override being read from the list override table (.3) and the map from each override's \ls number to its
 	// name (.3 fills it, .13 re-keys it as whc, .17 looks a paragraph's \ls up in it); the reader's other rendering
-	// (055 RtfDocumentReader.3/.13) names the map GetListOverrideNames.
+	// (055 RtfDocumentReader.3/.ApplyListProperty) names the map GetListOverrideNames.
 	private ListOverride currentListOverride;
 	private Dictionary<string, string> listOverrideNames;
 	private Dictionary<string, string> GetListOverrideNames()

@@ -1,4 +1,4 @@
-// Written from its callers (the docx section writers DocxPackageWriter.39.2/.40.2): the section values
+// Written from its callers (the docx section writers DocxPackageWriter.GetFieldCode/.WriteGridSettings): the section values
 // they read, under the keys the section readers set them at (the docx section readers; the binary SectionPropertyHandler).
 // The hashed getters of that rendering are joined by value to the WordML twin DocumentXmlWriter.54/.55/.56, which reads
 // the same values through PageSetup; a key nothing set reads as the w:sectPr default (ECMA-376 17.6).

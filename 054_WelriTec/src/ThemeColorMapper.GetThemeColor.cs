@@ -1,4 +1,4 @@
-// The accessor names the docx package writers (DocxPackageWriter.49.2, 49.3) give the theme colour of a run (CharacterFormat.TextThemeColor).
+// The accessor names the docx package writers (DocxPackageWriter.WriteCharacterProperties, 49.3) give the theme colour of a run (CharacterFormat.TextThemeColor).
 internal partial class ThemeColorMapper
 {
 	internal string GetThemeColor() { return ThemeColor; }

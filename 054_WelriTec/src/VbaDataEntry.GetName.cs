@@ -1,5 +1,5 @@
 // Written from its callers (the docx vbaData part: the reader DocxReader.PackageParts and the
-// writer DocxPackageWriter.4 SaveDocumentEvents, as the twin writer DocumentFieldWriter.5 names them): one wne:mcd entry
+// writer DocxPackageWriter.SaveCustomPart SaveDocumentEvents, as the twin writer DocumentFieldWriter.5 names them): one wne:mcd entry
 // of Document.VbaData, its name, encryption flag and command group, kept in the entry's three texts in the order the
 // reader takes them.
 

@@ -1,5 +1,5 @@
 // Written from its callers (the docx reader DocxReader.LoadTheme ReadMarginSettings (w:div, parent id), the RTF
-// reader RtfDocumentReader.OverrideLevelFormat (division border keyword) and the RTF writer RtfExporter/.4 (border flag, paragraph in a cell);
+// reader RtfDocumentReader.OverrideLevelFormat (division border keyword) and the RTF writer RtfExporter/.ProcessToken (border flag, paragraph in a cell);
 // the members they name that WebSection lacks).
 internal partial class WebSection
 {

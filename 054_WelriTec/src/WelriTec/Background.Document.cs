@@ -1,5 +1,5 @@
 // Written from its callers (ShapeImporter.ImportShape ImportBackground, DocxReader.ReadRun / CharacterFormatReader.32 ReadBackground,
-// WelriTec.Base.spire_5, DocxPackageWriter.7 and WordMlWriter (Document)): the background read as a shape, the
+// WelriTec.Base.spire_5, DocxPackageWriter.WriteHeaderFooter and WordMlWriter (Document)): the background read as a shape, the
 // shape that holds its fill and the document it belongs to.
 using WelriTec.Documents;
 using WelriTec.Fields.Shape;

@@ -1,5 +1,5 @@
 // Written from its callers (the RTF writer RtfExporter.TextBoxes (fillOpacity), the docx writer
-// DocxPackageWriter.25.2 and the page painters DocumentPainter.15 / _.cs): the opacity of the background fill.
+// DocxPackageWriter.WriteItems and the page painters DocumentPainter.15 / _.cs): the opacity of the background fill.
 namespace WelriTec
 {
 	public partial class Background

@@ -1,4 +1,4 @@
-// Written from its callers (the background writers WordMlWriter and DocxPackageWriter.7/.9.2):
+// Written from its callers (the background writers WordMlWriter and DocxPackageWriter.WriteHeaderFooter/.WriteGradientStyle):
 // the focus of a gradient shaded from a corner or from the centre, as fractions of the width and height (0 or 1:
 // the corner the shading starts from; VML fill focusposition).
 namespace WelriTec

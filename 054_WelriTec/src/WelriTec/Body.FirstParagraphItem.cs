@@ -1,5 +1,5 @@
-// Written from its callers (the docx writer DocxPackageWriter.10 WriteBody and its content-control
-// cell writer; the out renderings DocxPackageWriter.8/.10.2/.11.2/.11.3/.12.2, DocumentExporter.10/.11 and 055 SaveToXamlImpl
+// Written from its callers (the docx writer DocxPackageWriter.WriteDate WriteBody and its content-control
+// cell writer; the out renderings DocxPackageWriter.8/.WriteStructureTag/.11.2/.11.3/.12.2, DocumentExporter.10/.11 and 055 SaveToXamlImpl
 // call the same pair under other names): the first and the last item of the body's paragraphs. The reader puts the marks
 // that stand before the first paragraph or after the last one (permission starts/ends, bookmarks) into those paragraphs
 // (DocxReader.AddBookmarks AddPermissionStarts/AddBookmarks); the writer takes a permission range (or, for a content-control cell,

@@ -1,7 +1,7 @@
-// Written from its callers: the docx settings writers (DocxPackageWriter.44.3 WriteSettingsPart, twins
+// Written from its callers: the docx settings writers (DocxPackageWriter.WriteSettingsPart, twins
 // DocxPackageWriter.42.2 and DocumentXmlWriter.58) write back the settings elements kept as they were found, each an XML node
 // (its Name tested against the proof-state element, then WriteTo the package writer's XmlWriter); the text box writers
-// (DocxPackageWriter.24.2, twins DocumentExporter.25 and DocumentFieldWriter.24) write the box's preset geometry name.
+// (DocxPackageWriter.WriteTextBoxDrawing, twins DocumentExporter.25 and DocumentFieldWriter.24) write the box's preset geometry name.
 namespace WelriTec
 {
 	public partial class Document
@@ -38,9 +38,9 @@ namespace WelriTec.Formatting
 	}
 }
 
-// Written from its callers: the picture writers' container lookup (DocxPackageWriter.35.2 GetPictureContainer, twin
+// Written from its callers: the picture writers' container lookup (DocxPackageWriter.GetPictureContainer, twin
 // DocxPackageWriter.34 FindPictureContainer) falls back to the owner a picture made outside the tree was given (the text box
-// writer DocxPackageWriter.24.2 gives a fill picture the text box's owner, as DocumentExporter.25 and DocumentImageExporter do).
+// writer DocxPackageWriter.WriteTextBoxDrawing gives a fill picture the text box's owner, as DocumentExporter.25 and DocumentImageExporter do).
 namespace WelriTec.Fields
 {
 	public partial class DocPicture
@@ -52,7 +52,7 @@ namespace WelriTec.Fields
 	}
 }
 
-// Written from its callers: the table grid writers (DocxPackageWriter.15.3 WriteTable2, twins DocxPackageWriter.15 and
+// Written from its callers: the table grid writers (DocxPackageWriter.WriteTable WriteTable2, twins DocxPackageWriter.15 and
 // DocumentFieldWriter.16) write the tracked grid (w:tblGridChange over TrackTableGrid) only when the table holds the revision of
 // that change. No built reader records it yet (they fill TrackTableGrid only).
 namespace WelriTec
@@ -66,8 +66,8 @@ namespace WelriTec
 	}
 }
 
-// Written from its callers: the INCLUDEPICTURE writer DocxPackageWriter.17.3 writes a merge field nested in the
-// picture field itself and marks it, so that the merge field writer DocxPackageWriter.29.3 leaves it out when it meets it.
+// Written from its callers: the INCLUDEPICTURE writer DocxPackageWriter.WriteField writes a merge field nested in the
+// picture field itself and marks it, so that the merge field writer DocxPackageWriter.RegisterKeyword leaves it out when it meets it.
 namespace WelriTec.Fields
 {
 	public partial class MergeField

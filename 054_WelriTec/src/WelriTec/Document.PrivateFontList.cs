@@ -1,4 +1,4 @@
-// Written from its callers (the docx font-table writer DocxPackageWriter.2 EmbedFontFaces): the
+// Written from its callers (the docx font-table writer DocxPackageWriter.WriteXmlPart EmbedFontFaces): the
 // document's private font files (Document.PrivateFontList, as the twins DocumentExporter.3 and DocumentFieldWriter.3 read
 // it) and the bytes of an installed font (FontBytes.GetFontData, the GDI read the HTML and EPUB exporters make inline).
 using System;

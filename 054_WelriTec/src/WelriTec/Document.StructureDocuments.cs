@@ -2,7 +2,7 @@
 // comment, footnote or control: Body.GetStructureDocument, Section.GetBodyStructure; the twins' Flush/atm/FlushBody/cbg), and
 // for the writers (WordMlWriter's VisitStructureDocumentTag*, 055 DocumentExporter.2/.3/.4, OpenDocumentWriter) that call
 // UpdateDataBinding before they write a content control. The four built control classes implement IStructureDocument, the
-// interface the readers hand round and the docx writers test (DocxPackageWriter.10.2 ContainsBoundControl).
+// interface the readers hand round and the docx writers test (DocxPackageWriter.WriteStructureTag ContainsBoundControl).
 // UpdateDataBinding shows the text of the custom XML node a control is bound to (w:dataBinding: the part of the store item
 // id, the XPath under the prefix mappings; ECMA-376 Part 1, 17.5.2.6) as the control's text, kept in its first text range.
 // Document.DocOleObjects / HasDocOleObject for the WordML writer (WordMlWriter 160/944: the w:docOleData storage; its archive,

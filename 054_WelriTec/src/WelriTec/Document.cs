@@ -67,7 +67,7 @@ namespace WelriTec
 		public Document()
 			: base(null)
 		{
-			// The docx writer (DocxPackageWriter.44 WriteSettings2) writes the web-settings part of every document.
+			// The docx writer (DocxPackageWriter.WriteProtection WriteSettings2) writes the web-settings part of every document.
 			WebSettings = new WebSettings(this);
 		}
 

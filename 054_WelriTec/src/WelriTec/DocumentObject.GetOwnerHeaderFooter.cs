@@ -1,5 +1,5 @@
 // DocumentObject.GetOwnerHeaderFooter / ParagraphItemCollection.GetOwnerHeaderFooter: written from their callers (the
-// docx writer's watermark and header pieces DocxPackageWriter.17.2/.17.3/.19.2/.52.2 and the docx reader's
+// docx writer's watermark and header pieces DocxPackageWriter.WriteParagraphItem/.WriteField/.LoadImageFromSource/.WriteParagraphFormat and the docx reader's
 // header shapes DocxReader.ReadParagraph): the header or footer a node stands in, directly or through table cells, text boxes and
 // content controls; null in the main body, notes and comments.
 namespace WelriTec

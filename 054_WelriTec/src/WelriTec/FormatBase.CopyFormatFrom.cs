@@ -1,5 +1,5 @@
-// Written from its callers: the paragraph split of the docx writer (DocxPackageWriter.38.2, twin
-// DocumentExporter.41/.42) and the field-mark copy of DocxPackageWriter.30 take over a format's base format after its values
+// Written from its callers: the paragraph split of the docx writer (DocxPackageWriter.ProcessParagraph, twin
+// DocumentExporter.41/.42) and the field-mark copy of DocxPackageWriter.WriteMergeFieldText take over a format's base format after its values
 // (CopyFormatFrom; twins FontResolver.6.3 and spr_.2.6 write ImportContainer then ApplyBase(source.BaseFormat)), and give a
 // moved field its offset in the new paragraph from the end of the item before it (StartPos/EndPos; StartPos stands
 // on every paragraph item, as the text search reads it on breaks too); the WordML border writers (Utf8RtfWriter,

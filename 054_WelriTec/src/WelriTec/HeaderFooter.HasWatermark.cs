@@ -1,4 +1,4 @@
-// Written from its callers (the docx section writer DocxPackageWriter.39.2 and the docx readers
+// Written from its callers (the docx section writer DocxPackageWriter.GetFieldCode and the docx readers
 // DocxReader.ReadParagraph, CharacterFormatReader.20, DocxReader.11.3): whether a header carries the document's watermark. The readers
 // skip a second watermark of such a header; the writer writes the header's reference when it has items or the watermark.
 using WelriTec.Documents;

@@ -1,6 +1,6 @@
 // Written from its callers: the docx list level reader (DocxReader ParseListLevel, WordMLReader.3; twins
 // spr_.17, spr_.5.3, CharacterFormatReader.38) reads a custom number format (w:numFmt "custom" with its format) into the
-// level's custom pattern, and the numbering writer (DocxPackageWriter.44.2 WriteLevel; twin DocumentExporter.47) writes it
+// level's custom pattern, and the numbering writer (DocxPackageWriter.WriteListStyles WriteLevel; twin DocumentExporter.47) writes it
 // back: the pattern is ListFormat2 (Pattern = the fallback number style, CustomPart = the kind of zero-padded number).
 
 /// <summary>
@@ -32,7 +32,7 @@ namespace WelriTec.Documents
 }
 
 // Written from its callers: the VML fill reader (DocxReader.ReadTextBoxContent ReadBackground2; twins WordXmlImporter.25,
-// Core.CreateShapeReader) keeps the fill's recolor and rotate flags, and the text box fill writer (DocxPackageWriter.25.2
+// Core.CreateShapeReader) keeps the fill's recolor and rotate flags, and the text box fill writer (DocxPackageWriter.WriteItems
 // WriteFillFormat; twin .23 WriteFill) writes them back on the fill element.
 namespace WelriTec
 {

@@ -1,4 +1,4 @@
-// Written from its callers (the docx section writer DocxPackageWriter.40.2 and the docx section reader
+// Written from its callers (the docx section writer DocxPackageWriter.WriteGridSettings and the docx section reader
 // DocxReader.ReadPageNumberStyle; its twins DocumentXmlWriter.56, the WordML and .doc readers use it alike): whether the section numbers its
 // lines, set when a reader meets the line numbering element.
 namespace WelriTec

@@ -1,5 +1,5 @@
 // Written from its callers (the readers DocumentTraverser and DocxReader.ReadField and the writers
-// WordMlWriter and DocxPackageWriter.9.2): where custom XML displaces the permission start, as BookmarkStart and
+// WordMlWriter and DocxPackageWriter.WriteGradientStyle): where custom XML displaces the permission start, as BookmarkStart and
 // PermissionEnd keep it.
 namespace WelriTec
 {

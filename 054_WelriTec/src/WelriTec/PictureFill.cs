@@ -1,9 +1,9 @@
 // Written from its callers: the fill of a picture, for the writers that read it as picture.Fill
-// (WordMlWriter 809, the page background's fill colour; DocxPackageWriter.32 WriteFillStretch, a:stretch/a:fillRect; twins
+// (WordMlWriter 809, the page background's fill colour; DocxPackageWriter.WritePicture WriteFillStretch, a:stretch/a:fillRect; twins
 // WordMlWriter.2/.3, DocxPackageWriter.32.3/.33.2, DocumentExporter.35). The fill object is the built ShapeFill2, which reads
 // and writes its keys (fillType 384, fillColor 385, fillBackColor 387, the picture 4111 ...) on the drawing properties of its
 // owner: a shape (ShapeObject.Fill, ShapeRenderer.5) or a picture, whose own drawing properties (DocPicture.ShapePr) the docx
-// readers set and the writers read by key as a shape's (DocxXmlReader.2, DocxPackageWriter.35.2). IShapeAttributeStore is
+// readers set and the writers read by key as a shape's (DocxXmlReader.2, DocxPackageWriter.GetPictureContainer). IShapeAttributeStore is
 // that pair of accessors, under the names ShapeFill2 calls.
 // Document.GetChildElements for the WordML writer's picture context (EmbeddedObjectExporter, the shape names by name CRC; twin
 // ShapeExporter.2, and the out renderings that ask a section, a body or a paragraph the same way): the objects of one type

@@ -1,4 +1,4 @@
-// Written from its callers: the docx table style writers (DocxPackageWriter.47.3 WriteTableProperties /
+// Written from its callers: the docx table style writers (DocxPackageWriter.WriteRunProperties WriteTableProperties /
 // WriteParagraphProperties / WriteCellProperties, called by the style writer .45.2) read a table style's table and row
 // format (RowFormat) for w:tblPr / w:trPr; the style reader (DocxReader.ReadStyle ReadTableFormat / ReadTextProperties) fills them.
 // Twins: DocumentXmlWriter.66 WriteRowProperties (IsHeader, IsHidden, IsBreakAcrossPages), 055 Styles (shading keys 108/111/110),
@@ -56,7 +56,7 @@ namespace WelriTec
 }
 
 // The field's text case switch (\* Upper, Lower, FirstCap, Caps) and its converted-to-text flag, read on any field by the
-// docx field writer (DocxPackageWriter.17.3 WriteField2, twin .18.2; DocumentExporter.32): they stand here once for all fields,
+// docx field writer (DocxPackageWriter.WriteField WriteField2, twin .ConvertTextWatermark; DocumentExporter.32): they stand here once for all fields,
 // MergeField, TextFormField and SequenceField included.
 namespace WelriTec.Fields
 {
@@ -77,7 +77,7 @@ namespace WelriTec.Fields
 	}
 }
 
-// The paragraph's remove-when-empty flag, read by the docx paragraph writer (DocxPackageWriter.16.2 WriteParagraph; twins
+// The paragraph's remove-when-empty flag, read by the docx paragraph writer (DocxPackageWriter.WriteRowFormat WriteParagraph; twins
 // .15, DocumentExporter.17, DocumentFieldWriter.16): an empty paragraph so marked is not written. No file sets it.
 namespace WelriTec.Documents
 {
@@ -87,7 +87,7 @@ namespace WelriTec.Documents
 	}
 }
 
-// The items of an inline content control are paragraph items (SDTInlineContent.Items; its callers DocxPackageWriter.30/.9.2,
+// The items of an inline content control are paragraph items (SDTInlineContent.Items; its callers DocxPackageWriter.WriteMergeFieldText/.WriteGradientStyle,
 // DocxReader.ReadRun, TextConverter take them as a ParagraphItemCollection).
 namespace WelriTec.Collections
 {

@@ -128,7 +128,7 @@ namespace WelriTec.Documents
 }
 
 // Written from its callers: the docx readers (DocxReader.ReadBackground, 055 tron) keep a text box's pattern fill
-// element as read and the pattern picture it names; the docx writer (DocxPackageWriter.25.2 WriteFillFormat/WritePatternFill)
+// element as read and the pattern picture it names; the docx writer (DocxPackageWriter.WriteItems WriteFillFormat/WritePatternFill)
 // writes the element back, or the picture in its place. The readers' other name PatternFill2010 is pointed here.
 namespace WelriTec
 {

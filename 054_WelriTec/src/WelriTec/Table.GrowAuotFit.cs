@@ -1,4 +1,4 @@
-// Written from its callers (the docx writers DocxPackageWriter.15/.15.3, DocumentFieldWriter.16,
+// Written from its callers (the docx writers DocxPackageWriter.15/.WriteTable, DocumentFieldWriter.16,
 // DocumentExporter.17 and 055 spr_.14, the grid helper 055 TableGridLayout and the readers ShapeXmlReader.13 and
 // DocumentXmlReader_ClipboardContentHandler): the widths of the table's grid columns (w:gridCol w:w, in twips) as the
 // docx readers keep them, the list under key 5103 of the table format (DocxReader.ReadTable sets it, DocxReader.ReadRowLayout fills it);

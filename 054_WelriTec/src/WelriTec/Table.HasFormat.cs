@@ -1,6 +1,6 @@
 // Written from its callers: the docx readers' and writers' store of a table's own w:tblPr (DocxReader.ReadTableElement,
 // DocumentXmlReader.7/.13, ShapeXmlReader.10/.11/.13, DocxReader.ReadTableLook, TextBoxParser.14, DocumentXmlWriter.13.3/.15.3/.21,
-// DocxPackageWriter.12.3/.14.2/.15.3, DocumentFieldWriter.14, 055 WordDocument): the table format, the table style name,
+// DocxPackageWriter.12.3/.14.2/.WriteTable, DocumentFieldWriter.14, 055 WordDocument): the table format, the table style name,
 // the extension nodes kept as read (w:tblPr children the readers do not know, 2010 ones as streams), and a second store
 // (TrackTblFormat/TrackTableGrid) the readers fill inside a tracked table-property change (w:tblPrChange, w:tblGridChange);
 // also the table's caption and description (Title, TableDescription: w:tblCaption, w:tblDescription) and its row

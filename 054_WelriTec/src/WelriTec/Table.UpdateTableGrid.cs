@@ -1,4 +1,4 @@
-// Written from its callers (the docx writer DocxPackageWriter.10 WriteTable, which calls it before
+// Written from its callers (the docx writer DocxPackageWriter.WriteDate WriteTable, which calls it before
 // w:tblGrid (WriteTable2 writes TableGrid when the reader kept no _ColumnWidths) and the spans (CalculateCellSpan reads
 // TableGrid); the out renderings DocumentXmlWriter.13.3 ("Add gridCol for OpenXml") and the .doc builder DocumentBuilder.2
 // EndTable name it UpdateTableGrid; no folder holds its body). Built as the RTF reader's Table.CompleteTable:

@@ -1,5 +1,5 @@
-// Written from its callers (the docx writer's grid-span routines DocxPackageWriter.12.3
-// CalculateCellSpan and DocxPackageWriter.13.2 CalculateGridSpan, the out renderings DocumentFieldWriter.12,
+// Written from its callers (the docx writer's grid-span routines DocxPackageWriter.WriteCellFormat
+// CalculateCellSpan and DocxPackageWriter.WriteCellWidth CalculateGridSpan, the out renderings DocumentFieldWriter.12,
 // DocumentExporter.13 and 055 DocxWriter.2, RowFormatSprmCodec, RowFormatConverter and the table grid helper 055
 // TableGridLayout; and, without argument, for the table layout's percentage cells, TableLayoutEngine.14.2 and its
 // twins TableLayoutEngine.12.3/.18, FloatingTableLayout.10): the table's width in points and a cell's width in twips,

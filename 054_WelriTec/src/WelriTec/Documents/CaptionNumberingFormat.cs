@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.20.3 GetNumberingSwitch, DocxPackageWriter.21 GetCaptionName): the numbering
+// Written from its callers (DocxPackageWriter.WriteNamedRange GetNumberingSwitch, DocxPackageWriter.21 GetCaptionName): the numbering
 // of a SEQ field. Nothing fixes the values; fresh distinct ones.
 namespace WelriTec.Documents
 {

@@ -1,4 +1,4 @@
-// Written from its callers (WordXmlReader.11, DocxReader.ReadDropDownList and its written half, DocxPackageWriter.10/.10.3): the content control settings of each kind.
+// Written from its callers (WordXmlReader.11, DocxReader.ReadDropDownList and its written half, DocxPackageWriter.WriteDate/.WriteSdtProperties): the content control settings of each kind.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Written from its callers (the docx writer DocxPackageWriter.10 WriteSdtRow; the out renderings
+// Written from its callers (the docx writer DocxPackageWriter.WriteDate WriteSdtRow; the out renderings
 // DocumentExporter.11, DocxPackageWriter.11.2/.11.3, DocumentFieldWriter.11 and 055 spr_.12 read it the same way): the row
 // content controls nested in a row content control. They stand among the row's cells, as the out collection renderings
 // StructureDocumentTagRowCollection/StructureTagRowCollection/StructureTagRows select them (DocumentObjectType.StructureDocumentTagRow

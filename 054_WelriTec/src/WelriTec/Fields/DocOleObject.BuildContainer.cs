@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream /
+// Written from its callers (DocxPackageWriter.CopyAttributesAndCollect ProcessOleObject, DocxPackageWriter.WriteObjectProperties CreateEmbeddedStream /
 // FindClassIdForObject): the compound file holding the object's storage. An object read from a .doc has its storage
 // in the document's ObjectPool (kept as read: its root holds the objects' storages); an object read from a package part has
 // its streams at the root of that part (OleStream), copied into a storage of the name CreateEmbeddedStream opens, as
@@ -59,7 +59,7 @@ namespace WelriTec.Fields
 
 		/// <summary>
 		/// True for the kinds whose part is the object's own file (the reader keeps it whole as NativeData and the docx
-		/// writer writes it from there, DocxPackageWriter.28); the part of any other kind is a compound file.
+		/// writer writes it from there, DocxPackageWriter.WriteObjectProperties); the part of any other kind is a compound file.
 		/// </summary>
 		private bool IsPartData()
 		{

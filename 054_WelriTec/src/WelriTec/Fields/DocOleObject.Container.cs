@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.27 ProcessOleObject, DocxPackageWriter.28 CreateEmbeddedStream, OleObjectData
+// Written from its callers (DocxPackageWriter.CopyAttributesAndCollect ProcessOleObject, DocxPackageWriter.WriteObjectProperties CreateEmbeddedStream, OleObjectData
 // CopyNativeStorage): the compound file holding the object's storage, and the storage renames its copy takes.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.ReadNotes ReadOleObject, DocxPackageWriter.28 ReadOleObjectData): the package
+// Written from its callers (DocxReader.ReadNotes ReadOleObject, DocxPackageWriter.WriteObjectProperties ReadOleObjectData): the package
 // part an embedded object was read from (its oleObject*.bin or embedded file), which the docx writer writes back as it was.
 using System.IO;
 

@@ -1,4 +1,4 @@
-// Written from its callers (DocxReader.ReadNotes ReadOleObject, DocumentPartImporter's OLE load, DocxPackageWriter.27
+// Written from its callers (DocxReader.ReadNotes ReadOleObject, DocumentPartImporter's OLE load, DocxPackageWriter.CopyAttributesAndCollect
 // ProcessOleObject): the kept markup of an object read as a shape, the embedded package's name and path, and
 // the parse of the object's data (OleObjectData's (data, storage name) reading, which nothing else calls).
 namespace WelriTec.Fields

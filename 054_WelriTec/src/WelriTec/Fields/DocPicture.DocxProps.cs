@@ -1,7 +1,7 @@
-// Written from its callers: the docx VML picture writers DocxPackageWriter.35.3 (contrast 264, brightness 265, the
-// line keys of WriteLineProperties; twin DocxPackageWriter.35.2 reads ShapePr.GetAttr) and DocxPackageWriter.35.2
+// Written from its callers: the docx VML picture writers DocxPackageWriter.WriteLineProperties (contrast 264, brightness 265, the
+// line keys of WriteLineProperties; twin DocxPackageWriter.GetPictureContainer reads ShapePr.GetAttr) and DocxPackageWriter.GetPictureContainer
 // (ExportShapeProperties) read a picture's drawing property by key as ShapeBase does (ShapeBase.GetShapeAttr); the docx
-// writer DocxPackageWriter.31.3 (WriteDocxProperties) writes back the picture's kept docx property parts (no built reader
+// writer DocxPackageWriter.WriteSizePercent (WriteDocxProperties) writes back the picture's kept docx property parts (no built reader
 // keeps any for a picture yet, so the list stays empty).
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 // Written from its callers: the docx picture readers (DocxReader.ReadWidthPercent ReadPictureLocks, twin WordXmlImporter.30,
-// which clear the VML preferrelative flag on the picture itself) and the docx writer (DocxPackageWriter.32, which writes it
+// which clear the VML preferrelative flag on the picture itself) and the docx writer (DocxPackageWriter.WritePicture, which writes it
 // back when cleared); the w:drawing picture reader (DocxXmlReader.2, twin TextBoxParser.29) gives the picture itself as its
 // image data, as a shape names its picture (ShapeBase.ImageData).
 namespace WelriTec.Fields

@@ -1,4 +1,4 @@
-// Written from its callers (DocxPackageWriter.20.2 WriteHyperlink, DocxPackageWriter.30 the hyperlink run writer):
+// Written from its callers (DocxPackageWriter.WriteFieldStart WriteHyperlink, DocxPackageWriter.WriteMergeFieldText the hyperlink run writer):
 // whether a field ends in the paragraph it starts in (the docx writers write such a hyperlink field as a w:hyperlink element).
 namespace WelriTec.Fields
 {

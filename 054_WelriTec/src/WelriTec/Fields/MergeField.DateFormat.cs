@@ -1,4 +1,4 @@
-// Written from its callers (the field-code writers WordMlWriter and DocxPackageWriter.29.3): the
+// Written from its callers (the field-code writers WordMlWriter and DocxPackageWriter.RegisterKeyword): the
 // merge field's date format (\@) and number format (\#) switches, written after \b and \f (the text case (\*) is Field.TextFormat).
 using WelriTec.Documents;
 

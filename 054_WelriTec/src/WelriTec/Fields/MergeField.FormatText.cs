@@ -1,4 +1,4 @@
-// Written from its callers (the docx writer DocxPackageWriter.30/.29.3 and the layout FontResolver.RenderShape,
+// Written from its callers (the docx writer DocxPackageWriter.WriteMergeFieldText/.RegisterKeyword and the layout FontResolver.RenderShape,
 // WelriTec/DocumentRenderer, WelriTec/spr_; the out renderings DocxPackageWriter.30.2 (FormatText/GetFormattedText),
 // DocumentFieldWriter.31 and FontResolver.7.3 call the same under other names): the shown text of a merge field with the
 // field's text case switch (\*, Field.TextFormat) applied, as the form-field writer does (FormFieldConverter.ApplyTextFormat);

@@ -1,5 +1,5 @@
 // Written from its callers (the readers make it for FieldSequence codes: RtfDocumentReader.CreateField, DocumentConverter.8, RtfImporter.8;
-// the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField):
+// the writers write CaptionName, TextFormat and NumberFormat: DocxPackageWriter.WriteNamedRange WriteSequenceField/WriteCaptionField):
 // a SEQ field.
 using WelriTec.Documents;
 

@@ -1,5 +1,5 @@
-// Written from its callers: the DrawingML text box writer DocxPackageWriter.24.2 (twin DocumentExporter.25) and the
-// VML text box style writers DocxPackageWriter.24/.26.2 read the box's own drawing properties as ShapeBase keeps them
+// Written from its callers: the DrawingML text box writer DocxPackageWriter.WriteTextBoxDrawing (twin DocumentExporter.25) and the
+// VML text box style writers DocxPackageWriter.WriteTextBoxStyle/.SaveFormat read the box's own drawing properties as ShapeBase keeps them
 // (ShapePr by key: 4097 wrapping style, 4103 title, 1986/1987 relative position) and its alternative text.
 
 namespace WelriTec.Fields

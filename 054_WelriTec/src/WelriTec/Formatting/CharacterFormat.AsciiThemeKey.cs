@@ -1,4 +1,4 @@
-// Written from its callers (the docx run-font reader DocxReader.ReadUnderline and writer DocxPackageWriter.49):
+// Written from its callers (the docx run-font reader DocxReader.ReadUnderline and writer DocxPackageWriter.WriteDocumentDefaults):
 // the theme font names of a run (w:rFonts asciiTheme, hAnsiTheme, eastAsiaTheme, cstheme; ECMA-376 17.3.2.26), kept
 // under the keys the writer tests with HasKey before writing each (530, 540, 550, 560).
 namespace WelriTec.Formatting

@@ -30,7 +30,7 @@ namespace WelriTec.Formatting
 		internal const int FontNameNonFarEastKey = 240;
 		internal const int FontNameBidiKey = 270;
 		internal const int DoubleStrikeKey = 300;
-		// The keys the docx character property writer (DocxPackageWriter.49.2, in the w:rPr order) and the readers use.
+		// The keys the docx character property writer (DocxPackageWriter.WriteCharacterProperties, in the w:rPr order) and the readers use.
 		internal const int IsOutLineKey = 90;
 		internal const int IsShadowKey = 100;
 		internal const int SnapToGridKey = 132;
@@ -46,7 +46,7 @@ namespace WelriTec.Formatting
 		internal const int LocaleIdFarEastKey = 390;
 		internal const int IsNoProofKey = 440;
 		internal const int UnderlineColorKey = 450;
-		// The OpenType features (w14:ligatures, numForm, numSpacing, stylisticSets): keys of DocxPackageWriter.50.2.
+		// The OpenType features (w14:ligatures, numForm, numSpacing, stylisticSets): keys of DocxPackageWriter.GetStyleKey.
 		internal const int LigaturesTypeKey = 121;
 		internal const int NumberFormTypeKey = 122;
 		internal const int NumberSpaceTypeKey = 123;

@@ -1,4 +1,4 @@
-// Written from its callers (the list writers: DocxPackageWriter.54.3 WriteListFormat, DocxPackageWriter.WriteListStyle, and
+// Written from its callers (the list writers: DocxPackageWriter.WriteSpacing WriteListFormat, DocxPackageWriter.WriteListStyle, and
 // their renderings in the .doc/WordML/RTF writers): whether the paragraph's own format carries a list reference, the
 // list (ilfo) id the readers store under 1120 beside the level under 1110 (ParagraphSprmReader/ParagraphFormatApplier SetAttr,
 // ParagraphFormatWriter.2 reads them back as listStyleId/listLevel). When it does the writers give the paragraph its own numbering

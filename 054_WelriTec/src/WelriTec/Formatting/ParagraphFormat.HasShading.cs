@@ -1,4 +1,4 @@
-// Written from its callers: the docx paragraph writer DocxPackageWriter.54.3 (WriteShading; twins DocumentExporter.57,
+// Written from its callers: the docx paragraph writer DocxPackageWriter.WriteSpacing (WriteShading; twins DocumentExporter.57,
 // DocumentXmlWriter.79) writes the shading element only when a shading is in force, the one the shading getters read.
 namespace WelriTec.Formatting
 {

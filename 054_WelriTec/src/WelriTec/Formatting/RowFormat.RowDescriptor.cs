@@ -1,5 +1,5 @@
 // Written from its callers for the HTML writer (CharacterFormatSerializer.Tables) and the docx row writer
-// (DocxPackageWriter.13.3, out as a repeat of .13.2): the binary row descriptor (TAP, TableLayout) a row keeps from a .doc or RTF load, the one the
+// (DocxPackageWriter.13.3, out as a repeat of .WriteCellWidth): the binary row descriptor (TAP, TableLayout) a row keeps from a .doc or RTF load, the one the
 // .doc writer renderings reuse (DocumentExporter.5.3 reads it as TableLayout); the writers read its header-row flag.
 namespace WelriTec.Formatting
 {

@@ -77,7 +77,7 @@ internal partial class DocxPackageWriter : IDisposable
         return string.Format(format, idCounter);
     }
 
-#if WELRITEC_DPW59_NEXTSEQUENCE_COPY // the same counter step stands in DocxPackageWriter.62.cs (built)
+#if WELRITEC_DPW59_NEXTSEQUENCE_COPY // the same counter step stands in DocxPackageWriter.FormatListPattern.cs (built)
     private int NextSequence()
     {
         sequence = sequence + 1;

@@ -67,7 +67,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 		writer.WriteEndElement();
 	}
 
-#if WELRITEC_DOCXPACKAGEWRITER57_LANGUAGE_COPY // the theme font languages again: built in DocxPackageWriter.54.2 (WriteLanguage over LocaleIds, which the settings writer .44.3 calls); called by no file
+#if WELRITEC_DOCXPACKAGEWRITER57_LANGUAGE_COPY // the theme font languages again: built in DocxPackageWriter.WriteFrame (WriteLanguage over LocaleIds, which the settings writer .WriteSettingsPart calls); called by no file
 	/// <summary>
 	/// Write the language values
 	/// </summary>

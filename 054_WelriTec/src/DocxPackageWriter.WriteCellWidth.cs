@@ -5,7 +5,7 @@ using WelriTec.Formatting;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-#if WELRITEC_DOCXPACKAGEWRITER132_CELL_COPY // CalculateGridSpan and WriteCellWidth(TableCell) (w:tcW) again: built in DocxPackageWriter.12.3 (CalculateCellSpan, WritePreferredWidth), which WriteCellFormat calls; these are called by nothing
+#if WELRITEC_DOCXPACKAGEWRITER132_CELL_COPY // CalculateGridSpan and WriteCellWidth(TableCell) (w:tcW) again: built in DocxPackageWriter.WriteCellFormat (CalculateCellSpan, WritePreferredWidth), which WriteCellFormat calls; these are called by nothing
   private int CalculateGridSpan(TableCell cell, int gridIndex)
   {
     if (cell == null)

@@ -29,7 +29,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private bool isHeaderScope;
 
-	// The fields of this block that DocxPackageWriter.64 also holds (same slot, same type) are that field under a second name.
+	// The fields of this block that DocxPackageWriter.Fields also holds (same slot, same type) are that field under a second name.
 	private bool isFooterScope { get { return skipEmptyRuns; } set { skipEmptyRuns = value; } }
 
 	private bool hasGlossary { get { return hasSettingsPart; } set { hasSettingsPart = value; } }

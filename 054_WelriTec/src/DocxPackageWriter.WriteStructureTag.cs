@@ -39,7 +39,7 @@ internal partial class DocxPackageWriter : IDisposable
         this.inBookmark = false;
     }
 
-#if WELRITEC_DPW102_SDTPROPERTIES_COPY // WriteSdtProperties .. WriteControlContent again: built in DocxPackageWriter.10.3 (WriteSdtProperties, ContainsBoundSdt, WriteLockSettings, WriteSdtControl)
+#if WELRITEC_DPW102_SDTPROPERTIES_COPY // WriteSdtProperties .. WriteControlContent again: built in DocxPackageWriter.WriteSdtProperties (WriteSdtProperties, ContainsBoundSdt, WriteLockSettings, WriteSdtControl)
     private void WriteSdtProperties(SDTProperties properties)
     {
         writer.aexu(BookmarkStart.b("", 6), namespaceMap[BookmarkStart.b("", 6)]);

@@ -1,6 +1,6 @@
 internal partial class DocxPackageWriter : System.IDisposable
 {
-#if WELRITEC_DOCXPACKAGEWRITER20_NOTES_COPY // the note reference and notes part writers again: built in DocxPackageWriter.19.3 (ExportFootnote, SavePackage, WriteNoteStreams, TransformXmlStream) and .20.3 (WriteNamedRange, WriteFootnoteBodies)
+#if WELRITEC_DOCXPACKAGEWRITER20_NOTES_COPY // the note reference and notes part writers again: built in DocxPackageWriter.ShouldExportField (ExportFootnote, SavePackage, WriteNoteStreams, TransformXmlStream) and .WriteNamedRange (WriteNamedRange, WriteFootnoteBodies)
     private void WriteFootnoteReference(WelriTec.Fields.Footnote footnote)
     {
         footnote.zz();
@@ -218,7 +218,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     }
 #endif
 
-#if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.20.3 WriteSequenceField/WriteCaptionField, which is built
+#if WELRITEC_DOCXPACKAGEWRITER20_SEQUENCEFIELD_COPY // WriteSequenceField/WriteSequenceInstruction: repeat of DocxPackageWriter.WriteNamedRange WriteSequenceField/WriteCaptionField, which is built
     private void WriteSequenceField(WelriTec.Fields.SequenceField field)
     {
         this.writer.aezr(WelriTec.BookmarkStart.b("", 0), WelriTec.BookmarkStart.b("", 0), this.tagNames[WelriTec.BookmarkStart.b("", 0)]);

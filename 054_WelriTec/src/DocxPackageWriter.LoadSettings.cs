@@ -29,7 +29,7 @@ internal partial class DocxPackageWriter : IDisposable
         RegisterKeyword(id);
     }
 
-#if WELRITEC_DPW29_SETTING_SYMBOL_COPY // WriteSetting .. CaseSwitchFor again: built in DocxPackageWriter.29.3 (RegisterKeyword, WriteSymbol, WriteMergeField, BuildFieldCode, WriteFieldText, GetCaseSwitch)
+#if WELRITEC_DPW29_SETTING_SYMBOL_COPY // WriteSetting .. CaseSwitchFor again: built in DocxPackageWriter.RegisterKeyword (RegisterKeyword, WriteSymbol, WriteMergeField, BuildFieldCode, WriteFieldText, GetCaseSwitch)
     private void WriteSetting(string id)
     {
         string tagValue = null;

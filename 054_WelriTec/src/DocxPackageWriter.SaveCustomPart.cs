@@ -8,7 +8,7 @@ internal partial class DocxPackageWriter : IDisposable
 {
     private bool hasBodyParts;
     private Dictionary<string, Dictionary<string, ImageData>> imageRecords { get { return imageRecordsByPart; } set { imageRecordsByPart = value; } } // .64's imageRecordsByPart (PartEntryMap), under a second name
-    // The same table as DocxPackageWriter.64's headerFootersByType, under a second name.
+    // The same table as DocxPackageWriter.Fields's headerFootersByType, under a second name.
     private Dictionary<HeaderFooterType, Dictionary<string, HeaderFooter>> headerFooters { get { return headerFootersByType; } set { headerFootersByType = value; } }
     private bool isPictureWatermark;
     private Dictionary<string, string> tagNames;

@@ -9,7 +9,7 @@ using seg = WelriTec.BookmarkStart;
 
 internal partial class DocxPackageWriter : IDisposable
 {
-#if WELRITEC_DOCXPACKAGEWRITER442_NUMBERING_COPY // the numbering part writer again: built in DocxPackageWriter.45 (WriteNumbering)
+#if WELRITEC_DOCXPACKAGEWRITER442_NUMBERING_COPY // the numbering part writer again: built in DocxPackageWriter.WriteNumbering (WriteNumbering)
     private void Export()
     {
         MemoryStream stream = null;
