@@ -7,7 +7,7 @@ internal partial class CellLayoutInfo
 
 	/// <summary>
 	/// The left edge of the cell's content (cell left plus margin and padding, as the cell layouters
-	/// FloatingTableLayout.10 and TableLayoutEngine.10.2 set it).
+	/// FloatingTableLayout.10 and TableLayoutEngine.ComputeTableWidth set it).
 	/// </summary>
 	internal float GetContentLeft()
 	{

@@ -1,4 +1,4 @@
-// Written from its callers (TableLayoutEngine.10.2 LayoutRowCells sets the cell's content left: cell left plus margin and padding):
+// Written from its callers (TableLayoutEngine.ComputeTableWidth LayoutRowCells sets the cell's content left: cell left plus margin and padding):
 // the setter beside GetContentLeft.
 internal partial class CellLayoutInfo
 {

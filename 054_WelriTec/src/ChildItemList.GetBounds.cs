@@ -1,4 +1,4 @@
-// Written from its callers (ColumnBalancer.7.3 LayoutFrameElements/ApplyFrameHeight): a list of laid-out
+// Written from its callers (ColumnBalancer.LayoutFrameElements/ApplyFrameHeight): a list of laid-out
 // blocks as one group, as the frame layout reads and moves the renderer's active list (twins: LayoutNodeCollection iuc/iub in
 // ColumnBalancer.11, cve().gcb/gcc in BodyLayouter.7, GetCurrentArea().GetClientBounds/Offset in FrameLayoutEngine.7).
 using System.Drawing;

@@ -55,7 +55,7 @@ internal partial class ClientLayoutArea
 		return m_bounds;
 	}
 
-	// The active area as ColumnBalancer.3.3 reads it (GetClientBounds; its twin .3.2 reads hvb).
+	// The active area as ColumnBalancer.ComputeWrappedRectangle reads it (GetClientBounds; its twin .3.2 reads hvb).
 	internal RectangleF GetClientBounds()
 	{
 		return m_bounds;
@@ -87,7 +87,7 @@ internal partial class ClientLayoutArea
 	}
 
 	// The client-area width under the names PictureLayouter.CanFitTextRange (AvailableWidth, for hus), ColumnBalancer.4.2 (GetWidth,
-	// where ColumnBalancer.4.3 reads hvg) and TableLayoutEngine.7.2 (GetClientWidth, where TableLayoutEngine.11.2 reads hus) call it.
+	// where ColumnBalancer.LayoutObject reads hvg) and TableLayoutEngine.SplitRowAtPageBottom (GetClientWidth, where TableLayoutEngine.ArrangeCell reads hus) call it.
 	internal double AvailableWidth()
 	{
 		return m_currentBounds.Width;
@@ -103,7 +103,7 @@ internal partial class ClientLayoutArea
 		return m_currentBounds.Width;
 	}
 
-	// The width of the active area, the width still free (hvi: ColumnBalancer.4.3 passes it as the child layouter's width
+	// The width of the active area, the width still free (hvi: ColumnBalancer.LayoutObject passes it as the child layouter's width
 	// where ColumnBalancer.4.2 reads GetRemainingWidth; huu: the same member in the hu naming, as hus/hvg, hur/hvf, hva/hvo pair).
 	internal double hvi()
 	{
@@ -173,7 +173,7 @@ internal partial class ClientLayoutArea
 		hvc(value);
 	}
 
-	// The same members under the names FloatingLayoutChecker and BodyLayouter (PageMetrics) and ColumnBalancer.6.3
+	// The same members under the names FloatingLayoutChecker and BodyLayouter (PageMetrics) and ColumnBalancer.LayoutFieldsAndFrames
 	// (LayoutGeometry) call them by: mac/mad the client and active area (as hva/hvb), lzt/lzu the client width and
 	// height, lzy/Fits the fit test, GetBounds/GetRegion/GetFreeArea the active area, UpdateBottom the hvc cut.
 	internal RectangleF mac()
@@ -206,7 +206,7 @@ internal partial class ClientLayoutArea
 		return hur(size);
 	}
 
-	// The active area for ColumnBalancer.7.3 and TextMeasurer; the table layouter (TableLayoutEngine.4.2) reads the whole
+	// The active area for ColumnBalancer.LayoutFrameElements and TextMeasurer; the table layouter (TableLayoutEngine.LayoutRowCells) reads the whole
 	// client area there (GetClientArea), as its twins TableCellLayout.3 (CurrentBounds) and 055 TableLayouter (ᜈ) do.
 	internal RectangleF GetBounds()
 	{

@@ -1,4 +1,4 @@
-// Written from its callers (055 LayoutItem2.InitializeLayoutWithFlag, ColumnBalancer.7.3 RelayoutSections): the area made
+// Written from its callers (055 LayoutItem2.InitializeLayoutWithFlag, ColumnBalancer.LayoutFrameElements RelayoutSections): the area made
 // with the cell flag of 055 LayoutArea.2, and the client height under the name the column balancer reads it by.
 using System.Drawing;
 
@@ -11,7 +11,7 @@ internal partial class ClientLayoutArea
 	{
 	}
 
-	// The client-area height as ColumnBalancer.7.3 reads it next to GetWidth (hut; hvh; lzu).
+	// The client-area height as ColumnBalancer.LayoutFrameElements reads it next to GetWidth (hut; hvh; lzu).
 	internal double GetHeight()
 	{
 		return hut();

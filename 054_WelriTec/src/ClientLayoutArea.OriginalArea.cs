@@ -1,4 +1,4 @@
-// Written from its callers (LayoutBase.SetClientArea, for TableLayoutEngine.4.2): the area of 055
+// Written from its callers (LayoutBase.SetClientArea, for TableLayoutEngine.LayoutRowCells): the area of 055
 // LayoutArea.2 (rect, orgirect, ownerBase): the given client area is the original and client area, the bounds its active part.
 using System.Drawing;
 

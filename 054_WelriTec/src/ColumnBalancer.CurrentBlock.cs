@@ -62,7 +62,7 @@ internal partial class ColumnBalancer
 internal abstract partial class LayoutBase
 {
 	/// <summary>
-	/// The block this layouter built (eie), as ColumnBalancer.5.3 reads it from the child layouter it placed.
+	/// The block this layouter built (eie), as ColumnBalancer.SplitElement reads it from the child layouter it placed.
 	/// </summary>
 	internal LayoutBlock CurrentBlock()
 	{

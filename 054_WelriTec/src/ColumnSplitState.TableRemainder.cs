@@ -1,4 +1,4 @@
-// Written from its callers: the rest of a table split over pages as an item of the window the column balancer lays out on the next page (ColumnBalancer.5.3 LayoutRemainder, LayoutBase.ejl).
+// Written from its callers: the rest of a table split over pages as an item of the window the column balancer lays out on the next page (ColumnBalancer.SplitElement LayoutRemainder, LayoutBase.ejl).
 internal partial class ColumnSplitState : LayoutElement2
 {
 	// The table the rest belongs to (the 055 rendering's CellSequence.GetContext()).

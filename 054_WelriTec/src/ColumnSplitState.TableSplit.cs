@@ -1,5 +1,5 @@
-// Written from its callers (the built table layouter TableLayoutEngine.2.3/.4.2, which hand it on
-// as the split state when a table is split over pages, and TableLayoutEngine.11.2, which reads it back as qbd): the
+// Written from its callers (the built table layouter TableLayoutEngine.Layout/.LayoutRowCells, which hand it on
+// as the split state when a table is split over pages, and TableLayoutEngine.ArrangeCell, which reads it back as qbd): the
 // table model, the row the rest of the table starts at and, for a row split inside its cells, the parts of the row's
 // cells left over (null for a cell that fitted). The twins: FloatingTableLayout.11's m_SplitInfo (GetRowCount,
 // GetSplitCells), TableLayoutEngine.3.3's SplitPoint(GetHost(), 0).

@@ -1,4 +1,4 @@
-// Written from its callers (ColumnBalancer.2.3 rra(), FontResolver.DrawDistributedText/.RotatePoint/.DrawTextLine carriedText): the paginator whose column
+// Written from its callers (ColumnBalancer.BalanceColumns rra(), FontResolver.DrawDistributedText/.RotatePoint/.DrawTextLine carriedText): the paginator whose column
 // cursor a layout pass moves, and the text a field-marker run carries in its place.
 using WelriTec;
 

@@ -1,4 +1,4 @@
-// Written from its callers (LayoutBlock.ComputeLineOffset, LayoutNode.2 Render, ColumnBalancer.7.3): the
+// Written from its callers (LayoutBlock.ComputeLineOffset, LayoutNode.2 Render, ColumnBalancer.LayoutFrameElements): the
 // measuring and drawing steps and the active block list of the page renderer, as the twin renderer ParagraphLayouter (.cs, .30,
 // ITextToImageConverter piece) has them.
 using System.Drawing;
@@ -31,7 +31,7 @@ internal partial class FontResolver
 	private ChildItemList activeWidget;
 
 	/// <summary>
-	/// The list the frame layout gathers the blocks of a frame's paragraphs in (ColumnBalancer.7.3; BodyLayouter.7 cve(),
+	/// The list the frame layout gathers the blocks of a frame's paragraphs in (ColumnBalancer.LayoutFrameElements; BodyLayouter.7 cve(),
 	/// FrameLayoutEngine.7 GetCurrentArea()): made on first use, as the twin renderer's GetLayoutContext makes it.
 	/// </summary>
 	internal ChildItemList ActiveWidget()

@@ -1,4 +1,4 @@
-// Written from its callers: the placement of a framed paragraph or table (ColumnBalancer.4.3 and .5.3 call
+// Written from its callers: the placement of a framed paragraph or table (ColumnBalancer.LayoutObject and .SplitElement call
 // it with the frame's item and the free area), as the 055 rendering LayoutItem2.CalculateBounds has it (twin 055 LayoutElement.2
 // LayoutObject). Its host is the section layouter the layouter is made with: the frame area it keeps is ClipBounds, the frame
 // origin Origin, its column area LastBounds; the new frame starts an empty block list in the renderer (ActiveWidget), as the

@@ -1,7 +1,7 @@
-// The layout area remade at wrapped bounds (ColumnBalancer.19), the frame bounds of a framed paragraph (ColumnBalancer.7.3 places its frame rows with them; twin piece *_6.5.6_ColumnBalancer
+// The layout area remade at wrapped bounds (ColumnBalancer.PeekNextItem), the frame bounds of a framed paragraph (ColumnBalancer.LayoutFrameElements places its frame rows with them; twin piece *_6.5.6_ColumnBalancer
 // eiz, the (Paragraph, RectangleF) one beside CalculateBounds = eix), as the 055 renderings LayoutItem2.CalculateParagraphBounds
 // and LayoutElement.2.LayoutParagraph have it; and the line height of a font the column balancer measures lines with
-// (ColumnBalancer.10.3; twin ColumnBalancer.9.2 eiq().rqw(font)), as ParagraphLayoutInfo.2 takes it for multiple line spacing.
+// (ColumnBalancer.MeasureContentHeight; twin ColumnBalancer.9.2 eiq().rqw(font)), as ParagraphLayoutInfo.2 takes it for multiple line spacing.
 using System.Drawing;
 using WelriTec;
 using WelriTec.Documents;
@@ -10,7 +10,7 @@ using WelriTec.Formatting;
 internal abstract partial class LayoutBase
 {
 	/// <summary>
-	/// Makes the layout area again at the bounds a line moves to around a floating shape (ColumnBalancer.19's wrap loop; twins
+	/// Makes the layout area again at the bounds a line moves to around a floating shape (ColumnBalancer.PeekNextItem's wrap loop; twins
 	/// ColumnBalancer.18 ejd(wrapped), BodyLayoutPass.2 UpdateBounds(wrapBounds)); the child layouter then gets this area. The
 	/// readable renderings' two area makers over bounds alone (055 LayoutItem2 InitializeLayout/InitializeFixedLayout) differ
 	/// only in the owner spacing, which the plain area keeps none of, so it makes the area as ejc does.

@@ -1,4 +1,4 @@
-// Written from its callers: the names FloatingLayoutChecker.2/.10, PictureLayouter.FitTextToLine/.Positions and ColumnBalancer.6.3 read the layout pass's renderer by (LayoutBase.eje()), and the owner's layout data.
+// Written from its callers: the names FloatingLayoutChecker.2/.10, PictureLayouter.FitTextToLine/.Positions and ColumnBalancer.LayoutFieldsAndFrames read the layout pass's renderer by (LayoutBase.eje()), and the owner's layout data.
 internal abstract partial class LayoutBase
 {
 	internal FontResolver GetEngine()

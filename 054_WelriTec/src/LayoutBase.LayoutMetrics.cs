@@ -59,7 +59,7 @@ internal abstract partial class LayoutBase
 
 	/// <summary>
 	/// Starts the element this layouter builds at the given point with zero size; layout sets its size later
-	/// (TableLayoutEngine.2.3 calls it once the layout area is made, then returns eie).
+	/// (TableLayoutEngine.Layout calls it once the layout area is made, then returns eie).
 	/// </summary>
 	protected void SetLocation(System.Drawing.PointF location)
 	{

@@ -1,4 +1,4 @@
-// Written from its callers (TableLayoutEngine.10.2 ArrangeCellBounds; its twins TableLayoutEngine.12.3 and FloatingTableLayout.10 call it
+// Written from its callers (TableLayoutEngine.ComputeTableWidth ArrangeCellBounds; its twins TableLayoutEngine.12.3 and FloatingTableLayout.10 call it
 // Layout(bounds, paddings)): the layout area made for the bounds with the given paddings, as the out 055
 // LayoutItem2.InitializeLayoutWithPadding / LayoutElement.2.InitBoxWithPadding make it (the owner's paddings set, the area inset by them).
 using System.Drawing;

@@ -21,7 +21,7 @@ internal abstract partial class LayoutBase
 internal partial class FontResolver
 {
 	/// <summary>
-	/// Text measurement under the name the layouters call it by (BodyLayouter.8, ColumnBalancer.3.3/.9.3): the numbered
+	/// Text measurement under the name the layouters call it by (BodyLayouter.8, ColumnBalancer.ComputeWrappedRectangle/.ArrangeFrame): the numbered
 	/// MeasureString overloads of FontResolver.MeasureString.
 	/// </summary>
 	internal System.Drawing.SizeF MeasureString(string text, System.Drawing.Font font, System.Drawing.StringFormat format)

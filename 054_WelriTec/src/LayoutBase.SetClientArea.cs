@@ -1,4 +1,4 @@
-// Written from its callers (TableLayoutEngine.4.2 LayoutRowCells, the row narrowed by its grid space before/after):
+// Written from its callers (TableLayoutEngine.LayoutRowCells, the row narrowed by its grid space before/after):
 // the layout area made for new bounds within a given client area, as the out 055 LayoutItem2.InitializeLayoutWithBounds makes it
 // (twin 055 TableLayouter.PrepareTableRowLayout: base.ᜀ(bounds, area)).
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Written from its callers for the table layouter (TableLayoutEngine.5.2 ApplyCellFrameLayout, .11.2 HandleNotFitted) and
+// Written from its callers for the table layouter (TableLayoutEngine.ApplyCellFrameLayout, .ArrangeCell HandleNotFitted) and
 // the picture layouter (PictureLayouter.Layout/.SplitRunToFit/.Positions set IsOverflowing): members of the layouter base in the order the out 055
 // LayoutItem2 declares them (UseSimpleLayout, ContentWidth, ContentHeight, Element, IsFinished = hashed eif, eis, eit, eiu, eiv; eiu is
 // jfg; the first three under the 055 names, as eis is also a field name of the picture layouter, PictureLayouter.SplitRunToFit).

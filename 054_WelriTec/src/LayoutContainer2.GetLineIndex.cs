@@ -1,4 +1,4 @@
-// Written from its caller: the column balancer (ColumnBalancer.19) hands each child layouter the line index of
+// Written from its caller: the column balancer (ColumnBalancer.PeekNextItem) hands each child layouter the line index of
 // its own layout data before the child lays out; the readable copy of the same statement is BodyLayoutPass.2:202
 // item.GetCursor().SetLineIndex(this.GetCursor().GetLineIndex()) (hashed in ColumnBalancer.18:167, FrameLayoutEngine:194).
 // No built layouter reads the index yet.

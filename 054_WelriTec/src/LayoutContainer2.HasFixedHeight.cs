@@ -1,4 +1,4 @@
-// Written from its callers (the picture layouter PictureLayouter.Layout/.FitTabStops/.SplitRunToFit/.Positions and ColumnBalancer.4.3,
+// Written from its callers (the picture layouter PictureLayouter.Layout/.FitTabStops/.SplitRunToFit/.Positions and ColumnBalancer.LayoutObject,
 // which read it on the layout data of the item laid out and of its paragraph, and ParagraphLayoutInfo.2, which sets it):
 // the item's height is fixed (a paragraph in an exact-height row or an exact-height frame; its runs take it from their
 // paragraph). The hashed renderings' #0 getter/setter: PictureLayouter.Positions names it HasFixedSize where CellFitLayout.11 and

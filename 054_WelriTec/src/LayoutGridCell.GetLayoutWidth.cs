@@ -1,6 +1,6 @@
 // Written from its callers (the table width model TableLayout2: GetColumnBoundaries, SpanWidth and
 // ApplyRow read it, and the layout row LayoutCellCollection (CellCollection.cs GetRoundedWidth) sums it). The value is
-// the one SetScale stores: TableLayoutEngine.14.2 gives a percentage cell its scale there, TableLayout2.ResolveRows
+// the one SetScale stores: TableLayoutEngine.ComputeCellWidths gives a percentage cell its scale there, TableLayout2.ResolveRows
 // the width of the grid columns the cell spans.
 using System;
 

@@ -1,4 +1,4 @@
-// Written from its callers (the table width model: TableLayoutEngine.14.2 ComputeCellWidths,
+// Written from its callers (the table width model: TableLayoutEngine.ComputeCellWidths,
 // which makes one per grid column of a row and measures it, and the layout row LayoutCellCollection (CellCollection.cs),
 // which adds, fits and scales them). The callers named it Cell, the name of Cell.cs (an element of the out RTF tree ElementBase2); the
 // out renderings of the width model name it CellRange (TableLayoutGrid.cs), LayoutCell (TableLayoutGrid.2.cs) and Cell
@@ -176,7 +176,7 @@ internal partial class LayoutGridCell : IDisposable
         verticalMerge = value;
     }
 
-    /// <summary>Set for a cell that holds a nested table (TableLayoutEngine.14.2); the row keeps it as its top-edge flag.</summary>
+    /// <summary>Set for a cell that holds a nested table (TableLayoutEngine.ComputeCellWidths); the row keeps it as its top-edge flag.</summary>
     public bool IsTopEdge()
     {
         return topEdge;

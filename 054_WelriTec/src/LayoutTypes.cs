@@ -185,7 +185,7 @@ internal partial class PictureLayouter
 	/// <summary>
 	/// The block the picture layouter builds for its item (Layout returns it): PictureLayouter.Layout/.CalculateWrapBounds/.LayoutPicture/.Positions name it
 	/// PageBounds, PictureLayouter.FitTextToLine LayoutResult: the element the layouter pass builds (eie), which the column balancer reads
-	/// from the child layouter it placed (CurrentBlock, ColumnBalancer.5.3), as ColumnBalancer's PageBounds.
+	/// from the child layouter it placed (CurrentBlock, ColumnBalancer.SplitElement), as ColumnBalancer's PageBounds.
 	/// </summary>
 	private LayoutBlock PageBounds
 	{
@@ -203,7 +203,7 @@ internal partial class PictureLayouter
 internal partial class ColumnBalancer
 {
 	/// <summary>
-	/// The block the column balancer builds (ColumnBalancer.19 Layout returns it; .10.3, .11.2 read its owner and children):
+	/// The block the column balancer builds (ColumnBalancer.PeekNextItem Layout returns it; .MeasureContentHeight, .ParagraphHasColumnBreak read its owner and children):
 	/// the element the layouter pass builds (eie), as the twin pieces read it.
 	/// </summary>
 	protected LayoutBlock PageBounds
@@ -213,7 +213,7 @@ internal partial class ColumnBalancer
 	}
 
 	/// <summary>
-	/// The layout area, as ColumnBalancer.6.3 reads it (LayoutGeometry).
+	/// The layout area, as ColumnBalancer.LayoutFieldsAndFrames reads it (LayoutGeometry).
 	/// </summary>
 	private ClientLayoutArea LayoutGeometry
 	{

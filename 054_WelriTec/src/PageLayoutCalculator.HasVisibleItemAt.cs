@@ -1,4 +1,4 @@
-// Written from its callers for the table cell layouter (TableLayoutEngine.10.2 LayoutRowCells): the floating-shape
+// Written from its callers for the table cell layouter (TableLayoutEngine.ComputeTableWidth LayoutRowCells): the floating-shape
 // overlap test without an owner, the two-argument overload the other page rendering keeps (SectionPager.HasVisibleRegion(bounds,
 // isActive)) beside the owner-checked HasVisibleItemAt of PageLayoutCalculator.3.
 using System.Drawing;

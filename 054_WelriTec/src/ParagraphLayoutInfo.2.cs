@@ -67,7 +67,7 @@ internal partial class ParagraphLayoutInfo : LayoutContainer
         }
     }
 
-#if WELRITEC_UNSETTLED_PARAGRAPH_LAYOUT_FLAG // Paragraph.IsContextualSpacing() is held nowhere (no rendering of this cached flag reads a member with a body); its only reader ColumnBalancer.5.3:17 is under the same name
+#if WELRITEC_UNSETTLED_PARAGRAPH_LAYOUT_FLAG // Paragraph.IsContextualSpacing() is held nowhere (no rendering of this cached flag reads a member with a body); its only reader ColumnBalancer.SplitElement:17 is under the same name
     public bool IsSuppressed
     {
         get

@@ -86,8 +86,8 @@ internal partial class ParagraphLayoutInfo
 	}
 
 	// The paragraph's indent offset (ParagraphLayoutInfo.2 IndentOffset) is cleared: when negative, before a split paragraph's
-	// last node goes back to be laid out again (BodyLayouter.TrySplitLastNode, ColumnBalancer.11.2); when positive, before the
-	// rest of a split paragraph is laid out (ColumnBalancer.5.3, BodyLayouter.5; twins FrameLayoutEngine.5/_ebf hgx).
+	// last node goes back to be laid out again (BodyLayouter.TrySplitLastNode, ColumnBalancer.ParagraphHasColumnBreak); when positive, before the
+	// rest of a split paragraph is laid out (ColumnBalancer.SplitElement, BodyLayouter.5; twins FrameLayoutEngine.5/_ebf hgx).
 	internal void ResetSplitOffset()
 	{
 		IndentOffset = 0f;

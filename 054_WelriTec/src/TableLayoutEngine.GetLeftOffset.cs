@@ -8,7 +8,7 @@
 internal partial class TableLayoutEngine
 {
 	// The widths of the table's grid columns (ComputeDifferences fills them from the column offsets) and the shift of
-	// each cell from the area's left edge (TableLayoutEngine.12.2 reads it).
+	// each cell from the area's left edge (TableLayoutEngine.GetCellRectangle reads it).
 	private double[] qau;
 
 	private double[] qav;

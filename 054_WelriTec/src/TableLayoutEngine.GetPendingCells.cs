@@ -1,4 +1,4 @@
-// Written from its callers for the table layouter's header-row repeat (TableLayoutEngine.5.2 LayoutTableRows2,
+// Written from its callers for the table layouter's header-row repeat (TableLayoutEngine.ApplyCellFrameLayout LayoutTableRows2,
 // LayoutRowParagraphs), its row split (.4.2 LayoutTableRows) and vertical merges (.7.2 ApplyVerticalMerge): the fields the 055
 // rendering TableLayout names rowsPending, firstIndex, startRow, lastRowIndex and LayoutCache (qbg, qbh, qbj are its endRow,
 // allowAutoFit, heightsLocked).

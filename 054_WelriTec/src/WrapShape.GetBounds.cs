@@ -1,5 +1,5 @@
 // Written from its callers: the accessor names of the layouters' wrap region (the Spire.CompoundFile.Doc.ShapeRegion
-// rendering: PictureLayouter.Layout/.FitTextToLine/.LayoutPicture, ColumnBalancer.2.3/.3.3/.7.3/.9.3/.19) on WrapShape, the page's floating wrap item they hand on.
+// rendering: PictureLayouter.Layout/.FitTextToLine/.LayoutPicture, ColumnBalancer.BalanceColumns/.ComputeWrappedRectangle/.LayoutFrameElements/.ArrangeFrame/.PeekNextItem) on WrapShape, the page's floating wrap item they hand on.
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -32,7 +32,7 @@ internal partial class WrapShape
 
     public void SetIsActive(bool value) { IsEnabled = value; }
 
-    // a frame's region (ColumnBalancer.7.3; the page matches it for owners in a frame)
+    // a frame's region (ColumnBalancer.LayoutFrameElements; the page matches it for owners in a frame)
     public bool GetIsVisible() { return IsAnchored; }
 
     public void SetIsVisible(bool value) { IsAnchored = value; }

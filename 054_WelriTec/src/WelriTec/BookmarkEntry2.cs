@@ -163,7 +163,7 @@ namespace WelriTec
 
 		/// <summary>
 		/// The frame settings of a table in a frame: those of the first paragraph of its first cell, as the layouters read
-		/// them (ColumnBalancer.7.3, BodyLayouter.7, DocumentLayouter2.9).
+		/// them (ColumnBalancer.LayoutFrameElements, BodyLayouter.7, DocumentLayouter2.9).
 		/// </summary>
 		internal WelriTec.Formatting.ParagraphFormat FrameFormat
 		{

@@ -1,8 +1,8 @@
-// Written from its callers: the break as a layout item. Its size (ColumnBalancer.3.3 MeasureElementSize measures a
+// Written from its callers: the break as a layout item. Its size (ColumnBalancer.ComputeWrappedRectangle MeasureElementSize measures a
 // break as IMeasurable, PictureLayouter.Layout through DocElement, then gives a column break the rest of the column's height): the
 // break measures as its run, the break character in the format the readers give the break (Break.TextRange). Its layout data
 // (the paragraph items' plain one) marks a page break as ending the page, which the column balancer reads once the break has
-// fitted (ColumnBalancer.5.3 SplitElement: IsSplittable and the owner a Break).
+// fitted (ColumnBalancer.SplitElement: IsSplittable and the owner a Break).
 using System.Drawing;
 
 namespace WelriTec

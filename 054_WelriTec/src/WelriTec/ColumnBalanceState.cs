@@ -1,7 +1,7 @@
 // Written from its callers: the getters of the section's column-balance state (the paginator's column area,
 // written after the twin DocumentLayouter.6; out BodyLayoutPass.3 reads the same) and the section-side
-// names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.2.3/.8.3,
-// PictureLayouter.CalculateWrapBounds, TableLayoutEngine.2.3). The setters are in another LayoutContainer2 half. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.
+// names the built column balancer, picture and table layouters use for it (Section.ReLayout/Height: ColumnBalancer.BalanceColumns/.LayoutCurrentElement,
+// PictureLayouter.CalculateWrapBounds, TableLayoutEngine.Layout). The setters are in another LayoutContainer2 half. Also Document.UsePsConversion and Section.LayoutPageSetup, which the paginator sets.
 internal partial class LayoutContainer2
 {
 	// The columns were laid out again (twin Section.ReLayout).
@@ -18,7 +18,7 @@ internal partial class LayoutContainer2
 }
 
 // The page's node list (item 0 header, 1 footer, 2.. body columns) under the name the column balancer and the picture
-// layouter read it by (ColumnBalancer.19/.2.3/.4.3, PictureLayouter.LayoutPicture; twin DocumentLayouter.5.2 adds the body columns to it),
+// layouter read it by (ColumnBalancer.PeekNextItem/.BalanceColumns/.LayoutObject, PictureLayouter.LayoutPicture; twin DocumentLayouter.5.2 adds the body columns to it),
 // as lhn()/GetNodes()/HeaderFooterNodes().
 internal partial class PageLayoutCalculator
 {

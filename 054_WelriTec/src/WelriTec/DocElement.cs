@@ -1,5 +1,5 @@
 // Written from its callers: the layout data of the containers the paginator lays out and of the paragraph items, and
-// the layout's leaf-widget interface DocElement on the paragraph items (PictureLayouter.Layout/.FitTextToLine/.WrapWords/.CalculateWrapBounds and TableLayoutEngine.14.2 cast
+// the layout's leaf-widget interface DocElement on the paragraph items (PictureLayouter.Layout/.FitTextToLine/.WrapWords/.CalculateWrapBounds and TableLayoutEngine.ComputeCellWidths cast
 // a paragraph item to it and measure it; ITextRenderer extends it).
 // DocElement's members are the item's measuring and drawing steps under hashed names: the out rendering ShapeItem.cs implements
 // them as painter.DrawObject(this, block) / empty / painter.MeasureObject(this) where its built twin WelriTec.ShapeObject2.cs has
@@ -63,7 +63,7 @@ namespace WelriTec.Fields
 
 		/// <summary>
 		/// The item's size. The items whose measuring the layout shows override it (below); for any other item no rendering
-		/// shows how it measures (the table layouter's twin statements, TableLayoutEngine.14.2:160-240, measure only text runs,
+		/// shows how it measures (the table layouter's twin statements, TableLayoutEngine.ComputeCellWidths:160-240, measure only text runs,
 		/// pictures, picture paragraphs, text boxes and shapes), so its layout fails plainly.
 		/// </summary>
 		SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
@@ -73,7 +73,7 @@ namespace WelriTec.Fields
 
 		/// <summary>
 		/// The same measuring under its readable name: the column balancer measures any item other than a text run or a piece
-		/// of one as IMeasurable (ColumnBalancer.3.3 MeasureElementSize), and FloatingLayoutChecker.2:5-7 (IMeasurable element =
+		/// of one as IMeasurable (ColumnBalancer.ComputeWrappedRectangle MeasureElementSize), and FloatingLayoutChecker.2:5-7 (IMeasurable element =
 		/// (IMeasurable)Owner; element.Measure(...)) is the same statement as PictureLayouter.Layout:15-16 over DocElement.
 		/// </summary>
 		SizeF IMeasurable.Measure(FontResolver painter)
@@ -97,7 +97,7 @@ namespace WelriTec.Fields
 	{
 		/// <summary>
 		/// A picture measures as its size on the page (the renderer's GetPictureSize, as the table layouter measures a picture:
-		/// TableLayoutEngine.14.2:175/228).
+		/// TableLayoutEngine.ComputeCellWidths:175/228).
 		/// </summary>
 		SizeF DocElement.__nd4735e3a265e16eee03f5971(FontResolver painter)
 		{

@@ -78,7 +78,7 @@ namespace WelriTec.Fields
 {
 	/// <summary>
 	/// An IF field ({ IF expression1 operator expression2 "true text" "false text" }): the readers make it for FieldIf codes
-	/// (RtfDocumentReader.CreateField BuildIfField, DocxReader.ProcessFields, spr_.2, EndHandler), the layout tests for it (ColumnBalancer.11.2,
+	/// (RtfDocumentReader.CreateField BuildIfField, DocxReader.ProcessFields, spr_.2, EndHandler), the layout tests for it (ColumnBalancer.ParagraphHasColumnBreak,
 	/// BodyLayouter); a field like the others otherwise.
 	/// </summary>
 	public class IfField : Field

@@ -1,4 +1,4 @@
-// Written from its callers: the layouter factory LayoutBase.ejl (SectionLayouter, ColumnBalancer.4.3, TableLayoutEngine.11.2) and the outcome of a layout pass (state, rest, split), the members the layouters share.
+// Written from its callers: the layouter factory LayoutBase.ejl (SectionLayouter, ColumnBalancer.LayoutObject, TableLayoutEngine.ArrangeCell) and the outcome of a layout pass (state, rest, split), the members the layouters share.
 internal abstract partial class LayoutBase
 {
 	/// <summary>
@@ -15,7 +15,7 @@ internal abstract partial class LayoutBase
 	protected object eic;
 
 	/// <summary>
-	/// Set on a pass that lays the content out again and reuses the bounds the first pass cached (ColumnBalancer.19 hands
+	/// Set on a pass that lays the content out again and reuses the bounds the first pass cached (ColumnBalancer.PeekNextItem hands
 	/// its own flag to each child layouter; PictureLayouter.LayoutPicture reads it from its balancer).
 	/// </summary>
 	private bool m_relayout;

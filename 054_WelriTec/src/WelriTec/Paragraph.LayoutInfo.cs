@@ -91,7 +91,7 @@ internal partial class ParagraphLayoutInfo
 
 	private bool pageBreakPending;
 
-	// The paragraph was split over columns or pages (ColumnBalancer.5.3 clears it once the rest is laid out; DocumentPaginator.HeaderFooters).
+	// The paragraph was split over columns or pages (ColumnBalancer.SplitElement clears it once the rest is laid out; DocumentPaginator.HeaderFooters).
 	// It is the one flag of the layout data the width readers test before they take the indent offset off the area as well
 	// (FontResolver.ResolveFontRun, PictureLayouter.FitTabStops/.CanFitTextRange/.SplitRunToFit, FloatingLayoutChecker.6/.7; twins CellFitLayout.6/.8 and FrameLayoutEngine.5/.9 hgs).
 	internal bool IsSplit()
@@ -109,7 +109,7 @@ internal partial class ParagraphLayoutInfo
 		return splitKind;
 	}
 
-	// A page break after the paragraph still waits to be applied (DocumentPaginator.HeaderFooters applies and clears it; ColumnBalancer.19
+	// A page break after the paragraph still waits to be applied (DocumentPaginator.HeaderFooters applies and clears it; ColumnBalancer.PeekNextItem
 	// reads it with HasPageBreakAfter).
 	internal bool IsPageBreakPending()
 	{

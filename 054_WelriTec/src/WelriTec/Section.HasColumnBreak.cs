@@ -1,6 +1,6 @@
 // Written from its callers: Section.IsColumnsBreak, a column break was laid out in the section.
 // PictureLayouter.Layout sets it (twin BookmarkTextFitter.2 sets the section layout data's flag), the page layouters
-// clear it (DocumentLayouter.5.2/.4.3; twin DocumentLayouter.6) and the column balancer reads it (ColumnBalancer.2.3, twin
+// clear it (DocumentLayouter.5.2/.4.3; twin DocumentLayouter.6) and the column balancer reads it (ColumnBalancer.BalanceColumns, twin
 // .2.2) so that such a section's columns are not balanced.
 internal partial class LayoutContainer2
 {

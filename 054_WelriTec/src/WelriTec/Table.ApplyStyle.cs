@@ -1,5 +1,5 @@
 // Written from its callers (the HTML writer CharacterFormatSerializer.Tables, the table layout
-// TableLayoutEngine.2.3/.14.2 and the RTF writer RtfExporter.TableStyles; the out renderings DocumentExporter.3.2/.3.3 and
+// TableLayoutEngine.Layout/.ComputeCellWidths and the RTF writer RtfExporter.TableStyles; the out renderings DocumentExporter.3.2/.3.3 and
 // TableWriter.2 call it too, .3.3 under this name): applies the table's style (TableStyleName) to the table, so that
 // writers and layout that read only the table's own formats see it. The style's table format goes under the table
 // format, the conditional parts (corner cells, first/last row, first/last column, row and column bands: the cells

@@ -2,7 +2,7 @@
 // DocumentExporter.17 and 055 spr_.14, the grid helper 055 TableGridLayout and the readers ShapeXmlReader.13 and
 // DocumentXmlReader_ClipboardContentHandler): the widths of the table's grid columns (w:gridCol w:w, in twips) as the
 // docx readers keep them, the list under key 5103 of the table format (DocxReader.ReadTable sets it, DocxReader.ReadRowLayout fills it);
-// and, for the table layout (TableLayoutEngine.13.2, the twins TableLayoutEngine.17/.16.2, TableRowLayout.15/.17,
+// and, for the table layout (TableLayoutEngine.PlaceRectangleHorizontally, the twins TableLayoutEngine.17/.16.2, TableRowLayout.15/.17,
 // TableCellLayout.11/.12, FloatingTableLayout.13/.15), GrowAuotFit: the document's compatibility option GrowAutoFit.
 using System.Collections;
 using WelriTec.Documents;

@@ -1,4 +1,4 @@
-// Written from its callers for the table layouter (TableLayoutEngine.9.2 GetColumnOffsets; the out renderings
+// Written from its callers for the table layouter (TableLayoutEngine.MeasureContentHeight GetColumnOffsets; the out renderings
 // TableLayoutEngine.12 and TableLayouter.5 read it the same way): the table's sorted column edges, kept on the table once worked
 // out so the next call returns them as they are (an empty list until then).
 using System.Collections;

@@ -1,7 +1,7 @@
 // Written from its callers (the docx writer's grid-span routines DocxPackageWriter.WriteCellFormat
 // CalculateCellSpan and DocxPackageWriter.WriteCellWidth CalculateGridSpan, the out renderings DocumentFieldWriter.12,
 // DocumentExporter.13 and 055 DocxWriter.2, RowFormatSprmCodec, RowFormatConverter and the table grid helper 055
-// TableGridLayout; and, without argument, for the table layout's percentage cells, TableLayoutEngine.14.2 and its
+// TableGridLayout; and, without argument, for the table layout's percentage cells, TableLayoutEngine.ComputeCellWidths and its
 // twins TableLayoutEngine.12.3/.18, FloatingTableLayout.10): the table's width in points and a cell's width in twips,
 // which the writers compare with the table width (x 20) and with the grid edges (TableGrid, twips); and
 // for the built TableLayoutEngine pieces: UseAbsolutePosition (the table's layout state), LayoutBounds (the laid-out

@@ -1,6 +1,6 @@
-// Written from its callers (TableLayoutEngine.2.3; its renderings TableLayoutEngine.3/.3.3/.22, TableRowLayout.3.2/.4,
+// Written from its callers (TableLayoutEngine.Layout; its renderings TableLayoutEngine.3/.3.3/.22, TableRowLayout.3.2/.4,
 // TableCellLayout, FloatingTableLayout.2, 055 TableLayout.2): the render option the table layouter reads through the renderer's
-// parameters (DocumentPaginator.GetPdfParameters, the same accessor that gives IsHidden in ColumnBalancer.4.3/.b, BodyLayoutPass.13).
+// parameters (DocumentPaginator.GetPdfParameters, the same accessor that gives IsHidden in ColumnBalancer.LayoutObject/.b, BodyLayoutPass.13).
 namespace WelriTec
 {
 	public partial class ToPdfParameterList

@@ -1,4 +1,4 @@
-// Written from its callers (TableLayoutEngine.14.2 ComputeCellWidths, bzu; twins TableRowLayout.16 GetAllTextAndImages,
+// Written from its callers (TableLayoutEngine.ComputeCellWidths, bzu; twins TableRowLayout.16 GetAllTextAndImages,
 // TableCellLayout.r358 cad, TableLayoutEngine.18 SplitLines, .13.4 rql, .17.2 wfe, FloatingTableLayout.14 vey):
 // the paragraph's text and images as the width pass sums them: consecutive text ranges stand together in one list, each
 // picture, text box, shape or break stands in a list of its own (a picture sets the width of its list, a line break ends a

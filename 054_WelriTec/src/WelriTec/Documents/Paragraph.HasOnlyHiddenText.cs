@@ -1,4 +1,4 @@
-// Written from its caller: the column balancer (ColumnBalancer.4.3) skips a paragraph whose mark is hidden when
+// Written from its caller: the column balancer (ColumnBalancer.LayoutObject) skips a paragraph whose mark is hidden when
 // hidden text is not rendered (ToPdfParameterList.IsHidden) and the paragraph shows nothing else. The readable copies of the
 // same statement name the test JustHasGraph (BodyLayouter.4:79), HasOnlyHiddenText (FrameLayoutEngine.4:92), HasOnlyBreak
 // (ColumnBalancer.4.2:50) and IsTocParagraph (BodyLayoutPass.7:123); the branch depends on whether hidden text is rendered,

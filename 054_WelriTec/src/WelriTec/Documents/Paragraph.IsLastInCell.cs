@@ -1,4 +1,4 @@
-// Written from its callers: the column balancer (ColumnBalancer.6.3 LayoutFieldsAndFrames; its twin .6.2
+// Written from its callers: the column balancer (ColumnBalancer.LayoutFieldsAndFrames; its twin .6.2
 // reads the same test as IsCellEnd) leaves the bounds of a cell's closing paragraph as they are.
 namespace WelriTec.Documents
 {

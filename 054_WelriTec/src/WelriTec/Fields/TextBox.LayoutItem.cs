@@ -1,6 +1,6 @@
-// Written from its callers: a text box as a layout item. ColumnBalancer.4.3 gives a text box that has no shape of its
+// Written from its callers: a text box as a layout item. ColumnBalancer.LayoutObject gives a text box that has no shape of its
 // own (one made in code) the leaf layouter, which measures it through DocElement (PictureLayouter.Layout); its size is the box of its
-// format, as the table layouter measures a text box on a line by Format.Width (TableLayoutEngine.14.2).
+// format, as the table layouter measures a text box on a line by Format.Width (TableLayoutEngine.ComputeCellWidths).
 using System.Drawing;
 
 namespace WelriTec.Fields

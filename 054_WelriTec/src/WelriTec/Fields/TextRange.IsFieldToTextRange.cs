@@ -1,6 +1,6 @@
 // Written from its callers: the text range the column balancer makes in place of an unknown field
-// (ColumnBalancer.19: the field's code as text, its character format, IsFieldToTextRange set, FieldOwner = the field's
-// owner) is not inserted into the paragraph, so the measurer (ColumnBalancer.3.3 MeasureElementSize) takes the
+// (ColumnBalancer.PeekNextItem: the field's code as text, its character format, IsFieldToTextRange set, FieldOwner = the field's
+// owner) is not inserted into the paragraph, so the measurer (ColumnBalancer.ComputeWrappedRectangle MeasureElementSize) takes the
 // paragraph from FieldOwner instead of the range's own owner.
 namespace WelriTec.Fields
 {

@@ -320,7 +320,7 @@ namespace WelriTec.Fields
 
         #endregion
 
-#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // drawing, measuring and text-box flattening over the unbuilt layout rendering (IDrawable, LayoutContext, LayoutedWidget, FieldSource) and the undeclared BAS_Ver2: nothing built constructs GroupedShapeObject (ColumnBalancer.4.3 only tests for it)
+#if WELRITEC_GROUPEDSHAPEOBJECT_UNUSED // drawing, measuring and text-box flattening over the unbuilt layout rendering (IDrawable, LayoutContext, LayoutedWidget, FieldSource) and the undeclared BAS_Ver2: nothing built constructs GroupedShapeObject (ColumnBalancer.LayoutObject only tests for it)
         #region Implementation
         void IDrawable.Draw(LayoutContext dc, LayoutedWidget ltWidget)
         {
