@@ -11,7 +11,7 @@ internal partial class LayoutBlock
 		Bounds(value);
 	}
 
-	// LayoutEngine and PageLayoutCalculator.2 read and lower the element height through a get/set pair
+	// LayoutEngine and PageLayoutCalculator.ApplyLineNumbering read and lower the element height through a get/set pair
 	// (LayoutElement's height field stands at the place of LayoutBlock's trailingSpace).
 	internal float GetHeight()
 	{

@@ -1,6 +1,6 @@
 // Written from its callers for the table cell layouter (TableLayoutEngine.ComputeTableWidth LayoutRowCells): the floating-shape
 // overlap test without an owner, the two-argument overload the other page rendering keeps (SectionPager.HasVisibleRegion(bounds,
-// isActive)) beside the owner-checked HasVisibleItemAt of PageLayoutCalculator.3.
+// isActive)) beside the owner-checked HasVisibleItemAt of PageLayoutCalculator.FindTopLayoutItem.
 using System.Drawing;
 
 internal partial class PageLayoutCalculator

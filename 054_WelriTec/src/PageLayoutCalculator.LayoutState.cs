@@ -23,7 +23,7 @@ internal partial class PageLayoutCalculator
 		return DrawState;
 	}
 
-	// The body height between the header and footer bands (PageLayoutCalculator.7.2 ComputeBodyHeight) under the names the table and
+	// The body height between the header and footer bands (PageLayoutCalculator.ComputeBodyHeight) under the names the table and
 	// picture layouters read it by (DocumentLayoutHelper.7 vko, PictureLayouter.CanFitTextRange BodyHeight; twin PageLayoutCalculator.8).
 	internal float vko()
 	{

@@ -27,7 +27,7 @@ internal partial class PageLayoutCalculator
 		return HeaderFooters;
 	}
 
-	// The footnote stack (twin PageLayoutCalculator.9 RemoveFootnoteLayout = .2 RemoveFootnote over FirstPageHeaders).
+	// The footnote stack (twin PageLayoutCalculator.9 RemoveFootnoteLayout = .ApplyLineNumbering RemoveFootnote over FirstPageHeaders).
 	internal ChildItemList lho()
 	{
 		return FirstPageHeaders;
@@ -93,7 +93,7 @@ internal partial class PageLayoutCalculator
 		return EvenFields;
 	}
 
-	// Header bottom and footer top space (twin PageLayoutCalculator.9: GetHeaderContentBottom/GetFooterOffset = .2 GetHeaderHeight/GetRemainingHeight).
+	// Header bottom and footer top space (twin PageLayoutCalculator.9: GetHeaderContentBottom/GetFooterOffset = .ApplyLineNumbering GetHeaderHeight/GetRemainingHeight).
 	internal float GetHeaderContentBottom()
 	{
 		return GetHeaderHeight();

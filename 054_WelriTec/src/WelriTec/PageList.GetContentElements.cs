@@ -1,7 +1,7 @@
 // The walk of the laid-out pages the WPF Word viewer 057 makes to find text (DocDocumentViewer.FindChar over PageList, then
 // its FindCharInElements): RenderedPages[i].GetContentElements()[j].GetData() / .GetChildElements(). Written over the page
 // model: a page (PageLayoutCalculator) holds its header, footer and body blocks in one list (HeaderFooters; header and footer
-// blocks are owned by their HeaderFooter: PageLayoutCalculator.2.cs:249/254 reads GetItem(0).Owner() as HeaderFooter and its
+// blocks are owned by their HeaderFooter: PageLayoutCalculator.ApplyLineNumbering.cs:249/254 reads GetItem(0).Owner() as HeaderFooter and its
 // Children()); a block's text is its TextRange's or TextSegment's Text (DocumentLayoutHelper.2.cs:84-93), its bounds Bounds().
 using System.Collections.Generic;
 using System.Drawing;

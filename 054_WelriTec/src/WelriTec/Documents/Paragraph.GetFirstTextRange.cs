@@ -1,5 +1,5 @@
 // Written from its callers (TableLayoutEngine.ComputeCellWidths, which measures a vertical cell by it, and
-// PageLayoutCalculator.3.2, which measures the paragraph's first word by it; twins TableCellLayout.r358, SectionPager,
+// PageLayoutCalculator.DrawPage, which measures the paragraph's first word by it; twins TableCellLayout.r358, SectionPager,
 // LayoutEngine.3): the paragraph's first text range, null when it holds none (the callers then measure the
 // paragraph mark).
 using WelriTec.Fields;

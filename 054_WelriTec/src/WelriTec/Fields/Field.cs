@@ -122,7 +122,7 @@ namespace WelriTec.Fields
 		}
 
 		/// <summary>
-		/// The text of a page number result (PAGE, NUMPAGES, SECTIONPAGES, PAGEREF; written from PageLayoutCalculator.4.2's
+		/// The text of a page number result (PAGE, NUMPAGES, SECTIONPAGES, PAGEREF; written from PageLayoutCalculator.RefreshFields's
 		/// callers): a general-format switch of the field (ECMA-376 17.16.4.3: \* Arabic, ALPHABETIC, alphabetic, ROMAN,
 		/// roman) wins, else the section's page number style; text that is no positive number is returned as it is.
 		/// </summary>
