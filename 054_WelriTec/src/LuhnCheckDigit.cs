@@ -25,8 +25,8 @@ internal class LuhnCheckDigit : ICheckDigitCalculator
 
     private string ComputeCheckDigit(string data)
     {
-        int num = 0;
-        int num2 = 0;
+        int tripledDigitSum = 0;
+        int plainDigitSum = 0;
         string text = data;
         char[] array = text.ToCharArray();
         // The string is reversed so that index 0 is the rightmost digit, which takes weight 3.
@@ -36,16 +36,16 @@ internal class LuhnCheckDigit : ICheckDigitCalculator
         {
             if (i % 2 == 0)
             {
-                num += int.Parse(text[i].ToString());
+                tripledDigitSum += int.Parse(text[i].ToString());
             }
             else
             {
-                num2 += int.Parse(text[i].ToString());
+                plainDigitSum += int.Parse(text[i].ToString());
             }
         }
-        int num3 = (3 * num + num2) % 10;
+        int sumRemainder = (3 * tripledDigitSum + plainDigitSum) % 10;
         // The outer % 10 maps a zero remainder to "0". For example, "12" gives 3*2 + 1 = 7, so the
         // result is "3".
-        return ((10 - num3) % 10).ToString();
+        return ((10 - sumRemainder) % 10).ToString();
     }
 }
