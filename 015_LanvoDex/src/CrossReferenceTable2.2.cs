@@ -111,7 +111,7 @@ internal partial class CrossReferenceTable2
             {
                 if (result is PdfDictionary)
                     ((PdfDictionary)result).izz(true);
-                BrilaLioSerializable serializable = result as BrilaLioSerializable;
+                IPdfSerializable serializable = result as IPdfSerializable;
                 if (serializable != null)
                     serializable.__nd4735e3a265e16eee03f5971(this.Catalog(), reference.ObjectNumber);
             }

@@ -509,7 +509,7 @@ internal class CrossReferenceTable2
                 {
                     (result as PdfObjectDictionary).SetIsSealed(true);
                 }
-                BrilaLioEncodable encodable = result as BrilaLioEncodable;
+                IPdfEncodable encodable = result as IPdfEncodable;
                 if (encodable != null)
                 {
                     encodable.EncryptContent(this.SecurityHandler2, reference.ObjectNumber);

@@ -1,4 +1,4 @@
-internal class DashPattern : PdfBaseObject, BrilaLioObject
+internal class DashPattern : PdfBaseObject, IPdfObject
 {
 	private readonly PageSize2 color;
 

@@ -625,7 +625,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         {
             if (m_openPassword == null)
                 m_openPassword = string.Empty;
-            BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.b("", 12));
+            IPdfPrimitive id = trailer.GetValue(PdfNamedAction.b("", 12));
             if (id == null)
                 throw new PdfDocumentException(PdfNamedAction.b("682", 12));
 
@@ -656,7 +656,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
     private void ParseDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer.GetValue(PdfNamedAction.b("", 9));
+        IPdfPrimitive infoEntry = CrossTable.Trailer.GetValue(PdfNamedAction.b("", 9));
         if (infoEntry != null)
         {
             PdfReferenceHolder rh = new PdfReferenceHolder(infoEntry);
@@ -713,7 +713,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_documentInfo).GetElement());
+            PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_documentInfo).GetElement());
         }
     }
 
@@ -827,7 +827,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pageLabels.SetProperty(PdfNamedAction.b("515", 4), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 4));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 4));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.b("", 4)) as PdfArray;
         int pageIndex = 0;
@@ -842,7 +842,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidKids = kid.GetValue(PdfNamedAction.b("", 4)) as PdfArray;
             pageIndex += kidKids.Count;
-            nums.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            nums.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 

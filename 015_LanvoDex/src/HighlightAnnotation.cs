@@ -259,7 +259,7 @@ internal class HighlightAnnotation : PdfAnnotation
             }
             if (borderSettings.GetWidth() == 0f)
             {
-                BrilaLioPrimitive element = ((BrilaLioWrapper)actionHolder).GetElement();
+                IPdfPrimitive element = ((IPdfWrapper)actionHolder).GetElement();
                 if (element is PdfReferenceHolder referenceHolder)
                 {
                     element = referenceHolder.GetObject();

@@ -1,4 +1,4 @@
-internal class LayerCollection : BrilaLioElement
+internal class LayerCollection : IPdfElement
 {
     public LayerCollection(PdfArray groups)
     {

@@ -1,4 +1,4 @@
-internal partial class LayerManager : BrilaLioElement
+internal partial class LayerManager : IPdfElement
 {
     private void EnsureProperties()
     {

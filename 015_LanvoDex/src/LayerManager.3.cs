@@ -1,4 +1,4 @@
-internal partial class LayerManager : BrilaLioElement
+internal partial class LayerManager : IPdfElement
 {
     [System.Runtime.CompilerServices.SpecialName]
     public PdfPrimitive Root()
@@ -6,7 +6,7 @@ internal partial class LayerManager : BrilaLioElement
         return this.properties;
     }
 
-    PdfPrimitive BrilaLioElement.Items()
+    PdfPrimitive IPdfElement.Items()
     {
         return this.Root();
     }

@@ -1,4 +1,4 @@
-internal partial class LayerManager : BrilaLioElement
+internal partial class LayerManager : IPdfElement
 {
     private PdfDictionary2 properties;
     private LayerCollection layers;

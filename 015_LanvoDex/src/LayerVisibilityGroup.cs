@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LanvoDex.Actions;
 using LanvoDex.Graphics.Layer;
 
-internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, IProvider2
+internal class LayerVisibilityGroup : IPdfVisibilityGroup, IProvider2
 {
     private PdfFileWriter writer;
     private PdfObjectDictionary dictionary;
@@ -11,7 +11,7 @@ internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, IProvider2
     private PdfVisibilityPolicy policy;
     private SpecialPageHandler handler;
     private List<PdfLayer> layers = new List<PdfLayer>();
-    PdfVisibility BrilaLioVisibilityGroup.Visibility
+    PdfVisibility IPdfVisibilityGroup.Visibility
     {
         get
         {

@@ -303,7 +303,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     if (this.aom != null)
       return;
     this.aom = new PdfFormWidget(this.CrossTable);
-    this.Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioPrimitive) new PdfReferenceHolder((BrilaLioWrapper) this.aom));
+    this.Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfPrimitive) new PdfReferenceHolder((IPdfWrapper) this.aom));
     this.Catalog.ᜀ(this.aom);
   }
 
@@ -318,7 +318,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
   public PdfBookmarkCollection CreateBookmarks()
   {
     this.aon = new PdfBookmarkCollection();
-    this.Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioPrimitive) new PdfReferenceHolder((BrilaLioWrapper) this.aon));
+    this.Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfPrimitive) new PdfReferenceHolder((IPdfWrapper) this.aon));
     return this.aon;
   }
 
@@ -430,11 +430,11 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     if (dictionary == null)
     {
       dictionary = new PdfDictionary();
-      this.Catalog.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) dictionary);
+      this.Catalog.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) dictionary);
     }
     PdfArray numbers = new PdfArray();
-    dictionary.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) numbers);
-    BrilaLioPrimitive primitive = this.Catalog.ᜈ(PdfNamedAction.b("", num));
+    dictionary.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) numbers);
+    IPdfPrimitive primitive = this.Catalog.ᜈ(PdfNamedAction.b("", num));
     PdfDictionary parent = this.CrossTable.ᜄ(primitive) as PdfDictionary;
     PdfArray children = parent.ᜈ(PdfNamedAction.b("", num)) as PdfArray;
     int offset = 0;
@@ -443,12 +443,12 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
       PdfPageNumber pageNumber = this.aow[index];
       if (pageNumber == null)
         pageNumber = new PdfPageNumber();
-      numbers.ᜃ((BrilaLioPrimitive) new PdfNumber(offset));
+      numbers.ᜃ((IPdfPrimitive) new PdfNumber(offset));
       PdfReferenceHolder holder = children.ᜂ(index) as PdfReferenceHolder;
-      PdfDictionary child = this.CrossTable.ᜄ((BrilaLioPrimitive) holder) as PdfDictionary;
+      PdfDictionary child = this.CrossTable.ᜄ((IPdfPrimitive) holder) as PdfDictionary;
       PdfArray childArray = child.ᜈ(PdfNamedAction.b("", num)) as PdfArray;
       offset += childArray.ᜈ();
-      numbers.ᜃ(((BrilaLioWrapper) pageNumber).ᜀ());
+      numbers.ᜃ(((IPdfWrapper) pageNumber).ᜀ());
     }
   }
 
@@ -517,7 +517,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
   private RootCatalog ReadCatalog()
   {
     RootCatalog catalog = new RootCatalog(this, this.CrossTable.ᜉ());
-    this.PdfObjects.ᜀ((BrilaLioPrimitive) this.CrossTable.ᜉ(), (BrilaLioPrimitive) catalog);
+    this.PdfObjects.ᜀ((IPdfPrimitive) this.CrossTable.ᜉ(), (IPdfPrimitive) catalog);
     PdfDictionary dictionary = catalog;
     if (dictionary != null)
       this.CheckModified(dictionary);
@@ -547,11 +547,11 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
   {
     int num = 0;
     PdfDictionary info = null;
-    BrilaLioPrimitive primitive = this.CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", num));
+    IPdfPrimitive primitive = this.CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", num));
     if (primitive != null)
     {
       PdfReferenceHolder holder = new PdfReferenceHolder(primitive);
-      info = PdfObjectResolver.ᜂ((BrilaLioPrimitive) holder) as PdfDictionary;
+      info = PdfObjectResolver.ᜂ((IPdfPrimitive) holder) as PdfDictionary;
     }
     if (info == null)
       return;
@@ -560,31 +560,31 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
       XmpMetadata metadata = this.Catalog.ᜉ();
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.PDFSchema != null && metadata.PDFSchema.ᜅ() != string.Empty
         && metadata.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.PDFSchema.ᜅ()));
+        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.PDFSchema.ᜅ()));
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.DublinCoreSchema.ᜍ().ᜄ() != null && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
         && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.DublinCoreSchema != null && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
         && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.BasicSchema != null && metadata.BasicSchema.ᜌ() != string.Empty
         && metadata.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.BasicSchema.ᜌ()));
+        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.BasicSchema.ᜌ()));
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.BasicSchema != null)
       {
         DateTime date = metadata.BasicSchema.ᜅ();
         if (date.ToString() != string.Empty && metadata.BasicSchema.ᜅ().ToString() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-          info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.BasicSchema.ᜅ().ToString(PdfNamedAction.b("", num))));
+          info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.BasicSchema.ᜅ().ToString(PdfNamedAction.b("", num))));
       }
       if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.BasicSchema != null)
       {
         DateTime date = metadata.BasicSchema.ᜋ();
         if (date.ToString() != string.Empty && metadata.BasicSchema.ᜋ().ToString() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfString).ᜋ())
-          info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive) new PdfString(metadata.BasicSchema.ᜋ().ToString(PdfNamedAction.b("", num))));
+          info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive) new PdfString(metadata.BasicSchema.ᜋ().ToString(PdfNamedAction.b("", num))));
       }
     }
     this.aoq = new PdfDocumentInformation(info, this.Catalog);
-    this.PdfObjects.ᜀ((BrilaLioPrimitive) info, ((BrilaLioWrapper) this.aoq).ᜀ());
+    this.PdfObjects.ᜀ((IPdfPrimitive) info, ((IPdfWrapper) this.aoq).ᜀ());
   }
 
   private bool CheckEncryption()
@@ -600,7 +600,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     {
       if (this.aoj == null)
         this.aoj = string.Empty;
-      BrilaLioPrimitive primitive = trailer.ᜈ(PdfNamedAction.b("", num));
+      IPdfPrimitive primitive = trailer.ᜈ(PdfNamedAction.b("", num));
       if (primitive == null)
         throw new PdfDocumentException(PdfNamedAction.b("", num));
       PdfArray array = primitive as PdfArray;

@@ -400,7 +400,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (m_FormWidget == null)
         {
             m_FormWidget = new PdfFormWidget(CrossTable);
-            Catalog.fgw(PdfNamedAction.b("", 10), new PdfReferenceHolder((BrilaLioWrapper)m_FormWidget));
+            Catalog.fgw(PdfNamedAction.b("", 10), new PdfReferenceHolder((IPdfWrapper)m_FormWidget));
             Catalog.aawh(m_FormWidget);
         }
     }
@@ -869,7 +869,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.vgz(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.fgo(PdfNamedAction.b("", 6)) as PdfArray;
             docPageSize += kidPages.aavs();
-            nums.Add(((BrilaLioWrapper)pageNum).Element);
+            nums.Add(((IPdfWrapper)pageNum).Element);
         }
     }
 
@@ -1147,7 +1147,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (infDic != null)
         {
             m_docInfo = new PdfDocumentInformation(infDic, this.Catalog);
-            this.PdfObjects.Replace(infDic, ((BrilaLioWrapper)m_docInfo).Element);
+            this.PdfObjects.Replace(infDic, ((IPdfWrapper)m_docInfo).Element);
         }
     }
 

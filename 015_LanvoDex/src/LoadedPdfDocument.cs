@@ -653,7 +653,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     {
         PdfDictionary pnCollection;
         PdfArray pnCollections;
-        BrilaLioPrimitive pagesReference;
+        IPdfPrimitive pagesReference;
         PdfDictionary pages;
         PdfArray kids;
         int pageIndex;
@@ -907,7 +907,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 m_openPassword = string.Empty;
             }
 
-            BrilaLioPrimitive primitive = trailer.GetValue("");
+            IPdfPrimitive primitive = trailer.GetValue("");
             if (primitive == null)
             {
                 throw new PdfDocumentException(PdfDocumentException.ExceptionSource[3]);
@@ -941,7 +941,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     {
         PdfDictionary info = null;
         XmpMetadata xmp;
-        BrilaLioPrimitive infoReference = CrossTable.Trailer.GetValue("");
+        IPdfPrimitive infoReference = CrossTable.Trailer.GetValue("");
 
         if (infoReference != null)
         {

@@ -143,7 +143,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
                 else if (IsOptimized)
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty(PdfNamedAction.b("", 17), new IndirectReference((BrilaLioElement)m_form));
+                    Catalog.SetProperty(PdfNamedAction.b("", 17), new IndirectReference((IPdfElement)m_form));
                     Catalog.SetForm(m_form);
                 }
             }
@@ -417,7 +417,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.b("", 19), new IndirectReference((BrilaLioElement)m_form));
+            Catalog.SetProperty(PdfNamedAction.b("", 19), new IndirectReference((IPdfElement)m_form));
             Catalog.SetForm(m_form);
         }
     }
@@ -781,7 +781,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 1), new IndirectReference((BrilaLioElement)m_bookmarks));
+        Catalog.SetProperty(PdfNamedAction.b("", 1), new IndirectReference((IPdfElement)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -951,7 +951,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 8)) as PdfArray;
 
             newIndex += kidPages.Count;
-            nums.Add(((BrilaLioElement)pageNumber).Element);
+            nums.Add(((IPdfElement)pageNumber).Element);
 
             pageLabelsIndex++;
         }
@@ -1190,7 +1190,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioElement)m_documentInformation).Element);
+            PdfObjects.Replace(info, ((IPdfElement)m_documentInformation).Element);
         }
     }
 

@@ -4,7 +4,7 @@ using LanvoDex;
 using LanvoDex.Annotations;
 using LanvoDex.Exceptions;
 
-internal partial class Pdf3DStream : PdfDictionary, BrilaLioSerializable, IFlagHolder
+internal partial class Pdf3DStream : PdfDictionary, IPdfSerializable, IFlagHolder
 {
 private const string StreamStart = "stream";
 private const string StreamEnd = "endstream";

@@ -5,7 +5,7 @@ using LanvoDex;
 using LanvoDex.Annotations;
 using LanvoDex.Exceptions;
 
-internal class PdfAnimatedContent : PdfObjectDictionary, BrilaLioEncodable, IEnabledState
+internal class PdfAnimatedContent : PdfObjectDictionary, IPdfEncodable, IEnabledState
 {
         private const string StreamKeyword = "stream";
         private const string EndStreamKeyword = "endstream";

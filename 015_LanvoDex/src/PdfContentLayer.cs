@@ -13,7 +13,7 @@ internal class PdfContentLayer : IProvider2
     private PdfMatrix matrix;
     private ResourceRegistry resources;
     private PdfCanvas canvas;
-    private BrilaLioVisibilityGroup visibilityGroup;
+    private IPdfVisibilityGroup visibilityGroup;
 
     public RectangleF Bounds
     {
@@ -36,7 +36,7 @@ internal class PdfContentLayer : IProvider2
         }
     }
 
-    public BrilaLioVisibilityGroup VisibilityGroup
+    public IPdfVisibilityGroup VisibilityGroup
     {
         get
         {

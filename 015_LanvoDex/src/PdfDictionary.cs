@@ -1,8 +1,8 @@
-internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
+internal partial class PdfDictionary : IPdfPrimitive, IModifiable
 {
     private bool m_isLocal = true;
 
-    public BrilaLioPrimitive this[PdfName key]
+    public IPdfPrimitive this[PdfName key]
     {
         get
         {
@@ -36,7 +36,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    public BrilaLioPrimitive this[string key]
+    public IPdfPrimitive this[string key]
     {
         get
         {
@@ -125,7 +125,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> GetElements
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> GetElements
     {
         get
         {
@@ -178,7 +178,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
     internal PdfDictionary()
     {
-        m_items = new System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive>();
+        m_items = new System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive>();
         m_isModified = true;
     }
 
@@ -189,13 +189,13 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
             throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", 2));
         }
 
-        m_items = new System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive>();
+        m_items = new System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive>();
 
-        foreach (System.Collections.Generic.KeyValuePair<PdfName, BrilaLioPrimitive> pair in dictionary.m_items)
+        foreach (System.Collections.Generic.KeyValuePair<PdfName, IPdfPrimitive> pair in dictionary.m_items)
         {
             PdfName key = pair.Key;
 
-            BrilaLioPrimitive value = pair.Value;
+            IPdfPrimitive value = pair.Value;
             this.m_items[key] = value;
         }
 
@@ -242,14 +242,14 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
     }
 
     // The indexer under the accessor names that its callers in the other folders use.
-    internal BrilaLioPrimitive GetItem(string key) { return this[key]; }
-    internal BrilaLioPrimitive GetItem(PdfName key) { return this[key]; }
-    internal void SetItem(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void SetItem(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+    internal IPdfPrimitive GetItem(string key) { return this[key]; }
+    internal IPdfPrimitive GetItem(PdfName key) { return this[key]; }
+    internal void SetItem(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void SetItem(PdfName key, IPdfPrimitive value) { this[key] = value; }
 
-    public BrilaLioPrimitive GetValue(PdfCrossTable crossTable, string key, string parentKey)
+    public IPdfPrimitive GetValue(PdfCrossTable crossTable, string key, string parentKey)
     {
-        BrilaLioPrimitive result = null;
+        IPdfPrimitive result = null;
         PdfDictionary dictionary = this;
         result = PdfCrossTable.Dereference(dictionary[key]);
 
@@ -267,9 +267,9 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         return result;
     }
 
-    public BrilaLioPrimitive GetValue(string key, string parentKey)
+    public IPdfPrimitive GetValue(string key, string parentKey)
     {
-        BrilaLioPrimitive result = null;
+        IPdfPrimitive result = null;
         PdfDictionary dictionary = this;
         result = PdfCrossTable.Dereference(dictionary[key]);
 
@@ -307,19 +307,19 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         return result;
     }
 
-    internal virtual void SaveItems(BrilaLioWriter writer)
+    internal virtual void SaveItems(IPdfWriter writer)
     {
         writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
 
         System.Collections.Generic.List<PdfName> keys = new System.Collections.Generic.List<PdfName>(m_items.Keys);
 
-        System.Collections.Generic.List<BrilaLioPrimitive> values = new System.Collections.Generic.List<BrilaLioPrimitive>(m_items.Values);
+        System.Collections.Generic.List<IPdfPrimitive> values = new System.Collections.Generic.List<IPdfPrimitive>(m_items.Values);
 
         int count = keys.Count;
 
         for (int index = 0; index < count; index++)
         {
-            System.Collections.Generic.KeyValuePair<PdfName, BrilaLioPrimitive> entry = new System.Collections.Generic.KeyValuePair<PdfName, BrilaLioPrimitive>(keys[index], values[index]);
+            System.Collections.Generic.KeyValuePair<PdfName, IPdfPrimitive> entry = new System.Collections.Generic.KeyValuePair<PdfName, IPdfPrimitive>(keys[index], values[index]);
             PdfName key = entry.Key;
 
             if (key.Value == LanvoDex.Actions.PdfNamedAction.b("", 8))
@@ -335,7 +335,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
                 {
                     System.Collections.Generic.List<string> emptyKeys = new System.Collections.Generic.List<string>();
 
-                    foreach (System.Collections.Generic.KeyValuePair<PdfName, BrilaLioPrimitive> item in dictionary.GetElements)
+                    foreach (System.Collections.Generic.KeyValuePair<PdfName, IPdfPrimitive> item in dictionary.GetElements)
                     {
                         if (!(item.Value is PdfReferenceHolder))
                         {
@@ -385,7 +385,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
             key.Accept(writer);
             writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
-            BrilaLioPrimitive value = entry.Value;
+            IPdfPrimitive value = entry.Value;
             value.Accept(writer);
             writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 8));
         }
@@ -425,7 +425,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    public virtual void WriteTo(BrilaLioWriter writer)
+    public virtual void WriteTo(IPdfWriter writer)
     {
         if (writer == null)
         {
@@ -435,7 +435,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         this.WriteTo(writer, true);
     }
 
-    internal void WriteTo(BrilaLioWriter writer, bool raiseEvents)
+    internal void WriteTo(IPdfWriter writer, bool raiseEvents)
     {
         writer.WriteName(LanvoDex.Actions.PdfNamedAction.b("", 19));
 
@@ -473,7 +473,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         }
     }
 
-    internal void SetProperty(string key, BrilaLioPrimitive primitive)
+    internal void SetProperty(string key, IPdfPrimitive primitive)
     {
         if (primitive == null)
         {
@@ -484,7 +484,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         this[key] = primitive;
     }
 
-    internal void SetProperty(string key, BrilaLioWrapper wrapper)
+    internal void SetProperty(string key, IPdfWrapper wrapper)
     {
         if (wrapper == null)
         {
@@ -495,7 +495,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         SetProperty(key, wrapper.Element);
     }
 
-    internal static void SetProperty(PdfDictionary dictionary, string key, BrilaLioWrapper wrapper)
+    internal static void SetProperty(PdfDictionary dictionary, string key, IPdfWrapper wrapper)
     {
         if (wrapper == null)
         {
@@ -506,7 +506,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         SetProperty(dictionary, key, wrapper.Element);
     }
 
-    internal static void SetProperty(PdfDictionary dictionary, string key, BrilaLioPrimitive primitive)
+    internal static void SetProperty(PdfDictionary dictionary, string key, IPdfPrimitive primitive)
     {
         if (primitive == null)
         {
@@ -559,7 +559,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
         this[key] = new PdfNumber(value);
     }
 
-    internal void SetArray(string key, params BrilaLioPrimitive[] values)
+    internal void SetArray(string key, params IPdfPrimitive[] values)
     {
         PdfArray array = this[key] as PdfArray;
 
@@ -574,11 +574,11 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
             MarkChanged();
         }
 
-        BrilaLioPrimitive[] items = values;
+        IPdfPrimitive[] items = values;
 
         for (int index = 0; index < items.Length; index++)
         {
-            BrilaLioPrimitive item = items[index];
+            IPdfPrimitive item = items[index];
             array.Add(item);
         }
     }
@@ -741,7 +741,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
     {
         bool changed = false;
 
-        foreach (BrilaLioPrimitive primitive in Values)
+        foreach (IPdfPrimitive primitive in Values)
         {
             IModifiable changeable = primitive as IModifiable;
 
@@ -770,7 +770,7 @@ internal partial class PdfDictionary : BrilaLioPrimitive, IModifiable
 
     private const string Prefix = "<<";
     private const string Suffix = ">>";
-    private System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> m_items;
+    private System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> m_items;
 
     private bool m_isModified;
 

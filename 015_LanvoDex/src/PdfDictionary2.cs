@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
+internal partial class PdfDictionary2 : IPdfPrimitive, IChangeTracker
 {
     /// <summary>
     /// Opening delimiter of a dictionary.
@@ -21,7 +21,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// <summary>
     /// Dictionary of primitive values
     /// </summary>
-    private Dictionary<PdfName, BrilaLioPrimitive> items;
+    private Dictionary<PdfName, IPdfPrimitive> items;
 
     /// <summary>
     /// If the dictionary is direct.
@@ -59,7 +59,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     [NonSerialized]
     private ChangedEventHandler updated;
 
-    public BrilaLioPrimitive this[PdfName key]
+    public IPdfPrimitive this[PdfName key]
     {
         get
         {
@@ -88,7 +88,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         }
     }
 
-    public BrilaLioPrimitive this[string key]
+    public IPdfPrimitive this[string key]
     {
         get
         {
@@ -96,7 +96,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
             {
                 throw new ArgumentNullException("key");
             }
-            BrilaLioPrimitive result = this[new PdfName(key)];
+            IPdfPrimitive result = this[new PdfName(key)];
             return result;
         }
         set
@@ -172,12 +172,12 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// Get the dictionary's entries.
     /// </summary>
     /// <returns></returns>
-    internal Dictionary<PdfName, BrilaLioPrimitive> Entries()
+    internal Dictionary<PdfName, IPdfPrimitive> Entries()
     {
         return items;
     }
 
-    PrimitiveStatus BrilaLioPrimitive.GetStatus()
+    PrimitiveStatus IPdfPrimitive.GetStatus()
     {
         return status;
     }
@@ -187,7 +187,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         this.status = value;
     }
 
-    bool BrilaLioPrimitive.IsIndirect()
+    bool IPdfPrimitive.IsIndirect()
     {
         return isIndirect;
     }
@@ -197,7 +197,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         this.isIndirect = value;
     }
 
-    void BrilaLioPrimitive.SetIndirect(bool value)
+    void IPdfPrimitive.SetIndirect(bool value)
     {
         this.ApplyIndirect(value);
     }
@@ -210,7 +210,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         return this.objectIndex;
     }
 
-    int BrilaLioPrimitive.GetObjectIndex()
+    int IPdfPrimitive.GetObjectIndex()
     {
         return this.ObjectIndex();
     }
@@ -223,7 +223,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         this.objectIndex = value;
     }
 
-    void BrilaLioPrimitive.SetObjectIndex(int value)
+    void IPdfPrimitive.SetObjectIndex(int value)
     {
         this.ApplyObjectIndex(value);
     }
@@ -259,7 +259,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// </summary>
     internal PdfDictionary2()
     {
-        this.items = new Dictionary<PdfName, BrilaLioPrimitive>();
+        this.items = new Dictionary<PdfName, IPdfPrimitive>();
         this.isDirect = true;
     }
 
@@ -272,11 +272,11 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         isExtensible = true;
         if (dictionary != null)
         {
-            this.items = new Dictionary<PdfName, BrilaLioPrimitive>();
-            foreach (KeyValuePair<PdfName, BrilaLioPrimitive> item in dictionary.items)
+            this.items = new Dictionary<PdfName, IPdfPrimitive>();
+            foreach (KeyValuePair<PdfName, IPdfPrimitive> item in dictionary.items)
             {
                 PdfName key = item.Key;
-                BrilaLioPrimitive value = item.Value;
+                IPdfPrimitive value = item.Value;
                 this.items[key] = value;
             }
         }
@@ -284,7 +284,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         {
             throw new ArgumentNullException("dict");
         }
-        this.SetPrimitiveStatus(((BrilaLioPrimitive)dictionary).GetStatus());
+        this.SetPrimitiveStatus(((IPdfPrimitive)dictionary).GetStatus());
         this.ResetChanged(this);
         this.isDirect = true;
     }
@@ -356,10 +356,10 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
 	/// <param name="key">The key.</param>
 	/// <param name="parentKey">The key of the parent dictionary.</param>
 	/// <returns></returns>
-	public BrilaLioPrimitive ResolveEntry(PdfCrossTable crossTable, string key, string parentKey)
+	public IPdfPrimitive ResolveEntry(PdfCrossTable crossTable, string key, string parentKey)
     {
         PdfDictionary2 dictionary = this;
-        BrilaLioPrimitive result = PdfCrossTable.Dereference(dictionary[key]);
+        IPdfPrimitive result = PdfCrossTable.Dereference(dictionary[key]);
         while (result == null)
         {
             dictionary = PdfCrossTable.Dereference(dictionary[parentKey]) as PdfDictionary2;
@@ -378,10 +378,10 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// <param name="key">The key.</param>
     /// <param name="parentKey">The key of the parent dictionary.</param>
     /// <returns></returns>
-    public BrilaLioPrimitive FindEntry(string key, string parentKey)
+    public IPdfPrimitive FindEntry(string key, string parentKey)
     {
         PdfDictionary2 dictionary = this;
-        BrilaLioPrimitive result = PdfCrossTable.Dereference(dictionary[key]);
+        IPdfPrimitive result = PdfCrossTable.Dereference(dictionary[key]);
         while (result == null)
         {
             dictionary = PdfCrossTable.Dereference(dictionary[parentKey]) as PdfDictionary2;
@@ -418,11 +418,11 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     {
         writer.Write(DictionaryEnd);
         List<PdfName> list = new List<PdfName>(this.items.Keys);
-        List<BrilaLioPrimitive> list2 = new List<BrilaLioPrimitive>(this.items.Values);
+        List<IPdfPrimitive> list2 = new List<IPdfPrimitive>(this.items.Values);
         int count = list.Count;
         for (int i = 0; i < count; i++)
         {
-            KeyValuePair<PdfName, BrilaLioPrimitive> keyValuePair = new KeyValuePair<PdfName, BrilaLioPrimitive>(list[i], list2[i]);
+            KeyValuePair<PdfName, IPdfPrimitive> keyValuePair = new KeyValuePair<PdfName, IPdfPrimitive>(list[i], list2[i]);
             PdfName key = keyValuePair.Key;
             if (key.GetValue() == "<<")
             {
@@ -434,7 +434,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
                 if (dictionary != null)
                 {
                     List<string> list3 = new List<string>();
-                    foreach (KeyValuePair<PdfName, BrilaLioPrimitive> item in dictionary.Entries())
+                    foreach (KeyValuePair<PdfName, IPdfPrimitive> item in dictionary.Entries())
                     {
                         PdfReferenceHolder holder = item.Value as PdfReferenceHolder;
                         if (holder == null)
@@ -479,7 +479,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
             }
             key.Write(writer);
             writer.Write(DictionaryEnd);
-            BrilaLioPrimitive value = keyValuePair.Value;
+            IPdfPrimitive value = keyValuePair.Value;
             value.Write(writer);
             writer.Write(LanvoDex.Actions.PdfNamedAction.b.ᜀ(449, 17));
         }
@@ -580,7 +580,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
 	/// </summary>
 	/// <param name="key">The key.</param>
 	/// <param name="value">The value.</param>
-	internal void SetEntry(string key, BrilaLioPrimitive value)
+	internal void SetEntry(string key, IPdfPrimitive value)
     {
         if (value != null)
         {
@@ -597,7 +597,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// </summary>
     /// <param name="key">The key.</param>
     /// <param name="value">The value.</param>
-    internal void SetEntryFrom(string key, BrilaLioWrapper value)
+    internal void SetEntryFrom(string key, IPdfWrapper value)
     {
         if (value != null)
         {
@@ -615,7 +615,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// <param name="dictionary">The dictionary.</param>
     /// <param name="key">The key.</param>
     /// <param name="value">The value.</param>
-    internal static void SetEntryFrom(PdfDictionary2 dictionary, string key, BrilaLioWrapper value)
+    internal static void SetEntryFrom(PdfDictionary2 dictionary, string key, IPdfWrapper value)
     {
         if (value != null)
         {
@@ -633,7 +633,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// <param name="dictionary">The dictionary.</param>
     /// <param name="key">The key.</param>
     /// <param name="value">The value.</param>
-    internal static void SetPrimitive(PdfDictionary2 dictionary, string key, BrilaLioPrimitive value)
+    internal static void SetPrimitive(PdfDictionary2 dictionary, string key, IPdfPrimitive value)
     {
         if (value != null)
         {
@@ -707,7 +707,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
     /// </summary>
     /// <param name="key">The key.</param>
     /// <param name="values">The items.</param>
-    internal void AddItems(string key, params BrilaLioPrimitive[] values)
+    internal void AddItems(string key, params IPdfPrimitive[] values)
     {
         PdfArray array = this[key] as PdfArray;
         if (array == null)
@@ -720,8 +720,8 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
             array.Clear();
             MarkChanged();
         }
-        BrilaLioPrimitive[] array2 = values;
-        foreach (BrilaLioPrimitive value in array2)
+        IPdfPrimitive[] array2 = values;
+        foreach (IPdfPrimitive value in array2)
         {
             array.Add(value);
         }
@@ -904,7 +904,7 @@ internal partial class PdfDictionary2 : BrilaLioPrimitive, IChangeTracker
         {
             while (enumerator.MoveNext())
             {
-                BrilaLioPrimitive primitive = (BrilaLioPrimitive)enumerator.Current;
+                IPdfPrimitive primitive = (IPdfPrimitive)enumerator.Current;
                 if (primitive is IChangeTracker)
                 {
                     IChangeTracker tracker = (IChangeTracker)primitive;

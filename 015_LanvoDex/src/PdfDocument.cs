@@ -174,7 +174,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 				else if (IsLoaded)
 				{
 					this.formWidget = new PdfFormWidget(CrossTable);
-					Catalog.SetItem(PdfNamedAction.b("", 5), (BrilaLioPrimitive)new PdfReferenceObject((BrilaLioWrapper)this.formWidget));
+					Catalog.SetItem(PdfNamedAction.b("", 5), (IPdfPrimitive)new PdfReferenceObject((IPdfWrapper)this.formWidget));
 					Catalog.SetForm(this.formWidget);
 				}
 
@@ -528,7 +528,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		if (this.formWidget == null)
 		{
 			this.formWidget = new PdfFormWidget(CrossTable);
-			Catalog.SetItem(PdfNamedAction.b("", 0), (BrilaLioPrimitive)new PdfReferenceObject((BrilaLioWrapper)this.formWidget));
+			Catalog.SetItem(PdfNamedAction.b("", 0), (IPdfPrimitive)new PdfReferenceObject((IPdfWrapper)this.formWidget));
 			Catalog.SetForm(this.formWidget);
 		}
 	}
@@ -826,7 +826,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 				{
 					signature = dictionary.GetValue(PdfNamedAction.b("", 9)) as PdfObjectDictionary;
 				}
-				BrilaLioPrimitive contents = signature.GetValue(PdfNamedAction.b("", 9));
+				IPdfPrimitive contents = signature.GetValue(PdfNamedAction.b("", 9));
 				if (contents is PdfStreamObject)
 				{
 					return null;
@@ -946,7 +946,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.bookmarks = new PdfBookmarkCollection();
-		Catalog.SetItem(PdfNamedAction.b("", 18), (BrilaLioPrimitive)new PdfReferenceObject((BrilaLioWrapper)this.bookmarks));
+		Catalog.SetItem(PdfNamedAction.b("", 18), (IPdfPrimitive)new PdfReferenceObject((IPdfWrapper)this.bookmarks));
 		return this.bookmarks;
 	}
 
@@ -1073,11 +1073,11 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		if (pageLabels == null)
 		{
 			pageLabels = new PdfObjectDictionary();
-			Catalog.SetValue("PageLabels", (BrilaLioPrimitive)pageLabels);
+			Catalog.SetValue("PageLabels", (IPdfPrimitive)pageLabels);
 		}
 		PdfArrayObject nums = new PdfArrayObject();
-		pageLabels.SetValue("Nums", (BrilaLioPrimitive)nums);
-		BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 19));
+		pageLabels.SetValue("Nums", (IPdfPrimitive)nums);
+		IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 19));
 		PdfObjectDictionary pages = CrossTable.GetObject(pagesReference) as PdfObjectDictionary;
 		PdfArrayObject kids = pages.GetValue(PdfNamedAction.b("", 19)) as PdfArrayObject;
 		int length = 0;
@@ -1088,12 +1088,12 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			{
 				number = new PdfPageNumber();
 			}
-			nums.Add((BrilaLioPrimitive)new PdfNumberObject(length));
+			nums.Add((IPdfPrimitive)new PdfNumberObject(length));
 			PdfReferenceObject kidReference = kids.GetItem(counter) as PdfReferenceObject;
-			PdfObjectDictionary kid = CrossTable.GetObject((BrilaLioPrimitive)kidReference) as PdfObjectDictionary;
+			PdfObjectDictionary kid = CrossTable.GetObject((IPdfPrimitive)kidReference) as PdfObjectDictionary;
 			PdfArrayObject kidPages = kid.GetValue(PdfNamedAction.b("", 19)) as PdfArrayObject;
 			length += kidPages.GetCount();
-			nums.Add(((BrilaLioWrapper)number).GetElement());
+			nums.Add(((IPdfWrapper)number).GetElement());
 		}
 	}
 
@@ -1123,7 +1123,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		LoadTaggedState();
 		if (Catalog.ContainsKey(PdfNamedAction.b("", 7)))
 		{
-			BrilaLioPrimitive flag = Catalog.GetValue(PdfNamedAction.b("", 7));
+			IPdfPrimitive flag = Catalog.GetValue(PdfNamedAction.b("", 7));
 			if (flag is PdfBooleanObject && (flag as PdfBooleanObject).GetValue())
 			{
 				ApplyCatalogFlag();
@@ -1161,7 +1161,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 19)))
 		{
-			BrilaLioPrimitive versionObject = Catalog.GetValue(PdfNamedAction.b("", 19));
+			IPdfPrimitive versionObject = Catalog.GetValue(PdfNamedAction.b("", 19));
 			if (versionObject is PdfReferenceObject)
 			{
 				versionObject = (versionObject as PdfReferenceObject).GetObject();
@@ -1229,7 +1229,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 	private PdfCrossReferenceTable CreateCatalog()
 	{
 		PdfCrossReferenceTable catalog = new PdfCrossReferenceTable(this, CrossTable.GetDocumentCatalog());
-		PdfObjects.ReplaceObject((BrilaLioPrimitive)CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ReplaceObject((IPdfPrimitive)CrossTable.GetDocumentCatalog(), (IPdfPrimitive)catalog);
 		DetectModifications(catalog);
 		return catalog;
 	}
@@ -1284,7 +1284,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfObjectDictionary info = null;
-		BrilaLioPrimitive infoObject = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 4));
+		IPdfPrimitive infoObject = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 4));
 		if (infoObject != null)
 		{
 			if (infoObject is PdfReferenceObject)
@@ -1294,7 +1294,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			else
 			{
 				PdfReferenceObject reference = new PdfReferenceObject(infoObject);
-				info = PdfCrossTable.Dereference((BrilaLioPrimitive)reference) as PdfObjectDictionary;
+				info = PdfCrossTable.Dereference((IPdfPrimitive)reference) as PdfObjectDictionary;
 				CrossTable.GetObjectCollection().Add(info);
 			}
 		}
@@ -1307,28 +1307,28 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 				&& metadata.PDFSchema.GetProducer() != string.Empty
 				&& metadata.PDFSchema.GetProducer() != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(metadata.PDFSchema.GetProducer()));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(metadata.PDFSchema.GetProducer()));
 			}
 			if (info.ContainsKey(PdfNamedAction.b("", 4))
 				&& metadata.DublinCoreSchema.GetTitle().GetValues() != null
 				&& metadata.DublinCoreSchema.GetTitle().GetValues()[0] != string.Empty
 				&& metadata.DublinCoreSchema.GetTitle().GetValues()[0] != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetTitle().GetValues()[0]));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetTitle().GetValues()[0]));
 			}
 			if (info.ContainsKey(PdfNamedAction.b("", 4))
 				&& metadata.DublinCoreSchema != null
 				&& metadata.DublinCoreSchema.GetCreator().GetValue() != string.Empty
 				&& metadata.DublinCoreSchema.GetCreator().GetValue() != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetCreator().GetValue()));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetCreator().GetValue()));
 			}
 			if (info.ContainsKey(PdfNamedAction.b("", 4))
 				&& metadata.BasicSchema != null
 				&& metadata.BasicSchema.GetCreatorTool() != string.Empty
 				&& metadata.BasicSchema.GetCreatorTool() != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(metadata.BasicSchema.GetCreatorTool()));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(metadata.BasicSchema.GetCreatorTool()));
 			}
 			if (info.ContainsKey(PdfNamedAction.b("", 4))
 				&& metadata.BasicSchema != null
@@ -1336,7 +1336,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 				&& metadata.BasicSchema.GetCreateDate().ToString() != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
 				DateTime createDate = metadata.BasicSchema.GetCreateDate();
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(createDate.ToString(PdfNamedAction.b("", 4))));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(createDate.ToString(PdfNamedAction.b("", 4))));
 			}
 			if (info.ContainsKey(PdfNamedAction.b("", 4))
 				&& metadata.BasicSchema != null
@@ -1344,14 +1344,14 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 				&& metadata.BasicSchema.GetModifyDate().ToString() != (info.GetValue(PdfNamedAction.b("", 4)) as PdfStringObject).GetValue())
 			{
 				DateTime modifyDate = metadata.BasicSchema.GetModifyDate();
-				info.SetValue(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfStringObject(modifyDate.ToString(PdfNamedAction.b("", 4))));
+				info.SetValue(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfStringObject(modifyDate.ToString(PdfNamedAction.b("", 4))));
 			}
 		}
 
 		if (info != null)
 		{
 			this.documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject((BrilaLioPrimitive)info, ((BrilaLioWrapper)this.documentInformation).GetElement());
+			PdfObjects.ReplaceObject((IPdfPrimitive)info, ((IPdfWrapper)this.documentInformation).GetElement());
 		}
 	}
 
@@ -1369,7 +1369,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			this.password = string.Empty;
 		}
 
-		BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.b("", 2));
+		IPdfPrimitive id = trailer.GetValue(PdfNamedAction.b("", 2));
 		if (id == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 2));

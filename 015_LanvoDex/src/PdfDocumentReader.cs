@@ -176,7 +176,7 @@ internal class PdfDocumentReader
             {
                 if (result is PdfDictionary)
                     (result as PdfDictionary).SetDecrypted(true);
-                BrilaLioSaveable saveable = result as BrilaLioSaveable;
+                IPdfSaveable saveable = result as IPdfSaveable;
                 if (saveable != null)
                     saveable.Decrypt(SecurityHandler, reference.First);
             }

@@ -299,7 +299,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray pageNumbersArray = new PdfArray();
         pageLabels.SetProperty(PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 5), pageNumbersArray);
-        BrilaLioPrimitive pagesPrimitive = Catalog[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 5)];
+        IPdfPrimitive pagesPrimitive = Catalog[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 5)];
         PdfDictionary pages = CrossTable.GetObject(pagesPrimitive) as PdfDictionary;
         PdfArray sections = pages[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 5)] as PdfArray;
         int pageIndex = 0;
@@ -315,7 +315,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary section = CrossTable.GetObject(sectionReference) as PdfDictionary;
             PdfArray sectionPages = section[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 5)] as PdfArray;
             pageIndex += sectionPages.Count;
-            pageNumbersArray.Add(((BrilaLioWrapper)pageNumber).Element);
+            pageNumbersArray.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -772,7 +772,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary docInfo = null;
-        BrilaLioPrimitive infoPrimitive = CrossTable.Trailer[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 14)];
+        IPdfPrimitive infoPrimitive = CrossTable.Trailer[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 14)];
         if (infoPrimitive != null)
         {
             PdfReferenceObject holder = new PdfReferenceObject(infoPrimitive);
@@ -838,7 +838,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (docInfo != null)
         {
             m_info = new PdfDocumentInformation(docInfo, Catalog);
-            PdfObjects.ReregisterReference(docInfo, ((BrilaLioWrapper)m_info).Element);
+            PdfObjects.ReregisterReference(docInfo, ((IPdfWrapper)m_info).Element);
         }
     }
 
@@ -863,7 +863,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 m_openPassword = string.Empty;
             }
-            BrilaLioPrimitive id = trailer[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 18)];
+            IPdfPrimitive id = trailer[PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 18)];
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.DecryptString("x押愐䋒㚔㞖", 18));

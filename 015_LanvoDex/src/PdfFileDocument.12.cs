@@ -410,7 +410,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.Decode("", 19), new PdfReference((BrilaLioWrapper)form));
+            Catalog.SetProperty(PdfNamedAction.Decode("", 19), new PdfReference((IPdfWrapper)form));
             Catalog.Form = form;
         }
     }
@@ -426,7 +426,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection GetBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.Decode("", 5), new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.SetProperty(PdfNamedAction.Decode("", 5), new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -601,7 +601,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray numbers = new PdfArray();
         labels.SetItem(PdfNamedAction.Decode("", 7), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.Decode("", 7));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.Decode("", 7));
         PdfDictionary pages = CrossTable.Resolve(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.Decode("", 7)) as PdfArray;
         int startIndex = 0;
@@ -619,7 +619,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.Resolve(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.Decode("", 7)) as PdfArray;
             startIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).Element);
+            numbers.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -763,7 +763,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer.GetValue(PdfNamedAction.Decode("", 2));
+        IPdfPrimitive infoEntry = CrossTable.Trailer.GetValue(PdfNamedAction.Decode("", 2));
         if (infoEntry != null)
         {
             PdfReference infoReference = new PdfReference(infoEntry);
@@ -828,7 +828,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.OnObjectLoaded(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.OnObjectLoaded(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -859,7 +859,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             ownerPassword = string.Empty;
         }
 
-        BrilaLioPrimitive idEntry = trailer.GetValue(PdfNamedAction.Decode("", 3));
+        IPdfPrimitive idEntry = trailer.GetValue(PdfNamedAction.Decode("", 3));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.Decode("", 3));

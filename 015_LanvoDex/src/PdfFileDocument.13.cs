@@ -363,7 +363,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 		if (m_form == null)
 		{
 			m_form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-			Catalog.b((LanvoDex.Actions.PdfNamedAction.b("9=)\u0010<\u001d2", 2)), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)m_form));
+			Catalog.b((LanvoDex.Actions.PdfNamedAction.b("9=)\u0010<\u001d2", 2)), (IPdfPrimitive)new PdfReference((IPdfWrapper)m_form));
 			Catalog.a(m_form);
 		}
 	}
@@ -377,7 +377,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 	public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-		Catalog.b((LanvoDex.Actions.PdfNamedAction.b("9=)\u0010<\u001d2", 10)), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)m_bookmarks));
+		Catalog.b((LanvoDex.Actions.PdfNamedAction.b("9=)\u0010<\u001d2", 10)), (IPdfPrimitive)new PdfReference((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 	public override void Save(System.IO.Stream stream)
@@ -477,11 +477,11 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 		if (labels == null)
 		{
 			labels = new PdfDictionary();
-			Catalog.a((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)), (BrilaLioPrimitive)labels);
+			Catalog.a((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)), (IPdfPrimitive)labels);
 		}
 		PdfArray numbers = new PdfArray();
-		labels.a((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)), (BrilaLioPrimitive)numbers);
-		BrilaLioPrimitive pagesPrimitive = Catalog.i((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)));
+		labels.a((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)), (IPdfPrimitive)numbers);
+		IPdfPrimitive pagesPrimitive = Catalog.i((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5)));
 		PdfDictionary pages = CrossTable.e(pagesPrimitive) as PdfDictionary;
 		PdfArray kids = pages.i((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5))) as PdfArray;
 		int pageIndex = 0;
@@ -492,12 +492,12 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 			{
 				pageNumber = new LanvoDex.PdfPageNumber();
 			}
-			numbers.d((BrilaLioPrimitive)new PdfIntegerValue(pageIndex));
+			numbers.d((IPdfPrimitive)new PdfIntegerValue(pageIndex));
 			PdfReference kidReference = kids.c(i) as PdfReference;
-			PdfDictionary kid = CrossTable.e((BrilaLioPrimitive)kidReference) as PdfDictionary;
+			PdfDictionary kid = CrossTable.e((IPdfPrimitive)kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.i((LanvoDex.Actions.PdfNamedAction.b("\u0012\u000e,\u001b\u000b ", 5))) as PdfArray;
 			pageIndex += kidPages.i();
-			numbers.d(((BrilaLioWrapper)pageNumber).a());
+			numbers.d(((IPdfWrapper)pageNumber).a());
 		}
 	}
 	private void Load(System.IO.Stream stream)
@@ -593,7 +593,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 	private PdfCatalog ReadCatalog()
 	{
 		PdfCatalog catalog = new PdfCatalog(this, CrossTable.j());
-		PdfObjects.a((BrilaLioPrimitive)CrossTable.j(), (BrilaLioPrimitive)catalog);
+		PdfObjects.a((IPdfPrimitive)CrossTable.j(), (IPdfPrimitive)catalog);
 		CheckForModification(catalog);
 		return catalog;
 	}
@@ -633,28 +633,28 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 				&& xmpMetadata.PDFSchema.f() != string.Empty
 				&& xmpMetadata.PDFSchema.f() != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(xmpMetadata.PDFSchema.f()));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(xmpMetadata.PDFSchema.f()));
 			}
 			if (info.g((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))
 				&& xmpMetadata.DublinCoreSchema.n().e() != null
 				&& xmpMetadata.DublinCoreSchema.n().e()[0] != string.Empty
 				&& xmpMetadata.DublinCoreSchema.n().e()[0] != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(xmpMetadata.DublinCoreSchema.n().e()[0]));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(xmpMetadata.DublinCoreSchema.n().e()[0]));
 			}
 			if (info.g((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))
 				&& xmpMetadata.DublinCoreSchema != null
 				&& xmpMetadata.DublinCoreSchema.c().a() != string.Empty
 				&& xmpMetadata.DublinCoreSchema.c().a() != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(xmpMetadata.DublinCoreSchema.c().a()));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(xmpMetadata.DublinCoreSchema.c().a()));
 			}
 			if (info.g((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))
 				&& xmpMetadata.BasicSchema != null
 				&& xmpMetadata.BasicSchema.m() != string.Empty
 				&& xmpMetadata.BasicSchema.m() != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(xmpMetadata.BasicSchema.m()));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(xmpMetadata.BasicSchema.m()));
 			}
 			if (info.g((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))
 				&& xmpMetadata.BasicSchema != null
@@ -662,7 +662,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 				&& xmpMetadata.BasicSchema.f().ToString() != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
 				System.DateTime createDate = xmpMetadata.BasicSchema.f();
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(createDate.ToString((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(createDate.ToString((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))));
 			}
 			if (info.g((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))
 				&& xmpMetadata.BasicSchema != null
@@ -670,13 +670,13 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 				&& xmpMetadata.BasicSchema.l().ToString() != (info.i((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7))) as PdfString).j())
 			{
 				System.DateTime dateTime = xmpMetadata.BasicSchema.l();
-				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (BrilaLioPrimitive)new PdfString(dateTime.ToString((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))));
+				info.a((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)), (IPdfPrimitive)new PdfString(dateTime.ToString((LanvoDex.Actions.PdfNamedAction.b("?$(+.\r'.,", 7)))));
 			}
 		}
 		if (info != null)
 		{
 			m_documentInformation = new LanvoDex.PdfDocumentInformation(info, Catalog);
-			PdfObjects.a((BrilaLioPrimitive)info, ((BrilaLioWrapper)m_documentInformation).a());
+			PdfObjects.a((IPdfPrimitive)info, ((IPdfWrapper)m_documentInformation).a());
 		}
 	}
 	private bool ReadSecurity()
@@ -698,7 +698,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 		{
 			m_openPassword = string.Empty;
 		}
-		BrilaLioPrimitive documentId = trailer.i((LanvoDex.Actions.PdfNamedAction.b(" $6\u0017x\u000f0;", 7)));
+		IPdfPrimitive documentId = trailer.i((LanvoDex.Actions.PdfNamedAction.b(" $6\u0017x\u000f0;", 7)));
 		if (documentId == null)
 		{
 			throw new LanvoDex.Exceptions.PdfDocumentException((LanvoDex.Actions.PdfNamedAction.b("AGH[#\u001b\u0002TBf]Yz+5\u0003Wf%\u00122\u001c<BL>\"[0Pq", 7)));

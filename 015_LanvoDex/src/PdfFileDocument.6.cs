@@ -146,7 +146,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (IsLinearized)
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty("Fields", new PdfReferenceHolder((BrilaLioWrapper)form));
+                    Catalog.SetProperty("Fields", new PdfReferenceHolder((IPdfWrapper)form));
                     Catalog.SetForm(form);
                 }
             }
@@ -436,7 +436,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty("Fields", new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.SetProperty("Fields", new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -825,7 +825,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty("Outlines", new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+        Catalog.SetProperty("Outlines", new PdfReferenceHolder((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -1000,7 +1000,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArrayValue kArray = new PdfArrayValue();
         metadata.SetValue("PageNumberField", kArray);
-        BrilaLioPrimitive reference = Catalog.GetValue("PageNumberField");
+        IPdfPrimitive reference = Catalog.GetValue("PageNumberField");
         PdfDictionary dobj = CrossTable.GetObject(reference) as PdfDictionary;
         PdfArrayValue kids = dobj.GetValue("FieldNames") as PdfArrayValue;
         int totalLen = 0;
@@ -1017,7 +1017,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(holder) as PdfDictionary;
             PdfArrayValue report = kid.GetValue("FieldNames") as PdfArrayValue;
             totalLen += report.Count;
-            kArray.Add(((BrilaLioWrapper)number).Element);
+            kArray.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -1055,7 +1055,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog.ContainsKey("Collection"))
         {
-            BrilaLioPrimitive collection = Catalog.GetValue("Collection");
+            IPdfPrimitive collection = Catalog.GetValue("Collection");
             if (collection is PdfBooleanValue && ((PdfBooleanValue)collection).Value)
             {
                 InitializeCollection();
@@ -1232,7 +1232,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInfo()
     {
         PdfDictionary docInfo = null;
-        BrilaLioPrimitive metadataObjectRef = CrossTable.GetTrailer().GetValue("Info");
+        IPdfPrimitive metadataObjectRef = CrossTable.GetTrailer().GetValue("Info");
         if (metadataObjectRef != null)
         {
             if (metadataObjectRef is PdfReferenceHolder)
@@ -1301,7 +1301,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (docInfo != null)
         {
             documentInfo = new PdfDocumentInformation(docInfo, Catalog);
-            PdfObjects.Replace(docInfo, ((BrilaLioWrapper)documentInfo).Element);
+            PdfObjects.Replace(docInfo, ((IPdfWrapper)documentInfo).Element);
         }
     }
 
@@ -1319,7 +1319,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 password = string.Empty;
             }
 
-            BrilaLioPrimitive id = catalog.GetValue("ID");
+            IPdfPrimitive id = catalog.GetValue("ID");
             if (id == null)
             {
                 throw new PdfDocumentException("Password");

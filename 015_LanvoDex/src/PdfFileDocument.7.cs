@@ -915,7 +915,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		pageLabels[PdfNamedAction.b("", 10)] = nums;
-		BrilaLioPrimitive pagesEntry = Catalog[PdfNamedAction.b("", 10)];
+		IPdfPrimitive pagesEntry = Catalog[PdfNamedAction.b("", 10)];
 		PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages[PdfNamedAction.b("", 10)] as PdfArray;
 		int pageIndex = 0;
@@ -931,7 +931,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid[PdfNamedAction.b("", 10)] as PdfArray;
 			pageIndex += kidPages.Count;
-			nums.Add(((BrilaLioWrapper)pageNumber).Element);
+			nums.Add(((IPdfWrapper)pageNumber).Element);
 		}
 	}
 
@@ -1092,7 +1092,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void InitializeDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 4)];
+		IPdfPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 4)];
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReferenceWrapper)
@@ -1138,7 +1138,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+			PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
 		}
 	}
 
@@ -1153,7 +1153,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			{
 				filePassword = string.Empty;
 			}
-			BrilaLioPrimitive idEntry = trailer[PdfNamedAction.b("", 15)];
+			IPdfPrimitive idEntry = trailer[PdfNamedAction.b("", 15)];
 			if (idEntry == null)
 			{
 				throw new PdfDocumentException(PdfNamedAction.b("", 15));

@@ -456,7 +456,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (m_form == null)
 		{
 			m_form = new PdfFormWidget(CrossTable);
-			Catalog.ᜁ(PdfNamedAction.b("", 4), (FileSpecEntry)(new PdfReference((BrilaLioReferenceSource)m_form)));
+			Catalog.ᜁ(PdfNamedAction.b("", 4), (FileSpecEntry)(new PdfReference((IPdfReferenceSource)m_form)));
 			Catalog.ᜀ(m_form);
 		}
 	}
@@ -480,7 +480,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.ᜁ(PdfNamedAction.b("", 13), (FileSpecEntry)(new PdfReference((BrilaLioReferenceSource)m_bookmarks)));
+		Catalog.ᜁ(PdfNamedAction.b("", 13), (FileSpecEntry)(new PdfReference((IPdfReferenceSource)m_bookmarks)));
 		return m_bookmarks;
 	}
 
@@ -632,7 +632,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			ObjectDictionary d = CrossTable.ᜄ((FileSpecEntry)kidReference) as ObjectDictionary;
 			ṑ kids = d.ᜈ(PdfNamedAction.b("", 3)) as ṑ;
 			count += kids.ᜈ();
-			labels.ᜃ(((BrilaLioReferenceSource)page).ᜀ());
+			labels.ᜃ(((IPdfReferenceSource)page).ᜀ());
 		}
 	}
 
@@ -809,7 +809,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (infoDictionary != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(infoDictionary, Catalog);
-			PdfObjects.ᜀ((FileSpecEntry)infoDictionary, ((BrilaLioReferenceSource)m_documentInformation).ᜀ());
+			PdfObjects.ᜀ((FileSpecEntry)infoDictionary, ((IPdfReferenceSource)m_documentInformation).ᜀ());
 		}
 	}
 	private bool InitializeSecurity()

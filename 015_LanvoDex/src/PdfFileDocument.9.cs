@@ -379,7 +379,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.Decrypt("View", 15), new PdfReference((BrilaLioWrapper)form));
+            Catalog.SetProperty(PdfNamedAction.Decrypt("View", 15), new PdfReference((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -395,7 +395,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.Decrypt("View", 5), new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.SetProperty(PdfNamedAction.Decrypt("View", 5), new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -506,7 +506,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pageLabels.SetValue(PdfNamedAction.Decrypt("View", 11), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.Decrypt("View", 11));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.Decrypt("View", 11));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.Decrypt("View", 11)) as PdfArray;
         int pageIndex = 0;
@@ -522,7 +522,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidKids = kid.GetValue(PdfNamedAction.Decrypt("View", 11)) as PdfArray;
             pageIndex += kidKids.GetCount();
-            nums.Add(((BrilaLioWrapper)number).GetElement());
+            nums.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -647,7 +647,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.Decrypt("View", 2));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.Decrypt("View", 2));
         if (infoEntry != null)
         {
             PdfReference reference = new PdfReference(infoEntry);
@@ -704,7 +704,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Register(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.Register(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -724,7 +724,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 password = string.Empty;
             }
-            BrilaLioPrimitive idEntry = trailer.GetValue(PdfNamedAction.Decrypt("View", 19));
+            IPdfPrimitive idEntry = trailer.GetValue(PdfNamedAction.Decrypt("View", 19));
             if (idEntry == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.Decrypt("View", 19));

@@ -173,7 +173,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else if (this.IsReadOnly)
             {
                 this.m_form = new PdfFormWidget(this.CrossTable);
-                this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((BrilaLioWrapper)this.m_form));
+                this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((IPdfWrapper)this.m_form));
                 this.Catalog.SetForm(this.m_form);
             }
 
@@ -579,7 +579,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (this.m_form == null)
         {
             this.m_form = new PdfFormWidget(this.CrossTable);
-            this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((BrilaLioWrapper)this.m_form));
+            this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((IPdfWrapper)this.m_form));
             this.Catalog.SetForm(this.m_form);
         }
     }
@@ -844,7 +844,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         try
         {
-            BrilaLioPrimitive item = currentDictionary.GetItem(PdfNamedAction.b("", key));
+            IPdfPrimitive item = currentDictionary.GetItem(PdfNamedAction.b("", key));
 
             if (item is PdfNull)
             {
@@ -1010,7 +1010,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         const int key = 11;
 
         this.m_bookmarks = new PdfBookmarkCollection();
-        this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((BrilaLioWrapper)this.m_bookmarks));
+        this.Catalog.SetEntry(PdfNamedAction.b("", key), new PdfReferenceHolder((IPdfWrapper)this.m_bookmarks));
 
         return this.m_bookmarks;
     }
@@ -1191,7 +1191,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray numbers = new PdfArray();
         dictionary.SetItem(PdfNamedAction.b("", key), numbers);
 
-        BrilaLioPrimitive item = this.Catalog.GetItem(PdfNamedAction.b("", key));
+        IPdfPrimitive item = this.Catalog.GetItem(PdfNamedAction.b("", key));
         PdfDictionary2 reference = this.CrossTable.GetObject(item) as PdfDictionary2;
         PdfArray kidsArray = reference.GetItem(PdfNamedAction.b("", key)) as PdfArray;
         int totalCount = 0;
@@ -1210,7 +1210,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary2 list = this.CrossTable.GetObject(kid) as PdfDictionary2;
             PdfArray array = list.GetItem(PdfNamedAction.b("", key)) as PdfArray;
             totalCount += array.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -1286,7 +1286,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (this.Catalog != null && this.Catalog.ContainsKey2(PdfNamedAction.b("", key)))
         {
-            BrilaLioPrimitive item = this.Catalog.GetItem(PdfNamedAction.b("", key));
+            IPdfPrimitive item = this.Catalog.GetItem(PdfNamedAction.b("", key));
 
             if (item is PdfReferenceHolder)
             {
@@ -1371,7 +1371,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private DocumentInfo CreateCatalog()
     {
         DocumentInfo catalog = new DocumentInfo(this, this.CrossTable.GetDocumentCatalog());
-        PdfObjects.Link((BrilaLioPrimitive)this.CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive)catalog);
+        PdfObjects.Link((IPdfPrimitive)this.CrossTable.GetDocumentCatalog(), (IPdfPrimitive)catalog);
         this.CheckCatalog(catalog);
 
         return catalog;
@@ -1435,7 +1435,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         const int key = 5;
 
         PdfDictionary2 info = null;
-        BrilaLioPrimitive item = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", key));
+        IPdfPrimitive item = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", key));
 
         if (item != null)
         {
@@ -1513,7 +1513,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             this.m_documentInformation = new PdfDocumentInformation(info, this.Catalog);
-            PdfObjects.Link((BrilaLioPrimitive)info, ((BrilaLioWrapper)this.m_documentInformation).GetElement());
+            PdfObjects.Link((IPdfPrimitive)info, ((IPdfWrapper)this.m_documentInformation).GetElement());
         }
     }
 
@@ -1534,7 +1534,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             this.m_password = string.Empty;
         }
 
-        BrilaLioPrimitive item = trailer.GetItem(PdfNamedAction.b("", key));
+        IPdfPrimitive item = trailer.GetItem(PdfNamedAction.b("", key));
 
         if (item == null)
         {

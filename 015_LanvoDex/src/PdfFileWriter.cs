@@ -206,7 +206,7 @@ internal class PdfFileWriter : IDisposable
 		}
 		if (GetDocument().WasEncrypted)
 		{
-			EncryptPrimitive(result as BrilaLioEncodable);
+			EncryptPrimitive(result as IPdfEncodable);
 		}
 		if (obj is IndirectReference)
 		{
@@ -215,7 +215,7 @@ internal class PdfFileWriter : IDisposable
 		return result;
 	}
 	
-	private void EncryptPrimitive(BrilaLioEncodable primitive)
+	private void EncryptPrimitive(IPdfEncodable primitive)
 	{
 		if (!GetDocument().WasEncrypted || primitive == null || primitive.__n4e07408562bedb8b60ce05c1())
 			return;
@@ -234,7 +234,7 @@ internal class PdfFileWriter : IDisposable
 		{
 			foreach (IEnabledState o in d.GetValues())
 				EncryptStrings(o);
-			EncryptPrimitive(d as BrilaLioEncodable);
+			EncryptPrimitive(d as IPdfEncodable);
 			return;
 		}
 		if (array != null)
@@ -248,7 +248,7 @@ internal class PdfFileWriter : IDisposable
 			if ((primitive as PdfString).GetIsNormalized() || (primitive as PdfString).GetIsParsed())
 				return;
 		}
-		EncryptPrimitive(primitive as BrilaLioEncodable);
+		EncryptPrimitive(primitive as IPdfEncodable);
 	}
 	
 	public byte[] GetObjectBytes(IEnabledState obj)

@@ -8,7 +8,7 @@ class PdfInfoWriter
     {
     }
 
-    public static void WriteInfoDictionary(BrilaLioWriter writer, string text1, string text2, string text3, string text4, string text5, string text6, string specialText, DateTime timestamp, DateTime firstDate, DateTime secondDate, string lastText)
+    public static void WriteInfoDictionary(IPdfWriter writer, string text1, string text2, string text3, string text4, string text5, string text6, string specialText, DateTime timestamp, DateTime firstDate, DateTime secondDate, string lastText)
     {
         int stringKey = 4;
         writer.ycz(PdfNamedAction.b("nfbcfe6785ae31da6", stringKey));
@@ -31,7 +31,7 @@ class PdfInfoWriter
         writer.yda();
     }
 
-    private static void WriteDateEntry(BrilaLioWriter writer, string key, DateTime value)
+    private static void WriteDateEntry(IPdfWriter writer, string key, DateTime value)
     {
         int stringKey = 13;
         if (value.Year <= 1)

@@ -516,7 +516,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
 		if (Catalog != null && Catalog.ContainsKey("Version"))
 		{
-			BrilaLioPrimitive catalog = Catalog["Version"];
+			IPdfPrimitive catalog = Catalog["Version"];
 			if (catalog is PdfReference)
 				catalog = (catalog as PdfReference).Object;
 			originalVersion = string.Concat("%PDF-", (catalog as PdfName).Value);
@@ -640,7 +640,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoValue = CrossTable.Trailer["Info"];
+		IPdfPrimitive infoValue = CrossTable.Trailer["Info"];
 		if (infoValue != null)
 		{
 			if (infoValue is PdfReference)
@@ -707,7 +707,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+			PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
 		}
 	}
 
@@ -723,7 +723,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		if (password == null)
 			password = string.Empty;
 
-		BrilaLioPrimitive id = trailer["ID"];
+		IPdfPrimitive id = trailer["ID"];
 		if (id == null)
 			throw new PdfDocumentException(PdfNamedAction.Decode("", 0));
 
@@ -1102,7 +1102,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 					signature = (fieldDictionary[PdfNamedAction.Decode("", 6)] as PdfReference).Object as PdfDictionary;
 				else
 					signature = fieldDictionary[PdfNamedAction.Decode("", 6)] as PdfDictionary;
-				BrilaLioPrimitive filter = signature[PdfNamedAction.Decode("", 6)];
+				IPdfPrimitive filter = signature[PdfNamedAction.Decode("", 6)];
 				if (filter is FilterObject)
 					return null;
 				return SignatureVerifier.Create(signature).GetData();
@@ -1341,7 +1341,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			var lastChildDict = CrossTable.GetObject(lastChild) as PdfDictionary;
 			var titles = lastChildDict["Title"] as PdfArray;
 			handle += titles.Count;
-			kidsArray.Add(((BrilaLioWrapper)p0).Element);
+			kidsArray.Add(((IPdfWrapper)p0).Element);
 			++pageNo;
 		}
 	}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using LanvoDex.Exporting.XPS.Resources;
 
-partial class PdfNamedAction : OperandBase, BrilaLioAction
+partial class PdfNamedAction : OperandBase, IPdfAction
 {
     public PdfNamedAction(string type)
     {

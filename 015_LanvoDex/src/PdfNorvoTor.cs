@@ -546,7 +546,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
         newLabels = new PdfArray();
         numsDirectory.SetProperty(PdfName.Nums, newLabels);
 
-        BrilaLioPrimitive labelsEntry = Catalog.GetValue(PdfName.PageLabels);
+        IPdfPrimitive labelsEntry = Catalog.GetValue(PdfName.PageLabels);
         PdfDictionary oldLabelsDirectory = CrossTable.GetObject(labelsEntry) as PdfDictionary;
         PdfArray oldLabels = oldLabelsDirectory.GetValue(PdfName.Nums) as PdfArray;
 
@@ -565,7 +565,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
             PdfDictionary pageLabelDirectory = CrossTable.GetObject(TempOleds) as PdfDictionary;
             PdfArray pageLabel = pageLabelDirectory.GetValue(PdfName.Nums) as PdfArray;
             addCount += pageLabel.Count;
-            newLabels.Add(((BrilaLioWrapper)pageNumber).Element);
+            newLabels.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -1026,7 +1026,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfName.Info);
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfName.Info);
 
         if (infoEntry != null)
         {
@@ -1099,7 +1099,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1117,7 +1117,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 userPassword = string.Empty;
             }
 
-            BrilaLioPrimitive idEntry = Trailer.GetValue("");
+            IPdfPrimitive idEntry = Trailer.GetValue("");
             if (idEntry == null)
             {
                 throw new PdfDocumentException("Document has encrypted info, but the trailer doesn't have the ecnrypt entry.");

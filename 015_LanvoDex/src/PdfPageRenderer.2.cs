@@ -53,26 +53,26 @@ internal class PdfPageRenderer : PdfRendererBase, System.IDisposable
 		ᜨ().ᜁ((sprᷙ)new PdfColorRgb((byte)0, (byte)0, (byte)0));
 	}
 
-	public override void PushState(BrilaLioStateChange state)
+	public override void PushState(IPdfStateChange state)
 	{
 		layerStack.Push(new PdfLayer());
 		PushClipStack();
 	}
 
-	public override void PopState(BrilaLioStateChange state)
+	public override void PopState(IPdfStateChange state)
 	{
 		PopClipStack();
 		PdfLayer layer = layerStack.Pop() as PdfLayer;
 		CurrentLayer().ᜁ((sprᾷ)layer);
 	}
 
-	public override void PushFormState(BrilaLioStateChange state)
+	public override void PushFormState(IPdfStateChange state)
 	{
 		layerStack.Push(new PdfLayer());
 		PushClipStack();
 	}
 
-	public override void PopFormState(BrilaLioStateChange state)
+	public override void PopFormState(IPdfStateChange state)
 	{
 		layerStack.Pop();
 		ᜨ().ᜀ(state);
@@ -108,7 +108,7 @@ internal class PdfPageRenderer : PdfRendererBase, System.IDisposable
 		return layerStack.Peek() as PdfLayer;
 	}
 
-	public override void LoadResources(System.IO.Stream stream, BrilaLioResources resources)
+	public override void LoadResources(System.IO.Stream stream, IPdfResources resources)
 	{
 		Log(LanvoDex.Actions.PdfNamedAction.b("", 7));
 	}

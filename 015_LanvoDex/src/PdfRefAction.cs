@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-partial class PdfRefAction : OperandBase, BrilaLioAction
+partial class PdfRefAction : OperandBase, IPdfAction
 {
     public PdfRefAction(PdfNamedAction action)
     {

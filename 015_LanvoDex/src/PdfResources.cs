@@ -10,9 +10,9 @@ internal class PdfResources : PdfDictionary2
 /// <summary>
 /// 获取RD映射并存储进词典中
 /// </summary>
-private Dictionary<BrilaLioPrimitive, PdfName> resourceMap;
+private Dictionary<IPdfPrimitive, PdfName> resourceMap;
 
-private Dictionary<BrilaLioPrimitive, PdfName> ResourceMap
+private Dictionary<IPdfPrimitive, PdfName> ResourceMap
 {
 get
 {
@@ -36,13 +36,13 @@ names=dictionary.GetItem(PdfNamedAction.GetString("字典",19)) as PdfDictionary
 }
 }
 
-internal PdfName ResolveResource(BrilaLioWrapper resource)
+internal PdfName ResolveResource(IPdfWrapper resource)
 {
 if(resource==null)
 {
 throw new ArgumentNullException(PdfNamedAction.GetString("fonts",16));
 }
-BrilaLioPrimitive element=resource.GetElement();
+IPdfPrimitive element=resource.GetElement();
 PdfName name=null;
 if(ResourceMap.ContainsKey(element))
 {
@@ -61,12 +61,12 @@ return name;
 /// <summary>
 /// 获取经过处理的Page的Resources中的D对象
 /// </summary>
-internal Dictionary<BrilaLioPrimitive,PdfName> BuildResourceMap()
+internal Dictionary<IPdfPrimitive,PdfName> BuildResourceMap()
 {
 if(resourceMap==null)
 {
-resourceMap=new Dictionary<BrilaLioPrimitive,PdfName>();
-BrilaLioPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",17));
+resourceMap=new Dictionary<IPdfPrimitive,PdfName>();
+IPdfPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",17));
 if(primitive!=null)
 {
 PdfReferenceHolder holder=primitive as PdfReferenceHolder;
@@ -77,9 +77,9 @@ dictionary=PdfCrossTable.Dereference(primitive) as PdfDictionary2;
 }
 if(dictionary!=null)
 {
-foreach(KeyValuePair<PdfName,BrilaLioPrimitive> entry in dictionary.Entries())
+foreach(KeyValuePair<PdfName,IPdfPrimitive> entry in dictionary.Entries())
 {
-BrilaLioPrimitive value=PdfCrossTable.Dereference(entry.Value);
+IPdfPrimitive value=PdfCrossTable.Dereference(entry.Value);
 PdfName key=entry.Key;
 resourceMap[value]=key;
 }
@@ -99,12 +99,12 @@ PdfArray array=GetItem(PdfNamedAction.GetString("fonts",5)) as PdfArray;
 if(array==null)
 {
 array=new PdfArray();
-base.SetItem(PdfNamedAction.GetString("fonts",5),(BrilaLioPrimitive)array);
+base.SetItem(PdfNamedAction.GetString("fonts",5),(IPdfPrimitive)array);
 }
 PdfName pdfName=new PdfName(name);
-if(!array.Contains((BrilaLioPrimitive)pdfName))
+if(!array.Contains((IPdfPrimitive)pdfName))
 {
-array.Add((BrilaLioPrimitive)pdfName);
+array.Add((IPdfPrimitive)pdfName);
 }
 }
 
@@ -121,7 +121,7 @@ return name;
 /// <summary>
 /// 把PdfFonts中的对应的D对象添加的对象字典中
 /// </summary>
-private void RegisterResource(BrilaLioWrapper resource,PdfName name)
+private void RegisterResource(IPdfWrapper resource,PdfName name)
 {
 PdfFontBase font=resource as PdfFontBase;
 if(font!=null&&font.Name.Trim().Length>0)
@@ -172,11 +172,11 @@ RegisterDictionary(dictionary,name);
 internal void RegisterFont(PdfFontBase font,PdfName name)
 {
 PdfDictionary2 dictionary=null;
-BrilaLioPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",2));
+IPdfPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",2));
 if(primitive==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",2),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",2),(IPdfPrimitive)dictionary);
 }
 else
 {
@@ -187,13 +187,13 @@ if(PdfReferenceHolder.AreNotEqual(holder,null))
 dictionary=PdfCrossTable.Dereference(primitive) as PdfDictionary2;
 }
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrapper)font).GetElement()));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(((IPdfWrapper)font).GetElement()));
 }
 
 internal void SetNamedValue(string key,PdfReferenceHolder value)
 {
-names.SetItem(key,(BrilaLioPrimitive)value);
-base.SetItem(PdfNamedAction.GetString("字典",5),(BrilaLioPrimitive)names);
+names.SetItem(key,(IPdfPrimitive)value);
+base.SetItem(PdfNamedAction.GetString("字典",5),(IPdfPrimitive)names);
 }
 
 /// <summary>
@@ -202,10 +202,10 @@ base.SetItem(PdfNamedAction.GetString("字典",5),(BrilaLioPrimitive)names);
 internal void AddNameReference(string key)
 {
 names.RemoveKey(key);
-base.SetItem(PdfNamedAction.GetString("字典",10),(BrilaLioPrimitive)names);
+base.SetItem(PdfNamedAction.GetString("字典",10),(IPdfPrimitive)names);
 }
 
-internal string FindNameByItem(BrilaLioPrimitive item)
+internal string FindNameByItem(IPdfPrimitive item)
 {
 string result="";
 foreach(PdfName key in names.Keys())
@@ -224,7 +224,7 @@ internal string FindNameByString(string name)
 string result="";
 foreach(PdfName key in names.Keys())
 {
-BrilaLioPrimitive item=names.GetItem(key);
+IPdfPrimitive item=names.GetItem(key);
 PdfDictionary2 dictionary=null;
 if(item is PdfDictionary2)
 {
@@ -262,9 +262,9 @@ dictionary=GetItem(PdfNamedAction.GetString("字典",12)) as PdfDictionary2;
 if(dictionary==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",12),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",12),(IPdfPrimitive)dictionary);
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrapper)template).GetElement()));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(((IPdfWrapper)template).GetElement()));
 }
 
 /// <summary>
@@ -282,13 +282,13 @@ referenced=holder.GetObject() as PdfDictionary2;
 if(dictionary==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",9),(BrilaLioPrimitive)dictionary);
-foreach(KeyValuePair<PdfName,BrilaLioPrimitive> entry in referenced.Entries())
+base.SetItem(PdfNamedAction.GetString("字典",9),(IPdfPrimitive)dictionary);
+foreach(KeyValuePair<PdfName,IPdfPrimitive> entry in referenced.Entries())
 {
-dictionary.SetItem(entry.Key,(BrilaLioPrimitive)(entry.Value as PdfReferenceHolder));
+dictionary.SetItem(entry.Key,(IPdfPrimitive)(entry.Value as PdfReferenceHolder));
 }
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrapper)image).GetElement()));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(((IPdfWrapper)image).GetElement()));
 }
 
 /// <summary>
@@ -296,7 +296,7 @@ dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrap
 /// </summary>
 private void RegisterBrush(PdfBrush brush,PdfName name)
 {
-BrilaLioPrimitive element=(brush as BrilaLioWrapper).GetElement();
+IPdfPrimitive element=(brush as IPdfWrapper).GetElement();
 if(element==null)
 {
 return;
@@ -305,9 +305,9 @@ PdfDictionary2 dictionary=GetItem(PdfNamedAction.GetString("字典",0)) as PdfDi
 if(dictionary==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",0),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",0),(IPdfPrimitive)dictionary);
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(element));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(element));
 }
 
 /// <summary>
@@ -315,7 +315,7 @@ dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(element));
 /// </summary>
 private void RegisterGraphicsState(PdfGraphicsState state,PdfName name)
 {
-BrilaLioPrimitive element=((BrilaLioWrapper)state).GetElement();
+IPdfPrimitive element=((IPdfWrapper)state).GetElement();
 if(element==null)
 {
 return;
@@ -324,9 +324,9 @@ PdfDictionary2 dictionary=GetItem(PdfNamedAction.GetString("字典",4)) as PdfDi
 if(dictionary==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",4),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",4),(IPdfPrimitive)dictionary);
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(element));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(element));
 }
 
 /// <summary>
@@ -335,11 +335,11 @@ dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(element));
 internal void RegisterColorSpace(PdfColorSpaces colorSpace,PdfName name)
 {
 PdfDictionary2 dictionary=null;
-BrilaLioPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",1));
+IPdfPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",1));
 if(primitive==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",1),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",1),(IPdfPrimitive)dictionary);
 }
 else
 {
@@ -350,7 +350,7 @@ if(PdfReferenceHolder.AreNotEqual(holder,null))
 dictionary=PdfCrossTable.Dereference(primitive) as PdfDictionary2;
 }
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrapper)colorSpace).GetElement()));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(((IPdfWrapper)colorSpace).GetElement()));
 }
 
 /// <summary>
@@ -359,11 +359,11 @@ dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrap
 internal void RegisterDictionary(PdfDictionary2 resource,PdfName name)
 {
 PdfDictionary2 dictionary=null;
-BrilaLioPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",17));
+IPdfPrimitive primitive=GetItem(PdfNamedAction.GetString("字典",17));
 if(primitive==null)
 {
 dictionary=new PdfDictionary2();
-base.SetItem(PdfNamedAction.GetString("字典",17),(BrilaLioPrimitive)dictionary);
+base.SetItem(PdfNamedAction.GetString("字典",17),(IPdfPrimitive)dictionary);
 }
 else
 {
@@ -374,13 +374,13 @@ if(PdfReferenceHolder.AreNotEqual(holder,null))
 dictionary=PdfCrossTable.Dereference(primitive) as PdfDictionary2;
 }
 }
-dictionary.SetItem(name,(BrilaLioPrimitive)new PdfReferenceHolder(((BrilaLioWrapper)(object)resource).GetElement()));
+dictionary.SetItem(name,(IPdfPrimitive)new PdfReferenceHolder(((IPdfWrapper)(object)resource).GetElement()));
 }
 
 internal void RemoveResource(string name)
 {
-BrilaLioPrimitive key=null;
-foreach(KeyValuePair<BrilaLioPrimitive,PdfName> entry in resourceMap)
+IPdfPrimitive key=null;
+foreach(KeyValuePair<IPdfPrimitive,PdfName> entry in resourceMap)
 {
 if(PdfName.AreEqual(entry.Value,new PdfName(name)))
 {

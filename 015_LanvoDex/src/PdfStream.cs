@@ -6,7 +6,7 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Exceptions;
 
-internal partial class PdfStream : PdfObjectDictionary, BrilaLioEncodable, IDisposable, IEnabledState
+internal partial class PdfStream : PdfObjectDictionary, IPdfEncodable, IDisposable, IEnabledState
 {
 	private MemoryStream buffer;
 

@@ -7,7 +7,7 @@ using LanvoDex.General.Render;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfString : IToggle, BrilaLioSaveable
+internal class PdfString : IToggle, IPdfSaveable
 {
     #region Constants
 
@@ -131,7 +131,7 @@ internal class PdfString : IToggle, BrilaLioSaveable
         set { m_offset = value; }
     }
 
-    bool BrilaLioSaveable.Save
+    bool IPdfSaveable.Save
     {
         get { throw new Exception(""); }
     }

@@ -1,4 +1,4 @@
-internal class PdfString : IEnabledState, BrilaLioEncodable {
+internal class PdfString : IEnabledState, IPdfEncodable {
 	public const string ParensLiteral = "()";
 	public const string AngleBracketsLiteral = "<>";
 	private const string HexFormat = "{0:X2}";
@@ -544,7 +544,7 @@ internal class PdfString : IEnabledState, BrilaLioEncodable {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	bool BrilaLioEncodable.IsNotSupported() {
+	bool IPdfEncodable.IsNotSupported() {
 		throw new System.Exception(LanvoDex.Actions.PdfNamedAction.DecryptString("\x40\x91\xc2\xe\xd0\x37\x5c\x51\x7c\xd8\x92\x63\xc", 16));
 	}
 

@@ -110,7 +110,7 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Gets the entry stored under the given key.
     /// </summary>
-    internal BrilaLioPrimitive FindResource(string key)
+    internal IPdfPrimitive FindResource(string key)
     {
         if (pageDictionary != null && pageDictionary.ContainsKey2(key))
         {
@@ -138,7 +138,7 @@ internal class PdfWpfPagePrinter
             return fonts;
         }
 
-        BrilaLioPrimitive resourcesEntry = dictionary.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 11));
+        IPdfPrimitive resourcesEntry = dictionary.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 11));
         PdfDictionary2 resources;
         if (resourcesEntry is PdfReferenceHolder)
         {
@@ -151,12 +151,12 @@ internal class PdfWpfPagePrinter
 
         try
         {
-            foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in resources.Entries())
+            foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in resources.Entries())
             {
                 if (entry.Key.Value == LanvoDex.Actions.PdfNamedAction.b("", 11)
                     || entry.Key.Value == LanvoDex.Actions.PdfNamedAction.b("", 11))
                 {
-                    BrilaLioPrimitive fontsEntry = entry.Value;
+                    IPdfPrimitive fontsEntry = entry.Value;
                     PdfDictionary2 fontDictionary;
                     if (fontsEntry is PdfReferenceHolder)
                     {
@@ -167,9 +167,9 @@ internal class PdfWpfPagePrinter
                         fontDictionary = fontsEntry as PdfDictionary2;
                     }
 
-                    foreach (KeyValuePair<PdfName, BrilaLioPrimitive> font in fontDictionary.Entries())
+                    foreach (KeyValuePair<PdfName, IPdfPrimitive> font in fontDictionary.Entries())
                     {
-                        BrilaLioPrimitive fontValue = font.Value;
+                        IPdfPrimitive fontValue = font.Value;
                         if (fontValue is PdfReferenceHolder)
                         {
                             fontValue = (fontValue as PdfReferenceHolder).Object;
@@ -187,7 +187,7 @@ internal class PdfWpfPagePrinter
                 }
                 else
                 {
-                    BrilaLioPrimitive value = entry.Value;
+                    IPdfPrimitive value = entry.Value;
                     if (value is PdfReferenceHolder)
                     {
                         value = (value as PdfReferenceHolder).Object;
@@ -206,14 +206,14 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Replaces an existing entry in the matching resource dictionaries.
     /// </summary>
-    internal static void RegisterEntry(PdfDictionary2 dictionary, string key, BrilaLioPrimitive value)
+    internal static void RegisterEntry(PdfDictionary2 dictionary, string key, IPdfPrimitive value)
     {
         if (dictionary == null || !dictionary.ContainsKey2(LanvoDex.Actions.PdfNamedAction.b("", 8)))
         {
             return;
         }
 
-        BrilaLioPrimitive resourcesEntry = dictionary.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 8));
+        IPdfPrimitive resourcesEntry = dictionary.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 8));
         PdfDictionary2 resources;
         if (resourcesEntry is PdfReferenceHolder)
         {
@@ -224,14 +224,14 @@ internal class PdfWpfPagePrinter
             resources = resourcesEntry as PdfDictionary2;
         }
 
-        foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in resources.Entries())
+        foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in resources.Entries())
         {
             if (!(entry.Key.Value == LanvoDex.Actions.PdfNamedAction.b("", 8)))
             {
                 continue;
             }
 
-            BrilaLioPrimitive child = entry.Value;
+            IPdfPrimitive child = entry.Value;
             PdfDictionary2 childDictionary;
             if (child is PdfReferenceHolder)
             {
@@ -259,7 +259,7 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Draws the page.
     /// </summary>
-    internal void Render(BrilaLioWpfPrintGraphics graphics, FontMap fonts, IRenderOptions options)
+    internal void Render(IPdfWpfPrintGraphics graphics, FontMap fonts, IRenderOptions options)
     {
         FontMap pageFonts = CollectFonts(Page, pageDictionary);
         PdfStream stream = pageDictionary as PdfStream;
@@ -286,7 +286,7 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Draws the page.
     /// </summary>
-    public void DrawPage(BrilaLioWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer)
+    public void DrawPage(IPdfWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer)
     {
         try
         {
@@ -296,7 +296,7 @@ internal class PdfWpfPagePrinter
                 PdfDictionary2 form = pageDictionary;
                 if (form.ContainsKey2(LanvoDex.Actions.PdfNamedAction.b("", 4)))
                 {
-                    BrilaLioPrimitive groupEntry = form.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 4));
+                    IPdfPrimitive groupEntry = form.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 4));
                     PdfDictionary2 group;
                     if (groupEntry is PdfReferenceHolder)
                     {
@@ -408,7 +408,7 @@ internal class PdfWpfPagePrinter
     /// <param name="type3FileGraph">The cached glyph graphics.</param>
     /// <returns></returns>
     public static LanvoDex.General.Render.Font.Type3FontGraphics CreateType3Font(ContentRenderer renderer,
-          BrilaLioWpfPrintGraphics graphics, PdfDictionary2 glyphDictOrStream, LanvoDex.General.Render.Font.Type3FontGraphics type3FileGraph)
+          IPdfWpfPrintGraphics graphics, PdfDictionary2 glyphDictOrStream, LanvoDex.General.Render.Font.Type3FontGraphics type3FileGraph)
     {
         WPFPdfXObjectFormInfo info = null;
         BitmapSource imageSource = null;
@@ -465,7 +465,7 @@ internal class PdfWpfPagePrinter
     /// <param name="renderer">The renderer.</param>
     /// <param name="graphics">The graphics.</param>
     /// <param name="glyphDictOrStream">The glyph dict or stream.</param>
-    public static void DrawImage(ContentRenderer renderer, BrilaLioWpfPrintGraphics graphics, PdfDictionary2 glyphDictOrStream)
+    public static void DrawImage(ContentRenderer renderer, IPdfWpfPrintGraphics graphics, PdfDictionary2 glyphDictOrStream)
     {
         WPFPdfXObjectFormInfo info = new WPFPdfXObjectFormInfo(renderer, glyphDictOrStream);
         BitmapSource imageSource = info.GetImage();
@@ -548,7 +548,7 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Gets the images.
     /// </summary>
-    public BitmapSource[] RenderImages(BrilaLioWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer)
+    public BitmapSource[] RenderImages(IPdfWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer)
     {
         return RenderImages(graphics, fonts, renderer, false);
     }
@@ -556,7 +556,7 @@ internal class PdfWpfPagePrinter
     /// <summary>
     /// Gets the images of the content stream, or the image of the object itself.
     /// </summary>
-    public BitmapSource[] RenderImages(BrilaLioWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer, bool isPreview)
+    public BitmapSource[] RenderImages(IPdfWpfPrintGraphics graphics, FontMap fonts, ContentRenderer renderer, bool isPreview)
     {
         List<BitmapSource> imageSources = new List<BitmapSource>();
 

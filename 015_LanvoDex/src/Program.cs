@@ -5,7 +5,7 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.Exceptions;
 
-internal partial class PdfStreamContent : PdfDictionary, BrilaLioSerializable, IDisposable, IFlagHolder
+internal partial class PdfStreamContent : PdfDictionary, IPdfSerializable, IDisposable, IFlagHolder
 {
     private const string StreamKeyword = "stream";
     private const string EndStreamKeyword = "endstream";

@@ -3,9 +3,9 @@ using LanvoDex;
 using LanvoDex.Actions;
 using LanvoDex.IO;
 
-internal class ReferenceHolder : BrilaLioPrimitive
+internal class ReferenceHolder : IPdfPrimitive
 {
-	private BrilaLioPrimitive primitive;
+	private IPdfPrimitive primitive;
 
 	internal int index = -1;
 
@@ -19,7 +19,7 @@ internal class ReferenceHolder : BrilaLioPrimitive
 
 	private int objectCollectionIndex;
 
-	internal BrilaLioPrimitive Primitive
+	internal IPdfPrimitive Primitive
 	{
 		get
 		{
@@ -93,12 +93,12 @@ internal class ReferenceHolder : BrilaLioPrimitive
 		}
 	}
 
-	public ReferenceHolder(BrilaLioWrapper wrapper)
+	public ReferenceHolder(IPdfWrapper wrapper)
 		: this(wrapper.Element)
 	{
 	}
 
-	public ReferenceHolder(BrilaLioPrimitive obj)
+	public ReferenceHolder(IPdfPrimitive obj)
 	{
 		if (obj == null)
 		{
@@ -117,7 +117,7 @@ internal class ReferenceHolder : BrilaLioPrimitive
 		this.reference = reference;
 	}
 
-	public void Save(BrilaLioWriter writer)
+	public void Save(IPdfWriter writer)
 	{
 		if (writer == null)
 		{
@@ -176,9 +176,9 @@ internal class ReferenceHolder : BrilaLioPrimitive
 		return !(left == right);
 	}
 
-	private BrilaLioPrimitive ObtainObject()
+	private IPdfPrimitive ObtainObject()
 	{
-		BrilaLioPrimitive result = null;
+		IPdfPrimitive result = null;
 		if (reference != null)
 		{
 			result = crossTable.PdfObjects.GetObjectAt(Index);

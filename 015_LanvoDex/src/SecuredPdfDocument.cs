@@ -695,7 +695,7 @@ internal class SecuredPdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pgLabels.SetValue("", nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue("");
+        IPdfPrimitive pagesEntry = Catalog.GetValue("");
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue("") as PdfArray;
         int i = 0;
@@ -712,7 +712,7 @@ internal class SecuredPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue("") as PdfArray;
             i += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)pageNumberEntry).Element);
+            nums.Add(((IPdfWrapper)pageNumberEntry).Element);
             y++;
         }
     }
@@ -850,7 +850,7 @@ internal class SecuredPdfDocument : PdfDocumentBase, IDisposable
     private void SynchronizeDocumentInfo()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue("");
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue("");
         if (infoEntry != null)
         {
             PdfReference reference = new PdfReference(infoEntry);
@@ -899,7 +899,7 @@ internal class SecuredPdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_info = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_info).Element);
+            PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_info).Element);
         }
     }
 
@@ -925,7 +925,7 @@ internal class SecuredPdfDocument : PdfDocumentBase, IDisposable
         {
             m_password = string.Empty;
         }
-        BrilaLioPrimitive idEntry = trailer.GetValue("");
+        IPdfPrimitive idEntry = trailer.GetValue("");
         if (idEntry == null)
         {
             throw new PdfDocumentException("");

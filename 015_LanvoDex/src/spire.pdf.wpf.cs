@@ -10,24 +10,24 @@ using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 // (the name is joined to it in 062 src/LanvoDex/RenamedTypes.B.cs); this copy's base class is held by no folder.
 
 #if LANVODEX_015_PAGE_DRAWING_HELPER
-// Out: static page-setup writers over BrilaLioWriter (document start, page size, content), named by no compiled file.
+// Out: static page-setup writers over IPdfWriter (document start, page size, content), named by no compiled file.
 internal class PageDrawingHelper {
     private PageDrawingHelper() {
     }
 
-    public static void DrawSizedPage(BrilaLioWriter writer, SizeF pageSize, bool alternateLayout) {
+    public static void DrawSizedPage(IPdfWriter writer, SizeF pageSize, bool alternateLayout) {
         WriteDocumentStart(writer);
         WritePageSize(writer, pageSize);
         WritePageContent(writer, alternateLayout);
         writer.yda();
     }
 
-    public static void DrawFooter(BrilaLioWriter writer) {
+    public static void DrawFooter(IPdfWriter writer) {
         WriteDocumentStart(writer);
         writer.yda();
     }
 
-    private static void WriteDocumentStart(BrilaLioWriter writer) {
+    private static void WriteDocumentStart(IPdfWriter writer) {
         writer.ycz(PdfNamedAction.b("", 8));
         writer.ydi(PdfNamedAction.b("", 8), PdfNamedAction.b("", 8));
         writer.ydi(PdfNamedAction.b("", 8), PdfNamedAction.b("", 8));
@@ -37,7 +37,7 @@ internal class PageDrawingHelper {
         writer.ydi(PdfNamedAction.b("", 8), PdfNamedAction.b("", 8));
     }
 
-    private static void WritePageSize(BrilaLioWriter writer, SizeF pageSize) {
+    private static void WritePageSize(IPdfWriter writer, SizeF pageSize) {
         bool isLandscape = pageSize.Width > pageSize.Height;
         int width = isLandscape ? MathUtil2.yge(pageSize.Height) : MathUtil2.yge(pageSize.Width);
         int height = isLandscape ? MathUtil2.yge(pageSize.Width) : MathUtil2.yge(pageSize.Height);
@@ -57,7 +57,7 @@ internal class PageDrawingHelper {
         writer.ydc();
     }
 
-    private static void WritePageContent(BrilaLioWriter writer, bool alternateLayout) {
+    private static void WritePageContent(IPdfWriter writer, bool alternateLayout) {
         string name = alternateLayout ? PdfNamedAction.b("", 15) : PdfNamedAction.b("", 15);
         WriteOuterElement(writer, name);
         WriteNamedElement(writer, PdfNamedAction.b("", 15));
@@ -65,22 +65,22 @@ internal class PageDrawingHelper {
         writer.ydc();
     }
 
-    private static void WriteOuterElement(BrilaLioWriter writer, string value) {
+    private static void WriteOuterElement(IPdfWriter writer, string value) {
         writer.ydb(PdfNamedAction.b("", 1));
         writer.ydi(PdfNamedAction.b("", 1), value);
     }
 
-    private static void WriteNamedElement(BrilaLioWriter writer, string value) {
+    private static void WriteNamedElement(IPdfWriter writer, string value) {
         writer.ydb(PdfNamedAction.b("", 1));
         writer.ydi(PdfNamedAction.b("", 1), value);
     }
 
-    private static void WritePropertyElement(BrilaLioWriter writer, string value) {
+    private static void WritePropertyElement(IPdfWriter writer, string value) {
         writer.ydb(PdfNamedAction.b("", 7));
         writer.ydi(PdfNamedAction.b("", 7), value);
     }
 
-    private static void WriteValueElement(BrilaLioWriter writer, string key, string value) {
+    private static void WriteValueElement(IPdfWriter writer, string key, string value) {
         writer.ydb(PdfNamedAction.b("", 15));
         writer.ydi(PdfNamedAction.b("", 15), key);
         writer.ydc(value);

@@ -198,7 +198,7 @@ using LanvoDex.General.Paper.Drawing.Fonts.TrueType;
             {
                 reader = new FontReader(stream);
                 SelectFont(context.FullName());
-                BrilaLioWriter writer = new BrilaLioWriter(reader.Header().ᜃ);
+                IPdfWriter writer = new IPdfWriter(reader.Header().ᜃ);
                 foreach (string item in reader.Entries().Keys)
                 {
                     writer.ᜀ(item, reader.ReadEntry(item));
@@ -323,7 +323,7 @@ using LanvoDex.General.Paper.Drawing.Fonts.TrueType;
                 table.ᜀ(glyphContext);
                 if (!tableOnly)
                 {
-                    BrilaLioWriter writer = new BrilaLioWriter(reader.Header().ᜃ);
+                    IPdfWriter writer = new IPdfWriter(reader.Header().ᜃ);
                     writer.ᜀ(PdfNamedAction.DecodeString("ᝋ໌ᠥัᜌᝎ", 14), table.ᜂ());
                     string[] names = copiedTableNames;
                     foreach (string text in names)
@@ -667,7 +667,7 @@ using LanvoDex.General.Paper.Drawing.Fonts.TrueType;
         }
         private void WriteTables(Stream output)
         {
-            BrilaLioWriter writer = new BrilaLioWriter(reader.Header().ᜃ);
+            IPdfWriter writer = new IPdfWriter(reader.Header().ᜃ);
             CopyTable(writer, PdfNamedAction.DecodeString("ᝋ໌ᠦ๓๚๖", 14));
             AddTable(writer, PdfNamedAction.DecodeString("ᝋ໌ᠦ๓๚๖", 14), horizontalHeader.ᜃ());
             AddTable(writer, PdfNamedAction.DecodeString("ᝋ໌ᠦ๓๚๖", 14), locaTable.ᜃ());
@@ -683,14 +683,14 @@ using LanvoDex.General.Paper.Drawing.Fonts.TrueType;
             AddTable(writer, PdfNamedAction.DecodeString("ᝋ໌ᠦ๓๚๖", 14), nameIndexTable.ᜃ());
             writer.ᜀ(output);
         }
-        private void CopyTable(BrilaLioWriter writer, string name)
+        private void CopyTable(IPdfWriter writer, string name)
         {
             if (reader.Entries().ContainsKey(name))
             {
                 writer.ᜀ(name, reader.ReadEntry(name));
             }
         }
-        private void AddTable(BrilaLioWriter writer, string name, byte[] data)
+        private void AddTable(IPdfWriter writer, string name, byte[] data)
         {
             writer.ᜀ(name, data);
         }

@@ -6,7 +6,7 @@ using LanvoDex.Primitives;
 /// <summary>
 /// Represents the name tree of the embedded files.
 /// </summary>
-internal class AttachmentNameTree : BrilaLioWrapper
+internal class AttachmentNameTree : IPdfWrapper
 {
     private PdfAttachmentCollection m_attachments;
     private PdfDictionary m_formFieldActions = new PdfDictionary();
@@ -47,7 +47,7 @@ internal class AttachmentNameTree : BrilaLioWrapper
             if(m_attachments != value)
             {
                 m_attachments = value;
-                m_formFieldActions[PdfDictionaryProperties.EmbeddedFiles] = new PdfReference((BrilaLioWrapper)m_attachments);
+                m_formFieldActions[PdfDictionaryProperties.EmbeddedFiles] = new PdfReference((IPdfWrapper)m_attachments);
             }
         }
     }
@@ -201,7 +201,7 @@ internal class AttachmentNameTree : BrilaLioWrapper
         return result;
     }
 
-    PdfObject2 BrilaLioWrapper.Element
+    PdfObject2 IPdfWrapper.Element
     {
         get
         {

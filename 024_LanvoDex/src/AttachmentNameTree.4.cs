@@ -43,16 +43,16 @@ internal class AttachmentNameTree : IMetadataSource
 
 	internal PdfDictionary GetEmbeddedFiles()
 	{
-		BrilaLioPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", 19));
+		IPdfPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", 19));
 		return PdfObjectConverter.vnw(primitive) as PdfDictionary;
 	}
 
-	internal BrilaLioPrimitive LookupNameEntry(PdfDictionary root, PdfFontEncoding name)
+	internal IPdfPrimitive LookupNameEntry(PdfDictionary root, PdfFontEncoding name)
 	{
 		int num = 17;
 		bool found = false;
 		PdfDictionary node = root;
-		BrilaLioPrimitive result = null;
+		IPdfPrimitive result = null;
 		while (!found && node != null)
 		{
 			if (node.fvm(PdfNamedAction.b("", num)))
@@ -72,7 +72,7 @@ internal class AttachmentNameTree : IMetadataSource
 		return result;
 	}
 
-	private BrilaLioPrimitive SearchNames(PdfDictionary node, PdfFontEncoding name)
+	private IPdfPrimitive SearchNames(PdfDictionary node, PdfFontEncoding name)
 	{
 		int num = 18;
 		PdfArray names = PdfObjectConverter.vnw(node.fvb(PdfNamedAction.b("", num))) as PdfArray;
@@ -114,7 +114,7 @@ internal class AttachmentNameTree : IMetadataSource
 	{
 		PdfArray kids = PdfObjectConverter.vnw(node.fvb(PdfNamedAction.b("", 11))) as PdfArray;
 		PdfDictionary result = null;
-		foreach (BrilaLioPrimitive kid in kids)
+		foreach (IPdfPrimitive kid in kids)
 		{
 			result = PdfObjectConverter.vnw(kid) as PdfDictionary;
 			if (IsKeyInLimits(result, name))
@@ -129,7 +129,7 @@ internal class AttachmentNameTree : IMetadataSource
 	private bool IsKeyInLimits(PdfDictionary node, PdfFontEncoding name)
 	{
 		int num = 5;
-		BrilaLioPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
+		IPdfPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
 		PdfArray limits = primitive as PdfArray;
 		if (limits == null || limits.abca() < 2)
 		{
@@ -146,25 +146,25 @@ internal class AttachmentNameTree : IMetadataSource
 		return lowerComparison < 0 && upperComparison > 0;
 	}
 
-	BrilaLioPrimitive IMetadataSource.__n6b86b273ff34fce19d6b804e()
+	IPdfPrimitive IMetadataSource.__n6b86b273ff34fce19d6b804e()
 	{
 		return dictionary;
 	}
 
 	internal void CopyEntriesFrom(AttachmentNameTree source)
 	{
-		List<BrilaLioPrimitive> list = source.CollectEntries();
+		List<IPdfPrimitive> list = source.CollectEntries();
 		AppendEntries(list);
 	}
 
-	private void AppendEntries(List<BrilaLioPrimitive> entries)
+	private void AppendEntries(List<IPdfPrimitive> entries)
 	{
 		int num = 2;
 		if (entries == null || entries.Count <= 0)
 		{
 			return;
 		}
-		BrilaLioPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", num));
+		IPdfPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", num));
 		PdfDictionary root = PdfObjectConverter.vnw(primitive) as PdfDictionary;
 		if (root == null)
 		{
@@ -217,7 +217,7 @@ internal class AttachmentNameTree : IMetadataSource
 		return result;
 	}
 
-	private void AppendNames(string lastName, PdfDictionary node, List<BrilaLioPrimitive> entries, bool updateLimits)
+	private void AppendNames(string lastName, PdfDictionary node, List<IPdfPrimitive> entries, bool updateLimits)
 	{
 		int num = 8;
 		PdfArray names = PdfObjectConverter.vnw(node.fvb(PdfNamedAction.b("", num))) as PdfArray;
@@ -238,17 +238,17 @@ internal class AttachmentNameTree : IMetadataSource
 		}
 	}
 
-	private List<BrilaLioPrimitive> CollectEntries()
+	private List<IPdfPrimitive> CollectEntries()
 	{
 		int num = 10;
-		BrilaLioPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", num));
+		IPdfPrimitive primitive = dictionary.fvb(PdfNamedAction.b("", num));
 		PdfDictionary root = PdfObjectConverter.vnw(primitive) as PdfDictionary;
-		List<BrilaLioPrimitive> entries = null;
+		List<IPdfPrimitive> entries = null;
 		if (root == null || !dictionary.fvm(PdfNamedAction.b("", num)))
 		{
 			return entries;
 		}
-		entries = new List<BrilaLioPrimitive>();
+		entries = new List<IPdfPrimitive>();
 		Stack<LeafCursor> stack = new Stack<LeafCursor>();
 		PdfDictionary node = root;
 		LeafCursor cursor = new LeafCursor(0, 1);
@@ -281,10 +281,10 @@ internal class AttachmentNameTree : IMetadataSource
 		return entries;
 	}
 
-	private void CollectLeafEntries(PdfDictionary node, List<BrilaLioPrimitive> entries)
+	private void CollectLeafEntries(PdfDictionary node, List<IPdfPrimitive> entries)
 	{
 		int num = 5;
-		BrilaLioPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
+		IPdfPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
 		PdfArray names = PdfObjectConverter.vnw(primitive) as PdfArray;
 		int count = names.abca();
 		for (int i = 0; i < count; i++)
@@ -311,7 +311,7 @@ internal class AttachmentNameTree : IMetadataSource
 				throw new ArgumentNullException(PdfNamedAction.b("", num));
 			}
 			Node = node;
-			BrilaLioPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
+			IPdfPrimitive primitive = node.fvb(PdfNamedAction.b("", num));
 			Children = PdfObjectConverter.vnw(primitive) as PdfArray;
 			Count = Children.abca();
 		}

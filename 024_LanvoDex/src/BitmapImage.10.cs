@@ -6,7 +6,7 @@ using LanvoDex.Actions;
 using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 class BitmapImage
 	: BitmapImageBase
-	, BrilaLioImageSource
+	, IPdfImageSource
 {
 	EmbeddedImage embeddedImage;
 

@@ -10,7 +10,7 @@ using LanvoDex.General.Render.ViewLayer.IndependentLayer;
 /// <summary>
 /// Represent pdf image.
 /// </summary>
-internal partial class BitmapImage : PdfXObject, BrilaLioImage
+internal partial class BitmapImage : PdfXObject, IPdfImage
 {
     #region Constructor
 

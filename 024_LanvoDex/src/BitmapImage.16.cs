@@ -14,7 +14,7 @@ using LanvoDex;
 /// <summary> 
 /// wrap .net bitmap image, and to a pdf image
 /// </summary>
-internal partial class BitmapImage : PdfImageBase, BrilaLioImageSource
+internal partial class BitmapImage : PdfImageBase, IPdfImageSource
 {
 
 	public BitmapImage(PdfImageData imageData)

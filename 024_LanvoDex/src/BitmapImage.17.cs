@@ -597,18 +597,18 @@ internal sealed class BitmapImage : PdfImage
 
 	private void WriteIndexed(byte[] data, int bitsPerComponent, int paletteEntrySize)
 	{
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(bitsPerComponent));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(bitsPerComponent));
 		byte[] compressed = sprᩙ.ᜁ(data);
 		if (compressed.Length >= data.Length)
 		{
 			Stream.ᜁ(data);
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(data.Length));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(data.Length));
 		}
 		else
 		{
 			Stream.ᜁ(compressed);
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfName(Pdf3DRendermode.b("", 16)));
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(compressed.Length));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfName(Pdf3DRendermode.b("", 16)));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), new PdfNumber(compressed.Length));
 		}
 		PdfArray colorSpace = new PdfArray();
 		colorSpace.ᜃ(new PdfName(Pdf3DRendermode.b("", 16)));
@@ -617,31 +617,31 @@ internal sealed class BitmapImage : PdfImage
 		int paletteLength = palette.Length;
 		colorSpace.ᜃ(new PdfNumber(paletteLength / 3 - 1));
 		colorSpace.ᜃ(new PdfByteString(palette));
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), colorSpace);
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 16), colorSpace);
 	}
 
 	private void WriteDirect(int colorSpaceKind, int bitsPerComponent, byte[] data)
 	{
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(bitsPerComponent));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(bitsPerComponent));
 		byte[] compressed = sprᩙ.ᜁ(data);
 		if (compressed.Length >= data.Length)
 		{
 			Stream.ᜁ(data);
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(data.Length));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(data.Length));
 		}
 		else
 		{
 			Stream.ᜁ(compressed);
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
-			((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(compressed.Length));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
+			((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfNumber(compressed.Length));
 		}
 		switch (colorSpaceKind)
 		{
 			case 1:
-				((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
+				((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
 				break;
 			case 3:
-				((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
+				((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 9), new PdfName(Pdf3DRendermode.b("", 9)));
 				break;
 		}
 	}
@@ -1185,10 +1185,10 @@ internal sealed class BitmapImage : PdfImage
 		{
 			return;
 		}
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfName(Pdf3DRendermode.b("", 7)));
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfName(Pdf3DRendermode.b("", 7)));
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfNumber(pixelWidth));
-		((BrilaLioDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfNumber(pixelHeight));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfName(Pdf3DRendermode.b("", 7)));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfName(Pdf3DRendermode.b("", 7)));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfNumber(pixelWidth));
+		((IPdfDictionary)Stream).ᜀ(Pdf3DRendermode.b("", 7), new PdfNumber(pixelHeight));
 		DecodeImage();
 		ᜪ = true;
 		Stream.ᜀ(false);

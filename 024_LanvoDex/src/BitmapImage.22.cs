@@ -1,4 +1,4 @@
-internal class BitmapImage : PdfImageBase, BrilaLioImage{
+internal class BitmapImage : PdfImageBase, IPdfImage{
 public BitmapImage(ImageXObject imageObj){
 if (imageObj == null)
 {

@@ -1,6 +1,6 @@
 using System;
 
-partial class BitmapImage : PdfImageBase, BrilaLioImage
+partial class BitmapImage : PdfImageBase, IPdfImage
 {
     public BitmapImage(ImageData data)
     {

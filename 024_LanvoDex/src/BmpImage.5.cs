@@ -575,18 +575,18 @@ internal sealed partial class BmpImage : LanvoDex.Graphics.PdfImage
     private void WriteIndexedImage(byte[] data, int bitsPerComponent, int paletteEntrySize)
     {
         const int key = 2;
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(bitsPerComponent));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(bitsPerComponent));
         byte[] compressed = sprᩫ.ᜁ(data);
         if (compressed.Length >= data.Length)
         {
             Stream.ᜁ(data);
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(data.Length));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(data.Length));
         }
         else
         {
             Stream.ᜁ(compressed);
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(compressed.Length));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(compressed.Length));
         }
 
         sprᤲ colorSpace = new sprᤲ();
@@ -596,33 +596,33 @@ internal sealed partial class BmpImage : LanvoDex.Graphics.PdfImage
         int paletteLength = palette.Length;
         colorSpace.ᜃ(new PdfNumber(paletteLength / 3 - 1));
         colorSpace.ᜃ(new PdfString(palette));
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), colorSpace);
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), colorSpace);
     }
 
     private void WriteImage(int colorSpaceKind, int bitsPerComponent, byte[] data)
     {
         const int key = 17;
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(bitsPerComponent));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(bitsPerComponent));
         byte[] compressed = sprᩫ.ᜁ(data);
         if (compressed.Length >= data.Length)
         {
             Stream.ᜁ(data);
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(data.Length));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(data.Length));
         }
         else
         {
             Stream.ᜁ(compressed);
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
-            ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(compressed.Length));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+            ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(compressed.Length));
         }
 
         switch (colorSpaceKind)
         {
             case 1:
-                ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+                ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
                 break;
             case 3:
-                ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+                ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
                 break;
         }
     }
@@ -1165,10 +1165,10 @@ internal sealed partial class BmpImage : LanvoDex.Graphics.PdfImage
             return;
         }
 
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(ᜨ));
-        ((BrilaLioDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(ᜩ));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new sprῲ(LanvoDex.Actions.PdfNamedAction.b("", key)));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(ᜨ));
+        ((IPdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("", key), new PdfNumber(ᜩ));
         ReadImage();
         ᜪ = true;
         Stream.ᜀ(false);

@@ -32,7 +32,7 @@ internal class ByteMerger
 			HorizontalHeaderTable horizontalHeader = new HorizontalHeaderTable(reader.Source());
 			reader.SeekEntry(LanvoDex.Actions.PdfNamedAction.DecodeString("", 16));
 			CharMapTable metrics = new CharMapTable(reader.Source(), horizontalHeader.NumberOfHMetrics, profile.GlyphCount);
-			BrilaLioWriter writer = new BrilaLioWriter(reader.Header().Version);
+			IPdfWriter writer = new IPdfWriter(reader.Header().Version);
 			foreach (ArchiveEntry entry in reader.Entries().GetValueList())
 			{
 				string text = entry.Tag;

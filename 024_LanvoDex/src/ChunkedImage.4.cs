@@ -247,24 +247,24 @@ internal sealed class ChunkedImage : LanvoDex.Graphics.PdfImage{
       if (saved) {
         return;
       }
-      Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
-      Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
-      Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfNumber(Width));
-      Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfNumber(Height));
-      Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
+      Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
+      Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
+      Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfNumber(Width));
+      Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfNumber(Height));
+      Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
       if (colorComponents > 0) {
         switch (colorComponents) {
         case 1:
-            Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
+            Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
             break;
         case 3:
-            Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
+            Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
             break;
         default:
-            Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", key)));
+            Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", key)));
             break;
         }
-        Stream.jun (PdfNamedAction.b("", key), (BrilaLioPrimitive)new PdfNumber(bitsPerComponent));
+        Stream.jun (PdfNamedAction.b("", key), (IPdfPrimitive)new PdfNumber(bitsPerComponent));
       }
       saved = true;
       Stream.srl (false);

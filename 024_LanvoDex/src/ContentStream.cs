@@ -8,7 +8,7 @@ using LanvoDex.Exceptions;
 using LanvoDex.Graphics;
 using LanvoDex.Security;
 
-internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
+internal class ContentStream : PdfDictionary, IPdfStreamState, IDisposable
 {
     private const string StreamKeyword = "stream";
     private const string EndStreamKeyword = "endstream";
@@ -82,7 +82,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         }
     }
 
-    bool BrilaLioStreamState.IsFinalized
+    bool IPdfStreamState.IsFinalized
     {
         get
         {
@@ -98,7 +98,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         }
     }
 
-    bool BrilaLioStreamState.HasSecurityWritten
+    bool IPdfStreamState.HasSecurityWritten
     {
         get
         {
@@ -265,7 +265,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         MarkModified();
     }
 
-    internal void WriteCompressedData(BrilaLioStream writer)
+    internal void WriteCompressedData(IPdfStream writer)
     {
         byte[] data = CompressContent(writer);
         if (m_dataStream != null)
@@ -278,7 +278,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         m_isDirty = false;
     }
 
-    public override void SaveTo(BrilaLioStream writer)
+    public override void SaveTo(IPdfStream writer)
     {
         DocumentEventArgs beginArgs = new DocumentEventArgs(writer);
         OnBeginSave(beginArgs);
@@ -304,7 +304,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         }
     }
 
-    public void WriteObject(BrilaLioEncryptor encryptor, long objectNumber)
+    public void WriteObject(IPdfEncryptor encryptor, long objectNumber)
     {
         if (encryptor == null || m_securityWritten)
         {
@@ -340,11 +340,11 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         {
             return data;
         }
-        BrilaLioFilter filter = GetFilter(filterName);
+        IPdfFilter filter = GetFilter(filterName);
         return ApplyPredictor(filter.Decode(data), filterName);
     }
 
-    private BrilaLioFilter GetFilter(string filterName)
+    private IPdfFilter GetFilter(string filterName)
     {
         if (filterName == null)
         {
@@ -494,7 +494,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         }
     }
 
-    private byte[] CompressData(BrilaLioStream writer)
+    private byte[] CompressData(IPdfStream writer)
     {
         PdfCompressionLevel level = PdfCompressionLevel.None;
         if (writer.Document != null)
@@ -546,7 +546,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         return data;
     }
 
-    private byte[] CompressContent(BrilaLioStream writer)
+    private byte[] CompressContent(IPdfStream writer)
     {
         byte[] data = DataBytes;
         if (m_isDirty)
@@ -582,7 +582,7 @@ internal class ContentStream : PdfDictionary, BrilaLioStreamState, IDisposable
         filters.Insert(0, (IStatusHolder)name);
     }
 
-    private byte[] EncryptData(byte[] data, BrilaLioStream writer)
+    private byte[] EncryptData(byte[] data, IPdfStream writer)
     {
         PdfDocumentBase document = writer.Document;
         PdfSecurity security = document.Security;

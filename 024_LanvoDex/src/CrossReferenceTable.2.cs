@@ -13,7 +13,7 @@ internal class CrossReferenceTable
     private PdfDictionary trailer;
     private PdfReference root;
     private long startOffset;
-    private BrilaLioReader securityHandler;
+    private IPdfReader securityHandler;
     private ObjectResolver2 resolver;
     internal long subsectionStart;
     internal long subsectionCount;
@@ -78,12 +78,12 @@ internal class CrossReferenceTable
         return trailer;
     }
 
-    internal BrilaLioReader SecurityHandler()
+    internal IPdfReader SecurityHandler()
     {
         return securityHandler;
     }
 
-    internal void SetSecurityHandler(BrilaLioReader handler)
+    internal void SetSecurityHandler(IPdfReader handler)
     {
         if (handler == null)
         {
@@ -287,7 +287,7 @@ internal class CrossReferenceTable
                 {
                     (result as PdfDictionary).kko(true);
                 }
-                BrilaLioSerializable serializable = result as BrilaLioSerializable;
+                IPdfSerializable serializable = result as IPdfSerializable;
                 if (serializable != null)
                 {
                     serializable.__nd4735e3a265e16eee03f5971(this.SecurityHandler(), hs.amau);

@@ -16,7 +16,7 @@ internal class CrossReferenceTable
     internal bool IsUsable = true;
     private Dictionary<ContentStream, PdfObjectParser> streamParsers = new Dictionary<ContentStream, PdfObjectParser>();
     private Dictionary<long, ContentStream> objectStreams = new Dictionary<long, ContentStream>();
-    private BrilaLioEncryptor document;
+    private IPdfEncryptor document;
     private PdfCrossTable crossTable;
     internal long sectionStart;
     internal long sectionCount;
@@ -275,7 +275,7 @@ internal class CrossReferenceTable
         }
     }
 
-    internal BrilaLioEncryptor Document
+    internal IPdfEncryptor Document
     {
         get
         {

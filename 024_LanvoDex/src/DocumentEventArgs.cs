@@ -2,9 +2,9 @@ using System;
 using LanvoDex.Actions;
 internal class DocumentEventArgs : EventArgs
 {
-    private BrilaLioStream document;
+    private IPdfStream document;
 
-    public BrilaLioStream Document
+    public IPdfStream Document
     {
         get
         {
@@ -12,7 +12,7 @@ internal class DocumentEventArgs : EventArgs
         }
     }
 
-    public DocumentEventArgs(BrilaLioStream A_0)
+    public DocumentEventArgs(IPdfStream A_0)
     {
         int key = 8;
         if (A_0 == null)

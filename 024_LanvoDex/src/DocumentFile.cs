@@ -943,7 +943,7 @@ internal class DocumentFile : PdfDocumentBase, IDisposable
 			PdfDictionary section = CrossTable.aedv(reference) as PdfDictionary;
 			PdfArray sectionKids = section.jeb("Kids") as PdfArray;
 			num += sectionKids.akqq();
-			numbers.Add(((BrilaLioWrapper)pdfPageNumber).__n6b86b273ff34fce19d6b804e());
+			numbers.Add(((IPdfWrapper)pdfPageNumber).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1196,7 +1196,7 @@ internal class DocumentFile : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.jfb(info, ((BrilaLioWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
+			PdfObjects.jfb(info, ((IPdfWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 

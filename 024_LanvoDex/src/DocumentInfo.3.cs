@@ -58,7 +58,7 @@ internal class DocumentInfo : IMetadataSource
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    BrilaLioPrimitive IMetadataSource.__n6b86b273ff34fce19d6b804e()
+    IPdfPrimitive IMetadataSource.__n6b86b273ff34fce19d6b804e()
     {
         return this.dictionary;
     }

@@ -153,7 +153,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
       this.CrossTable.SetDocument((PdfDocumentBase) this);
       if (crossTable.GetRootEntries() != null)
       {
-        foreach (KeyValuePair<PdfNameObject, BrilaLioPrimitive> entry in crossTable.GetRootEntries().GetItems())
+        foreach (KeyValuePair<PdfNameObject, IPdfPrimitive> entry in crossTable.GetRootEntries().GetItems())
         {
           if (entry.Key != null && entry.Key.GetName().ToLower() == PdfNamedAction.b("", 7))
             this.CrossTable.GetRootEntries().GetItems().Add(entry.Key, entry.Value);
@@ -387,7 +387,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
       return (byte[]) null;
     try
     {
-      BrilaLioPrimitive value = signatureDictionary.GetValue(PdfNamedAction.b("", 16));
+      IPdfPrimitive value = signatureDictionary.GetValue(PdfNamedAction.b("", 16));
       if (value is PdfNullValue)
         return (byte[]) null;
       return PdfSignatureValidator.Create(signatureDictionary).GetContents();
@@ -448,7 +448,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
   public PdfBookmarkCollection CreateBookmarks()
   {
     this.bookmarks = new PdfBookmarkCollection();
-    this.Catalog.SetProperty(PdfNamedAction.b("", 3), (BrilaLioPrimitive) new PdfReferenceHolder((BrilaLioWrapper) this.bookmarks));
+    this.Catalog.SetProperty(PdfNamedAction.b("", 3), (IPdfPrimitive) new PdfReferenceHolder((IPdfWrapper) this.bookmarks));
     return this.bookmarks;
   }
 
@@ -554,7 +554,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
       else if (this.AutoSave)
       {
         this.form = new PdfFormWidget(this.CrossTable);
-        this.Catalog.SetProperty(PdfNamedAction.b("", 8), (BrilaLioPrimitive) new PdfReferenceHolder((BrilaLioWrapper) this.form));
+        this.Catalog.SetProperty(PdfNamedAction.b("", 8), (IPdfPrimitive) new PdfReferenceHolder((IPdfWrapper) this.form));
         this.Catalog.SetForm(this.form);
       }
       if (this.form == null && !this.fieldsLoaded)
@@ -709,7 +709,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
   private PdfCatalogDictionary CreateCatalog()
   {
     PdfCatalogDictionary catalog = new PdfCatalogDictionary(this, this.CrossTable.GetDocumentCatalog());
-    this.PdfObjects.Replace((BrilaLioPrimitive) this.CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive) catalog);
+    this.PdfObjects.Replace((IPdfPrimitive) this.CrossTable.GetDocumentCatalog(), (IPdfPrimitive) catalog);
     this.DetectChanges(catalog);
     return catalog;
   }
@@ -840,7 +840,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
     string catalogVersion = string.Empty;
     if (this.Catalog != null && this.Catalog.ContainsKey(PdfNamedAction.b("", 19)))
     {
-      BrilaLioPrimitive value = this.Catalog.GetValue(PdfNamedAction.b("", 19));
+      IPdfPrimitive value = this.Catalog.GetValue(PdfNamedAction.b("", 19));
       if (value is PdfReferenceHolder)
         value = ((PdfReferenceHolder) value).GetObject();
       catalogVersion = PdfNamedAction.b("", 19) + ((PdfNameObject) value).GetName();
@@ -905,7 +905,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
     if (this.form != null)
       return;
     this.form = new PdfFormWidget(this.CrossTable);
-    this.Catalog.SetProperty(PdfNamedAction.b("", 18), (BrilaLioPrimitive) new PdfReferenceHolder((BrilaLioWrapper) this.form));
+    this.Catalog.SetProperty(PdfNamedAction.b("", 18), (IPdfPrimitive) new PdfReferenceHolder((IPdfWrapper) this.form));
     this.Catalog.SetForm(this.form);
   }
 
@@ -915,11 +915,11 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
     if (labels == null)
     {
       labels = new PdfDictionaryObject();
-      this.Catalog.SetItem(PdfNamedAction.b("", 2), (BrilaLioPrimitive) labels);
+      this.Catalog.SetItem(PdfNamedAction.b("", 2), (IPdfPrimitive) labels);
     }
     PdfArrayObject numbers = new PdfArrayObject();
-    labels.SetItem(PdfNamedAction.b("", 2), (BrilaLioPrimitive) numbers);
-    BrilaLioPrimitive pagesReference = this.Catalog.GetValue(PdfNamedAction.b("", 2));
+    labels.SetItem(PdfNamedAction.b("", 2), (IPdfPrimitive) numbers);
+    IPdfPrimitive pagesReference = this.Catalog.GetValue(PdfNamedAction.b("", 2));
     PdfDictionaryObject pages = this.CrossTable.GetObject(pagesReference) as PdfDictionaryObject;
     PdfArrayObject kids = pages.GetValue(PdfNamedAction.b("", 2)) as PdfArrayObject;
     int pageIndex = 0;
@@ -928,12 +928,12 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
       PdfPageNumber number = this.pageNumbers[index];
       if (number == null)
         number = new PdfPageNumber();
-      numbers.Add((BrilaLioPrimitive) new PdfNumber(pageIndex));
+      numbers.Add((IPdfPrimitive) new PdfNumber(pageIndex));
       PdfReferenceHolder kid = kids.GetItem(index) as PdfReferenceHolder;
-      PdfDictionaryObject node = this.CrossTable.GetObject((BrilaLioPrimitive) kid) as PdfDictionaryObject;
+      PdfDictionaryObject node = this.CrossTable.GetObject((IPdfPrimitive) kid) as PdfDictionaryObject;
       PdfArrayObject nodeKids = node.GetValue(PdfNamedAction.b("", 2)) as PdfArrayObject;
       pageIndex += nodeKids.GetCount();
-      numbers.Add(((BrilaLioWrapper) number).GetElement());
+      numbers.Add(((IPdfWrapper) number).GetElement());
     }
   }
 

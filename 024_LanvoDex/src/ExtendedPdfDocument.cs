@@ -690,7 +690,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         }
         try
         {
-            BrilaLioPrimitive contents = signature.GetValue(PdfNamedAction.b("", 5));
+            IPdfPrimitive contents = signature.GetValue(PdfNamedAction.b("", 5));
             if (contents is PdfNull)
             {
                 return null;
@@ -817,7 +817,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (crossTable.GetObjectDictionary() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in crossTable.GetObjectDictionary().GetItems())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in crossTable.GetObjectDictionary().GetItems())
                 {
                     if (entry.Key != null && entry.Key.GetValue().ToLower() == PdfNamedAction.b("", 3))
                     {
@@ -938,7 +938,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pageLabels.SetValue(PdfNamedAction.b("", 0), nums);
-        BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 0));
+        IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 0));
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.b("", 0)) as PdfArray;
         int pageIndex = 0;
@@ -954,7 +954,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 0)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioElement)pdfPageNumber).GetPrimitive());
+            nums.Add(((IPdfElement)pdfPageNumber).GetPrimitive());
         }
     }
 
@@ -991,7 +991,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         ReadMarkInfo();
         if (Catalog.ContainsKey(PdfNamedAction.b("", 4)))
         {
-            BrilaLioPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 4));
+            IPdfPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 4));
             if (value is PdfBoolean && (value as PdfBoolean).GetValue())
             {
                 HandleExtendedFeatures();
@@ -1029,7 +1029,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
         string value = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 0)))
         {
-            BrilaLioPrimitive version = Catalog.GetValue(PdfNamedAction.b("", 0));
+            IPdfPrimitive version = Catalog.GetValue(PdfNamedAction.b("", 0));
             if (version is PdfReferenceHolder)
             {
                 version = (version as PdfReferenceHolder).GetObject();

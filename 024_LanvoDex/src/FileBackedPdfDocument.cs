@@ -823,7 +823,7 @@ internal class FileBackedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary pgII = CrossTable.ᜄ(sre) as PdfDictionary;
             PdfArray pgI = pgII.ᜈ(PdfNamedAction.b("", 17)) as PdfArray;
             offs += pgI.ᜈ();
-            arr.ᜃ(((BrilaLioElement)pageNumber).ᜀ());
+            arr.ᜃ(((IPdfElement)pageNumber).ᜀ());
         }
     }
 
@@ -1089,7 +1089,7 @@ internal class FileBackedPdfDocument : PdfDocumentBase, IDisposable
         if (dID != null)
         {
             fbz = new PdfDocumentInformation(dID, this.Catalog);
-            PdfObjects.ᜀ(dID, ((BrilaLioElement)fbz).ᜀ());
+            PdfObjects.ᜀ(dID, ((IPdfElement)fbz).ᜀ());
         }
     }
 

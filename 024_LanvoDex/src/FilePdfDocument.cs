@@ -896,7 +896,7 @@ internal class FilePdfDocument : PdfDocumentBase, IDisposable
         PdfArray number_Tree = new PdfArray();
         pageLabels[PdfResetAction.b("", 18)] = number_Tree;
 
-        BrilaLioPrimitive pagesPrimitive = Catalog[PdfResetAction.b("", 18)];
+        IPdfPrimitive pagesPrimitive = Catalog[PdfResetAction.b("", 18)];
         PdfDictionary pages = CrossTable.GetObject(pagesPrimitive) as PdfDictionary;
         PdfArray refkids = pages[PdfResetAction.b("", 18)] as PdfArray;
 
@@ -916,7 +916,7 @@ internal class FilePdfDocument : PdfDocumentBase, IDisposable
             PdfArray kidPages = kid[PdfResetAction.b("", 18)] as PdfArray;
             count += kidPages.Count;
 
-            number_Tree.Add(((BrilaLioWrapper)tempNumbers).Element);
+            number_Tree.Add(((IPdfWrapper)tempNumbers).Element);
         }
     }
 
@@ -1062,7 +1062,7 @@ internal class FilePdfDocument : PdfDocumentBase, IDisposable
     private void SynchronizeDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoPrimitive = CrossTable.Trailer[PdfResetAction.b("", 11)];
+        IPdfPrimitive infoPrimitive = CrossTable.Trailer[PdfResetAction.b("", 11)];
         if (infoPrimitive != null)
         {
             PdfReference reference = new PdfReference(infoPrimitive);
@@ -1125,7 +1125,7 @@ internal class FilePdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Register(info, ((BrilaLioWrapper)m_documentInformation).Element);
+            PdfObjects.Register(info, ((IPdfWrapper)m_documentInformation).Element);
         }
     }
 
@@ -1145,7 +1145,7 @@ internal class FilePdfDocument : PdfDocumentBase, IDisposable
             m_openPassword = string.Empty;
         }
 
-        BrilaLioPrimitive fileId = trailer[PdfResetAction.b("", 1)];
+        IPdfPrimitive fileId = trailer[PdfResetAction.b("", 1)];
         if (fileId == null)
         {
             throw new PdfDocumentException(PdfResetAction.b("", 1));

@@ -83,7 +83,7 @@ class FontMetrics3 : CompositeFontBase
         return _rawData;
     }
 
-    #region BrilaLioFontMetrics Members
+    #region IPdfFontMetrics Members
 
     bool CompositeFontBase.InternalEquals(LanvoDex.Graphics.PdfFontBase font)
     {

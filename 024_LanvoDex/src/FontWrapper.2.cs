@@ -2,7 +2,7 @@ using System;
 
 using LanvoDex.General.Paper.Font.Common;
 
-internal partial class FontWrapper : TrueTypeFont, IFontHost, IGlyphWriter, BrilaLioFont, IFontDescriptor
+internal partial class FontWrapper : TrueTypeFont, IFontHost, IGlyphWriter, IPdfFont, IFontDescriptor
 {
     [System.Runtime.CompilerServices.SpecialName]
     public override string FontName()

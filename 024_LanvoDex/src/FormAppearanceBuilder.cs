@@ -608,7 +608,7 @@ internal sealed class FormAppearanceBuilder
                 pdfTemplate.Graphics.DrawString(text, trueTypeFont, brush, rect, format);
                 pdfTemplate.Graphics.StreamWriter.EndMarkedContent();
                 PdfDictionary appearance = new PdfDictionary();
-                appearance.SetItem(PdfNamedAction.DecodeString("n2nXDssX", 4), new PdfReference((BrilaLioContainer)pdfTemplate));
+                appearance.SetItem(PdfNamedAction.DecodeString("n2nXDssX", 4), new PdfReference((IPdfContainer)pdfTemplate));
                 field.SetItem(PdfNamedAction.DecodeString("n2nXDssX", 4), appearance);
             }
             text = string.Empty;

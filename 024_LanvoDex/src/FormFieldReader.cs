@@ -624,7 +624,7 @@ internal sealed class FormFieldReader
                 template.Graphics.DrawString(text, trueTypeFont, brush, layout, format);
                 template.Graphics.StreamWriter.wzf();
                 PdfDictionary appearanceDictionary = new PdfDictionary();
-                appearanceDictionary.jvm(LanvoDex.Actions.PdfNamedAction.b("}dn", 11), new PdfReference((BrilaLioWrapper)template));
+                appearanceDictionary.jvm(LanvoDex.Actions.PdfNamedAction.b("}dn", 11), new PdfReference((IPdfWrapper)template));
                 field.jvm(LanvoDex.Actions.PdfNamedAction.b("}dn", 11), appearanceDictionary);
             }
             text = string.Empty;

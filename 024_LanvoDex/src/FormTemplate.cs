@@ -2,7 +2,7 @@ using System.Drawing;
 using LanvoDex.Graphics;
 using LanvoDex.Graphics.Layer;
 
-internal class FormTemplate : BrilaLioWrapper
+internal class FormTemplate : IPdfWrapper
     {
         #region Fields
 
@@ -12,7 +12,7 @@ internal class FormTemplate : BrilaLioWrapper
         private PdfMatrix _matrix;
         private PdfResources _localResources;
         private PdfCanvas _canvas;
-        private BrilaLioVisibilityGroup layer;
+        private IPdfVisibilityGroup layer;
 
         #endregion
 
@@ -45,7 +45,7 @@ internal class FormTemplate : BrilaLioWrapper
             }
         }
 
-        public BrilaLioVisibilityGroup VisibilityGroup
+        public IPdfVisibilityGroup VisibilityGroup
         {
             get
             {
@@ -90,7 +90,7 @@ internal class FormTemplate : BrilaLioWrapper
            
         }
         #endregion
-        PdfObject2 BrilaLioWrapper.Element
+        PdfObject2 IPdfWrapper.Element
         {
             get
             {
@@ -173,14 +173,14 @@ internal class FormTemplate : BrilaLioWrapper
             {
                 if (layer is LanvoDex.Graphics.Layer.PdfLayer)
                 {
-                    dict[LanvoDex.Actions.PdfNamedAction.DecodeString("immC", 6)] = new PdfReference(((BrilaLioWrapper)(layer as LanvoDex.Graphics.Layer.PdfLayer)).Element);
+                    dict[LanvoDex.Actions.PdfNamedAction.DecodeString("immC", 6)] = new PdfReference(((IPdfWrapper)(layer as LanvoDex.Graphics.Layer.PdfLayer)).Element);
                 }
             }
             if (layer != null)
             {
                 if (layer is OptionalContentGroup)
                 {
-                    dict[LanvoDex.Actions.PdfNamedAction.DecodeString("immC", 6)] = new PdfReference(((BrilaLioWrapper)(layer as OptionalContentGroup)).Element);
+                    dict[LanvoDex.Actions.PdfNamedAction.DecodeString("immC", 6)] = new PdfReference(((IPdfWrapper)(layer as OptionalContentGroup)).Element);
                 }
             }
         }

@@ -127,7 +127,7 @@ internal class FormXObject : IBrushProvider
         }
     }
 
-    public LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup VisibilityGroup
+    public LanvoDex.Graphics.Layer.IPdfVisibilityGroup VisibilityGroup
     {
         get
         {
@@ -208,7 +208,7 @@ internal class FormXObject : IBrushProvider
     private LanvoDex.Graphics.PdfMatrix matrix;
     private PageResourceDictionary resources;
     private LanvoDex.Graphics.PdfCanvas canvas;
-    private LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup visibilityGroup;
+    private LanvoDex.Graphics.Layer.IPdfVisibilityGroup visibilityGroup;
 
     #endregion
 }

@@ -3,12 +3,12 @@ using System;
 
 internal class ItemEventArgs : EventArgs
 {
-	public BrilaLioWriter Item()
+	public IPdfWriter Item()
 	{
 		return this.item;
 	}
 
-	public ItemEventArgs(BrilaLioWriter item)
+	public ItemEventArgs(IPdfWriter item)
 	{
 		bool isNull = item == null;
 		if (isNull)
@@ -18,5 +18,5 @@ internal class ItemEventArgs : EventArgs
 		this.item = item;
 	}
 
-	private BrilaLioWriter item;
+	private IPdfWriter item;
 }

@@ -473,7 +473,7 @@ internal sealed class JpegImage : PdfImage
         {
             base.Stream.sso(compressed);
             PdfArray filters = new PdfArray();
-            filters.Add(new BrilaLioPrimitive[] { new PdfNameObject(PdfNamedAction.b("", key)), new PdfNameObject(PdfNamedAction.b("", key)) });
+            filters.Add(new IPdfPrimitive[] { new PdfNameObject(PdfNamedAction.b("", key)), new PdfNameObject(PdfNamedAction.b("", key)) });
             base.Stream.jvr(PdfNamedAction.b("", key), filters);
         }
         base.Stream.ssm(false);

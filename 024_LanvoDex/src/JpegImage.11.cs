@@ -441,7 +441,7 @@ internal sealed partial class JpegImage : PdfImage
 		{
 			this.Stream.ᜁ(compressed);
 			sprᤢ filters = new sprᤢ();
-			filters.ᜀ(new BrilaLioObject[]
+			filters.ᜀ(new IPdfObject[]
 			{
 				new sprΈ(PdfNamedAction.b("", 7)),
 				new sprΈ(PdfNamedAction.b("", 7))

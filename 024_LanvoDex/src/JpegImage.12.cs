@@ -286,11 +286,11 @@ internal sealed partial class JpegImage : LanvoDex.Graphics.PdfImage {
 		if (isSaved) {
 			return;
 		}
-		((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
-		((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
-		((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(Width));
-		((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(Height));
-		((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(bitsPerComponent));
+		((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+		((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+		((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(Width));
+		((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(Height));
+		((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(bitsPerComponent));
 		if (iccProfile != null) {
 			PdfArray colorSpace = new PdfArray();
 			colorSpace.Add(new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
@@ -299,45 +299,45 @@ internal sealed partial class JpegImage : LanvoDex.Graphics.PdfImage {
 			profileStream.SetData(profileData);
 			switch (componentCount) {
 			case 1:
-				((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			case 3:
-				((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			default:
-				((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			}
-			((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(profileData.Length));
-			((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(iccProfile.GetComponentCount()));
-			((BrilaLioDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+			((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(profileData.Length));
+			((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfNumber(iccProfile.GetComponentCount()));
+			((IPdfDictionary)profileStream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 			profileStream.SetCompression(false);
 			colorSpace.Add(new PdfReferenceHolder(profileStream));
-			((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfReferenceHolder(colorSpace));
+			((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfReferenceHolder(colorSpace));
 		} else {
 			switch (componentCount) {
 			case 1:
-				((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			case 3:
-				((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			default:
-				((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+				((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 				break;
 			}
 		}
 		if (isAdobe && componentCount == 4) {
-			((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfArray(new int[]{1, 0, 1, 0, 1, 0, 1, 0}));
+			((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfArray(new int[]{1, 0, 1, 0, 1, 0, 1, 0}));
 		}
 		byte[] compressed = StreamHelper.Compress(Stream.GetData());
 		if (compressed.Length >= Stream.GetData().Length) {
-			((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
+			((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)));
 		} else {
 			Stream.SetData(compressed);
 			PdfArray filters = new PdfArray();
-			filters.AddRange(new BrilaLioPrimitive[]{new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey))});
-			((BrilaLioDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), filters);
+			filters.AddRange(new IPdfPrimitive[]{new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey)), new PdfName(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey))});
+			((IPdfDictionary)Stream).SetItem(LanvoDex.Annotations.Pdf3DRendermode.b("", stringKey), filters);
 		}
 		Stream.SetCompression(false);
 		isSaved = true;

@@ -377,7 +377,7 @@ internal sealed class JpegImage : PdfImage
 		if (m_isSaved)
 			return;
 
-		BrilaLioDictionary dictionary = (BrilaLioDictionary)Stream;
+		IPdfDictionary dictionary = (IPdfDictionary)Stream;
 		dictionary.SetProperty(PdfNamedAction.b("", 0), new PdfName(PdfNamedAction.b("", 0)));
 		dictionary.SetProperty(PdfNamedAction.b("", 0), new PdfName(PdfNamedAction.b("", 0)));
 		dictionary.SetProperty(PdfNamedAction.b("", 0), new PdfNumber(Width));
@@ -391,7 +391,7 @@ internal sealed class JpegImage : PdfImage
 			byte[] profileData = StreamHelper.Compress(m_iccProfile.GetProfileData());
 			ImageReader profileStream = new ImageReader();
 			profileStream.SetData(profileData);
-			BrilaLioDictionary profileDictionary = (BrilaLioDictionary)profileStream;
+			IPdfDictionary profileDictionary = (IPdfDictionary)profileStream;
 			switch (m_colorComponents)
 			{
 				case 1:
@@ -439,7 +439,7 @@ internal sealed class JpegImage : PdfImage
 		{
 			Stream.SetData(data);
 			PdfArray filters = new PdfArray();
-			filters.AddRange(new BrilaLioPrimitive[] { new PdfName(PdfNamedAction.b("", 0)), new PdfName(PdfNamedAction.b("", 0)) });
+			filters.AddRange(new IPdfPrimitive[] { new PdfName(PdfNamedAction.b("", 0)), new PdfName(PdfNamedAction.b("", 0)) });
 			dictionary.SetProperty(PdfNamedAction.b("", 0), filters);
 		}
 

@@ -373,11 +373,11 @@ internal sealed partial class JpegImage : PdfImage
 		{
 			return;
 		}
-		((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
-		((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
-		((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(Width));
-		((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(Height));
-		((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(bitDepth));
+		((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+		((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+		((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(Width));
+		((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(Height));
+		((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(bitDepth));
 		if (decodedData != null)
 		{
 			PdfArray colorSpace = new PdfArray();
@@ -388,56 +388,56 @@ internal sealed partial class JpegImage : PdfImage
 			switch (colorType)
 			{
 			case 1:
-				((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			case 3:
-				((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			default:
-				((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			}
-			((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(profileData.Length));
-			((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(decodedData.GetComponentCount()));
-			((BrilaLioWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+			((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(profileData.Length));
+			((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfIntegerValue(decodedData.GetComponentCount()));
+			((IPdfWriter)profileStream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 			profileStream.EnableCompression(false);
 			colorSpace.Add(new PdfReferenceHolder(profileStream));
-			((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfReferenceHolder(colorSpace));
+			((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfReferenceHolder(colorSpace));
 		}
 		else
 		{
 			switch (colorType)
 			{
 			case 1:
-				((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			case 3:
-				((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			default:
-				((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+				((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 				break;
 			}
 		}
 		if (isEncoded && colorType == 4)
 		{
-			((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfArray(new int[] { 1, 0, 1, 0, 1, 0, 1, 0 }));
+			((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfArray(new int[] { 1, 0, 1, 0, 1, 0, 1, 0 }));
 		}
 		byte[] compressed = StreamSeeker.Compress(Stream.GetData());
 		if (compressed.Length >= Stream.GetData().Length)
 		{
-			((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
+			((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), new PdfName(PdfNamedAction.GetString("", 18)));
 		}
 		else
 		{
 			Stream.SetData(compressed);
 			PdfArray filters = new PdfArray();
-			filters.AddRange(new BrilaLioPrimitive[]
+			filters.AddRange(new IPdfPrimitive[]
 			{
 				new PdfName(PdfNamedAction.GetString("", 18)),
 				new PdfName(PdfNamedAction.GetString("", 18))
 			});
-			((BrilaLioWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), filters);
+			((IPdfWriter)Stream).SetProperty(PdfNamedAction.GetString("", 18), filters);
 		}
 		Stream.EnableCompression(false);
 		isSaved = true;

@@ -440,7 +440,7 @@ internal sealed partial class JpegImage : PdfImage
 		{
 			Stream.SetData(compressed);
 			PdfPrimitiveArray filters = new PdfPrimitiveArray();
-			filters.AddRange(new BrilaLioPrimitive[]
+			filters.AddRange(new IPdfPrimitive[]
 			{
 				new PdfName(PdfNamedAction.DecryptString("櫂敮e捡\0捨猨", key)),
 				new PdfName(PdfNamedAction.DecryptString("櫂敮e捡\0捨猨", key))

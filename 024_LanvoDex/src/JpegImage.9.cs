@@ -390,71 +390,71 @@ internal sealed class JpegImage : PdfImage
 		{
 			return;
 		}
-		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
-		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
-		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new NumberObject(Width));
-		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new NumberObject(Height));
-		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new NumberObject(bitsPerComponent));
+		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new NumberObject(Width));
+		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new NumberObject(Height));
+		((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new NumberObject(bitsPerComponent));
 		if (colorProfile != null)
 		{
 			sprᤱ colorSpace = new sprᤱ();
-			colorSpace.ᜃ((BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+			colorSpace.ᜃ((IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 			byte[] profileData = sprᩪ.ᜁ(colorProfile.ᜀ());
 			ImageStream profileStream = new ImageStream();
 			profileStream.ᜁ(profileData);
 			switch (componentCount)
 			{
 			case 1:
-				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			case 3:
-				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			default:
-				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			}
-			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new NumberObject(profileData.Length));
-			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new NumberObject(colorProfile.ᜁ()));
-			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new NumberObject(profileData.Length));
+			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new NumberObject(colorProfile.ᜁ()));
+			((ContentWriter)profileStream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 			profileStream.ᜀ(false);
-			colorSpace.ᜃ((BrilaLioPrimitive)new spr᷷((BrilaLioPrimitive)profileStream));
-			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new spr᷷((BrilaLioPrimitive)colorSpace));
+			colorSpace.ᜃ((IPdfPrimitive)new spr᷷((IPdfPrimitive)profileStream));
+			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new spr᷷((IPdfPrimitive)colorSpace));
 		}
 		else
 		{
 			switch (componentCount)
 			{
 			case 1:
-				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			case 3:
-				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			default:
-				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+				((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 				break;
 			}
 		}
 		if (isAdobe && componentCount == 4)
 		{
-			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new sprᤱ(new int[] { 1, 0, 1, 0, 1, 0, 1, 0 }));
+			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new sprᤱ(new int[] { 1, 0, 1, 0, 1, 0, 1, 0 }));
 		}
 		byte[] compressed = sprᩪ.ᜁ(Stream.ᜃ());
 		if (compressed.Length >= Stream.ᜃ().Length)
 		{
-			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfName(PdfNamedAction.b("", 15)));
+			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfName(PdfNamedAction.b("", 15)));
 		}
 		else
 		{
 			Stream.ᜁ(compressed);
 			sprᤱ filters = new sprᤱ();
-			filters.ᜀ(new BrilaLioPrimitive[]
+			filters.ᜀ(new IPdfPrimitive[]
 			{
 				new PdfName(PdfNamedAction.b("", 15)),
 				new PdfName(PdfNamedAction.b("", 15))
 			});
-			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)filters);
+			((ContentWriter)Stream).ᜀ(PdfNamedAction.b("", 15), (IPdfPrimitive)filters);
 		}
 		Stream.ᜀ(false);
 		isSaved = true;

@@ -50,7 +50,7 @@ internal class LayerContentProcessor
                 {
                     string property = op.ybi()[1].Replace("/", "");
                     PdfDictionary prop = resolver.aict(page.GetResources().klj(property, PdfResourceType.Properties)) as PdfDictionary;
-                    if (prop == ((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e())
+                    if (prop == ((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e())
                     {
                         seen_layer = true;
                         marked = 1;
@@ -87,7 +87,7 @@ internal class LayerContentProcessor
                 {
                     PdfDictionary xobject_resource = resolver.aict(page.GetResources().klj(name, PdfResourceType.XObject)) as PdfDictionary;
                     PdfDictionary xobject = resolver.aict(xobject_resource.kkq("OC")) as PdfDictionary;
-                    if (xobject == ((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e())
+                    if (xobject == ((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e())
                     {
                         allowed_XOs.Add(name);
                         continue;

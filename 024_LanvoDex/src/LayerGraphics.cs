@@ -10,7 +10,7 @@ internal class LayerGraphics : GraphicsBase, IDisposable
     private Stack savedClipLayers;
     private Stack layers;
     private Stack clipLayers;
-    private BrilaLioPage page;
+    private IPdfPage page;
     private AppearanceStream pendingImage;
     private bool isVisible;
     private bool isEnabled;
@@ -40,7 +40,7 @@ internal class LayerGraphics : GraphicsBase, IDisposable
         savedClipLayers = new Stack();
         layers = new Stack();
         clipLayers = new Stack();
-        page = (BrilaLioPage)pageModel;
+        page = (IPdfPage)pageModel;
         layers.Push(new LayerEntity());
         PageCanvas canvas = new PageCanvas((float)PageWidth(), (float)PageHeight());
         canvas.Add((AppearanceReference)CurrentLayer());

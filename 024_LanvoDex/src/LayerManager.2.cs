@@ -5,7 +5,7 @@ using LanvoDex;
 /// <summary>
 /// Manages the optional content layers of a document.
 /// </summary>
-internal class LayerManager : BrilaLioWrapper
+internal class LayerManager : IPdfWrapper
 {
     private PdfDictionary m_properties;
     private LayerCollection m_layers;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using LanvoDex.General;
 using LanvoDex;
 using LanvoDex.Graphics;
-partial class LayerManager : BrilaLioWrapper
+partial class LayerManager : IPdfWrapper
 {
     private PdfDictionary properties;
     private LayerGroupList groups;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LanvoDex.Graphics.Layer;
 
-internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, DestinationObject
+internal class LayerVisibilityGroup : IPdfVisibilityGroup, DestinationObject
 {
 	internal LayerVisibilityGroup(List<PdfLayer> layers, ObjectResolver resolver)
 	{
@@ -22,7 +22,7 @@ internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, DestinationObject
 		this.dictionary.AddSaved(new DictionaryEventHandler(this.OnDictionarySaved));
 	}
 
-	PdfVisibility BrilaLioVisibilityGroup.Visibility
+	PdfVisibility IPdfVisibilityGroup.Visibility
 	{
 		get
 		{

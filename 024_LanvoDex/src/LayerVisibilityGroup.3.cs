@@ -1,4 +1,4 @@
-internal class LayerVisibilityGroup : LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup, IActionCollection
+internal class LayerVisibilityGroup : LanvoDex.Graphics.Layer.IPdfVisibilityGroup, IActionCollection
 {
     private PdfDocumentWriter writer;
 
@@ -12,7 +12,7 @@ internal class LayerVisibilityGroup : LanvoDex.Graphics.Layer.BrilaLioVisibility
 
     private System.Collections.Generic.List<LanvoDex.Graphics.Layer.PdfLayer> layers = new System.Collections.Generic.List<LanvoDex.Graphics.Layer.PdfLayer>();
 
-    LanvoDex.Graphics.Layer.PdfVisibility LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup.Visibility
+    LanvoDex.Graphics.Layer.PdfVisibility LanvoDex.Graphics.Layer.IPdfVisibilityGroup.Visibility
     {
         get
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LanvoDex.Actions;
 using LanvoDex.Graphics.Layer;
 
-internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, IBrushProvider
+internal class LayerVisibilityGroup : IPdfVisibilityGroup, IBrushProvider
     {
         #region
 
@@ -19,7 +19,7 @@ internal class LayerVisibilityGroup : BrilaLioVisibilityGroup, IBrushProvider
 
         #region public property
 
-        PdfVisibility BrilaLioVisibilityGroup.Visibility
+        PdfVisibility IPdfVisibilityGroup.Visibility
         {
             get
             {

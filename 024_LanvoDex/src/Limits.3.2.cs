@@ -7,7 +7,7 @@ internal partial class Limits
     private static int BufferLength;
     private static Dictionary<string, List<string>> GroupsByKey;
 
-    public static string ExtractPageResourceNames(byte[] contentBytes, PdfPageBase pdfPageBase, List<PdfName> fonts, List<BrilaLioObject> fontRefs)
+    public static string ExtractPageResourceNames(byte[] contentBytes, PdfPageBase pdfPageBase, List<PdfName> fonts, List<IPdfObject> fontRefs)
     {
         string content = null;
         PdfCrossTable crossTable;
@@ -44,7 +44,7 @@ internal partial class Limits
 
                     if (encoding != null && encoding.ContainsKey(""))
                     {
-                        foreach (KeyValuePair<PdfName, BrilaLioObject> item in encoding.GetItems())
+                        foreach (KeyValuePair<PdfName, IPdfObject> item in encoding.GetItems())
                         {
                             if (item.Key.GetValue().Equals(""))
                             {
@@ -142,7 +142,7 @@ internal partial class Limits
         return content;
     }
 
-    internal static string ParseContentStreamNames(byte[] contentBytes, List<BrilaLioObject> fontRefs, List<PdfName> fonts, PdfCrossTable crossTable)
+    internal static string ParseContentStreamNames(byte[] contentBytes, List<IPdfObject> fontRefs, List<PdfName> fonts, PdfCrossTable crossTable)
     {
         string fontType = string.Empty;
 

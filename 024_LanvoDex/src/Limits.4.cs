@@ -1,6 +1,6 @@
 internal partial class Limits
 {
-    internal static string ReadToUnicodeText(byte[] content, LanvoDex.PdfPageBase page, System.Collections.Generic.List<PdfName> fontNames, System.Collections.Generic.List<BrilaLioObject> fontObjects)
+    internal static string ReadToUnicodeText(byte[] content, LanvoDex.PdfPageBase page, System.Collections.Generic.List<PdfName> fontNames, System.Collections.Generic.List<IPdfObject> fontObjects)
     {
         int mss = 10;
         if (fontNames == null)

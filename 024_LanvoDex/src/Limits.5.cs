@@ -6,7 +6,7 @@ internal partial class Limits
 {
     private static int BufferLength;
 
-    internal static string ExtractText(byte[] bytes, List<BrilaLioObject> fontReferences, List<PdfName> fontNames, PdfCrossTable crossTable)
+    internal static string ExtractText(byte[] bytes, List<IPdfObject> fontReferences, List<PdfName> fontNames, PdfCrossTable crossTable)
     {
         string fontType = string.Empty;
         if (bytes == null || bytes.Length == 0)
@@ -50,7 +50,7 @@ internal partial class Limits
                     if (fontNames.Contains(PdfName.__n4b227777d4dd1fc61c6f884f(fontName)))
                     {
                         FontResource reference = fontReferences[fontNames.IndexOf(PdfName.__n4b227777d4dd1fc61c6f884f(fontName))] as FontResource;
-                        PdfDictionary fontDictionary = crossTable.kju((BrilaLioObject)reference) as PdfDictionary;
+                        PdfDictionary fontDictionary = crossTable.kju((IPdfObject)reference) as PdfDictionary;
                         fontDictionary.dsh(PdfICCColor.b("", 3)).ToString();
                         if (fontDictionary.dsh(PdfICCColor.b("", 3)).ToString() == PdfICCColor.b("", 3))
                         {

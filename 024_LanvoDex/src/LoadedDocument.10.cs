@@ -370,7 +370,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		if (this.cag == null)
 		{
 			this.cag = new PdfFormWidget(this.CrossTable);
-			this.Catalog.ᜁ("AcroForm", new PdfIndirectReference((BrilaLioWrapper)this.cag));
+			this.Catalog.ᜁ("AcroForm", new PdfIndirectReference((IPdfWrapper)this.cag));
 			Catalog.ᜀ(this.cag);
 		}
 	}
@@ -535,7 +535,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection ᜍ()
 	{
 		this.cah = new PdfBookmarkCollection();
-		Catalog.ᜁ("Outlines", new PdfIndirectReference((BrilaLioWrapper)this.cah));
+		Catalog.ᜁ("Outlines", new PdfIndirectReference((IPdfWrapper)this.cah));
 		return this.cah;
 	}
 
@@ -691,7 +691,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		pdfDictionary.ᜀ("Nums", numbers);
-		BrilaLioPrimitive value = this.Catalog.ᜈ("Nums");
+		IPdfPrimitive value = this.Catalog.ᜈ("Nums");
 		PdfDictionary pagesDictionary = this.CrossTable.ᜄ(value) as PdfDictionary;
 		PdfArray pdfArray = pagesDictionary.ᜈ("Nums") as PdfArray;
 		int num = 0;
@@ -708,7 +708,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 			PdfDictionary pdfDictionary2 = this.CrossTable.ᜄ(reference) as PdfDictionary;
 			PdfArray pdfArray2 = pdfDictionary2.ᜈ("Limits") as PdfArray;
 			num += pdfArray2.ᜈ();
-			numbers.ᜃ(((BrilaLioWrapper)pdfPageNumber).ᜀ());
+			numbers.ᜃ(((IPdfWrapper)pdfPageNumber).ᜀ());
 			num2++;
 		}
 	}
@@ -803,7 +803,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 	private XrefTable LoadCatalog()
 	{
 		XrefTable catalog = new XrefTable(this, this.CrossTable.ᜊ());
-		PdfObjects.ᜀ((BrilaLioPrimitive)this.CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ᜀ((IPdfPrimitive)this.CrossTable.ᜊ(), (IPdfPrimitive)catalog);
 		PdfDictionary pdfDictionary = catalog;
 		if (pdfDictionary != null)
 		{
@@ -840,11 +840,11 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 	private void SynchronizeMetadata()
 	{
 		PdfDictionary pdfDictionary = null;
-		BrilaLioPrimitive info = this.CrossTable.ᜋ().ᜈ("Info");
+		IPdfPrimitive info = this.CrossTable.ᜋ().ᜈ("Info");
 		if (info != null)
 		{
 			PdfIndirectReference reference = new PdfIndirectReference(info);
-			pdfDictionary = PdfCrossTable.ᜂ((BrilaLioPrimitive)reference) as PdfDictionary;
+			pdfDictionary = PdfCrossTable.ᜂ((IPdfPrimitive)reference) as PdfDictionary;
 		}
 		if (pdfDictionary != null && this.caf && this.Catalog.ᜉ() != null)
 		{
@@ -879,7 +879,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		if (pdfDictionary != null)
 		{
 			this.cak = new PdfDocumentInformation(pdfDictionary, this.Catalog);
-			PdfObjects.ᜀ((BrilaLioPrimitive)pdfDictionary, ((BrilaLioWrapper)this.cak).ᜀ());
+			PdfObjects.ᜀ((IPdfPrimitive)pdfDictionary, ((IPdfWrapper)this.cak).ᜀ());
 		}
 	}
 
@@ -901,7 +901,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		{
 			this.cad = string.Empty;
 		}
-		BrilaLioPrimitive obj = trailer.ᜈ("ID");
+		IPdfPrimitive obj = trailer.ᜈ("ID");
 		if (obj == null)
 		{
 			throw new PdfDocumentException("document identifier is missing");

@@ -358,7 +358,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (this.m_form == null)
         {
             this.m_form = new PdfFormWidget(this.CrossTable);
-            this.Catalog.SetItem(PdfNamedAction.b("", 11), new PdfReference((BrilaLioWrapper)this.m_form));
+            this.Catalog.SetItem(PdfNamedAction.b("", 11), new PdfReference((IPdfWrapper)this.m_form));
             this.Catalog.Attach(this.m_form);
         }
     }
@@ -374,7 +374,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         this.m_bookmarks = new PdfBookmarkCollection();
-        this.Catalog.SetItem(PdfNamedAction.b("", 9), new PdfReference((BrilaLioWrapper)this.m_bookmarks));
+        this.Catalog.SetItem(PdfNamedAction.b("", 9), new PdfReference((IPdfWrapper)this.m_bookmarks));
         return this.m_bookmarks;
     }
 
@@ -515,7 +515,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         labels.SetProperty(PdfNamedAction.b("", 11), numbers);
-        BrilaLioPrimitive pagesEntry = this.Catalog.GetItem(PdfNamedAction.b("", 11));
+        IPdfPrimitive pagesEntry = this.Catalog.GetItem(PdfNamedAction.b("", 11));
         PdfDictionary pages = this.CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.b("", 11)) as PdfArray;
         int pageIndex = 0;
@@ -531,7 +531,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = this.CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.b("", 11)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -671,7 +671,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     private void SyncInformationWithMetadata()
     {
         PdfDictionary information = null;
-        BrilaLioPrimitive infoEntry = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 2));
+        IPdfPrimitive infoEntry = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 2));
         if (infoEntry != null)
         {
             PdfReference reference = new PdfReference(infoEntry);
@@ -746,7 +746,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             }
         }
         this.m_documentInformation = new PdfDocumentInformation(information, this.Catalog);
-        PdfObjects.Replace(information, ((BrilaLioWrapper)this.m_documentInformation).GetElement());
+        PdfObjects.Replace(information, ((IPdfWrapper)this.m_documentInformation).GetElement());
     }
 
     private bool CheckEncryption()
@@ -767,7 +767,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         {
             this.m_openPassword = string.Empty;
         }
-        BrilaLioPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 14));
+        IPdfPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 14));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 14));

@@ -431,7 +431,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
     if ( formWidget == null )
     {
       formWidget = new PdfFormWidget(CrossTable);
-      this.Catalog.ᜁ(PdfNamedAction.b("AcroForm", aqa), new PdfReference((BrilaLioWrapper)formWidget));
+      this.Catalog.ᜁ(PdfNamedAction.b("AcroForm", aqa), new PdfReference((IPdfWrapper)formWidget));
       Catalog.ᜀ(formWidget);
     }
   }
@@ -450,7 +450,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
     const int aqa = 6;
 
     bookmarks = new PdfBookmarkCollection();
-    this.Catalog.ᜁ(PdfNamedAction.b("Outlines", aqa), new PdfReference((BrilaLioWrapper)bookmarks));
+    this.Catalog.ᜁ(PdfNamedAction.b("Outlines", aqa), new PdfReference((IPdfWrapper)bookmarks));
 
     return bookmarks;
   }
@@ -601,7 +601,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
     PdfArray c = new PdfArray();
     d.ᜀ(PdfNamedAction.b("Kids", aqb), c);
 
-    BrilaLioPrimitive e = Catalog.ᜈ(PdfNamedAction.b("Pages", aqb));
+    IPdfPrimitive e = Catalog.ᜈ(PdfNamedAction.b("Pages", aqb));
     PdfDictionary g = CrossTable.ᜄ(e) as PdfDictionary;
     PdfArray f = g.ᜈ(PdfNamedAction.b("Kids", aqb)) as PdfArray;
 
@@ -619,7 +619,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
       PdfDictionary q = CrossTable.ᜄ(p) as PdfDictionary;
       PdfArray r = q.ᜈ(PdfNamedAction.b("Kids", aqb)) as PdfArray;
       j += r.ᜈ();
-      c.ᜃ(((BrilaLioWrapper)n).ᜀ());
+      c.ᜃ(((IPdfWrapper)n).ᜀ());
     }
   }
 
@@ -771,7 +771,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
   {
     const int aqa = 11;
     PdfDictionary A_0 = null;
-    BrilaLioPrimitive A_1 = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", aqa));
+    IPdfPrimitive A_1 = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", aqa));
     if ( A_1 != null )
     {
       PdfReference A_2 = new PdfReference(A_1);
@@ -824,7 +824,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
     if ( A_0 != null )
     {
       documentInformation = new PdfDocumentInformation(A_0, Catalog);
-      PdfObjects.ᜀ(A_0, ((BrilaLioWrapper)documentInformation).ᜀ());
+      PdfObjects.ᜀ(A_0, ((IPdfWrapper)documentInformation).ᜀ());
     }
   }
 
@@ -848,7 +848,7 @@ internal class LoadedDocument : PdfDocumentBase, System.IDisposable
         password = string.Empty;
       }
 
-      BrilaLioPrimitive A_4 = A_1.ᜈ(PdfNamedAction.b("ID", bab));
+      IPdfPrimitive A_4 = A_1.ᜈ(PdfNamedAction.b("ID", bab));
       if ( A_4 == null )
       {
         throw new PdfDocumentException(PdfNamedAction.b("CryptographicFilterError", bab));

@@ -350,7 +350,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		if (form == null)
 		{
 			form = new PdfFormWidget(CrossTable);
-			Catalog.b(Module.a("", 1), new PdfReference((BrilaLioWrapper)form));
+			Catalog.b(Module.a("", 1), new PdfReference((IPdfWrapper)form));
 
 			Catalog.a(form);
 		}
@@ -375,7 +375,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.b(Module.a("", 14), new PdfReference((BrilaLioWrapper)bookmarks));
+		Catalog.b(Module.a("", 14), new PdfReference((IPdfWrapper)bookmarks));
 
 		return bookmarks;
 	}
@@ -522,7 +522,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 
 		PdfArray countArray = new PdfArray();
 		pageLabels.a(Module.a("", 11), countArray);
-		BrilaLioPrimitive pagesReference = Catalog.g(Module.a("", 11));
+		IPdfPrimitive pagesReference = Catalog.g(Module.a("", 11));
 		PdfDictionary pagesDic = CrossTable.f(pagesReference) as PdfDictionary;
 		PdfArray Kids = pagesDic.g(Module.a("", 11)) as PdfArray;
 
@@ -540,7 +540,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 			PdfDictionary page = CrossTable.f(kidReference) as PdfDictionary;
 			PdfArray pageArray = page.g(Module.a("", 11)) as PdfArray;
 			loffset += pageArray.d();
-			countArray.b(((BrilaLioWrapper)pn).a());
+			countArray.b(((IPdfWrapper)pn).a());
 		}
 	}
 	#endregion
@@ -716,14 +716,14 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
 		if (infoDic != null)
 		{
 			documentInfo = new PdfDocumentInformation(infoDic, Catalog);
-			PdfObjects.a(infoDic, ((BrilaLioWrapper)documentInfo).a());
+			PdfObjects.a(infoDic, ((IPdfWrapper)documentInfo).a());
 		}
 	}
 
 	private bool LoadDecryptionInfo()
 	{
 		bool encryptionRead = false;
-		BrilaLioPrimitive idArray = null;
+		IPdfPrimitive idArray = null;
 		PdfEncryptor decryption;
 		PdfDictionary trailerDict;
 		PdfDictionary encryptDict;

@@ -106,7 +106,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
                 else if (IsSigned())
                 {
                     pgb = new LanvoDex.Widget.PdfFormWidget(this.CrossTable);
-                    Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 15), new PdfReferenceHolder((BrilaLioWrapper)pgb));
+                    Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 15), new PdfReferenceHolder((IPdfWrapper)pgb));
                     Catalog.apcl(pgb);
                 }
 
@@ -202,7 +202,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         {
             if (this.pgq == LanvoDex.PdfConformanceLevel.None)
             {
-                BrilaLioPrimitive outputIntents = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 14));
+                IPdfPrimitive outputIntents = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 14));
                 if (outputIntents is PdfReferenceHolder)
                 {
                     outputIntents = ((PdfReferenceHolder)outputIntents).alni();
@@ -508,7 +508,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         if (pgb == null)
         {
             this.pgb = new LanvoDex.Widget.PdfFormWidget(this.CrossTable);
-            Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReferenceHolder((BrilaLioWrapper)pgb));
+            Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReferenceHolder((IPdfWrapper)pgb));
             Catalog.apcl(pgb);
         }
     }
@@ -720,7 +720,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         }
         try
         {
-            BrilaLioPrimitive catalogName;
+            IPdfPrimitive catalogName;
             catalogName = actualDictionary.juo(LanvoDex.Actions.PdfNamedAction.b("", 6));
             if (catalogName is PdfNullPrimitive)
             {
@@ -862,7 +862,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks()
     {
         pgd = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 4), new PdfReferenceHolder((BrilaLioWrapper)this.pgd));
+        Catalog.juw(LanvoDex.Actions.PdfNamedAction.b("", 4), new PdfReferenceHolder((IPdfWrapper)this.pgd));
         return this.pgd;
     }
 
@@ -887,7 +887,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
                 CrossTable.ahow((LanvoDex.PdfDocumentBase)this);
                 if (originalTable.ahoy() != null)
                 {
-                    foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in originalTable.ahoy().juy())
+                    foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in originalTable.ahoy().juy())
                     {
                         if (entry.Key != null && entry.Key.adrr().ToLower() == LanvoDex.Actions.PdfNamedAction.b("", 11))
                         {
@@ -1009,7 +1009,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
 
         PdfArray collection = new PdfArray();
         pageLabels.jun(LanvoDex.Actions.PdfNamedAction.b("", 3), collection);
-        BrilaLioPrimitive pagesReference = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 3));
+        IPdfPrimitive pagesReference = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 3));
         PdfDictionary2 pages = CrossTable.ahpd(pagesReference) as PdfDictionary2;
         PdfArray kids = pages.juo(LanvoDex.Actions.PdfNamedAction.b("", 3)) as PdfArray;
 
@@ -1027,7 +1027,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
             PdfDictionary2 kid = CrossTable.ahpd(hold) as PdfDictionary2;
             PdfArray data = kid.juo(LanvoDex.Actions.PdfNamedAction.b("", 3)) as PdfArray;
             threshold = threshold + data.apbw();
-            collection.Add(((BrilaLioWrapper)pageNumber).__n6b86b273ff34fce19d6b804e());
+            collection.Add(((IPdfWrapper)pageNumber).__n6b86b273ff34fce19d6b804e());
             count = count + 1;
         }
     }
@@ -1099,7 +1099,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
 
         if (Catalog != null && Catalog.juz(LanvoDex.Actions.PdfNamedAction.b("", 0)))
         {
-            BrilaLioPrimitive version = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 0));
+            IPdfPrimitive version = Catalog.juo(LanvoDex.Actions.PdfNamedAction.b("", 0));
             if (version is PdfReferenceHolder)
             {
                 version = (version as PdfReferenceHolder).alni();
@@ -1182,7 +1182,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
     private PdfTrailer CreateCatalog()
     {
         PdfTrailer catalog = new PdfTrailer(this, CrossTable.ahoq());
-        PdfObjects.jvp((BrilaLioPrimitive)CrossTable.ahoq(), (BrilaLioPrimitive)catalog);
+        PdfObjects.jvp((IPdfPrimitive)CrossTable.ahoq(), (IPdfPrimitive)catalog);
         this.DetectSignatureFlags(catalog);
         return catalog;
     }

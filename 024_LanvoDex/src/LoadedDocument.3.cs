@@ -647,7 +647,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
             return null;
         try
         {
-            BrilaLioPrimitive content = pSign.jml(PdfNamedAction.b("", 0));
+            IPdfPrimitive content = pSign.jml(PdfNamedAction.b("", 0));
             if (content is PdfStreamObject)
                 return null;
             return PdfSecurityHandler.ony(pSign).__n19581e27de7ced00ff1ce50b();
@@ -779,7 +779,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
             CrossTable.agcr(this);
             if (originalTable.agct() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> firstTrailerEntry in originalTable.agct().jmv())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> firstTrailerEntry in originalTable.agct().jmv())
                 {
                     if (firstTrailerEntry.Key != null && firstTrailerEntry.Key.ackx().ToLower() == PdfNamedAction.b("", 3))
                         CrossTable.agct().jmv().Add(firstTrailerEntry.Key, firstTrailerEntry.Value);
@@ -890,7 +890,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 
         PdfArray numbers = new PdfArray();
         tree.jmk(PdfNamedAction.b("", 4), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.jml(PdfNamedAction.b("", 4));
+        IPdfPrimitive pagesEntry = Catalog.jml(PdfNamedAction.b("", 4));
         PdfDictionary pages = CrossTable.agcy(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.jml(PdfNamedAction.b("", 4)) as PdfArray;
         int pageCount = 0;
@@ -962,7 +962,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
 
         if (Catalog != null && Catalog.jmw(PdfNamedAction.b("", 0)))
         {
-            BrilaLioPrimitive objVal = Catalog.jml(PdfNamedAction.b("", 0));
+            IPdfPrimitive objVal = Catalog.jml(PdfNamedAction.b("", 0));
             if (objVal is PdfReferenceHolder)
                 objVal = (objVal as PdfReferenceHolder).ajvi();
             docVersionNumber = string.Concat(PdfNamedAction.b("", 0), (objVal as PdfName).ackx());
@@ -1076,7 +1076,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
     private void LoadInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.agct().jml(PdfNamedAction.b("", 11));
+        IPdfPrimitive infoEntry = CrossTable.agct().jml(PdfNamedAction.b("", 11));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceHolder)

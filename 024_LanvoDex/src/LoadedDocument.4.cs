@@ -656,7 +656,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             CrossTable.agch(this);
             if (sctable.agcj() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in sctable.agcj().jmz())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in sctable.agcj().jmz())
                 {
                     if (entry.Key != null && entry.Key.ackq().ToLower() == PdfNamedAction.b("skupa158Q128", 1))
                     {
@@ -782,7 +782,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray items = new PdfArray();
         PageLabels.jmo(PdfNamedAction.b("skupa158Q128", 2), items);
-        BrilaLioPrimitive pagesEntry = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 2));
+        IPdfPrimitive pagesEntry = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 2));
         PdfDictionary pages = CrossTable.agco(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.jmp(PdfNamedAction.b("skupa158Q128", 2)) as PdfArray;
         int pos = 0;
@@ -798,7 +798,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.agco(kidReference) as PdfDictionary;
             PdfArray next = kid.jmp(PdfNamedAction.b("skupa158Q128", 2)) as PdfArray;
             pos = pos + next.andp();
-            items.Add(((BrilaLioWrapper)current).__n6b86b273ff34fce19d6b804e());
+            items.Add(((IPdfWrapper)current).__n6b86b273ff34fce19d6b804e());
         }
     }
     internal override bool IsEncrypted
@@ -831,7 +831,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             ReadTaggedFlag();
             if (Catalog.jna(PdfNamedAction.b("skupa158Q128", 14)))
             {
-                BrilaLioPrimitive flag = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 14));
+                IPdfPrimitive flag = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 14));
                 if (flag is PdfBoolean && (flag as PdfBoolean).aadt())
                 {
                     HandleNeedsRendering();
@@ -875,7 +875,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         {
             if (Catalog.jna(PdfNamedAction.b("skupa158Q128", 7)))
             {
-                BrilaLioPrimitive obj = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 7));
+                IPdfPrimitive obj = Catalog.jmp(PdfNamedAction.b("skupa158Q128", 7));
                 if (obj is PdfReference)
                 {
                     obj = (obj as PdfReference).ajvb();
@@ -987,7 +987,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     private void UpdateDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.agcj().jmp(PdfNamedAction.b("skupa158Q128", 16));
+        IPdfPrimitive infoEntry = CrossTable.agcj().jmp(PdfNamedAction.b("skupa158Q128", 16));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1041,7 +1041,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.jnq(info, ((BrilaLioWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
+            PdfObjects.jnq(info, ((IPdfWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
         }
     }
     internal PdfDictionary GetPagesRoot() {

@@ -270,7 +270,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             else if (IsLocked())
             {
                 formWidget = new PdfFormWidget(CrossTable);
-                Catalog.SetReference(PdfNamedAction.DecodeText("", 18), new PdfReferenceHolder((BrilaLioElement)formWidget));
+                Catalog.SetReference(PdfNamedAction.DecodeText("", 18), new PdfReferenceHolder((IPdfElement)formWidget));
                 Catalog.SetForm(formWidget);
             }
 
@@ -539,7 +539,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetReference(PdfNamedAction.DecodeText("", 19), new PdfReferenceHolder((BrilaLioElement)formWidget));
+            Catalog.SetReference(PdfNamedAction.DecodeText("", 19), new PdfReferenceHolder((IPdfElement)formWidget));
             Catalog.SetForm(formWidget);
         }
     }
@@ -862,7 +862,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetReference(PdfNamedAction.DecodeText("", 14), new PdfReferenceHolder((BrilaLioElement)bookmarks));
+        Catalog.SetReference(PdfNamedAction.DecodeText("", 14), new PdfReferenceHolder((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -1013,7 +1013,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kidDictionary = CrossTable.GetObject(kid) as PdfDictionary;
             PdfArray kidPages = kidDictionary.GetItem(PdfNamedAction.DecodeText("", 6)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioElement)number).GetElement());
+            nums.Add(((IPdfElement)number).GetElement());
         }
     }
 
@@ -1282,7 +1282,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioElement)documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfElement)documentInformation).GetElement());
         }
     }
 

@@ -159,7 +159,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             else if (IsReadOnly)
             {
                 m_formWidget = new PdfFormWidget(this.CrossTable);
-                Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((BrilaLioWrapper)m_formWidget));
+                Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((IPdfWrapper)m_formWidget));
                 Catalog.SetForm(m_formWidget);
             }
             if (null == m_formWidget && !fieldsCollected)
@@ -524,7 +524,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (m_formWidget == null)
         {
             m_formWidget = new PdfFormWidget(this.CrossTable);
-            Catalog.SetProperty(PdfNamedAction.b("", 2), new PdfReferenceHolder((BrilaLioWrapper)m_formWidget));
+            Catalog.SetProperty(PdfNamedAction.b("", 2), new PdfReferenceHolder((IPdfWrapper)m_formWidget));
             Catalog.SetForm(m_formWidget);
         }
     }
@@ -714,7 +714,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
                     signature = (dictionary.GetValue(PdfNamedAction.b("", 14)) as PdfReferenceHolder).Object as PdfDictionary;
                 else
                     signature = dictionary.GetValue(PdfNamedAction.b("", 14)) as PdfDictionary;
-                BrilaLioPrimitive contents = signature.GetValue(PdfNamedAction.b("", 14));
+                IPdfPrimitive contents = signature.GetValue(PdfNamedAction.b("", 14));
                 if (contents is PdfNullValue)
                     return null;
                 return PdfSignatureVerifier.Create(signature).GetContents();
@@ -840,7 +840,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         modifiedBookmarkCollection = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 13), new PdfReferenceHolder((BrilaLioWrapper)modifiedBookmarkCollection));
+        Catalog.SetProperty(PdfNamedAction.b("", 13), new PdfReferenceHolder((IPdfWrapper)modifiedBookmarkCollection));
         return modifiedBookmarkCollection;
     }
 
@@ -1014,7 +1014,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numsArray = new PdfArray();
         labels.SetValue(PdfNamedAction.b("", 14), numsArray);
-        BrilaLioPrimitive pages = Catalog.GetValue(PdfNamedAction.b("", 14));
+        IPdfPrimitive pages = Catalog.GetValue(PdfNamedAction.b("", 14));
         PdfDictionary pagesDictionary = CrossTable.GetObject(pages) as PdfDictionary;
         PdfArray kids = pagesDictionary.GetValue(PdfNamedAction.b("", 14)) as PdfArray;
         int number = 0;
@@ -1029,7 +1029,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(holder) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 14)) as PdfArray;
             number += kidPages.Count;
-            numsArray.Add(((BrilaLioWrapper)label).GetElement());
+            numsArray.Add(((IPdfWrapper)label).GetElement());
             index++;
         }
     }
@@ -1094,7 +1094,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         string versionInFile = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 10)))
         {
-            BrilaLioPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 10));
+            IPdfPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 10));
             if (value is PdfReferenceHolder)
                 value = (value as PdfReferenceHolder).Object;
             versionInFile = string.Concat(PdfNamedAction.b("", 10), (value as PdfStringValue).Value);
@@ -1208,7 +1208,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         PdfDictionary information = null;
-        BrilaLioPrimitive value = CrossTable.Trailer.GetValue(PdfNamedAction.b("", 10));
+        IPdfPrimitive value = CrossTable.Trailer.GetValue(PdfNamedAction.b("", 10));
         if (value != null)
         {
             if (value is PdfReferenceHolder)
@@ -1275,7 +1275,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.Add(information, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.Add(information, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -1289,7 +1289,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (openPassword == null)
             openPassword = string.Empty;
 
-        BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.b("", 6));
+        IPdfPrimitive id = trailer.GetValue(PdfNamedAction.b("", 6));
         if (id == null)
             throw new PdfDocumentException(PdfNamedAction.b("", 6));
         PdfArray idArray = id as PdfArray;

@@ -105,7 +105,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
           if (this.IsEncrypted())
           {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((BrilaLioWrapper) m_form));
+            Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((IPdfWrapper) m_form));
             Catalog.SetForm(m_form);
           }
         }
@@ -414,7 +414,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     if (this.m_form == null)
     {
       this.m_form = new PdfFormWidget(CrossTable);
-      Catalog.SetProperty(PdfNamedAction.b("", 6), new PdfReferenceHolder((BrilaLioWrapper) this.m_form));
+      Catalog.SetProperty(PdfNamedAction.b("", 6), new PdfReferenceHolder((IPdfWrapper) this.m_form));
       Catalog.SetForm(this.m_form);
     }
   }
@@ -577,7 +577,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
       try
       {
         PdfDictionary signature = dictionary.GetValue(PdfNamedAction.b("", 18)) is PdfReferenceHolder holder ? holder.GetObject() as PdfDictionary : dictionary.GetValue(PdfNamedAction.b("", 18)) as PdfDictionary;
-        BrilaLioObject contents = signature.GetValue(PdfNamedAction.b("", 18));
+        IPdfObject contents = signature.GetValue(PdfNamedAction.b("", 18));
         if (contents is PdfSignatureValue)
           return null;
         return PdfSignatureChecker.Create(signature).GetDigest();
@@ -663,7 +663,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
   public PdfBookmarkCollection CreateBookmarks()
   {
     this.m_bookmarks = new PdfBookmarkCollection();
-    Catalog.SetProperty(PdfNamedAction.b("", 9), new PdfReferenceHolder((BrilaLioWrapper) this.m_bookmarks));
+    Catalog.SetProperty(PdfNamedAction.b("", 9), new PdfReferenceHolder((IPdfWrapper) this.m_bookmarks));
     return this.m_bookmarks;
   }
 
@@ -810,7 +810,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     }
     PdfArray numbers = new PdfArray();
     pageLabels.SetValue(PdfNamedAction.b("", 13), numbers);
-    BrilaLioObject pagesReference = Catalog.GetValue(PdfNamedAction.b("", 13));
+    IPdfObject pagesReference = Catalog.GetValue(PdfNamedAction.b("", 13));
     PdfDictionary pages = CrossTable.Resolve(pagesReference) as PdfDictionary;
     PdfArray kids = pages.GetValue(PdfNamedAction.b("", 13)) as PdfArray;
     int pageIndex = 0;
@@ -824,7 +824,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
       PdfDictionary kidDictionary = CrossTable.Resolve(kid) as PdfDictionary;
       PdfArray kidPages = kidDictionary.GetValue(PdfNamedAction.b("", 13)) as PdfArray;
       pageIndex += kidPages.GetCount();
-      numbers.Add(((BrilaLioWrapper) pageNumber).GetElement());
+      numbers.Add(((IPdfWrapper) pageNumber).GetElement());
     }
   }
 
@@ -859,7 +859,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     this.ReadTaggedPdf();
     if (Catalog.ContainsKey(PdfNamedAction.b("", 3)))
     {
-      BrilaLioObject flag = Catalog.GetValue(PdfNamedAction.b("", 3));
+      IPdfObject flag = Catalog.GetValue(PdfNamedAction.b("", 3));
       if (flag is PdfBooleanValue && (flag as PdfBooleanValue).GetBoolean())
         this.HandleCatalogFlag();
     }
@@ -895,7 +895,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     string catalogVersion = string.Empty;
     if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 14)))
     {
-      BrilaLioObject value = Catalog.GetValue(PdfNamedAction.b("", 14));
+      IPdfObject value = Catalog.GetValue(PdfNamedAction.b("", 14));
       if (value is PdfReferenceHolder)
         value = (value as PdfReferenceHolder).GetObject();
       catalogVersion = string.Concat(PdfNamedAction.b("", 14), (value as PdfName).GetName());
@@ -999,7 +999,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
   private void ReadDocumentInformation()
   {
     PdfDictionary info = null;
-    BrilaLioObject infoObject = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 1));
+    IPdfObject infoObject = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 1));
     if (infoObject != null)
     {
       if (infoObject is PdfReferenceHolder)
@@ -1038,7 +1038,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     if (info != null)
     {
       m_documentInformation = new PdfDocumentInformation(info, Catalog);
-      PdfObjects.Replace(info, ((BrilaLioWrapper) m_documentInformation).GetElement());
+      PdfObjects.Replace(info, ((IPdfWrapper) m_documentInformation).GetElement());
     }
   }
 
@@ -1051,7 +1051,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
       return encrypted;
     if (m_openPassword == null)
       m_openPassword = string.Empty;
-    BrilaLioObject id = trailer.GetValue(PdfNamedAction.b("", 6));
+    IPdfObject id = trailer.GetValue(PdfNamedAction.b("", 6));
     if (id == null)
       throw new PdfDocumentException(PdfNamedAction.b("", 6));
     PdfStringValue firstId = (id as PdfArray).GetItem(0) as PdfStringValue;

@@ -107,7 +107,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
                     if (IsModified())
                     {
                         form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-                        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 10), new PdfReference((BrilaLioWrapper)form));
+                        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 10), new PdfReference((IPdfWrapper)form));
                         Catalog.SetForm(form);
                     }
                 }
@@ -414,7 +414,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         if (form == null)
         {
             form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-            Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 1), new PdfReference((BrilaLioWrapper)form));
+            Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 1), new PdfReference((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -665,7 +665,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
                 {
                     signature = dictionary.Get(LanvoDex.Actions.PdfNamedAction.b("", 0)) as PdfDictionary;
                 }
-                BrilaLioPrimitive contents = signature.Get(LanvoDex.Actions.PdfNamedAction.b("", 0));
+                IPdfPrimitive contents = signature.Get(LanvoDex.Actions.PdfNamedAction.b("", 0));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -786,7 +786,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 2), new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 2), new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -950,7 +950,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         }
         PdfArray numbers = new PdfArray();
         labels.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 15), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.Get(LanvoDex.Actions.PdfNamedAction.b("", 15));
+        IPdfPrimitive pagesEntry = Catalog.Get(LanvoDex.Actions.PdfNamedAction.b("", 15));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.Get(LanvoDex.Actions.PdfNamedAction.b("", 15)) as PdfArray;
         int pageIndex = 0;
@@ -966,7 +966,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.Get(LanvoDex.Actions.PdfNamedAction.b("", 15)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1003,7 +1003,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         CheckTaggedStructure();
         if (Catalog.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("", 13)))
         {
-            BrilaLioPrimitive value = Catalog.Get(LanvoDex.Actions.PdfNamedAction.b("", 13));
+            IPdfPrimitive value = Catalog.Get(LanvoDex.Actions.PdfNamedAction.b("", 13));
             if (value is PdfBoolean && (value as PdfBoolean).GetValue())
             {
                 CheckUnsupportedFeatures();
@@ -1170,7 +1170,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
     private void ReadDocumentInformation()
     {
         PdfDictionary information = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().Get(LanvoDex.Actions.PdfNamedAction.b("", 17));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().Get(LanvoDex.Actions.PdfNamedAction.b("", 17));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1234,7 +1234,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
         if (information != null)
         {
             documentInformation = new LanvoDex.PdfDocumentInformation(information, Catalog);
-            PdfObjects.ReplaceObject(information, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReplaceObject(information, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -1249,7 +1249,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
             {
                 openPassword = string.Empty;
             }
-            BrilaLioPrimitive idEntry = trailer.Get(LanvoDex.Actions.PdfNamedAction.b("", 9));
+            IPdfPrimitive idEntry = trailer.Get(LanvoDex.Actions.PdfNamedAction.b("", 9));
             if (idEntry == null)
             {
                 throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 9));

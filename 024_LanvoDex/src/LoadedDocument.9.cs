@@ -256,7 +256,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
                 else if (IsConvertToForm)
                 {
                     formWidget = new PdfFormWidget(CrossTable);
-                    Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)formWidget));
+                    Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfReference((IPdfWrapper)formWidget));
                     Catalog.ᜀ(formWidget);
                 }
             }
@@ -422,7 +422,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(PdfNamedAction.b("", 16), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)formWidget));
+            Catalog.ᜁ(PdfNamedAction.b("", 16), (IPdfPrimitive)new PdfReference((IPdfWrapper)formWidget));
             Catalog.ᜀ(formWidget);
         }
     }
@@ -438,7 +438,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarkCollection = new PdfBookmarkCollection();
-        Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)bookmarkCollection));
+        Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfReference((IPdfWrapper)bookmarkCollection));
         return bookmarkCollection;
     }
 
@@ -576,11 +576,11 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
         if (labels == null)
         {
             labels = new PdfDictionary();
-            Catalog.ᜀ(PdfNamedAction.b("", 18), (BrilaLioPrimitive)labels);
+            Catalog.ᜀ(PdfNamedAction.b("", 18), (IPdfPrimitive)labels);
         }
         PdfArray nums = new PdfArray();
-        labels.ᜀ(PdfNamedAction.b("", 18), (BrilaLioPrimitive)nums);
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 18));
+        labels.ᜀ(PdfNamedAction.b("", 18), (IPdfPrimitive)nums);
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 18));
         PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 18)) as PdfArray;
         int pageIndex = 0;
@@ -589,12 +589,12 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             PdfPageNumber number = pageNumbers[i];
             if (number == null)
                 number = new PdfPageNumber();
-            nums.ᜃ((BrilaLioPrimitive)new PdfNumber(pageIndex));
+            nums.ᜃ((IPdfPrimitive)new PdfNumber(pageIndex));
             PdfReference kidReference = kids.ᜂ(i) as PdfReference;
-            PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 18)) as PdfArray;
             pageIndex += kidPages.ᜈ();
-            nums.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            nums.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
     #endregion
@@ -958,7 +958,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     private PdfCatalog CreateCatalog()
     {
         PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         CheckStructure(catalog);
         return catalog;
     }
@@ -1003,13 +1003,13 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 4));
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 4));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
                 info = PdfObjectResolver.ᜂ(infoEntry) as PdfDictionary;
             else
-                info = PdfObjectResolver.ᜂ((BrilaLioPrimitive)new PdfReference(infoEntry)) as PdfDictionary;
+                info = PdfObjectResolver.ᜂ((IPdfPrimitive)new PdfReference(infoEntry)) as PdfDictionary;
         }
         if (info != null && isEncrypted && Catalog.ᜊ() != null)
         {
@@ -1018,45 +1018,45 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
                 && xmp.PDFSchema.ᜅ() != string.Empty
                 && xmp.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(xmp.PDFSchema.ᜅ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(xmp.PDFSchema.ᜅ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", 4)) && xmp.DublinCoreSchema.ᜍ().ᜄ() != null
                 && xmp.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && xmp.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(xmp.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(xmp.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
             if (info.ᜆ(PdfNamedAction.b("", 4)) && xmp.DublinCoreSchema != null
                 && xmp.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && xmp.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(xmp.DublinCoreSchema.ᜂ().ᜀ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(xmp.DublinCoreSchema.ᜂ().ᜀ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", 4)) && xmp.BasicSchema != null
                 && xmp.BasicSchema.ᜌ() != string.Empty
                 && xmp.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(xmp.BasicSchema.ᜌ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(xmp.BasicSchema.ᜌ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", 4)) && xmp.BasicSchema != null
                 && xmp.BasicSchema.ᜅ().ToString() != string.Empty
                 && xmp.BasicSchema.ᜅ().ToString() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
                 DateTime created = xmp.BasicSchema.ᜅ();
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(created.ToString(PdfNamedAction.b("", 4))));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(created.ToString(PdfNamedAction.b("", 4))));
             }
             if (info.ᜆ(PdfNamedAction.b("", 4)) && xmp.BasicSchema != null
                 && xmp.BasicSchema.ᜋ().ToString() != string.Empty
                 && xmp.BasicSchema.ᜋ().ToString() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfText).ᜆ())
             {
                 DateTime modified = xmp.BasicSchema.ᜋ();
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfText(modified.ToString(PdfNamedAction.b("", 4))));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfText(modified.ToString(PdfNamedAction.b("", 4))));
             }
         }
         if (info != null)
         {
             documentInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)documentInfo).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)documentInfo).ᜀ());
         }
     }
 
@@ -1069,7 +1069,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             return encrypted;
         if (openPassword == null)
             openPassword = string.Empty;
-        BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 10));
+        IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 10));
         if (idEntry == null)
             throw new PdfDocumentException(PdfNamedAction.b("", 10));
         PdfArray id = idEntry as PdfArray;

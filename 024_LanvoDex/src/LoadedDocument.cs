@@ -262,7 +262,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 			{
 				return mconformance;
 			}
-			BrilaLioPrimitive outputIntents = this.Catalog.ᜈ(PdfNamedAction.b("", 6));
+			IPdfPrimitive outputIntents = this.Catalog.ᜈ(PdfNamedAction.b("", 6));
 			if (outputIntents is sprᝑ)
 			{
 				outputIntents = (outputIntents as sprᝑ).ᜅ();
@@ -754,7 +754,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 		byte[] result;
 		try
 		{
-			BrilaLioPrimitive value = signature.ᜈ(PdfNamedAction.b("", 0));
+			IPdfPrimitive value = signature.ᜈ(PdfNamedAction.b("", 0));
 			if (value is cbr)
 			{
 				result = null;
@@ -911,7 +911,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 			this.CrossTable.ᜂ(this);
 			if (crossTable.ᜋ() != null)
 			{
-				foreach (KeyValuePair<PdfNameObject, BrilaLioPrimitive> st in crossTable.ᜋ().hmb())
+				foreach (KeyValuePair<PdfNameObject, IPdfPrimitive> st in crossTable.ᜋ().hmb())
 				{
 					if (st.Key != null && st.Key.ᜅ().ToLower() == PdfNamedAction.b("", 18))
 					{
@@ -1044,7 +1044,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 		}
 		cbt thisLevel = new cbt();
 		numbersObj.ᜀ(PdfNamedAction.b("", 4), thisLevel);
-		BrilaLioPrimitive numbersRef = this.Catalog.ᜈ(PdfNamedAction.b("", 4));
+		IPdfPrimitive numbersRef = this.Catalog.ᜈ(PdfNamedAction.b("", 4));
 		PdfContentStream firstSubNumbersObj = this.CrossTable.ᜄ(numbersRef) as PdfContentStream;
 		cbt firstSubNumbers = firstSubNumbersObj.ᜈ(PdfNamedAction.b("", 4)) as cbt;
 		int pageIndex = 0;
@@ -1096,7 +1096,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 
 		if (this.Catalog.ᜆ(PdfNamedAction.b("", 5)))
 		{
-			BrilaLioPrimitive value = this.Catalog.ᜈ(PdfNamedAction.b("", 5));
+			IPdfPrimitive value = this.Catalog.ᜈ(PdfNamedAction.b("", 5));
 			if (value is avw && (value as avw).ᜃ())
 			{
 				OnCatalogFlag();
@@ -1137,7 +1137,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 
 		if (this.Catalog != null && this.Catalog.ᜆ(PdfNamedAction.b("", 13)))
 		{
-			BrilaLioPrimitive versionObject = this.Catalog.ᜈ(PdfNamedAction.b("", 13));
+			IPdfPrimitive versionObject = this.Catalog.ᜈ(PdfNamedAction.b("", 13));
 			if (versionObject is sprᝑ)
 			{
 				versionObject = (versionObject as sprᝑ).ᜅ();

@@ -60,7 +60,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	{
 		if(m_attachments == null)
 		{
-			BrilaLioWriter names = GetNamesDictionary();
+			IPdfWriter names = GetNamesDictionary();
 			if(names != null)
 			{
 				m_attachments = new PdfAttachmentCollection(names, CrossTable);
@@ -111,7 +111,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (m_form != null)
 			return m_form;
 
-		BrilaLioWriter acroForm = GetAcroFormDictionary();
+		IPdfWriter acroForm = GetAcroFormDictionary();
 		if (acroForm != null)
 		{
 			m_form = new PdfFormWidget(acroForm, CrossTable);
@@ -120,7 +120,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		else if (IsEncrypted())
 		{
 			m_form = new PdfFormWidget(CrossTable);
-			Catalog.SetProperty(PdfNamedAction.GetString("", 2), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+			Catalog.SetProperty(PdfNamedAction.GetString("", 2), new PdfReferenceHolder((IPdfWrapper)m_form));
 			Catalog.LoadedForm = m_form;
 		}
 
@@ -151,7 +151,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			if (!(Pages[i] is PdfPageWidget))
 				continue;
 			PdfPageWidget page = Pages[i] as PdfPageWidget;
-			foreach (BrilaLioWriter annotation in page.TerminalAnnotation)
+			foreach (IPdfWriter annotation in page.TerminalAnnotation)
 			{
 				field = widgetForm.FieldsWidget.CreateField(annotation);
 				if (field == null)
@@ -174,7 +174,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	{
 		if(Catalog.ContainsKey(PdfNamedAction.GetString("", 6)) && m_bookmarks == null)
 		{
-			BrilaLioWriter outlines = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 6)]) as BrilaLioWriter;
+			IPdfWriter outlines = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 6)]) as IPdfWriter;
 			m_bookmarks = new PdfBookmarkCollection(outlines, CrossTable);
 			m_bookmarks.Parse();
 		}
@@ -205,7 +205,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		{
 			for (int i = 0; i < outputIntents.Count; i++)
 			{
-				BrilaLioWriter intent = outputIntents[i] as BrilaLioWriter;
+				IPdfWriter intent = outputIntents[i] as IPdfWriter;
 				if (intent == null)
 					continue;
 				PdfName subtype = intent[PdfNamedAction.GetString("", 9)] as PdfName;
@@ -418,7 +418,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (m_form != null)
 			return;
 		m_form = new PdfFormWidget(CrossTable);
-		Catalog.SetProperty(PdfNamedAction.GetString("", 18), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+		Catalog.SetProperty(PdfNamedAction.GetString("", 18), new PdfReferenceHolder((IPdfWrapper)m_form));
 		Catalog.LoadedForm = m_form;
 	}
 
@@ -435,15 +435,15 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (field == null)
 			throw new ApplicationException(string.Format(PdfNamedAction.GetString("", 9), signatureName));
 
-		BrilaLioWriter fieldDictionary = field.Dictionary;
+		IPdfWriter fieldDictionary = field.Dictionary;
 		bool result;
 		try
 		{
-			BrilaLioWriter signature;
+			IPdfWriter signature;
 			if (fieldDictionary[PdfNamedAction.GetString("", 9)] is PdfReferenceHolder)
-				signature = (fieldDictionary[PdfNamedAction.GetString("", 9)] as PdfReferenceHolder).Object as BrilaLioWriter;
+				signature = (fieldDictionary[PdfNamedAction.GetString("", 9)] as PdfReferenceHolder).Object as IPdfWriter;
 			else
-				signature = fieldDictionary[PdfNamedAction.GetString("", 9)] as BrilaLioWriter;
+				signature = fieldDictionary[PdfNamedAction.GetString("", 9)] as IPdfWriter;
 
 			if (signature == null)
 			{
@@ -488,7 +488,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			PdfSignatureFieldWidget field = form.FieldsWidget[i] as PdfSignatureFieldWidget;
 			if (field == null)
 				continue;
-			BrilaLioWriter dictionary = field.Dictionary;
+			IPdfWriter dictionary = field.Dictionary;
 			if (field.Signature != null && field.Signature.SignatureName == signatureName)
 				return field;
 			if (dictionary != null && dictionary[PdfNamedAction.GetString("", 16)] != null
@@ -509,11 +509,11 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			PdfSignatureFieldWidget field = form.FieldsWidget[i] as PdfSignatureFieldWidget;
 			if (field == null)
 				continue;
-			BrilaLioWriter dictionary = field.Dictionary;
+			IPdfWriter dictionary = field.Dictionary;
 			if (!dictionary.ContainsKey(PdfNamedAction.GetString("", 3)))
 				continue;
 			PdfArray kids = PdfCrossTable.Dereference(dictionary[PdfNamedAction.GetString("", 3)]) as PdfArray;
-			foreach (BrilaLioWriter kid in kids)
+			foreach (IPdfWriter kid in kids)
 			{
 				if (kid.ContainsKey(PdfNamedAction.GetString("", 3))
 					&& (PdfCrossTable.Dereference(kid[PdfNamedAction.GetString("", 3)]) as PdfString).Value == PdfNamedAction.GetString("", 3))
@@ -521,7 +521,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			}
 		}
 
-		BrilaLioWriter acroForm = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 3)]) as BrilaLioWriter;
+		IPdfWriter acroForm = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 3)]) as IPdfWriter;
 		if (acroForm == null)
 			return false;
 		return acroForm.ContainsKey(PdfNamedAction.GetString("", 3));
@@ -538,11 +538,11 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			PdfSignatureFieldWidget field = form.FieldsWidget[i] as PdfSignatureFieldWidget;
 			if (field == null)
 				continue;
-			BrilaLioWriter dictionary = field.Dictionary;
+			IPdfWriter dictionary = field.Dictionary;
 			if (!dictionary.ContainsKey(PdfNamedAction.GetString("", 6)))
 				continue;
 			PdfArray kids = PdfCrossTable.Dereference(dictionary[PdfNamedAction.GetString("", 6)]) as PdfArray;
-			foreach (BrilaLioWriter kid in kids)
+			foreach (IPdfWriter kid in kids)
 			{
 				if (kid.ContainsKey(PdfNamedAction.GetString("", 6))
 					&& (PdfCrossTable.Dereference(kid[PdfNamedAction.GetString("", 6)]) as PdfString).Value == PdfNamedAction.GetString("", 6))
@@ -550,7 +550,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			}
 		}
 
-		BrilaLioWriter acroForm = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 6)]) as BrilaLioWriter;
+		IPdfWriter acroForm = PdfCrossTable.Dereference(Catalog[PdfNamedAction.GetString("", 6)]) as IPdfWriter;
 		if (acroForm.ContainsKey(PdfNamedAction.GetString("", 6)))
 			acroForm.Remove(PdfNamedAction.GetString("", 6));
 	}
@@ -563,7 +563,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			field = form.FieldsWidget[i] as PdfSignatureFieldWidget;
 			if (field == null)
 				continue;
-			BrilaLioWriter dictionary = field.Dictionary;
+			IPdfWriter dictionary = field.Dictionary;
 			bool matches = dictionary != null && dictionary[PdfNamedAction.GetString("", 2)] != null
 				&& (dictionary[PdfNamedAction.GetString("", 2)] as PdfString).Value == signatureName;
 			if (!matches && field.Signature != null && field.Signature.SignatureName == signatureName)
@@ -580,12 +580,12 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 
 	internal byte[] GetSignatureContents(string signatureName)
 	{
-		BrilaLioWriter signature = GetSignatureDictionary(signatureName);
+		IPdfWriter signature = GetSignatureDictionary(signatureName);
 		if (signature == null)
 			return null;
 		try
 		{
-			BrilaLioPrimitive contents = signature[PdfNamedAction.GetString("", 0)];
+			IPdfPrimitive contents = signature[PdfNamedAction.GetString("", 0)];
 			if (contents is PdfNullValue)
 				return null;
 			return SignatureHelper.Create(signature).GetContents();
@@ -598,7 +598,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 
 	internal byte[] GetSignatureValue(string signatureName)
 	{
-		BrilaLioWriter signature = GetSignatureDictionary(signatureName);
+		IPdfWriter signature = GetSignatureDictionary(signatureName);
 		if (signature == null)
 			return null;
 		byte[] value;
@@ -613,7 +613,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		return value;
 	}
 
-	internal BrilaLioWriter GetSignatureDictionary(string signatureName)
+	internal IPdfWriter GetSignatureDictionary(string signatureName)
 	{
 		if (signatureName == null || signatureName == "")
 			throw new ArgumentException(PdfNamedAction.GetString("", 17));
@@ -627,14 +627,14 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			PdfSignatureFieldWidget field = form.FieldsWidget[i] as PdfSignatureFieldWidget;
 			if (field == null)
 				continue;
-			BrilaLioWriter dictionary = field.Dictionary;
+			IPdfWriter dictionary = field.Dictionary;
 			if (dictionary == null || dictionary[PdfNamedAction.GetString("", 17)] == null)
 				continue;
 			if ((dictionary[PdfNamedAction.GetString("", 17)] as PdfString).Value != signatureName)
 				continue;
 			if (dictionary[PdfNamedAction.GetString("", 17)] is PdfReferenceHolder)
-				return (dictionary[PdfNamedAction.GetString("", 17)] as PdfReferenceHolder).Object as BrilaLioWriter;
-			return dictionary[PdfNamedAction.GetString("", 17)] as BrilaLioWriter;
+				return (dictionary[PdfNamedAction.GetString("", 17)] as PdfReferenceHolder).Object as IPdfWriter;
+			return dictionary[PdfNamedAction.GetString("", 17)] as IPdfWriter;
 		}
 		return null;
 	}
@@ -692,7 +692,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.SetProperty(PdfNamedAction.GetString("", 13), new PdfReferenceHolder((BrilaLioWrapper)m_bookmarks));
+		Catalog.SetProperty(PdfNamedAction.GetString("", 13), new PdfReferenceHolder((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 
@@ -719,7 +719,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			CrossTable.Document = this;
 			if (crossTable.Trailer != null)
 			{
-				foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entity in crossTable.Trailer.Items)
+				foreach (KeyValuePair<PdfName, IPdfPrimitive> entity in crossTable.Trailer.Items)
 				{
 					if (entity.Key != null && entity.Key.Value.ToLower() == PdfNamedAction.GetString("", 19))
 						CrossTable.Trailer.Items.Add(entity.Key, entity.Value);
@@ -761,8 +761,8 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	{
 		if (m_documentInformation == null)
 		{
-			BrilaLioWriter trailer = CrossTable.Trailer;
-			BrilaLioWriter info = PdfCrossTable.Dereference(trailer[PdfNamedAction.GetString("", 5)]) as BrilaLioWriter;
+			IPdfWriter trailer = CrossTable.Trailer;
+			IPdfWriter info = PdfCrossTable.Dereference(trailer[PdfNamedAction.GetString("", 5)]) as IPdfWriter;
 			if (info != null)
 				m_documentInformation = new PdfDocumentInformation(info, Catalog);
 			else
@@ -842,17 +842,17 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 
 	internal void BuildPageLabels()
 	{
-		BrilaLioWriter pageLabels = Catalog[PdfNamedAction.GetString("", 6)] as BrilaLioWriter;
+		IPdfWriter pageLabels = Catalog[PdfNamedAction.GetString("", 6)] as IPdfWriter;
 		if (pageLabels == null)
 		{
-			pageLabels = new BrilaLioWriter();
+			pageLabels = new IPdfWriter();
 			Catalog[PdfNamedAction.GetString("", 6)] = pageLabels;
 		}
 
 		PdfArray nums = new PdfArray();
 		pageLabels[PdfNamedAction.GetString("", 6)] = nums;
-		BrilaLioPrimitive pagesEntry = Catalog[PdfNamedAction.GetString("", 6)];
-		BrilaLioWriter pages = CrossTable.GetObject(pagesEntry) as BrilaLioWriter;
+		IPdfPrimitive pagesEntry = Catalog[PdfNamedAction.GetString("", 6)];
+		IPdfWriter pages = CrossTable.GetObject(pagesEntry) as IPdfWriter;
 		PdfArray kids = pages[PdfNamedAction.GetString("", 6)] as PdfArray;
 
 		int pageCount = 0;
@@ -863,10 +863,10 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 				number = new PdfPageNumber();
 			nums.Add(new PdfIntegerValue(pageCount));
 			PdfReferenceHolder kid = kids[i] as PdfReferenceHolder;
-			BrilaLioWriter kidDictionary = CrossTable.GetObject(kid) as BrilaLioWriter;
+			IPdfWriter kidDictionary = CrossTable.GetObject(kid) as IPdfWriter;
 			PdfArray kidPages = kidDictionary[PdfNamedAction.GetString("", 6)] as PdfArray;
 			pageCount += kidPages.Count;
-			nums.Add(((BrilaLioWrapper)number).Element);
+			nums.Add(((IPdfWrapper)number).Element);
 		}
 	}
 
@@ -906,7 +906,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	private void CheckTaggedPdf()
 	{
 		const string MarkInfoName = "MarkInfo";
-		BrilaLioWriter markInfo = CrossTable.Root[MarkInfoName] as BrilaLioWriter;
+		IPdfWriter markInfo = CrossTable.Root[MarkInfoName] as IPdfWriter;
 		if (markInfo != null && markInfo.ContainsKey("Marked"))
 		{
 			PdfBoolean markNode = markInfo["Marked"] as PdfBoolean;
@@ -934,7 +934,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.GetString("", 11)))
 		{
-			BrilaLioPrimitive primitive;
+			IPdfPrimitive primitive;
 			primitive = Catalog[PdfNamedAction.GetString("", 11)];
 			if (primitive is PdfReferenceHolder)
 				primitive = (primitive as PdfReferenceHolder).Object;
@@ -1006,19 +1006,19 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		return catalog;
 	}
 
-	private void CheckCatalogEntries(BrilaLioWriter catalog)
+	private void CheckCatalogEntries(IPdfWriter catalog)
 	{
 		if (catalog.ContainsKey(PdfNamedAction.GetString("", 2)))
 		{
 			if (catalog[PdfNamedAction.GetString("", 2)] is PdfReferenceHolder)
 			{
-				BrilaLioWriter entry = (catalog[PdfNamedAction.GetString("", 2)] as PdfReferenceHolder).Object as BrilaLioWriter;
+				IPdfWriter entry = (catalog[PdfNamedAction.GetString("", 2)] as PdfReferenceHolder).Object as IPdfWriter;
 				if (entry != null && entry.ContainsKey(PdfNamedAction.GetString("", 2)))
 					SetDirty(true);
 			}
-			else if (catalog[PdfNamedAction.GetString("", 2)] is BrilaLioWriter)
+			else if (catalog[PdfNamedAction.GetString("", 2)] is IPdfWriter)
 			{
-				BrilaLioWriter entry = catalog[PdfNamedAction.GetString("", 2)] as BrilaLioWriter;
+				IPdfWriter entry = catalog[PdfNamedAction.GetString("", 2)] as IPdfWriter;
 				if (entry.ContainsKey(PdfNamedAction.GetString("", 2)))
 					SetDirty(true);
 				else if (entry.ContainsKey(PdfNamedAction.GetString("", 2)))
@@ -1030,15 +1030,15 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		{
 			if (catalog[PdfNamedAction.GetString("", 2)] is PdfReferenceHolder)
 			{
-				BrilaLioWriter entry = (catalog[PdfNamedAction.GetString("", 2)] as PdfReferenceHolder).Object as BrilaLioWriter;
+				IPdfWriter entry = (catalog[PdfNamedAction.GetString("", 2)] as PdfReferenceHolder).Object as IPdfWriter;
 				if (entry != null && entry.ContainsKey(PdfNamedAction.GetString("", 2)))
 					SetDirty(true);
 				else if (entry != null && entry.ContainsKey(PdfNamedAction.GetString("", 2)))
 					SetDirty(true);
 			}
-			else if (catalog[PdfNamedAction.GetString("", 2)] is BrilaLioWriter)
+			else if (catalog[PdfNamedAction.GetString("", 2)] is IPdfWriter)
 			{
-				BrilaLioWriter entry = catalog[PdfNamedAction.GetString("", 2)] as BrilaLioWriter;
+				IPdfWriter entry = catalog[PdfNamedAction.GetString("", 2)] as IPdfWriter;
 				if (entry.ContainsKey(PdfNamedAction.GetString("", 2)))
 					SetDirty(true);
 				else if (entry.ContainsKey(PdfNamedAction.GetString("", 2)))
@@ -1049,18 +1049,18 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 
 	private void ReadDocumentInformation()
 	{
-		BrilaLioWriter info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.GetString("", 5)];
+		IPdfWriter info = null;
+		IPdfPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.GetString("", 5)];
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReferenceHolder)
 			{
-				info = PdfCrossTable.Dereference(infoEntry) as BrilaLioWriter;
+				info = PdfCrossTable.Dereference(infoEntry) as IPdfWriter;
 			}
 			else
 			{
 				PdfReferenceHolder holder = new PdfReferenceHolder(infoEntry);
-				info = PdfCrossTable.Dereference(holder) as BrilaLioWriter;
+				info = PdfCrossTable.Dereference(holder) as IPdfWriter;
 				if (info != null)
 					CrossTable.PdfObjects.Add(info);
 			}
@@ -1109,26 +1109,26 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)m_documentInformation).Element);
+			PdfObjects.ReregisterReference(info, ((IPdfWrapper)m_documentInformation).Element);
 		}
 	}
 
-	internal BrilaLioWriter GetAcroFormDictionary()
+	internal IPdfWriter GetAcroFormDictionary()
 	{
 		ObjectRegistry catalog = Catalog;
-		BrilaLioWriter acroForm = PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as BrilaLioWriter;
+		IPdfWriter acroForm = PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as IPdfWriter;
 		PdfArray fields = new PdfArray();
 		if (acroForm != null && acroForm.ContainsKey(PdfNamedAction.GetString("", 7)))
 			fields = acroForm[PdfNamedAction.GetString("", 7)] as PdfArray;
 		if (catalog.ContainsKey(PdfNamedAction.GetString("", 7)) && fields.Count == 0)
-			acroForm = PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as BrilaLioWriter;
+			acroForm = PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as IPdfWriter;
 		return acroForm;
 	}
 
-	private BrilaLioWriter GetNamesDictionary()
+	private IPdfWriter GetNamesDictionary()
 	{
 		ObjectRegistry catalog = Catalog;
-		return PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as BrilaLioWriter;
+		return PdfCrossTable.Dereference(catalog[PdfNamedAction.GetString("", 7)]) as IPdfWriter;
 	}
 
 	private void WriteDocument(PdfWriter writer)

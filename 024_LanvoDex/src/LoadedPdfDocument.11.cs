@@ -111,7 +111,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			else if (GetStrictParsing())
 			{
 				formWidget = new PdfFormWidget(CrossTable);
-				Catalog.SetEntry(PdfNamedAction.DecryptString("", 16), new ObjectReference((BrilaLioWrapper)formWidget));
+				Catalog.SetEntry(PdfNamedAction.DecryptString("", 16), new ObjectReference((IPdfWrapper)formWidget));
 				Catalog.RegisterWrapper(formWidget);
 			}
 			if (formWidget == null && !formCreated)
@@ -440,7 +440,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (formWidget == null)
 		{
 			formWidget = new PdfFormWidget(CrossTable);
-			Catalog.SetEntry(PdfNamedAction.DecryptString("", 15), new ObjectReference((BrilaLioWrapper)formWidget));
+			Catalog.SetEntry(PdfNamedAction.DecryptString("", 15), new ObjectReference((IPdfWrapper)formWidget));
 			Catalog.RegisterWrapper(formWidget);
 		}
 	}
@@ -614,7 +614,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		try
 		{
-			BrilaLioObject contents = signature.GetItem(PdfNamedAction.DecryptString("", 17));
+			IPdfObject contents = signature.GetItem(PdfNamedAction.DecryptString("", 17));
 			if (contents is EncodedStream)
 			{
 				return null;
@@ -731,7 +731,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.SetEntry(PdfNamedAction.DecryptString("", 14), new ObjectReference((BrilaLioWrapper)bookmarks));
+		Catalog.SetEntry(PdfNamedAction.DecryptString("", 14), new ObjectReference((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -755,7 +755,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			CrossTable.SetDocument(this);
 			if (crossTable.GetTrailer() != null)
 			{
-				foreach (KeyValuePair<NameObject, BrilaLioObject> entry in crossTable.GetTrailer().GetItems())
+				foreach (KeyValuePair<NameObject, IPdfObject> entry in crossTable.GetTrailer().GetItems())
 				{
 					if (entry.Key != null && entry.Key.GetValue().ToLower() == PdfNamedAction.DecryptString("", 2))
 					{
@@ -889,7 +889,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		ArrayObject numbers = new ArrayObject();
 		pageLabels.SetItem(PdfNamedAction.DecryptString("", 13), numbers);
-		BrilaLioObject pagesObject = Catalog.GetItem(PdfNamedAction.DecryptString("", 13));
+		IPdfObject pagesObject = Catalog.GetItem(PdfNamedAction.DecryptString("", 13));
 		DictionaryObject pagesDictionary = CrossTable.ResolveObject(pagesObject) as DictionaryObject;
 		ArrayObject kids = pagesDictionary.GetItem(PdfNamedAction.DecryptString("", 13)) as ArrayObject;
 		int pageIndex = 0;
@@ -905,7 +905,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			DictionaryObject kid = CrossTable.ResolveObject(kidReference) as DictionaryObject;
 			ArrayObject kidPages = kid.GetItem(PdfNamedAction.DecryptString("", 13)) as ArrayObject;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)number).GetElement());
+			numbers.Add(((IPdfWrapper)number).GetElement());
 		}
 	}
 
@@ -939,7 +939,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		LoadStructureInfo();
 		if (Catalog.ContainsKey(PdfNamedAction.DecryptString("", 18)))
 		{
-			BrilaLioObject structure = Catalog.GetItem(PdfNamedAction.DecryptString("", 18));
+			IPdfObject structure = Catalog.GetItem(PdfNamedAction.DecryptString("", 18));
 			if (structure is DocumentStructure && (structure as DocumentStructure).IsMarked())
 			{
 				HandleMarkedDocument();
@@ -977,7 +977,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.DecryptString("", 0)))
 		{
-			BrilaLioObject versionObject = Catalog.GetItem(PdfNamedAction.DecryptString("", 0));
+			IPdfObject versionObject = Catalog.GetItem(PdfNamedAction.DecryptString("", 0));
 			if (versionObject is ObjectReference)
 			{
 				versionObject = (versionObject as ObjectReference).GetObject();
@@ -1119,7 +1119,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void SynchronizeDocumentInformation()
 	{
 		DictionaryObject info = null;
-		BrilaLioObject infoObject = CrossTable.GetTrailer().GetItem(PdfNamedAction.DecryptString("", 0));
+		IPdfObject infoObject = CrossTable.GetTrailer().GetItem(PdfNamedAction.DecryptString("", 0));
 		if (infoObject != null)
 		{
 			if (infoObject is ObjectReference)
@@ -1187,7 +1187,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioWrapper)documentInfo).GetElement());
+			PdfObjects.Replace(info, ((IPdfWrapper)documentInfo).GetElement());
 		}
 	}
 

@@ -882,7 +882,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		labels.jef(PdfNamedAction.b("", 16), numbers);
-		BrilaLioPrimitive pagesEntry = Catalog.jeg(PdfNamedAction.b("", 16));
+		IPdfPrimitive pagesEntry = Catalog.jeg(PdfNamedAction.b("", 16));
 		PdfDictionary pages = CrossTable.aefa(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages.jeg(PdfNamedAction.b("", 16)) as PdfArray;
 		int pageIndex = 0;
@@ -898,7 +898,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.aefa(kidReference) as PdfDictionary;
 			PdfArray kidKids = kid.jeg(PdfNamedAction.b("", 16)) as PdfArray;
 			pageIndex += kidKids.akrw();
-			numbers.__n4e07408562bedb8b60ce05c1(((BrilaLioWrapper)pageNumber).__n5feceb66ffc86f38d952786c());
+			numbers.__n4e07408562bedb8b60ce05c1(((IPdfWrapper)pageNumber).__n5feceb66ffc86f38d952786c());
 		}
 	}
 
@@ -961,7 +961,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.jer(PdfNamedAction.b("", 7)))
 		{
-			BrilaLioPrimitive versionEntry = Catalog.jeg(PdfNamedAction.b("", 7));
+			IPdfPrimitive versionEntry = Catalog.jeg(PdfNamedAction.b("", 7));
 			if (versionEntry is PdfReference)
 			{
 				versionEntry = (versionEntry as PdfReference).ahuj();
@@ -1104,7 +1104,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.aeev().jeg(PdfNamedAction.b("", 10));
+		IPdfPrimitive infoEntry = CrossTable.aeev().jeg(PdfNamedAction.b("", 10));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReference)
@@ -1160,7 +1160,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			ohu = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.jfh(info, ((BrilaLioWrapper)ohu).__n5feceb66ffc86f38d952786c());
+			PdfObjects.jfh(info, ((IPdfWrapper)ohu).__n5feceb66ffc86f38d952786c());
 		}
 	}
 
@@ -1177,7 +1177,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		{
 			ohm = string.Empty;
 		}
-		BrilaLioPrimitive documentId = trailer.jeg(PdfNamedAction.b("", 6));
+		IPdfPrimitive documentId = trailer.jeg(PdfNamedAction.b("", 6));
 		if (documentId == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 6));

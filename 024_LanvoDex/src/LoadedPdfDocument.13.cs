@@ -128,7 +128,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			else if (IsStrictMode())
 			{
 				m_form = new PdfFormWidget(CrossTable);
-				Catalog.SetProperty(PdfNamedAction.b("", 4), new ObjectReference((BrilaLioWrapper)m_form));
+				Catalog.SetProperty(PdfNamedAction.b("", 4), new ObjectReference((IPdfWrapper)m_form));
 				Catalog.Track(m_form);
 			}
 
@@ -478,7 +478,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (m_form == null)
 		{
 			m_form = new PdfFormWidget(CrossTable);
-			Catalog.SetProperty(PdfNamedAction.b("", 19), new ObjectReference((BrilaLioWrapper)m_form));
+			Catalog.SetProperty(PdfNamedAction.b("", 19), new ObjectReference((IPdfWrapper)m_form));
 			Catalog.Track(m_form);
 		}
 	}
@@ -737,7 +737,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.SetProperty(PdfNamedAction.b("", 17), new ObjectReference((BrilaLioWrapper)m_bookmarks));
+		Catalog.SetProperty(PdfNamedAction.b("", 17), new ObjectReference((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 
@@ -890,7 +890,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		ObjectArray nums = new ObjectArray();
 		pageLabels.SetItem(PdfNamedAction.b("", 14), nums);
 
-		BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 14));
+		IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.b("", 14));
 		ObjectDictionary pages = CrossTable.GetObject(pagesReference) as ObjectDictionary;
 		ObjectArray kids = pages.GetValue(PdfNamedAction.b("", 14)) as ObjectArray;
 		int pageIndex = 0;
@@ -908,7 +908,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			ObjectDictionary kidDictionary = CrossTable.GetObject(kid) as ObjectDictionary;
 			ObjectArray kidPages = kidDictionary.GetValue(PdfNamedAction.b("", 14)) as ObjectArray;
 			pageIndex += kidPages.Count;
-			nums.Add(((BrilaLioWrapper)label).GetElement());
+			nums.Add(((IPdfWrapper)label).GetElement());
 		}
 	}
 
@@ -975,7 +975,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 11)))
 		{
-			BrilaLioPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 11));
+			IPdfPrimitive value = Catalog.GetValue(PdfNamedAction.b("", 11));
 			if (value is ObjectReference)
 			{
 				value = (value as ObjectReference).Object;
@@ -1100,7 +1100,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		ObjectDictionary info = null;
-		BrilaLioPrimitive value = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 6));
+		IPdfPrimitive value = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 6));
 
 		if (value != null)
 		{
@@ -1174,7 +1174,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.Replace(info, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 
@@ -1195,7 +1195,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			m_openPassword = string.Empty;
 		}
 
-		BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.b("", 3));
+		IPdfPrimitive id = trailer.GetValue(PdfNamedAction.b("", 3));
 		if (id == null)
 			throw new PdfDocumentException(PdfNamedAction.b("", 3));
 

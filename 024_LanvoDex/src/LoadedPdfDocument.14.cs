@@ -163,7 +163,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 else if (this.IsReadOnly)
                 {
                     this.m_form = new PdfFormWidget(CrossTable);
-                    Catalog.SetItem(PdfNamedAction.DecryptString("", 10), new ReferenceHolder((BrilaLioWrapper)this.m_form));
+                    Catalog.SetItem(PdfNamedAction.DecryptString("", 10), new ReferenceHolder((IPdfWrapper)this.m_form));
                     Catalog.AddAcroFormReference(this.m_form);
                 }
                 if (this.m_form == null && !this.m_formFieldsLoaded)
@@ -537,7 +537,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetItem(PdfNamedAction.DecryptString("", 5), new ReferenceHolder((BrilaLioWrapper)m_form));
+            Catalog.SetItem(PdfNamedAction.DecryptString("", 5), new ReferenceHolder((IPdfWrapper)m_form));
             Catalog.AddAcroFormReference(m_form);
         }
     }
@@ -699,7 +699,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         byte[] data;
         try
         {
-            BrilaLioPrimitive contents = dictionary.GetValue(PdfNamedAction.DecryptString("", 17));
+            IPdfPrimitive contents = dictionary.GetValue(PdfNamedAction.DecryptString("", 17));
             if (contents is NullObject)
             {
                 data = null;
@@ -815,7 +815,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem(PdfNamedAction.DecryptString("", 10), new ReferenceHolder((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetItem(PdfNamedAction.DecryptString("", 10), new ReferenceHolder((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -953,7 +953,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         }
         ObjectArray numbers = new ObjectArray();
         labels.SetProperty(PdfNamedAction.DecryptString("", 12), numbers);
-        BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.DecryptString("", 12));
+        IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.DecryptString("", 12));
         ObjectDictionary pagesDictionary = CrossTable.GetObject(pagesReference) as ObjectDictionary;
         ObjectArray kids = pagesDictionary.GetValue(PdfNamedAction.DecryptString("", 12)) as ObjectArray;
         int index = 0;
@@ -969,7 +969,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             ObjectDictionary kid = CrossTable.GetObject(kidReference) as ObjectDictionary;
             ObjectArray kidPages = kid.GetValue(PdfNamedAction.DecryptString("", 12)) as ObjectArray;
             index += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -1034,7 +1034,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         ReadTaggedFlag();
         if (Catalog.ContainsKey(PdfNamedAction.DecryptString("", 1)))
         {
-            BrilaLioPrimitive flag = Catalog.GetValue(PdfNamedAction.DecryptString("", 1));
+            IPdfPrimitive flag = Catalog.GetValue(PdfNamedAction.DecryptString("", 1));
             if (flag is BooleanObject && (flag as BooleanObject).GetValue())
             {
                 OnCatalogFlagSet();
@@ -1072,7 +1072,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.DecryptString("", 0)))
         {
-            BrilaLioPrimitive primitive = Catalog.GetValue(PdfNamedAction.DecryptString("", 0));
+            IPdfPrimitive primitive = Catalog.GetValue(PdfNamedAction.DecryptString("", 0));
             if (primitive is ReferenceHolder)
                 primitive = (primitive as ReferenceHolder).GetObject();
             catalogVersion = string.Concat(PdfNamedAction.DecryptString("", 0), (primitive as NameObject).GetValue());
@@ -1192,7 +1192,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         ObjectDictionary with_info = null;
-        BrilaLioPrimitive obj = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecryptString("", 4));
+        IPdfPrimitive obj = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecryptString("", 4));
         if (obj != null)
         {
             if (obj is ReferenceHolder)
@@ -1271,7 +1271,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
         if (with_info != null)
         {
             m_documentInformation = new PdfDocumentInformation(with_info, Catalog);
-            PdfObjects.Register(with_info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+            PdfObjects.Register(with_info, ((IPdfWrapper)m_documentInformation).GetElement());
         }
     }
 
@@ -1286,7 +1286,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             {
                 m_password = string.Empty;
             }
-            BrilaLioPrimitive reference = trailerDictionary.GetValue(PdfNamedAction.DecryptString("", 15));
+            IPdfPrimitive reference = trailerDictionary.GetValue(PdfNamedAction.DecryptString("", 15));
             if (reference == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.DecryptString("", 15));

@@ -147,7 +147,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 else if (IsLoaded)
                 {
                     formWidget = new PdfFormWidget(CrossTable);
-                    Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReferenceObject((BrilaLioPrimitiveHolder)formWidget));
+                    Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReferenceObject((IPdfPrimitiveHolder)formWidget));
                     Catalog.akqy(formWidget);
                 }
 
@@ -561,7 +561,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             if (formWidget == null)
             {
                 formWidget = new PdfFormWidget(CrossTable);
-                Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 0), new PdfReferenceObject((BrilaLioPrimitiveHolder)formWidget));
+                Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 0), new PdfReferenceObject((IPdfPrimitiveHolder)formWidget));
                 Catalog.akqy(formWidget);
             }
         }
@@ -801,7 +801,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
                     else
                         signatureValue = dictionary.jeq(LanvoDex.Actions.PdfNamedAction.b("", 3)) as PdfDictionaryObject;
 
-                    BrilaLioPrimitive contents = signatureValue.jeq(LanvoDex.Actions.PdfNamedAction.b("", 3));
+                    IPdfPrimitive contents = signatureValue.jeq(LanvoDex.Actions.PdfNamedAction.b("", 3));
                     if (contents is PdfStreamObject)
                         return null;
                     return PdfSignatureVerifier.odt(signatureValue).__n4b227777d4dd1fc61c6f884f();
@@ -906,7 +906,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
         public PdfBookmarkCollection CreateBookmarks()
         {
             bookmarks = new PdfBookmarkCollection();
-            Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReferenceObject((BrilaLioPrimitiveHolder)bookmarks));
+            Catalog.jey(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReferenceObject((IPdfPrimitiveHolder)bookmarks));
             return bookmarks;
         }
 
@@ -1072,7 +1072,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
             PdfArrayObject Limits = new PdfArrayObject();
             Names.jep(LanvoDex.Actions.PdfNamedAction.b("", 14), Limits);
-            BrilaLioPrimitive pagesEntry = Catalog.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14));
+            IPdfPrimitive pagesEntry = Catalog.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14));
             PdfDictionaryObject pages = CrossTable.aeed(pagesEntry) as PdfDictionaryObject;
             PdfArrayObject Kids = pages.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14)) as PdfArrayObject;
             int firstIndexDest = 0;
@@ -1086,7 +1086,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 PdfDictionaryObject Kid = CrossTable.aeed(kidReference) as PdfDictionaryObject;
                 PdfArrayObject PageArray = Kid.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14)) as PdfArrayObject;
                 firstIndexDest = firstIndexDest + PageArray.akqi();
-                Limits.__n4e07408562bedb8b60ce05c1(((BrilaLioPrimitiveHolder)number).__n5feceb66ffc86f38d952786c());
+                Limits.__n4e07408562bedb8b60ce05c1(((IPdfPrimitiveHolder)number).__n5feceb66ffc86f38d952786c());
             }
         }
 
@@ -1170,7 +1170,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             {
                 if (this.Catalog.jfb(LanvoDex.Actions.PdfNamedAction.b("", 6)))
                 {
-                    BrilaLioPrimitive version = this.Catalog.jeq(LanvoDex.Actions.PdfNamedAction.b("", 6));
+                    IPdfPrimitive version = this.Catalog.jeq(LanvoDex.Actions.PdfNamedAction.b("", 6));
                     if (version is PdfReferenceObject)
                     {
                         version = ((PdfReferenceObject)version).ahtp();
@@ -1302,7 +1302,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
         private void SyncDocumentInformation()
         {
             PdfDictionaryObject pg = null;
-            BrilaLioPrimitive q = CrossTable.aedy().jeq(LanvoDex.Actions.PdfNamedAction.b("", 15));
+            IPdfPrimitive q = CrossTable.aedy().jeq(LanvoDex.Actions.PdfNamedAction.b("", 15));
             if (q != null)
             {
                 if (q is PdfReferenceObject)
@@ -1381,7 +1381,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             if (pg != null)
             {
                 documentInformation = new PdfDocumentInformation(pg, Catalog);
-                PdfObjects.jfq(pg, ((BrilaLioPrimitiveHolder)documentInformation).__n5feceb66ffc86f38d952786c());
+                PdfObjects.jfq(pg, ((IPdfPrimitiveHolder)documentInformation).__n5feceb66ffc86f38d952786c());
             }
         }
 
@@ -1397,7 +1397,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             if (outputPath == null)
                 outputPath = string.Empty;
 
-            BrilaLioPrimitive fo = trailer.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14));
+            IPdfPrimitive fo = trailer.jeq(LanvoDex.Actions.PdfNamedAction.b("", 14));
             if (fo == null)
                 throw new PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 14));
 

@@ -599,7 +599,7 @@ internal class LoadedPdfDocument : PdfDocumentBase
             var tmpPg = rd.ᜈ(PdfNamedAction.b("\x32\x33\x8", 17)) as PdfArray;
             var count = tmpPg.ᜉ();
             sum = sum + count;
-            k1.ᜃ(((BrilaLioWrapper) pn).ᜀ());
+            k1.ᜃ(((IPdfWrapper) pn).ᜀ());
         }
     }
 
@@ -686,7 +686,7 @@ internal class LoadedPdfDocument : PdfDocumentBase
 
     private PdfVersion ReadVersion(bool resetIncrementalUpdate)
     {
-        BrilaLioPrimitive item = null;
+        IPdfPrimitive item = null;
         int state;
 
         PdfVersion fileversion = PdfVersion.Version1_5;
@@ -863,7 +863,7 @@ internal class LoadedPdfDocument : PdfDocumentBase
     private void LoadDocumentInformation()
     {
         PdfDictionary infoDict = null;
-        BrilaLioPrimitive item = null;
+        IPdfPrimitive item = null;
         PdfReference leftChild;
 
         item = CrossTable.ᜉ().ᜈ(PdfNamedAction.b("\x33\x32\x8", 7));
@@ -887,13 +887,13 @@ internal class LoadedPdfDocument : PdfDocumentBase
         {
             this.aia = new PdfDocumentInformation(infoDict, Catalog);
 
-            PdfObjects.ᜀ(infoDict, ((BrilaLioWrapper) aia).ᜀ());
+            PdfObjects.ᜀ(infoDict, ((IPdfWrapper) aia).ᜀ());
         }
     }
 
     private bool LoadEncryption()
     {
-        BrilaLioPrimitive item = null;
+        IPdfPrimitive item = null;
         bool readFlag = false;
         PdfDictionary trailerDict = null;
         PdfDictionary encryptDict = null;

@@ -761,7 +761,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
                     v = dict.ᜈ(PdfNamedAction.b("V", 7)) as PdfDictionary;
                 }
 
-                BrilaLioAction contents = v.ᜈ(PdfNamedAction.b("Contents", 7));
+                IPdfAction contents = v.ᜈ(PdfNamedAction.b("Contents", 7));
 
                 if (contents is sprᵵ)
                 {
@@ -1099,7 +1099,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
         names = new sprỂ();
         nr.ᜀ(PdfNamedAction.b("Names", 13), names);
 
-        BrilaLioAction pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 13));
+        IPdfAction pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 13));
         PdfDictionary pages = CrossTable.ᜄ(pagesReference) as PdfDictionary;
         sprỂ kids = pages.ᜈ(PdfNamedAction.b("", 13)) as sprỂ;
 
@@ -1277,7 +1277,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioAction infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 0));
+        IPdfAction infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 0));
 
         if (infoEntry != null)
         {
@@ -1362,7 +1362,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             password = string.Empty;
         }
 
-        BrilaLioAction idEntry = trailer.ᜈ(PdfNamedAction.b("", 14));
+        IPdfAction idEntry = trailer.ᜈ(PdfNamedAction.b("", 14));
         if (idEntry == null)
             throw new PdfDocumentException(PdfNamedAction.b("", 14));
 

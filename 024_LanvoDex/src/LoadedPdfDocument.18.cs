@@ -1086,7 +1086,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             numTree = CrossTable.ᜄ(pageLableArryRef) as PdfDictionary;
             PdfArray pagelabelArray = numTree.ᜈ("Nums") as PdfArray;
             maxKeyValue += pagelabelArray.ᜈ();
-            nums.ᜃ(((BrilaLioElement)pageNumber).ᜀ());
+            nums.ᜃ(((IPdfElement)pageNumber).ᜀ());
 
             i++;
         }
@@ -1383,7 +1383,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
         if (metadataObjectWithoutUnRef != null)
         {
             fwn = new PdfDocumentInformation(metadataObjectWithoutUnRef, Catalog);
-            PdfObjects.ᜀ(metadataObjectWithoutUnRef, ((BrilaLioElement)fwn).ᜀ());
+            PdfObjects.ᜀ(metadataObjectWithoutUnRef, ((IPdfElement)fwn).ᜀ());
         }
     }
 

@@ -266,7 +266,7 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
     public void CreateForm() {
         if (ftp != null) return;
         ftp = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 9), (BrilaLioObject)new PdfObjectReference((BrilaLioElement)ftp));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 9), (IPdfObject)new PdfObjectReference((IPdfElement)ftp));
         Catalog.ᜀ(ftp);
     }
 
@@ -454,7 +454,7 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
 
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
         ftq = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 5), (BrilaLioObject)new PdfObjectReference((BrilaLioElement)ftq));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 5), (IPdfObject)new PdfObjectReference((IPdfElement)ftq));
         return ftq;
     }
 
@@ -574,11 +574,11 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
         PdfDictionaryObject pageLabels = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfDictionaryObject;
         if (pageLabels == null) {
             pageLabels = new PdfDictionaryObject();
-            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)pageLabels);
+            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)pageLabels);
         }
         PdfArrayObject numbers = new PdfArrayObject();
-        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)numbers);
-        BrilaLioObject pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
+        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)numbers);
+        IPdfObject pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
         PdfDictionaryObject pages = CrossTable.ᜄ(pagesReference) as PdfDictionaryObject;
         PdfArrayObject kids = pages.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfArrayObject;
         int pageIndex = 0;
@@ -587,12 +587,12 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
             if (pageNumber == null) {
                 pageNumber = new LanvoDex.PdfPageNumber();
             }
-            numbers.ᜃ((BrilaLioObject)new PdfNumber(pageIndex));
+            numbers.ᜃ((IPdfObject)new PdfNumber(pageIndex));
             PdfObjectReference kidReference = kids.ᜂ(i) as PdfObjectReference;
-            PdfDictionaryObject kid = CrossTable.ᜄ((BrilaLioObject)kidReference) as PdfDictionaryObject;
+            PdfDictionaryObject kid = CrossTable.ᜄ((IPdfObject)kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfArrayObject;
             pageIndex += kidPages.ᜈ();
-            numbers.ᜃ(((BrilaLioElement)pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfElement)pageNumber).ᜀ());
         }
     }
 
@@ -677,7 +677,7 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
 
     private sprᷥ CreateCatalog() {
         sprᷥ catalog = new sprᷥ(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioObject)CrossTable.ᜊ(), (BrilaLioObject)catalog);
+        PdfObjects.ᜀ((IPdfObject)CrossTable.ᜊ(), (IPdfObject)catalog);
         this.DetectChanges(catalog);
         return catalog;
     }
@@ -730,14 +730,14 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
 
     private void SyncXmpMetadata() {
         PdfDictionaryObject info = null;
-        BrilaLioObject infoObject = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
+        IPdfObject infoObject = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
         if (infoObject != null) {
             if (infoObject is PdfObjectReference) {
                 info = sprᯭ.ᜂ(infoObject) as PdfDictionaryObject;
             }
             else {
                 PdfObjectReference reference = new PdfObjectReference(infoObject);
-                info = sprᯭ.ᜂ((BrilaLioObject)reference) as PdfDictionaryObject;
+                info = sprᯭ.ᜂ((IPdfObject)reference) as PdfDictionaryObject;
             }
         }
         if (info != null && fto && Catalog.ᜊ() != null) {
@@ -745,28 +745,28 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)) && metadata.PDFSchema != null) {
                 if (metadata.PDFSchema.ᜅ() != string.Empty) {
                     if (metadata.PDFSchema.ᜅ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.PDFSchema.ᜅ()));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.PDFSchema.ᜅ()));
                     }
                 }
             }
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)) && metadata.DublinCoreSchema.ᜍ().ᜄ() != null) {
                 if (metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty) {
                     if (metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
                     }
                 }
             }
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)) && metadata.DublinCoreSchema != null) {
                 if (metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty) {
                     if (metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.DublinCoreSchema.ᜂ().ᜀ()));
                     }
                 }
             }
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)) && metadata.BasicSchema != null) {
                 if (metadata.BasicSchema.ᜌ() != string.Empty) {
                     if (metadata.BasicSchema.ᜌ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.BasicSchema.ᜌ()));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.BasicSchema.ᜌ()));
                     }
                 }
             }
@@ -774,7 +774,7 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
                 System.DateTime dateTime = metadata.BasicSchema.ᜅ();
                 if (dateTime.ToString() != string.Empty) {
                     if (dateTime.ToString() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
                     }
                 }
             }
@@ -782,14 +782,14 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
                 System.DateTime dateTime = metadata.BasicSchema.ᜋ();
                 if (dateTime.ToString() != string.Empty) {
                     if (dateTime.ToString() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringObject).ᜆ()) {
-                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioObject)new PdfStringObject(metadata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
+                        info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfObject)new PdfStringObject(metadata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
                     }
                 }
             }
         }
         if (info != null) {
             ftt = new LanvoDex.PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ((BrilaLioObject)info, ((BrilaLioElement)ftt).ᜀ());
+            PdfObjects.ᜀ((IPdfObject)info, ((IPdfElement)ftt).ᜀ());
         }
     }
 
@@ -803,7 +803,7 @@ internal partial class LoadedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
         if (ftm == null) {
             ftm = string.Empty;
         }
-        BrilaLioObject documentId = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 7));
+        IPdfObject documentId = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 7));
         if (documentId == null) {
             throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 7));
         }

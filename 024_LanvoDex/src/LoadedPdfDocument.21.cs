@@ -421,7 +421,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (m_form == null)
 		{
 			m_form = new PdfFormWidget(CrossTable);
-			Catalog.SetProperty(PdfNamedAction.Decrypt("ࠐᾠ㐢䚤攦ᮨ䲪䪬", 13), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+			Catalog.SetProperty(PdfNamedAction.Decrypt("ࠐᾠ㐢䚤攦ᮨ䲪䪬", 13), new PdfReferenceHolder((IPdfWrapper)m_form));
 			Catalog.SetForm(m_form);
 		}
 	}
@@ -675,7 +675,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.SetProperty(PdfNamedAction.Decrypt("۾㎀椂弄ज᝶ᘈ䎊䮌懎㈐㘒㸔栖礘㘚⼜䔞", 14), new PdfReferenceHolder((BrilaLioWrapper)m_bookmarks));
+		Catalog.SetProperty(PdfNamedAction.Decrypt("۾㎀椂弄ज᝶ᘈ䎊䮌懎㈐㘒㸔栖礘㘚⼜䔞", 14), new PdfReferenceHolder((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 
@@ -844,7 +844,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		pageLabels.SetValue(PdfNamedAction.Decrypt("", 16), numbers);
-		BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.Decrypt("Ӷޜἡ༠Ꭴᱶⵑ≨᭄㍆䯈", 16));
+		IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.Decrypt("Ӷޜἡ༠Ꭴᱶⵑ≨᭄㍆䯈", 16));
 		PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
 		PdfArray kids = pages.GetValue(PdfNamedAction.Decrypt("", 16)) as PdfArray;
 		int pageIndex = 0;
@@ -860,7 +860,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.GetValue(PdfNamedAction.Decrypt("투ჺʼ", 16)) as PdfArray;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+			numbers.Add(((IPdfWrapper)pageNumber).GetElement());
 		}
 	}
 
@@ -1005,7 +1005,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void UpdateDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.Decrypt("∦≨❪⇬Ⲯ≰ⅲ↵⩷⇹⧻⋽⮿≁⇃⟅⥇≉⅋➍⽏⏑☓⛕ⵗ≙", 18));
+		IPdfPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.Decrypt("∦≨❪⇬Ⲯ≰ⅲ↵⩷⇹⧻⋽⮿≁⇃⟅⥇≉⅋➍⽏⏑☓⛕ⵗ≙", 18));
 		if (infoReference != null)
 		{
 			if (infoReference is PdfReferenceHolder)
@@ -1064,7 +1064,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Register(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.Register(info, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 
@@ -1079,7 +1079,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			{
 				m_openPassword = string.Empty;
 			}
-			BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.Decrypt("乢ᖤ怦⿨ᩪ", 18));
+			IPdfPrimitive id = trailer.GetValue(PdfNamedAction.Decrypt("乢ᖤ怦⿨ᩪ", 18));
 			if (id == null)
 			{
 				throw new PdfDocumentException(PdfNamedAction.Decrypt("唠᪢≤Ầᑨྊ㇬㕮㍰⍲ⱴ㣶⡸ผὼṾᆀ⥂㩄㙆", 18));

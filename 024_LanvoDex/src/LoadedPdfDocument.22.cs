@@ -742,7 +742,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
 		PdfArray numbers = new PdfArray();
 		pageLabels.SetProperty("UNREADABLE_NUMBERS_KEY", numbers);
-		BrilaLioPrimitive pagesReference = Catalog.Get("UNREADABLE_PAGES_KEY");
+		IPdfPrimitive pagesReference = Catalog.Get("UNREADABLE_PAGES_KEY");
 		PdfDictionaryObject pagesDictionary = CrossTable.GetObject(pagesReference) as PdfDictionaryObject;
 		PdfArray kids = pagesDictionary.Get("UNREADABLE_KIDS_KEY") as PdfArray;
 		int pageIndex = 0;
@@ -757,7 +757,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionaryObject kid = CrossTable.GetObject(kidReference) as PdfDictionaryObject;
 			PdfArray kidPages = kid.Get("UNREADABLE_KIDS_KEY") as PdfArray;
 			pageIndex += kidPages.Count;
-			numbers.Add(((BrilaLioWrapper)pageNumber).Element);
+			numbers.Add(((IPdfWrapper)pageNumber).Element);
 		}
 	}
 
@@ -879,7 +879,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionaryObject info = null;
-		BrilaLioPrimitive infoReference = CrossTable.Trailer.Get("Info");
+		IPdfPrimitive infoReference = CrossTable.Trailer.Get("Info");
 		if (infoReference != null)
 		{
 			if (infoReference is PdfReferenceHolder)
@@ -948,7 +948,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+			PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
 		}
 	}
 
@@ -963,7 +963,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (encryptionPassword == null)
 			encryptionPassword = string.Empty;
 
-		BrilaLioPrimitive identifiers = trailer.Get("UNREADABLE_ID_KEY");
+		IPdfPrimitive identifiers = trailer.Get("UNREADABLE_ID_KEY");
 		if (identifiers == null)
 			throw new PdfDocumentException("The document has no file identifier.");
 

@@ -524,7 +524,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             }
         PdfArray numbers = new PdfArray();
         labels.SetValue(PdfNamedAction.b("", 15), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 15));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 15));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.b("", 15)) as PdfArray;
         int pageIndex = 0;
@@ -540,7 +540,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 15)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
             }
         }
 
@@ -555,7 +555,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             return;
             }
         m_widget = new PdfFormWidget(CrossTable);
-        Catalog.SetProperty("AcroForm", new PdfReference((BrilaLioWrapper)m_widget));
+        Catalog.SetProperty("AcroForm", new PdfReference((IPdfWrapper)m_widget));
         Catalog.SetForm(m_widget);
         }
 
@@ -599,7 +599,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
         {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 10), new PdfReference((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetProperty(PdfNamedAction.b("", 10), new PdfReference((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
         }
 
@@ -974,7 +974,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
         {
         PdfDictionary catalog = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue("Info");
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue("Info");
         if ( infoEntry != null )
             {
             if ( infoEntry is PdfReference )
@@ -1053,7 +1053,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             }
 
         documentInformation = new PdfDocumentInformation(catalog, Catalog);
-        PdfObjects.Replace(catalog, ((BrilaLioWrapper)documentInformation).GetElement());
+        PdfObjects.Replace(catalog, ((IPdfWrapper)documentInformation).GetElement());
         }
 
     private bool CheckEncryption()
@@ -1069,7 +1069,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
             {
             m_userpassword = string.Empty;
             }
-        BrilaLioPrimitive idEntry = trailer.GetValue(PdfNamedAction.b("", 1));
+        IPdfPrimitive idEntry = trailer.GetValue(PdfNamedAction.b("", 1));
         if ( idEntry == null )
             {
             throw new PdfDocumentException(PdfNamedAction.b("", 1));

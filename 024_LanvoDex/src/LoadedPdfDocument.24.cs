@@ -173,7 +173,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 				else if (this.IsXrefRebuilt())
 				{
 					this.form = new PdfFormWidget(base.CrossTable);
-					base.Catalog.SetProperty(PdfNamedAction.Decode("", 2), new PdfReference((BrilaLioWrapper)this.form));
+					base.Catalog.SetProperty(PdfNamedAction.Decode("", 2), new PdfReference((IPdfWrapper)this.form));
 					base.Catalog.SetForm(this.form);
 				}
 				if (this.form == null && !this.formFieldsCollected)
@@ -472,7 +472,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (this.form == null)
 		{
 			this.form = new PdfFormWidget(base.CrossTable);
-			base.Catalog.SetProperty(PdfNamedAction.Decode("", 18), new PdfReference((BrilaLioWrapper)this.form));
+			base.Catalog.SetProperty(PdfNamedAction.Decode("", 18), new PdfReference((IPdfWrapper)this.form));
 			base.Catalog.SetForm(this.form);
 		}
 	}
@@ -725,7 +725,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			try
 			{
 				PdfDictionary signature = !(dictionary.GetItem(PdfNamedAction.Decode("échᖸᑞ؀०ੲᢲᩜⓞ漠ㇶ০捼灸撊Ԍ", 2)) is PdfReference) ? (dictionary.GetItem(PdfNamedAction.Decode("échᖸᑞ؀०ੲᢲᩜⓞ漠ㇶ০捼灸撊Ԍ", 2)) as PdfDictionary) : ((dictionary.GetItem(PdfNamedAction.Decode("échᖸᑞ؀०ੲᢲᩜⓞ漠ㇶ০捼灸撊Ԍ", 2)) as PdfReference).GetObject() as PdfDictionary);
-				BrilaLioPrimitive contents = signature.GetItem(PdfNamedAction.Decode("échᖸᑞ؀०ੲᢲᩜⓞ漠ㇶ০捼灸撊Ԍ", 2));
+				IPdfPrimitive contents = signature.GetItem(PdfNamedAction.Decode("échᖸᑞ؀०ੲᢲᩜⓞ漠ㇶ০捼灸撊Ԍ", 2));
 				if (contents is PdfBinaryObject)
 				{
 					return null;
@@ -828,7 +828,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.bookmarks = new PdfBookmarkCollection();
-		base.Catalog.SetProperty(PdfNamedAction.Decode("ψȯ험ͥيմվ\u086e\u1720㦦䩲嵶旸\u07bcॾ\u0c40ǂ", 8), new PdfReference((BrilaLioWrapper)this.bookmarks));
+		base.Catalog.SetProperty(PdfNamedAction.Decode("ψȯ험ͥيմվ\u086e\u1720㦦䩲嵶旸\u07bcॾ\u0c40ǂ", 8), new PdfReference((IPdfWrapper)this.bookmarks));
 		return this.bookmarks;
 	}
 
@@ -976,7 +976,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		labels.SetItem(PdfNamedAction.Decode("оКИООЖМҐЋҎӐЧՇՊԌա୙ద", 4), nums);
-		BrilaLioPrimitive pagesEntry = base.Catalog.GetItem(PdfNamedAction.Decode("оКИООЖМҐЋҎӐЧՇՊԌա୙ద", 4));
+		IPdfPrimitive pagesEntry = base.Catalog.GetItem(PdfNamedAction.Decode("оКИООЖМҐЋҎӐЧՇՊԌա୙ద", 4));
 		PdfDictionary pages = base.CrossTable.GetObject(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages.GetItem(PdfNamedAction.Decode("оКИООЖМҐЋҎӐЧՇՊԌա୙ద", 4)) as PdfArray;
 		int num = 0;
@@ -992,7 +992,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = base.CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidKids = kid.GetItem(PdfNamedAction.Decode("оКИООЖМҐЋҎӐЧՇՊԌա୙ద", 4)) as PdfArray;
 			num += kidKids.GetCount();
-			nums.Add(((BrilaLioWrapper)pdfPageNumber).GetElement());
+			nums.Add(((IPdfWrapper)pdfPageNumber).GetElement());
 		}
 	}
 
@@ -1055,7 +1055,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (base.Catalog != null && base.Catalog.ContainsKey(PdfNamedAction.Decode("⺨晪㿬࡮ெ曲痶憸刾㘀ᜂൄ\u0ddeԄԪԢغܢ", 14)))
 		{
-			BrilaLioPrimitive value = base.Catalog.GetItem(PdfNamedAction.Decode("⺨晪㿬࡮ெ曲痶憸刾㘀ᜂൄ\u0ddeԄԪԢغܢ", 14));
+			IPdfPrimitive value = base.Catalog.GetItem(PdfNamedAction.Decode("⺨晪㿬࡮ெ曲痶憸刾㘀ᜂൄ\u0ddeԄԪԢغܢ", 14));
 			if (value is PdfReference)
 			{
 				value = (value as PdfReference).GetObject();
@@ -1185,7 +1185,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void UpdateDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = base.CrossTable.GetTrailer().GetItem(PdfNamedAction.Decode("ᶹᶻᶽᶿ᷉⇋⇍⇏⏑⏓⏕⏗⏙⭛ⷝ⿟⿡⿣⿥", 6));
+		IPdfPrimitive infoEntry = base.CrossTable.GetTrailer().GetItem(PdfNamedAction.Decode("ᶹᶻᶽᶿ᷉⇋⇍⇏⏑⏓⏕⏗⏙⭛ⷝ⿟⿡⿣⿥", 6));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReference)
@@ -1232,7 +1232,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			this.documentInformation = new PdfDocumentInformation(info, base.Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)this.documentInformation).GetElement());
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)this.documentInformation).GetElement());
 		}
 	}
 
@@ -1249,7 +1249,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		{
 			this.password = string.Empty;
 		}
-		BrilaLioPrimitive id = trailer.GetItem(PdfNamedAction.Decode("磿瀡瀣瀥⼧⺩⺫⺭㖯㚱㚳㚵㚷㞹皻白盿省瞃瞅瞇ⷉ", 2));
+		IPdfPrimitive id = trailer.GetItem(PdfNamedAction.Decode("磿瀡瀣瀥⼧⺩⺫⺭㖯㚱㚳㚵㚷㞹皻白盿省瞃瞅瞇ⷉ", 2));
 		if (id == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.Decode("磿瀡瀣瀥⼧⺩⺫⺭㖯㚱㚳㚵㚷㞹皻白盿省瞃瞅瞇ⷉ", 2));

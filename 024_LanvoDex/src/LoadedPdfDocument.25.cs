@@ -382,7 +382,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (m_form == null)
 		{
 			m_form = new PdfFormWidget(CrossTable);
-			Catalog.ᜁ(PdfNamedAction.b("", 3), (BrilaLioPrimitive)new ObjectReference((BrilaLioWrapper)m_form));
+			Catalog.ᜁ(PdfNamedAction.b("", 3), (IPdfPrimitive)new ObjectReference((IPdfWrapper)m_form));
 			Catalog.ᜀ(m_form);
 		}
 	}
@@ -398,7 +398,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	public PdfBookmarkCollection CreateBookmarkCollection()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.ᜁ(PdfNamedAction.b("", 10), (BrilaLioPrimitive)new ObjectReference((BrilaLioWrapper)m_bookmarks));
+		Catalog.ᜁ(PdfNamedAction.b("", 10), (IPdfPrimitive)new ObjectReference((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 
@@ -523,11 +523,11 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		if (pageLabels == null)
 		{
 			pageLabels = new DictionaryNode();
-			Catalog.ᜀ(PdfNamedAction.b("", 11), (BrilaLioPrimitive)pageLabels);
+			Catalog.ᜀ(PdfNamedAction.b("", 11), (IPdfPrimitive)pageLabels);
 		}
 		ArrayNode numbers = new ArrayNode();
-		pageLabels.ᜀ(PdfNamedAction.b("", 11), (BrilaLioPrimitive)numbers);
-		BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 11));
+		pageLabels.ᜀ(PdfNamedAction.b("", 11), (IPdfPrimitive)numbers);
+		IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 11));
 		DictionaryNode pages = CrossTable.ᜄ(pagesEntry) as DictionaryNode;
 		ArrayNode kids = pages.ᜈ(PdfNamedAction.b("", 11)) as ArrayNode;
 		int pageIndex = 0;
@@ -538,12 +538,12 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			{
 				pageNumber = new PdfPageNumber();
 			}
-			numbers.ᜃ((BrilaLioPrimitive)new IntegerNode(pageIndex));
+			numbers.ᜃ((IPdfPrimitive)new IntegerNode(pageIndex));
 			ObjectReference kidReference = kids.ᜂ(i) as ObjectReference;
-			DictionaryNode kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as DictionaryNode;
+			DictionaryNode kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as DictionaryNode;
 			ArrayNode kidPages = kid.ᜈ(PdfNamedAction.b("", 11)) as ArrayNode;
 			pageIndex += kidPages.ᜈ();
-			numbers.ᜃ(((BrilaLioWrapper)pageNumber).ᜀ());
+			numbers.ᜃ(((IPdfWrapper)pageNumber).ᜀ());
 		}
 	}
 
@@ -646,7 +646,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	private PdfCatalog CreateCatalog()
 	{
 		PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜉ());
-		PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜉ(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜉ(), (IPdfPrimitive)catalog);
 		DictionaryNode catalogDictionary = catalog;
 		if (catalogDictionary != null)
 		{
@@ -684,11 +684,11 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 	private void SynchronizeXmpMetadata()
 	{
 		DictionaryNode info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 0));
+		IPdfPrimitive infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 0));
 		if (infoEntry != null)
 		{
 			ObjectReference reference = new ObjectReference(infoEntry);
-			info = ObjectResolver.ᜂ((BrilaLioPrimitive)reference) as DictionaryNode;
+			info = ObjectResolver.ᜂ((IPdfPrimitive)reference) as DictionaryNode;
 		}
 		if (info == null)
 		{
@@ -699,19 +699,19 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 			XmpMetadata metadata = Catalog.ᜉ();
 			if (info.ᜆ(PdfNamedAction.b("", 0)) && metadata.PDFSchema != null && metadata.PDFSchema.ᜅ() != string.Empty && metadata.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", 0)) as StringNode).ᜋ())
 			{
-				info.ᜀ(PdfNamedAction.b("", 0), (BrilaLioPrimitive)new StringNode(metadata.PDFSchema.ᜅ()));
+				info.ᜀ(PdfNamedAction.b("", 0), (IPdfPrimitive)new StringNode(metadata.PDFSchema.ᜅ()));
 			}
 			if (info.ᜆ(PdfNamedAction.b("", 0)) && metadata.DublinCoreSchema.ᜍ().ᜄ() != null && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", 0)) as StringNode).ᜋ())
 			{
-				info.ᜀ(PdfNamedAction.b("", 0), (BrilaLioPrimitive)new StringNode(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+				info.ᜀ(PdfNamedAction.b("", 0), (IPdfPrimitive)new StringNode(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
 			}
 			if (info.ᜆ(PdfNamedAction.b("", 0)) && metadata.DublinCoreSchema != null && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", 0)) as StringNode).ᜋ())
 			{
-				info.ᜀ(PdfNamedAction.b("", 0), (BrilaLioPrimitive)new StringNode(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+				info.ᜀ(PdfNamedAction.b("", 0), (IPdfPrimitive)new StringNode(metadata.DublinCoreSchema.ᜂ().ᜀ()));
 			}
 			if (info.ᜆ(PdfNamedAction.b("", 0)) && metadata.BasicSchema != null && metadata.BasicSchema.ᜌ() != string.Empty && metadata.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", 0)) as StringNode).ᜋ())
 			{
-				info.ᜀ(PdfNamedAction.b("", 0), (BrilaLioPrimitive)new StringNode(metadata.BasicSchema.ᜌ()));
+				info.ᜀ(PdfNamedAction.b("", 0), (IPdfPrimitive)new StringNode(metadata.BasicSchema.ᜌ()));
 			}
 			if (info.ᜆ(PdfNamedAction.b("", 0)) && metadata.BasicSchema != null)
 			{
@@ -723,7 +723,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 					{
 						string key = PdfNamedAction.b("", 0);
 						DateTime value = metadata.BasicSchema.ᜅ();
-						info.ᜀ(key, (BrilaLioPrimitive)new StringNode(value.ToString(PdfNamedAction.b("", 0))));
+						info.ᜀ(key, (IPdfPrimitive)new StringNode(value.ToString(PdfNamedAction.b("", 0))));
 					}
 				}
 			}
@@ -737,13 +737,13 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 					{
 						string key = PdfNamedAction.b("", 0);
 						DateTime value = metadata.BasicSchema.ᜋ();
-						info.ᜀ(key, (BrilaLioPrimitive)new StringNode(value.ToString(PdfNamedAction.b("", 0))));
+						info.ᜀ(key, (IPdfPrimitive)new StringNode(value.ToString(PdfNamedAction.b("", 0))));
 					}
 				}
 			}
 		}
 		m_documentInformation = new PdfDocumentInformation(info, Catalog);
-		PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)m_documentInformation).ᜀ());
+		PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)m_documentInformation).ᜀ());
 	}
 
 	private bool InitializeSecurity()
@@ -764,7 +764,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 		{
 			m_password = string.Empty;
 		}
-		BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 9));
+		IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 9));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 9));

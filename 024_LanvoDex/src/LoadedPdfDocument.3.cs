@@ -242,7 +242,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 return conformanceLevel;
             }
 
-            BrilaLioPrimitive obj = Catalog[""];
+            IPdfPrimitive obj = Catalog[""];
             if (obj is PdfReferenceObject)
             {
                 obj = (obj as PdfReferenceObject).GetObject();
@@ -787,7 +787,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
         byte[] certificate;
         try
         {
-            BrilaLioPrimitive value = signature[""];
+            IPdfPrimitive value = signature[""];
             if (value is PdfStreamObject)
             {
                 certificate = null;
@@ -935,7 +935,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
             if (crossTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<NameObject, BrilaLioPrimitive> entry in crossTable.GetTrailer().GetItems())
+                foreach (KeyValuePair<NameObject, IPdfPrimitive> entry in crossTable.GetTrailer().GetItems())
                 {
                     if (entry.Key != null && entry.Key.Value.ToLower() == "")
                     {
@@ -1156,7 +1156,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             IImageObject kid = CrossTable.GetObject(kidReference) as IImageObject;
             IntegerArrayObject kidPages = kid[""] as IntegerArrayObject;
             PageCounts += kidPages.Count;
-            array.Add(((BrilaLioPrimitive2)tempPageNumber).GetElement());
+            array.Add(((IPdfPrimitive2)tempPageNumber).GetElement());
             index++;
         }
 
@@ -1219,7 +1219,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(""))
         {
-            BrilaLioPrimitive value = Catalog[""];
+            IPdfPrimitive value = Catalog[""];
             if (value is PdfReferenceObject)
             {
                 value = (value as PdfReferenceObject).GetObject();

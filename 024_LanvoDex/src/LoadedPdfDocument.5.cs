@@ -949,7 +949,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			IWritableDictionary kid = this.CrossTable.GetObject(kidReference) as IWritableDictionary;
 			PdfArrayValue kidPages = kid.GetValue(PdfNamedAction.b("", 13)) as PdfArrayValue;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+			numbers.Add(((IPdfWrapper)pageNumber).GetElement());
 		}
 	}
 

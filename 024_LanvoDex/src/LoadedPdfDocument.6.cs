@@ -914,7 +914,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kidDictionary = CrossTable.Resolve(kid) as PdfDictionary;
 			PdfArray kidPages = kidDictionary.Get(PdfNamedAction.b("", 7)) as PdfArray;
 			start += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)number).GetElement());
+			numbers.Add(((IPdfWrapper)number).GetElement());
 		}
 	}
 

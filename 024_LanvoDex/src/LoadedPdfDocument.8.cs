@@ -334,7 +334,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (this.jnh == null)
 		{
 			this.jnh = new PdfFormWidget(base.CrossTable);
-			this.Catalog.ᜁ(Pdf3DRendermode.b("", 2), new PdfReference((BrilaLioWrapper)this.jnh));
+			this.Catalog.ᜁ(Pdf3DRendermode.b("", 2), new PdfReference((IPdfWrapper)this.jnh));
 			this.Catalog.ᜀ(this.jnh);
 		}
 	}
@@ -576,7 +576,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.jni = new PdfBookmarkCollection();
-		this.Catalog.ᜁ(Pdf3DRendermode.b("", 8), new PdfReference((BrilaLioWrapper)this.jni));
+		this.Catalog.ᜁ(Pdf3DRendermode.b("", 8), new PdfReference((IPdfWrapper)this.jni));
 		return this.jni;
 	}
 
@@ -717,7 +717,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArrayValue nums = new PdfArrayValue();
 		labels.ᜀ(Pdf3DRendermode.b("", 16), nums);
-		BrilaLioPrimitive pagesEntry = this.Catalog.ᜈ(Pdf3DRendermode.b("", 16));
+		IPdfPrimitive pagesEntry = this.Catalog.ᜈ(Pdf3DRendermode.b("", 16));
 		PdfDictionary pages = this.CrossTable.ᜄ(pagesEntry) as PdfDictionary;
 		PdfArrayValue kids = pages.ᜈ(Pdf3DRendermode.b("", 16)) as PdfArrayValue;
 		int count = 0;
@@ -733,7 +733,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kidDictionary = this.CrossTable.ᜄ(kid) as PdfDictionary;
 			PdfArrayValue kidPages = kidDictionary.ᜈ(Pdf3DRendermode.b("", 16)) as PdfArrayValue;
 			count += kidPages.ᜈ();
-			nums.ᜃ(((BrilaLioWrapper)pdfPageNumber).ᜀ());
+			nums.ᜃ(((IPdfWrapper)pdfPageNumber).ᜀ());
 		}
 	}
 
@@ -914,7 +914,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = this.CrossTable.ᜋ().ᜈ(Pdf3DRendermode.b("", 2));
+		IPdfPrimitive infoEntry = this.CrossTable.ᜋ().ᜈ(Pdf3DRendermode.b("", 2));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReference)
@@ -960,7 +960,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			this.jnl = new PdfDocumentInformation(info, this.Catalog);
-			PdfObjects.ᜀ(info, ((BrilaLioWrapper)this.jnl).ᜀ());
+			PdfObjects.ᜀ(info, ((IPdfWrapper)this.jnl).ᜀ());
 		}
 	}
 
@@ -977,7 +977,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 		{
 			this.jne = string.Empty;
 		}
-		BrilaLioPrimitive obj = trailer.ᜈ(Pdf3DRendermode.b("", 12));
+		IPdfPrimitive obj = trailer.ᜈ(Pdf3DRendermode.b("", 12));
 		if (obj == null)
 		{
 			throw new PdfDocumentException(Pdf3DRendermode.b("", 12));

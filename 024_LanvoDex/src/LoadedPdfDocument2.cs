@@ -502,7 +502,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetItem(Pdf3DRendermode.GetString("", 19), new PdfReferenceObject((BrilaLioReferenceTarget)formWidget));
+            Catalog.SetItem(Pdf3DRendermode.GetString("", 19), new PdfReferenceObject((IPdfReferenceTarget)formWidget));
             Catalog.SetForm(formWidget);
         }
     }
@@ -723,7 +723,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmark()
     {
         this.bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem(Pdf3DRendermode.GetString("", 4), new PdfReferenceObject((BrilaLioReferenceTarget)this.bookmarks));
+        Catalog.SetItem(Pdf3DRendermode.GetString("", 4), new PdfReferenceObject((IPdfReferenceTarget)this.bookmarks));
         return this.bookmarks;
     }
 
@@ -835,7 +835,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
         PdfArrayObject nums = new PdfArrayObject();
         pageLabels.SetValue(Pdf3DRendermode.GetString("", 11), nums);
 
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(Pdf3DRendermode.GetString("", 11));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(Pdf3DRendermode.GetString("", 11));
         PdfDictionaryObject pagesDictionary = CrossTable.GetObject(pagesEntry) as PdfDictionaryObject;
         PdfArrayObject kids = pagesDictionary.GetValue(Pdf3DRendermode.GetString("", 11)) as PdfArrayObject;
 
@@ -851,7 +851,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
             PdfDictionaryObject kidDictionary = CrossTable.GetObject(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kidDictionary.GetValue(Pdf3DRendermode.GetString("", 11)) as PdfArrayObject;
             index += kidPages.GetCount();
-            nums.Add(((BrilaLioReferenceTarget)number).GetElement());
+            nums.Add(((IPdfReferenceTarget)number).GetElement());
         }
     }
 
@@ -977,7 +977,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(Pdf3DRendermode.GetString("", 10));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(Pdf3DRendermode.GetString("", 10));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceObject)
@@ -1044,7 +1044,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioReferenceTarget)documentInformation).GetElement());
+            PdfObjects.ReplaceObject(info, ((IPdfReferenceTarget)documentInformation).GetElement());
         }
     }
 
@@ -1059,7 +1059,7 @@ internal class LoadedPdfDocument2 : PdfDocumentBase, IDisposable
         if (ownerPassword == null)
             ownerPassword = string.Empty;
 
-        BrilaLioPrimitive idEntry = trailer.GetValue(Pdf3DRendermode.GetString("", 12));
+        IPdfPrimitive idEntry = trailer.GetValue(Pdf3DRendermode.GetString("", 12));
         if (idEntry == null)
             throw new PdfDocumentException(Pdf3DRendermode.GetString("", 12));
 

@@ -50,6 +50,6 @@ internal class LocalFileSpecification : PdfFileSpecificationBase
       num = 0;
     bool flag = num != 0;
     string fileName = FormatFileName(FileName, flag);
-    Dictionary.dsp(PdfICCColor.b("Ccb\x007FebY", 17), (BrilaLioObject)new PdfString(fileName));
+    Dictionary.dsp(PdfICCColor.b("Ccb\x007FebY", 17), (IPdfObject)new PdfString(fileName));
   }
 }

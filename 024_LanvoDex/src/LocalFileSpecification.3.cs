@@ -55,6 +55,6 @@ internal class LocalFileSpecification : PdfFileSpecificationBase
     {
         bool hasProtocol = this.m_pathType == PdfFilePathType.Relative;
         string name = this.FormatFileName(this.FileName, hasProtocol);           
-        this.Dictionary.SetProperty("F", (BrilaLioPrimitive)new PdfString(name));
+        this.Dictionary.SetProperty("F", (IPdfPrimitive)new PdfString(name));
     }        
 }

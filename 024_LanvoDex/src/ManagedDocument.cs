@@ -148,7 +148,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
             else if (HasPendingChanges())
             {
                 form = new PdfFormWidget(CrossTable);
-                Catalog.SetItem("", new PdfReferenceHolder((BrilaLioWrapper)form));
+                Catalog.SetItem("", new PdfReferenceHolder((IPdfWrapper)form));
                 Catalog.SetForm(form);
             }
 
@@ -487,7 +487,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetItem("", new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.SetItem("", new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -848,7 +848,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem("", new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+        Catalog.SetItem("", new PdfReferenceHolder((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -1026,7 +1026,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArrayObject kidPages = kid.GetItem("") as PdfArrayObject;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioWrapper)label).GetElement());
+            nums.Add(((IPdfWrapper)label).GetElement());
         }
     }
 
@@ -1308,7 +1308,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 

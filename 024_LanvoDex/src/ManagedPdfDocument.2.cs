@@ -655,7 +655,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         byte[] data;
         try
         {
-            BrilaLioPrimitive contents = signature.GetValue("");
+            IPdfPrimitive contents = signature.GetValue("");
             if (contents is PdfStreamObject)
                 data = null;
             else
@@ -928,7 +928,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
         PdfArray numbers = new PdfArray();
         labels.SetValue("", numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue("");
+        IPdfPrimitive pagesEntry = Catalog.GetValue("");
         PdfDictionaryObject pagesDictionary = CrossTable.Resolve(pagesEntry) as PdfDictionaryObject;
         PdfArray kids = pagesDictionary.GetValue("") as PdfArray;
         int pageIndex = 0;
@@ -1006,7 +1006,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(""))
         {
-            BrilaLioPrimitive value = Catalog.GetValue("");
+            IPdfPrimitive value = Catalog.GetValue("");
             if (value is PdfReference)
                 value = (value as PdfReference).GetObject();
             catalogVersion = string.Concat("", (value as PdfNameToken).GetValue());
@@ -1063,7 +1063,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private PdfCatalogObject CreateCatalog()
     {
         PdfCatalogObject catalog = new PdfCatalogObject(this, CrossTable.GetCatalogDictionary());
-        PdfObjects.Replace((BrilaLioPrimitive)CrossTable.GetCatalogDictionary(), (BrilaLioPrimitive)catalog);
+        PdfObjects.Replace((IPdfPrimitive)CrossTable.GetCatalogDictionary(), (IPdfPrimitive)catalog);
         CheckOpenState(catalog);
         return catalog;
     }
@@ -1118,7 +1118,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue("");
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue("");
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1128,7 +1128,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReference reference = new PdfReference(infoEntry);
-                info = ObjectResolver.Dereference((BrilaLioPrimitive)reference) as PdfDictionaryObject;
+                info = ObjectResolver.Dereference((IPdfPrimitive)reference) as PdfDictionaryObject;
                 if (info != null)
                     CrossTable.GetObjectTable().Add(info);
             }
@@ -1184,7 +1184,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace((BrilaLioPrimitive)info, ((PdfWrapper)m_documentInformation).GetElement());
+            PdfObjects.Replace((IPdfPrimitive)info, ((PdfWrapper)m_documentInformation).GetElement());
         }
     }
 
@@ -1199,7 +1199,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (m_password == null)
             m_password = string.Empty;
 
-        BrilaLioPrimitive id = trailer.GetValue("");
+        IPdfPrimitive id = trailer.GetValue("");
         if (id == null)
             throw new PdfDocumentException("");
 

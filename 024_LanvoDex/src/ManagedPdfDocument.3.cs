@@ -909,7 +909,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
         PdfArrayObject numbers = new PdfArrayObject();
         pageLabels.ᜀ(PdfNamedAction.b("", 1), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 1));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 1));
         PdfDictionaryObject pages = CrossTable.ᜄ(pagesEntry) as PdfDictionaryObject;
         PdfArrayObject kids = pages.ᜈ(PdfNamedAction.b("", 1)) as PdfArrayObject;
         int pageIndex = 0;
@@ -920,10 +920,10 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
                 number = new PdfPageNumber();
             numbers.ᜃ(new PdfNumberObject(pageIndex));
             PdfReference kidReference = kids.ᜂ(i) as PdfReference;
-            PdfDictionaryObject kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionaryObject;
+            PdfDictionaryObject kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.ᜈ(PdfNamedAction.b("", 1)) as PdfArrayObject;
             pageIndex += kidPages.ᜉ();
-            numbers.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            numbers.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
 
@@ -984,7 +984,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ᜆ(PdfNamedAction.b("", 3)))
         {
-            BrilaLioPrimitive entry = Catalog.ᜈ(PdfNamedAction.b("", 3));
+            IPdfPrimitive entry = Catalog.ᜈ(PdfNamedAction.b("", 3));
             if (entry is PdfReference)
                 entry = ((PdfReference)entry).ᜅ();
             catalogVersion = string.Concat(PdfNamedAction.b("", 3), (entry as sprὔ).ᜅ());
@@ -1024,7 +1024,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private sprᲇ CreateCatalog()
     {
         sprᲇ catalog = new sprᲇ(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         CheckRecovered(catalog);
         return catalog;
     }
@@ -1069,7 +1069,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionaryObject infoDictionary = null;
-        BrilaLioPrimitive entry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 17));
+        IPdfPrimitive entry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 17));
         if (entry != null)
         {
             if (entry is PdfReference)
@@ -1079,7 +1079,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReference reference = new PdfReference(entry);
-                infoDictionary = ObjectResolver.ᜂ((BrilaLioPrimitive)reference) as PdfDictionaryObject;
+                infoDictionary = ObjectResolver.ᜂ((IPdfPrimitive)reference) as PdfDictionaryObject;
                 CrossTable.ovz().ᜃ(infoDictionary);
             }
         }
@@ -1140,7 +1140,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (infoDictionary != null)
         {
             info = new PdfDocumentInformation(infoDictionary, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)infoDictionary, ((BrilaLioWrapper)info).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)infoDictionary, ((IPdfWrapper)info).ᜀ());
         }
     }
 
@@ -1155,7 +1155,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (decryptPassword == null)
             decryptPassword = string.Empty;
 
-        BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 18));
+        IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 18));
         if (idEntry == null)
             throw new PdfDocumentException(PdfNamedAction.b("", 18));
 

@@ -446,7 +446,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.GetString("", 10), new PdfReferenceObject((BrilaLioObjectWrapper)m_form));
+            Catalog.SetProperty(PdfNamedAction.GetString("", 10), new PdfReferenceObject((IPdfObjectWrapper)m_form));
             Catalog.Attach(m_form);
         }
     }
@@ -470,7 +470,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.GetString("", 1), new PdfReferenceObject((BrilaLioObjectWrapper)m_bookmarks));
+        Catalog.SetProperty(PdfNamedAction.GetString("", 1), new PdfReferenceObject((IPdfObjectWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -553,7 +553,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
         PdfArrayObject numbers = new PdfArrayObject();
         labels.SetItem(PdfNamedAction.GetString("", 1), numbers);
-        BrilaLioPrimitive primitive = Catalog.GetItem(PdfNamedAction.GetString("", 1));
+        IPdfPrimitive primitive = Catalog.GetItem(PdfNamedAction.GetString("", 1));
         PdfDictionaryObject pages = CrossTable.GetObject(primitive) as PdfDictionaryObject;
         PdfArrayObject kids = pages.GetItem(PdfNamedAction.GetString("", 1)) as PdfArrayObject;
 
@@ -569,7 +569,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionaryObject kid = CrossTable.GetObject(reference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.GetItem(PdfNamedAction.GetString("", 1)) as PdfArrayObject;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioObjectWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfObjectWrapper)pageNumber).GetElement());
         }
     }
 
@@ -683,7 +683,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         PdfDictionaryObject information = null;
-        BrilaLioPrimitive primitive = CrossTable.GetTrailer().GetItem(PdfNamedAction.GetString("", 4));
+        IPdfPrimitive primitive = CrossTable.GetTrailer().GetItem(PdfNamedAction.GetString("", 4));
         if (primitive != null)
         {
             PdfReferenceObject reference = new PdfReferenceObject(primitive);
@@ -748,7 +748,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             m_documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.Replace(information, ((BrilaLioObjectWrapper)m_documentInformation).GetElement());
+            PdfObjects.Replace(information, ((IPdfObjectWrapper)m_documentInformation).GetElement());
         }
     }
 
@@ -766,7 +766,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
             if (m_password == null)
                 m_password = string.Empty;
 
-            BrilaLioPrimitive primitive = trailer.GetItem(PdfNamedAction.GetString("", 3));
+            IPdfPrimitive primitive = trailer.GetItem(PdfNamedAction.GetString("", 3));
             if (primitive == null)
                 throw new PdfDocumentException(PdfNamedAction.GetString("", 3));
 

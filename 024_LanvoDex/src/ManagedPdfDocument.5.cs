@@ -257,7 +257,7 @@ internal partial class ManagedPdfDocument : LanvoDex.PdfDocumentBase, System.IDi
     public void AddFormWidget() {
         if (aou == null) {
             aou = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 0), (IPrimitive) new PdfReference((BrilaLioWrapper) aou));
+            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 0), (IPrimitive) new PdfReference((IPdfWrapper) aou));
             Catalog.ᜀ(aou);
         }
     }
@@ -269,7 +269,7 @@ internal partial class ManagedPdfDocument : LanvoDex.PdfDocumentBase, System.IDi
     }
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
         aov = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), (IPrimitive) new PdfReference((BrilaLioWrapper) aov));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), (IPrimitive) new PdfReference((IPdfWrapper) aov));
         return aov;
     }
     public override void Save(System.IO.Stream stream) {
@@ -382,7 +382,7 @@ internal partial class ManagedPdfDocument : LanvoDex.PdfDocumentBase, System.IDi
             PdfDictionary dict = CrossTable.ᜄ((IPrimitive) pageRef) as PdfDictionary;
             PdfArray mediaBox = dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 12)) as PdfArray;
             count += mediaBox.ᜈ();
-            numsArray.ᜃ(((BrilaLioWrapper) page).ᜀ());
+            numsArray.ᜃ(((IPdfWrapper) page).ᜀ());
         }
     }
     internal override bool IsEncrypted {
@@ -544,7 +544,7 @@ internal partial class ManagedPdfDocument : LanvoDex.PdfDocumentBase, System.IDi
         }
         if ((nameTreeElem != null)) {
             aoy = new LanvoDex.PdfDocumentInformation(nameTreeElem, Catalog);
-            PdfObjects.ᜀ((IPrimitive) nameTreeElem, ((BrilaLioWrapper) aoy).ᜀ());
+            PdfObjects.ᜀ((IPrimitive) nameTreeElem, ((IPdfWrapper) aoy).ᜀ());
         }
     }
     private bool CheckEncryption() {

@@ -104,7 +104,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
             else if (IsLinearized)
             {
                 form = new PdfFormWidget(CrossTable);
-                Catalog.ᜁ(PdfNamedAction.b("", 3), (BrilaLioObject)new spr᷺((j)form));
+                Catalog.ᜁ(PdfNamedAction.b("", 3), (IPdfObject)new spr᷺((j)form));
                 Catalog.ᜀ(form);
             }
             if (form == null && !iwm)
@@ -196,7 +196,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
             {
                 return conformanceLevel;
             }
-            BrilaLioObject intentsObject = Catalog.ᜈ(PdfNamedAction.b("", 4));
+            IPdfObject intentsObject = Catalog.ᜈ(PdfNamedAction.b("", 4));
             if (intentsObject is spr᷺)
             {
                 intentsObject = ((spr᷺)intentsObject).ᜅ();
@@ -460,7 +460,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioObject)new spr᷺((j)form));
+            Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfObject)new spr᷺((j)form));
             Catalog.ᜀ(form);
         }
     }
@@ -661,7 +661,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
         byte[] hash;
         try
         {
-            BrilaLioObject contents = signature.ᜈ(PdfNamedAction.b("", 5));
+            IPdfObject contents = signature.ᜈ(PdfNamedAction.b("", 5));
             if (contents is spr⃥)
             {
                 hash = null;
@@ -782,7 +782,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(PdfNamedAction.b("", 3), (BrilaLioObject)new spr᷺((j)bookmarks));
+        Catalog.ᜁ(PdfNamedAction.b("", 3), (IPdfObject)new spr᷺((j)bookmarks));
         return bookmarks;
     }
 
@@ -807,7 +807,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
             CrossTable.ᜂ((PdfDocumentBase)this);
             if (originalTable.ᜋ() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioObject> entry in originalTable.ᜋ().gql())
+                foreach (KeyValuePair<PdfName, IPdfObject> entry in originalTable.ᜋ().gql())
                 {
                     if (entry.Key != null && entry.Key.ᜅ().ToLower() == PdfNamedAction.b("", 11))
                     {
@@ -923,11 +923,11 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
         if (labels == null)
         {
             labels = new PdfDictionary();
-            Catalog.ᜀ(PdfNamedAction.b("", 7), (BrilaLioObject)labels);
+            Catalog.ᜀ(PdfNamedAction.b("", 7), (IPdfObject)labels);
         }
         sprᤳ numbers = new sprᤳ();
-        labels.ᜀ(PdfNamedAction.b("", 7), (BrilaLioObject)numbers);
-        BrilaLioObject pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 7));
+        labels.ᜀ(PdfNamedAction.b("", 7), (IPdfObject)numbers);
+        IPdfObject pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 7));
         PdfDictionary pages = CrossTable.ᜄ(pagesReference) as PdfDictionary;
         sprᤳ kids = pages.ᜈ(PdfNamedAction.b("", 7)) as sprᤳ;
         int pageIndex = 0;
@@ -938,9 +938,9 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
             {
                 label = new PdfPageNumber();
             }
-            numbers.ᜃ((BrilaLioObject)new PdfNumber(pageIndex));
+            numbers.ᜃ((IPdfObject)new PdfNumber(pageIndex));
             spr᷺ kidReference = kids.ᜂ(i) as spr᷺;
-            PdfDictionary kid = CrossTable.ᜄ((BrilaLioObject)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.ᜄ((IPdfObject)kidReference) as PdfDictionary;
             sprᤳ kidPages = kid.ᜈ(PdfNamedAction.b("", 7)) as sprᤳ;
             pageIndex += kidPages.ᜊ();
             numbers.ᜃ(((j)label).ᜀ());
@@ -1002,7 +1002,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ᜆ(PdfNamedAction.b("", 11)))
         {
-            BrilaLioObject versionObject = Catalog.ᜈ(PdfNamedAction.b("", 11));
+            IPdfObject versionObject = Catalog.ᜈ(PdfNamedAction.b("", 11));
             if (versionObject is spr᷺)
             {
                 versionObject = ((spr᷺)versionObject).ᜅ();
@@ -1064,7 +1064,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
     private sprᳲ ReadCatalog()
     {
         sprᳲ catalog = new sprᳲ(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioObject)CrossTable.ᜊ(), (BrilaLioObject)catalog);
+        PdfObjects.ᜀ((IPdfObject)CrossTable.ᜊ(), (IPdfObject)catalog);
         CheckCatalogEntries(catalog);
         return catalog;
     }

@@ -154,7 +154,7 @@ internal class NumericPrimitive : IStatusHolder
 		Attach(writer);
 	}
 
-	public void Attach(BrilaLioStream stream)
+	public void Attach(IPdfStream stream)
 	{
 		if (IsInteger())
 		{

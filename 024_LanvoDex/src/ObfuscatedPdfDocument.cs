@@ -985,7 +985,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels[""] = numbers;
-        BrilaLioPrimitive pagesReference = Catalog[""];
+        IPdfPrimitive pagesReference = Catalog[""];
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages[""] as PdfArray;
         int pageIndex = 0;
@@ -1001,7 +1001,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid[""] as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)label).Element);
+            numbers.Add(((IPdfWrapper)label).Element);
         }
 	}
 
@@ -1088,7 +1088,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey("Version"))
         {
-            BrilaLioPrimitive primitive = Catalog["Version"];
+            IPdfPrimitive primitive = Catalog["Version"];
             if (primitive is PdfReferenceHolder)
             {
                 primitive = (primitive as PdfReferenceHolder).Object;
@@ -1220,7 +1220,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary information = null;
-		BrilaLioPrimitive infoReference = CrossTable.Trailer[""];
+		IPdfPrimitive infoReference = CrossTable.Trailer[""];
 		if (infoReference != null)
 		{
 			if (infoReference is PdfReferenceHolder)
@@ -1277,7 +1277,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
 		if (information != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(information, Catalog);
-			PdfObjects.Replace(information, ((BrilaLioWrapper)m_documentInformation).Element);
+			PdfObjects.Replace(information, ((IPdfWrapper)m_documentInformation).Element);
 		}
 	}
 
@@ -1296,7 +1296,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
 			{
 				password = string.Empty;
 			}
-			BrilaLioPrimitive id = trailer[""];
+			IPdfPrimitive id = trailer[""];
 			if (id == null)
 			{
 				throw new PdfDocumentException("");

@@ -31,7 +31,7 @@ internal class ObjectState : PdfObject2
     {
     }
 
-    public void Save(BrilaLioWriter writer)
+    public void Save(IPdfWriter writer)
     {
         writer.__n4e07408562bedb8b60ce05c1(PdfNamedAction.b("", 5));
     }

@@ -11,7 +11,7 @@ using LanvoDex.ColorSpace;
 /// <summary>
 /// Writes content stream operators into a content stream.
 /// </summary>
-internal class OperationRecorder : BrilaLioStream
+internal class OperationRecorder : IPdfStream
 {
     #region fields
     private ContentStream m_mainStreamWriter;
@@ -206,7 +206,7 @@ internal class OperationRecorder : BrilaLioStream
         {
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 1));
         }
-        array.Attach((BrilaLioStream)this);
+        array.Attach((IPdfStream)this);
         ExecuteOperator(PdfNamedAction.DecodeString("", 1));
     }
 
@@ -571,9 +571,9 @@ internal class OperationRecorder : BrilaLioStream
 
     private void SetDash(PdfArray dashArray, NumericPrimitive dashPhaseValue)
     {
-        dashArray.Attach((BrilaLioStream)this);
+        dashArray.Attach((IPdfStream)this);
         m_mainStreamWriter.WriteString(PdfNamedAction.DecodeString("", 10));
-        dashPhaseValue.Attach((BrilaLioStream)this);
+        dashPhaseValue.Attach((IPdfStream)this);
         m_mainStreamWriter.WriteString(PdfNamedAction.DecodeString("", 10));
         ExecuteOperator(PdfNamedAction.DecodeString("", 10));
     }
@@ -872,7 +872,7 @@ internal class OperationRecorder : BrilaLioStream
         }
     }
 
-    long BrilaLioStream.Position
+    long IPdfStream.Position
     {
         get { return m_mainStreamWriter.DataStream.Position; }
         set { throw new Exception(PdfNamedAction.DecodeString("", 12)); }
@@ -883,44 +883,44 @@ internal class OperationRecorder : BrilaLioStream
         get { return m_mainStreamWriter.DataStream.Length; }
     }
 
-    PdfDocumentBase BrilaLioStream.Document
+    PdfDocumentBase IPdfStream.Document
     {
         get { return null; }
         set { throw new Exception(PdfNamedAction.DecodeString("", 6)); }
     }
 
-    void BrilaLioStream.WriteObject(IStatusHolder obj)
+    void IPdfStream.WriteObject(IStatusHolder obj)
     {
-        obj.Attach((BrilaLioStream)this);
+        obj.Attach((IPdfStream)this);
     }
 
-    void BrilaLioStream.Seek(long value)
+    void IPdfStream.Seek(long value)
     {
         m_mainStreamWriter.WriteString(value.ToString());
     }
 
-    void BrilaLioStream.WriteFloat(float value)
+    void IPdfStream.WriteFloat(float value)
     {
         m_mainStreamWriter.WriteString(NumericPrimitive.FormatFloat(value));
     }
 
-    void BrilaLioStream.WriteString(string text)
+    void IPdfStream.WriteString(string text)
     {
         m_mainStreamWriter.WriteString(text);
     }
 
-    void BrilaLioStream.WriteChars(char[] chars)
+    void IPdfStream.WriteChars(char[] chars)
     {
         m_mainStreamWriter.WriteString(new string(chars));
     }
 
-    void BrilaLioStream.WriteBytes(byte[] data)
+    void IPdfStream.WriteBytes(byte[] data)
     {
         m_mainStreamWriter.WriteBytes(data);
     }
 
     internal void WriteToWriter()
     {
-        m_mainStreamWriter.WriteCompressedData((BrilaLioStream)this);
+        m_mainStreamWriter.WriteCompressedData((IPdfStream)this);
     }
 }

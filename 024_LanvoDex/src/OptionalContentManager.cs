@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LanvoDex;
 
-internal class OptionalContentManager : BrilaLioContainer
+internal class OptionalContentManager : IPdfContainer
 {
     private PdfDictionary ocProperties;
 
@@ -208,7 +208,7 @@ internal class OptionalContentManager : BrilaLioContainer
         page.GetResources().ᜀ(layerName, pdfObject as PdfReference);
     }
 
-    PdfObject BrilaLioContainer.ᜀ()
+    PdfObject IPdfContainer.ᜀ()
     {
         return RootDictionary;
     }

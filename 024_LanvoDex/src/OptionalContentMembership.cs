@@ -74,7 +74,7 @@ internal class OptionalContentMembership : IStatusHolder {
 
     void IStatusHolder.Accept(PdfWriter writer) { Attach(writer); }
 
-    public void Attach(BrilaLioStream stream) {
+    public void Attach(IPdfStream stream) {
         stream.WriteString(ToString());
     }
 }

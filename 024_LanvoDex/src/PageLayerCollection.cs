@@ -78,7 +78,7 @@ internal partial class PageLayerCollection : IPageLayerSource
 		return layers.GetLayerDefines();
 	}
 
-	public BrilaLioObject LayerGroups
+	public IPdfObject LayerGroups
 	{
 		get
 		{
@@ -88,7 +88,7 @@ internal partial class PageLayerCollection : IPageLayerSource
 
 	public void RemoveLayer(string name)
 	{
-		BrilaLioObject layer = layers.Remove(name);
+		IPdfObject layer = layers.Remove(name);
 		if (offArray != null && layer != null)
 		{
 			offArray.Remove(layer);
@@ -109,7 +109,7 @@ internal partial class PageLayerCollection : IPageLayerSource
 		{
 			return;
 		}
-		BrilaLioObject layer = layers.Add(name, key, visible);
+		IPdfObject layer = layers.Add(name, key, visible);
 		if (orderArray == null)
 		{
 			orderArray = new PdfArray();
@@ -137,7 +137,7 @@ internal partial class PageLayerCollection : IPageLayerSource
 		page.GetResources().AddProperty(key, layer as PdfReference);
 	}
 
-	BrilaLioObject IPageLayerSource.GetLayerGroups()
+	IPdfObject IPageLayerSource.GetLayerGroups()
 	{
 		return LayerGroups;
 	}

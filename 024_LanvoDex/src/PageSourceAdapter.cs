@@ -4,7 +4,7 @@ using LanvoDex;
 /// <summary>
 /// Wraps an array of PDF objects.
 /// </summary>
-internal class PageSourceAdapter : BrilaLioWrapper
+internal class PageSourceAdapter : IPdfWrapper
 {
     private ObjectResolver2 m_pathGeometry;
     private PdfArray m_path;
@@ -37,7 +37,7 @@ internal class PageSourceAdapter : BrilaLioWrapper
     {
         NotifyChanged();
     }
-    PdfObject2 BrilaLioWrapper.Element
+    PdfObject2 IPdfWrapper.Element
     {
         get
         {

@@ -6,7 +6,7 @@ using LanvoDex.Actions;
 using LanvoDex.Annotations;
 using LanvoDex.Exceptions;
 
-internal class Pdf3DStream : PdfDictionary, BrilaLioWritable, IVisibility
+internal class Pdf3DStream : PdfDictionary, IPdfWritable, IVisibility
 {
     const string StreamOperator = "stream";
     const string StreamEndOperator = "endstream";
@@ -300,7 +300,7 @@ internal class Pdf3DStream : PdfDictionary, BrilaLioWritable, IVisibility
         }
     }
 
-    private byte[] GetCompressedData(BrilaLioWriter writer)
+    private byte[] GetCompressedData(IPdfWriter writer)
     {
         writer.__nef2d127de37b942baad06145().CompressionLevel = PdfCompressionLevel.AboveNormal;
         PdfCompressionLevel level = writer.__nef2d127de37b942baad06145().CompressionLevel;
@@ -340,7 +340,7 @@ internal class Pdf3DStream : PdfDictionary, BrilaLioWritable, IVisibility
         filters.aowp(0, name);
     }
 
-    private byte[] EncryptData(byte[] bytes, BrilaLioWriter writer)
+    private byte[] EncryptData(byte[] bytes, IPdfWriter writer)
     {
         PdfDocumentBase document = writer.__nef2d127de37b942baad06145();
         PdfSecurityHandler encryptor = document.Security.Encryptor;
@@ -355,7 +355,7 @@ internal class Pdf3DStream : PdfDictionary, BrilaLioWritable, IVisibility
 
     #region Overrides
 
-    public override void WriteTo(BrilaLioWriter writer)
+    public override void WriteTo(IPdfWriter writer)
     {
         ChangeEventArgs beginArgs = new ChangeEventArgs(writer);
         this.jrl(beginArgs);

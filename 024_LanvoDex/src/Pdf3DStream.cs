@@ -16,7 +16,7 @@ using LanvoDex.Security;
 using LanvoDex.Xmp;
 using LanvoDex.Xmp.Schemas.XmpRightsManagement;
 
-internal class Pdf3DStream : PdfDictionary, BrilaLioElement, PdfObject {
+internal class Pdf3DStream : PdfDictionary, IPdfElement, PdfObject {
     const string StreamStart = "stream";
     const string StreamEnd = "endstream";
     byte[] data;

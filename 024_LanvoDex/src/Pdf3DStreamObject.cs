@@ -277,7 +277,7 @@ internal class Pdf3DStreamObject : PdfDictionary, IBoolLong
         MarkChanged();
     }
 
-    public override void WriteTo(BrilaLioStream writer)
+    public override void WriteTo(IPdfStream writer)
     {
         DocumentEventArgs beginArgs = new DocumentEventArgs(writer);
         OnBeginSave(beginArgs);
@@ -336,7 +336,7 @@ internal class Pdf3DStreamObject : PdfDictionary, IBoolLong
         return IsWritten;
     }
 
-    public void Write(BrilaLioEncryptor encryptor, long objectNumber)
+    public void Write(IPdfEncryptor encryptor, long objectNumber)
     {
         if (!isWritten && encryptor != null)
         {
@@ -430,7 +430,7 @@ internal class Pdf3DStreamObject : PdfDictionary, IBoolLong
         return PngPredictor.DecodeImage(content, colors, columns, bitsPerComponent);
     }
 
-    private byte[] GetCompressedData(BrilaLioStream writer)
+    private byte[] GetCompressedData(IPdfStream writer)
     {
         writer.Document.CompressionLevel = PdfCompressionLevel.AboveNormal;
         PdfCompressionLevel compressionLevel = writer.Document.CompressionLevel;

@@ -10,7 +10,7 @@ using LanvoDex.Widget;
 /// <summary>
 /// Represents an array of PDF objects.
 /// </summary>
-internal class PdfArray : PdfObject2, IEnumerable, BrilaLioChangeTracker
+internal class PdfArray : PdfObject2, IEnumerable, IPdfChangeTracker
 {
     #region Constants
 
@@ -412,7 +412,7 @@ internal class PdfArray : PdfObject2, IEnumerable, BrilaLioChangeTracker
     /// Saves the element to the specified writer.
     /// </summary>
     /// <param name="writer">Writer.</param>
-    public virtual void Save(BrilaLioWriter writer)
+    public virtual void Save(IPdfWriter writer)
     {
         if (writer == null)
             throw new ArgumentNullException("writer");
@@ -456,7 +456,7 @@ internal class PdfArray : PdfObject2, IEnumerable, BrilaLioChangeTracker
 
     #endregion
 
-    #region BrilaLioChangeTracker members
+    #region IPdfChangeTracker members
     public bool IsModified
     {
         get

@@ -289,7 +289,7 @@ internal class PdfArray : PdfObject, IEnumerable, IModifiable
 		return new RectangleF(x, y, width, height);
 	}
 
-	public virtual void Save(BrilaLioWriter writer)
+	public virtual void Save(IPdfWriter writer)
 	{
 		int key = 12;
 		if (writer == null)

@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.ColorSpace;
 using LanvoDex.Graphics;
 
-internal class PdfContentWriter : BrilaLioWriter
+internal class PdfContentWriter : IPdfWriter
 {
 	private PdfStream m_stream;
 
@@ -25,13 +25,13 @@ internal class PdfContentWriter : BrilaLioWriter
 		get { return m_stream.GetDataStream().Length; }
 	}
 
-	long BrilaLioWriter.Position
+	long IPdfWriter.Position
 	{
 		get { return m_stream.GetDataStream().Position; }
 		set { throw new Exception(PdfNamedAction.b("", 3)); }
 	}
 
-	PdfDocumentBase BrilaLioWriter.Document
+	PdfDocumentBase IPdfWriter.Document
 	{
 		get { return null; }
 		set { throw new Exception(PdfNamedAction.b("", 12)); }
@@ -871,32 +871,32 @@ internal class PdfContentWriter : BrilaLioWriter
 		}
 	}
 
-	void BrilaLioWriter.Write(PdfObject2 obj)
+	void IPdfWriter.Write(PdfObject2 obj)
 	{
 		obj.Save(this);
 	}
 
-	void BrilaLioWriter.Write(long number)
+	void IPdfWriter.Write(long number)
 	{
 		m_stream.AppendText(number.ToString());
 	}
 
-	void BrilaLioWriter.Write(float number)
+	void IPdfWriter.Write(float number)
 	{
 		m_stream.AppendText(PdfNumber.FloatToString(number));
 	}
 
-	void BrilaLioWriter.Write(string text)
+	void IPdfWriter.Write(string text)
 	{
 		m_stream.AppendText(text);
 	}
 
-	void BrilaLioWriter.Write(char[] text)
+	void IPdfWriter.Write(char[] text)
 	{
 		m_stream.AppendText(new string(text));
 	}
 
-	void BrilaLioWriter.Write(byte[] data)
+	void IPdfWriter.Write(byte[] data)
 	{
 		m_stream.AppendBytes(data);
 	}

@@ -252,7 +252,7 @@ internal partial class PdfCrossTable : IDisposable
         }
     }
 
-    internal BrilaLioEncryptor Encryption
+    internal IPdfEncryptor Encryption
     {
         get { return this.crossReference.Document; }
         set
@@ -359,7 +359,7 @@ internal partial class PdfCrossTable : IDisposable
         if (this.referenceStack.Count <= 0 || this.Encryption == null)
             return;
 
-        BrilaLioEncryptor encryptor = this.Encryption;
+        IPdfEncryptor encryptor = this.Encryption;
         long objectNumber = this.referenceStack.Peek().FirstValue;
         value.Write(encryptor, objectNumber);
     }
@@ -567,9 +567,9 @@ internal partial class PdfCrossTable : IDisposable
             }
         }
 
-        if (obj is BrilaLioWrapper)
+        if (obj is IPdfWrapper)
         {
-            obj = ((BrilaLioWrapper)obj).Element;
+            obj = ((IPdfWrapper)obj).Element;
         }
 
         OptionalContentMembership reference = null;
@@ -694,7 +694,7 @@ internal partial class PdfCrossTable : IDisposable
         }
 
         PdfPageBase page = (this.Document as LoadedPdfDocument).Pages.GetPage(dictionary);
-        obj = ((BrilaLioWrapper)page).Element;
+        obj = ((IPdfWrapper)page).Element;
         PdfObjectTable table = this.Document.PdfObjects;
         int index = table.IndexOf(dictionary);
         if (index >= 0)
@@ -1063,7 +1063,7 @@ internal partial class PdfCrossTable : IDisposable
         {
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 0));
         }
-        if (obj is BrilaLioEncryptor && !((BrilaLioEncryptor)obj).RequiresEncryption)
+        if (obj is IPdfEncryptor && !((IPdfEncryptor)obj).RequiresEncryption)
         {
             return;
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using LanvoDex.Actions;
 
-internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
+internal class PdfDictionary : PdfObject2, IPdfChangeTracker
 {
     #region ConstantFields
 
@@ -377,7 +377,7 @@ internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
         return result;
     }
 
-    internal virtual void WriteEntries(BrilaLioWriter writer)
+    internal virtual void WriteEntries(IPdfWriter writer)
     {
 
         writer.Write(PdfNamedAction.b("", 17));
@@ -500,7 +500,7 @@ internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
         }
     }
 
-    public virtual void Save(BrilaLioWriter writer)
+    public virtual void Save(IPdfWriter writer)
     {
         if (writer == null)
         {
@@ -509,7 +509,7 @@ internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
         this.SaveObject(writer, true);
     }
 
-    internal void SaveObject(BrilaLioWriter writer, bool raiseEvents)
+    internal void SaveObject(IPdfWriter writer, bool raiseEvents)
     {
         LanvoDex.Security.PdfSecurity pdfSecurity = null;
         bool flag = false;
@@ -801,7 +801,7 @@ internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
         this[key] = new PdfName2(strValue);
     }
 
-    #region BrilaLioChangeTracker Members
+    #region IPdfChangeTracker Members
     /// <summary>
     /// Gets or sets a value indicating whether this instance is modified.
     /// </summary>
@@ -835,8 +835,8 @@ internal class PdfDictionary : PdfObject2, BrilaLioChangeTracker
         {
 
             PdfObject2 iPrimitive = (PdfObject2)obj;
-            BrilaLioChangeTracker brilaLioWrapper = iPrimitive as BrilaLioChangeTracker;
-            if (brilaLioWrapper != null && brilaLioWrapper.IsModified)
+            IPdfChangeTracker iPdfWrapper = iPrimitive as IPdfChangeTracker;
+            if (iPdfWrapper != null && iPdfWrapper.IsModified)
             {
 
                 result = true;

@@ -444,7 +444,7 @@ internal class PdfDictionary : PdfObject, IChangeTracker
 		}
 	}
 
-	internal void SetElement(String key, BrilaLioWrapper value)
+	internal void SetElement(String key, IPdfWrapper value)
 	{
 		if (value == null)
 		{
@@ -457,7 +457,7 @@ internal class PdfDictionary : PdfObject, IChangeTracker
 		}
 	}
 
-	internal static void SetWrappedIn(PdfDictionary dict, string key, BrilaLioWrapper value)
+	internal static void SetWrappedIn(PdfDictionary dict, string key, IPdfWrapper value)
 	{
 		if (value == null)
 		{

@@ -376,7 +376,7 @@ internal class PdfDictionary : PdfObject, IModifiable
 	/// Saves dictionary entries to the specified writer.
 	/// </summary>
 	/// <param name="writer">Writer to save to.</param>
-	internal virtual void WriteEntries(BrilaLioWriter writer)
+	internal virtual void WriteEntries(IPdfWriter writer)
 	{
 		writer.__n4e07408562bedb8b60ce05c1("<<");
 		List<PdfName> keys = new List<PdfName>(entries.Keys);
@@ -479,7 +479,7 @@ internal class PdfDictionary : PdfObject, IModifiable
 		this.modified(this, null);
 	}
 
-	public virtual void WriteTo(BrilaLioWriter writer)
+	public virtual void WriteTo(IPdfWriter writer)
 	{
 		if (writer == null)
 		{
@@ -488,7 +488,7 @@ internal class PdfDictionary : PdfObject, IModifiable
 		this.WriteObject(writer, true);
 	}
 
-	internal void WriteObject(BrilaLioWriter writer, bool notify)
+	internal void WriteObject(IPdfWriter writer, bool notify)
 	{
 		writer.__n4e07408562bedb8b60ce05c1(PdfNamedAction.b("PdfDictionary FlateEncode", 19));
 		if (notify)

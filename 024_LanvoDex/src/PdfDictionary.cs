@@ -315,7 +315,7 @@ internal class PdfDictionary : IStatusHolder, IModifiable
         return num;
     }
 
-    internal virtual void WriteEntries(BrilaLioStream writer)
+    internal virtual void WriteEntries(IPdfStream writer)
     {
         writer.WriteString(PdfNamedAction.DecodeString("", 10));
         var keys = new List<PdfName>(this.items.Keys);
@@ -425,7 +425,7 @@ internal class PdfDictionary : IStatusHolder, IModifiable
         }
     }
 
-    public virtual void Attach(BrilaLioStream writer)
+    public virtual void Attach(IPdfStream writer)
     {
         if (writer == null)
         {
@@ -434,7 +434,7 @@ internal class PdfDictionary : IStatusHolder, IModifiable
         this.SaveWithOptions(writer, true);
     }
 
-    internal void SaveWithOptions(BrilaLioStream writer, bool raiseEvents)
+    internal void SaveWithOptions(IPdfStream writer, bool raiseEvents)
     {
         writer.WriteString(PdfNamedAction.DecodeString("", 11));
         if (raiseEvents)

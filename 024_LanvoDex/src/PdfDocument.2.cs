@@ -173,7 +173,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		else if (GetAutoSave())
 		{
 			formWidget = new PdfFormWidget(CrossTable);
-			Catalog.jgo(PdfNamedAction.b(string.Empty, 15), (PdfObject)new PdfReference((BrilaLioWrapper)formWidget));
+			Catalog.jgo(PdfNamedAction.b(string.Empty, 15), (PdfObject)new PdfReference((IPdfWrapper)formWidget));
 			Catalog.akth(formWidget);
 		}
 		if (formWidget == null && !formLoaded)
@@ -499,7 +499,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		if (formWidget == null)
 		{
 			formWidget = new PdfFormWidget(CrossTable);
-			Catalog.jgo(PdfNamedAction.b(string.Empty, 2), (PdfObject)new PdfReference((BrilaLioWrapper)formWidget));
+			Catalog.jgo(PdfNamedAction.b(string.Empty, 2), (PdfObject)new PdfReference((IPdfWrapper)formWidget));
 			Catalog.akth(formWidget);
 		}
 	}
@@ -792,7 +792,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.jgo(PdfNamedAction.b(string.Empty, 18), (PdfObject)new PdfReference((BrilaLioWrapper)bookmarks));
+		Catalog.jgo(PdfNamedAction.b(string.Empty, 18), (PdfObject)new PdfReference((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -944,7 +944,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.aefo((PdfObject)kidReference) as PdfDictionary;
 			PdfArray kidKids = kid.jgg(PdfNamedAction.b(string.Empty, 2)) as PdfArray;
 			pageIndex += kidKids.akss();
-			nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+			nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1209,7 +1209,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.jhg((PdfObject)info, ((BrilaLioWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
+			PdfObjects.jhg((PdfObject)info, ((IPdfWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 

@@ -756,7 +756,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
                     signatureDictionary = fieldDictionary.ᜈ("V") as PdfDictionary;
                 }
 
-                BrilaLioPrimitive contents = signatureDictionary.ᜈ("Contents");
+                IPdfPrimitive contents = signatureDictionary.ᜈ("Contents");
                 if (contents is PdfNull)
                 {
                     return null;
@@ -1040,12 +1040,12 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (pageLabels == null)
         {
             pageLabels = new PdfDictionary();
-            Catalog.ᜀ("PageLabels", (BrilaLioPrimitive)pageLabels);
+            Catalog.ᜀ("PageLabels", (IPdfPrimitive)pageLabels);
         }
 
         PdfArray numbers = new PdfArray();
-        pageLabels.ᜀ("Nums", (BrilaLioPrimitive)numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ("Pages");
+        pageLabels.ᜀ("Nums", (IPdfPrimitive)numbers);
+        IPdfPrimitive pagesEntry = Catalog.ᜈ("Pages");
         PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.ᜈ("Kids") as PdfArray;
         int pageIndex = 0;
@@ -1059,10 +1059,10 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
 
             numbers.ᜃ(new PdfNumber(pageIndex));
             PdfReference kidReference = kids.ᜂ(index) as PdfReference;
-            PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ("Count") as PdfArray;
             pageIndex += kidPages.ᜈ();
-            numbers.ᜃ(((BrilaLioWrapper)pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfWrapper)pageNumber).ᜀ());
         }
     }
 
@@ -1097,7 +1097,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         ReadTaggedFlag();
         if (Catalog.ᜆ("DSS"))
         {
-            BrilaLioPrimitive entry = Catalog.ᜈ("DSS");
+            IPdfPrimitive entry = Catalog.ᜈ("DSS");
             if (entry is PdfBooleanValue && (entry as PdfBooleanValue).ᜃ())
             {
                 HandleCatalogFlag();
@@ -1261,7 +1261,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary information = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ("Info");
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ("Info");
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1332,7 +1332,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             fhy = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.ᜀ(information, ((BrilaLioWrapper)fhy).ᜀ());
+            PdfObjects.ᜀ(information, ((IPdfWrapper)fhy).ᜀ());
         }
     }
 
@@ -1351,7 +1351,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
             fhr = string.Empty;
         }
 
-        BrilaLioPrimitive idEntry = trailer.ᜈ("ID");
+        IPdfPrimitive idEntry = trailer.ᜈ("ID");
         if (idEntry == null)
         {
             throw new PdfDocumentException("Error! PDF document requires a password.");

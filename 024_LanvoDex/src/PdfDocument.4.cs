@@ -367,7 +367,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.GetString("", key), new PdfReference((BrilaLioWrapper)form));
+            Catalog.SetProperty(PdfNamedAction.GetString("", key), new PdfReference((IPdfWrapper)form));
             Catalog.Form = form;
         }
     }
@@ -649,7 +649,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
     {
         int key = 4;
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.GetString("", key), new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.SetProperty(PdfNamedAction.GetString("", key), new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -800,7 +800,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels.SetItem(PdfNamedAction.GetString("", key), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.GetString("", key));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.GetString("", key));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.GetString("", key)) as PdfArray;
         int pageIndex = 0;
@@ -816,7 +816,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.GetString("", key)) as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).Element);
+            numbers.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -1014,7 +1014,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
     {
         int key = 12;
         PdfDictionary information = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer.GetItem(PdfNamedAction.GetString("", key));
+        IPdfPrimitive infoEntry = CrossTable.Trailer.GetItem(PdfNamedAction.GetString("", key));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1078,7 +1078,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.ReregisterReference(information, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.ReregisterReference(information, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1094,7 +1094,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
             {
                 openPassword = string.Empty;
             }
-            BrilaLioPrimitive idEntry = trailer.GetItem(PdfNamedAction.GetString("", key));
+            IPdfPrimitive idEntry = trailer.GetItem(PdfNamedAction.GetString("", key));
             if (idEntry == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.GetString("", key));

@@ -869,7 +869,7 @@ internal class PdfDocument : LanvoDex.PdfDocumentBase, IDisposable
 		PdfArray numbers = new PdfArray();
 		labels.SetValue(LanvoDex.Actions.PdfResetAction.b("", 7), numbers);
 
-		BrilaLioPrimitive pagesEntry = Catalog.GetValue(LanvoDex.Actions.PdfResetAction.b("", 7));
+		IPdfPrimitive pagesEntry = Catalog.GetValue(LanvoDex.Actions.PdfResetAction.b("", 7));
 		PdfDictionary pagesDictionary = CrossTable.GetObject(pagesEntry) as PdfDictionary;
 		PdfArray kids = pagesDictionary.GetValue(LanvoDex.Actions.PdfResetAction.b("", 7)) as PdfArray;
 
@@ -887,7 +887,7 @@ internal class PdfDocument : LanvoDex.PdfDocumentBase, IDisposable
 			PdfDictionary kidDictionary = CrossTable.GetObject(kid) as PdfDictionary;
 			PdfArray kidPages = kidDictionary.GetValue(LanvoDex.Actions.PdfResetAction.b("", 7)) as PdfArray;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+			numbers.Add(((IPdfWrapper)pageNumber).GetElement());
 		}
 	}
 	#endregion
@@ -1041,7 +1041,7 @@ internal class PdfDocument : LanvoDex.PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(LanvoDex.Actions.PdfResetAction.b("", 13));
+		IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(LanvoDex.Actions.PdfResetAction.b("", 13));
 		if (infoEntry != null)
 		{
 			PdfReference reference = new PdfReference(infoEntry);
@@ -1114,7 +1114,7 @@ internal class PdfDocument : LanvoDex.PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 
@@ -1132,7 +1132,7 @@ internal class PdfDocument : LanvoDex.PdfDocumentBase, IDisposable
 			m_openPassword = string.Empty;
 		}
 
-		BrilaLioPrimitive idEntry = trailer.GetValue(LanvoDex.Actions.PdfResetAction.b("", 3));
+		IPdfPrimitive idEntry = trailer.GetValue(LanvoDex.Actions.PdfResetAction.b("", 3));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(LanvoDex.Actions.PdfResetAction.b("", 3));

@@ -671,7 +671,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
                     signature = (dictionary.GetItem(PdfNamedAction.b("", 1)) as PdfReference).GetObject() as PdfDictionary;
                 else
                     signature = dictionary.GetItem(PdfNamedAction.b("", 1)) as PdfDictionary;
-                BrilaLioPrimitive contents = signature.GetItem(PdfNamedAction.b("", 1));
+                IPdfPrimitive contents = signature.GetItem(PdfNamedAction.b("", 1));
                 if (contents is PdfNullObject)
                     return null;
                 return PdfSignatureHelper.Create(signature).GetContents();
@@ -901,7 +901,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pageLabels.SetItem(PdfNamedAction.b("", 5), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 5));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 5));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.b("", 5)) as PdfArray;
         int pageIndex = 0;
@@ -917,7 +917,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.b("", 5)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            nums.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -975,7 +975,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 17)))
         {
-            BrilaLioPrimitive versionEntry = Catalog.GetItem(PdfNamedAction.b("", 17));
+            IPdfPrimitive versionEntry = Catalog.GetItem(PdfNamedAction.b("", 17));
             if (versionEntry is PdfReference)
                 versionEntry = (versionEntry as PdfReference).GetObject();
             catalogVersion = string.Concat(PdfNamedAction.b("", 17), (versionEntry as PdfName).GetValue());
@@ -1078,7 +1078,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 1));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 1));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1143,7 +1143,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfWrapper)m_documentInformation).GetElement());
         }
     }
 
@@ -1156,7 +1156,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
         {
             if (m_password == null)
                 m_password = string.Empty;
-            BrilaLioPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 12));
+            IPdfPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 12));
             if (idEntry == null)
                 throw new PdfDocumentException(PdfNamedAction.b("", 12));
             PdfArray ids = idEntry as PdfArray;

@@ -338,7 +338,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (this.amn == null)
         {
             this.amn = new PdfFormWidget(base.CrossTable);
-            Catalog.ᜁ(PdfNamedAction.b("", 2), new PdfReference((BrilaLioWrapper) this.amn));
+            Catalog.ᜁ(PdfNamedAction.b("", 2), new PdfReference((IPdfWrapper) this.amn));
             Catalog.ᜀ(this.amn);
         }
     }
@@ -354,7 +354,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection ᜍ()
     {
         this.amo = new PdfBookmarkCollection();
-        Catalog.ᜁ(PdfNamedAction.b("", 5), new PdfReference((BrilaLioWrapper) this.amo));
+        Catalog.ᜁ(PdfNamedAction.b("", 5), new PdfReference((IPdfWrapper) this.amo));
         return this.amo;
     }
 
@@ -484,7 +484,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         labels.ᜀ(PdfNamedAction.b("", 8), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 8));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 8));
         PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 8)) as PdfArray;
         int pageIndex = 0;
@@ -500,7 +500,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary section = CrossTable.ᜄ(kid) as PdfDictionary;
             PdfArray sectionKids = section.ᜈ(PdfNamedAction.b("", 8)) as PdfArray;
             pageIndex += sectionKids.ᜈ();
-            numbers.ᜃ(((BrilaLioWrapper) pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfWrapper) pageNumber).ᜀ());
         }
     }
 
@@ -626,7 +626,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 6));
+        IPdfPrimitive infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 6));
         if (infoEntry != null)
         {
             PdfReference reference = new PdfReference(infoEntry);
@@ -693,7 +693,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             this.amr = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ(info, ((BrilaLioWrapper) this.amr).ᜀ());
+            PdfObjects.ᜀ(info, ((IPdfWrapper) this.amr).ᜀ());
         }
     }
 
@@ -715,7 +715,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         {
             this.amk = string.Empty;
         }
-        BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 4));
+        IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 4));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 4));

@@ -117,7 +117,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (m_formWidget == null)
         {
             m_formWidget = new PdfFormWidget(this.CrossTable);
-            this.Catalog.SetProperty(DocumentCatalog.AcroForm, new ObjectReference((BrilaLioWrapper)m_formWidget));
+            this.Catalog.SetProperty(DocumentCatalog.AcroForm, new ObjectReference((IPdfWrapper)m_formWidget));
             this.Catalog.Form = m_formWidget;
         }
     }
@@ -134,7 +134,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        this.Catalog.SetProperty(DocumentCatalog.Outlines, new ObjectReference((BrilaLioWrapper)bookmarks));
+        this.Catalog.SetProperty(DocumentCatalog.Outlines, new ObjectReference((IPdfWrapper)bookmarks));
         return this.bookmarks;
     }
 
@@ -479,7 +479,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         }
         var dicts = new ObjectArray();
         pageLabels.SetItem(DocumentCatalog.Nums, dicts);
-        BrilaLioPrimitive pagesItem = this.Catalog[DocumentCatalog.Pages];
+        IPdfPrimitive pagesItem = this.Catalog[DocumentCatalog.Pages];
         var realPageItem = CrossTable.GetObject(pagesItem) as ObjectDictionary;
         var kids = realPageItem[""] as ObjectArray;
         var sum = 0;
@@ -493,7 +493,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
             var kidItem = CrossTable.GetObject(kidReference) as ObjectDictionary;
             var realPageCount = kidItem[DocumentCatalog.Count] as ObjectArray;
             sum += realPageCount.Count;
-            dicts.Add(((BrilaLioWrapper)bk).Element);
+            dicts.Add(((IPdfWrapper)bk).Element);
         }
     }
 
@@ -651,7 +651,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         ObjectDictionary info = null;
-        BrilaLioPrimitive infoItem = this.CrossTable.Trailer[""];
+        IPdfPrimitive infoItem = this.CrossTable.Trailer[""];
         if (infoItem != null)
         {
             ObjectReference reference = new ObjectReference(infoItem);
@@ -714,7 +714,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, this.Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)m_documentInformation).Element);
+            PdfObjects.Replace(info, ((IPdfWrapper)m_documentInformation).Element);
         }
     }
 
@@ -734,7 +734,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
             if (userPassword == null)
                 userPassword = string.Empty;
 
-            BrilaLioPrimitive fileId = trailer[""];
+            IPdfPrimitive fileId = trailer[""];
             if (fileId == null)
                 throw new PdfDocumentException("");
 

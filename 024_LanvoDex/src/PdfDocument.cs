@@ -141,7 +141,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			else if (GetFlattenFlag())
 			{
 				this.formWidget = new PdfFormWidget(CrossTable);
-				Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReference((BrilaLioWrapper)this.formWidget));
+				Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReference((IPdfWrapper)this.formWidget));
 				Catalog.aowj(this.formWidget);
 			}
 			if (this.formWidget == null && !this.formFieldsLoaded)
@@ -528,7 +528,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 		if (this.formWidget == null)
 		{
 			this.formWidget = new PdfFormWidget(CrossTable);
-			Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReference((BrilaLioWrapper)this.formWidget));
+			Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReference((IPdfWrapper)this.formWidget));
 			Catalog.aowj(this.formWidget);
 		}
 	}
@@ -824,7 +824,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.bookmarksCollection = new PdfBookmarkCollection();
-		Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReference((BrilaLioWrapper)this.bookmarksCollection));
+		Catalog.jrl(LanvoDex.Actions.PdfNamedAction.b("", 17), new PdfReference((IPdfWrapper)this.bookmarksCollection));
 		return this.bookmarksCollection;
 	}
 
@@ -994,7 +994,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.ahje(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.jrd(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfArray;
 			pageIndex += kidPages.ItemCount();
-			numbers.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+			numbers.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 

@@ -699,7 +699,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 				{
 					pdfDictionary2 = pdfDictionary.dsh("V") as PdfDictionary;
 				}
-				BrilaLioObject pdfCrossTableItem = pdfDictionary2.dsh("Contents");
+				IPdfObject pdfCrossTableItem = pdfDictionary2.dsh("Contents");
 				if (pdfCrossTableItem is PdfNull)
 				{
 					return null;
@@ -978,7 +978,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 		}
 		PdfArray pdfArray = new PdfArray();
 		pdfDictionary.dsg("Nums", pdfArray);
-		BrilaLioObject pdfCrossTableItem = base.Catalog.dsh("Nums");
+		IPdfObject pdfCrossTableItem = base.Catalog.dsh("Nums");
 		PdfDictionary pdfDictionary2 = this.CrossTable.kju(pdfCrossTableItem) as PdfDictionary;
 		PdfArray pdfArray2 = pdfDictionary2.dsh("Nums") as PdfArray;
 		int num = 0;
@@ -994,7 +994,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 			PdfDictionary pdfDictionary3 = this.CrossTable.kju(pdfReferenceHolder) as PdfDictionary;
 			PdfArray pdfArray3 = pdfDictionary3.dsh("Nums") as PdfArray;
 			num += pdfArray3.ikz();
-			pdfArray.Add(((BrilaLioWrapper)pdfPageNumber).__n6b86b273ff34fce19d6b804e());
+			pdfArray.Add(((IPdfWrapper)pdfPageNumber).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1032,7 +1032,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 		this.ReadTaggedFlag();
 		if (Catalog.dss(""))
 		{
-			BrilaLioObject flag = Catalog.dsh("");
+			IPdfObject flag = Catalog.dsh("");
 			if (flag is PdfBoolean && (flag as PdfBoolean).ryr())
 			{
 				this.ProcessLoadedDocument();
@@ -1068,7 +1068,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.dss(""))
 		{
-			BrilaLioObject item = Catalog.dsh("");
+			IPdfObject item = Catalog.dsh("");
 			if (item is FontResource)
 			{
 				item = (item as FontResource).qrk();
@@ -1195,7 +1195,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioObject infoItem = CrossTable.kjp().dsh("");
+		IPdfObject infoItem = CrossTable.kjp().dsh("");
 		if (infoItem != null)
 		{
 			if (infoItem is FontResource)
@@ -1240,7 +1240,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_information = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.wph(info, ((BrilaLioWrapper)m_information).__n6b86b273ff34fce19d6b804e());
+			PdfObjects.wph(info, ((IPdfWrapper)m_information).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1257,7 +1257,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 		{
 			m_password = string.Empty;
 		}
-		BrilaLioObject idItem = trailer.dsh("");
+		IPdfObject idItem = trailer.dsh("");
 		if (idItem == null)
 		{
 			throw new PdfDocumentException("");

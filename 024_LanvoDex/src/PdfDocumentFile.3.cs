@@ -709,7 +709,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
         if (infoDictionary != null)
         {
             info = new PdfDocumentInformation(infoDictionary, Catalog);
-            PdfObjects.Replace(infoDictionary, ((BrilaLioWrapper)info).ElementToSave);
+            PdfObjects.Replace(infoDictionary, ((IPdfWrapper)info).ElementToSave);
         }
     }
 
@@ -889,7 +889,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
             PdfDictionary node = CrossTable.GetObject(kid) as PdfDictionary;
             PdfArray nodeKids = node.Get("") as PdfArray;
             pageIndex += nodeKids.Count();
-            nums.Add(((BrilaLioWrapper)number).ElementToSave);
+            nums.Add(((IPdfWrapper)number).ElementToSave);
         }
     }
 

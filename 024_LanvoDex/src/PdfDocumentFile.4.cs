@@ -150,7 +150,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
                 if (GetFormDirty())
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog.SetItem(PdfNamedAction.b("", 18), new PdfReferenceHolder((BrilaLioWrapper)form));
+                    Catalog.SetItem(PdfNamedAction.b("", 18), new PdfReferenceHolder((IPdfWrapper)form));
                     Catalog.SetForm(form);
                 }
             }
@@ -417,7 +417,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetItem(PdfNamedAction.b("", 2), new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.SetItem(PdfNamedAction.b("", 2), new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -627,7 +627,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
                 PdfDictionary signature = fieldDictionary.GetValue(PdfNamedAction.b("", 17)) is PdfReferenceHolder
                     ? (fieldDictionary.GetValue(PdfNamedAction.b("", 17)) as PdfReferenceHolder).GetObject() as PdfDictionary
                     : fieldDictionary.GetValue(PdfNamedAction.b("", 17)) as PdfDictionary;
-                BrilaLioPrimitive contents = signature.GetValue(PdfNamedAction.b("", 17));
+                IPdfPrimitive contents = signature.GetValue(PdfNamedAction.b("", 17));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -728,7 +728,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem(PdfNamedAction.b("", 2), new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+        Catalog.SetItem(PdfNamedAction.b("", 2), new PdfReferenceHolder((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -869,7 +869,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels.SetProperty(PdfNamedAction.b("", 4), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 4));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 4));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.b("", 4)) as PdfArray;
         int startIndex = 0;
@@ -885,7 +885,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 4)) as PdfArray;
             startIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pdfPageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pdfPageNumber).GetElement());
         }
     }
 
@@ -1043,7 +1043,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
     private void InitializeDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 5));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 5));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceHolder)
@@ -1087,7 +1087,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -1102,7 +1102,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
             {
                 decryptPassword = string.Empty;
             }
-            BrilaLioPrimitive identifiers = trailer.GetValue(PdfNamedAction.b("", 2));
+            IPdfPrimitive identifiers = trailer.GetValue(PdfNamedAction.b("", 2));
             if (identifiers == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 2));

@@ -443,7 +443,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
         {
             this.form = new PdfFormWidget(this.CrossTable);
 
-            Catalog.ᜁ(Pdf3DAnnotation.b("", 12), (BrilaLioPrimitive)new PdfReferenceObject((BrilaLioWrapper)this.form));
+            Catalog.ᜁ(Pdf3DAnnotation.b("", 12), (IPdfPrimitive)new PdfReferenceObject((IPdfWrapper)this.form));
             Catalog.ᜀ(form);
         }
     }
@@ -674,7 +674,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(Pdf3DAnnotation.b("", 0), (BrilaLioPrimitive)new PdfReferenceObject((BrilaLioWrapper)bookmarks));
+        Catalog.ᜁ(Pdf3DAnnotation.b("", 0), (IPdfPrimitive)new PdfReferenceObject((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -845,13 +845,13 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
         if (labels == null)
         {
             labels = new PdfDictionaryObject();
-            Catalog.ᜀ(Pdf3DAnnotation.b("", 12), (BrilaLioPrimitive)labels);
+            Catalog.ᜀ(Pdf3DAnnotation.b("", 12), (IPdfPrimitive)labels);
         }
 
         sprẘ numbers = new sprẘ();
-        labels.ᜀ(Pdf3DAnnotation.b("", 12), (BrilaLioPrimitive)numbers);
+        labels.ᜀ(Pdf3DAnnotation.b("", 12), (IPdfPrimitive)numbers);
 
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 12));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 12));
         PdfDictionaryObject pages = CrossTable.ᜄ(pagesEntry) as PdfDictionaryObject;
         sprẘ kids = pages.ᜈ(Pdf3DAnnotation.b("", 12)) as sprẘ;
 
@@ -862,12 +862,12 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
             if (number == null)
                 number = new PdfPageNumber();
 
-            numbers.ᜃ((BrilaLioPrimitive)new sprᾶ(pageIndex));
+            numbers.ᜃ((IPdfPrimitive)new sprᾶ(pageIndex));
             PdfReferenceObject kidReference = kids.ᜂ(i) as PdfReferenceObject;
-            PdfDictionaryObject kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionaryObject;
+            PdfDictionaryObject kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionaryObject;
             sprẘ kidKids = kid.ᜈ(Pdf3DAnnotation.b("", 12)) as sprẘ;
             pageIndex += kidKids.ᜈ();
-            numbers.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            numbers.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
 
@@ -973,7 +973,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
     private PdfCatalogObject CreateCatalog()
     {
         PdfCatalogObject catalog = new PdfCatalogObject(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         PdfDictionaryObject dictionary = catalog;
         if (dictionary != null)
         {
@@ -1030,7 +1030,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(Pdf3DAnnotation.b("", 6));
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(Pdf3DAnnotation.b("", 6));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceObject)
@@ -1040,7 +1040,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
             else
             {
                 PdfReferenceObject reference = new PdfReferenceObject(infoEntry);
-                info = PdfObjectWrapper.ᜂ((BrilaLioPrimitive)reference) as PdfDictionaryObject;
+                info = PdfObjectWrapper.ᜂ((IPdfPrimitive)reference) as PdfDictionaryObject;
             }
         }
 
@@ -1053,7 +1053,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.PDFSchema.ᜅ() != string.Empty
                 && xmp.PDFSchema.ᜅ() != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(xmp.PDFSchema.ᜅ()));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(xmp.PDFSchema.ᜅ()));
             }
 
             if (info.ᜆ(Pdf3DAnnotation.b("", 6))
@@ -1061,7 +1061,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && xmp.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(xmp.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(xmp.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
 
             if (info.ᜆ(Pdf3DAnnotation.b("", 6))
@@ -1069,7 +1069,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && xmp.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(xmp.DublinCoreSchema.ᜂ().ᜀ()));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(xmp.DublinCoreSchema.ᜂ().ᜀ()));
             }
 
             if (info.ᜆ(Pdf3DAnnotation.b("", 6))
@@ -1077,7 +1077,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.BasicSchema.ᜌ() != string.Empty
                 && xmp.BasicSchema.ᜌ() != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(xmp.BasicSchema.ᜌ()));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(xmp.BasicSchema.ᜌ()));
             }
 
             if (info.ᜆ(Pdf3DAnnotation.b("", 6))
@@ -1086,7 +1086,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.BasicSchema.ᜅ().ToString() != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
                 DateTime date = xmp.BasicSchema.ᜅ();
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(date.ToString(Pdf3DAnnotation.b("", 6))));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(date.ToString(Pdf3DAnnotation.b("", 6))));
             }
 
             if (info.ᜆ(Pdf3DAnnotation.b("", 6))
@@ -1095,14 +1095,14 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
                 && xmp.BasicSchema.ᜋ().ToString() != (info.ᜈ(Pdf3DAnnotation.b("", 6)) as PdfStringObject).ᜆ())
             {
                 DateTime date = xmp.BasicSchema.ᜋ();
-                info.ᜀ(Pdf3DAnnotation.b("", 6), (BrilaLioPrimitive)new PdfStringObject(date.ToString(Pdf3DAnnotation.b("", 6))));
+                info.ᜀ(Pdf3DAnnotation.b("", 6), (IPdfPrimitive)new PdfStringObject(date.ToString(Pdf3DAnnotation.b("", 6))));
             }
         }
 
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)documentInformation).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)documentInformation).ᜀ());
         }
     }
 
@@ -1117,7 +1117,7 @@ internal class PdfDocumentFile : LanvoDex.PdfDocumentBase, IDisposable
             if (password == null)
                 password = string.Empty;
 
-            BrilaLioPrimitive idEntry = trailer.ᜈ(Pdf3DAnnotation.b("", 2));
+            IPdfPrimitive idEntry = trailer.ᜈ(Pdf3DAnnotation.b("", 2));
             if (idEntry == null)
                 throw new PdfDocumentException(Pdf3DAnnotation.b("", 2));
 

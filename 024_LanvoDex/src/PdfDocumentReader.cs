@@ -429,7 +429,7 @@ internal class PdfDocumentReader
             if (SecurityHandler != null)
             {
                 if (result is PdfDictionary) ((PdfDictionary)result).IsHidden(true);
-                BrilaLioElement element = result as BrilaLioElement;
+                IPdfElement element = result as IPdfElement;
                 if (element != null) element.WriteSegment(SecurityHandler, reference.alzi);
             }
         }

@@ -280,7 +280,7 @@ internal class PdfDocumentWriter : IDisposable
 		}
 		if (GetDocument().WasEncrypted)
 		{
-			DecryptObject(result as BrilaLioWritable);
+			DecryptObject(result as IPdfWritable);
 		}
 		if (obj is PdfReference2)
 		{
@@ -289,7 +289,7 @@ internal class PdfDocumentWriter : IDisposable
 		return result;
 	}
 
-	private void DecryptObject(BrilaLioWritable obj)
+	private void DecryptObject(IPdfWritable obj)
 	{
 		if (!GetDocument().WasEncrypted || obj == null || obj.IsDecrypted())
 		{
@@ -326,7 +326,7 @@ internal class PdfDocumentWriter : IDisposable
 				}
 				DecryptRecursive(keyValuePair.Value);
 			}
-			this.DecryptObject(dictionary as BrilaLioWritable);
+			this.DecryptObject(dictionary as IPdfWritable);
 			return;
 		}
 		if (array != null)
@@ -341,7 +341,7 @@ internal class PdfDocumentWriter : IDisposable
 		{
 			return;
 		}
-		this.DecryptObject(obj as BrilaLioWritable);
+		this.DecryptObject(obj as IPdfWritable);
 	}
 
 	public byte[] GetObjectBytes(IVisibility obj)

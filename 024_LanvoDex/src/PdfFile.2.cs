@@ -152,7 +152,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 else if (IsClosed)
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 3), (BrilaLioPrimitive)new PdfReference((spr᷍)m_form));
+                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 3), (IPdfPrimitive)new PdfReference((spr᷍)m_form));
                     Catalog.ᜀ(m_form);
                 }
                 if (m_form == null && !m_formCreated)
@@ -429,7 +429,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 13), (BrilaLioPrimitive)new PdfReference((spr᷍)m_form));
+            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 13), (IPdfPrimitive)new PdfReference((spr᷍)m_form));
             Catalog.ᜀ(m_form);
         }
     }
@@ -617,7 +617,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                     signature = (dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as PdfReference).ᜅ() as PdfDictionary;
                 else
                     signature = dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as PdfDictionary;
-                BrilaLioPrimitive contents = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14));
+                IPdfPrimitive contents = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14));
                 if (contents is sprᵺ)
                     return null;
                 return SignatureHelper.ᜀ(signature).ᜄ();
@@ -709,7 +709,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioPrimitive)new PdfReference((spr᷍)m_bookmarks));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfPrimitive)new PdfReference((spr᷍)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -842,11 +842,11 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         if (pageLabels == null)
         {
             pageLabels = new PdfDictionary();
-            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (BrilaLioPrimitive)pageLabels);
+            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (IPdfPrimitive)pageLabels);
         }
         sprệ nums = new sprệ();
-        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (BrilaLioPrimitive)nums);
-        BrilaLioPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
+        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (IPdfPrimitive)nums);
+        IPdfPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
         PdfDictionary pages = CrossTable.ᜄ(pagesReference) as PdfDictionary;
         sprệ kids = pages.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4)) as sprệ;
         int pageIndex = 0;
@@ -855,9 +855,9 @@ internal class PdfFile : PdfDocumentBase, IDisposable
             PdfPageNumber pageNumber = m_pageNumbers[idx];
             if (pageNumber == null)
                 pageNumber = new PdfPageNumber();
-            nums.ᜃ((BrilaLioPrimitive)new PdfInteger(pageIndex));
+            nums.ᜃ((IPdfPrimitive)new PdfInteger(pageIndex));
             PdfReference kid = kids.ᜂ(idx) as PdfReference;
-            PdfDictionary kidDictionary = CrossTable.ᜄ((BrilaLioPrimitive)kid) as PdfDictionary;
+            PdfDictionary kidDictionary = CrossTable.ᜄ((IPdfPrimitive)kid) as PdfDictionary;
             sprệ kidPages = kidDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4)) as sprệ;
             pageIndex += kidPages.ᜈ();
             nums.ᜃ(((spr᷍)pageNumber).ᜀ());
@@ -895,7 +895,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         ReadMarkInfo();
         if (Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 2)))
         {
-            BrilaLioPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
+            IPdfPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
             if (flag is sprᬀ && (flag as sprᬀ).ᜃ())
                 HandleCatalogFlag();
         }
@@ -934,7 +934,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 4)))
         {
-            BrilaLioPrimitive version = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
+            IPdfPrimitive version = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
             if (version is PdfReference)
                 version = (version as PdfReference).ᜅ();
             _default = string.Concat(LanvoDex.Actions.PdfNamedAction.b("", 4), (version as spr᳘).ᜅ());
@@ -1021,7 +1021,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
     private ObjectStore CreateCatalog()
     {
         ObjectStore catalog = new ObjectStore(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         PdfDictionary dictionary = catalog;
         if (dictionary != null)
             CheckCatalog(dictionary);
@@ -1057,7 +1057,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary infoDictionary = null;
-        BrilaLioPrimitive info = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19));
+        IPdfPrimitive info = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19));
         if (info != null)
         {
             if (info is PdfReference)
@@ -1065,7 +1065,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
             else
             {
                 PdfReference reference = new PdfReference(info);
-                infoDictionary = spr᪼.ᜂ((BrilaLioPrimitive)reference) as PdfDictionary;
+                infoDictionary = spr᪼.ᜂ((IPdfPrimitive)reference) as PdfDictionary;
                 CrossTable.kyg().ᜃ(infoDictionary);
             }
         }
@@ -1079,7 +1079,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 if (xmpdata.PDFSchema.ᜅ() != string.Empty)
                 {
                     if (xmpdata.PDFSchema.ᜅ() != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.PDFSchema.ᜅ()));
+                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.PDFSchema.ᜅ()));
                 }
             }
 
@@ -1090,7 +1090,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                     if (xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty)
                     {
                         if (xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0] != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                            infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                            infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0]));
                     }
                 }
             }
@@ -1100,7 +1100,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 if (xmpdata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty)
                 {
                     if (xmpdata.DublinCoreSchema.ᜂ().ᜀ() != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.DublinCoreSchema.ᜂ().ᜀ()));
+                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.DublinCoreSchema.ᜂ().ᜀ()));
                 }
             }
 
@@ -1109,7 +1109,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 if (xmpdata.BasicSchema.ᜌ() != string.Empty)
                 {
                     if (xmpdata.BasicSchema.ᜌ() != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.BasicSchema.ᜌ()));
+                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.BasicSchema.ᜌ()));
                 }
             }
 
@@ -1120,7 +1120,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 {
                     DateTime temp1 = xmpdata.BasicSchema.ᜅ();
                     if (temp1.ToString() != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 19))));
+                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 19))));
                 }
             }
 
@@ -1131,7 +1131,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 {
                     DateTime temp1 = xmpdata.BasicSchema.ᜋ();
                     if (temp1.ToString() != (infoDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as spr᪰).ᜆ())
-                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new spr᪰(xmpdata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 19))));
+                        infoDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new spr᪰(xmpdata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 19))));
                 }
             }
         }
@@ -1139,7 +1139,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         if (infoDictionary != null)
         {
             m_documentInformation = new PdfDocumentInformation(infoDictionary, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)infoDictionary, ((spr᷍)m_documentInformation).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)infoDictionary, ((spr᷍)m_documentInformation).ᜀ());
         }
     }
 
@@ -1152,7 +1152,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         {
             if (m_openPassword == null)
                 m_openPassword = string.Empty;
-            BrilaLioPrimitive id = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
+            IPdfPrimitive id = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
             if (id == null)
                 throw new PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 4));
             sprệ ids = id as sprệ;

@@ -784,7 +784,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
         byte[] contents;
         try
         {
-            BrilaLioPrimitive value = signature.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 17));
+            IPdfPrimitive value = signature.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 17));
             if (value is PdfStreamObject)
                 contents = null;
             else
@@ -939,7 +939,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
 
             if (savingCrossTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> value in savingCrossTable.GetTrailer().GetEntries())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> value in savingCrossTable.GetTrailer().GetEntries())
                 {
                     if (value.Key != null)
                     {
@@ -1100,7 +1100,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
 
         PdfObjectArray numTree = new PdfObjectArray();
         numTreeNode.SetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 3), numTree);
-        BrilaLioPrimitive pagesRef = Catalog.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 3));
+        IPdfPrimitive pagesRef = Catalog.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 3));
         ContentWriter pagesDic = CrossTable.GetObject(pagesRef) as ContentWriter;
         PdfObjectArray kids = pagesDic.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 3)) as PdfObjectArray;
         int pageIndex = 0;
@@ -1117,7 +1117,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
             ContentWriter kid = CrossTable.GetObject(kidRef) as ContentWriter;
             PdfObjectArray kidPages = kid.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 3)) as PdfObjectArray;
             pageIndex += kidPages.GetCount();
-            numTree.Add(((BrilaLioPrimitive2)pageNumber).GetElement());
+            numTree.Add(((IPdfPrimitive2)pageNumber).GetElement());
         }
     }
 
@@ -1194,7 +1194,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 10)))
         {
-            BrilaLioPrimitive data = Catalog.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 10));
+            IPdfPrimitive data = Catalog.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 10));
             if (data is PdfObjectReference)
             {
                 data = (data as PdfObjectReference).GetObject();

@@ -1420,7 +1420,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.ahph(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.jve(PdfNamedAction.b("", 9)) as PdfArray;
             pageIndex += kidPages.apcu();
-            nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+            nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
         }
     }
     #endregion

@@ -233,7 +233,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (m_conformanceLevel != PdfConformanceLevel.None)
                 return m_conformanceLevel;
 
-            BrilaLioPrimitive outputIntents = Catalog.jwx(PdfNamedAction.b("", 3));
+            IPdfPrimitive outputIntents = Catalog.jwx(PdfNamedAction.b("", 3));
             if (outputIntents is PdfReference)
                 outputIntents = ((PdfReference)outputIntents).alpc();
             PdfArray intents = outputIntents as PdfArray;
@@ -692,7 +692,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             return null;
         try
         {
-            BrilaLioPrimitive contents = signature.jwx(PdfNamedAction.b("", 8));
+            IPdfPrimitive contents = signature.jwx(PdfNamedAction.b("", 8));
             if (contents is PdfNull)
                 return null;
             return PdfSignatureUtil.ped(signature).__n19581e27de7ced00ff1ce50b();
@@ -816,7 +816,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.ahqn(this);
             if (crossTable.ahqp() != null)
             {
-                foreach (KeyValuePair<NameToken, BrilaLioPrimitive> obj in crossTable.ahqp().jxh())
+                foreach (KeyValuePair<NameToken, IPdfPrimitive> obj in crossTable.ahqp().jxh())
                 {
                     if (obj.Key != null && obj.Key.adtk().ToLower() == PdfNamedAction.b("", 15))
                         CrossTable.ahqp().jxh().Add(obj.Key, obj.Value);
@@ -939,7 +939,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         pageLabels.jww(PdfNamedAction.b("", 13), nums);
-        BrilaLioPrimitive pagesReference = Catalog.jwx(PdfNamedAction.b("", 13));
+        IPdfPrimitive pagesReference = Catalog.jwx(PdfNamedAction.b("", 13));
         PdfDictionary pages = CrossTable.ahqu(pagesReference) as PdfDictionary;
         PdfArray kids = pages.jwx(PdfNamedAction.b("", 13)) as PdfArray;
         int pageStartIndex = 0;
@@ -1008,7 +1008,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.jxi(PdfNamedAction.b("", 19)))
         {
-            BrilaLioPrimitive value = Catalog.jwx(PdfNamedAction.b("", 19));
+            IPdfPrimitive value = Catalog.jwx(PdfNamedAction.b("", 19));
             if (value is PdfReference)
                 value = ((PdfReference)value).alpc();
             catalogVersion = string.Concat(PdfNamedAction.b("", 19), (value as NameToken).adtk());

@@ -54,7 +54,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             if (attachments == null)
             {
-                BrilaLioDictionary embeddedFiles = GetEmbeddedFiles();
+                IPdfDictionary embeddedFiles = GetEmbeddedFiles();
                 if (embeddedFiles == null)
                 {
                     CreateAttachments();
@@ -106,7 +106,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             if (form == null)
             {
-                BrilaLioDictionary formDictionary = FindPageTreeNode();
+                IPdfDictionary formDictionary = FindPageTreeNode();
                 if (formDictionary != null)
                 {
                     form = new PdfFormWidget(formDictionary, CrossTable);
@@ -115,7 +115,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (GetDirtyFlag())
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty(PdfNamedAction.b("", 11), new PdfReferenceHolder((BrilaLioWrapper)form));
+                    Catalog.SetProperty(PdfNamedAction.b("", 11), new PdfReferenceHolder((IPdfWrapper)form));
                     Catalog.SetForm(form);
                 }
 
@@ -156,7 +156,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
                 PdfPageWidget page = Pages[i] as PdfPageWidget;
-                foreach (BrilaLioDictionary annotation in page.TerminalAnnotation)
+                foreach (IPdfDictionary annotation in page.TerminalAnnotation)
                 {
                     field = scratchForm.FieldsWidget.CreateField(annotation);
                     if (field == null)
@@ -180,7 +180,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             if (Catalog.ContainsKey(PdfNamedAction.b("", 19)) && bookmarks == null)
             {
-                BrilaLioDictionary outlines = PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 19))) as BrilaLioDictionary;
+                IPdfDictionary outlines = PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 19))) as IPdfDictionary;
                 bookmarks = new PdfBookmarkCollection(outlines, CrossTable);
                 bookmarks.Load();
             }
@@ -219,10 +219,10 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 for (int i = 0; i < outputIntents.GetCount(); i++)
                 {
-                    BrilaLioDictionary intent = outputIntents.GetItem(i) as BrilaLioDictionary;
+                    IPdfDictionary intent = outputIntents.GetItem(i) as IPdfDictionary;
                     if (intent == null && outputIntents.GetItem(i) is PdfReferenceHolder)
                     {
-                        intent = (outputIntents.GetItem(i) as PdfReferenceHolder).GetObject() as BrilaLioDictionary;
+                        intent = (outputIntents.GetItem(i) as PdfReferenceHolder).GetObject() as IPdfDictionary;
                     }
 
                     if (intent == null)
@@ -507,7 +507,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             if (form == null)
             {
                 form = new PdfFormWidget(CrossTable);
-                Catalog.SetProperty(PdfNamedAction.b("", 3), new PdfReferenceHolder((BrilaLioWrapper)form));
+                Catalog.SetProperty(PdfNamedAction.b("", 3), new PdfReferenceHolder((IPdfWrapper)form));
                 Catalog.SetForm(form);
             }
         }
@@ -531,18 +531,18 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 throw new ApplicationException(String.Format(PdfNamedAction.b("", 10), signatureName));
             }
 
-            BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+            IPdfDictionary fieldDictionary = signatureField.Dictionary;
             bool result;
             try
             {
-                BrilaLioDictionary signature;
+                IPdfDictionary signature;
                 if (fieldDictionary.Get(PdfNamedAction.b("", 10)) is PdfReferenceHolder)
                 {
-                    signature = (fieldDictionary.Get(PdfNamedAction.b("", 10)) as PdfReferenceHolder).GetObject() as BrilaLioDictionary;
+                    signature = (fieldDictionary.Get(PdfNamedAction.b("", 10)) as PdfReferenceHolder).GetObject() as IPdfDictionary;
                 }
                 else
                 {
-                    signature = fieldDictionary.Get(PdfNamedAction.b("", 10)) as BrilaLioDictionary;
+                    signature = fieldDictionary.Get(PdfNamedAction.b("", 10)) as IPdfDictionary;
                 }
 
                 if (signature == null)
@@ -596,7 +596,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
 
-                BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+                IPdfDictionary fieldDictionary = signatureField.Dictionary;
                 if (signatureField.Signature != null && signatureField.Signature.SignatureName == name)
                 {
                     return signatureField;
@@ -636,14 +636,14 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
 
-                BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+                IPdfDictionary fieldDictionary = signatureField.Dictionary;
                 if (!fieldDictionary.ContainsKey(PdfNamedAction.b("", 0)))
                 {
                     continue;
                 }
 
                 PdfArray references = PdfCrossTable.Dereference(fieldDictionary.Get(PdfNamedAction.b("", 0))) as PdfArray;
-                foreach (BrilaLioDictionary reference in references)
+                foreach (IPdfDictionary reference in references)
                 {
                     if (!reference.ContainsKey(PdfNamedAction.b("", 0)))
                     {
@@ -657,7 +657,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 }
             }
 
-            BrilaLioDictionary permissions = PdfCrossTable.Dereference(this.Catalog.Get(PdfNamedAction.b("", 0))) as BrilaLioDictionary;
+            IPdfDictionary permissions = PdfCrossTable.Dereference(this.Catalog.Get(PdfNamedAction.b("", 0))) as IPdfDictionary;
             if (permissions == null)
             {
                 return false;
@@ -682,14 +682,14 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
                 
-                BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+                IPdfDictionary fieldDictionary = signatureField.Dictionary;
                 if (!fieldDictionary.ContainsKey(PdfNamedAction.b("", 9)))
                 {
                     continue;
                 }
 
                 PdfArray references = PdfCrossTable.Dereference(fieldDictionary.Get(PdfNamedAction.b("", 9))) as PdfArray;
-                foreach (BrilaLioDictionary reference in references)
+                foreach (IPdfDictionary reference in references)
                 {
                     if (!reference.ContainsKey(PdfNamedAction.b("", 9)))
                     {
@@ -703,7 +703,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 }
             }
 
-            BrilaLioDictionary permissions = PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 9))) as BrilaLioDictionary;
+            IPdfDictionary permissions = PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 9))) as IPdfDictionary;
             if (permissions.ContainsKey(PdfNamedAction.b("", 9)))
             {
                 permissions.Remove(PdfNamedAction.b("", 9));
@@ -721,7 +721,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
 
-                BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+                IPdfDictionary fieldDictionary = signatureField.Dictionary;
                 bool nameMatches = fieldDictionary != null
                     && fieldDictionary.Get(PdfNamedAction.b("", 3)) != null
                     && (fieldDictionary.Get(PdfNamedAction.b("", 3)) as PdfString).GetValue() == name;
@@ -748,7 +748,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         internal byte[] GetSignatureContents(string name)
         {
-            BrilaLioDictionary signature;
+            IPdfDictionary signature;
             byte[] contents;
             signature = FindFieldByName(name);
             
@@ -769,7 +769,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             return contents;
         }
 
-        internal BrilaLioDictionary FindFieldByName(string name)
+        internal IPdfDictionary FindFieldByName(string name)
         {
             if (name == null || name == "")
             {
@@ -790,7 +790,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
                 }
 
-                BrilaLioDictionary fieldDictionary = signatureField.Dictionary;
+                IPdfDictionary fieldDictionary = signatureField.Dictionary;
                 if (fieldDictionary == null)
                 {
                     continue;
@@ -808,11 +808,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
                 if (fieldDictionary.Get(PdfNamedAction.b("", 17)) is PdfReferenceHolder)
                 {
-                    return (fieldDictionary.Get(PdfNamedAction.b("", 17)) as PdfReferenceHolder).GetObject() as BrilaLioDictionary;
+                    return (fieldDictionary.Get(PdfNamedAction.b("", 17)) as PdfReferenceHolder).GetObject() as IPdfDictionary;
                 }
                 else
                 {
-                    return fieldDictionary.Get(PdfNamedAction.b("", 17)) as BrilaLioDictionary;
+                    return fieldDictionary.Get(PdfNamedAction.b("", 17)) as IPdfDictionary;
                 }
             }
 
@@ -871,7 +871,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         public PdfBookmarkCollection CreateBookmarks()
         {
             bookmarks = new PdfBookmarkCollection();
-            Catalog.SetProperty(PdfNamedAction.b("", 10), new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+            Catalog.SetProperty(PdfNamedAction.b("", 10), new PdfReferenceHolder((IPdfWrapper)bookmarks));
             return bookmarks;
         }
 
@@ -897,7 +897,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     CrossTable.PrepareSave(this);
                     if (originalCrossTable.GetTrailer() != null)
                     {
-                        foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in originalCrossTable.GetTrailer().GetItems())
+                        foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in originalCrossTable.GetTrailer().GetItems())
                         {
                             if (entry.Key != null && entry.Key.GetValue().ToLower() == PdfNamedAction.b("", 19))
                             {
@@ -1026,17 +1026,17 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         internal void BuildPageTree()
         {
-            BrilaLioDictionary pageLabels = (Catalog.Get(PdfNamedAction.b("", 15)) as BrilaLioDictionary);
+            IPdfDictionary pageLabels = (Catalog.Get(PdfNamedAction.b("", 15)) as IPdfDictionary);
             if (pageLabels == null)
             {
-                pageLabels = new BrilaLioDictionary();
+                pageLabels = new IPdfDictionary();
                 Catalog.SetItem(PdfNamedAction.b("", 15), pageLabels);
             }
 
             PdfArray numbers = new PdfArray();
             pageLabels.SetItem(PdfNamedAction.b("", 15), numbers);
-            BrilaLioPrimitive pagesReference = Catalog.Get(PdfNamedAction.b("", 15));
-            BrilaLioDictionary pagesDictionary = (CrossTable.GetObject(pagesReference) as BrilaLioDictionary);
+            IPdfPrimitive pagesReference = Catalog.Get(PdfNamedAction.b("", 15));
+            IPdfDictionary pagesDictionary = (CrossTable.GetObject(pagesReference) as IPdfDictionary);
             PdfArray kids = (pagesDictionary.Get(PdfNamedAction.b("", 15)) as PdfArray);
             int pageIndex = 0;
 
@@ -1050,10 +1050,10 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
                 numbers.Add(new PdfNumber(pageIndex));
                 PdfReferenceHolder kidReference = (kids.GetItem(i) as PdfReferenceHolder);
-                BrilaLioDictionary kid = ((CrossTable.GetObject(kidReference)) as BrilaLioDictionary);
+                IPdfDictionary kid = ((CrossTable.GetObject(kidReference)) as IPdfDictionary);
                 PdfArray kidPages = (kid.Get(PdfNamedAction.b("", 15)) as PdfArray);
                 pageIndex += kidPages.GetCount();
-                numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+                numbers.Add(((IPdfWrapper)pageNumber).GetElement());
             }
         }
 
@@ -1088,7 +1088,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             this.ReadTaggedFlag();
             if (Catalog.ContainsKey(PdfNamedAction.b("", 3)))
             {
-                BrilaLioPrimitive value = Catalog.Get(PdfNamedAction.b("", 3));
+                IPdfPrimitive value = Catalog.Get(PdfNamedAction.b("", 3));
                 if ((value is PdfBoolean) && (value as PdfBoolean).GetValue())
                 {
                     CheckStream();
@@ -1102,7 +1102,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         private void ReadTaggedFlag()
         {
-            BrilaLioDictionary markInfo = CrossTable.GetDocumentCatalog().Get(PdfNamedAction.b("", 15)) as BrilaLioDictionary;
+            IPdfDictionary markInfo = CrossTable.GetDocumentCatalog().Get(PdfNamedAction.b("", 15)) as IPdfDictionary;
             if (markInfo != null && markInfo.ContainsKey(PdfNamedAction.b("", 15)))
             {
                 PdfBoolean marked = markInfo.Get(PdfNamedAction.b("", 15)) as PdfBoolean;
@@ -1126,7 +1126,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             string catalogVersion = string.Empty;
             if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 10)))
             {
-                BrilaLioPrimitive versionEntry = Catalog.Get(PdfNamedAction.b("", 10));
+                IPdfPrimitive versionEntry = Catalog.Get(PdfNamedAction.b("", 10));
                 if (versionEntry is PdfReferenceHolder)
                 {
                     versionEntry = (versionEntry as PdfReferenceHolder).GetObject();
@@ -1194,7 +1194,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             PdfCatalog catalog = new PdfCatalog(this, CrossTable.GetDocumentCatalog());
             PdfObjects.ReplaceObject(CrossTable.GetDocumentCatalog(), catalog);
-            BrilaLioDictionary catalogDictionary = catalog;
+            IPdfDictionary catalogDictionary = catalog;
             if (catalogDictionary != null)
             {
                 this.InspectCatalog(catalogDictionary);
@@ -1202,22 +1202,22 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             return catalog;
         }
 
-        private void InspectCatalog(BrilaLioDictionary catalog)
+        private void InspectCatalog(IPdfDictionary catalog)
         {
             if (catalog.ContainsKey(PdfNamedAction.b("", 7)))
             {
                 if (catalog.Get(PdfNamedAction.b("", 7)) is PdfReferenceHolder)
                 {
                     PdfReferenceHolder holder = catalog.Get(PdfNamedAction.b("", 7)) as PdfReferenceHolder;
-                    BrilaLioDictionary permissions = holder.GetObject() as BrilaLioDictionary;
+                    IPdfDictionary permissions = holder.GetObject() as IPdfDictionary;
                     if (permissions != null && permissions.ContainsKey(PdfNamedAction.b("", 7)))
                     {
                         SetPendingSave(true);
                     }
                 }
-                else if (catalog.Get(PdfNamedAction.b("", 7)) is BrilaLioDictionary)
+                else if (catalog.Get(PdfNamedAction.b("", 7)) is IPdfDictionary)
                 {
-                    BrilaLioDictionary permissions = catalog.Get(PdfNamedAction.b("", 7)) as BrilaLioDictionary;
+                    IPdfDictionary permissions = catalog.Get(PdfNamedAction.b("", 7)) as IPdfDictionary;
                     if (permissions.ContainsKey(PdfNamedAction.b("", 7)))
                     {
                         SetPendingSave(true);
@@ -1237,7 +1237,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             if (catalog.Get(PdfNamedAction.b("", 7)) is PdfReferenceHolder)
             {
                 PdfReferenceHolder holder = catalog.Get(PdfNamedAction.b("", 7)) as PdfReferenceHolder;
-                BrilaLioDictionary extensions = holder.GetObject() as BrilaLioDictionary;
+                IPdfDictionary extensions = holder.GetObject() as IPdfDictionary;
                 if (extensions != null && extensions.ContainsKey(PdfNamedAction.b("", 7)))
                 {
                     SetPendingSave(true);
@@ -1247,9 +1247,9 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     SetPendingSave(true);
                 }
             }
-            else if (catalog.Get(PdfNamedAction.b("", 7)) is BrilaLioDictionary)
+            else if (catalog.Get(PdfNamedAction.b("", 7)) is IPdfDictionary)
             {
-                BrilaLioDictionary extensions = catalog.Get(PdfNamedAction.b("", 7)) as BrilaLioDictionary;
+                IPdfDictionary extensions = catalog.Get(PdfNamedAction.b("", 7)) as IPdfDictionary;
                 if (extensions.ContainsKey(PdfNamedAction.b("", 7)))
                 {
                     SetPendingSave(true);
@@ -1261,10 +1261,10 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        internal BrilaLioDictionary FindPageTreeNode()
+        internal IPdfDictionary FindPageTreeNode()
         {
             PdfCatalog catalog = Catalog;
-            BrilaLioDictionary node = PdfCrossTable.Dereference(catalog.Get(PdfNamedAction.b("", 14))) as BrilaLioDictionary;
+            IPdfDictionary node = PdfCrossTable.Dereference(catalog.Get(PdfNamedAction.b("", 14))) as IPdfDictionary;
             PdfArray fields = new PdfArray();
             if (node != null && node.ContainsKey(PdfNamedAction.b("", 14)))
             {
@@ -1273,15 +1273,15 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (catalog.ContainsKey(PdfNamedAction.b("", 14)) && fields.GetCount() == 0)
             {
-                node = PdfCrossTable.Dereference(catalog.Get(PdfNamedAction.b("", 14))) as BrilaLioDictionary;
+                node = PdfCrossTable.Dereference(catalog.Get(PdfNamedAction.b("", 14))) as IPdfDictionary;
             }
 
             return node;
         }
 
-        private BrilaLioDictionary GetEmbeddedFiles()
+        private IPdfDictionary GetEmbeddedFiles()
         {
-            BrilaLioDictionary embeddedFiles = (PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 15))) as BrilaLioDictionary);
+            IPdfDictionary embeddedFiles = (PdfCrossTable.Dereference(Catalog.Get(PdfNamedAction.b("", 15))) as IPdfDictionary);
             return embeddedFiles;
         }
 

@@ -110,7 +110,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             else if (Incremental)
             {
                pgz = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-               Catalog.jwa(LanvoDex.Actions.PdfNamedAction.btd1340cd98894c15ac2d193e, (BrilaLioPrimitive)new PdfReferenceHolder((PdfElementWrapper)pgz));
+               Catalog.jwa(LanvoDex.Actions.PdfNamedAction.btd1340cd98894c15ac2d193e, (IPdfPrimitive)new PdfReferenceHolder((PdfElementWrapper)pgz));
                Catalog.apdc(pgz);
             }
             if (pgz == null && !pha)
@@ -483,7 +483,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
       if (pgz == null)
       {
          pgz = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-         Catalog.jwa(LanvoDex.Actions.PdfNamedAction.btd1340cd98894c15ac2d193e, (BrilaLioPrimitive)new PdfReferenceHolder((PdfElementWrapper)pgz));
+         Catalog.jwa(LanvoDex.Actions.PdfNamedAction.btd1340cd98894c15ac2d193e, (IPdfPrimitive)new PdfReferenceHolder((PdfElementWrapper)pgz));
          Catalog.apdc(pgz);
       }
    }
@@ -669,7 +669,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
    internal byte[] GetSignatureContents(string signatureName)
    {
       PdfDictionary signatureDictionary = FindSignatureDictionary(signatureName);
-      BrilaLioPrimitive contents;
+      IPdfPrimitive contents;
       byte[] contRenderedBytes = null;
       if (signatureDictionary == null)
       {
@@ -800,7 +800,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
    public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks()
    {
       phb = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-      Catalog.jwa(LanvoDex.Actions.PdfNamedAction.bt3a209fd5bbd11d0e5a5032a6, (BrilaLioPrimitive)new PdfReferenceHolder((PdfElementWrapper)phb));
+      Catalog.jwa(LanvoDex.Actions.PdfNamedAction.bt3a209fd5bbd11d0e5a5032a6, (IPdfPrimitive)new PdfReferenceHolder((PdfElementWrapper)phb));
       return phb;
    }
 
@@ -825,8 +825,8 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
          CrossTable.ahpk((LanvoDex.PdfDocumentBase)this);
          if (crossTable.ahpm() != null)
          {
-            System.Collections.Generic.Dictionary<PdfNameObject, BrilaLioPrimitive> references = crossTable.ahpm().jwc();
-            foreach (System.Collections.Generic.KeyValuePair<PdfNameObject, BrilaLioPrimitive> kpvalue in references)
+            System.Collections.Generic.Dictionary<PdfNameObject, IPdfPrimitive> references = crossTable.ahpm().jwc();
+            foreach (System.Collections.Generic.KeyValuePair<PdfNameObject, IPdfPrimitive> kpvalue in references)
             {
                if (kpvalue.Key == null)
                   continue;
@@ -954,11 +954,11 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
       if (permissionsDic == null)
       {
          permissionsDic = new PdfDictionary();
-         Catalog.jvr(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3, (BrilaLioPrimitive)permissionsDic);
+         Catalog.jvr(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3, (IPdfPrimitive)permissionsDic);
       }
       PdfArray newMappingArr = new PdfArray();
-      permissionsDic.jvr(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3, (BrilaLioPrimitive)newMappingArr);
-      BrilaLioPrimitive pdfRef = Catalog.jvs(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3);
+      permissionsDic.jvr(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3, (IPdfPrimitive)newMappingArr);
+      IPdfPrimitive pdfRef = Catalog.jvs(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3);
       PdfDictionary dict = CrossTable.ahpr(pdfRef) as PdfDictionary;
       PdfArray countArr = dict.jvs(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3) as PdfArray;
       int maFeatures = 0;
@@ -969,9 +969,9 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
          {
             pn = new LanvoDex.PdfPageNumber();
          }
-         newMappingArr.Add((BrilaLioPrimitive)new PdfNumber(maFeatures));
+         newMappingArr.Add((IPdfPrimitive)new PdfNumber(maFeatures));
          PdfReferenceHolder refKid = countArr.apcm(i) as PdfReferenceHolder;
-         PdfDictionary dicKid = CrossTable.ahpr((BrilaLioPrimitive)refKid) as PdfDictionary;
+         PdfDictionary dicKid = CrossTable.ahpr((IPdfPrimitive)refKid) as PdfDictionary;
          PdfArray kidsArr = dicKid.jvs(LanvoDex.Actions.PdfNamedAction.bt795f3202b17cb5943fd189b3) as PdfArray;
          maFeatures += kidsArr.apcn();
          newMappingArr.Add(((PdfElementWrapper)pn).__n6b86b273ff34fce19d6b804e());
@@ -1043,7 +1043,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
       versionCatalog = string.Empty;
       if (Catalog != null && Catalog.jwd(LanvoDex.Actions.PdfNamedAction.bt07f3be1b0f6ebc5f37f8072c))
       {
-         BrilaLioPrimitive versionRef = Catalog.jvs(LanvoDex.Actions.PdfNamedAction.bt07f3be1b0f6ebc5f37f8072c);
+         IPdfPrimitive versionRef = Catalog.jvs(LanvoDex.Actions.PdfNamedAction.bt07f3be1b0f6ebc5f37f8072c);
          if (versionRef is PdfReferenceHolder)
          {
             versionRef = (versionRef as PdfReferenceHolder).aloc();
@@ -1098,7 +1098,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
    private PdfCatalogObject LoadCatalog()
    {
       PdfCatalogObject catalog = new PdfCatalogObject(this, CrossTable.ahpe());
-      PdfObjects.jwt((BrilaLioPrimitive)CrossTable.ahpe(), (BrilaLioPrimitive)catalog);
+      PdfObjects.jwt((IPdfPrimitive)CrossTable.ahpe(), (IPdfPrimitive)catalog);
       PdfDictionary eDictionary = catalog;
       if (eDictionary != null)
       {

@@ -718,7 +718,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         ObjectArray numbers = new ObjectArray();
         labels.SetValue(Pdf3DRendermode.b("", 6), numbers);
-        BrilaLioValue pagesValue = Catalog.GetValue(Pdf3DRendermode.b("", 6));
+        IPdfValue pagesValue = Catalog.GetValue(Pdf3DRendermode.b("", 6));
         ObjectDictionary pages = CrossTable.GetObject(pagesValue) as ObjectDictionary;
         ObjectArray kids = pages.GetValue(Pdf3DRendermode.b("", 6)) as ObjectArray;
         int pageIndex = 0;
@@ -869,7 +869,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         ObjectDictionary info = null;
-        BrilaLioValue infoValue = this.CrossTable.Trailer.GetValue(Pdf3DRendermode.b("", 7));
+        IPdfValue infoValue = this.CrossTable.Trailer.GetValue(Pdf3DRendermode.b("", 7));
         if (infoValue != null)
         {
             if (infoValue is IndirectReference)
@@ -951,7 +951,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 this.jobV2 = string.Empty;
             }
-            BrilaLioValue idValue = trailer.GetValue(Pdf3DRendermode.b("", 14));
+            IPdfValue idValue = trailer.GetValue(Pdf3DRendermode.b("", 14));
             if (idValue == null)
             {
                 throw new PdfDocumentException(Pdf3DRendermode.b("", 14));

@@ -44,7 +44,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 if (pny == null)
                 {
-                    BrilaLioDictionary attachments = GetNamesDictionary();
+                    IPdfDictionary attachments = GetNamesDictionary();
                     if (attachments != null)
                     {
                         pny = new PdfAttachmentCollection(attachments, CrossTable);
@@ -96,7 +96,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 if (pnq == null)
                 {
-                    BrilaLioDictionary acroform = GetPageTreeRoot();
+                    IPdfDictionary acroform = GetPageTreeRoot();
                     if (acroform != null)
                     {
                         pnq = new PdfFormWidget(acroform, CrossTable);
@@ -141,7 +141,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
 
                 PdfPageWidget page = Pages[i] as PdfPageWidget;
-                foreach (BrilaLioDictionary annotation in page.TerminalAnnotation)
+                foreach (IPdfDictionary annotation in page.TerminalAnnotation)
                 {
                     field = form.FieldsWidget.ᜀ(annotation);
                     if (field != null)
@@ -168,7 +168,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 {
                     if (Catalog.ᜆ(Pdf3DRendermode.b("", 6)))
                     {
-                        BrilaLioDictionary bookmarks = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 6))) as BrilaLioDictionary;
+                        IPdfDictionary bookmarks = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 6))) as IPdfDictionary;
 
                         pns = new PdfBookmarkCollection(bookmarks, CrossTable);
                         pns.ᜈ();
@@ -205,9 +205,9 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 {
                     for (int i = 0; i < outputIntents.ᜊ(); i++)
                     {
-                        BrilaLioDictionary intent = outputIntents.ᜂ(i) as BrilaLioDictionary;
+                        IPdfDictionary intent = outputIntents.ᜂ(i) as IPdfDictionary;
                         if (intent == null && outputIntents.ᜂ(i) is PdfReferenceHolder)
-                            intent = (outputIntents.ᜂ(i) as PdfReferenceHolder).ᜅ() as BrilaLioDictionary;
+                            intent = (outputIntents.ᜂ(i) as PdfReferenceHolder).ᜅ() as IPdfDictionary;
                         if (intent == null)
                             continue;
 
@@ -540,14 +540,14 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             if (field == null)
                 throw new ApplicationException(string.Format(Pdf3DRendermode.b("", 6), signName));
 
-            BrilaLioDictionary dict = field.Dictionary;
+            IPdfDictionary dict = field.Dictionary;
             try
             {
-                BrilaLioDictionary signature;
+                IPdfDictionary signature;
                 if (dict.ᜈ(Pdf3DRendermode.b("", 6)) is PdfReferenceHolder)
-                    signature = (dict.ᜈ(Pdf3DRendermode.b("", 6)) as PdfReferenceHolder).ᜅ() as BrilaLioDictionary;
+                    signature = (dict.ᜈ(Pdf3DRendermode.b("", 6)) as PdfReferenceHolder).ᜅ() as IPdfDictionary;
                 else
-                    signature = dict.ᜈ(Pdf3DRendermode.b("", 6)) as BrilaLioDictionary;
+                    signature = dict.ᜈ(Pdf3DRendermode.b("", 6)) as IPdfDictionary;
 
                 if (signature == null)
                     return true;
@@ -590,7 +590,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 if (field == null)
                     continue;
 
-                BrilaLioDictionary fieldDict = field.Dictionary;
+                IPdfDictionary fieldDict = field.Dictionary;
                 if (field.Signature != null)
                 {
                     if (field.Signature.SignatureName == signName)
@@ -624,11 +624,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 if (field == null)
                     continue;
 
-                BrilaLioDictionary dict = field.Dictionary;
+                IPdfDictionary dict = field.Dictionary;
                 if (dict.ᜆ(Pdf3DRendermode.b("", 18)))
                 {
                     PdfArray arr = PdfCrossTable.ᜂ(dict.ᜈ(Pdf3DRendermode.b("", 18))) as PdfArray;
-                    foreach (BrilaLioDictionary entry in arr)
+                    foreach (IPdfDictionary entry in arr)
                     {
                         if (entry.ᜆ(Pdf3DRendermode.b("", 18)))
                         {
@@ -640,7 +640,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 }
             }
 
-            BrilaLioDictionary catalogEntry = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 18))) as BrilaLioDictionary;
+            IPdfDictionary catalogEntry = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 18))) as IPdfDictionary;
             if (catalogEntry == null)
                 return false;
             if (!catalogEntry.ᜆ(Pdf3DRendermode.b("", 18)))
@@ -665,11 +665,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 if (field == null)
                     continue;
 
-                BrilaLioDictionary dict = field.Dictionary;
+                IPdfDictionary dict = field.Dictionary;
                 if (dict.ᜆ(Pdf3DRendermode.b("", 17)))
                 {
                     PdfArray arr = PdfCrossTable.ᜂ(dict.ᜈ(Pdf3DRendermode.b("", 17))) as PdfArray;
-                    foreach (BrilaLioDictionary valueDict in arr)
+                    foreach (IPdfDictionary valueDict in arr)
                     {
                         if (valueDict.ᜆ(Pdf3DRendermode.b("", 17)))
                         {
@@ -682,14 +682,14 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 }
             }
 
-            BrilaLioDictionary catalogEntry = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 17))) as BrilaLioDictionary;
+            IPdfDictionary catalogEntry = PdfCrossTable.ᜂ(Catalog.ᜈ(Pdf3DRendermode.b("", 17))) as IPdfDictionary;
             if (catalogEntry.ᜆ(Pdf3DRendermode.b("", 17)))
                 catalogEntry.ᜇ(Pdf3DRendermode.b("", 17));
         }
 
         internal byte[] GetSignatureBytes(string signName)
         {
-            BrilaLioDictionary signatureDictionary = GetSignatureDictionary(signName);
+            IPdfDictionary signatureDictionary = GetSignatureDictionary(signName);
             if (signatureDictionary == null)
                 return null;
             try
@@ -701,11 +701,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 throw new ArgumentException(string.Format(Pdf3DRendermode.b("", 13), signName));
             }
         }
-        internal BrilaLioDictionary GetSignatureDictionary(string signName)
+        internal IPdfDictionary GetSignatureDictionary(string signName)
         {
             PdfFormWidget form;
             PdfSignatureFieldWidget field = null;
-            BrilaLioDictionary dict = null;
+            IPdfDictionary dict = null;
             if (signName == null)
                 throw new ArgumentException(Pdf3DRendermode.b("", 18));
             if (signName == "")
@@ -740,9 +740,9 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     continue;
 
                 if (dict.ᜈ(Pdf3DRendermode.b("", 18)) is PdfReferenceHolder)
-                    return (dict.ᜈ(Pdf3DRendermode.b("", 18)) as PdfReferenceHolder).ᜅ() as BrilaLioDictionary;
+                    return (dict.ᜈ(Pdf3DRendermode.b("", 18)) as PdfReferenceHolder).ᜅ() as IPdfDictionary;
 
-                return dict.ᜈ(Pdf3DRendermode.b("", 18)) as BrilaLioDictionary;
+                return dict.ᜈ(Pdf3DRendermode.b("", 18)) as IPdfDictionary;
             }
 
             return null;
@@ -824,7 +824,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 					this.CrossTable.ᜂ(this);
 					if (crossTable.ᜋ() != null)
 					{
-						foreach (KeyValuePair<PdfName, BrilaLioPrimitive> keyValuePair in crossTable.ᜋ().ioo())
+						foreach (KeyValuePair<PdfName, IPdfPrimitive> keyValuePair in crossTable.ᜋ().ioo())
 						{
 							if (keyValuePair.Key != null)
 							{
@@ -975,17 +975,17 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         /// </summary>
         internal void BuildPageLabels()
         {
-            BrilaLioDictionary pageLabelDict = Catalog.ᜈ(Pdf3DRendermode.b("", 2)) as BrilaLioDictionary;
+            IPdfDictionary pageLabelDict = Catalog.ᜈ(Pdf3DRendermode.b("", 2)) as IPdfDictionary;
 
             if (pageLabelDict == null)
             {
-                pageLabelDict = new BrilaLioDictionary();
+                pageLabelDict = new IPdfDictionary();
                 Catalog.ᜀ(Pdf3DRendermode.b("", 2), pageLabelDict);
             }
             PdfArray numbersArray = new PdfArray();
             pageLabelDict.ᜀ(Pdf3DRendermode.b("", 2), numbersArray);
-            BrilaLioPrimitive pagesReference = Catalog.ᜈ(Pdf3DRendermode.b("", 2));
-            BrilaLioDictionary pagesDict = CrossTable.ᜄ(pagesReference) as BrilaLioDictionary;
+            IPdfPrimitive pagesReference = Catalog.ᜈ(Pdf3DRendermode.b("", 2));
+            IPdfDictionary pagesDict = CrossTable.ᜄ(pagesReference) as IPdfDictionary;
             PdfArray kids = pagesDict.ᜈ(Pdf3DRendermode.b("", 2)) as PdfArray;
             int prefix = 0;
             int index = 0;
@@ -999,10 +999,10 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
                 numbersArray.ᜃ(new PdfNumber(prefix));
                 PdfReferenceHolder kid = kids.ᜂ(index) as PdfReferenceHolder;
-                BrilaLioDictionary kidDict = CrossTable.ᜄ(kid) as BrilaLioDictionary;
+                IPdfDictionary kidDict = CrossTable.ᜄ(kid) as IPdfDictionary;
                 PdfArray kidPages = kidDict.ᜈ(Pdf3DRendermode.b("", 2)) as PdfArray;
                 prefix = prefix + kidPages.ᜊ();
-                numbersArray.ᜃ(((BrilaLioWrapper)num).ᜀ());
+                numbersArray.ᜃ(((IPdfWrapper)num).ᜀ());
                 index++;
             }
         }
@@ -1037,7 +1037,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         private void LoadMarkInfo()
         {
-            BrilaLioDictionary obj = this.CrossTable.ᜊ().ᜈ(Pdf3DRendermode.b("", 14)) as BrilaLioDictionary;
+            IPdfDictionary obj = this.CrossTable.ᜊ().ᜈ(Pdf3DRendermode.b("", 14)) as IPdfDictionary;
             if (obj != null)
             {
                 if (obj.ᜆ(Pdf3DRendermode.b("", 14)))
@@ -1065,7 +1065,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             string catalogVersion = string.Empty;
             if (this.Catalog != null && Catalog.ᜆ(Pdf3DRendermode.b("", 11)))
             {
-                BrilaLioPrimitive objCatVersion = Catalog.ᜈ(Pdf3DRendermode.b("", 11));
+                IPdfPrimitive objCatVersion = Catalog.ᜈ(Pdf3DRendermode.b("", 11));
                 if (objCatVersion is PdfReferenceHolder)
                 {
                     objCatVersion = (objCatVersion as PdfReferenceHolder).ᜅ();
@@ -1140,7 +1140,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             PdfCatalog catalog = new PdfCatalog(this, this.CrossTable.ᜊ());
             PdfObjects.ᜀ(this.CrossTable.ᜊ(), catalog);
-            BrilaLioDictionary catalogDict = catalog;
+            IPdfDictionary catalogDict = catalog;
             if (catalogDict != null)
             {
                 this.DetectModifications(catalogDict);
@@ -1148,20 +1148,20 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             return catalog;
         }
 
-        private void DetectModifications(BrilaLioDictionary catalog)
+        private void DetectModifications(IPdfDictionary catalog)
         {
             if (catalog.ᜆ(Pdf3DRendermode.b("", 1)))
             {
                 if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is PdfReferenceHolder)
                 {
                     PdfReferenceHolder holder = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as PdfReferenceHolder;
-                    BrilaLioDictionary entry = holder.ᜅ() as BrilaLioDictionary;
+                    IPdfDictionary entry = holder.ᜅ() as IPdfDictionary;
                     if (entry != null && entry.ᜆ(Pdf3DRendermode.b("", 1)))
                         IsDirty = true;
                 }
-                else if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is BrilaLioDictionary)
+                else if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is IPdfDictionary)
                 {
-                    BrilaLioDictionary entry = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as BrilaLioDictionary;
+                    IPdfDictionary entry = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as IPdfDictionary;
                     if (entry.ᜆ(Pdf3DRendermode.b("", 1)) || entry.ᜆ(Pdf3DRendermode.b("", 1)))
                         IsDirty = true;
                 }
@@ -1175,34 +1175,34 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is PdfReferenceHolder)
             {
                 PdfReferenceHolder holder = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as PdfReferenceHolder;
-                BrilaLioDictionary entry = holder.ᜅ() as BrilaLioDictionary;
+                IPdfDictionary entry = holder.ᜅ() as IPdfDictionary;
                 if (entry != null && (entry.ᜆ(Pdf3DRendermode.b("", 1)) || entry.ᜆ(Pdf3DRendermode.b("", 1))))
                     IsDirty = true;
             }
-            else if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is BrilaLioDictionary)
+            else if (catalog.ᜈ(Pdf3DRendermode.b("", 1)) is IPdfDictionary)
             {
-                BrilaLioDictionary entry = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as BrilaLioDictionary;
+                IPdfDictionary entry = catalog.ᜈ(Pdf3DRendermode.b("", 1)) as IPdfDictionary;
                 if (entry.ᜆ(Pdf3DRendermode.b("", 1)) || entry.ᜆ(Pdf3DRendermode.b("", 1)))
                     IsDirty = true;
             }
         }
-        internal BrilaLioDictionary GetPageTreeRoot()
+        internal IPdfDictionary GetPageTreeRoot()
         {
             PdfCatalog catalog = Catalog;
-            BrilaLioDictionary root = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 7))) as BrilaLioDictionary;
+            IPdfDictionary root = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 7))) as IPdfDictionary;
             PdfArray fields = new PdfArray();
             if (root != null && root.ᜆ(Pdf3DRendermode.b("", 7)))
                 fields = root.ᜈ(Pdf3DRendermode.b("", 7)) as PdfArray;
 
             if (catalog.ᜆ(Pdf3DRendermode.b("", 7)) && fields.ᜊ() == 0)
-                root = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 7))) as BrilaLioDictionary;
+                root = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 7))) as IPdfDictionary;
 
             return root;
         }
-        private BrilaLioDictionary GetNamesDictionary()
+        private IPdfDictionary GetNamesDictionary()
         {
             PdfCatalog catalog = Catalog;
-            BrilaLioDictionary names = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 16))) as BrilaLioDictionary;
+            IPdfDictionary names = PdfCrossTable.ᜂ(catalog.ᜈ(Pdf3DRendermode.b("", 16))) as IPdfDictionary;
             return names;
         }
         private void WriteDocument(PdfWriter writer)

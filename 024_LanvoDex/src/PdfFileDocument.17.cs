@@ -660,7 +660,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         try
         {
-            BrilaLioPrimitive contents = signature.GetItem(PdfNamedAction.b("", 11));
+            IPdfPrimitive contents = signature.GetItem(PdfNamedAction.b("", 11));
             if (contents is PdfNullValue)
             {
                 result = null;
@@ -803,7 +803,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (originalTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in originalTable.GetTrailer().GetItems())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in originalTable.GetTrailer().GetItems())
                 {
                     if (entry.Key != null && entry.Key.GetValue().ToLower() == PdfNamedAction.b("", 4))
                         CrossTable.GetTrailer().GetItems().Add(entry.Key, entry.Value);
@@ -943,7 +943,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         labels.SetItem(PdfNamedAction.b("", 14), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 14));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 14));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.b("", 14)) as PdfArray;
         int offset = 0;
@@ -959,7 +959,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.b("", 14)) as PdfArray;
             offset += kidPages.Count();
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1022,7 +1022,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 14)))
         {
-            BrilaLioPrimitive entry = Catalog.GetItem(PdfNamedAction.b("", 14));
+            IPdfPrimitive entry = Catalog.GetItem(PdfNamedAction.b("", 14));
             if (entry is PdfReferenceHolder)
             {
                 entry = (entry as PdfReferenceHolder).GetObject();

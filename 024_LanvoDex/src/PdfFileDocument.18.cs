@@ -74,7 +74,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         if (attachments == null)
         {
-            BrilaLioObjectWriter embeddedFiles = GetEmbeddedFiles();
+            IPdfObjectWriter embeddedFiles = GetEmbeddedFiles();
             if (embeddedFiles != null)
             {
                 attachments = new PdfAttachmentCollection(embeddedFiles, CrossTable);
@@ -127,7 +127,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             return form;
         }
 
-        BrilaLioObjectWriter formDictionary = GetOrCreatePageTree();
+        IPdfObjectWriter formDictionary = GetOrCreatePageTree();
         if (formDictionary != null)
         {
             form = new PdfFormWidget(formDictionary, CrossTable);
@@ -181,7 +181,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
 
             PdfPageWidget page = Pages[index] as PdfPageWidget;
-            foreach (BrilaLioObjectWriter annotation in page.TerminalAnnotation)
+            foreach (IPdfObjectWriter annotation in page.TerminalAnnotation)
             {
                 field = loadedForm.FieldsWidget.CreateField(annotation);
                 if (field == null)
@@ -205,7 +205,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             if (Catalog.ContainsKey(PdfNamedAction.GetString("", 10)))
             {
-                BrilaLioObjectWriter result = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 10))) as BrilaLioObjectWriter;
+                IPdfObjectWriter result = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 10))) as IPdfObjectWriter;
                 bookmarks = new PdfBookmarkCollection(result, CrossTable);
                 bookmarks.Load();
             }
@@ -243,7 +243,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             for (int index = 0; index < outputIntents.GetCount(); index++)
             {
-                BrilaLioObjectWriter outputIntent = outputIntents.GetElement(index) as BrilaLioObjectWriter;
+                IPdfObjectWriter outputIntent = outputIntents.GetElement(index) as IPdfObjectWriter;
                 if (outputIntent == null)
                 {
                     continue;
@@ -582,14 +582,14 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (signatureField == null)
             throw new ApplicationException(string.Format(PdfNamedAction.GetString("", 12), signatureName));
 
-        BrilaLioObjectWriter fieldDictionary = signatureField.Dictionary;
+        IPdfObjectWriter fieldDictionary = signatureField.Dictionary;
         try
         {
-            BrilaLioObjectWriter signature;
+            IPdfObjectWriter signature;
             if (fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) is PdfObjectReference)
-                signature = (fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) as PdfObjectReference).Dereference() as BrilaLioObjectWriter;
+                signature = (fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) as PdfObjectReference).Dereference() as IPdfObjectWriter;
             else
-                signature = fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) as BrilaLioObjectWriter;
+                signature = fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) as IPdfObjectWriter;
 
             if (signature == null)
                 return true;
@@ -630,7 +630,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (field == null)
                 continue;
 
-            BrilaLioObjectWriter dictionary = field.Dictionary;
+            IPdfObjectWriter dictionary = field.Dictionary;
             if (field.Signature != null && field.Signature.SignatureName == signatureName)
                 return field;
 
@@ -659,12 +659,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (field == null)
                 continue;
 
-            BrilaLioObjectWriter fieldDictionary = field.Dictionary;
+            IPdfObjectWriter fieldDictionary = field.Dictionary;
             if (!fieldDictionary.ContainsKey(PdfNamedAction.GetString("", 10)))
                 continue;
 
             PdfArrayObject references = ObjectResolver.Resolve(fieldDictionary.GetValue(PdfNamedAction.GetString("", 10))) as PdfArrayObject;
-            foreach (BrilaLioObjectWriter reference in references)
+            foreach (IPdfObjectWriter reference in references)
             {
                 if (reference.ContainsKey(PdfNamedAction.GetString("", 10))
                     && (ObjectResolver.Resolve(reference.GetValue(PdfNamedAction.GetString("", 10))) as PdfByteString).GetString() == PdfNamedAction.GetString("", 10))
@@ -674,7 +674,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        BrilaLioObjectWriter permissions = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 10))) as BrilaLioObjectWriter;
+        IPdfObjectWriter permissions = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 10))) as IPdfObjectWriter;
         if (permissions == null)
             return false;
         if (!permissions.ContainsKey(PdfNamedAction.GetString("", 10)))
@@ -699,12 +699,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (field == null)
                 continue;
 
-            BrilaLioObjectWriter fieldDictionary = field.Dictionary;
+            IPdfObjectWriter fieldDictionary = field.Dictionary;
             if (!fieldDictionary.ContainsKey(PdfNamedAction.GetString("", 13)))
                 continue;
 
             PdfArrayObject references = ObjectResolver.Resolve(fieldDictionary.GetValue(PdfNamedAction.GetString("", 13))) as PdfArrayObject;
-            foreach (BrilaLioObjectWriter reference in references)
+            foreach (IPdfObjectWriter reference in references)
             {
                 if (reference.ContainsKey(PdfNamedAction.GetString("", 13))
                     && (ObjectResolver.Resolve(reference.GetValue(PdfNamedAction.GetString("", 13))) as PdfByteString).GetString() == PdfNamedAction.GetString("", 13))
@@ -714,20 +714,20 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
         }
 
-        BrilaLioObjectWriter permissions = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 13))) as BrilaLioObjectWriter;
+        IPdfObjectWriter permissions = ObjectResolver.Resolve(Catalog.GetValue(PdfNamedAction.GetString("", 13))) as IPdfObjectWriter;
         if (permissions.ContainsKey(PdfNamedAction.GetString("", 13)))
             permissions.Remove(PdfNamedAction.GetString("", 13));
     }
 
     internal byte[] GetSignatureContents(string signatureName)
     {
-        BrilaLioObjectWriter signature = FindSignatureDictionary(signatureName);
+        IPdfObjectWriter signature = FindSignatureDictionary(signatureName);
         if (signature == null)
             return null;
 
         try
         {
-            BrilaLioPrimitive contents = signature.GetValue(PdfNamedAction.GetString("", 0));
+            IPdfPrimitive contents = signature.GetValue(PdfNamedAction.GetString("", 0));
             if (contents is PdfStreamObject)
                 return null;
 
@@ -741,7 +741,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
     internal byte[] GetSignatureData(string signatureName)
     {
-        BrilaLioObjectWriter signature = FindSignatureDictionary(signatureName);
+        IPdfObjectWriter signature = FindSignatureDictionary(signatureName);
         if (signature != null)
         {
             try
@@ -756,7 +756,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         return null;
     }
 
-    internal BrilaLioObjectWriter FindSignatureDictionary(string signatureName)
+    internal IPdfObjectWriter FindSignatureDictionary(string signatureName)
     {
         if (signatureName == null || signatureName == "")
             throw new ArgumentException(PdfNamedAction.GetString("", 16));
@@ -776,7 +776,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (field == null)
                 continue;
 
-            BrilaLioObjectWriter dictionary = field.Dictionary;
+            IPdfObjectWriter dictionary = field.Dictionary;
             if (dictionary == null)
                 continue;
             if (dictionary.GetValue(PdfNamedAction.GetString("", 16)) == null)
@@ -785,8 +785,8 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 continue;
 
             if (dictionary.GetValue(PdfNamedAction.GetString("", 16)) is PdfObjectReference)
-                return (dictionary.GetValue(PdfNamedAction.GetString("", 16)) as PdfObjectReference).Dereference() as BrilaLioObjectWriter;
-            return dictionary.GetValue(PdfNamedAction.GetString("", 16)) as BrilaLioObjectWriter;
+                return (dictionary.GetValue(PdfNamedAction.GetString("", 16)) as PdfObjectReference).Dereference() as IPdfObjectWriter;
+            return dictionary.GetValue(PdfNamedAction.GetString("", 16)) as IPdfObjectWriter;
         }
         return null;
     }
@@ -872,7 +872,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (originalCrossTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<PdfNameObject, BrilaLioPrimitive> entry in originalCrossTable.GetTrailer().GetItems())
+                foreach (KeyValuePair<PdfNameObject, IPdfPrimitive> entry in originalCrossTable.GetTrailer().GetItems())
                 {
                     if (entry.Key == null)
                         continue;
@@ -996,17 +996,17 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
     internal void BuildPageLabelTree()
     {
-        BrilaLioObjectWriter pageLabels = Catalog.GetValue(PdfNamedAction.GetString("", 7)) as BrilaLioObjectWriter;
+        IPdfObjectWriter pageLabels = Catalog.GetValue(PdfNamedAction.GetString("", 7)) as IPdfObjectWriter;
         if (pageLabels == null)
         {
-            pageLabels = new BrilaLioObjectWriter();
+            pageLabels = new IPdfObjectWriter();
             Catalog.SetValue(PdfNamedAction.GetString("", 7), pageLabels);
         }
 
         PdfArrayObject nums = new PdfArrayObject();
         pageLabels.SetValue(PdfNamedAction.GetString("", 7), nums);
-        BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.GetString("", 7));
-        BrilaLioObjectWriter pages = CrossTable.Dereference(pagesReference) as BrilaLioObjectWriter;
+        IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.GetString("", 7));
+        IPdfObjectWriter pages = CrossTable.Dereference(pagesReference) as IPdfObjectWriter;
         PdfArrayObject kids = pages.GetValue(PdfNamedAction.GetString("", 7)) as PdfArrayObject;
         int count = 0;
 
@@ -1020,10 +1020,10 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             nums.Add(new PdfNumber(count));
             PdfObjectReference kid = kids.GetElement(i) as PdfObjectReference;
-            BrilaLioObjectWriter label = CrossTable.Dereference(kid) as BrilaLioObjectWriter;
+            IPdfObjectWriter label = CrossTable.Dereference(kid) as IPdfObjectWriter;
             PdfArrayObject labelKids = label.GetValue(PdfNamedAction.GetString("", 7)) as PdfArrayObject;
             count += labelKids.GetCount();
-            nums.Add(((BrilaLioWrapper)number).GetElement());
+            nums.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1062,7 +1062,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
     private void ReadTaggedFlag()
     {
-        BrilaLioObjectWriter fTags = CrossTable.GetDocumentCatalog().GetValue(PdfNamedAction.GetString("", 5)) as BrilaLioObjectWriter;
+        IPdfObjectWriter fTags = CrossTable.GetDocumentCatalog().GetValue(PdfNamedAction.GetString("", 5)) as IPdfObjectWriter;
         if (fTags != null)
         {
             if (fTags.ContainsKey(PdfNamedAction.GetString("", 5)))
@@ -1090,7 +1090,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.GetString("", 0)))
         {
-            BrilaLioPrimitive versionValue = Catalog.GetValue(PdfNamedAction.GetString("", 0));
+            IPdfPrimitive versionValue = Catalog.GetValue(PdfNamedAction.GetString("", 0));
             if (versionValue is PdfObjectReference)
                 versionValue = (versionValue as PdfObjectReference).Dereference();
             catalogDictVers = string.Concat(PdfNamedAction.GetString("", 0), (versionValue as PdfNameObject).GetText());
@@ -1165,27 +1165,27 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         DocumentCatalog catalog = new DocumentCatalog(this, CrossTable.GetDocumentCatalog());
         PdfObjects.Register(CrossTable.GetDocumentCatalog(), catalog);
-        BrilaLioObjectWriter dictionary = catalog;
+        IPdfObjectWriter dictionary = catalog;
         if (dictionary != null)
             DetectChanges(dictionary);
 
         return catalog;
     }
 
-    private void DetectChanges(BrilaLioObjectWriter diff)
+    private void DetectChanges(IPdfObjectWriter diff)
     {
         if (diff.ContainsKey(PdfNamedAction.GetString("", 18)))
         {
             if (diff.GetValue(PdfNamedAction.GetString("", 18)) is PdfObjectReference)
             {
                 PdfObjectReference reference = diff.GetValue(PdfNamedAction.GetString("", 18)) as PdfObjectReference;
-                BrilaLioObjectWriter dictionary = reference.Dereference() as BrilaLioObjectWriter;
+                IPdfObjectWriter dictionary = reference.Dereference() as IPdfObjectWriter;
                 if (dictionary != null && dictionary.ContainsKey(PdfNamedAction.GetString("", 18)))
                     SetDirtyFlag(true);
             }
-            else if (diff.GetValue(PdfNamedAction.GetString("", 18)) is BrilaLioObjectWriter)
+            else if (diff.GetValue(PdfNamedAction.GetString("", 18)) is IPdfObjectWriter)
             {
-                BrilaLioObjectWriter dictionary = diff.GetValue(PdfNamedAction.GetString("", 18)) as BrilaLioObjectWriter;
+                IPdfObjectWriter dictionary = diff.GetValue(PdfNamedAction.GetString("", 18)) as IPdfObjectWriter;
                 if (dictionary.ContainsKey(PdfNamedAction.GetString("", 18))
                     || dictionary.ContainsKey(PdfNamedAction.GetString("", 18)))
                     SetDirtyFlag(true);
@@ -1200,39 +1200,39 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (diff.GetValue(PdfNamedAction.GetString("", 18)) is PdfObjectReference)
         {
             PdfObjectReference reference = diff.GetValue(PdfNamedAction.GetString("", 18)) as PdfObjectReference;
-            BrilaLioObjectWriter dictionary = reference.Dereference() as BrilaLioObjectWriter;
+            IPdfObjectWriter dictionary = reference.Dereference() as IPdfObjectWriter;
             if (dictionary != null
                 && (dictionary.ContainsKey(PdfNamedAction.GetString("", 18))
                     || dictionary.ContainsKey(PdfNamedAction.GetString("", 18))))
                 SetDirtyFlag(true);
         }
-        else if (diff.GetValue(PdfNamedAction.GetString("", 18)) is BrilaLioObjectWriter)
+        else if (diff.GetValue(PdfNamedAction.GetString("", 18)) is IPdfObjectWriter)
         {
-            BrilaLioObjectWriter dictionary = diff.GetValue(PdfNamedAction.GetString("", 18)) as BrilaLioObjectWriter;
+            IPdfObjectWriter dictionary = diff.GetValue(PdfNamedAction.GetString("", 18)) as IPdfObjectWriter;
             if (dictionary.ContainsKey(PdfNamedAction.GetString("", 18))
                 || dictionary.ContainsKey(PdfNamedAction.GetString("", 18)))
                 SetDirtyFlag(true);
         }
     }
 
-    internal BrilaLioObjectWriter GetOrCreatePageTree()
+    internal IPdfObjectWriter GetOrCreatePageTree()
     {
         DocumentCatalog catalog = Catalog;
-        BrilaLioObjectWriter result = ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 13))) as BrilaLioObjectWriter;
+        IPdfObjectWriter result = ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 13))) as IPdfObjectWriter;
         PdfArrayObject fields = new PdfArrayObject();
         if (result != null && result.ContainsKey(PdfNamedAction.GetString("", 13)))
             fields = result.GetValue(PdfNamedAction.GetString("", 13)) as PdfArrayObject;
 
         if (catalog.ContainsKey(PdfNamedAction.GetString("", 13)) && fields.GetCount() == 0)
-            result = ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 13))) as BrilaLioObjectWriter;
+            result = ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 13))) as IPdfObjectWriter;
 
         return result;
     }
 
-    private BrilaLioObjectWriter GetEmbeddedFiles()
+    private IPdfObjectWriter GetEmbeddedFiles()
     {
         DocumentCatalog catalog = Catalog;
-        return ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 7))) as BrilaLioObjectWriter;
+        return ObjectResolver.Resolve(catalog.GetValue(PdfNamedAction.GetString("", 7))) as IPdfObjectWriter;
     }
 
     private void WriteDocument(PdfWriter writer)

@@ -128,7 +128,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else if (NeedsFormRebuild)
             {
                 formWidget = new PdfFormWidget(CrossTable);
-                Catalog.SetItem(PdfNamedAction.ResolveString("", 1), new PdfReferenceHolder((BrilaLioElement)formWidget));
+                Catalog.SetItem(PdfNamedAction.ResolveString("", 1), new PdfReferenceHolder((IPdfElement)formWidget));
                 Catalog.Attach(formWidget);
             }
             if (formWidget == null && !fieldsCollected)
@@ -225,7 +225,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 return conformanceLevel;
             }
-            BrilaLioPrimitive intentsValue = Catalog.GetValue(PdfNamedAction.ResolveString("", 14));
+            IPdfPrimitive intentsValue = Catalog.GetValue(PdfNamedAction.ResolveString("", 14));
             if (intentsValue is PdfReferenceHolder)
             {
                 intentsValue = (intentsValue as PdfReferenceHolder).GetObject();
@@ -485,7 +485,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetItem(PdfNamedAction.ResolveString("", 18), new PdfReferenceHolder((BrilaLioElement)formWidget));
+            Catalog.SetItem(PdfNamedAction.ResolveString("", 18), new PdfReferenceHolder((IPdfElement)formWidget));
             Catalog.Attach(formWidget);
         }
     }
@@ -664,7 +664,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         try
         {
-            BrilaLioPrimitive value = signature.GetValue(PdfNamedAction.ResolveString("", 0));
+            IPdfPrimitive value = signature.GetValue(PdfNamedAction.ResolveString("", 0));
             if (value is PdfNull)
             {
                 contents = null;
@@ -784,7 +784,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection InitializeBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem(PdfNamedAction.ResolveString("", 3), new PdfReferenceHolder((BrilaLioElement)bookmarks));
+        Catalog.SetItem(PdfNamedAction.ResolveString("", 3), new PdfReferenceHolder((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -808,7 +808,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (crossTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in crossTable.GetTrailer().GetItems())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in crossTable.GetTrailer().GetItems())
                 {
                     if (entry.Key != null && entry.Key.GetValue().ToLower() == PdfNamedAction.ResolveString("", 8))
                     {
@@ -930,7 +930,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         labels.SetValue(PdfNamedAction.ResolveString("", 6), numbers);
-        BrilaLioPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.ResolveString("", 6));
+        IPdfPrimitive pagesReference = Catalog.GetValue(PdfNamedAction.ResolveString("", 6));
         ITiffTagSink pagesDictionary = CrossTable.GetObject(pagesReference) as ITiffTagSink;
         PdfArray kids = pagesDictionary.GetValue(PdfNamedAction.ResolveString("", 6)) as PdfArray;
         int startPage = 0;
@@ -946,7 +946,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             ITiffTagSink kid = CrossTable.GetObject(kidReference) as ITiffTagSink;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.ResolveString("", 6)) as PdfArray;
             startPage += kidPages.GetCount();
-            numbers.Add(((BrilaLioElement)number).GetElement());
+            numbers.Add(((IPdfElement)number).GetElement());
         }
     }
 
@@ -979,7 +979,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         LoadMarkInfo();
         if (Catalog.ContainsKey(PdfNamedAction.ResolveString("", 18)))
         {
-            BrilaLioPrimitive needAppearances = Catalog.GetValue(PdfNamedAction.ResolveString("", 18));
+            IPdfPrimitive needAppearances = Catalog.GetValue(PdfNamedAction.ResolveString("", 18));
             if (needAppearances is PdfBoolean && (needAppearances as PdfBoolean).GetValue())
             {
                 OnNeedAppearances();
@@ -1017,7 +1017,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.ResolveString("", 6)))
         {
-            BrilaLioPrimitive value = Catalog.GetValue(PdfNamedAction.ResolveString("", 6));
+            IPdfPrimitive value = Catalog.GetValue(PdfNamedAction.ResolveString("", 6));
             if (value is PdfReferenceHolder)
             {
                 value = (value as PdfReferenceHolder).GetObject();

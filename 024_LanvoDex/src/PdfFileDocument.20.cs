@@ -1030,7 +1030,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid[PdfNamedAction.DecryptString("", 16)] as PdfArray;
             pageIndex += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)number).GetElement());
+            nums.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1304,7 +1304,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 

@@ -907,7 +907,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.Get("D") as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioElement)current).GetElement());
+            numbers.Add(((IPdfElement)current).GetElement());
         }
     }
 
@@ -1150,7 +1150,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.Replace(information, ((BrilaLioElement)documentInformation).GetElement());
+            PdfObjects.Replace(information, ((IPdfElement)documentInformation).GetElement());
         }
     }
 

@@ -266,7 +266,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 			else if (IsCompressed)
 			{
 				loadedForm = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-				Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReference((BrilaLioWrapper)loadedForm));
+				Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReference((IPdfWrapper)loadedForm));
 				Catalog.aldl(loadedForm);
 			}
 			if (loadedForm == null && !widgetFieldsLoaded)
@@ -539,7 +539,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		if (loadedForm == null)
 		{
 			loadedForm = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-			Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 4), new PdfReference((BrilaLioWrapper)loadedForm));
+			Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 4), new PdfReference((IPdfWrapper)loadedForm));
 			Catalog.aldl(loadedForm);
 		}
 	}
@@ -711,7 +711,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		byte[] contents;
 		try
 		{
-			BrilaLioPrimitive entry = signature.jkg(LanvoDex.Actions.PdfNamedAction.b("", 5));
+			IPdfPrimitive entry = signature.jkg(LanvoDex.Actions.PdfNamedAction.b("", 5));
 			if (entry is PdfSignatureObject)
 			{
 				contents = null;
@@ -831,7 +831,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 	public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-		Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 18), new PdfReference((BrilaLioWrapper)bookmarks));
+		Catalog.jko(LanvoDex.Actions.PdfNamedAction.b("", 18), new PdfReference((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -957,7 +957,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		pageLabels.jkf("Nums", nums);
-		BrilaLioPrimitive pagesEntry = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 3));
+		IPdfPrimitive pagesEntry = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 3));
 		PdfDictionary pages = CrossTable.aesk(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages.jkg(LanvoDex.Actions.PdfNamedAction.b("", 3)) as PdfArray;
 		int pageIndex = 0;
@@ -973,7 +973,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.aesk(kidReference) as PdfDictionary;
 			PdfArray kidKids = kid.jkg("Kids") as PdfArray;
 			pageIndex += kidKids.alcw();
-			nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+			nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1002,7 +1002,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		ReadMarkInfo();
 		if (Catalog.jkr(LanvoDex.Actions.PdfNamedAction.b("", 15)))
 		{
-			BrilaLioPrimitive flag = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 15));
+			IPdfPrimitive flag = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 15));
 			if (flag is PdfBoolean && (flag as PdfBoolean).zcw())
 			{
 				HandleCatalogFlag();
@@ -1040,7 +1040,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.jkr(LanvoDex.Actions.PdfNamedAction.b("", 9)))
 		{
-			BrilaLioPrimitive entry = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 9));
+			IPdfPrimitive entry = Catalog.jkg(LanvoDex.Actions.PdfNamedAction.b("", 9));
 			if (entry is PdfReference)
 			{
 				entry = (entry as PdfReference).aiei();
@@ -1156,7 +1156,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.aesf().jkg(LanvoDex.Actions.PdfNamedAction.b("", 18));
+		IPdfPrimitive infoEntry = CrossTable.aesf().jkg(LanvoDex.Actions.PdfNamedAction.b("", 18));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReference)
@@ -1214,7 +1214,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new LanvoDex.PdfDocumentInformation(info, Catalog);
-			PdfObjects.jlh(info, ((BrilaLioWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
+			PdfObjects.jlh(info, ((IPdfWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -1229,7 +1229,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 			{
 				openPassword = string.Empty;
 			}
-			BrilaLioPrimitive idEntry = trailer.jkg(LanvoDex.Actions.PdfNamedAction.b("", 1));
+			IPdfPrimitive idEntry = trailer.jkg(LanvoDex.Actions.PdfNamedAction.b("", 1));
 			if (idEntry == null)
 			{
 				throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 1));

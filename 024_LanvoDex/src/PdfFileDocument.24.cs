@@ -130,7 +130,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (AllowCreateForm)
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog.jds(PdfNamedAction.b("", 12), new PdfReference((BrilaLioWrapper)form));
+                    Catalog.jds(PdfNamedAction.b("", 12), new PdfReference((IPdfWrapper)form));
                     Catalog.aksl(form);
                 }
                 if (form == null && !formFieldsCollected)
@@ -418,7 +418,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form != null)
             return;
         form = new PdfFormWidget(CrossTable);
-        Catalog.jds(PdfNamedAction.b("", 8), new PdfReference((BrilaLioWrapper)form));
+        Catalog.jds(PdfNamedAction.b("", 8), new PdfReference((IPdfWrapper)form));
         Catalog.aksl(form);
     }
 
@@ -567,7 +567,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         byte[] content;
         try
         {
-            BrilaLioPrimitive entry = signature.jdk(PdfNamedAction.b("", 2));
+            IPdfPrimitive entry = signature.jdk(PdfNamedAction.b("", 2));
             if (entry is PdfNullObject)
                 content = null;
             else
@@ -671,7 +671,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.jds(PdfNamedAction.b("", 6), new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.jds(PdfNamedAction.b("", 6), new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -808,7 +808,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray nums = new PdfArray();
         labels.jdj(PdfNamedAction.b("", 1), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.jdk(PdfNamedAction.b("", 1));
+        IPdfPrimitive pagesEntry = Catalog.jdk(PdfNamedAction.b("", 1));
         PdfDictionary pagesDictionary = CrossTable.aeeq(pagesEntry) as PdfDictionary;
         PdfArray kids = pagesDictionary.jdk(PdfNamedAction.b("", 1)) as PdfArray;
 
@@ -823,7 +823,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.aeeq(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.jdk(PdfNamedAction.b("", 1)) as PdfArray;
             pageIndex += kidPages.akrv();
-            nums.__n4e07408562bedb8b60ce05c1(((BrilaLioWrapper)number).__n5feceb66ffc86f38d952786c());
+            nums.__n4e07408562bedb8b60ce05c1(((IPdfWrapper)number).__n5feceb66ffc86f38d952786c());
         }
     }
 
@@ -885,7 +885,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.jdv(PdfNamedAction.b("", 5)))
         {
-            BrilaLioPrimitive entry = Catalog.jdk(PdfNamedAction.b("", 5));
+            IPdfPrimitive entry = Catalog.jdk(PdfNamedAction.b("", 5));
             if (entry is PdfReference)
                 entry = (entry as PdfReference).ahuf();
             catalogVersion = string.Concat(PdfNamedAction.b("", 5), (entry as PdfName).aawm());
@@ -978,7 +978,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncMetadataToInfo()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.aeel().jdk(PdfNamedAction.b("", 6));
+        IPdfPrimitive infoEntry = CrossTable.aeel().jdk(PdfNamedAction.b("", 6));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1044,7 +1044,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.jel(info, ((BrilaLioWrapper)documentInformation).__n5feceb66ffc86f38d952786c());
+            PdfObjects.jel(info, ((IPdfWrapper)documentInformation).__n5feceb66ffc86f38d952786c());
         }
     }
 
@@ -1059,7 +1059,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (openPassword == null)
             openPassword = string.Empty;
 
-        BrilaLioPrimitive idEntry = trailer.jdk(PdfNamedAction.b("", 2));
+        IPdfPrimitive idEntry = trailer.jdk(PdfNamedAction.b("", 2));
         if (idEntry == null)
             throw new PdfDocumentException(PdfNamedAction.b("", 2));
 

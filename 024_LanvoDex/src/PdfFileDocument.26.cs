@@ -179,7 +179,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else if (this.IsRenderingEnabled())
             {
                 this.form = new PdfFormWidget(base.CrossTable);
-                base.Catalog.ᜁ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new sprᵷ((BrilaLioWrapper)this.form));
+                base.Catalog.ᜁ(PdfNamedAction.b("", num), (IPdfPrimitive)new sprᵷ((IPdfWrapper)this.form));
                 base.Catalog.ᜀ(this.form);
             }
             if (this.form == null && !this.formLoaded)
@@ -529,7 +529,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (this.form == null)
         {
             this.form = new PdfFormWidget(base.CrossTable);
-            base.Catalog.ᜁ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new sprᵷ((BrilaLioWrapper)this.form));
+            base.Catalog.ᜁ(PdfNamedAction.b("", num), (IPdfPrimitive)new sprᵷ((IPdfWrapper)this.form));
             base.Catalog.ᜀ(this.form);
         }
     }
@@ -729,7 +729,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         byte[] data = null;
         try
         {
-            BrilaLioPrimitive contents = signature.ᜈ(PdfNamedAction.b("", num));
+            IPdfPrimitive contents = signature.ᜈ(PdfNamedAction.b("", num));
             if (contents is PdfStreamObject)
             {
                 data = null;
@@ -855,7 +855,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         int num = 4;
         this.bookmarks = new PdfBookmarkCollection();
-        base.Catalog.ᜁ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new sprᵷ((BrilaLioWrapper)this.bookmarks));
+        base.Catalog.ᜁ(PdfNamedAction.b("", num), (IPdfPrimitive)new sprᵷ((IPdfWrapper)this.bookmarks));
         return this.bookmarks;
     }
 
@@ -1011,11 +1011,11 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if ((G_5 == null))
         {
             G_5 = new PdfDictionary();
-            base.Catalog.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)G_5);
+            base.Catalog.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)G_5);
         }
         PdfArray G_0 = new PdfArray();
-        G_5.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)G_0);
-        BrilaLioPrimitive G_6 = base.Catalog.ᜈ(PdfNamedAction.b("", num));
+        G_5.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)G_0);
+        IPdfPrimitive G_6 = base.Catalog.ᜈ(PdfNamedAction.b("", num));
         PdfDictionary G_7 = base.CrossTable.ᜄ(G_6) as PdfDictionary;
         PdfArray G_10 = G_7.ᜈ(PdfNamedAction.b("", num)) as PdfArray;
         int G_1 = 0;
@@ -1026,12 +1026,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 G_4 = new PdfPageNumber();
             }
-            G_0.ᜃ((BrilaLioPrimitive)new PdfNumber(G_1));
+            G_0.ᜃ((IPdfPrimitive)new PdfNumber(G_1));
             sprᵷ G_8 = G_10.ᜂ(G_3) as sprᵷ;
-            PdfDictionary G_9 = base.CrossTable.ᜄ((BrilaLioPrimitive)G_8) as PdfDictionary;
+            PdfDictionary G_9 = base.CrossTable.ᜄ((IPdfPrimitive)G_8) as PdfDictionary;
             PdfArray G_2 = G_9.ᜈ(PdfNamedAction.b("", num)) as PdfArray;
             G_1 = (G_1 + G_2.ᜉ());
-            G_0.ᜃ(((BrilaLioWrapper)G_4).ᜀ());
+            G_0.ᜃ(((IPdfWrapper)G_4).ᜀ());
         }
     }
 
@@ -1066,7 +1066,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         this.ReadTaggedFlag();
         if (base.Catalog.ᜆ(PdfNamedAction.b("", num)))
         {
-            BrilaLioPrimitive flag = base.Catalog.ᜈ(PdfNamedAction.b("", num));
+            IPdfPrimitive flag = base.Catalog.ᜈ(PdfNamedAction.b("", num));
             if (flag is PdfBooleanValue && (flag as PdfBooleanValue).ᜃ())
             {
                 this.OnCatalogFlagSet();
@@ -1110,7 +1110,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string C_0 = string.Empty;
         if (base.Catalog != null && base.Catalog.ᜆ(PdfNamedAction.b("", num)))
         {
-            BrilaLioPrimitive versionEntry = base.Catalog.ᜈ(PdfNamedAction.b("", num));
+            IPdfPrimitive versionEntry = base.Catalog.ᜈ(PdfNamedAction.b("", num));
             if (versionEntry is sprᵷ)
             {
                 versionEntry = (versionEntry as sprᵷ).ᜅ();
@@ -1185,7 +1185,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private sprᲅ CreateCatalog()
     {
         sprᲅ catalog = new sprᲅ(this, base.CrossTable.ᜊ());
-        base.PdfObjects.ᜀ((BrilaLioPrimitive)base.CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        base.PdfObjects.ᜀ((IPdfPrimitive)base.CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         PdfDictionary G_0 = catalog;
         if (G_0 != null)
         {
@@ -1262,7 +1262,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         int num = 2;
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = base.CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", num));
+        IPdfPrimitive infoEntry = base.CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", num));
         if (infoEntry != null)
         {
             if (infoEntry is sprᵷ)
@@ -1272,7 +1272,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else
             {
                 sprᵷ reference = new sprᵷ(infoEntry);
-                info = PdfObjectReader.ᜂ((BrilaLioPrimitive)reference) as PdfDictionary;
+                info = PdfObjectReader.ᜂ((IPdfPrimitive)reference) as PdfDictionary;
                 if (info != null)
                 {
                     base.CrossTable.ott().ᜃ(info);
@@ -1287,28 +1287,28 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.PDFSchema.ᜅ() != string.Empty
                 && metadata.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(metadata.PDFSchema.ᜅ()));
+                info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(metadata.PDFSchema.ᜅ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", num))
                 && metadata.DublinCoreSchema.ᜍ().ᜄ() != null
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
             if (info.ᜆ(PdfNamedAction.b("", num))
                 && metadata.DublinCoreSchema != null
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+                info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(metadata.DublinCoreSchema.ᜂ().ᜀ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", num))
                 && metadata.BasicSchema != null
                 && metadata.BasicSchema.ᜌ() != string.Empty
                 && metadata.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(metadata.BasicSchema.ᜌ()));
+                info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(metadata.BasicSchema.ᜌ()));
             }
             if (info.ᜆ(PdfNamedAction.b("", num)) && metadata.BasicSchema != null)
             {
@@ -1319,7 +1319,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                     if (currentCreateDate.ToString() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
                     {
                         DateTime newCreateDate = metadata.BasicSchema.ᜅ();
-                        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(newCreateDate.ToString(PdfNamedAction.b("", num))));
+                        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(newCreateDate.ToString(PdfNamedAction.b("", num))));
                     }
                 }
             }
@@ -1332,7 +1332,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                     if (currentModifyDate.ToString() != (info.ᜈ(PdfNamedAction.b("", num)) as PdfNameValue).ᜆ())
                     {
                         DateTime newModifyDate = metadata.BasicSchema.ᜋ();
-                        info.ᜀ(PdfNamedAction.b("", num), (BrilaLioPrimitive)new PdfNameValue(newModifyDate.ToString(PdfNamedAction.b("", num))));
+                        info.ᜀ(PdfNamedAction.b("", num), (IPdfPrimitive)new PdfNameValue(newModifyDate.ToString(PdfNamedAction.b("", num))));
                     }
                 }
             }
@@ -1340,7 +1340,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             this.documentInformation = new PdfDocumentInformation(info, base.Catalog);
-            base.PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)this.documentInformation).ᜀ());
+            base.PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)this.documentInformation).ᜀ());
         }
     }
 
@@ -1358,7 +1358,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             this.password = string.Empty;
         }
-        BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", num));
+        IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", num));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", num));

@@ -124,7 +124,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 		}
 		else if (IsEncrypted()) {
 			form = new PdfFormWidget(CrossTable);
-			Catalog.jca(PdfNamedAction.b("", key), (BrilaLioObject)new PdfReference((PdfObjectBase)form));
+			Catalog.jca(PdfNamedAction.b("", key), (IPdfObject)new PdfReference((PdfObjectBase)form));
 			Catalog.akqc(form);
 		}
 
@@ -394,7 +394,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 		if (form != null)
 			return;
 		form = new PdfFormWidget(CrossTable);
-		Catalog.jca(PdfNamedAction.b("", key), (BrilaLioObject)new PdfReference((PdfObjectBase)form));
+		Catalog.jca(PdfNamedAction.b("", key), (IPdfObject)new PdfReference((PdfObjectBase)form));
 		Catalog.akqc(form);
 	}
 
@@ -590,7 +590,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 	public PdfBookmarkCollection CreateBookmarks() {
 		int key = 5;
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.jca(PdfNamedAction.b("", key), (BrilaLioObject)new PdfReference((PdfObjectBase)bookmarks));
+		Catalog.jca(PdfNamedAction.b("", key), (IPdfObject)new PdfReference((PdfObjectBase)bookmarks));
 		return bookmarks;
 	}
 
@@ -701,12 +701,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 		PdfDictionary pageLabels = Catalog.jbs(PdfNamedAction.b("", key)) as PdfDictionary;
 		if (pageLabels == null) {
 			pageLabels = new PdfDictionary();
-			Catalog.jbr(PdfNamedAction.b("", key), (BrilaLioObject)pageLabels);
+			Catalog.jbr(PdfNamedAction.b("", key), (IPdfObject)pageLabels);
 		}
 
 		PdfArray nums = new PdfArray();
-		pageLabels.jbr(PdfNamedAction.b("", key), (BrilaLioObject)nums);
-		BrilaLioObject pagesObject = Catalog.jbs(PdfNamedAction.b("", key));
+		pageLabels.jbr(PdfNamedAction.b("", key), (IPdfObject)nums);
+		IPdfObject pagesObject = Catalog.jbs(PdfNamedAction.b("", key));
 		PdfDictionary pages = CrossTable.aecp(pagesObject) as PdfDictionary;
 		PdfArray kids = pages.jbs(PdfNamedAction.b("", key)) as PdfArray;
 		int pageIndex = 0;
@@ -714,9 +714,9 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 			PdfPageNumber number = pdfAPageNumbers[i];
 			if (number == null)
 				number = new PdfPageNumber();
-			nums.Add((BrilaLioObject)new PdfNumber(pageIndex));
+			nums.Add((IPdfObject)new PdfNumber(pageIndex));
 			PdfReference kidReference = kids.akpm(i) as PdfReference;
-			PdfDictionary kid = CrossTable.aecp((BrilaLioObject)kidReference) as PdfDictionary;
+			PdfDictionary kid = CrossTable.aecp((IPdfObject)kidReference) as PdfDictionary;
 			PdfArray kidKids = kid.jbs(PdfNamedAction.b("", key)) as PdfArray;
 			pageIndex += kidKids.akpn();
 			nums.Add(((PdfObjectBase)number).__n6b86b273ff34fce19d6b804e());
@@ -775,7 +775,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 		string catalogVersion = string.Empty;
 
 		if (Catalog != null && Catalog.jcd(PdfNamedAction.b("", key))) {
-			BrilaLioObject versionObject = Catalog.jbs(PdfNamedAction.b("", key));
+			IPdfObject versionObject = Catalog.jbs(PdfNamedAction.b("", key));
 			if (versionObject is PdfReference)
 				versionObject = (versionObject as PdfReference).ahsb();
 			catalogVersion = string.Concat(PdfNamedAction.b("", key), (versionObject as PdfName).aaus());
@@ -839,7 +839,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 
 	private PdfSecurityHandler LoadCatalog() {
 		PdfSecurityHandler catalog = new PdfSecurityHandler(this, CrossTable.aecc());
-		PdfObjects.jct((BrilaLioObject)CrossTable.aecc(), (BrilaLioObject)catalog);
+		PdfObjects.jct((IPdfObject)CrossTable.aecc(), (IPdfObject)catalog);
 		if (catalog != null)
 			CheckUsageRights(catalog);
 		return catalog;
@@ -880,14 +880,14 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 	private void SyncDocumentInformation() {
 		int key = 1;
 		PdfDictionary info = null;
-		BrilaLioObject infoObject = CrossTable.aeck().jbs(PdfNamedAction.b("", key));
+		IPdfObject infoObject = CrossTable.aeck().jbs(PdfNamedAction.b("", key));
 		if (infoObject != null) {
 			if (infoObject is PdfReference) {
 				info = PdfObjectResolver.aeci(infoObject) as PdfDictionary;
 			}
 			else {
 				PdfReference reference = new PdfReference(infoObject);
-				info = PdfObjectResolver.aeci((BrilaLioObject)reference) as PdfDictionary;
+				info = PdfObjectResolver.aeci((IPdfObject)reference) as PdfDictionary;
 				if (info != null)
 					CrossTable.aecj().jcu(info);
 			}
@@ -899,41 +899,41 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.PDFSchema != null
 				&& metadata.PDFSchema.ahro() != string.Empty
 				&& metadata.PDFSchema.ahro() != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv())
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(metadata.PDFSchema.ahro()));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(metadata.PDFSchema.ahro()));
 
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.DublinCoreSchema.oba().afut() != null
 				&& metadata.DublinCoreSchema.oba().afut()[0] != string.Empty
 				&& metadata.DublinCoreSchema.oba().afut()[0] != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv())
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(metadata.DublinCoreSchema.oba().afut()[0]));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(metadata.DublinCoreSchema.oba().afut()[0]));
 
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.DublinCoreSchema != null
 				&& metadata.DublinCoreSchema.obi().aknh() != string.Empty
 				&& metadata.DublinCoreSchema.obi().aknh() != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv())
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(metadata.DublinCoreSchema.obi().aknh()));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(metadata.DublinCoreSchema.obi().aknh()));
 
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.akna() != string.Empty
 				&& metadata.BasicSchema.akna() != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv())
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(metadata.BasicSchema.akna()));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(metadata.BasicSchema.akna()));
 
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.aknb().ToString() != string.Empty
 				&& metadata.BasicSchema.aknb().ToString() != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv()) {
 				DateTime creationDate = metadata.BasicSchema.aknb();
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(creationDate.ToString(PdfNamedAction.b("", key))));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(creationDate.ToString(PdfNamedAction.b("", key))));
 			}
 
 			if (info.jcd(PdfNamedAction.b("", key)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.aknd().ToString() != string.Empty
 				&& metadata.BasicSchema.aknd().ToString() != (info.jbs(PdfNamedAction.b("", key)) as FontNameChecker).lgv()) {
 				DateTime modificationDate = metadata.BasicSchema.aknd();
-				info.jbr(PdfNamedAction.b("", key), (BrilaLioObject)new FontNameChecker(modificationDate.ToString(PdfNamedAction.b("", key))));
+				info.jbr(PdfNamedAction.b("", key), (IPdfObject)new FontNameChecker(modificationDate.ToString(PdfNamedAction.b("", key))));
 			}
 		}
 
 		if (info != null) {
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.jct((BrilaLioObject)info, ((PdfObjectBase)documentInformation).__n6b86b273ff34fce19d6b804e());
+			PdfObjects.jct((IPdfObject)info, ((PdfObjectBase)documentInformation).__n6b86b273ff34fce19d6b804e());
 		}
 	}
 
@@ -948,7 +948,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 		if (userPasswordToDecrypt == null)
 			userPasswordToDecrypt = string.Empty;
 
-		BrilaLioObject ids = trailer.jbs(PdfNamedAction.b("", key));
+		IPdfObject ids = trailer.jbs(PdfNamedAction.b("", key));
 		if (ids == null)
 			throw new PdfDocumentException(PdfNamedAction.b("", key));
 

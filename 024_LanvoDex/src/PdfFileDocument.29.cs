@@ -699,7 +699,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		try
 		{
-			BrilaLioPrimitive contents = signature.GetItem(signatureContentsKey);
+			IPdfPrimitive contents = signature.GetItem(signatureContentsKey);
 			if (contents is PdfStreamObject)
 			{
 				return null;
@@ -958,7 +958,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		pageLabels.SetProperty(numsKey, nums);
-		BrilaLioPrimitive pagesItem = Catalog.GetItem(labelPagesKey);
+		IPdfPrimitive pagesItem = Catalog.GetItem(labelPagesKey);
 		PdfDictionary pagesDictionary = CrossTable.GetObject(pagesItem) as PdfDictionary;
 		PdfArray kids = pagesDictionary.GetItem(kidsKey) as PdfArray;
 		int pageIndex = 0;
@@ -974,7 +974,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary section = CrossTable.GetObject(kid) as PdfDictionary;
 			PdfArray sectionKids = section.GetItem(kidsKey) as PdfArray;
 			pageIndex += sectionKids.Count;
-			nums.Add(((BrilaLioWrapper)number).Element);
+			nums.Add(((IPdfWrapper)number).Element);
 		}
 	}
 
@@ -1029,7 +1029,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		string defaultVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(labelVersionKey))
 		{
-			BrilaLioPrimitive obj1 = Catalog.GetItem(labelVersionKey);
+			IPdfPrimitive obj1 = Catalog.GetItem(labelVersionKey);
 			if(obj1 is PdfReferenceHolder)
 				obj1=((PdfReferenceHolder)obj1).Object;
 			defaultVersion = string.Concat(versionPrefix, (obj1 as PdfName).Value);
@@ -1151,7 +1151,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoItem = CrossTable.Trailer.GetItem(labelInfoKey);
+		IPdfPrimitive infoItem = CrossTable.Trailer.GetItem(labelInfoKey);
 		if (infoItem != null)
 		{
 			if (infoItem is PdfReferenceHolder)
@@ -1212,7 +1212,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			docInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)docInfo).Element);
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)docInfo).Element);
 		}
 	}
 
@@ -1227,7 +1227,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			{
 				currentPassword = string.Empty;
 			}
-			BrilaLioPrimitive ids = trailer.GetItem(idKey);
+			IPdfPrimitive ids = trailer.GetItem(idKey);
 			if (ids == null)
 			{
 				throw new PdfDocumentException(missingIdText);

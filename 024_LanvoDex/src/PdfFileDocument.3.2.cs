@@ -102,7 +102,7 @@ internal partial class PdfFileDocument
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty("AcroForm", new PdfReference((BrilaLioElement)formWidget));
+            Catalog.SetProperty("AcroForm", new PdfReference((IPdfElement)formWidget));
             Catalog.SetForm(formWidget);
         }
     }
@@ -124,7 +124,7 @@ internal partial class PdfFileDocument
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarkCollection()
     {
         bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 12), new PdfReference((BrilaLioElement)bookmarks));
+        Catalog.SetProperty(PdfNamedAction.b("", 12), new PdfReference((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -240,7 +240,7 @@ internal partial class PdfFileDocument
     private void ReadDocumentInformation()
     {
         ObjectDictionary mdobject = null;
-        BrilaLioPrimitive infoObject = CrossTable.Trailer[PdfNamedAction.b("", 9)];
+        IPdfPrimitive infoObject = CrossTable.Trailer[PdfNamedAction.b("", 9)];
         if (infoObject != null)
             mdobject = CrossTableReader.Dereference(new PdfReference(infoObject)) as ObjectDictionary;
 
@@ -281,7 +281,7 @@ internal partial class PdfFileDocument
         if (mdobject != null)
         {
             documentInformation = new PdfDocumentInformation(mdobject, Catalog);
-            PdfObjects.SetItem(mdobject, ((BrilaLioElement)documentInformation).Element);
+            PdfObjects.SetItem(mdobject, ((IPdfElement)documentInformation).Element);
         }
     }
 
@@ -299,7 +299,7 @@ internal partial class PdfFileDocument
         }
         if (password == null)
             password = string.Empty;
-        BrilaLioPrimitive idObject = trailerObject[PdfNamedAction.b("", 17)];
+        IPdfPrimitive idObject = trailerObject[PdfNamedAction.b("", 17)];
         if (idObject == null)
         {
             throw (new PdfDocumentException(PdfNamedAction.b("", 17)));

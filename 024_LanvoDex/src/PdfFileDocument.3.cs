@@ -1024,7 +1024,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfArray kidPages = kid.ᜈ(PdfNamedAction.b(string.Empty, 16)) as PdfArray;
 
 			pageIndex += kidPages.ᜊ();
-			numbers.ᜃ(((BrilaLioWrapper)number).ᜀ());
+			numbers.ᜃ(((IPdfWrapper)number).ᜀ());
 		}
 	}
 

@@ -526,7 +526,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         }
 
         try {
-            BrilaLioObject contents = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("537:7decde7b63479a9c49e24e6e", 10));
+            IPdfObject contents = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("537:7decde7b63479a9c49e24e6e", 10));
             if (contents is PdfNullObject) {
                 return null;
             }
@@ -755,7 +755,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
         PdfArray numbers = new PdfArray();
         pageLabels.SetItem(LanvoDex.Actions.PdfNamedAction.b("543:d2447c6ee8e98846186ed454", 10), numbers);
-        BrilaLioObject pagesReference = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("543:d2447c6ee8e98846186ed454", 10));
+        IPdfObject pagesReference = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("543:d2447c6ee8e98846186ed454", 10));
         PdfDictionary pages = CrossTable.Dereference(pagesReference) as PdfDictionary;
         PdfArray kids = pages.GetItem(LanvoDex.Actions.PdfNamedAction.b("543:d2447c6ee8e98846186ed454", 10)) as PdfArray;
         int pageIndex = 0;
@@ -770,7 +770,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             PdfDictionary kid = CrossTable.Dereference(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(LanvoDex.Actions.PdfNamedAction.b("543:d2447c6ee8e98846186ed454", 10)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -823,7 +823,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         string header = reader.ReadNext();
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("547:7c65716fb16f128edf05a428", 17))) {
-            BrilaLioObject entry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("547:7c65716fb16f128edf05a428", 17));
+            IPdfObject entry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("547:7c65716fb16f128edf05a428", 17));
             if (entry is PdfReferenceHolder) {
                 entry = (entry as PdfReferenceHolder).GetObject();
             }
@@ -942,7 +942,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
     private void SyncMetadataToInformation() {
         PdfDictionary info = null;
-        BrilaLioObject infoEntry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.b("549:e0b251dc3f838ea112a9eb20", 0));
+        IPdfObject infoEntry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.b("549:e0b251dc3f838ea112a9eb20", 0));
         if (infoEntry != null) {
             if (infoEntry is PdfReferenceHolder) {
                 info = PdfObjectResolver.Resolve(infoEntry) as PdfDictionary;
@@ -1000,7 +1000,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
         if (info != null) {
             documentInformation = new LanvoDex.PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -1016,7 +1016,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             password = string.Empty;
         }
 
-        BrilaLioObject idEntry = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.b("554:60c1354de1b022752ef6d772", 5));
+        IPdfObject idEntry = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.b("554:60c1354de1b022752ef6d772", 5));
         if (idEntry == null) {
             throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("579:9b9bf2ef17cd45e088372036", 5));
         }

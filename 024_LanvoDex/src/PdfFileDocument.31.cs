@@ -1052,7 +1052,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
 		PdfArrayObject fieldArray = new PdfArrayObject();
 		acroForm.SetValue(PdfName.Fields, fieldArray);
-		BrilaLioPrimitive acroFormObj = Catalog.GetValue(PdfName.AcroForm);
+		IPdfPrimitive acroFormObj = Catalog.GetValue(PdfName.AcroForm);
 		PdfDictionaryObject acroFormDictionary = CrossTable.GetObject(acroFormObj) as PdfDictionaryObject;
 		PdfArrayObject fields = acroFormDictionary.GetValue(PdfName.Fields) as PdfArrayObject;
 		int offset = 0;
@@ -1067,7 +1067,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionaryObject fieldDictionary = CrossTable.GetObject(fieldReference) as PdfDictionaryObject;
 			PdfArrayObject pages = fieldDictionary.GetValue(PdfName.P) as PdfArrayObject;
 			offset += pages.Count();
-			fieldArray.Add(((BrilaLioElement)copyPageNumber).GetPrimitive());
+			fieldArray.Add(((IPdfElement)copyPageNumber).GetPrimitive());
 		}
 	}
 
@@ -1133,7 +1133,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		string logicalVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(PdfName.Version))
 		{
-			BrilaLioPrimitive versionObj = Catalog.GetValue(PdfName.Version);
+			IPdfPrimitive versionObj = Catalog.GetValue(PdfName.Version);
 			if (versionObj is PdfReferenceHolder)
 				versionObj = (versionObj as PdfReferenceHolder).GetObject();
 			logicalVersion = "PDF-" + (versionObj as PdfNameObject).GetName();
@@ -1247,7 +1247,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void LoadDocumentInformation()
 	{
 		PdfDictionaryObject info = null;
-		BrilaLioPrimitive infoObj = CrossTable.GetTrailer().GetValue(PdfName.Info);
+		IPdfPrimitive infoObj = CrossTable.GetTrailer().GetValue(PdfName.Info);
 		if (infoObj != null)
 		{
 			if (infoObj is PdfReferenceHolder)
@@ -1314,7 +1314,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioElement)documentInformation).GetPrimitive());
+			PdfObjects.Replace(info, ((IPdfElement)documentInformation).GetPrimitive());
 		}
 	}
 
@@ -1333,7 +1333,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (encryptionPassword == null)
 			encryptionPassword = string.Empty;
 
-		BrilaLioPrimitive idObj = trailer.GetValue(PdfName.ID);
+		IPdfPrimitive idObj = trailer.GetValue(PdfName.ID);
 		if (idObj == null)
 			throw new PdfDocumentException("The document identifier is missing.");
 

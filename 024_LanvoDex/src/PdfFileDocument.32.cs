@@ -145,7 +145,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (AllowCreateForm)
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog["AcroForm"] = new PdfReference((BrilaLioWrapper)form);
+                    Catalog["AcroForm"] = new PdfReference((IPdfWrapper)form);
                     Catalog.RegisterWrapper(form);
                 }
                 if (form == null && !formBuilt)
@@ -451,7 +451,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog["AcroForm"] = new PdfReference((BrilaLioWrapper)form);
+            Catalog["AcroForm"] = new PdfReference((IPdfWrapper)form);
             Catalog.RegisterWrapper(form);
         }
     }
@@ -553,7 +553,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmark()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog["Outlines"] = new PdfReference((BrilaLioWrapper)bookmarks);
+        Catalog["Outlines"] = new PdfReference((IPdfWrapper)bookmarks);
         return bookmarks;
     }
     #endregion
@@ -790,7 +790,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         labels.SetProperty("", nums);
-        BrilaLioPrimitive pagesEntry = Catalog[""];
+        IPdfPrimitive pagesEntry = Catalog[""];
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages[""] as PdfArray;
         int pageIndex = 0;
@@ -806,7 +806,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid[""] as PdfArray;
             pageIndex += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)number).Element);
+            nums.Add(((IPdfWrapper)number).Element);
         }
     }
     #endregion
@@ -1026,7 +1026,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey("Version"))
         {
-            BrilaLioPrimitive version = Catalog["Version"];
+            IPdfPrimitive version = Catalog["Version"];
             if (version is PdfReference)
             {
                 version = (version as PdfReference).Object;
@@ -1155,7 +1155,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer["Info"];
+        IPdfPrimitive infoEntry = CrossTable.Trailer["Info"];
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1212,7 +1212,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.SetObject(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.SetObject(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
     private bool LoadEncryptor()
@@ -1226,7 +1226,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 userPassword = string.Empty;
             }
-            BrilaLioPrimitive id = trailer["ID"];
+            IPdfPrimitive id = trailer["ID"];
             if (id == null)
             {
                 throw new PdfDocumentException("");

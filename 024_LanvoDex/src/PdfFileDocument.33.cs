@@ -154,7 +154,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (IsLoaded)
                 {
                     m_Form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty(PdfNamedAction.b("", 7), new PdfReferenceHolder((BrilaLioElement)m_Form));
+                    Catalog.SetProperty(PdfNamedAction.b("", 7), new PdfReferenceHolder((IPdfElement)m_Form));
                     Catalog.SetForm(m_Form);
                 }
 
@@ -517,7 +517,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (null == m_Form)
         {
             m_Form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.b("", 11), new PdfReferenceHolder((BrilaLioElement)m_Form));
+            Catalog.SetProperty(PdfNamedAction.b("", 11), new PdfReferenceHolder((IPdfElement)m_Form));
             Catalog.SetForm(m_Form);
         }
     }
@@ -845,7 +845,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_Bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((BrilaLioElement)m_Bookmarks));
+        Catalog.SetProperty(PdfNamedAction.b("", 14), new PdfReferenceHolder((IPdfElement)m_Bookmarks));
         return m_Bookmarks;
     }
 
@@ -1026,7 +1026,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray nums = new PdfArray();
         pageLabels.SetValue(PdfNamedAction.b("", 9), nums);
-        BrilaLioObject pagesObject = Catalog.Get(PdfNamedAction.b("", 9));
+        IPdfObject pagesObject = Catalog.Get(PdfNamedAction.b("", 9));
         PdfDictionary pages = CrossTable.GetObject(pagesObject) as PdfDictionary;
         PdfArray kids = pages.Get(PdfNamedAction.b("", 9)) as PdfArray;
         int pageIndex = 0;
@@ -1042,7 +1042,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(holder) as PdfDictionary;
             PdfArray kidPages = kid.Get(PdfNamedAction.b("", 9)) as PdfArray;
             pageIndex += kidPages.Count();
-            nums.Add(((BrilaLioElement)pageNumber).GetElement());
+            nums.Add(((IPdfElement)pageNumber).GetElement());
         }
     }
 
@@ -1082,7 +1082,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog.ContainsKey(PdfNamedAction.b("", 17)))
         {
-            BrilaLioObject value = Catalog.Get(PdfNamedAction.b("", 17));
+            IPdfObject value = Catalog.Get(PdfNamedAction.b("", 17));
             if (value is PdfBoolean && (value as PdfBoolean).GetValue())
             {
                 OnNeedsRendering();
@@ -1120,7 +1120,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (null != Catalog && Catalog.ContainsKey(PdfNamedAction.b("", 12)))
         {
-            BrilaLioObject value = Catalog.Get(PdfNamedAction.b("", 12));
+            IPdfObject value = Catalog.Get(PdfNamedAction.b("", 12));
             if (value is PdfReferenceHolder)
             {
                 value = (value as PdfReferenceHolder).GetObject();
@@ -1246,7 +1246,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void UpdateDocumentInformation()
     {
         PdfDictionary information = null;
-        BrilaLioObject informationObject = CrossTable.GetTrailer().Get(PdfNamedAction.b("", 3));
+        IPdfObject informationObject = CrossTable.GetTrailer().Get(PdfNamedAction.b("", 3));
         if (null != informationObject)
         {
             if (informationObject is PdfReferenceHolder)
@@ -1317,7 +1317,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (null != information)
         {
             m_documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.Register(information, ((BrilaLioElement)m_documentInformation).GetElement());
+            PdfObjects.Register(information, ((IPdfElement)m_documentInformation).GetElement());
         }
     }
 
@@ -1337,7 +1337,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 m_Password = string.Empty;
             }
 
-            BrilaLioObject id = trailer.Get(PdfNamedAction.b("", 16));
+            IPdfObject id = trailer.Get(PdfNamedAction.b("", 16));
             if (null == id)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 16));

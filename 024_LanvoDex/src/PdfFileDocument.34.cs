@@ -760,7 +760,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 					fieldValue = tmpDict.ᜈ(PdfNamedAction.b("", 16)) as PdfDictionary;
 				}
 
-				BrilaLioObject tmpRef = fieldValue.ᜈ(PdfNamedAction.b("", 16));
+				IPdfObject tmpRef = fieldValue.ᜈ(PdfNamedAction.b("", 16));
 
 				if (tmpRef is PdfStreamObject)
 				{
@@ -1058,7 +1058,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		PdfArray tmpArray = new PdfArray();
 		tmpLabels.ᜀ(PdfNamedAction.b("", 9), tmpArray);
 
-		BrilaLioObject tmpPages = Catalog.ᜈ(PdfNamedAction.b("", 9));
+		IPdfObject tmpPages = Catalog.ᜈ(PdfNamedAction.b("", 9));
 		PdfDictionary tmpPagesDic = CrossTable.ᜄ(tmpPages) as PdfDictionary;
 		PdfArray tmpKids = tmpPagesDic.ᜈ(PdfNamedAction.b("", 9)) as PdfArray;
 		int nPos = 0;
@@ -1072,7 +1072,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			tmpArray.ᜃ(new PdfNumber(nPos));
 			PdfReference tmpRef = tmpKids.ᜂ(i) as PdfReference;
-			PdfDictionary tmpDic = CrossTable.ᜄ((BrilaLioObject)tmpRef) as PdfDictionary;
+			PdfDictionary tmpDic = CrossTable.ᜄ((IPdfObject)tmpRef) as PdfDictionary;
 			PdfArray pagesPosArray = tmpDic.ᜈ(PdfNamedAction.b("", 9)) as PdfArray;
 
 			nPos += pagesPosArray.ᜉ();
@@ -1148,7 +1148,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
 		if (Catalog != null && Catalog.ᜆ(PdfNamedAction.b("", 9)))
 		{
-			BrilaLioObject tmpExtension = Catalog.ᜈ(PdfNamedAction.b("", 9));
+			IPdfObject tmpExtension = Catalog.ᜈ(PdfNamedAction.b("", 9));
 
 			if (tmpExtension is PdfReference)
 			{
@@ -1304,7 +1304,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary infoDic = null;
-		BrilaLioObject infoObject = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 10));
+		IPdfObject infoObject = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 10));
 		if (infoObject != null)
 		{
 			if (infoObject is PdfReference)
@@ -1388,7 +1388,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				m_password = string.Empty;
 			}
 
-			BrilaLioObject tmpId = trailer.ᜈ(PdfNamedAction.b("", 0));
+			IPdfObject tmpId = trailer.ᜈ(PdfNamedAction.b("", 0));
 			if (tmpId == null)
 			{
 				throw new PdfDocumentException(PdfNamedAction.b("", 0));

@@ -176,7 +176,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		else if (this.IsCompressed())
 		{
 			this.m_form = new PdfFormWidget(this.CrossTable);
-			this.Catalog.SetEntry("AcroForm", new PdfReferenceObject((BrilaLioWrapper)this.m_form));
+			this.Catalog.SetEntry("AcroForm", new PdfReferenceObject((IPdfWrapper)this.m_form));
 			this.Catalog.SetForm(this.m_form);
 		}
 		if (this.m_form == null && !this.m_fieldsLoaded)
@@ -487,7 +487,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (this.m_form == null)
 		{
 			this.m_form = new PdfFormWidget(this.CrossTable);
-			this.Catalog.SetEntry("AcroForm", new PdfReferenceObject((BrilaLioWrapper)this.m_form));
+			this.Catalog.SetEntry("AcroForm", new PdfReferenceObject((IPdfWrapper)this.m_form));
 			this.Catalog.SetForm(this.m_form);
 		}
 	}
@@ -725,7 +725,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				{
 					signature = dictionary.Get(PdfNamedAction.DecodeText("", 4)) as PdfDictionaryObject;
 				}
-				BrilaLioPrimitive contents = signature.Get(PdfNamedAction.DecodeText("", 4));
+				IPdfPrimitive contents = signature.Get(PdfNamedAction.DecodeText("", 4));
 				if (contents is PdfNullObject)
 				{
 					return null;
@@ -833,7 +833,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.m_bookmarks = new PdfBookmarkCollection();
-		this.Catalog.SetEntry("Outlines", new PdfReferenceObject((BrilaLioWrapper)this.m_bookmarks));
+		this.Catalog.SetEntry("Outlines", new PdfReferenceObject((IPdfWrapper)this.m_bookmarks));
 		return this.m_bookmarks;
 	}
 
@@ -981,7 +981,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArrayObject numbers = new PdfArrayObject();
 		pageLabels.SetValue("Nums", numbers);
-		BrilaLioPrimitive pagesEntry = this.Catalog.Get("Pages");
+		IPdfPrimitive pagesEntry = this.Catalog.Get("Pages");
 		PdfDictionaryObject pages = this.CrossTable.GetObject(pagesEntry) as PdfDictionaryObject;
 		PdfArrayObject kids = pages.Get(PdfNamedAction.DecodeText("", 1)) as PdfArrayObject;
 		int pageIndex = 0;
@@ -997,7 +997,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionaryObject node = this.CrossTable.GetObject(kid) as PdfDictionaryObject;
 			PdfArrayObject nodeKids = node.Get(PdfNamedAction.DecodeText("", 1)) as PdfArrayObject;
 			pageIndex += nodeKids.GetCount();
-			numbers.Add(((BrilaLioWrapper)pageLabel).GetElement());
+			numbers.Add(((IPdfWrapper)pageLabel).GetElement());
 		}
 	}
 
@@ -1057,7 +1057,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (this.Catalog != null && this.Catalog.ContainsKey("Version"))
 		{
-			BrilaLioPrimitive version = this.Catalog.Get("Version");
+			IPdfPrimitive version = this.Catalog.Get("Version");
 			if (version is PdfReferenceObject)
 			{
 				version = (version as PdfReferenceObject).GetObject();
@@ -1182,7 +1182,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionaryObject info = null;
-		BrilaLioPrimitive entry = this.CrossTable.GetTrailer().Get("Info");
+		IPdfPrimitive entry = this.CrossTable.GetTrailer().Get("Info");
 		if (entry != null)
 		{
 			if (entry is PdfReferenceObject)
@@ -1229,7 +1229,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			this.m_documentInformation = new PdfDocumentInformation(info, this.Catalog);
-			this.PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)this.m_documentInformation).GetElement());
+			this.PdfObjects.ReplaceObject(info, ((IPdfWrapper)this.m_documentInformation).GetElement());
 		}
 	}
 
@@ -1246,7 +1246,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			this.m_password = string.Empty;
 		}
-		BrilaLioPrimitive ids = trailer.Get(PdfNamedAction.DecodeText("", 17));
+		IPdfPrimitive ids = trailer.Get(PdfNamedAction.DecodeText("", 17));
 		if (ids == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.DecodeText("", 17));

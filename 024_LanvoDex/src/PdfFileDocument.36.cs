@@ -149,7 +149,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			else if (this.GetHasSignatures())
 			{
 				this.form = new PdfFormWidget(this.CrossTable);
-				this.Catalog.ᜁ(PdfNamedAction.b("", 9), new PdfReference((BrilaLioWrapper)this.form));
+				this.Catalog.ᜁ(PdfNamedAction.b("", 9), new PdfReference((IPdfWrapper)this.form));
 				this.Catalog.ᜀ(this.form);
 			}
 			if (this.form == null && !this.formInitialized)
@@ -469,7 +469,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (this.form == null)
 		{
 			this.form = new PdfFormWidget(this.CrossTable);
-			this.Catalog.ᜁ(PdfNamedAction.b("", 9), new PdfReference((BrilaLioWrapper)this.form));
+			this.Catalog.ᜁ(PdfNamedAction.b("", 9), new PdfReference((IPdfWrapper)this.form));
 			this.Catalog.ᜀ(this.form);
 		}
 	}
@@ -832,7 +832,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.bookmarks = new PdfBookmarkCollection();
-		this.Catalog.ᜁ(PdfNamedAction.b("", 15), new PdfReference((BrilaLioWrapper)this.bookmarks));
+		this.Catalog.ᜁ(PdfNamedAction.b("", 15), new PdfReference((IPdfWrapper)this.bookmarks));
 		return this.bookmarks;
 	}
 
@@ -995,7 +995,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = this.CrossTable.ᜄ(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 8)) as PdfArray;
 			pageIndex += kidPages.ᜉ();
-			numbers.ᜃ(((BrilaLioWrapper)number).ᜀ());
+			numbers.ᜃ(((IPdfWrapper)number).ᜀ());
 		}
 	}
 
@@ -1261,7 +1261,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (information != null)
 		{
 			this.documentInformation = new PdfDocumentInformation(information, this.Catalog);
-			this.PdfObjects.ᜀ((PdfObject)information, ((BrilaLioWrapper)this.documentInformation).ᜀ());
+			this.PdfObjects.ᜀ((PdfObject)information, ((IPdfWrapper)this.documentInformation).ᜀ());
 		}
 	}
 

@@ -454,7 +454,7 @@ internal class PdfFileDocument : PdfDocumentBase
 		}
 		numsArr = new PdfArray();
 		numsDict.SetProperty(PdfNamedAction.DecodeString("", 2), numsArr);
-		BrilaLioPrimitive pagesPrimitive = Catalog.GetValue(PdfNamedAction.DecodeString("", 2));
+		IPdfPrimitive pagesPrimitive = Catalog.GetValue(PdfNamedAction.DecodeString("", 2));
 		PdfDictionary pagesDict = CrossTable.GetObject(pagesPrimitive) as PdfDictionary;
 		kids = pagesDict.GetValue(PdfNamedAction.DecodeString("", 2)) as PdfArray;
 		for(int i = 0; i < kids.GetCount(); i++)
@@ -469,7 +469,7 @@ internal class PdfFileDocument : PdfDocumentBase
 			PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.GetValue(PdfNamedAction.DecodeString("", 2)) as PdfArray;
 			pageIndex += kidPages.GetCount();
-			numsArr.Add(((BrilaLioWrapper)pngNum).GetElement());
+			numsArr.Add(((IPdfWrapper)pngNum).GetElement());
 		}
 	}
 	internal override bool GetIsValid()
@@ -520,7 +520,7 @@ internal class PdfFileDocument : PdfDocumentBase
 	}
 	private PdfVersion GetPdfDocumentVersion(bool hasXmpMetadata)
 	{
-		BrilaLioPrimitive version;
+		IPdfPrimitive version;
 		PdfVersion pdfVersion = PdfVersion.Version1_5;
 		PdfLineReader simpleReader = new PdfLineReader(m_readerStream);
 		simpleReader.SetPosition(0L);
@@ -601,7 +601,7 @@ internal class PdfFileDocument : PdfDocumentBase
 	}
 	private void Get_Catalog_Properties(PdfDictionary catalog)
 	{
-		BrilaLioPrimitive entry;
+		IPdfPrimitive entry;
 		PdfDictionary entryDict;
 		if(catalog.ContainsKey(PdfNamedAction.DecodeString("", 3)))
 		{
@@ -648,7 +648,7 @@ internal class PdfFileDocument : PdfDocumentBase
 	private void LoadDocumentInformation()
 	{
 		PdfDictionary information = null;
-		BrilaLioPrimitive infoPrimitive = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecodeString("", 14));
+		IPdfPrimitive infoPrimitive = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecodeString("", 14));
 		if(infoPrimitive != null)
 		{
 			if(infoPrimitive is PdfReferenceHolder)
@@ -665,12 +665,12 @@ internal class PdfFileDocument : PdfDocumentBase
 		if(information != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(information, Catalog);
-			PdfObjects.ReregisterReference(information, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.ReregisterReference(information, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 	private bool UpdateInternal()
 	{
-		BrilaLioPrimitive updateProcess;
+		IPdfPrimitive updateProcess;
 		bool isUpdate = false;
 		PdfDictionary trailer = CrossTable.GetTrailer();
 		PdfDictionary encryptDictionary = CrossTable.GetEncryptionDictionary();

@@ -146,7 +146,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (GetCompressFlag())
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty(PdfNamedAction.b("", 1), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+                    Catalog.SetProperty(PdfNamedAction.b("", 1), new PdfReferenceHolder((IPdfWrapper)m_form));
                     Catalog.SetProperty(m_form);
                 }
 
@@ -441,7 +441,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.b("", 7), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+            Catalog.SetProperty(PdfNamedAction.b("", 7), new PdfReferenceHolder((IPdfWrapper)m_form));
             Catalog.SetProperty(m_form);
         }
     }
@@ -721,7 +721,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else
                     v = dic[PdfNamedAction.b("", 0)] as PdfDictionary;
 
-                BrilaLioPrimitive contents = v[PdfNamedAction.b("", 0)];
+                IPdfPrimitive contents = v[PdfNamedAction.b("", 0)];
                 if (contents is PdfNull)
                 {
                     return null;
@@ -837,7 +837,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.b("", 8), new PdfReferenceHolder((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetProperty(PdfNamedAction.b("", 8), new PdfReferenceHolder((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -1019,7 +1019,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray nums = new PdfArray();
         pageLabels.SetValue(PdfNamedAction.b("", 17), nums);
 
-        BrilaLioPrimitive treeReference = Catalog[PdfNamedAction.b("", 17)];
+        IPdfPrimitive treeReference = Catalog[PdfNamedAction.b("", 17)];
         PdfDictionary pageTree = CrossTable.GetObject(treeReference) as PdfDictionary;
         PdfArray kids = pageTree[PdfNamedAction.b("", 17)] as PdfArray;
 
@@ -1040,7 +1040,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             count += pageKids.Count;
 
-            nums.Add(((BrilaLioWrapper)pageNumber).Element);
+            nums.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -1107,7 +1107,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 7)))
         {
-            BrilaLioPrimitive version = Catalog[PdfNamedAction.b("", 7)];
+            IPdfPrimitive version = Catalog[PdfNamedAction.b("", 7)];
             if (version is PdfReferenceHolder)
             {
                 version = (version as PdfReferenceHolder).Object;
@@ -1213,7 +1213,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 5)];
+        IPdfPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 5)];
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceHolder)
@@ -1280,7 +1280,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)m_documentInfo).Element);
+            PdfObjects.Replace(info, ((IPdfWrapper)m_documentInfo).Element);
         }
     }
 
@@ -1299,7 +1299,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             m_password = string.Empty;
         }
 
-        BrilaLioPrimitive id = trailer[PdfNamedAction.b("", 5)];
+        IPdfPrimitive id = trailer[PdfNamedAction.b("", 5)];
         if (id == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 5));

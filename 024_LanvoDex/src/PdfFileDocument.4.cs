@@ -148,7 +148,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             if (jrt != LanvoDex.PdfConformanceLevel.None) {
                 return jrt;
             }
-            BrilaLioObject outputIntentsObject = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11));
+            IPdfObject outputIntentsObject = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11));
             if (outputIntentsObject is PdfReference) {
                 outputIntentsObject = (outputIntentsObject as PdfReference).ᜅ();
             }
@@ -526,7 +526,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         }
 
         try {
-            BrilaLioObject contents = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 7));
+            IPdfObject contents = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 7));
             if (contents is PdfStreamObject) {
                 return null;
             }
@@ -626,7 +626,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             base.ᜀ(new PdfCrossTable(crossTable.ᜉ(), crossTable.ᜇ()));
             CrossTable.ᜂ(this);
             if (crossTable.ᜋ() != null) {
-                foreach (System.Collections.Generic.KeyValuePair<PdfName, BrilaLioObject> entry in crossTable.ᜋ().hkt()) {
+                foreach (System.Collections.Generic.KeyValuePair<PdfName, IPdfObject> entry in crossTable.ᜋ().hkt()) {
                     if (entry.Key != null) {
                         if (entry.Key.ᜅ().ToLower() == LanvoDex.Actions.PdfNamedAction.b("", 19)) {
                             CrossTable.ᜋ().hkt().Add(entry.Key, entry.Value);
@@ -731,7 +731,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
         PdfArray numbers = new PdfArray();
         pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 2), numbers);
-        BrilaLioObject pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
+        IPdfObject pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
         IObjectWriter pages = CrossTable.ᜄ(pagesReference) as IObjectWriter;
         PdfArray kids = pages.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2)) as PdfArray;
         int pageOffset = 0;
@@ -799,7 +799,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         string header = reader.ᜂ();
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 12))) {
-            BrilaLioObject versionObject = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 12));
+            IPdfObject versionObject = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 12));
             if (versionObject is PdfReference) {
                 versionObject = (versionObject as PdfReference).ᜅ();
             }

@@ -132,7 +132,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (FormDirty)
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((BrilaLioWrapper)m_form));
+                    Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((IPdfWrapper)m_form));
                     Catalog.SetForm(m_form);
                 }
 
@@ -437,7 +437,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((BrilaLioWrapper)m_form));
+            Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((IPdfWrapper)m_form));
             Catalog.SetForm(m_form);
         }
     }
@@ -652,7 +652,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else
                     signatureDictionary = dictionary.Get(PdfNamedAction.DecryptString("", key)) as PdfDictionary;
 
-                BrilaLioPrimitive contents = signatureDictionary.Get(PdfNamedAction.DecryptString("", key));
+                IPdfPrimitive contents = signatureDictionary.Get(PdfNamedAction.DecryptString("", key));
                 if (contents is PdfNull)
                     return null;
                 return PdfSignatureVerifier.Create(signatureDictionary).GetDigest();
@@ -751,7 +751,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         int key = 3;
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetValue(PdfNamedAction.DecryptString("", key), new PdfReference((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -890,12 +890,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (pageLabels == null)
         {
             pageLabels = new PdfDictionary();
-            Catalog.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)pageLabels);
+            Catalog.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)pageLabels);
         }
 
         PdfArray numbers = new PdfArray();
-        pageLabels.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)numbers);
-        BrilaLioPrimitive pagesReference = Catalog.Get(PdfNamedAction.DecryptString("", key));
+        pageLabels.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)numbers);
+        IPdfPrimitive pagesReference = Catalog.Get(PdfNamedAction.DecryptString("", key));
         PdfDictionary pagesDictionary = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pagesDictionary.Get(PdfNamedAction.DecryptString("", key)) as PdfArray;
 
@@ -906,12 +906,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (pageNumber == null)
                 pageNumber = new PdfPageNumber();
 
-            numbers.Add((BrilaLioPrimitive)new PdfNumber(pageIndex));
+            numbers.Add((IPdfPrimitive)new PdfNumber(pageIndex));
             PdfReference kidReference = kids.GetItem(i) as PdfReference;
-            PdfDictionary kid = CrossTable.GetObject((BrilaLioPrimitive)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.GetObject((IPdfPrimitive)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.Get(PdfNamedAction.DecryptString("", key)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -982,7 +982,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.DecryptString("", key)))
         {
-            BrilaLioPrimitive value = Catalog.Get(PdfNamedAction.DecryptString("", key));
+            IPdfPrimitive value = Catalog.Get(PdfNamedAction.DecryptString("", key));
             if (value is PdfReference)
                 value = (value as PdfReference).GetObject();
             catalogVersion = string.Concat(PdfNamedAction.DecryptString("", key), (value as PdfName).GetValue());
@@ -1041,7 +1041,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private PdfCatalog LoadCatalog()
     {
         PdfCatalog catalog = new PdfCatalog(this, CrossTable.GetDocumentCatalog());
-        PdfObjects.ReplaceObject((BrilaLioPrimitive)CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ReplaceObject((IPdfPrimitive)CrossTable.GetDocumentCatalog(), (IPdfPrimitive)catalog);
         PdfDictionary catalogDictionary = catalog;
         if (catalogDictionary != null)
             InspectCatalog(catalogDictionary);
@@ -1085,7 +1085,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         int key = 5;
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().Get(PdfNamedAction.DecryptString("", key));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().Get(PdfNamedAction.DecryptString("", key));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1095,7 +1095,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReference reference = new PdfReference(infoEntry);
-                info = PdfCrossTable.Dereference((BrilaLioPrimitive)reference) as PdfDictionary;
+                info = PdfCrossTable.Dereference((IPdfPrimitive)reference) as PdfDictionary;
                 CrossTable.GetObjects().Add(info);
             }
         }
@@ -1107,30 +1107,30 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key)) && metadata.PDFSchema != null
                 && metadata.PDFSchema.GetProducer() != string.Empty
                 && metadata.PDFSchema.GetProducer() != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(metadata.PDFSchema.GetProducer()));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(metadata.PDFSchema.GetProducer()));
 
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key))
                 && metadata.DublinCoreSchema.GetTitle().GetValues() != null
                 && metadata.DublinCoreSchema.GetTitle().GetValues()[0] != string.Empty
                 && metadata.DublinCoreSchema.GetTitle().GetValues()[0] != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.GetTitle().GetValues()[0]));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.GetTitle().GetValues()[0]));
 
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key)) && metadata.DublinCoreSchema != null
                 && metadata.DublinCoreSchema.GetAuthor().GetValue() != string.Empty
                 && metadata.DublinCoreSchema.GetAuthor().GetValue() != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.GetAuthor().GetValue()));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.GetAuthor().GetValue()));
 
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key)) && metadata.BasicSchema != null
                 && metadata.BasicSchema.GetCreatorTool() != string.Empty
                 && metadata.BasicSchema.GetCreatorTool() != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(metadata.BasicSchema.GetCreatorTool()));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(metadata.BasicSchema.GetCreatorTool()));
 
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key)) && metadata.BasicSchema != null
                 && metadata.BasicSchema.GetCreateDate().ToString() != string.Empty
                 && metadata.BasicSchema.GetCreateDate().ToString() != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
             {
                 DateTime createDate = metadata.BasicSchema.GetCreateDate();
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(createDate.ToString(PdfNamedAction.DecryptString("", key))));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(createDate.ToString(PdfNamedAction.DecryptString("", key))));
             }
 
             if (info.ContainsKey(PdfNamedAction.DecryptString("", key)) && metadata.BasicSchema != null
@@ -1138,14 +1138,14 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.BasicSchema.GetModifyDate().ToString() != (info.Get(PdfNamedAction.DecryptString("", key)) as PdfString).GetValue())
             {
                 DateTime modifyDate = metadata.BasicSchema.GetModifyDate();
-                info.SetProperty(PdfNamedAction.DecryptString("", key), (BrilaLioPrimitive)new PdfString(modifyDate.ToString(PdfNamedAction.DecryptString("", key))));
+                info.SetProperty(PdfNamedAction.DecryptString("", key), (IPdfPrimitive)new PdfString(modifyDate.ToString(PdfNamedAction.DecryptString("", key))));
             }
         }
 
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject((BrilaLioPrimitive)info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+            PdfObjects.ReplaceObject((IPdfPrimitive)info, ((IPdfWrapper)m_documentInformation).GetElement());
         }
     }
 
@@ -1161,7 +1161,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (m_password == null)
             m_password = string.Empty;
 
-        BrilaLioPrimitive idEntry = trailer.Get(PdfNamedAction.DecryptString("", key));
+        IPdfPrimitive idEntry = trailer.Get(PdfNamedAction.DecryptString("", key));
         if (idEntry == null)
             throw new PdfDocumentException(PdfNamedAction.DecryptString("", key));
 

@@ -822,7 +822,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 {
                     signature = dictionary[PdfNamedAction.b("", 1)] as PdfDictionary;
                 }
-                BrilaLioPrimitive contents = signature[PdfNamedAction.b("", 1)];
+                IPdfPrimitive contents = signature[PdfNamedAction.b("", 1)];
                 if (contents is PdfNull)
                 {
                     return null;
@@ -1079,7 +1079,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels.SetProperty(PdfNamedAction.b("", 12), numbers);
-        BrilaLioPrimitive pagesReference = Catalog[PdfNamedAction.b("", 12)];
+        IPdfPrimitive pagesReference = Catalog[PdfNamedAction.b("", 12)];
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages[PdfNamedAction.b("", 12)] as PdfArray;
         int pageIndex = 0;
@@ -1095,7 +1095,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid[PdfNamedAction.b("", 12)] as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1154,7 +1154,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 4)))
         {
-            BrilaLioPrimitive value = Catalog[PdfNamedAction.b("", 4)];
+            IPdfPrimitive value = Catalog[PdfNamedAction.b("", 4)];
             if (value is PdfReference)
             {
                 value = (value as PdfReference).Object;
@@ -1274,7 +1274,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoValue = CrossTable.GetTrailer()[PdfNamedAction.b("", 13)];
+        IPdfPrimitive infoValue = CrossTable.GetTrailer()[PdfNamedAction.b("", 13)];
         if (infoValue != null)
         {
             if (infoValue is PdfReference)
@@ -1339,7 +1339,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -1354,7 +1354,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 userPassword = string.Empty;
             }
-            BrilaLioPrimitive id = trailer[PdfNamedAction.b("", 15)];
+            IPdfPrimitive id = trailer[PdfNamedAction.b("", 15)];
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 15));

@@ -219,7 +219,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (Modified)
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.ᜁ("AcroForm", (sprẽ)new sprᬄ((spr.BrilaLioWrapper)m_form));
+                    Catalog.ᜁ("AcroForm", (sprẽ)new sprᬄ((spr.IPdfWrapper)m_form));
                     Catalog.ᜀ(m_form);
                 }
 
@@ -472,7 +472,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ("AcroForm", (sprẽ)new sprᬄ((spr.BrilaLioWrapper)m_form));
+            Catalog.ᜁ("AcroForm", (sprẽ)new sprᬄ((spr.IPdfWrapper)m_form));
             Catalog.ᜀ(m_form);
         }
     }
@@ -886,7 +886,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ("Outlines", (sprẽ)new sprᬄ((spr.BrilaLioWrapper)m_bookmarks));
+        Catalog.ᜁ("Outlines", (sprẽ)new sprᬄ((spr.IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -1065,7 +1065,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.ᜄ((sprẽ)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ("Nums") as PdfArray;
             pageIndex += kidPages.ᜈ();
-            numbers.ᜃ(((spr.BrilaLioWrapper)pageNumber).ᜀ());
+            numbers.ᜃ(((spr.IPdfWrapper)pageNumber).ᜀ());
         }
     }
 
@@ -1342,7 +1342,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (information != null)
         {
             m_documentInformation = new PdfDocumentInformation(information, Catalog);
-            PdfObjects.ᜀ((sprẽ)information, ((spr.BrilaLioWrapper)m_documentInformation).ᜀ());
+            PdfObjects.ᜀ((sprẽ)information, ((spr.IPdfWrapper)m_documentInformation).ᜀ());
         }
     }
 

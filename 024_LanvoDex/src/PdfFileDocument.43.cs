@@ -684,7 +684,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else
                     signature = dict.GetItem("V") as PdfDictionary;
 
-                BrilaLioPrimitive contents = signature.GetItem("");
+                IPdfPrimitive contents = signature.GetItem("");
                 if (contents is PdfRawStream)
                     return null;
                 return PdfSignatureVerifier.Create(signature).CertificateData;
@@ -927,7 +927,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray numbers = new PdfArray();
         pageLabels.SetItem("", numbers);
 
-        BrilaLioPrimitive pagesItem = Catalog.GetItem("");
+        IPdfPrimitive pagesItem = Catalog.GetItem("");
         PdfDictionary pages = CrossTable.GetObject(pagesItem) as PdfDictionary;
         PdfArray kids = pages.GetItem("") as PdfArray;
         int pageIndex = 0;
@@ -943,7 +943,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary node = CrossTable.GetObject(kid) as PdfDictionary;
             PdfArray nodeKids = node.GetItem("") as PdfArray;
             pageIndex += nodeKids.Count;
-            numbers.Add(((BrilaLioWrapper)pageNumber).Element);
+            numbers.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -1010,7 +1010,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.HasValue(""))
         {
-            BrilaLioPrimitive value = Catalog.GetItem("");
+            IPdfPrimitive value = Catalog.GetItem("");
             if (value is PdfReference)
             {
                 value = (value as PdfReference).Object;
@@ -1114,7 +1114,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SynchronizeDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoItem = CrossTable.Trailer.GetItem("");
+        IPdfPrimitive infoItem = CrossTable.Trailer.GetItem("");
         if (infoItem != null)
         {
             if (infoItem is PdfReference)
@@ -1173,7 +1173,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1189,7 +1189,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             userPassword = string.Empty;
         }
-        BrilaLioPrimitive id = trailer.GetItem("");
+        IPdfPrimitive id = trailer.GetItem("");
         if (id == null)
         {
             throw new PdfDocumentException("");

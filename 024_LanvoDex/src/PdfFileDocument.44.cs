@@ -120,7 +120,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (IsIncremental)
                 {
                     eob = new PdfFormWidget(CrossTable);
-                    Catalog.ᜁ(Pdf3DAnnotation.b("", 5), new PdfReference((BrilaLioWrapper)eob));
+                    Catalog.ᜁ(Pdf3DAnnotation.b("", 5), new PdfReference((IPdfWrapper)eob));
                     Catalog.ᜀ(eob);
                 }
 
@@ -457,7 +457,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         }
 
         eob = new PdfFormWidget(CrossTable);
-        Catalog.ᜁ(Pdf3DAnnotation.b("", 0), new PdfReference((BrilaLioWrapper)eob));
+        Catalog.ᜁ(Pdf3DAnnotation.b("", 0), new PdfReference((IPdfWrapper)eob));
         Catalog.ᜀ(eob);
     }
 
@@ -738,7 +738,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     signature = dictionary.ᜈ(Pdf3DAnnotation.b("", 13)) as PdfDictionary;
                 }
 
-                BrilaLioPrimitive contents = signature.ᜈ(Pdf3DAnnotation.b("", 13));
+                IPdfPrimitive contents = signature.ᜈ(Pdf3DAnnotation.b("", 13));
                 if (contents is sprᵡ)
                 {
                     return null;
@@ -857,7 +857,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         eod = new PdfBookmarkCollection();
-        Catalog.ᜁ(Pdf3DAnnotation.b("", 8), new PdfReference((BrilaLioWrapper)eod));
+        Catalog.ᜁ(Pdf3DAnnotation.b("", 8), new PdfReference((IPdfWrapper)eod));
         return eod;
     }
 
@@ -1012,7 +1012,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         sprẩ nums = new sprẩ();
         pageLabels.ᜀ(Pdf3DAnnotation.b("", 3), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 3));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 3));
         PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         sprẩ kids = pages.ᜈ(Pdf3DAnnotation.b("", 3)) as sprẩ;
         int pageIndex = 0;
@@ -1029,7 +1029,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.ᜄ(reference) as PdfDictionary;
             sprẩ kidPages = kid.ᜈ(Pdf3DAnnotation.b("", 3)) as sprẩ;
             pageIndex += kidPages.ᜈ();
-            nums.ᜃ(((BrilaLioWrapper)pageNumber).ᜀ());
+            nums.ᜃ(((IPdfWrapper)pageNumber).ᜀ());
         }
     }
 
@@ -1089,7 +1089,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ᜆ(Pdf3DAnnotation.b("", 7)))
         {
-            BrilaLioPrimitive versionEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 7));
+            IPdfPrimitive versionEntry = Catalog.ᜈ(Pdf3DAnnotation.b("", 7));
             if (versionEntry is PdfReference)
             {
                 versionEntry = (versionEntry as PdfReference).ᜅ();
@@ -1157,7 +1157,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private sprᰥ CreateCatalog()
     {
         sprᰥ catalog = new sprᰥ(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         CheckBusyEntries(catalog);
         return catalog;
     }
@@ -1206,7 +1206,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void LoadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(Pdf3DAnnotation.b("", 16));
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(Pdf3DAnnotation.b("", 16));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1279,7 +1279,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             eog = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ(info, ((BrilaLioWrapper)eog).ᜀ());
+            PdfObjects.ᜀ(info, ((IPdfWrapper)eog).ᜀ());
         }
     }
 
@@ -1298,7 +1298,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             eny = string.Empty;
         }
 
-        BrilaLioPrimitive idEntry = trailer.ᜈ(Pdf3DAnnotation.b("", 4));
+        IPdfPrimitive idEntry = trailer.ᜈ(Pdf3DAnnotation.b("", 4));
         if (idEntry == null)
         {
             throw new PdfDocumentException(Pdf3DAnnotation.b("", 4));

@@ -142,7 +142,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (HasForm)
                 {
                     form = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty("AcroForm", new PdfReferenceHolder((BrilaLioWrapper)form));
+                    Catalog.SetProperty("AcroForm", new PdfReferenceHolder((IPdfWrapper)form));
                     Catalog.SetForm(form);
                 }
             }
@@ -407,7 +407,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty(PdfNamedAction.DecryptString("", 17), new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.SetProperty(PdfNamedAction.DecryptString("", 17), new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.SetForm(form);
         }
     }
@@ -641,7 +641,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 {
                     signature = fieldDictionary.Get(PdfNamedAction.DecryptString("", 5)) as PdfDictionary;
                 }
-                BrilaLioPrimitive contents = signature.Get(PdfNamedAction.DecryptString("", 5));
+                IPdfPrimitive contents = signature.Get(PdfNamedAction.DecryptString("", 5));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -750,7 +750,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         outlines = new PdfBookmarkCollection();
-        Catalog.SetProperty("Outlines", new PdfReferenceHolder((BrilaLioWrapper)outlines));
+        Catalog.SetProperty("Outlines", new PdfReferenceHolder((IPdfWrapper)outlines));
         return outlines;
     }
 
@@ -910,7 +910,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray indexArray = new PdfArray();
         indexDictionary.SetValue(PdfNamedAction.DecryptString("", 7), indexArray);
-        BrilaLioPrimitive pagesReference = Catalog.Get(PdfNamedAction.DecryptString("", 7));
+        IPdfPrimitive pagesReference = Catalog.Get(PdfNamedAction.DecryptString("", 7));
         PdfDictionary pagesDictionary = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pagesDictionary.Get(PdfNamedAction.DecryptString("", 7)) as PdfArray;
         int pageIndex = 0;
@@ -926,7 +926,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kidDictionary = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kidDictionary.Get(PdfNamedAction.DecryptString("", 7)) as PdfArray;
             pageIndex += kidPages.Count;
-            indexArray.Add(((BrilaLioWrapper)kidPageNumber).Element);
+            indexArray.Add(((IPdfWrapper)kidPageNumber).Element);
         }
     }
 
@@ -1044,7 +1044,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private PdfCatalog CreateCatalog()
     {
         PdfCatalog catalog = new PdfCatalog(this, CrossTable.DocumentCatalog);
-        PdfObjects.ReregisterReference((BrilaLioPrimitive)CrossTable.DocumentCatalog, (BrilaLioPrimitive)catalog);
+        PdfObjects.ReregisterReference((IPdfPrimitive)CrossTable.DocumentCatalog, (IPdfPrimitive)catalog);
         CheckModified(catalog);
         return catalog;
     }
@@ -1102,7 +1102,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer.Get(PdfNamedAction.DecryptString("", 17));
+        IPdfPrimitive infoEntry = CrossTable.Trailer.Get(PdfNamedAction.DecryptString("", 17));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceHolder)
@@ -1112,7 +1112,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReferenceHolder holder = new PdfReferenceHolder(infoEntry);
-                info = PdfCrossTable.Dereference((BrilaLioPrimitive)holder) as PdfDictionary;
+                info = PdfCrossTable.Dereference((IPdfPrimitive)holder) as PdfDictionary;
             }
         }
         if (info != null && encrypted && Catalog.Metadata != null)
@@ -1166,7 +1166,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             _documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference((BrilaLioPrimitive)info, ((BrilaLioWrapper)_documentInformation).Element);
+            PdfObjects.ReregisterReference((IPdfPrimitive)info, ((IPdfWrapper)_documentInformation).Element);
         }
     }
 
@@ -1181,7 +1181,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 userPassword = string.Empty;
             }
-            BrilaLioPrimitive ids = trailer.Get(PdfNamedAction.DecryptString("", 9));
+            IPdfPrimitive ids = trailer.Get(PdfNamedAction.DecryptString("", 9));
             if (ids == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.DecryptString("", 9));

@@ -677,7 +677,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 				{
 					signature = fieldDictionary.GetItem("V") as PdfDictionary;
 				}
-				BrilaLioPrimitive contents = signature.GetItem("Contents");
+				IPdfPrimitive contents = signature.GetItem("Contents");
 				if (contents is PdfNull)
 				{
 					return null;
@@ -805,7 +805,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.SetItem("Outlines", new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+		Catalog.SetItem("Outlines", new PdfReferenceHolder((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -949,7 +949,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		labels.SetProperty("Nums", numbers);
-		BrilaLioPrimitive catalogLabels = Catalog.GetItem("PageLabels");
+		IPdfPrimitive catalogLabels = Catalog.GetItem("PageLabels");
 		PdfDictionary labelsDictionary = CrossTable.GetObject(catalogLabels) as PdfDictionary;
 		PdfArray entries = labelsDictionary.GetItem("Nums") as PdfArray;
 		int pageIndex = 0;
@@ -966,7 +966,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary node = CrossTable.GetObject(holder) as PdfDictionary;
 			PdfArray kids = node.GetItem("Nums") as PdfArray;
 			pageIndex += kids.GetCount();
-			numbers.Add(((BrilaLioWrapper)number).GetElement());
+			numbers.Add(((IPdfWrapper)number).GetElement());
 			index++;
 		}
 	}
@@ -1005,7 +1005,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		ReadMarkInfo();
 		if (Catalog.ContainsKey("Names"))
 		{
-			BrilaLioPrimitive flag = Catalog.GetItem("Names");
+			IPdfPrimitive flag = Catalog.GetItem("Names");
 			if (flag is PdfBoolean && (flag as PdfBoolean).GetValue())
 			{
 				HandleCatalogFlag();
@@ -1156,7 +1156,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetItem("Info");
+		IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetItem("Info");
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReferenceHolder)
@@ -1201,7 +1201,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInformation).GetElement());
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInformation).GetElement());
 		}
 	}
 
@@ -1216,7 +1216,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			{
 				openPassword = string.Empty;
 			}
-			BrilaLioPrimitive id = trailer.GetItem("ID");
+			IPdfPrimitive id = trailer.GetItem("ID");
 			if (id == null)
 			{
 				throw new PdfDocumentException("Unexpected value.");

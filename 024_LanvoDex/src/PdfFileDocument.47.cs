@@ -118,7 +118,7 @@ if (document.Pages[i] is PdfPageWidget)
 else if (Linearized)
 {
 MForm = new PdfFormWidget(this.CrossTable);
-this.Catalog.SetItem("AcroForm", new PdfReferenceObject((BrilaLioWrapper)this.MForm));
+this.Catalog.SetItem("AcroForm", new PdfReferenceObject((IPdfWrapper)this.MForm));
 Catalog.Modify(this.MForm);
 }
 }
@@ -325,7 +325,7 @@ public void CreateForm()
 if (MForm == null)
 {
 MForm = new PdfFormWidget(CrossTable);
-Catalog.SetItem("AcroForm", new PdfReferenceObject((BrilaLioWrapper)MForm));
+Catalog.SetItem("AcroForm", new PdfReferenceObject((IPdfWrapper)MForm));
 Catalog.Modify(MForm);
 }
 }
@@ -516,7 +516,7 @@ for (int i = 0; i < form.FieldsWidget.Count; i++)
             FieldValue = (dic.GetItem("V") as PdfReferenceObject).GetObject() as PdfDictionary;
         else
             FieldValue = dic.GetItem("V") as PdfDictionary;
-        BrilaLioPrimitive contents = FieldValue.GetItem("");
+        IPdfPrimitive contents = FieldValue.GetItem("");
         if (contents is PdfNullValue)
             return null;
         return PdfSignatureVerifier.Create(FieldValue).GetSignedData();
@@ -612,7 +612,7 @@ return attachments;
 public PdfBookmarkCollection CreateBookmarks()
 {
 MBookmarks = new PdfBookmarkCollection();
-Catalog.SetItem("Outlines", new PdfReferenceObject((BrilaLioWrapper)MBookmarks));
+Catalog.SetItem("Outlines", new PdfReferenceObject((IPdfWrapper)MBookmarks));
 return MBookmarks;
 }
 public override void Save(Stream stream)
@@ -734,7 +734,7 @@ Catalog.SetValue("", labels);
 }
 PdfArrayValue nums = new PdfArrayValue();
 labels.SetValue("", nums);
-BrilaLioPrimitive pagesObject = Catalog.GetItem("");
+IPdfPrimitive pagesObject = Catalog.GetItem("");
 PdfDictionary pages = CrossTable.GetObject(pagesObject) as PdfDictionary;
 PdfArrayValue kids = pages.GetItem("") as PdfArrayValue;
 int pageIndex = 0;
@@ -748,7 +748,7 @@ PdfReferenceObject reference = kids.GetElement(i) as PdfReferenceObject;
 PdfDictionary node = CrossTable.GetObject(reference) as PdfDictionary;
 PdfArrayValue nodeKids = node.GetItem("") as PdfArrayValue;
 pageIndex += nodeKids.GetCount();
-nums.Add(((BrilaLioWrapper)pageNumber).GetElement());
+nums.Add(((IPdfWrapper)pageNumber).GetElement());
 }
 }
 internal override bool IsEncrypted
@@ -858,7 +858,7 @@ IsModified = true;
 private void SyncDocumentInformation()
 {
 PdfDictionary info = null;
-BrilaLioPrimitive infoObject = CrossTable.GetTrailer().GetItem("");
+IPdfPrimitive infoObject = CrossTable.GetTrailer().GetItem("");
 if (infoObject != null)
 {
 if (infoObject is PdfReferenceObject)
@@ -909,7 +909,7 @@ info.SetValue("", new PdfStringValue(modifyDate.ToString("")));
 if (info != null)
 {
 documentInformation = new PdfDocumentInformation(info, Catalog);
-PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInformation).GetElement());
+PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInformation).GetElement());
 }
 }
 private bool CheckEncryption()
@@ -921,7 +921,7 @@ if (encryptDictionary == null)
 return encrypted;
 if (password == null)
 password = string.Empty;
-BrilaLioPrimitive id = trailer.GetItem("");
+IPdfPrimitive id = trailer.GetItem("");
 if (id == null)
 throw new PdfDocumentException("");
 PdfArrayValue idArray = id as PdfArrayValue;

@@ -668,7 +668,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
                     signature = dictionary.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 7)) as PdfDictionary;
                 }
 
-                BrilaLioPrimitive contents = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 7));
+                IPdfPrimitive contents = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 7));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -953,7 +953,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         PdfArray numbers = new PdfArray();
         pageLabels.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 1), numbers);
 
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1)) as PdfArray;
 
@@ -974,7 +974,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
             PdfArray kidPages = kid.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
     internal override bool IsEncrypted()
@@ -1194,7 +1194,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
     {
         PdfDictionary information = null;
 
-        BrilaLioPrimitive entry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1));
+        IPdfPrimitive entry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.b("", 1));
 
         if (entry != null)
         {
@@ -1260,7 +1260,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         if (information != null)
         {
             this.documentInformation = new LanvoDex.PdfDocumentInformation(information, Catalog);
-            PdfObjects.Replace(information, ((BrilaLioWrapper)this.documentInformation).GetElement());
+            PdfObjects.Replace(information, ((IPdfWrapper)this.documentInformation).GetElement());
         }
     }
     private bool ReadSecurity()
@@ -1276,7 +1276,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
                 this.password = string.Empty;
             }
 
-            BrilaLioPrimitive ids = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 12));
+            IPdfPrimitive ids = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 12));
             if (ids == null)
             {
                 throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 12));

@@ -114,7 +114,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else if (this.IsLoaded)
                 {
                     this.form = new PdfFormWidget(CrossTable);
-                    Catalog.SetItem("", (BrilaLioPrimitive)(new PdfReference((BrilaLioWrapper)this.form)));
+                    Catalog.SetItem("", (IPdfPrimitive)(new PdfReference((IPdfWrapper)this.form)));
                     Catalog.SetForm(this.form);
                 }
             }
@@ -388,7 +388,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.SetItem("", (BrilaLioPrimitive)(new PdfReference((BrilaLioWrapper)this.form)));
+            Catalog.SetItem("", (IPdfPrimitive)(new PdfReference((IPdfWrapper)this.form)));
             Catalog.SetForm(form);
         }
     }
@@ -599,7 +599,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 else
                     downCat = fieldDic.GetValue("V") as PdfDictionary;
 
-                BrilaLioPrimitive value = downCat.GetValue("Filter");
+                IPdfPrimitive value = downCat.GetValue("Filter");
                 if (value is PdfNull)
                     return null;
 
@@ -711,7 +711,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem("", (BrilaLioPrimitive)(new PdfReference((BrilaLioWrapper)this.bookmarks)));
+        Catalog.SetItem("", (IPdfPrimitive)(new PdfReference((IPdfWrapper)this.bookmarks)));
         return bookmarks;
     }
 
@@ -883,11 +883,11 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (catDict == null)
         {
             catDict = new PdfDictionary();
-            Catalog.SetProperty("", (BrilaLioPrimitive)catDict);
+            Catalog.SetProperty("", (IPdfPrimitive)catDict);
         }
         PdfArray pagesArray = new PdfArray();
-        catDict.SetProperty("", (BrilaLioPrimitive)pagesArray);
-        BrilaLioPrimitive pageRefKidsObj = Catalog.GetValue("");
+        catDict.SetProperty("", (IPdfPrimitive)pagesArray);
+        IPdfPrimitive pageRefKidsObj = Catalog.GetValue("");
         PdfDictionary kidsCat = CrossTable.GetObject(pageRefKidsObj) as PdfDictionary;
         PdfArray oldPagesArray = kidsCat.GetValue("") as PdfArray;
         int tmpLen = 0;
@@ -898,12 +898,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 currentPageNumbers = new PdfPageNumber();
             }
-            pagesArray.Add((BrilaLioPrimitive)new PdfNumber(tmpLen));
+            pagesArray.Add((IPdfPrimitive)new PdfNumber(tmpLen));
             PdfReference pageRef = oldPagesArray.GetItem(pagesCount) as PdfReference;
-            PdfDictionary page = CrossTable.GetObject((BrilaLioPrimitive)pageRef) as PdfDictionary;
+            PdfDictionary page = CrossTable.GetObject((IPdfPrimitive)pageRef) as PdfDictionary;
             PdfArray midsizeBox = page.GetValue("") as PdfArray;
             tmpLen += midsizeBox.GetCount();
-            pagesArray.Add(((BrilaLioWrapper)currentPageNumbers).GetElement());
+            pagesArray.Add(((IPdfWrapper)currentPageNumbers).GetElement());
         }
     }
     #endregion
@@ -917,7 +917,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
     private void Load(Stream A_0)
     {
-        BrilaLioPrimitive root;
+        IPdfPrimitive root;
 
         if (!A_0.CanRead || !A_0.CanSeek)
         {
@@ -1032,7 +1032,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfDictionary catCat;
 
         cat = new PdfCatalog(this, CrossTable.GetDocumentCatalog());
-        PdfObjects.ReregisterReference((BrilaLioPrimitive)CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive)cat);
+        PdfObjects.ReregisterReference((IPdfPrimitive)CrossTable.GetDocumentCatalog(), (IPdfPrimitive)cat);
         catCat = cat;
 
         if (catCat != null)
@@ -1114,7 +1114,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         XmpMetadata xMetaData;
         PdfDictionary info;
-        BrilaLioPrimitive infoObj;
+        IPdfPrimitive infoObj;
 
         info = null;
         infoObj = CrossTable.GetTrailer().GetValue("");
@@ -1127,7 +1127,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReference info1 = new PdfReference(infoObj);
-                info = PdfCrossTable.Dereference((BrilaLioPrimitive)info1) as PdfDictionary;
+                info = PdfCrossTable.Dereference((IPdfPrimitive)info1) as PdfDictionary;
             }
         }
 
@@ -1138,52 +1138,52 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && xMetaData.PDFSchema.GetProducer() != string.Empty
                 && xMetaData.PDFSchema.GetProducer() != (info.GetValue("") as PdfString).GetValue())
             {
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(xMetaData.PDFSchema.GetProducer()));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(xMetaData.PDFSchema.GetProducer()));
             }
             if (info.ContainsKey("") && xMetaData.DublinCoreSchema.GetCreator().GetItems() != null
                 && xMetaData.DublinCoreSchema.GetCreator().GetItems()[0] != string.Empty
                 && xMetaData.DublinCoreSchema.GetCreator().GetItems()[0] != (info.GetValue("") as PdfString).GetValue())
             {
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(xMetaData.DublinCoreSchema.GetCreator().GetItems()[0]));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(xMetaData.DublinCoreSchema.GetCreator().GetItems()[0]));
             }
             if (info.ContainsKey("") && xMetaData.DublinCoreSchema != null
                 && xMetaData.DublinCoreSchema.GetTitle().GetDefaultText() != string.Empty
                 && xMetaData.DublinCoreSchema.GetTitle().GetDefaultText() != (info.GetValue("") as PdfString).GetValue())
             {
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(xMetaData.DublinCoreSchema.GetTitle().GetDefaultText()));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(xMetaData.DublinCoreSchema.GetTitle().GetDefaultText()));
             }
             if (info.ContainsKey("") && xMetaData.BasicSchema != null
                 && xMetaData.BasicSchema.GetCreatorTool() != string.Empty
                 && xMetaData.BasicSchema.GetCreatorTool() != (info.GetValue("") as PdfString).GetValue())
             {
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(xMetaData.BasicSchema.GetCreatorTool()));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(xMetaData.BasicSchema.GetCreatorTool()));
             }
             if (info.ContainsKey("") && xMetaData.BasicSchema != null
                 && xMetaData.BasicSchema.GetCreateDate().ToString() != string.Empty
                 && xMetaData.BasicSchema.GetCreateDate().ToString() != (info.GetValue("") as PdfString).GetValue())
             {
                 DateTime confine = xMetaData.BasicSchema.GetCreateDate();
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(confine.ToString("")));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(confine.ToString("")));
             }
             if (info.ContainsKey("") && xMetaData.BasicSchema != null
                 && xMetaData.BasicSchema.GetModifyDate().ToString() != string.Empty
                 && xMetaData.BasicSchema.GetModifyDate().ToString() != (info.GetValue("") as PdfString).GetValue())
             {
                 DateTime confine1 = xMetaData.BasicSchema.GetModifyDate();
-                info.SetProperty("", (BrilaLioPrimitive)new PdfString(confine1.ToString("")));
+                info.SetProperty("", (IPdfPrimitive)new PdfString(confine1.ToString("")));
             }
         }
 
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference((BrilaLioPrimitive)info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReregisterReference((IPdfPrimitive)info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
     private bool ReadEncryption()
     {
-        BrilaLioPrimitive obj;
+        IPdfPrimitive obj;
         PdfString id;
         PdfEncryptor sh;
         bool board;

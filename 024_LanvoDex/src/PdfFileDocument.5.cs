@@ -160,7 +160,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else if (IsReadOnly)
             {
                 form = new PdfFormWidget(CrossTable);
-                Catalog.ᜁ(PdfNamedAction.b("", 1), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)form));
+                Catalog.ᜁ(PdfNamedAction.b("", 1), (IPdfPrimitive)new PdfReference((IPdfWrapper)form));
                 Catalog.ᜀ(form);
             }
 
@@ -227,7 +227,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 return conformance;
             }
 
-            BrilaLioPrimitive output_intents = Catalog.ᜈ(PdfNamedAction.b("", 3));
+            IPdfPrimitive output_intents = Catalog.ᜈ(PdfNamedAction.b("", 3));
             if (output_intents is PdfReference)
             {
                 output_intents = (output_intents as PdfReference).ᜅ();
@@ -540,7 +540,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
 
         form = new PdfFormWidget(CrossTable);
-        Catalog.ᜁ(PdfNamedAction.b("", 3), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)form));
+        Catalog.ᜁ(PdfNamedAction.b("", 3), (IPdfPrimitive)new PdfReference((IPdfWrapper)form));
         Catalog.ᜀ(form);
     }
 
@@ -768,7 +768,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         try
         {
-            BrilaLioPrimitive contents = signature.ᜈ(PdfNamedAction.b("", 11));
+            IPdfPrimitive contents = signature.ᜈ(PdfNamedAction.b("", 11));
             if (contents is PdfStream)
             {
                 return null;
@@ -896,7 +896,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(PdfNamedAction.b("", 3), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)bookmarks));
+        Catalog.ᜁ(PdfNamedAction.b("", 3), (IPdfPrimitive)new PdfReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -922,7 +922,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.ᜂ((PdfDocumentBase)this);
             if (cross_table.ᜋ() != null)
             {
-                foreach (KeyValuePair<NameObject, BrilaLioPrimitive> primitive in cross_table.ᜋ().hml())
+                foreach (KeyValuePair<NameObject, IPdfPrimitive> primitive in cross_table.ᜋ().hml())
                 {
                     if (primitive.Key != null && primitive.Key.ᜅ().ToLower() == PdfNamedAction.b("", 8))
                     {
@@ -1041,12 +1041,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (page_labels == null)
         {
             page_labels = new ObjectWriter();
-            Catalog.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)page_labels);
+            Catalog.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)page_labels);
         }
 
         PdfArray nums_array = new PdfArray();
-        page_labels.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)nums_array);
-        BrilaLioPrimitive pages_reference = Catalog.ᜈ(PdfNamedAction.b("", 4));
+        page_labels.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)nums_array);
+        IPdfPrimitive pages_reference = Catalog.ᜈ(PdfNamedAction.b("", 4));
         ObjectWriter pages_dict = CrossTable.ᜄ(pages_reference) as ObjectWriter;
         PdfArray kids = pages_dict.ᜈ(PdfNamedAction.b("", 4)) as PdfArray;
         int page_index = 0;
@@ -1058,12 +1058,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 number = new PdfPageNumber();
             }
 
-            nums_array.ᜃ((BrilaLioPrimitive)new IntegerObject(page_index));
+            nums_array.ᜃ((IPdfPrimitive)new IntegerObject(page_index));
             PdfReference kid = kids.ᜂ(i) as PdfReference;
-            ObjectWriter kid_dict = CrossTable.ᜄ((BrilaLioPrimitive)kid) as ObjectWriter;
+            ObjectWriter kid_dict = CrossTable.ᜄ((IPdfPrimitive)kid) as ObjectWriter;
             PdfArray kid_kids = kid_dict.ᜈ(PdfNamedAction.b("", 4)) as PdfArray;
             page_index += kid_kids.ᜊ();
-            nums_array.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            nums_array.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
 
@@ -1093,7 +1093,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         ReadTaggedFlag();
         if (Catalog.ᜆ(PdfNamedAction.b("", 7)))
         {
-            BrilaLioPrimitive flag = Catalog.ᜈ(PdfNamedAction.b("", 7));
+            IPdfPrimitive flag = Catalog.ᜈ(PdfNamedAction.b("", 7));
             if (flag is PdfBoolean && (flag as PdfBoolean).ᜃ())
             {
                 OnCatalogFlag();
@@ -1133,7 +1133,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalog_version = string.Empty;
         if (Catalog != null && Catalog.ᜆ(PdfNamedAction.b("", 15)))
         {
-            BrilaLioPrimitive entry = Catalog.ᜈ(PdfNamedAction.b("", 15));
+            IPdfPrimitive entry = Catalog.ᜈ(PdfNamedAction.b("", 15));
             if (entry is PdfReference)
             {
                 entry = (entry as PdfReference).ᜅ();
@@ -1200,7 +1200,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     PdfObjectCollection CreateCatalog()
     {
         PdfObjectCollection catalog = new PdfObjectCollection(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         ObjectWriter catalog_dict = catalog;
         if (catalog_dict != null)
         {

@@ -109,7 +109,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                     }
                 } else if (FormEnabled) {
                     form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)new ReferenceObject((BrilaLioElement)form));
+                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)new ReferenceObject((IPdfElement)form));
                     Catalog.ᜀ(form);
                 }
             }
@@ -306,7 +306,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
     public void EnsureForm() {
         if (form == null) {
             form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 17), (BrilaLioPrimitive)new ReferenceObject((BrilaLioElement)form));
+            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 17), (IPdfPrimitive)new ReferenceObject((IPdfElement)form));
             Catalog.ᜀ(form);
         }
     }
@@ -593,7 +593,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
 
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
         bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 8), (BrilaLioPrimitive)new ReferenceObject((BrilaLioElement)bookmarks));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 8), (IPdfPrimitive)new ReferenceObject((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -706,11 +706,11 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
         sprῶ pageLabels = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4)) as sprῶ;
         if (pageLabels == null) {
             pageLabels = new sprῶ();
-            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (BrilaLioPrimitive)pageLabels);
+            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (IPdfPrimitive)pageLabels);
         }
         sprẲ NAMES_ARRAY = new sprẲ();
-        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (BrilaLioPrimitive)NAMES_ARRAY);
-        BrilaLioPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
+        pageLabels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 4), (IPdfPrimitive)NAMES_ARRAY);
+        IPdfPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4));
         sprῶ pagesDictionary = CrossTable.ᜄ(pagesReference) as sprῶ;
         sprẲ kids = pagesDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4)) as sprẲ;
         int pageIndex = 0;
@@ -719,12 +719,12 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
             if (number == null) {
                 number = new LanvoDex.PdfPageNumber();
             }
-            NAMES_ARRAY.ᜃ((BrilaLioPrimitive)new sprῄ(pageIndex));
+            NAMES_ARRAY.ᜃ((IPdfPrimitive)new sprῄ(pageIndex));
             ReferenceObject kidReference = kids.ᜂ(i) as ReferenceObject;
-            sprῶ kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as sprῶ;
+            sprῶ kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as sprῶ;
             sprẲ kidPages = kid.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 4)) as sprẲ;
             pageIndex += kidPages.ᜈ();
-            NAMES_ARRAY.ᜃ(((BrilaLioElement)number).ᜀ());
+            NAMES_ARRAY.ᜃ(((IPdfElement)number).ᜀ());
         }
     }
 
@@ -800,7 +800,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
 
     private sprᰬ ReadCatalog() {
         sprᰬ catalog = new sprᰬ(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         ReadCatalogFlags(catalog);
         return catalog;
     }
@@ -848,12 +848,12 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
 
     private void ReadMetadata() {
         sprῶ docInfo = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18));
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18));
         if (infoEntry != null) {
             if (infoEntry is ReferenceObject) {
                 docInfo = ObjectHelper.ᜂ(infoEntry) as sprῶ;
             } else {
-                docInfo = ObjectHelper.ᜂ((BrilaLioPrimitive)new ReferenceObject(infoEntry)) as sprῶ;
+                docInfo = ObjectHelper.ᜂ((IPdfPrimitive)new ReferenceObject(infoEntry)) as sprῶ;
             }
         }
         if (docInfo != null && isEncrypted && Catalog.ᜊ() != null) {
@@ -864,7 +864,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.PDFSchema.ᜅ() != string.Empty
                 && metadata.PDFSchema.ᜅ() != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.PDFSchema.ᜅ()));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.PDFSchema.ᜅ()));
             }
             if (
                 docInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 18))
@@ -872,7 +872,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
             if (
                 docInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 18))
@@ -880,7 +880,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.DublinCoreSchema.ᜂ().ᜀ()));
             }
             if (
                 docInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 18))
@@ -888,7 +888,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.BasicSchema.ᜌ() != string.Empty
                 && metadata.BasicSchema.ᜌ() != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.BasicSchema.ᜌ()));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.BasicSchema.ᜌ()));
             }
             if (
                 docInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 18))
@@ -896,7 +896,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.BasicSchema.ᜅ().ToString() != string.Empty
                 && metadata.BasicSchema.ᜅ().ToString() != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 18))));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.BasicSchema.ᜅ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 18))));
             }
             if (
                 docInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 18))
@@ -904,12 +904,12 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 && metadata.BasicSchema.ᜋ().ToString() != string.Empty
                 && metadata.BasicSchema.ᜋ().ToString() != (docInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18)) as StringObject).ᜆ()
             ) {
-                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (BrilaLioPrimitive)new StringObject(metadata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 18))));
+                docInfo.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 18), (IPdfPrimitive)new StringObject(metadata.BasicSchema.ᜋ().ToString(LanvoDex.Actions.PdfNamedAction.b("", 18))));
             }
         }
         if (docInfo != null) {
             documentInformation = new LanvoDex.PdfDocumentInformation(docInfo, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)docInfo, ((BrilaLioElement)documentInformation).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)docInfo, ((IPdfElement)documentInformation).ᜀ());
         }
     }
 
@@ -923,7 +923,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
         if (userPassword == null) {
             userPassword = string.Empty;
         }
-        BrilaLioPrimitive ids = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18));
+        IPdfPrimitive ids = trailer.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 18));
         if (ids == null) {
             throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 18));
         }

@@ -166,7 +166,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		else if (this.IsLinearized())
 		{
 			this.formWidget = new PdfFormWidget(this.CrossTable);
-			this.Catalog.SetProperty("AcroForm", new PdfReferenceObject((BrilaLioWrapper)this.formWidget));
+			this.Catalog.SetProperty("AcroForm", new PdfReferenceObject((IPdfWrapper)this.formWidget));
 			this.Catalog.Save(this.formWidget);
 		}
 		return this.formWidget;
@@ -426,7 +426,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (this.formWidget == null)
 		{
 			this.formWidget = new PdfFormWidget(this.CrossTable);
-			this.Catalog.SetProperty("AcroForm", new PdfReferenceObject((BrilaLioWrapper)this.formWidget));
+			this.Catalog.SetProperty("AcroForm", new PdfReferenceObject((IPdfWrapper)this.formWidget));
 			this.Catalog.Save(this.formWidget);
 		}
 	}
@@ -769,7 +769,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		this.bookmarks = new PdfBookmarkCollection();
-		this.Catalog.SetProperty("Outlines", new PdfReferenceObject((BrilaLioWrapper)this.bookmarks));
+		this.Catalog.SetProperty("Outlines", new PdfReferenceObject((IPdfWrapper)this.bookmarks));
 		return this.bookmarks;
 	}
 
@@ -919,11 +919,11 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (pageNumbersDict == null)
 		{
 			pageNumbersDict = new PdfDictionaryObject();
-			this.Catalog.SetItem("PageNumbers", (BrilaLioPrimitive)pageNumbersDict);
+			this.Catalog.SetItem("PageNumbers", (IPdfPrimitive)pageNumbersDict);
 		}
 		PdfArrayObject nums = new PdfArrayObject();
-		pageNumbersDict.SetItem("Nums", (BrilaLioPrimitive)nums);
-		BrilaLioPrimitive pagesEntry = this.Catalog.GetItem(PdfNamedAction.DecryptString("", 6));
+		pageNumbersDict.SetItem("Nums", (IPdfPrimitive)nums);
+		IPdfPrimitive pagesEntry = this.Catalog.GetItem(PdfNamedAction.DecryptString("", 6));
 		PdfDictionaryObject pages = this.CrossTable.GetObject(pagesEntry) as PdfDictionaryObject;
 		PdfArrayObject kids = pages.GetItem(PdfNamedAction.DecryptString("", 6)) as PdfArrayObject;
 		int count = 0;
@@ -934,12 +934,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			{
 				value = new PdfPageNumber();
 			}
-			nums.Add((BrilaLioPrimitive)new PdfNumberObject(count));
+			nums.Add((IPdfPrimitive)new PdfNumberObject(count));
 			PdfReferenceObject kidReference = kids.GetElement(i) as PdfReferenceObject;
-			PdfDictionaryObject kid = this.CrossTable.GetObject((BrilaLioPrimitive)kidReference) as PdfDictionaryObject;
+			PdfDictionaryObject kid = this.CrossTable.GetObject((IPdfPrimitive)kidReference) as PdfDictionaryObject;
 			PdfArrayObject kidPages = kid.GetItem(PdfNamedAction.DecryptString("", 6)) as PdfArrayObject;
 			count += kidPages.GetCount();
-			nums.Add(((BrilaLioWrapper)value).GetElement());
+			nums.Add(((IPdfWrapper)value).GetElement());
 		}
 	}
 
@@ -1053,7 +1053,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private PdfCatalogObject LoadCatalog()
 	{
 		PdfCatalogObject catalog = new PdfCatalogObject(this, this.CrossTable.GetDocumentCatalog());
-		this.PdfObjects.ReplaceObject((BrilaLioPrimitive)this.CrossTable.GetDocumentCatalog(), (BrilaLioPrimitive)catalog);
+		this.PdfObjects.ReplaceObject((IPdfPrimitive)this.CrossTable.GetDocumentCatalog(), (IPdfPrimitive)catalog);
 		this.CheckFinalized(catalog);
 		return catalog;
 	}
@@ -1098,7 +1098,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionaryObject info = null;
-		BrilaLioPrimitive infoEntry = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.DecryptString("", 0));
+		IPdfPrimitive infoEntry = this.CrossTable.GetTrailer().GetItem(PdfNamedAction.DecryptString("", 0));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReferenceObject)
@@ -1108,7 +1108,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			else
 			{
 				PdfReferenceObject reference = new PdfReferenceObject(infoEntry);
-				info = PdfCrossTable.Dereference((BrilaLioPrimitive)reference) as PdfDictionaryObject;
+				info = PdfCrossTable.Dereference((IPdfPrimitive)reference) as PdfDictionaryObject;
 			}
 		}
 		if (info != null && this.isEncrypted && this.Catalog.GetMetadata() != null)
@@ -1118,45 +1118,45 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				&& metadata.PDFSchema.GetProducer() != string.Empty
 				&& metadata.PDFSchema.GetProducer() != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(metadata.PDFSchema.GetProducer()));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(metadata.PDFSchema.GetProducer()));
 			}
 			if (info.ContainsKey(PdfNamedAction.DecryptString("", 0)) && metadata.DublinCoreSchema.GetTitle().GetItems() != null
 				&& metadata.DublinCoreSchema.GetTitle().GetItems()[0] != string.Empty
 				&& metadata.DublinCoreSchema.GetTitle().GetItems()[0] != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetTitle().GetItems()[0]));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetTitle().GetItems()[0]));
 			}
 			if (info.ContainsKey(PdfNamedAction.DecryptString("", 0)) && metadata.DublinCoreSchema != null
 				&& metadata.DublinCoreSchema.GetCreator().GetText() != string.Empty
 				&& metadata.DublinCoreSchema.GetCreator().GetText() != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetCreator().GetText()));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(metadata.DublinCoreSchema.GetCreator().GetText()));
 			}
 			if (info.ContainsKey(PdfNamedAction.DecryptString("", 0)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.GetCreatorTool() != string.Empty
 				&& metadata.BasicSchema.GetCreatorTool() != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(metadata.BasicSchema.GetCreatorTool()));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(metadata.BasicSchema.GetCreatorTool()));
 			}
 			if (info.ContainsKey(PdfNamedAction.DecryptString("", 0)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.GetCreateDate().ToString() != string.Empty
 				&& metadata.BasicSchema.GetCreateDate().ToString() != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
 				DateTime createDate = metadata.BasicSchema.GetCreateDate();
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(createDate.ToString(PdfNamedAction.DecryptString("", 0))));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(createDate.ToString(PdfNamedAction.DecryptString("", 0))));
 			}
 			if (info.ContainsKey(PdfNamedAction.DecryptString("", 0)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.GetModifyDate().ToString() != string.Empty
 				&& metadata.BasicSchema.GetModifyDate().ToString() != (info.GetItem(PdfNamedAction.DecryptString("", 0)) as PdfStringObject).GetValue())
 			{
 				DateTime modifyDate = metadata.BasicSchema.GetModifyDate();
-				info.SetItem(PdfNamedAction.DecryptString("", 0), (BrilaLioPrimitive)new PdfStringObject(modifyDate.ToString(PdfNamedAction.DecryptString("", 0))));
+				info.SetItem(PdfNamedAction.DecryptString("", 0), (IPdfPrimitive)new PdfStringObject(modifyDate.ToString(PdfNamedAction.DecryptString("", 0))));
 			}
 		}
 		if (info != null)
 		{
 			this.documentInformation = new PdfDocumentInformation(info, this.Catalog);
-			this.PdfObjects.ReplaceObject((BrilaLioPrimitive)info, ((BrilaLioWrapper)this.documentInformation).GetElement());
+			this.PdfObjects.ReplaceObject((IPdfPrimitive)info, ((IPdfWrapper)this.documentInformation).GetElement());
 		}
 	}
 
@@ -1173,7 +1173,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			this.ownerPassword = string.Empty;
 		}
-		BrilaLioPrimitive idEntry = trailer.GetItem(PdfNamedAction.DecryptString("", 19));
+		IPdfPrimitive idEntry = trailer.GetItem(PdfNamedAction.DecryptString("", 19));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.DecryptString("", 19));

@@ -910,7 +910,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		pageLabels.SetValue(PdfNamedAction.b("", 2), nums);
-		BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 2));
+		IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 2));
 		PdfDictionary pageTree = CrossTable.GetObject(pagesEntry) as PdfDictionary;
 		PdfArray kids = pageTree.GetValue(PdfNamedAction.b("", 2)) as PdfArray;
 		int pageIndex = 0;
@@ -926,7 +926,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 2)) as PdfArray;
 			pageIndex += kidPages.Count();
-			nums.Add(((BrilaLioWrapper)label).Element());
+			nums.Add(((IPdfWrapper)label).Element());
 		}
 	}
 
@@ -956,7 +956,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		ReadTaggedFlag();
 		if (Catalog.ContainsKey(PdfNamedAction.b("", 18)))
 		{
-			BrilaLioPrimitive needsRendering = Catalog.GetValue(PdfNamedAction.b("", 18));
+			IPdfPrimitive needsRendering = Catalog.GetValue(PdfNamedAction.b("", 18));
 			if (needsRendering is PdfBooleanValue && (needsRendering as PdfBooleanValue).Value())
 			{
 				ApplyNeedsRendering();
@@ -1123,7 +1123,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 8));
+		IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 8));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReference)
@@ -1167,7 +1167,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInfo).Element());
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInfo).Element());
 		}
 	}
 
@@ -1184,7 +1184,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			encryptionPassword = string.Empty;
 		}
-		BrilaLioPrimitive idEntry = trailer.GetValue(PdfNamedAction.b("", 8));
+		IPdfPrimitive idEntry = trailer.GetValue(PdfNamedAction.b("", 8));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 8));

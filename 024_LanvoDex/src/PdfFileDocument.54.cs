@@ -97,7 +97,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
           if (this.Compressed)
           {
             this.formWidget = new PdfFormWidget(this.CrossTable);
-            this.Catalog.SetItem(PdfNamedAction.b("", 17), (PdfPrimitive) new PdfReference((BrilaLioWrapper) this.formWidget));
+            this.Catalog.SetItem(PdfNamedAction.b("", 17), (PdfPrimitive) new PdfReference((IPdfWrapper) this.formWidget));
             this.Catalog.Register(this.formWidget);
           }
         }
@@ -343,7 +343,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     if (this.formWidget != null)
       return;
     this.formWidget = new PdfFormWidget(this.CrossTable);
-    this.Catalog.SetItem(PdfNamedAction.b("", 1), (PdfPrimitive) new PdfReference((BrilaLioWrapper) this.formWidget));
+    this.Catalog.SetItem(PdfNamedAction.b("", 1), (PdfPrimitive) new PdfReference((IPdfWrapper) this.formWidget));
     this.Catalog.Register(this.formWidget);
   }
 
@@ -600,7 +600,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
   public PdfBookmarkCollection CreateBookmarks()
   {
     this.bookmarkCollection = new PdfBookmarkCollection();
-    this.Catalog.SetItem(PdfNamedAction.b("", 14), (PdfPrimitive) new PdfReference((BrilaLioWrapper) this.bookmarkCollection));
+    this.Catalog.SetItem(PdfNamedAction.b("", 14), (PdfPrimitive) new PdfReference((IPdfWrapper) this.bookmarkCollection));
     return this.bookmarkCollection;
   }
 
@@ -750,7 +750,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
       PdfDictionary kid = this.CrossTable.GetObject((PdfPrimitive) kidReference) as PdfDictionary;
       PdfArray kidPages = kid.Get(PdfNamedAction.b("", 18)) as PdfArray;
       pageIndex += kidPages.Count;
-      numbers.Add(((BrilaLioWrapper) pageNumber).GetPrimitive());
+      numbers.Add(((IPdfWrapper) pageNumber).GetPrimitive());
     }
   }
 
@@ -925,7 +925,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     if (info != null)
     {
       this.documentInfo = new PdfDocumentInformation(info, this.Catalog);
-      PdfObjects.ReregisterReference((PdfPrimitive) info, ((BrilaLioWrapper) this.documentInfo).GetPrimitive());
+      PdfObjects.ReregisterReference((PdfPrimitive) info, ((IPdfWrapper) this.documentInfo).GetPrimitive());
     }
   }
 

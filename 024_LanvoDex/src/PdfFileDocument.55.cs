@@ -928,7 +928,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		labels.SetProperty(PdfNamedAction.b(string.Empty, key), numbers);
-		BrilaLioPrimitive pagesEntry = Catalog.Get(PdfNamedAction.b(string.Empty, key));
+		IPdfPrimitive pagesEntry = Catalog.Get(PdfNamedAction.b(string.Empty, key));
 		PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages.Get(PdfNamedAction.b(string.Empty, key)) as PdfArray;
 		int pageIndex = 0;
@@ -944,7 +944,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kidDictionary = CrossTable.GetObject(kid) as PdfDictionary;
 			PdfArray kidPages = kidDictionary.Get(PdfNamedAction.b(string.Empty, key)) as PdfArray;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+			numbers.Add(((IPdfWrapper)pageNumber).GetElement());
 		}
 	}
 
@@ -1099,7 +1099,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	{
 		int key = 3;
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().Get(PdfNamedAction.b(string.Empty, key));
+		IPdfPrimitive infoEntry = CrossTable.GetTrailer().Get(PdfNamedAction.b(string.Empty, key));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfReferenceObject)
@@ -1162,7 +1162,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Reregister(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.Reregister(info, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 
@@ -1180,7 +1180,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			m_openPassword = string.Empty;
 		}
-		BrilaLioPrimitive idEntry = trailer.Get(PdfNamedAction.b(string.Empty, key));
+		IPdfPrimitive idEntry = trailer.Get(PdfNamedAction.b(string.Empty, key));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b(string.Empty, key));

@@ -902,7 +902,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionaryObject kid = CrossTable.GetObject(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.GetValue(PdfNamedAction.GetString("", 15)) as PdfArrayObject;
             pageIndex += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)number).Element);
+            nums.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -1100,7 +1100,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Reregister(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.Reregister(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 

@@ -415,7 +415,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (form == null)
 		{
 			form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-			Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReference((BrilaLioWrapper)form));
+			Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", 8), new PdfReference((IPdfWrapper)form));
 			Catalog.SetForm(form);
 		}
 	}
@@ -755,7 +755,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	{
 		int outlines = 16;
         bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-		Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", outlines), new PdfReference((BrilaLioWrapper)bookmarks));
+		Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.b("", outlines), new PdfReference((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -952,7 +952,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kidsRoot = CrossTable.GetObject(kids) as PdfDictionary;
 			PdfArray array = kidsRoot.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 17)) as PdfArray;
 			count = count + array.Count();
-			kidsArray.Add(((BrilaLioWrapper)pgNum).GetElement());
+			kidsArray.Add(((IPdfWrapper)pgNum).GetElement());
 			counter++;
 		}
 	}
@@ -1199,7 +1199,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).GetElement());
+			PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).GetElement());
 		}
 	}
 

@@ -809,7 +809,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray pageNumberArray = new PdfArray();
         dictionary.SetProperty("Nums", pageNumberArray);
 
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue("");
+        IPdfPrimitive pagesEntry = Catalog.GetValue("");
         PdfDictionary pagesDictionary = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pagesDictionary.GetValue("") as PdfArray;
 
@@ -826,7 +826,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(reference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue("") as PdfArray;
             startIndex += kidPages.Count;
-            pageNumberArray.Add(((BrilaLioWrapper)pageNumber).Element);
+            pageNumberArray.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -956,7 +956,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.DocumentTrailer.GetValue("Info");
+        IPdfPrimitive infoEntry = CrossTable.DocumentTrailer.GetValue("Info");
 
         // Retrieve the information catalog
         if (infoEntry != null)
@@ -1023,7 +1023,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1038,7 +1038,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             if (password == null)
                 password = string.Empty;
 
-            BrilaLioPrimitive id = trailer.GetValue("");
+            IPdfPrimitive id = trailer.GetValue("");
             if (id == null)
                 throw new PdfDocumentException("");
 

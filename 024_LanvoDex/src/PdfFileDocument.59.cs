@@ -808,7 +808,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
 		sprṒ numbers = new sprṒ();
 		pageLabels.ᜀ(PdfNamedAction.b("", 7), numbers);
-		BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 7));
+		IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 7));
 		sprᾅ pages = CrossTable.ᜄ(pagesEntry) as sprᾅ;
 		sprṒ kids = pages.ᜈ(PdfNamedAction.b("", 7)) as sprṒ;
 		int startIndex = 0;
@@ -929,7 +929,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private sprᯨ CreateCatalog()
 	{
 		sprᯨ catalog = new sprᯨ(this, CrossTable.ᜊ());
-		PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
 		sprᾅ catalogDictionary = catalog;
 		if (catalogDictionary != null)
 		{
@@ -981,7 +981,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		sprᾅ info = null;
-		BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 13));
+		IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 13));
 		if (infoEntry != null)
 		{
 			if (infoEntry is PdfIndirectReference)
@@ -1051,7 +1051,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			docInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ᜀ((BrilaLioPrimitive)info, ((sprᵫ)docInfo).ᜀ());
+			PdfObjects.ᜀ((IPdfPrimitive)info, ((sprᵫ)docInfo).ᜀ());
 		}
 	}
 
@@ -1066,7 +1066,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			if (m_openPassword == null)
 				m_openPassword = string.Empty;
 
-			BrilaLioPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 18));
+			IPdfPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 18));
 			if (id == null)
 				throw new PdfDocumentException(PdfNamedAction.b("", 18));
 

@@ -195,7 +195,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			if (m_conformance != PdfConformanceLevel.None) {
 				return m_conformance;
 			}
-			BrilaLioPrimitive outputIntents = Catalog.GetValue("");
+			IPdfPrimitive outputIntents = Catalog.GetValue("");
 			if (outputIntents is PdfReferenceHolder) {
 				outputIntents = (outputIntents as PdfReferenceHolder).GetObject();
 			}
@@ -731,7 +731,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			CrossTable.SetDocument(this);
 			if (crossTable.GetTrailer() != null)
 			{
-				foreach (KeyValuePair<PdfName, BrilaLioPrimitive> current in crossTable.GetTrailer().GetItems())
+				foreach (KeyValuePair<PdfName, IPdfPrimitive> current in crossTable.GetTrailer().GetItems())
 				{
 					if (current.Key != null && current.Key.GetName().ToLower() == "")
 					{
@@ -838,7 +838,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray nums = new PdfArray();
 		pageLabels.SetValue("", nums);
-		BrilaLioPrimitive pagesReference = Catalog.GetValue("");
+		IPdfPrimitive pagesReference = Catalog.GetValue("");
 		ContentWriter pages = CrossTable.GetObject(pagesReference) as ContentWriter;
 		PdfArray kids = pages.GetValue("") as PdfArray;
 		int pageIndex = 0;
@@ -852,7 +852,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			ContentWriter kidNode = CrossTable.GetObject(kid) as ContentWriter;
 			PdfArray kidPages = kidNode.GetValue("") as PdfArray;
 			pageIndex += kidPages.GetCount();
-			nums.Add(((BrilaLioWrapper)pageNumber).GetElement());
+			nums.Add(((IPdfWrapper)pageNumber).GetElement());
 		}
 	}
 
@@ -907,7 +907,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		string text = lineReader.ReadLine();
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey("")) {
-			BrilaLioPrimitive version = Catalog.GetValue("");
+			IPdfPrimitive version = Catalog.GetValue("");
 			if (version is PdfReferenceHolder) {
 				version = (version as PdfReferenceHolder).GetObject();
 			}

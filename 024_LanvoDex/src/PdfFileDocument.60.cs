@@ -767,7 +767,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         spr⃙ labels;
         PdfPageNumber label;
-        BrilaLioPrimitive ind;
+        IPdfPrimitive ind;
         PdfDictionary lab;
         spr⃙ kids;
         int position;
@@ -795,7 +795,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary obj = CrossTable.ᜄ(kidRef) as PdfDictionary;
             spr⃙ labelarr = obj.ᜈ(CatalogPage.DrawList) as spr⃙;
             position += labelarr.ᜈ();
-            labels.ᜃ(((BrilaLioWrapper)label).ᜀ());
+            labels.ᜃ(((IPdfWrapper)label).ᜀ());
         }
     }
     internal override bool GetIsEncrypted()
@@ -963,7 +963,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void LoadMetadataInfo()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(CatalogPage.DrawList);
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(CatalogPage.DrawList);
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1029,7 +1029,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             fpp = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ(info, ((BrilaLioWrapper)fpp).ᜀ());
+            PdfObjects.ᜀ(info, ((IPdfWrapper)fpp).ᜀ());
         }
     }
 
@@ -1044,7 +1044,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 fpi = string.Empty;
             }
-            BrilaLioPrimitive id = trailer.ᜈ(CatalogPage.DrawList);
+            IPdfPrimitive id = trailer.ᜈ(CatalogPage.DrawList);
             if (id == null)
             {
                 throw new PdfDocumentException(CatalogPage.DrawList);

@@ -380,7 +380,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(PdfNamedAction.b("", 14), (BrilaLioPrimitive)new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.ᜁ(PdfNamedAction.b("", 14), (IPdfPrimitive)new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.ᜀ(form);
         }
     }
@@ -657,7 +657,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(PdfNamedAction.b("", 10), (BrilaLioPrimitive)new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+        Catalog.ᜁ(PdfNamedAction.b("", 10), (IPdfPrimitive)new PdfReferenceHolder((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -808,12 +808,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (pageLabels == null)
         {
             pageLabels = new PdfDictionary();
-            Catalog.ᜀ(PdfNamedAction.b("", 16), (BrilaLioPrimitive)pageLabels);
+            Catalog.ᜀ(PdfNamedAction.b("", 16), (IPdfPrimitive)pageLabels);
         }
 
         PdfArray nums = new PdfArray();
-        pageLabels.ᜀ(PdfNamedAction.b("", 16), (BrilaLioPrimitive)nums);
-        BrilaLioPrimitive pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 16));
+        pageLabels.ᜀ(PdfNamedAction.b("", 16), (IPdfPrimitive)nums);
+        IPdfPrimitive pagesReference = Catalog.ᜈ(PdfNamedAction.b("", 16));
         PdfDictionary pagesDictionary = CrossTable.ᜄ(pagesReference) as PdfDictionary;
         PdfArray kids = pagesDictionary.ᜈ(PdfNamedAction.b("", 16)) as PdfArray;
 
@@ -825,12 +825,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 number = new PdfPageNumber();
             }
-            nums.ᜃ((BrilaLioPrimitive)new PdfNumber(pageIndex));
+            nums.ᜃ((IPdfPrimitive)new PdfNumber(pageIndex));
             PdfReferenceHolder kidReference = kids.ᜂ(i) as PdfReferenceHolder;
-            PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 16)) as PdfArray;
             pageIndex += kidPages.ᜈ();
-            nums.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            nums.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
 
@@ -934,7 +934,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private PdfCatalog ReadCatalog()
     {
         PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         PdfDictionary catalogDictionary = catalog;
         if (catalogDictionary != null)
         {
@@ -973,7 +973,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoReference = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 4));
+        IPdfPrimitive infoReference = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 4));
         if (infoReference != null)
         {
             if (infoReference is PdfReferenceHolder)
@@ -983,7 +983,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else
             {
                 PdfReferenceHolder holder = new PdfReferenceHolder(infoReference);
-                info = PdfReader.ᜂ((BrilaLioPrimitive)holder) as PdfDictionary;
+                info = PdfReader.ᜂ((IPdfPrimitive)holder) as PdfDictionary;
             }
         }
 
@@ -996,7 +996,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.PDFSchema.ᜅ() != string.Empty
                 && metadata.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(metadata.PDFSchema.ᜅ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(metadata.PDFSchema.ᜅ()));
             }
 
             if (info.ᜆ(PdfNamedAction.b("", 4))
@@ -1004,7 +1004,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
 
             if (info.ᜆ(PdfNamedAction.b("", 4))
@@ -1012,7 +1012,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
             }
 
             if (info.ᜆ(PdfNamedAction.b("", 4))
@@ -1020,7 +1020,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 && metadata.BasicSchema.ᜌ() != string.Empty
                 && metadata.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
             {
-                info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(metadata.BasicSchema.ᜌ()));
+                info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(metadata.BasicSchema.ᜌ()));
             }
 
             if (info.ᜆ(PdfNamedAction.b("", 4)) && metadata.BasicSchema != null)
@@ -1032,7 +1032,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                     if (createdAgain.ToString() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
                     {
                         DateTime createdValue = metadata.BasicSchema.ᜅ();
-                        info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(createdValue.ToString(PdfNamedAction.b("", 4))));
+                        info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(createdValue.ToString(PdfNamedAction.b("", 4))));
                     }
                 }
             }
@@ -1046,7 +1046,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                     if (modifiedAgain.ToString() != (info.ᜈ(PdfNamedAction.b("", 4)) as PdfString).ᜆ())
                     {
                         DateTime modifiedValue = metadata.BasicSchema.ᜋ();
-                        info.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)new PdfString(modifiedValue.ToString(PdfNamedAction.b("", 4))));
+                        info.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)new PdfString(modifiedValue.ToString(PdfNamedAction.b("", 4))));
                     }
                 }
             }
@@ -1055,7 +1055,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)documentInformation).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)documentInformation).ᜀ());
         }
     }
 
@@ -1074,7 +1074,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             password = string.Empty;
         }
 
-        BrilaLioPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 2));
+        IPdfPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 2));
         if (id == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 2));

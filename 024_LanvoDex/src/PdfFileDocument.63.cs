@@ -776,7 +776,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray nums = new PdfArray();
         pageLabels[""] = nums;
 
-        BrilaLioObject pagesObject = Catalog[""];
+        IPdfObject pagesObject = Catalog[""];
         PdfDictionary pages = CrossTable.GetObject(pagesObject) as PdfDictionary;
         PdfArray kids = pages[""] as PdfArray;
 
@@ -792,7 +792,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid[""] as PdfArray;
             start += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)number).Element);
+            nums.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -928,7 +928,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioObject infoObject = CrossTable.Trailer[""];
+        IPdfObject infoObject = CrossTable.Trailer[""];
         if (infoObject != null)
         {
             if (infoObject is PdfReference)
@@ -993,7 +993,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1013,7 +1013,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             password = string.Empty;
         }
 
-        BrilaLioObject idObject = trailer[""];
+        IPdfObject idObject = trailer[""];
         if (idObject == null)
             throw new PdfDocumentException("");
 

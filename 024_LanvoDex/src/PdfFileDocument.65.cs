@@ -424,7 +424,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         return result;
     }
 
-    private static PdfDictionary ResolveDictionary(BrilaLioObject value)
+    private static PdfDictionary ResolveDictionary(IPdfObject value)
     {
         if (value is ObjectReference)
         {
@@ -526,7 +526,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.AddItem("AcroForm", new ObjectReference((BrilaLioWrapper)formWidget));
+            Catalog.AddItem("AcroForm", new ObjectReference((IPdfWrapper)formWidget));
             Catalog.Fields = formWidget;
         }
     }
@@ -749,7 +749,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.AddItem(PdfResetAction.b("", 14), new ObjectReference((BrilaLioWrapper)bookmarks));
+        Catalog.AddItem(PdfResetAction.b("", 14), new ObjectReference((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -850,7 +850,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numArray = new PdfArray();
         pageLabels.SetProperty(PdfResetAction.b("", 10), numArray);
-        BrilaLioObject pagesReference = Catalog.Get(PdfResetAction.b("", 10));
+        IPdfObject pagesReference = Catalog.Get(PdfResetAction.b("", 10));
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages.Get(PdfResetAction.b("", 10)) as PdfArray;
         int pageIndex = 0;
@@ -866,7 +866,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary section = CrossTable.GetObject(sectionReference) as PdfDictionary;
             PdfArray sectionKids = section.Get(PdfResetAction.b("", 10)) as PdfArray;
             pageIndex += sectionKids.Count;
-            numArray.Add(((BrilaLioWrapper)pageNumber).Element);
+            numArray.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -1000,7 +1000,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void UpdateDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioObject infoObject = CrossTable.Trailer.Get(PdfResetAction.b("", 18));
+        IPdfObject infoObject = CrossTable.Trailer.Get(PdfResetAction.b("", 18));
         if (infoObject != null)
         {
             ObjectReference reference = new ObjectReference(infoObject);
@@ -1065,7 +1065,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.Replace(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -1082,7 +1082,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             password = string.Empty;
         }
-        BrilaLioObject idObject = trailer.Get(PdfResetAction.b("", 1));
+        IPdfObject idObject = trailer.Get(PdfResetAction.b("", 1));
         if (idObject == null)
         {
             throw new PdfDocumentException(PdfResetAction.b("", 1));

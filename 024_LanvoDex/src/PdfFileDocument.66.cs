@@ -570,7 +570,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArrayNode numbers = new PdfArrayNode();
         labels["Nums"] = numbers;
-        BrilaLioPrimitive pagesReference = Catalog["Pages"];
+        IPdfPrimitive pagesReference = Catalog["Pages"];
         PdfDictionaryNode pages = CrossTable.Resolve(pagesReference) as PdfDictionaryNode;
         PdfArrayNode kids = pages["Kids"] as PdfArrayNode;
         int pageindex = 0;
@@ -584,7 +584,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionaryNode kid = CrossTable.Resolve(kidReference) as PdfDictionaryNode;
             PdfArrayNode kidPages = kid["Kids"] as PdfArrayNode;
             pageindex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).Element);
+            numbers.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -765,7 +765,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionaryNode info = null;
-        BrilaLioPrimitive infoReference = CrossTable.Trailer["Info"];
+        IPdfPrimitive infoReference = CrossTable.Trailer["Info"];
         if (infoReference != null)
         {
             PdfReferenceNode reference = new PdfReferenceNode(infoReference);
@@ -824,7 +824,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
 
         m_information = new PdfDocumentInformation(info, Catalog);
-        PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_information).Element);
+        PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_information).Element);
     }
     #endregion
 
@@ -842,7 +842,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         {
             if (m_userPassword == null)
                 m_userPassword = string.Empty;
-            BrilaLioPrimitive id = trailer["ID"];
+            IPdfPrimitive id = trailer["ID"];
             if (id == null)
                 throw new PdfDocumentException("");
             PdfArrayNode idArray = id as PdfArrayNode;

@@ -364,7 +364,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 		if (this.form == null)
 		{
 		    this.form = new LanvoDex.Widget.PdfFormWidget(this.CrossTable);
-		    this.Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 5), new PdfReference((BrilaLioWrapper)this.form));
+		    this.Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 5), new PdfReference((IPdfWrapper)this.form));
 		    this.Catalog.SetForm(this.form);
 		}
     }
@@ -378,7 +378,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
     
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
 		this.bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-		this.Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 16), new PdfReference((BrilaLioWrapper)this.bookmarks));
+		this.Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 16), new PdfReference((IPdfWrapper)this.bookmarks));
 		return this.bookmarks;
     }
     
@@ -536,7 +536,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             var loc9 = this.CrossTable.GetObject(loc5.GetItem(i) as PdfReference) as PdfDictionary;
             var loc10 = loc9.GetItem(LanvoDex.Actions.PdfNamedAction.b(string.Empty, 13)) as PdfArray;
             loc6 += loc10.Count();
-            loc2.Add(((BrilaLioWrapper)loc8).GetElement());
+            loc2.Add(((IPdfWrapper)loc8).GetElement());
         }
     }
     
@@ -775,7 +775,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 		if (loc1 != null)
 		{
 		    this.documentInfo = new LanvoDex.PdfDocumentInformation(loc1, this.Catalog);
-		    PdfObjects.Replace(loc1, ((BrilaLioWrapper)this.documentInfo).GetElement());
+		    PdfObjects.Replace(loc1, ((IPdfWrapper)this.documentInfo).GetElement());
 		}
     }
     
@@ -783,7 +783,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
         var loc1 = false;
         var loc3 = this.CrossTable.GetTrailer();
         var loc6 = this.CrossTable.GetEncryptDictionary();
-        BrilaLioPrimitive loc7 = null;
+        IPdfPrimitive loc7 = null;
         bool loc8 = true;
         PdfStringObject loc10 = null;
         PdfEncryptor loc11 = null;

@@ -516,7 +516,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (this.form == null)
         {
             this.form = new PdfFormWidget(this.CrossTable);
-            Catalog.SetProperty(PdfNamedAction.GetString("", 13), new PdfReference((BrilaLioWrapper)this.form));
+            Catalog.SetProperty(PdfNamedAction.GetString("", 13), new PdfReference((IPdfWrapper)this.form));
             Catalog.Register(this.form);
         }
     }
@@ -538,7 +538,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         this.bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfNamedAction.GetString("", 14), new PdfReference((BrilaLioWrapper)this.bookmarks));
+        Catalog.SetProperty(PdfNamedAction.GetString("", 14), new PdfReference((IPdfWrapper)this.bookmarks));
         return this.bookmarks;
     }
 
@@ -668,7 +668,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray newNums = new PdfArray();
         pageLabelsDict.SetValue(PdfNamedAction.GetString("", 10), newNums);
-        BrilaLioPrimitive pagesReference = this.Catalog.GetValue(PdfNamedAction.GetString("", 10));
+        IPdfPrimitive pagesReference = this.Catalog.GetValue(PdfNamedAction.GetString("", 10));
         PdfDictionary pages = CrossTable.Resolve(pagesReference) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.GetString("", 10)) as PdfArray;
 
@@ -686,7 +686,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.Resolve(kidReference) as PdfDictionary;
             PdfArray kidKids = kid.GetValue(PdfNamedAction.GetString("", 10)) as PdfArray;
             modifiedPageIndex += kidKids.GetCount();
-            newNums.Add(((BrilaLioWrapper)currentPageNumbers).GetElement());
+            newNums.Add(((IPdfWrapper)currentPageNumbers).GetElement());
         }
     }
 
@@ -804,7 +804,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             return;
         }
 
-        BrilaLioPrimitive value = dictionary.GetValue(PdfNamedAction.GetString("", 4));
+        IPdfPrimitive value = dictionary.GetValue(PdfNamedAction.GetString("", 4));
         PdfDictionary target = null;
         if (value is PdfReference)
         {
@@ -829,7 +829,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ParseMetaData()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.GetString("", 4));
+        IPdfPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.GetString("", 4));
         if (infoReference != null)
         {
             PdfReference reference = new PdfReference(infoReference);
@@ -894,7 +894,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -920,7 +920,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 password = string.Empty;
             }
 
-            BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.GetString("", 7));
+            IPdfPrimitive id = trailer.GetValue(PdfNamedAction.GetString("", 7));
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.GetString("", 7));

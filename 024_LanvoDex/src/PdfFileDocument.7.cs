@@ -180,7 +180,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (m_conformance != PdfConformanceLevel.None)
                 return m_conformance;
 
-            BrilaLioPrimitive m_metadataObj = Catalog.ᜈ("Metadata");
+            IPdfPrimitive m_metadataObj = Catalog.ᜈ("Metadata");
             if (m_metadataObj is PdfReference)
                 m_metadataObj = (m_metadataObj as PdfReference).ᜅ();
 
@@ -656,7 +656,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             return null;
         try
         {
-            BrilaLioPrimitive obj = signature.ᜈ("Contents");
+            IPdfPrimitive obj = signature.ᜈ("Contents");
             if (obj is EncodedStream)
                 return null;
             else
@@ -790,7 +790,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             this.CrossTable.ᜂ(this);
             if (m_cr.ᜋ() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in m_cr.ᜋ().hmz())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in m_cr.ᜋ().hmz())
                 {
                     if (entry.Key != null && entry.Key.ᜅ().ToLower() == PdfNamedAction.b("", 18))
                         this.CrossTable.ᜋ().hmz().Add(entry.Key, entry.Value);
@@ -917,7 +917,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             ContentArray array1 = data.ᜈ("FileSpec") as ContentArray;
             length += array1.ᜊ();
 
-            names2.ᜃ(((BrilaLioElement)pageNumber).ᜀ());
+            names2.ᜃ(((IPdfElement)pageNumber).ᜀ());
             index++;
         }
     }
@@ -974,7 +974,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string VersionText = string.Empty;
         if (this.Catalog != null && this.Catalog.ᜆ("Version"))
         {
-            BrilaLioPrimitive obj = this.Catalog.ᜈ("Version");
+            IPdfPrimitive obj = this.Catalog.ᜈ("Version");
             if (obj is PdfReference)
             {
                 obj = ((PdfReference)obj).ᜅ();

@@ -651,7 +651,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		PdfArray newKids = new PdfArray();
 		labels.SetValue(PdfNamedAction.b("", 5), newKids);
 
-		BrilaLioPrimitive referenceHolder = Catalog.GetValue(PdfNamedAction.b("", 5));
+		IPdfPrimitive referenceHolder = Catalog.GetValue(PdfNamedAction.b("", 5));
 		PdfDictionary pages = CrossTable.GetObject(referenceHolder) as PdfDictionary;
 		PdfArray kids = pages.GetValue(PdfNamedAction.b("", 5)) as PdfArray;
 		int newOffSet = 0;
@@ -668,7 +668,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.GetObject(refer) as PdfDictionary;
 			PdfArray kidKids = kid.GetValue(PdfNamedAction.b("", 5)) as PdfArray;
 			newOffSet += kidKids.Count;
-			newKids.Add(((BrilaLioWrapper)number).Element);
+			newKids.Add(((IPdfWrapper)number).Element);
 		}
 	}
 
@@ -821,7 +821,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 15));
+		IPdfPrimitive infoReference = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 15));
 		if (infoReference != null)
 		{
 			PdfReference reference = new PdfReference(infoReference);
@@ -886,7 +886,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_docInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioWrapper)m_docInfo).Element);
+			PdfObjects.Replace(info, ((IPdfWrapper)m_docInfo).Element);
 		}
 	}
 
@@ -910,12 +910,12 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			password = string.Empty;
 		}
-		BrilaLioPrimitive brilaLioPrimitive = docIntfDictionary.GetValue(PdfNamedAction.b("", 11));
-		if (brilaLioPrimitive == null)
+		IPdfPrimitive iPdfPrimitive = docIntfDictionary.GetValue(PdfNamedAction.b("", 11));
+		if (iPdfPrimitive == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 11));
 		}
-		PdfArray eArray = brilaLioPrimitive as PdfArray;
+		PdfArray eArray = iPdfPrimitive as PdfArray;
 		PdfStringValue idStr = eArray.GetItem(0) as PdfStringValue;
 		retValue = true;
 

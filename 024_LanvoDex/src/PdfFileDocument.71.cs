@@ -181,7 +181,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             return;
 
         form = new PdfFormWidget(CrossTable);
-        Catalog.Add(PdfNamedAction.b("", 7), new PdfReferenceObject((BrilaLioWrapper)form));
+        Catalog.Add(PdfNamedAction.b("", 7), new PdfReferenceObject((IPdfWrapper)form));
         Catalog.Assign(form);
         
     }
@@ -219,7 +219,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     {
         bookmarks = new PdfBookmarkCollection();
 
-        Catalog.Add(PdfNamedAction.b("", 9), new PdfReferenceObject((BrilaLioWrapper)bookmarks));
+        Catalog.Add(PdfNamedAction.b("", 9), new PdfReferenceObject((IPdfWrapper)bookmarks));
         
         return bookmarks;
     }
@@ -675,7 +675,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray nums = new PdfArray();
         pageLabels.SetProperty(PdfNamedAction.b("", 19), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 19));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 19));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.b("", 19)) as PdfArray;
 
@@ -691,7 +691,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.b("", 19)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioWrapper)number).GetElement());
+            nums.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -823,7 +823,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 1));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 1));
         if (infoEntry != null)
         {
             PdfReferenceObject reference = new PdfReferenceObject(infoEntry);
@@ -883,7 +883,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).GetElement());
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).GetElement());
         }
     }
 
@@ -905,7 +905,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (pwd == null)
                 pwd = string.Empty;
 
-            BrilaLioPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 12));
+            IPdfPrimitive idEntry = trailer.GetItem(PdfNamedAction.b("", 12));
             if (idEntry == null)
                 throw new PdfDocumentException(PdfNamedAction.b("", 12));
 

@@ -679,7 +679,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray array = new PdfArray();
 		parent.ᜀ(PdfNamedAction.b("", 6), array);
-		BrilaLioPrimitive pagesReference = Catalog.ᜈ("Pages");
+		IPdfPrimitive pagesReference = Catalog.ᜈ("Pages");
 		PdfDictionary pagesDictionary = CrossTable.ᜄ(pagesReference) as PdfDictionary;
 		PdfArray pagesRefArray = pagesDictionary.ᜈ("Kids") as PdfArray;
 		int pageIndex = 0;
@@ -691,11 +691,11 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				pageInfo = new PdfPageNumber();
 			}
 			array.ᜃ(new PdfInteger(pageIndex));
-			BrilaLioPrimitive kidReference = pagesRefArray.ᜂ(i) as PdfReference;
+			IPdfPrimitive kidReference = pagesRefArray.ᜂ(i) as PdfReference;
 			PdfDictionary kid = CrossTable.ᜄ(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 6)) as PdfArray;
 			pageIndex += kidPages.ᜈ();
-			array.ᜃ(((BrilaLioWrapper)pageInfo).ᜀ());
+			array.ᜃ(((IPdfWrapper)pageInfo).ᜀ());
 		}
 	}
 	#endregion
@@ -932,7 +932,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			m_password = string.Empty;
 		}
-		BrilaLioPrimitive entry = trailer.ᜈ("ID");
+		IPdfPrimitive entry = trailer.ᜈ("ID");
 		if (entry == null)
 		{
 			throw new PdfDocumentException("File is encrypted, but can not be decrypted.");
@@ -983,10 +983,10 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void UpdateDocumentInformation()
 	{
 		PdfDictionary informationDictionary = null;
-		BrilaLioPrimitive info = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 12));
+		IPdfPrimitive info = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 12));
 		if (info != null)
 		{
-			BrilaLioPrimitive reference = new PdfReference(info);
+			IPdfPrimitive reference = new PdfReference(info);
 			informationDictionary = PdfCrossTable.ᜂ(reference) as PdfDictionary;
 		}
 		if (informationDictionary != null && this.encrypt && Catalog.ᜉ() != null)
@@ -1038,7 +1038,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (informationDictionary != null)
 		{
 			this.m_information = new PdfDocumentInformation(informationDictionary, Catalog);
-			PdfObjects.ᜀ(informationDictionary, ((BrilaLioWrapper)this.m_information).ᜀ());
+			PdfObjects.ᜀ(informationDictionary, ((IPdfWrapper)this.m_information).ᜀ());
 		}
 	}
 	#endregion

@@ -358,7 +358,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (documentForm == null)
         {
             documentForm = new PdfFormWidget(CrossTable);
-            Catalog.SetItem(PdfNamedAction.DecodeString("", 0), new PdfReference((BrilaLioElement)documentForm));
+            Catalog.SetItem(PdfNamedAction.DecodeString("", 0), new PdfReference((IPdfElement)documentForm));
             Catalog.SetForm(documentForm);
         }
     }
@@ -374,7 +374,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetItem(PdfNamedAction.DecodeString("", 17), new PdfReference((BrilaLioElement)bookmarks));
+        Catalog.SetItem(PdfNamedAction.DecodeString("", 17), new PdfReference((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -492,7 +492,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray nums = new PdfArray();
         labels.SetValue(PdfNamedAction.DecodeString("", 18), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.DecodeString("", 18));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.DecodeString("", 18));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.DecodeString("", 18)) as PdfArray;
 
@@ -508,7 +508,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.DecodeString("", 18)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            nums.Add(((BrilaLioElement)number).GetPrimitive());
+            nums.Add(((IPdfElement)number).GetPrimitive());
         }
     }
 
@@ -637,7 +637,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecodeString("", 15));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.DecodeString("", 15));
         if (infoEntry != null)
         {
             PdfReference infoReference = new PdfReference(infoEntry);
@@ -702,7 +702,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Bind(info, ((BrilaLioElement)documentInfo).GetPrimitive());
+            PdfObjects.Bind(info, ((IPdfElement)documentInfo).GetPrimitive());
         }
     }
 
@@ -727,7 +727,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             userPassword = string.Empty;
         }
 
-        BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.DecodeString("", 7));
+        IPdfPrimitive id = trailer.GetValue(PdfNamedAction.DecodeString("", 7));
         if (id == null)
         {
             throw new PdfDocumentException(PdfNamedAction.DecodeString("", 7));

@@ -354,7 +354,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (form == null)
 		{
 			form = new PdfFormWidget(CrossTable);
-			Catalog.ᜁ(PdfNamedAction.b("", 11), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)form));
+			Catalog.ᜁ(PdfNamedAction.b("", 11), (IPdfPrimitive)new PdfReference((IPdfWrapper)form));
 			Catalog.ᜀ(form);
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.ᜁ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfReference((BrilaLioWrapper)bookmarks));
+		Catalog.ᜁ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfReference((IPdfWrapper)bookmarks));
 		return bookmarks;
 	}
 
@@ -497,11 +497,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (labels == null)
 		{
 			labels = new PdfDictionary();
-			Catalog.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)labels);
+			Catalog.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)labels);
 		}
 		PdfArray numbers = new PdfArray();
-		labels.ᜀ(PdfNamedAction.b("", 4), (BrilaLioPrimitive)numbers);
-		BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 4));
+		labels.ᜀ(PdfNamedAction.b("", 4), (IPdfPrimitive)numbers);
+		IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 4));
 		PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
 		PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 4)) as PdfArray;
 		int startIndex = 0;
@@ -512,12 +512,12 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			{
 				number = new PdfPageNumber();
 			}
-			numbers.ᜃ((BrilaLioPrimitive)new PdfNumber(startIndex));
+			numbers.ᜃ((IPdfPrimitive)new PdfNumber(startIndex));
 			PdfReference kidReference = kids.ᜂ(index) as PdfReference;
-			PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+			PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 4)) as PdfArray;
 			startIndex += kidPages.ᜈ();
-			numbers.ᜃ(((BrilaLioWrapper)number).ᜀ());
+			numbers.ᜃ(((IPdfWrapper)number).ᜀ());
 		}
 	}
 
@@ -622,7 +622,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	private PdfCatalog ReadCatalog()
 	{
 		PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜉ());
-		PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜉ(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜉ(), (IPdfPrimitive)catalog);
 		PdfDictionary dictionary = catalog;
 		if (dictionary != null)
 		{
@@ -656,11 +656,11 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary information = null;
-		BrilaLioPrimitive entry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 17));
+		IPdfPrimitive entry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 17));
 		if (entry != null)
 		{
 			PdfReference reference = new PdfReference(entry);
-			information = PdfCrossReference.ᜂ((BrilaLioPrimitive)reference) as PdfDictionary;
+			information = PdfCrossReference.ᜂ((IPdfPrimitive)reference) as PdfDictionary;
 		}
 		if (information != null && encrypted && Catalog.ᜉ() != null)
 		{
@@ -669,45 +669,45 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 				&& metadata.PDFSchema.ᜅ() != string.Empty
 				&& metadata.PDFSchema.ᜅ() != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(metadata.PDFSchema.ᜅ()));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(metadata.PDFSchema.ᜅ()));
 			}
 			if (information.ᜆ(PdfNamedAction.b("", 17)) && metadata.DublinCoreSchema.ᜍ().ᜄ() != null
 				&& metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
 				&& metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
 			}
 			if (information.ᜆ(PdfNamedAction.b("", 17)) && metadata.DublinCoreSchema != null
 				&& metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
 				&& metadata.DublinCoreSchema.ᜂ().ᜀ() != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(metadata.DublinCoreSchema.ᜂ().ᜀ()));
 			}
 			if (information.ᜆ(PdfNamedAction.b("", 17)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.ᜌ() != string.Empty
 				&& metadata.BasicSchema.ᜌ() != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(metadata.BasicSchema.ᜌ()));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(metadata.BasicSchema.ᜌ()));
 			}
 			if (information.ᜆ(PdfNamedAction.b("", 17)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.ᜅ().ToString() != string.Empty
 				&& metadata.BasicSchema.ᜅ().ToString() != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
 				DateTime dateTime = metadata.BasicSchema.ᜅ();
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(dateTime.ToString(PdfNamedAction.b("", 17))));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(dateTime.ToString(PdfNamedAction.b("", 17))));
 			}
 			if (information.ᜆ(PdfNamedAction.b("", 17)) && metadata.BasicSchema != null
 				&& metadata.BasicSchema.ᜋ().ToString() != string.Empty
 				&& metadata.BasicSchema.ᜋ().ToString() != (information.ᜈ(PdfNamedAction.b("", 17)) as PdfString).ᜋ())
 			{
 				DateTime dateTime2 = metadata.BasicSchema.ᜋ();
-				information.ᜀ(PdfNamedAction.b("", 17), (BrilaLioPrimitive)new PdfString(dateTime2.ToString(PdfNamedAction.b("", 17))));
+				information.ᜀ(PdfNamedAction.b("", 17), (IPdfPrimitive)new PdfString(dateTime2.ToString(PdfNamedAction.b("", 17))));
 			}
 		}
 		if (information != null)
 		{
 			documentInformation = new PdfDocumentInformation(information, Catalog);
-			PdfObjects.ᜀ((BrilaLioPrimitive)information, ((BrilaLioWrapper)documentInformation).ᜀ());
+			PdfObjects.ᜀ((IPdfPrimitive)information, ((IPdfWrapper)documentInformation).ᜀ());
 		}
 	}
 
@@ -729,7 +729,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			password = string.Empty;
 		}
-		BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 12));
+		IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 12));
 		if (idEntry == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 12));

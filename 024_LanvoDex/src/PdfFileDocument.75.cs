@@ -440,7 +440,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.AddCustomElement("AcroForm", new PdfReferenceHolder((BrilaLioWrapper)form));
+            Catalog.AddCustomElement("AcroForm", new PdfReferenceHolder((IPdfWrapper)form));
             Catalog.Register(form);
         }
     }
@@ -464,7 +464,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.AddCustomElement("Outlines", new PdfReferenceHolder((BrilaLioWrapper)bookmarks));
+        Catalog.AddCustomElement("Outlines", new PdfReferenceHolder((IPdfWrapper)bookmarks));
         return bookmarks;
     }
 
@@ -621,7 +621,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         PdfArray array = new PdfArray();
         labels.SetProperty("Nums", array);
 
-        BrilaLioPrimitive pagesEntry = Catalog["Pages"];
+        IPdfPrimitive pagesEntry = Catalog["Pages"];
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages["Kids"] as PdfArray;
 
@@ -637,7 +637,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary section = CrossTable.GetObject(holder) as PdfDictionary;
             PdfArray sectionKids = section["Kids"] as PdfArray;
             pageIndex += sectionKids.Count;
-            array.Add(((BrilaLioWrapper)pageNumber).Element);
+            array.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -772,7 +772,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SetMetadata()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer["Info"];
+        IPdfPrimitive infoEntry = CrossTable.Trailer["Info"];
         if (infoEntry != null)
         {
             PdfReferenceHolder holder = new PdfReferenceHolder(infoEntry);
@@ -832,7 +832,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             docInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)docInfo).Element);
+            PdfObjects.ReplaceObject(info, ((IPdfWrapper)docInfo).Element);
         }
     }
 
@@ -857,7 +857,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             if (m_pwd == null)
                 m_pwd = string.Empty;
 
-            BrilaLioPrimitive id = trailer["ID"];
+            IPdfPrimitive id = trailer["ID"];
             if (id == null)
                 throw new PdfDocumentException("The document ID cannot be found.");
 

@@ -520,7 +520,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray array = new PdfArray();
 		labels.ᜀ(PdfNamedAction.b("", 18), array);
-		BrilaLioObject obj = Catalog.ᜈ(PdfNamedAction.b("", 18));
+		IPdfObject obj = Catalog.ᜈ(PdfNamedAction.b("", 18));
 		PdfDictionary pagesDictionary = CrossTable.ᜄ(obj) as PdfDictionary;
 		PdfArray kids = pagesDictionary.ᜈ(PdfNamedAction.b("", 18)) as PdfArray;
 		int num = 0;
@@ -537,7 +537,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.ᜄ(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 18)) as PdfArray;
 			num += kidPages.ᜈ();
-			array.ᜃ(((BrilaLioWrapper)pdfPageNumber).ᜀ());
+			array.ᜃ(((IPdfWrapper)pdfPageNumber).ᜀ());
 			num2++;
 		}
 	}
@@ -687,7 +687,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 	private void SyncDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioObject infoObject = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 4));
+		IPdfObject infoObject = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 4));
 		if (infoObject != null)
 		{
 			PdfReference reference = new PdfReference(infoObject);
@@ -726,7 +726,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			documentInfo = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ᜀ(info, ((BrilaLioWrapper)documentInfo).ᜀ());
+			PdfObjects.ᜀ(info, ((IPdfWrapper)documentInfo).ᜀ());
 		}
 	}
 
@@ -748,7 +748,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 		{
 			password = string.Empty;
 		}
-		BrilaLioObject obj = trailer.ᜈ(PdfNamedAction.b("", 6));
+		IPdfObject obj = trailer.ᜈ(PdfNamedAction.b("", 6));
 		if (obj == null)
 		{
 			throw new PdfDocumentException(PdfNamedAction.b("", 6));

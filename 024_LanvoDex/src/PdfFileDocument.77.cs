@@ -415,7 +415,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (form == null)
         {
             form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ("AcroForm", new PdfIndirectRef((BrilaLioElement)form));
+            Catalog.ᜁ("AcroForm", new PdfIndirectRef((IPdfElement)form));
             Catalog.ᜀ(form);
         }
     }
@@ -431,7 +431,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ("Outlines", new PdfIndirectRef((BrilaLioElement)bookmarks));
+        Catalog.ᜁ("Outlines", new PdfIndirectRef((IPdfElement)bookmarks));
         return bookmarks;
     }
 
@@ -575,7 +575,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
         PdfArray numbers = new PdfArray();
         b.ᜀ(PdfNamedAction.b("", 13), numbers);
-        BrilaLioObject pagesObject = Catalog.ᜈ("Pages");
+        IPdfObject pagesObject = Catalog.ᜈ("Pages");
         DictionaryObject pages = CrossTable.ᜄ(pagesObject) as DictionaryObject;
         PdfArray kids = pages.ᜈ("Kids") as PdfArray;
         int pageIndex = 0;
@@ -593,7 +593,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             DictionaryObject h = CrossTable.ᜄ(kidReference) as DictionaryObject;
             PdfArray childKids = h.ᜈ("Kids") as PdfArray;
             pageIndex += childKids.ᜈ();
-            numbers.ᜃ(((BrilaLioElement)k).ᜀ());
+            numbers.ᜃ(((IPdfElement)k).ᜀ());
             z++;
         }
     }
@@ -721,7 +721,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         DictionaryObject info = null;
-        BrilaLioObject infoObject = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 15));
+        IPdfObject infoObject = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 15));
         if (infoObject != null)
         {
             PdfIndirectRef reference = new PdfIndirectRef(infoObject);
@@ -772,7 +772,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ(info, ((BrilaLioElement)documentInformation).ᜀ());
+            PdfObjects.ᜀ(info, ((IPdfElement)documentInformation).ᜀ());
         }
     }
 
@@ -794,7 +794,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 userPassword = string.Empty;
             }
 
-            BrilaLioObject idObject = trailer.ᜈ(PdfNamedAction.b("", 4));
+            IPdfObject idObject = trailer.ᜈ(PdfNamedAction.b("", 4));
             if (idObject == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 4));

@@ -421,7 +421,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         numberDictionary.ᜀ(PdfNamedAction.b("", 9), numbers);
-        BrilaLioObject pagesObject = Catalog.ᜈ("Pages");
+        IPdfObject pagesObject = Catalog.ᜈ("Pages");
         PdfDictionary pages = CrossTable.ᜄ(pagesObject) as PdfDictionary;
         PdfArray kids = pages.ᜈ("Kids") as PdfArray;
         int pageIndex = 0;
@@ -571,7 +571,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioObject infoObject = CrossTable.ᜊ().ᜈ("Info");
+        IPdfObject infoObject = CrossTable.ᜊ().ᜈ("Info");
         if (infoObject != null)
         {
             PdfReference reference = new PdfReference(infoObject);
@@ -643,7 +643,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
         }
         if (encryption == null || !required) { return encrypted; }
         if (ang == null) { ang = string.Empty; }
-        BrilaLioObject entry = trailer.ᜈ("Encrypt");
+        IPdfObject entry = trailer.ᜈ("Encrypt");
         if (entry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 17));

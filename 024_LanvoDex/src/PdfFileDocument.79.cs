@@ -450,7 +450,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (m_pdfForm == null)
         {
             m_pdfForm = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(PdfNamedAction.b("", 10), new IndirectReference((BrilaLioReferenceHolder)m_pdfForm));
+            Catalog.ᜁ(PdfNamedAction.b("", 10), new IndirectReference((IPdfReferenceHolder)m_pdfForm));
             Catalog.ᜀ(m_pdfForm);
         }
     }
@@ -474,7 +474,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarkCollection = new PdfBookmarkCollection();
-        Catalog.ᜁ("Outlines", new IndirectReference((BrilaLioReferenceHolder)m_bookmarkCollection));
+        Catalog.ᜁ("Outlines", new IndirectReference((IPdfReferenceHolder)m_bookmarkCollection));
         return m_bookmarkCollection;
     }
 
@@ -602,7 +602,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         ObjectArray numbers = new ObjectArray();
         labels.ᜀ(PdfNamedAction.b("", 16), numbers);
-        BrilaLioEntry pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 16));
+        IPdfEntry pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 16));
         ObjectDictionary pages = CrossTable.ᜄ(pagesEntry) as ObjectDictionary;
         ObjectArray kids = pages.ᜈ(PdfNamedAction.b("", 16)) as ObjectArray;
         int pageIndex = 0;
@@ -618,7 +618,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             ObjectDictionary kid = CrossTable.ᜄ(kidReference) as ObjectDictionary;
             ObjectArray kidPages = kid.ᜈ(PdfNamedAction.b("", 16)) as ObjectArray;
             pageIndex += kidPages.ᜈ();
-            numbers.ᜃ(((BrilaLioReferenceHolder)pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfReferenceHolder)pageNumber).ᜀ());
         }
     }
 
@@ -733,7 +733,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         ObjectDictionary info = null;
-        BrilaLioEntry infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 19));
+        IPdfEntry infoEntry = CrossTable.ᜊ().ᜈ(PdfNamedAction.b("", 19));
         if (infoEntry != null)
         {
             IndirectReference reference = new IndirectReference(infoEntry);
@@ -788,7 +788,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ(info, ((BrilaLioReferenceHolder)m_documentInformation).ᜀ());
+            PdfObjects.ᜀ(info, ((IPdfReferenceHolder)m_documentInformation).ᜀ());
         }
     }
 
@@ -808,7 +808,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 m_loadPassword = string.Empty;
             }
-            BrilaLioEntry id = trailer.ᜈ(PdfNamedAction.b("", 12));
+            IPdfEntry id = trailer.ᜈ(PdfNamedAction.b("", 12));
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 12));

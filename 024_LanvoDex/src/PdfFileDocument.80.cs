@@ -311,7 +311,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, System.IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels[PdfNamedAction.b("", 14)] = numbers;
-        BrilaLioPrimitive pagesObject = Catalog[PdfNamedAction.b("", 14)];
+        IPdfPrimitive pagesObject = Catalog[PdfNamedAction.b("", 14)];
         ObjectDictionary pages = CrossTable.GetObject(pagesObject) as ObjectDictionary;
         PdfArray kids = pages[PdfNamedAction.b("", 14)] as PdfArray;
         int start = 0;
@@ -325,7 +325,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, System.IDisposable
             ObjectDictionary section = CrossTable.GetObject(reference) as ObjectDictionary;
             PdfArray sectionKids = section[PdfNamedAction.b("", 14)] as PdfArray;
             start += sectionKids.Count;
-            numbers.Add(((BrilaLioElement)number).Element);
+            numbers.Add(((IPdfElement)number).Element);
         }
     }
 

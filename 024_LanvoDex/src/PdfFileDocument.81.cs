@@ -447,7 +447,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         current = new PdfArray();
         labels.ᜀ("Nums", current);
-        BrilaLioPrimitive holder = cat.ᜈ("PageLabels");
+        IPdfPrimitive holder = cat.ᜈ("PageLabels");
         PdfDictionary dic = CrossTable.ᜄ(holder) as PdfDictionary;
         kidsArray = dic.ᜈ("Nums") as PdfArray;
         num3 = 0;
@@ -603,7 +603,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary schema = null;
-        BrilaLioPrimitive referenceHolder = CrossTable.ᜊ().ᜈ("Info");
+        IPdfPrimitive referenceHolder = CrossTable.ᜊ().ᜈ("Info");
         if (referenceHolder != null)
         {
             schema = PdfCrossTable.ᜂ(new PdfReference(referenceHolder)) as PdfDictionary;
@@ -676,7 +676,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 m_password = string.Empty;
             }
-            BrilaLioPrimitive obj = trailer.ᜈ("ID");
+            IPdfPrimitive obj = trailer.ᜈ("ID");
             if (obj == null)
                 throw new PdfDocumentException("Invalid trailer dictionary");
 

@@ -590,7 +590,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioElement)documentInformation).Element);
+            PdfObjects.ReplaceObject(info, ((IPdfElement)documentInformation).Element);
         }
     }
 
@@ -855,7 +855,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             PdfDictionary node = CrossTable.GetObject(kid) as PdfDictionary;
             PdfArray nodeKids = node.GetValue(PdfNamedAction.b("", 18)) as PdfArray;
             pageIndex += nodeKids.Count;
-            nums.Add(((BrilaLioElement)number).Element);
+            nums.Add(((IPdfElement)number).Element);
         }
     }
     #endregion

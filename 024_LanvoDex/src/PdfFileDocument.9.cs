@@ -314,7 +314,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             {
                 return conformanceLevel;
             }
-            BrilaLioPrimitive intentsEntry = Catalog.GetValue(PdfNamedAction.b("", 17));
+            IPdfPrimitive intentsEntry = Catalog.GetValue(PdfNamedAction.b("", 17));
             if (intentsEntry is PdfReference)
             {
                 intentsEntry = ((PdfReference)intentsEntry).GetObject();
@@ -884,7 +884,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (crossTable.Trailer != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in crossTable.Trailer.GetItems())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in crossTable.Trailer.GetItems())
                 {
                     if (entry.Key != null && entry.Key.GetName().ToLower() == PdfNamedAction.b("", 5))
                     {
@@ -1031,7 +1031,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         labels.SetValue(PdfNamedAction.b("", 14), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 14));
+        IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 14));
         PdfDictionary pages = CrossTable.ResolveObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetValue(PdfNamedAction.b("", 14)) as PdfArray;
         int pageIndex = 0;
@@ -1075,7 +1075,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         ReadTaggedFlag();
         if (Catalog.ContainsKey(PdfNamedAction.b("", 16)))
         {
-            BrilaLioPrimitive entry = Catalog.GetValue(PdfNamedAction.b("", 16));
+            IPdfPrimitive entry = Catalog.GetValue(PdfNamedAction.b("", 16));
             if (entry is PdfBoolean && ((PdfBoolean)entry).GetValue())
             {
                 OnCatalogFlagSet();
@@ -1113,7 +1113,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 14)))
         {
-            BrilaLioPrimitive entry = Catalog.GetValue(PdfNamedAction.b("", 14));
+            IPdfPrimitive entry = Catalog.GetValue(PdfNamedAction.b("", 14));
             if (entry is PdfReference)
             {
                 entry = ((PdfReference)entry).GetObject();

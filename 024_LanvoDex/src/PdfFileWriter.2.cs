@@ -937,7 +937,7 @@ internal class PdfFileWriter : System.IDisposable
         writer.Write(PdfStream.s_90e302fa3e0a57b7d0ad7b97);
         writer.Write(PdfStream.s_b6da006eef3f2bfc4c8b16c8);
         writer.Write(PdfStream.s_90e302fa3e0a57b7d0ad7b97);
-        obj.Save((BrilaLioWritable)writer);
+        obj.Save((IPdfWritable)writer);
         if (obj is PdfName || obj is PdfNumber || obj is PdfCollection || obj is PdfArray || GetDocument().Conformance == LanvoDex.PdfConformanceLevel.Pdf_A1B)
         {
             writer.Write(PdfStream.s_7e77a84358698d7d5f4e954b);
@@ -1042,7 +1042,7 @@ internal class PdfFileWriter : System.IDisposable
         dictionary.SetValue(PdfStream.s_26ac0289ccb317986c38cf30, new PdfNumber(xrefPosition));
         dictionary = new PdfDictionary(dictionary);
         dictionary.SetEncrypted(false);
-        dictionary.Save((BrilaLioWritable)writer);
+        dictionary.Save((IPdfWritable)writer);
     }
     private void ConvertIdStrings(PdfDictionary dictionary)
     {

@@ -1,4 +1,4 @@
-internal class PdfFormXObject : BrilaLioWrapper
+internal class PdfFormXObject : IPdfWrapper
 {
 	private PdfReferenceResolver resolver;
 	private MetadataStream stream;
@@ -6,7 +6,7 @@ internal class PdfFormXObject : BrilaLioWrapper
 	private LanvoDex.Graphics.PdfMatrix matrix;
 	private PdfResources resources;
 	private LanvoDex.Graphics.PdfCanvas canvas;
-	private LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup visibilityGroup;
+	private LanvoDex.Graphics.Layer.IPdfVisibilityGroup visibilityGroup;
 
 	public System.Drawing.RectangleF Bounds
 	{
@@ -28,7 +28,7 @@ internal class PdfFormXObject : BrilaLioWrapper
 		}
 	}
 
-	public LanvoDex.Graphics.Layer.BrilaLioVisibilityGroup VisibilityGroup
+	public LanvoDex.Graphics.Layer.IPdfVisibilityGroup VisibilityGroup
 	{
 		get
 		{
@@ -62,7 +62,7 @@ internal class PdfFormXObject : BrilaLioWrapper
 		UpdateDictionary();
 	}
 
-	PdfObject BrilaLioWrapper.__n6b86b273ff34fce19d6b804e()
+	PdfObject IPdfWrapper.__n6b86b273ff34fce19d6b804e()
 	{
 		UpdateDictionary();
 		return stream;
@@ -131,12 +131,12 @@ internal class PdfFormXObject : BrilaLioWrapper
 		LanvoDex.Graphics.Layer.PdfLayer layer = (object)visibilityGroup as LanvoDex.Graphics.Layer.PdfLayer;
 		if (layer != null)
 		{
-			dictionary.jqj(LanvoDex.Actions.PdfNamedAction.b("", 16), new PdfReference(((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e()));
+			dictionary.jqj(LanvoDex.Actions.PdfNamedAction.b("", 16), new PdfReference(((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e()));
 		}
 		PdfLayerGroup group = (object)visibilityGroup as PdfLayerGroup;
 		if (group != null)
 		{
-			dictionary.jqj(LanvoDex.Actions.PdfNamedAction.b("", 16), new PdfReference(((BrilaLioWrapper)group).__n6b86b273ff34fce19d6b804e()));
+			dictionary.jqj(LanvoDex.Actions.PdfNamedAction.b("", 16), new PdfReference(((IPdfWrapper)group).__n6b86b273ff34fce19d6b804e()));
 		}
 	}
 

@@ -110,11 +110,11 @@ internal class PdfIdCalculator
     }
     private int AppendKeyedEntry(PdfDictionary PdfDic, string Key, ref TableHeader mId, List<object> vistedSigs)
     {
-        object brilalioPrimitive = PdfDic.GetValue(Key);
-        if (brilalioPrimitive != null)
+        object ipdfPrimitive = PdfDic.GetValue(Key);
+        if (ipdfPrimitive != null)
         {
-            if (brilalioPrimitive is PdfReference)
-                brilalioPrimitive = (brilalioPrimitive as PdfReference).GetObject();
+            if (ipdfPrimitive is PdfReference)
+                ipdfPrimitive = (ipdfPrimitive as PdfReference).GetObject();
 
             Md5Helper.MD5Update(ref mId, markers.ValueFour(), 1);
             int sigLen = Key.Length;
@@ -123,7 +123,7 @@ internal class PdfIdCalculator
             byte[] buffer = PdfString.ToBytes(Key);
             Md5Helper.MD5Update(ref mId, buffer, sigLen);
 
-            AppendObject(brilalioPrimitive, ref mId, vistedSigs);
+            AppendObject(ipdfPrimitive, ref mId, vistedSigs);
 
             return 1;
         }

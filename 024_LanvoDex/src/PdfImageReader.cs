@@ -255,25 +255,25 @@ internal sealed class PdfImageReader : LanvoDex.Graphics.PdfImage {
 		if (saved)
 			return;
 
-		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
-		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
-		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfNumber(Width));
-		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfNumber(Height));
-		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfNumber(Width));
+		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfNumber(Height));
+		((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
 
 		if (components > 0) {
 			switch (components) {
 			case 1:
-				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
 				break;
 			case 3:
-				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
 				break;
 			default:
-				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
+				((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfName(LanvoDex.Actions.PdfNamedAction.b("Bx", 0)));
 				break;
 			}
-			((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (BrilaLioPrimitive)new PdfNumber(bitsPerComponent));
+			((PdfDictionary)Stream).ᜀ(LanvoDex.Actions.PdfNamedAction.b("Bx", 0), (IPdfPrimitive)new PdfNumber(bitsPerComponent));
 		}
 
 		saved = true;

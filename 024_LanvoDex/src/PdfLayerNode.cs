@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LanvoDex.Actions;
 using LanvoDex.Graphics.Layer;
 
-internal class PdfLayerNode : BrilaLioWrapper
+internal class PdfLayerNode : IPdfWrapper
 {
 	private ObjectResolver2 resolver;
 
@@ -107,7 +107,7 @@ internal class PdfLayerNode : BrilaLioWrapper
 	//     The layer.
 	internal PdfVisibility GetVisibility(PdfLayer layer)
 	{
-		return GetVisibility(((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e());
+		return GetVisibility(((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e());
 	}
 
 	//
@@ -138,7 +138,7 @@ internal class PdfLayerNode : BrilaLioWrapper
 	/// </returns>
 	internal bool IsVisible(PdfLayer layer)
 	{
-		return IsInOutline(((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e());
+		return IsInOutline(((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e());
 	}
 
 	#region Private Methods
@@ -309,18 +309,18 @@ internal class PdfLayerNode : BrilaLioWrapper
 
 	private void ApplyVisibility(PdfLayer layer, PdfVisibility vis)
 	{
-		ApplyVisibility(((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e(), vis);
+		ApplyVisibility(((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e(), vis);
 	}
 
 	private void RemoveState(PdfLayer layer)
 	{
-		RemoveState(((BrilaLioWrapper)layer).__n6b86b273ff34fce19d6b804e());
+		RemoveState(((IPdfWrapper)layer).__n6b86b273ff34fce19d6b804e());
 	}
 
 	private bool IsInOutline(PdfObject2 layer)
 	{
 		bool result = false;
-		PdfArray ocgCollection = ((BrilaLioWrapper)outline).__n6b86b273ff34fce19d6b804e() as PdfArray;
+		PdfArray ocgCollection = ((IPdfWrapper)outline).__n6b86b273ff34fce19d6b804e() as PdfArray;
 		if (ocgCollection == null || ocgCollection.GetCount() <= 0)
 		{
 			return result;
@@ -348,9 +348,9 @@ internal class PdfLayerNode : BrilaLioWrapper
 
 	#endregion
 
-	#region BrilaLioWrapper Members
+	#region IPdfWrapper Members
 
-	PdfObject2 BrilaLioWrapper.__n6b86b273ff34fce19d6b804e()
+	PdfObject2 IPdfWrapper.__n6b86b273ff34fce19d6b804e()
 	{
 		Save();
 		return dictionary;
@@ -415,7 +415,7 @@ internal class PdfLayerNode : BrilaLioWrapper
 
 	private void SaveOutline(PdfDictionary dictionary)
 	{
-		dictionary.kkp(PdfNamedAction.b("", 3), ((BrilaLioWrapper)outline).__n6b86b273ff34fce19d6b804e());
+		dictionary.kkp(PdfNamedAction.b("", 3), ((IPdfWrapper)outline).__n6b86b273ff34fce19d6b804e());
 	}
 
 	protected virtual void Load()

@@ -727,7 +727,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         {
             try
             {
-                BrilaLioPrimitive contents = signature.jeh(PdfNamedAction.b("", key));
+                IPdfPrimitive contents = signature.jeh(PdfNamedAction.b("", key));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -1024,7 +1024,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
         PdfArray numbers = new PdfArray();
         labels.jeg(PdfNamedAction.b("", key), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.jeh(PdfNamedAction.b("", key));
+        IPdfPrimitive pagesEntry = Catalog.jeh(PdfNamedAction.b("", key));
         PdfDictionary pagesDictionary = CrossTable.aefo(pagesEntry) as PdfDictionary;
         PdfArray kids = pagesDictionary.jeh(PdfNamedAction.b("", key)) as PdfArray;
         int pageIndex = 0;
@@ -1041,7 +1041,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.aefo(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.jeh(PdfNamedAction.b("", key)) as PdfArray;
             pageIndex += kidPages.akso();
-            numbers.Add(((BrilaLioWrapper) pageNumber).__n6b86b273ff34fce19d6b804e());
+            numbers.Add(((IPdfWrapper) pageNumber).__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -1089,7 +1089,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             return;
         }
 
-        BrilaLioPrimitive entry = Catalog.jeh(PdfNamedAction.b("", key));
+        IPdfPrimitive entry = Catalog.jeh(PdfNamedAction.b("", key));
         if (entry is PdfBoolean && (entry as PdfBoolean).yrj())
         {
             OnCatalogFlagSet();
@@ -1133,7 +1133,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.jes(PdfNamedAction.b("", key)))
         {
-            BrilaLioPrimitive versionEntry = Catalog.jeh(PdfNamedAction.b("", key));
+            IPdfPrimitive versionEntry = Catalog.jeh(PdfNamedAction.b("", key));
             if (versionEntry is PdfReference)
             {
                 versionEntry = (versionEntry as PdfReference).ahva();
@@ -1273,7 +1273,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
     {
         int key = 10;
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.aefj().jeh(PdfNamedAction.b("", key));
+        IPdfPrimitive infoEntry = CrossTable.aefj().jeh(PdfNamedAction.b("", key));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReference)
@@ -1348,7 +1348,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             ohv = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.jfi(info, ((BrilaLioWrapper) ohv).__n6b86b273ff34fce19d6b804e());
+            PdfObjects.jfi(info, ((IPdfWrapper) ohv).__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -1368,7 +1368,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             ohn = string.Empty;
         }
 
-        BrilaLioPrimitive idEntry = trailer.jeh(PdfNamedAction.b("", key));
+        IPdfPrimitive idEntry = trailer.jeh(PdfNamedAction.b("", key));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", key));

@@ -630,7 +630,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         }
         try
         {
-            BrilaLioPrimitive entry = signatureDictionary.GetItem(PdfNamedAction.b("", 18));
+            IPdfPrimitive entry = signatureDictionary.GetItem(PdfNamedAction.b("", 18));
             if (entry is PdfNull)
             {
                 return null;
@@ -889,7 +889,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         labels.SetItem(PdfNamedAction.b("", 6), numbers);
-        BrilaLioPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 6));
+        IPdfPrimitive pagesEntry = Catalog.GetItem(PdfNamedAction.b("", 6));
         PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.GetItem(PdfNamedAction.b("", 6)) as PdfArray;
         int pageIndex = 0;
@@ -905,7 +905,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetItem(PdfNamedAction.b("", 6)) as PdfArray;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioObjectWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfObjectWrapper)pageNumber).GetElement());
         }
     }
 
@@ -969,7 +969,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 18)))
         {
-            BrilaLioPrimitive versionEntry = Catalog.GetItem(PdfNamedAction.b("", 18));
+            IPdfPrimitive versionEntry = Catalog.GetItem(PdfNamedAction.b("", 18));
             if (versionEntry is PdfIndirectReference)
             {
                 versionEntry = (versionEntry as PdfIndirectReference).GetObject();
@@ -1084,7 +1084,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 13));
+        IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", 13));
         if (infoEntry != null)
         {
             if (infoEntry is PdfIndirectReference)
@@ -1149,7 +1149,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInfo = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioObjectWrapper)documentInfo).GetElement());
+            PdfObjects.Replace(info, ((IPdfObjectWrapper)documentInfo).GetElement());
         }
     }
 
@@ -1166,7 +1166,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         {
             password = string.Empty;
         }
-        BrilaLioPrimitive id = trailer.GetItem(PdfNamedAction.b("", 1));
+        IPdfPrimitive id = trailer.GetItem(PdfNamedAction.b("", 1));
         if (id == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 1));

@@ -853,7 +853,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.Get(PdfNamedAction.Decrypt("", 19)) as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).Element);
+            numbers.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -1066,7 +1066,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)documentInformation).Element);
         }
     }
 

@@ -217,7 +217,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
                 else if (IsLoaded)
                 {
                     FormWidget = new PdfFormWidget(CrossTable);
-                    Catalog.SetProperty("NeedAppearances", new PdfReferenceObject((BrilaLioWrapper)FormWidget));
+                    Catalog.SetProperty("NeedAppearances", new PdfReferenceObject((IPdfWrapper)FormWidget));
                     Catalog.AddInternal(FormWidget);
                 }
             }
@@ -431,7 +431,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (FormWidget == null)
         {
             FormWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty("", new PdfReferenceObject((BrilaLioWrapper)FormWidget));
+            Catalog.SetProperty("", new PdfReferenceObject((IPdfWrapper)FormWidget));
             Catalog.AddInternal(FormWidget);
         }
     }
@@ -454,7 +454,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         Bookmarks2 = new PdfBookmarkCollection();
-        Catalog.SetProperty("Outlines", new PdfReferenceObject((BrilaLioWrapper)Bookmarks2));
+        Catalog.SetProperty("Outlines", new PdfReferenceObject((IPdfWrapper)Bookmarks2));
         return Bookmarks2;
     }
 
@@ -668,7 +668,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive primitive = CrossTable.Trailer["Info"];
+        IPdfPrimitive primitive = CrossTable.Trailer["Info"];
         if (primitive != null)
         {
             if (primitive is PdfReferenceObject)
@@ -734,7 +734,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             DocumentInfoObject = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)DocumentInfoObject).Element);
+            PdfObjects.ReregisterReference(info, ((IPdfWrapper)DocumentInfoObject).Element);
         }
     }
 
@@ -750,7 +750,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (Password == null)
             Password = string.Empty;
 
-        BrilaLioPrimitive ids = trailer[""];
+        IPdfPrimitive ids = trailer[""];
         if (ids == null)
             throw new PdfDocumentException("");
 
@@ -926,7 +926,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         PdfArray nums = new PdfArray();
         pageLabels["Nums"] = nums;
 
-        BrilaLioPrimitive pages = Catalog[""];
+        IPdfPrimitive pages = Catalog[""];
         PdfDictionary pagesDictionary = CrossTable.GetObject(pages) as PdfDictionary;
         PdfArray kids = pagesDictionary[""] as PdfArray;
 
@@ -944,7 +944,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfArray sectionKids = dic[""] as PdfArray;
             startPage += sectionKids.Count;
 
-            nums.Add(((BrilaLioWrapper)label).Element);
+            nums.Add(((IPdfWrapper)label).Element);
         }
     }
 
@@ -1179,7 +1179,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
                 else
                     signature = dic["V"] as PdfDictionary;
 
-                BrilaLioPrimitive content = signature[""];
+                IPdfPrimitive content = signature[""];
                 if (content is PdfFormFieldBase)
                     return null;
 

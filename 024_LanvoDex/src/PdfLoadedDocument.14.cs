@@ -962,7 +962,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray parents = new PdfArray();
 		extended.SetProperty("NumberTree", parents);
-		BrilaLioPrimitive holder = Catalog.GetValue("Extensions");
+		IPdfPrimitive holder = Catalog.GetValue("Extensions");
 		PdfDictionary container = CrossTable.GetObject(holder) as PdfDictionary;
 		PdfArray pageRefList = container.GetValue("NumberTree") as PdfArray;
 		int len = 0;
@@ -978,7 +978,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			PdfDictionary dict = CrossTable.GetObject(holder1) as PdfDictionary;
 			PdfArray counts = dict.GetValue("Count") as PdfArray;
 			len += counts.GetCount();
-			parents.Add(((BrilaLioWrapper)n).GetElement());
+			parents.Add(((IPdfWrapper)n).GetElement());
 		}
 	}
 
@@ -1203,7 +1203,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary information = null;
-		BrilaLioPrimitive refHolder = CrossTable.GetTrailer().GetValue("Info");
+		IPdfPrimitive refHolder = CrossTable.GetTrailer().GetValue("Info");
 		if (refHolder != null)
 		{
 			if (refHolder is PdfReference)
@@ -1267,7 +1267,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		if (information != null)
 		{
 			documentInfo = new PdfDocumentInformation(information, Catalog);
-			PdfObjects.ReregisterReference(information, ((BrilaLioWrapper)documentInfo).GetElement());
+			PdfObjects.ReregisterReference(information, ((IPdfWrapper)documentInfo).GetElement());
 		}
 	}
 	#endregion
@@ -1289,7 +1289,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			{
 				userPassword = string.Empty;
 			}
-			BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.ResolveString("", 1));
+			IPdfPrimitive id = trailer.GetValue(PdfNamedAction.ResolveString("", 1));
 			if (id == null)
 			{
 				throw new PdfDocumentException(PdfNamedAction.ResolveString("", 1));

@@ -293,7 +293,7 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
     public void InitializeForm() {
         if ((form == null)) {
             form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), new PdfIndirectReference(((BrilaLioElement)(form))));
+            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), new PdfIndirectReference(((IPdfElement)(form))));
             Catalog.ᜀ(form);
         }
     }
@@ -307,7 +307,7 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
     
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
         bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 2), new PdfIndirectReference(((BrilaLioElement)(bookmarks))));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 2), new PdfIndirectReference(((IPdfElement)(bookmarks))));
         return bookmarks;
     }
     
@@ -411,11 +411,11 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
         PdfDictionary pageTreeRoot = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as PdfDictionary;
         if ((pageTreeRoot == null)) {
             pageTreeRoot = new PdfDictionary();
-            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 13), (BrilaLioObject)pageTreeRoot);
+            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 13), (IPdfObject)pageTreeRoot);
         }
         PdfArray kids = new PdfArray();
-        pageTreeRoot.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 13), (BrilaLioObject)kids);
-        BrilaLioObject pagesAndSections = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13));
+        pageTreeRoot.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 13), (IPdfObject)kids);
+        IPdfObject pagesAndSections = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13));
         PdfDictionary pagesAndSectionsDic = CrossTable.ᜄ(pagesAndSections) as PdfDictionary;
         PdfArray pagesArray = pagesAndSectionsDic.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as PdfArray;
         int previousCount = 0;
@@ -431,7 +431,7 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
             PdfDictionary sectionPagesDict = CrossTable.ᜄ(sectionPages) as PdfDictionary;
             PdfArray sectionKids = sectionPagesDict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as PdfArray;
             previousCount = (previousCount + sectionKids.ᜈ());
-            kids.ᜃ(((BrilaLioElement)(nextPageLabel)).ᜀ());
+            kids.ᜃ(((IPdfElement)(nextPageLabel)).ᜀ());
         }
     }
     
@@ -508,7 +508,7 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
     
     private PdfCatalog ReadCatalog() {
         PdfCatalog stream = new PdfCatalog(this, CrossTable.ᜉ());
-        PdfObjects.ᜀ((BrilaLioObject)CrossTable.ᜉ(), (BrilaLioObject)stream);
+        PdfObjects.ᜀ((IPdfObject)CrossTable.ᜉ(), (IPdfObject)stream);
         PdfDictionary catalogDict = stream;
         if ((catalogDict != null)) {
             DetectLoadedState(catalogDict);
@@ -540,10 +540,10 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
     private void ReadDocumentInformation() {
         LanvoDex.Xmp.XmpMetadata xmpdata = null;
         PdfDictionary dict = null;
-        BrilaLioObject infoDict = CrossTable.ᜊ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11));
+        IPdfObject infoDict = CrossTable.ᜊ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11));
         if ((infoDict != null)) {
             PdfIndirectReference infoRef = new PdfIndirectReference(infoDict);
-            dict = PdfCrossReference.ᜂ((BrilaLioObject)infoRef) as PdfDictionary;
+            dict = PdfCrossReference.ᜂ((IPdfObject)infoRef) as PdfDictionary;
         }
         if ((dict != null) && (encrypted == true) && (Catalog.ᜉ() != null)) {
             xmpdata = Catalog.ᜉ();
@@ -551,32 +551,32 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
                         && (xmpdata.PDFSchema != null) 
                         && (xmpdata.PDFSchema.ᜅ() != string.Empty) 
                         && (xmpdata.PDFSchema.ᜅ() != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ())) {
-                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(xmpdata.PDFSchema.ᜅ()));
+                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(xmpdata.PDFSchema.ᜅ()));
             }
             if ((dict.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 11)) != false) 
                         && (xmpdata.DublinCoreSchema.ᜍ().ᜄ() != null) 
                         && (xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty) 
                         && (xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0] != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ())) {
-                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(xmpdata.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
             if ((dict.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 11)) != false) 
                         && (xmpdata.DublinCoreSchema != null) 
                         && (xmpdata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty) 
                         && (xmpdata.DublinCoreSchema.ᜂ().ᜀ() != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ())) {
-                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(xmpdata.DublinCoreSchema.ᜂ().ᜀ()));
+                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(xmpdata.DublinCoreSchema.ᜂ().ᜀ()));
             }
             if ((dict.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 11)) != false) 
                         && (xmpdata.BasicSchema != null) 
                         && (xmpdata.BasicSchema.ᜌ() != string.Empty) 
                         && (xmpdata.BasicSchema.ᜌ() != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ())) {
-                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(xmpdata.BasicSchema.ᜌ()));
+                dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(xmpdata.BasicSchema.ᜌ()));
             }
             if ((dict.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 11)) != false) 
                         && (xmpdata.BasicSchema != null)) {
                 System.DateTime modDate = xmpdata.BasicSchema.ᜅ();
                 if (((modDate.ToString() != string.Empty) 
                             && (modDate.ToString() != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ()))) {
-                    dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(modDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 11))));
+                    dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(modDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 11))));
                 }
             }
             if ((dict.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 11)) != false) 
@@ -584,13 +584,13 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
                 System.DateTime createDate = xmpdata.BasicSchema.ᜋ();
                 if (((createDate.ToString() != string.Empty) 
                             && (createDate.ToString() != (dict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 11)) as PdfString).ᜋ()))) {
-                    dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (BrilaLioObject)new PdfString(createDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 11))));
+                    dict.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 11), (IPdfObject)new PdfString(createDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 11))));
                 }
             }
         }
         if ((dict != null)) {
             documentInformation = new LanvoDex.PdfDocumentInformation(dict, Catalog);
-            PdfObjects.ᜀ((BrilaLioObject)dict, ((BrilaLioElement)(documentInformation)).ᜀ());
+            PdfObjects.ᜀ((IPdfObject)dict, ((IPdfElement)(documentInformation)).ᜀ());
         }
     }
     
@@ -609,7 +609,7 @@ internal partial class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDis
             if ((password == null)) {
                 password = string.Empty;
             }
-            BrilaLioObject idElement = trailerDict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5));
+            IPdfObject idElement = trailerDict.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5));
             if ((idElement == null)) {
                 throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 5));
             }

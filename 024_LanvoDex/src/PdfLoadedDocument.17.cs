@@ -384,7 +384,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (form != null)
             return;
         form = new PdfFormWidget(CrossTable);
-        Catalog.SetProperty(PdfCatalog.AcroForm, new PdfReferenceHolder((BrilaLioWrapper)form));
+        Catalog.SetProperty(PdfCatalog.AcroForm, new PdfReferenceHolder((IPdfWrapper)form));
         Catalog.Cache(form);
     }
 
@@ -401,7 +401,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmark = new PdfBookmarkCollection();
-        Catalog.SetProperty(PdfDictionary.Outlines, new PdfReferenceHolder((BrilaLioWrapper)bookmark));
+        Catalog.SetProperty(PdfDictionary.Outlines, new PdfReferenceHolder((IPdfWrapper)bookmark));
         return bookmark;
     }
 
@@ -558,7 +558,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray nums = new PdfArray();
         cataPage[PdfCatalog.Page] = nums;
-        BrilaLioPrimitive pagesReference = Catalog[PdfCatalog.Page];
+        IPdfPrimitive pagesReference = Catalog[PdfCatalog.Page];
         PdfDictionary numsPage = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = numsPage[PdfCatalog.Page] as PdfArray;
         int startPageNumber = 0;
@@ -574,7 +574,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(reference) as PdfDictionary;
             PdfArray kidPages = kid[PdfCatalog.Page] as PdfArray;
             startPageNumber += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)pageNumber).Element);
+            nums.Add(((IPdfWrapper)pageNumber).Element);
         }
     }
 
@@ -692,7 +692,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         string basicSchemaItemModificationDateName = PdfDocumentInformation.ModificationDate;
 
         PdfDictionary documentInformationDictionary = null;
-        BrilaLioPrimitive infoReference = CrossTable.Trailer["[unreadable]"];
+        IPdfPrimitive infoReference = CrossTable.Trailer["[unreadable]"];
         if (infoReference != null)
         {
             PdfReferenceHolder holder = new PdfReferenceHolder(infoReference);
@@ -755,7 +755,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (documentInformationDictionary != null)
         {
             info = new PdfDocumentInformation(documentInformationDictionary, Catalog);
-            PdfObjects.AddObject(documentInformationDictionary, ((BrilaLioWrapper)info).Element);
+            PdfObjects.AddObject(documentInformationDictionary, ((IPdfWrapper)info).Element);
         }
     }
 
@@ -777,7 +777,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
         {
             userPassword = string.Empty;
         }
-        BrilaLioPrimitive encrypt = trailer[PdfTrailer.ID];
+        IPdfPrimitive encrypt = trailer[PdfTrailer.ID];
         if (encrypt == null)
         {
             throw new PdfDocumentException(PdfDocumentPasswordTokens.WrongPassword);

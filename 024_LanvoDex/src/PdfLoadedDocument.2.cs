@@ -319,7 +319,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			if (conformance != PdfConformanceLevel.None)
 				return conformance;
 
-			BrilaLioPrimitive outputIntents = Catalog.GetItemWithDefValue(PdfNamedAction.b("", 11));
+			IPdfPrimitive outputIntents = Catalog.GetItemWithDefValue(PdfNamedAction.b("", 11));
 			if (outputIntents is PdfReferenceHolder)
 				outputIntents = (outputIntents as PdfReferenceHolder).Object;
 			PdfArray intents = outputIntents as PdfArray;
@@ -636,7 +636,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
 		try
 		{
-			BrilaLioPrimitive value = signature.GetItemWithDefValue(PdfNamedAction.b("", 8));
+			IPdfPrimitive value = signature.GetItemWithDefValue(PdfNamedAction.b("", 8));
 			if (value is SignatureDictionary)
 				return null;
 			return PdfSignatureVerifier.Create(signature).GetData();
@@ -766,7 +766,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			CrossTable.SetDocument(this);
 			if (crossTable.GetTrailer() != null)
 			{
-				foreach (KeyValuePair<PdfName, BrilaLioPrimitive> _keyValue in crossTable.GetTrailer().Items)
+				foreach (KeyValuePair<PdfName, IPdfPrimitive> _keyValue in crossTable.GetTrailer().Items)
 				{
 					if (null != _keyValue.Key)
 					{
@@ -897,7 +897,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		pageLabels.SetProperty("Nums", numbers);
-		BrilaLioPrimitive pagesReference = this.Catalog.GetItemWithDefValue(PdfNamedAction.b("", 2));
+		IPdfPrimitive pagesReference = this.Catalog.GetItemWithDefValue(PdfNamedAction.b("", 2));
 		PdfDictionary pages = this.CrossTable.GetObject(pagesReference) as PdfDictionary;
 		PdfArray kids = pages.GetItemWithDefValue(PdfNamedAction.b("", 2)) as PdfArray;
 		int index1 = 0;
@@ -912,7 +912,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = this.CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.GetItemWithDefValue(PdfNamedAction.b("", 2)) as PdfArray;
 			index1 += kidPages.Count;
-			numbers.Add(((BrilaLioElement)pdfPageNumber).Element);
+			numbers.Add(((IPdfElement)pdfPageNumber).Element);
 			++index2;
 		}
 	}
@@ -979,7 +979,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
 		if (this.Catalog != null && this.Catalog.ContainsKey(PdfNamedAction.b("", 13)))
 		{
-			BrilaLioPrimitive versionEntry = this.Catalog.GetItemWithDefValue(PdfNamedAction.b("", 13));
+			IPdfPrimitive versionEntry = this.Catalog.GetItemWithDefValue(PdfNamedAction.b("", 13));
 			if (versionEntry is PdfReferenceHolder)
 				versionEntry = (versionEntry as PdfReferenceHolder).Object;
 			verFromCatalog = string.Concat(PdfNamedAction.b("", 13), (versionEntry as PdfName).Value);
@@ -1074,7 +1074,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		if (IsIncremental || !catalog.ContainsKey(PdfNamedAction.b("", 8)))
 			return;
 
-		BrilaLioPrimitive formEntry = catalog.GetItemWithDefValue(PdfNamedAction.b("", 8));
+		IPdfPrimitive formEntry = catalog.GetItemWithDefValue(PdfNamedAction.b("", 8));
 		PdfDictionary formDictionary;
 		if (formEntry is PdfReferenceHolder)
 			formDictionary = (formEntry as PdfReferenceHolder).Object as PdfDictionary;

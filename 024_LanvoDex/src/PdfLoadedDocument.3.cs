@@ -301,7 +301,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             if (m_conformanceLevel != PdfConformanceLevel.None)
                 return m_conformanceLevel;
 
-            BrilaLioPrimitive intentsPrimitive = Catalog[PdfNamedAction.b("", 5)];
+            IPdfPrimitive intentsPrimitive = Catalog[PdfNamedAction.b("", 5)];
             if (intentsPrimitive is PdfReferenceHolder)
                 intentsPrimitive = (intentsPrimitive as PdfReferenceHolder).Object;
             PdfArray intents = intentsPrimitive as PdfArray;
@@ -816,7 +816,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
             if (crossTable1.GetObjects() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> item in crossTable1.GetObjects().GetItems())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> item in crossTable1.GetObjects().GetItems())
                 {
                     if (item.Key != null && item.Key.Value.ToLower() == PdfNamedAction.b("", 11))
                         CrossTable.GetObjects().GetItems().Add(item.Key, item.Value);
@@ -943,7 +943,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         PdfArray numbers = new PdfArray();
         pageLabels.SetProperty("Nums", numbers);
 
-        BrilaLioPrimitive pagesReference = Catalog["Pages"];
+        IPdfPrimitive pagesReference = Catalog["Pages"];
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages["Kids"] as PdfArray;
 
@@ -959,7 +959,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid["Kids"] as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).GetElement());
+            numbers.Add(((IPdfWrapper)number).GetElement());
         }
     }
 
@@ -1015,7 +1015,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 13)))
         {
-            BrilaLioPrimitive versionPrimitive = Catalog[PdfNamedAction.b("", 13)];
+            IPdfPrimitive versionPrimitive = Catalog[PdfNamedAction.b("", 13)];
             if (versionPrimitive is PdfReferenceHolder)
                 versionPrimitive = (versionPrimitive as PdfReferenceHolder).Object;
             catalogVersion = PdfNamedAction.b("", 13) + (versionPrimitive as PdfName).Value;

@@ -692,7 +692,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		}
 		try
 		{
-			BrilaLioObject contents = signature.GetValue(PdfNamedAction.b("", 13));
+			IPdfObject contents = signature.GetValue(PdfNamedAction.b("", 13));
 			if (contents is StreamObject)
 			{
 				result = null;
@@ -836,7 +836,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 				CrossTable.Attach(this);
 				if (crossTable.GetTrailer() != null)
 				{
-					foreach (KeyValuePair<NameObject, BrilaLioObject> item in crossTable.GetTrailer().GetItems())
+					foreach (KeyValuePair<NameObject, IPdfObject> item in crossTable.GetTrailer().GetItems())
 					{
 						if (item.Key == null)
 						{
@@ -966,7 +966,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		}
 		ArrayObject nums = new ArrayObject();
 		pageLabels.SetProperty(PdfNamedAction.b("", 14), nums);
-		BrilaLioObject pagesReference = Catalog.GetValue(PdfNamedAction.b("", 14));
+		IPdfObject pagesReference = Catalog.GetValue(PdfNamedAction.b("", 14));
 		DictionaryObject pages = CrossTable.Resolve(pagesReference) as DictionaryObject;
 		ArrayObject kids = pages.GetValue(PdfNamedAction.b("", 14)) as ArrayObject;
 		int pageIndex = 0;
@@ -982,7 +982,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			DictionaryObject kid = CrossTable.Resolve(reference) as DictionaryObject;
 			ArrayObject kidPages = kid.GetValue(PdfNamedAction.b("", 14)) as ArrayObject;
 			pageIndex += kidPages.GetCount();
-			nums.Add(((BrilaLioElement)pdfPageNumber).GetElement());
+			nums.Add(((IPdfElement)pdfPageNumber).GetElement());
 		}
 	}
 
@@ -1048,7 +1048,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		string text2 = string.Empty;
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", 0)))
 		{
-			BrilaLioObject versionObject = Catalog.GetValue(PdfNamedAction.b("", 0));
+			IPdfObject versionObject = Catalog.GetValue(PdfNamedAction.b("", 0));
 			if (versionObject is ReferenceHolder)
 			{
 				versionObject = (versionObject as ReferenceHolder).GetObject();

@@ -665,7 +665,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
                     signatureDictionary = dictionary.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 18)) as PdfDictionary;
                 }
 
-                BrilaLioPrimitive contents = signatureDictionary.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 18));
+                IPdfPrimitive contents = signatureDictionary.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 18));
 
                 if (contents is PdfNullObject) {
                     return null;
@@ -925,7 +925,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
         sprᶍ nums = new sprᶍ();
         labels.ᜀ(LanvoDex.Actions.PdfDocumentActions.b("", 15), nums);
 
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 15));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 15));
         PdfDictionary pages = CrossTable.ᜃ(pagesEntry) as PdfDictionary;
         sprᶍ kids = pages.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 15)) as sprᶍ;
         
@@ -979,7 +979,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
         ReadMarkInfo();
 
         if (Catalog.ᜉ(LanvoDex.Actions.PdfDocumentActions.b("", 2))) {
-            BrilaLioPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 2));
+            IPdfPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 2));
 
             if (flag is PdfBooleanObject && (flag as PdfBooleanObject).ᜂ()) {
                 OnRenderingFlagSet();
@@ -1018,7 +1018,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
 
         if (Catalog != null) {
             if (Catalog.ᜉ(LanvoDex.Actions.PdfDocumentActions.b("", 11))) {
-                BrilaLioPrimitive versionEntry = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 11));
+                IPdfPrimitive versionEntry = Catalog.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 11));
 
                 if (versionEntry is PdfIndirectReference) {
                     versionEntry = (versionEntry as PdfIndirectReference).ᜃ();
@@ -1101,7 +1101,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
     
     private PdfCatalog LoadCatalog() {
         PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜑ());
-        PdfObjects.ᜀ((BrilaLioPrimitive) CrossTable.ᜑ(), (BrilaLioPrimitive) catalog);
+        PdfObjects.ᜀ((IPdfPrimitive) CrossTable.ᜑ(), (IPdfPrimitive) catalog);
         PdfDictionary catalogDictionary = catalog;
 
         if (catalogDictionary != null) {
@@ -1159,15 +1159,15 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
             
     private void ReadDocumentInformation() {
         PdfDictionary documentInfo = null;
-        BrilaLioPrimitive infoEntry = CrossTable.bqn().ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 14));
+        IPdfPrimitive infoEntry = CrossTable.bqn().ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 14));
 
         if (infoEntry != null) {
             if (infoEntry is PdfIndirectReference) {
                 documentInfo = ObjectResolver.ᜂ(infoEntry) as PdfDictionary;
             } else {
                 PdfIndirectReference reference = new PdfIndirectReference(infoEntry);
-                documentInfo = ObjectResolver.ᜂ((BrilaLioPrimitive) reference) as PdfDictionary;
-                CrossTable.ᜍ().ᜁ((BrilaLioPrimitive) documentInfo);
+                documentInfo = ObjectResolver.ᜂ((IPdfPrimitive) reference) as PdfDictionary;
+                CrossTable.ᜍ().ᜁ((IPdfPrimitive) documentInfo);
             }
         }
 
@@ -1227,7 +1227,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
 
         if (documentInfo != null) {
             m_documentInformation = new LanvoDex.PdfDocumentInformation(documentInfo, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive) documentInfo, ((sprᮨ) m_documentInformation).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive) documentInfo, ((sprᮨ) m_documentInformation).ᜀ());
         }
     }
         
@@ -1245,7 +1245,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
             m_userPassword = string.Empty;
         }
 
-        BrilaLioPrimitive id = trailer.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 19));
+        IPdfPrimitive id = trailer.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 19));
 
         if (id == null) {
             throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfDocumentActions.b("", 19));

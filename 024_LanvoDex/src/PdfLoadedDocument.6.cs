@@ -321,7 +321,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (this.m_form != null)
             return;
         this.m_form = new PdfFormWidget(this.CrossTable);
-        this.Catalog.SetItem(Pdf3DRendermode.b("", 1), new PdfReferenceObject((BrilaLioElement)this.m_form));
+        this.Catalog.SetItem(Pdf3DRendermode.b("", 1), new PdfReferenceObject((IPdfElement)this.m_form));
         this.Catalog.SetForm(this.m_form);
     }
 
@@ -507,7 +507,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         this.m_bookmarks = new PdfBookmarkCollection();
-        this.Catalog.SetItem(Pdf3DRendermode.b("", 8), new PdfReferenceObject((BrilaLioElement)this.m_bookmarks));
+        this.Catalog.SetItem(Pdf3DRendermode.b("", 8), new PdfReferenceObject((IPdfElement)this.m_bookmarks));
         return this.m_bookmarks;
     }
 
@@ -635,7 +635,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArrayObject numbers = new PdfArrayObject();
         pageLabels.SetProperty(Pdf3DRendermode.b("", 15), numbers);
-        BrilaLioPrimitive pagesEntry = this.Catalog[Pdf3DRendermode.b("", 15)];
+        IPdfPrimitive pagesEntry = this.Catalog[Pdf3DRendermode.b("", 15)];
         PdfDictionaryObject pages = this.CrossTable.GetObject(pagesEntry) as PdfDictionaryObject;
         PdfArrayObject kids = pages[Pdf3DRendermode.b("", 15)] as PdfArrayObject;
         int pageIndex = 0;
@@ -649,7 +649,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionaryObject kid = this.CrossTable.GetObject(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid[Pdf3DRendermode.b("", 15)] as PdfArrayObject;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioElement)pageNumber).Element);
+            numbers.Add(((IPdfElement)pageNumber).Element);
         }
     }
 
@@ -796,7 +796,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoEntry = this.CrossTable.Trailer[Pdf3DRendermode.b("", 7)];
+        IPdfPrimitive infoEntry = this.CrossTable.Trailer[Pdf3DRendermode.b("", 7)];
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceObject)
@@ -834,7 +834,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             this.m_documentInformation = new PdfDocumentInformation(info, this.Catalog);
-            this.PdfObjects.Replace(info, ((BrilaLioElement)this.m_documentInformation).Element);
+            this.PdfObjects.Replace(info, ((IPdfElement)this.m_documentInformation).Element);
         }
     }
 
@@ -847,7 +847,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             return encrypted;
         if (this.m_password == null)
             this.m_password = string.Empty;
-        BrilaLioPrimitive idEntry = trailer[Pdf3DRendermode.b("", 6)];
+        IPdfPrimitive idEntry = trailer[Pdf3DRendermode.b("", 6)];
         if (idEntry == null)
             throw new PdfDocumentException(Pdf3DRendermode.b("", 6));
         PdfArrayObject ids = idEntry as PdfArrayObject;

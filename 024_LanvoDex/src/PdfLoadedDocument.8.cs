@@ -838,7 +838,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			PdfDictionary pageDic = CrossTable.GetObject(pageReference) as PdfDictionary;
 			PdfArray pageKids = pageDic.GetItem(PdfNamedAction.Predefined("", 6)) as PdfArray;
 			count += pageKids.GetCount();
-			numsArray.Add(((BrilaLioWrapper)pageLabel).GetElement());
+			numsArray.Add(((IPdfWrapper)pageLabel).GetElement());
 		}
 	}
 
@@ -1034,7 +1034,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+			PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_documentInformation).GetElement());
 		}
 	}
 

@@ -688,7 +688,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         byte[] contents;
         try
         {
-            BrilaLioPrimitive value = signature.GetItem("");
+            IPdfPrimitive value = signature.GetItem("");
             if (value is PdfStreamObject)
             {
                 contents = null;
@@ -990,7 +990,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         }
         PdfArray outlines = new PdfArray();
         pageLabels.SetProperty("Nums", outlines);
-        BrilaLioPrimitive pages = Catalog.GetItem("");
+        IPdfPrimitive pages = Catalog.GetItem("");
         PdfDictionary pagesDictionary = CrossTable.GetObject(pages) as PdfDictionary;
         PdfArray kids = pagesDictionary.GetItem("") as PdfArray;
         Int32 lastIndex = 0;
@@ -1069,7 +1069,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey("Version"))
         {
-            BrilaLioPrimitive value = Catalog.GetItem("Version");
+            IPdfPrimitive value = Catalog.GetItem("Version");
             if (value is PdfReference)
             {
                 value = (value as PdfReference).GetObject();
@@ -1182,7 +1182,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
     private void SynchronizeDocumentInformation()
     {
         PdfDictionary information = null;
-        BrilaLioPrimitive infoValue = CrossTable.GetTrailer().GetItem("Info");
+        IPdfPrimitive infoValue = CrossTable.GetTrailer().GetItem("Info");
         if (infoValue != null)
         {
             if (infoValue is PdfReference)
@@ -1257,7 +1257,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             {
                 m_decryptionPassword = string.Empty;
             }
-            BrilaLioPrimitive id = trailer.GetItem("");
+            IPdfPrimitive id = trailer.GetItem("");
             if (id == null)
             {
                 throw new PdfDocumentException("");

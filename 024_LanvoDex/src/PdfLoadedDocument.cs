@@ -1022,7 +1022,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.ᜄ(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 10)) as PdfArray;
             pageIndex += kidPages.ᜊ();
-            numbers.ᜃ(((BrilaLioContainer)pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfContainer)pageNumber).ᜀ());
         }
     }
 

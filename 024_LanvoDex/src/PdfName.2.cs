@@ -306,7 +306,7 @@ internal class PdfName : IVisibility
 
 	#endregion PUBLIC OPERATORS
 
-	public void ExportTo(BrilaLioWriter json)
+	public void ExportTo(IPdfWriter json)
 	{
 		if (json == null)
 		{

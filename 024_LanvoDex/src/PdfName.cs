@@ -211,7 +211,7 @@ internal class PdfName : IStatusHolder
         return !PdfName.AreSameName(left, right);
     }
 
-    public void Attach(BrilaLioStream stream)
+    public void Attach(IPdfStream stream)
     {
         if (stream == null)
         {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class PdfNamedActionBuilder : ActionBase2, BrilaLioActionSource
+internal class PdfNamedActionBuilder : ActionBase2, IPdfActionSource
 {
 	private PageWriter2 actionWriter;
 

@@ -934,7 +934,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
         }
         PdfArray Nums = new PdfArray();
         numberTree.ᜀ(PdfNamedAction.b("", 11), Nums);
-        BrilaLioElement pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 11));
+        IPdfElement pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 11));
         PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 11)) as PdfArray;
         int count = 0;
@@ -950,7 +950,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.ᜄ(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 11)) as PdfArray;
             count += kidPages.ᜈ();
-            Nums.ᜃ(((BrilaLioWrapper)number).ᜀ());
+            Nums.ᜃ(((IPdfWrapper)number).ᜀ());
         }
     }
 
@@ -1150,7 +1150,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
     private void SyncDocumentInformation()
     {
         PdfDictionary dictionary = null;
-        BrilaLioElement infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 0));
+        IPdfElement infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 0));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceHolder)
@@ -1212,7 +1212,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
         if (dictionary != null)
         {
             documentInformation = new PdfDocumentInformation(dictionary, Catalog);
-            PdfObjects.ᜀ(dictionary, ((BrilaLioWrapper)documentInformation).ᜀ());
+            PdfObjects.ᜀ(dictionary, ((IPdfWrapper)documentInformation).ᜀ());
         }
     }
 
@@ -1235,7 +1235,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
             encryptionPassword = string.Empty;
         }
 
-        BrilaLioElement idEntry = documentDictionary.ᜈ(PdfNamedAction.b("", 7));
+        IPdfElement idEntry = documentDictionary.ᜈ(PdfNamedAction.b("", 7));
         if (idEntry == null)
         {
             throw new PdfDocumentException(PdfNamedAction.b("", 7));

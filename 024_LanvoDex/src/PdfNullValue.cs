@@ -72,12 +72,12 @@ internal class PdfNullValue : IStatusHolder
 		this.Priority(value);
 	}
 
-	void IStatusHolder.Accept(BrilaLioWriter writer)
+	void IStatusHolder.Accept(IPdfWriter writer)
 	{
 		this.Attach(writer);
 	}
 
-	public void Attach(BrilaLioWriter stream)
+	public void Attach(IPdfWriter stream)
 	{
 		int key = 19;
 		stream.WriteString(LanvoDex.Actions.PdfNamedAction.DecodeString("", key));

@@ -127,7 +127,7 @@ internal class PdfNumber : PdfObject
 		return Math.Max(third, Math.Max(first, second));
 	}
 
-	public void WriteTo(BrilaLioWriter writer)
+	public void WriteTo(IPdfWriter writer)
 	{
 		if (IsIntegerValue)
 		{

@@ -18,7 +18,7 @@ internal class PdfObjectConverter
 	private Dictionary<long, XrefEntry> entries = new Dictionary<long, XrefEntry>();
 	private int objectCount;
 	private bool disposed;
-	private BrilaLioPrimitive trailer;
+	private IPdfPrimitive trailer;
 	private PdfDocumentBase document;
 	private bool renumberObjects;
 	private long maxFieldValue;
@@ -30,7 +30,7 @@ internal class PdfObjectConverter
 	private PdfDictionary encryptDictionary;
 	private PdfObjectCollection objects;
 	private bool readingEncryption;
-	private Dictionary<BrilaLioPrimitive, object> savedObjects;
+	private Dictionary<IPdfPrimitive, object> savedObjects;
 
 	internal bool ReadingEncryption
 	{
@@ -44,7 +44,7 @@ internal class PdfObjectConverter
 		{
 			if (catalog == null && crossTable != null)
 			{
-				catalog = Dereference((BrilaLioPrimitive)crossTable.ecx()) as PdfDictionary;
+				catalog = Dereference((IPdfPrimitive)crossTable.ecx()) as PdfDictionary;
 			}
 			return catalog;
 		}
@@ -80,7 +80,7 @@ internal class PdfObjectConverter
 		{
 			if (objectCount == 0)
 			{
-				BrilaLioPrimitive size = null;
+				IPdfPrimitive size = null;
 				if (crossTable != null)
 				{
 					size = crossTable.edb().fvb(PdfNamedAction.b("", 9));
@@ -171,13 +171,13 @@ internal class PdfObjectConverter
 		}
 	}
 
-	internal Dictionary<BrilaLioPrimitive, object> SavedObjects
+	internal Dictionary<IPdfPrimitive, object> SavedObjects
 	{
 		get
 		{
 			if (savedObjects == null)
 			{
-				savedObjects = new Dictionary<BrilaLioPrimitive, object>();
+				savedObjects = new Dictionary<IPdfPrimitive, object>();
 			}
 			return savedObjects;
 		}
@@ -210,7 +210,7 @@ internal class PdfObjectConverter
 		Dispose(false);
 	}
 
-	public static BrilaLioPrimitive Dereference(BrilaLioPrimitive obj)
+	public static IPdfPrimitive Dereference(IPdfPrimitive obj)
 	{
 		PdfReferenceHolder holder = obj as PdfReferenceHolder;
 		if (holder != null)
@@ -220,9 +220,9 @@ internal class PdfObjectConverter
 		return obj;
 	}
 
-	public BrilaLioPrimitive GetObject(BrilaLioPrimitive obj)
+	public IPdfPrimitive GetObject(IPdfPrimitive obj)
 	{
-		BrilaLioPrimitive result = obj;
+		IPdfPrimitive result = obj;
 		if (obj is PdfReferenceHolder)
 		{
 			result = (obj as PdfReferenceHolder).yqx();
@@ -231,7 +231,7 @@ internal class PdfObjectConverter
 		{
 			PdfReference reference = obj as PdfReference;
 			referenceStack.Push(reference);
-			BrilaLioPrimitive resolved = crossTable.eda(obj);
+			IPdfPrimitive resolved = crossTable.eda(obj);
 			resolved = ResolvePage(resolved);
 			PdfObjectCollection collection = Objects;
 			if (resolved != null && !collection.fwc(resolved))
@@ -290,13 +290,13 @@ internal class PdfObjectConverter
 		obj.__nd4735e3a265e16eee03f5971(handler, objectNumber);
 	}
 
-	private void DecryptAll(BrilaLioPrimitive obj)
+	private void DecryptAll(IPdfPrimitive obj)
 	{
 		PdfDictionary dictionary = obj as PdfDictionary;
 		PdfArray array = obj as PdfArray;
 		if (dictionary != null && !dictionary.fvi())
 		{
-			foreach (BrilaLioPrimitive value in dictionary.fvd())
+			foreach (IPdfPrimitive value in dictionary.fvd())
 			{
 				DecryptAll(value);
 			}
@@ -305,7 +305,7 @@ internal class PdfObjectConverter
 		}
 		if (array != null)
 		{
-			foreach (BrilaLioPrimitive item in array)
+			foreach (IPdfPrimitive item in array)
 			{
 				DecryptAll(item);
 			}
@@ -314,7 +314,7 @@ internal class PdfObjectConverter
 		Decrypt(obj as PdfIndirectObject);
 	}
 
-	public byte[] GetBytes(BrilaLioPrimitive obj)
+	public byte[] GetBytes(IPdfPrimitive obj)
 	{
 		if (obj == null)
 		{
@@ -427,13 +427,13 @@ internal class PdfObjectConverter
 		}
 	}
 
-	internal PdfReference GetReference(BrilaLioPrimitive obj)
+	internal PdfReference GetReference(IPdfPrimitive obj)
 	{
 		bool isNew;
 		return GetReference(obj, out isNew);
 	}
 
-	internal PdfReference GetReference(BrilaLioPrimitive obj, out bool isNew)
+	internal PdfReference GetReference(IPdfPrimitive obj, out bool isNew)
 	{
 		bool created = false;
 		if (obj is ObjectStream)
@@ -539,7 +539,7 @@ internal class PdfObjectConverter
 	private void AddTrailerReferences()
 	{
 		PdfReferenceHolder holder = null;
-		foreach (BrilaLioPrimitive value in Trailer.fvd())
+		foreach (IPdfPrimitive value in Trailer.fvd())
 		{
 			holder = value as PdfReferenceHolder;
 			if (holder != null && !Document.PdfObjects.fwc(holder.yqx()))
@@ -549,7 +549,7 @@ internal class PdfObjectConverter
 		}
 	}
 
-	private BrilaLioPrimitive ResolvePage(BrilaLioPrimitive obj)
+	private IPdfPrimitive ResolvePage(IPdfPrimitive obj)
 	{
 		if (obj is PdfPageWidget)
 		{
@@ -568,7 +568,7 @@ internal class PdfObjectConverter
 		{
 			return obj;
 		}
-		BrilaLioPrimitive type = dictionary.fvb(PdfNamedAction.b("", 4));
+		IPdfPrimitive type = dictionary.fvb(PdfNamedAction.b("", 4));
 		PdfName typeName = GetObject(type) as PdfName;
 		if (!(typeName.svf() == PdfNamedAction.b("", 4)))
 		{
@@ -771,25 +771,25 @@ internal class PdfObjectConverter
 					newPages.Add(pageDictionary);
 				}
 			}
-			BrilaLioPrimitive pagesObject = Catalog.fvb(PdfNamedAction.b("", 12));
+			IPdfPrimitive pagesObject = Catalog.fvb(PdfNamedAction.b("", 12));
 			if (pagesObject is PdfReferenceHolder)
 			{
 				pagesObject = (pagesObject as PdfReferenceHolder).yqx();
 			}
 			PdfDictionary pagesDictionary = pagesObject as PdfDictionary;
-			BrilaLioPrimitive kidsObject = pagesDictionary.fvb(PdfNamedAction.b("", 12));
+			IPdfPrimitive kidsObject = pagesDictionary.fvb(PdfNamedAction.b("", 12));
 			if (kidsObject is PdfReferenceHolder)
 			{
 				kidsObject = (kidsObject as PdfReferenceHolder).yqx();
 			}
 			PdfArray kids = kidsObject as PdfArray;
-			BrilaLioPrimitive firstKid = kids.abbz(0);
+			IPdfPrimitive firstKid = kids.abbz(0);
 			if (firstKid is PdfReferenceHolder)
 			{
 				firstKid = (firstKid as PdfReferenceHolder).yqx();
 			}
 			PdfDictionary firstKidDictionary = firstKid as PdfDictionary;
-			BrilaLioPrimitive parent = firstKidDictionary.fvb(PdfNamedAction.b("", 12));
+			IPdfPrimitive parent = firstKidDictionary.fvb(PdfNamedAction.b("", 12));
 			for (int i = 0; i < newPages.Count; i++)
 			{
 				newPages[i].fvj(PdfNamedAction.b("", 12), parent);
@@ -803,7 +803,7 @@ internal class PdfObjectConverter
 			PdfObjectSlot slot = collection.fwa(index);
 			if (slot.fwh() || renumberObjects)
 			{
-				BrilaLioPrimitive obj = slot.fwj();
+				IPdfPrimitive obj = slot.fwj();
 				if (!ReferenceEquals(obj, Trailer))
 				{
 					WriteObject(obj, writer);
@@ -870,7 +870,7 @@ internal class PdfObjectConverter
 		return reference;
 	}
 
-	internal void WriteObject(BrilaLioPrimitive obj, PdfWriterStream writer)
+	internal void WriteObject(IPdfPrimitive obj, PdfWriterStream writer)
 	{
 		if (writer == null)
 		{
@@ -910,7 +910,7 @@ internal class PdfObjectConverter
 		}
 	}
 
-	private void AddToObjectStream(BrilaLioPrimitive obj, PdfReference reference, PdfWriterStream writer)
+	private void AddToObjectStream(IPdfPrimitive obj, PdfReference reference, PdfWriterStream writer)
 	{
 		if (currentObjectStream == null)
 		{
@@ -935,7 +935,7 @@ internal class PdfObjectConverter
 		objectStreams.Add(pending);
 	}
 
-	private void WriteIndirectObject(BrilaLioPrimitive obj, PdfReference reference, PdfWriterStream writer)
+	private void WriteIndirectObject(IPdfPrimitive obj, PdfReference reference, PdfWriterStream writer)
 	{
 		long end = writer.__n4b227777d4dd1fc61c6f884f();
 		if (writer.tsd().CanSeek && writer.__n4e07408562bedb8b60ce05c1() != end)
@@ -948,7 +948,7 @@ internal class PdfObjectConverter
 		writer.tsb(PdfNamedAction.b("", 8));
 		writer.tsb(PdfNamedAction.b("", 8));
 		writer.tsb(PdfNamedAction.b("", 8));
-		obj.__n4e07408562bedb8b60ce05c1((BrilaLioOutput)writer);
+		obj.__n4e07408562bedb8b60ce05c1((IPdfOutput)writer);
 		if (obj is PdfName || obj is PdfInteger || obj is PdfStreamObject)
 		{
 			writer.tsb(PdfNamedAction.b("", 8));
@@ -1050,7 +1050,7 @@ internal class PdfObjectConverter
 		trailerDictionary.fva(PdfNamedAction.b("", 10), new PdfInteger(objectCount));
 		trailerDictionary = new PdfDictionary(trailerDictionary);
 		trailerDictionary.fvh(false);
-		trailerDictionary.fva((BrilaLioOutput)writer);
+		trailerDictionary.fva((IPdfOutput)writer);
 	}
 
 	private void ForceAsciiEncoding(PdfDictionary dictionary)
@@ -1163,7 +1163,7 @@ internal class PdfObjectConverter
 			{
 				if (objectNumber == 0L && objectStream != null)
 				{
-					objectNumber = converter.GetReference((BrilaLioPrimitive)objectStream).yql;
+					objectNumber = converter.GetReference((IPdfPrimitive)objectStream).yql;
 				}
 				return objectNumber;
 			}

@@ -9,7 +9,7 @@ class PdfObjectStream : PdfStream
 	private ObjectOffsetTable offsets;
 	private MemoryStream data;
 	private StreamWriter headerWriter;
-	private BrilaLioWriter objectWriter;
+	private IPdfWriter objectWriter;
 	private PdfDocumentBase document;
 	internal int ObjectCount
 	{
@@ -45,7 +45,7 @@ class PdfObjectStream : PdfStream
 	{
 		return this.offsets.Lookup( offset );
 	}
-	public override void WriteContent( BrilaLioWriter writer )
+	public override void WriteContent( IPdfWriter writer )
 	{
 		int v = 16;
 		using ( MemoryStream stream = new MemoryStream( (int)this.data.Length + 100 ) )

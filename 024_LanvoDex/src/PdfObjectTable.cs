@@ -166,9 +166,9 @@ internal class PdfObjectTable : IDisposable
 		{
 			throw new ArgumentNullException(PdfNamedAction.DecodeString("ᠻᤥ䱏䰆\u0e72͒࿥\ue125\ue470ԩ䶤ᣬ᫭ʨᮤ\ua996洒\uf8c6\u0fc3ᙥ\u2bd8\u2fe6⺷捛缍€", 1));
 		}
-		if (obj is BrilaLioWrapper)
+		if (obj is IPdfWrapper)
 		{
-			obj = ((BrilaLioWrapper)obj).Element;
+			obj = ((IPdfWrapper)obj).Element;
 		}
 		entries.Add(new RegistryEntry(obj));
 		currentIndex = entries.Count - 1;
@@ -185,9 +185,9 @@ internal class PdfObjectTable : IDisposable
 		{
 			throw new ArgumentNullException(PdfNamedAction.DecodeString("\u0815෥قࢻ৙ह允\ue462醔䊴ጸ\uf78a᜚ၖอ篌䶟ᡗ꺝⠒䵆⒜僪", 9));
 		}
-		if (obj is BrilaLioWrapper)
+		if (obj is IPdfWrapper)
 		{
-			obj = ((BrilaLioWrapper)obj).Element;
+			obj = ((IPdfWrapper)obj).Element;
 		}
 		RegistryEntry item = new RegistryEntry(obj, objReference);
 		entries.Add(item);

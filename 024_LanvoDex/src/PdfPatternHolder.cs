@@ -1,4 +1,4 @@
-internal class PdfPatternHolder : BrilaLioWrapper {
+internal class PdfPatternHolder : IPdfWrapper {
     public float StrokeAlpha {
         get {
             return GetNumber(LanvoDex.Actions.PdfNamedAction.b("", 8));
@@ -74,7 +74,7 @@ internal class PdfPatternHolder : BrilaLioWrapper {
         return name.EncodedName;
     }
 
-    PdfObject BrilaLioWrapper.Element {
+    PdfObject IPdfWrapper.Element {
         get {
             return dictionary;
         }

@@ -50,7 +50,7 @@ internal class PdfPrimitiveWrapper : PdfObject
 	{
 	}
 
-	public void Save(BrilaLioWriter writer)
+	public void Save(IPdfWriter writer)
 	{
 		int key = 17;
 		writer.__n4e07408562bedb8b60ce05c1(LanvoDex.Actions.PdfNamedAction.b("puzo:zm{kwN__mxwwx", key));

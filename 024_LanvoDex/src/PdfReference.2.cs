@@ -130,7 +130,7 @@ internal partial class PdfReference : PdfObject
 		}
 	}
 
-	public void Save(BrilaLioWriter item)
+	public void Save(IPdfWriter item)
 	{
 		if (item == null) {
 			throw new ArgumentNullException("item");

@@ -59,7 +59,7 @@ internal class PdfReference : IStatusHolder {
 
     public int Priority { get; set; }
 
-    public void Attach(BrilaLioStream stream) {
+    public void Attach(IPdfStream stream) {
         if (stream == null)
             throw new ArgumentNullException(PdfNamedAction.DecodeString("", 13));
         long position = stream.Position;

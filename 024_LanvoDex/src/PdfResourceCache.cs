@@ -33,7 +33,7 @@ internal class PdfResourceCache : PdfDictionary
 		}
 	}
 
-	internal PdfName GetReference(BrilaLioWrapper wrapper)
+	internal PdfName GetReference(IPdfWrapper wrapper)
 	{
 		if (wrapper == null)
 		{
@@ -107,7 +107,7 @@ internal class PdfResourceCache : PdfDictionary
 		return index;
 	}
 
-	private void AddResource(BrilaLioWrapper resource, PdfName name)
+	private void AddResource(IPdfWrapper resource, PdfName name)
 	{
 		PdfFontBase font = resource as PdfFontBase;
 		if (font != null && font.Name.Trim().Length > 0)
@@ -170,7 +170,7 @@ internal class PdfResourceCache : PdfDictionary
 				fonts = PdfObjectResolver.Resolve(value) as PdfDictionary;
 			}
 		}
-		fonts.SetProperty(name, new PdfReference(((BrilaLioWrapper)font).GetElement()));
+		fonts.SetProperty(name, new PdfReference(((IPdfWrapper)font).GetElement()));
 	}
 
 	internal void SetEntry(string name, PdfReference reference)
@@ -215,7 +215,7 @@ internal class PdfResourceCache : PdfDictionary
 			templates = new PdfDictionary();
 			SetProperty(Pdf3DActivation.b("", 12), templates);
 		}
-		templates.SetProperty(name, new PdfReference(((BrilaLioWrapper)template).GetElement()));
+		templates.SetProperty(name, new PdfReference(((IPdfWrapper)template).GetElement()));
 	}
 
 	private void AddImage(PdfImage image, PdfName name)
@@ -236,12 +236,12 @@ internal class PdfResourceCache : PdfDictionary
 				images.SetProperty(item.Key, item.Value as PdfReference);
 			}
 		}
-		images.SetProperty(name, new PdfReference(((BrilaLioWrapper)image).GetElement()));
+		images.SetProperty(name, new PdfReference(((IPdfWrapper)image).GetElement()));
 	}
 
 	private void AddBrush(PdfBrush brush, PdfName name)
 	{
-		PdfObject element = (brush as BrilaLioWrapper).GetElement();
+		PdfObject element = (brush as IPdfWrapper).GetElement();
 		if (element == null)
 		{
 			return;
@@ -257,7 +257,7 @@ internal class PdfResourceCache : PdfDictionary
 
 	private void AddShading(PdfShadingResource shading, PdfName name)
 	{
-		PdfObject element = ((BrilaLioWrapper)shading).GetElement();
+		PdfObject element = ((IPdfWrapper)shading).GetElement();
 		if (element == null)
 		{
 			return;
@@ -289,7 +289,7 @@ internal class PdfResourceCache : PdfDictionary
 				colorSpaces = PdfObjectResolver.Resolve(value) as PdfDictionary;
 			}
 		}
-		colorSpaces.SetProperty(name, new PdfReference(((BrilaLioWrapper)colorSpace).GetElement()));
+		colorSpaces.SetProperty(name, new PdfReference(((IPdfWrapper)colorSpace).GetElement()));
 	}
 
 	internal void AddDictionary(PdfDictionary dictionary, PdfName name)
@@ -310,7 +310,7 @@ internal class PdfResourceCache : PdfDictionary
 				entries = PdfObjectResolver.Resolve(value) as PdfDictionary;
 			}
 		}
-		entries.SetProperty(name, new PdfReference(((BrilaLioWrapper)dictionary).GetElement()));
+		entries.SetProperty(name, new PdfReference(((IPdfWrapper)dictionary).GetElement()));
 	}
 
 	internal void RemoveByReference(string name)

@@ -1,6 +1,6 @@
 using System.Text;
 
-internal class PdfResourceDictionary : PdfObjectBase, BrilaLioObject
+internal class PdfResourceDictionary : PdfObjectBase, IPdfObject
 {
 	PdfResources resources;
 

@@ -39,7 +39,7 @@ internal class PdfResources : PdfDictionary
         }
     }
 
-    internal PdfName GetOrCreateName(BrilaLioWrapper primitive)
+    internal PdfName GetOrCreateName(IPdfWrapper primitive)
     {
         if (primitive == null)
         {
@@ -198,7 +198,7 @@ internal class PdfResources : PdfDictionary
     /// <summary>
     /// private void AddResourceElement
     /// </summary>
-    private void AddResourceElement(BrilaLioWrapper primitive, PdfName name)
+    private void AddResourceElement(IPdfWrapper primitive, PdfName name)
     {
         PdfFontBase font = primitive as PdfFontBase;
         if (font != null && font.Name.Trim().Length > 0)
@@ -257,7 +257,7 @@ internal class PdfResources : PdfDictionary
                 fontDict = PdfReferenceResolver.Resolve(obj) as PdfDictionary;
             }
         }
-        fontDict.SetItem(name, new PdfReference(((BrilaLioWrapper)font).Element));
+        fontDict.SetItem(name, new PdfReference(((IPdfWrapper)font).Element));
     }
 
     #endregion
@@ -330,7 +330,7 @@ internal class PdfResources : PdfDictionary
             xObjectResources = new PdfDictionary();
             this.SetItem(PdfDictionary.TypeXObject, xObjectResources);
         }
-        xObjectResources.SetItem(name, new PdfReference(((BrilaLioWrapper)template).Element));
+        xObjectResources.SetItem(name, new PdfReference(((IPdfWrapper)template).Element));
     }
 
     private void AddImage(PdfImage image, PdfName name)
@@ -352,7 +352,7 @@ internal class PdfResources : PdfDictionary
                 xObjectResources.SetItem(kvp.Key, kvp.Value as PdfReference);
             }
         }
-        xObjectResources.SetItem(name, new PdfReference(((BrilaLioWrapper)image).Element));
+        xObjectResources.SetItem(name, new PdfReference(((IPdfWrapper)image).Element));
     }
 
     private void AddFormXObject(PdfFormXObject res, PdfName name)
@@ -373,13 +373,13 @@ internal class PdfResources : PdfDictionary
                 xObjectResources.SetItem(kvp.Key, kvp.Value as PdfReference);
             }
         }
-        xObjectResources.SetItem(name, new PdfReference(((BrilaLioWrapper)res).Element));
+        xObjectResources.SetItem(name, new PdfReference(((IPdfWrapper)res).Element));
     }
 
     private void AddBrush(PdfBrush brush, PdfName name)
     {
         PdfDictionary xObjectResources = null;
-        PdfObject element = ((BrilaLioWrapper)brush).Element;
+        PdfObject element = ((IPdfWrapper)brush).Element;
         if (element == null)
         {
             return;
@@ -396,7 +396,7 @@ internal class PdfResources : PdfDictionary
     private void AddPattern(PdfPatternHolder shading, PdfName name)
     {
         PdfDictionary xObjectResources;
-        PdfObject element = ((BrilaLioWrapper)shading).Element;
+        PdfObject element = ((IPdfWrapper)shading).Element;
         if (element == null)
         {
             return;
@@ -428,7 +428,7 @@ internal class PdfResources : PdfDictionary
                 colorResources = PdfReferenceResolver.Resolve(holder) as PdfDictionary;
             }
         }
-        colorResources.SetItem(name, new PdfReference(((BrilaLioWrapper)colorSpaces).Element));
+        colorResources.SetItem(name, new PdfReference(((IPdfWrapper)colorSpaces).Element));
     }
 
     internal void AddDictionaryResource(PdfDictionary dictionary, PdfName name)
@@ -449,7 +449,7 @@ internal class PdfResources : PdfDictionary
                 resources = PdfReferenceResolver.Resolve(holder) as PdfDictionary;
             }
         }
-        resources.SetItem(name, new PdfReference(((BrilaLioWrapper)(object)dictionary).Element));
+        resources.SetItem(name, new PdfReference(((IPdfWrapper)(object)dictionary).Element));
     }
 
     internal void RemoveByName(string name)

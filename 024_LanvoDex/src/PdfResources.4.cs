@@ -43,7 +43,7 @@ internal class PdfResources : PdfDictionary
 
     /// Returns the resource name of the object and registers
     /// the object under a new name when it has none yet.
-    internal PdfName GetOrCreateResourceName(BrilaLioWrapper wrapper)
+    internal PdfName GetOrCreateResourceName(IPdfWrapper wrapper)
     {
         if (wrapper == null)
         {
@@ -214,7 +214,7 @@ internal class PdfResources : PdfDictionary
     /// Adds the object to the dictionary that matches its kind.
     /// <param name="wrapper"> object to add</param>
     /// <param name="name"> name of the resource</param>
-    private void AddResourceObject(BrilaLioWrapper wrapper, PdfName name)
+    private void AddResourceObject(IPdfWrapper wrapper, PdfName name)
     {
         PdfFontBase fb = wrapper as PdfFontBase;
         if (fb != null && fb.Name.Trim().Length > 0)
@@ -286,7 +286,7 @@ internal class PdfResources : PdfDictionary
                 reses = ObjectResolver2.aicp(obj) as PdfDictionary;
             }
         }
-        reses.kkp(name, new PdfReference(((BrilaLioWrapper)font).__n6b86b273ff34fce19d6b804e()));
+        reses.kkp(name, new PdfReference(((IPdfWrapper)font).__n6b86b273ff34fce19d6b804e()));
     }
 
     /// Adds the specified graphics state.
@@ -363,7 +363,7 @@ internal class PdfResources : PdfDictionary
             this.kkp(PdfNamedAction.b("", 13), res);
         }
 
-        res.kkp(reference, new PdfReference(((BrilaLioWrapper)template).__n6b86b273ff34fce19d6b804e()));
+        res.kkp(reference, new PdfReference(((IPdfWrapper)template).__n6b86b273ff34fce19d6b804e()));
     }
 
     private void AddImage(PdfImage image, PdfName reference)
@@ -384,7 +384,7 @@ internal class PdfResources : PdfDictionary
                 res.kkp(element.Key, (PdfObject2)(element.Value as PdfReference));
             }
         }
-        res.kkp(reference, new PdfReference(((BrilaLioWrapper)image).__n6b86b273ff34fce19d6b804e()));
+        res.kkp(reference, new PdfReference(((IPdfWrapper)image).__n6b86b273ff34fce19d6b804e()));
     }
 
     private void AddFormTemplate(FormTemplate template, PdfName reference)
@@ -405,12 +405,12 @@ internal class PdfResources : PdfDictionary
                 res.kkp(element.Key, (PdfObject2)(element.Value as PdfReference));
             }
         }
-        res.kkp(reference, new PdfReference(((BrilaLioWrapper)template).__n6b86b273ff34fce19d6b804e()));
+        res.kkp(reference, new PdfReference(((IPdfWrapper)template).__n6b86b273ff34fce19d6b804e()));
     }
 
     private void AddBrush(PdfBrush brush, PdfName reference)
     {
-        PdfObject2 element = (brush as BrilaLioWrapper).__n6b86b273ff34fce19d6b804e();
+        PdfObject2 element = (brush as IPdfWrapper).__n6b86b273ff34fce19d6b804e();
         if (element == null)
         {
             return;
@@ -426,7 +426,7 @@ internal class PdfResources : PdfDictionary
 
     private void AddShading(PdfShading shading, PdfName reference)
     {
-        PdfObject2 element = ((BrilaLioWrapper)shading).__n6b86b273ff34fce19d6b804e();
+        PdfObject2 element = ((IPdfWrapper)shading).__n6b86b273ff34fce19d6b804e();
         if (element == null)
         {
             return;
@@ -461,7 +461,7 @@ internal class PdfResources : PdfDictionary
                 reses = ObjectResolver2.aicp(resordict) as PdfDictionary;
             }
         }
-        reses.kkp(name, new PdfReference(((BrilaLioWrapper)colorSpace).__n6b86b273ff34fce19d6b804e()));
+        reses.kkp(name, new PdfReference(((IPdfWrapper)colorSpace).__n6b86b273ff34fce19d6b804e()));
     }
 
     internal void AddSubDictionary(PdfDictionary dictionary, PdfName name)
@@ -482,7 +482,7 @@ internal class PdfResources : PdfDictionary
                 reses = ObjectResolver2.aicp(resordict) as PdfDictionary;
             }
         }
-        reses.kkp(name, new PdfReference(((BrilaLioWrapper)(object)dictionary).__n6b86b273ff34fce19d6b804e()));
+        reses.kkp(name, new PdfReference(((IPdfWrapper)(object)dictionary).__n6b86b273ff34fce19d6b804e()));
     }
 
     //Remove the object registered under the given name from the object map.

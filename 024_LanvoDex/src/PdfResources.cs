@@ -53,7 +53,7 @@ internal class PdfResources : PdfDictionary
 
     #region Methods
 
-    internal PdfName ResolveEntry(BrilaLioContainer container)
+    internal PdfName ResolveEntry(IPdfContainer container)
     {
         if (container == null)
         {
@@ -195,7 +195,7 @@ internal class PdfResources : PdfDictionary
         return Guid.NewGuid().ToString();
     }
 
-    private void Register(BrilaLioContainer container, PdfName name)
+    private void Register(IPdfContainer container, PdfName name)
     {
         PdfFontBase font = container as PdfFontBase;
         if (font != null && font.Name.Trim().Length > 0)
@@ -272,7 +272,7 @@ internal class PdfResources : PdfDictionary
             }
         }
 
-        fonts[name] = new PdfReference(((BrilaLioContainer)font).Element);
+        fonts[name] = new PdfReference(((IPdfContainer)font).Element);
     }
 
     internal void SetNamedReference(string name, PdfReference reference)
@@ -348,7 +348,7 @@ internal class PdfResources : PdfDictionary
             base[PdfNamedAction.b("", 19)] = xObjects;
         }
 
-        xObjects[name] = new PdfReference(((BrilaLioContainer)template).Element);
+        xObjects[name] = new PdfReference(((IPdfContainer)template).Element);
     }
 
     private void RegisterImage(PdfImage image, PdfName name)
@@ -371,7 +371,7 @@ internal class PdfResources : PdfDictionary
             }
         }
 
-        xObjects[name] = new PdfReference(((BrilaLioContainer)image).Element);
+        xObjects[name] = new PdfReference(((IPdfContainer)image).Element);
     }
 
     private void RegisterPattern(PatternResource pattern, PdfName name)
@@ -394,12 +394,12 @@ internal class PdfResources : PdfDictionary
             }
         }
 
-        patterns[name] = new PdfReference(((BrilaLioContainer)pattern).Element);
+        patterns[name] = new PdfReference(((IPdfContainer)pattern).Element);
     }
 
     private void RegisterBrush(PdfBrush brush, PdfName name)
     {
-        PdfObject element = (brush as BrilaLioContainer).Element;
+        PdfObject element = (brush as IPdfContainer).Element;
         if (element == null)
         {
             return;
@@ -417,7 +417,7 @@ internal class PdfResources : PdfDictionary
 
     private void RegisterEntry(ResourceEntry entry, PdfName name)
     {
-        PdfObject element = ((BrilaLioContainer)entry).Element;
+        PdfObject element = ((IPdfContainer)entry).Element;
         if (element == null)
         {
             return;
@@ -452,7 +452,7 @@ internal class PdfResources : PdfDictionary
             }
         }
 
-        colorSpaces[name] = new PdfReference(((BrilaLioContainer)colorSpace).Element);
+        colorSpaces[name] = new PdfReference(((IPdfContainer)colorSpace).Element);
     }
 
     internal void RegisterDictionary(PdfDictionary dictionary, PdfName name)
@@ -474,7 +474,7 @@ internal class PdfResources : PdfDictionary
             }
         }
 
-        entries[name] = new PdfReference(((BrilaLioContainer)(object)dictionary).Element);
+        entries[name] = new PdfReference(((IPdfContainer)(object)dictionary).Element);
     }
 
     internal void ForgetCachedEntry(string name)

@@ -104,7 +104,7 @@ internal class PdfSignatureWriter : IAutomaticFieldCollection
 
     private void AddSubFilter() => this.dictionary.SetName(PdfNamedAction.DecodeString("\x0004\0\0\0\b\0\0", 19), PdfNamedAction.DecodeString("\x0004\0\0\0\b\0\0", 19));
 
-    private void WriteContents(BrilaLioStream stream)
+    private void WriteContents(IPdfStream stream)
     {
       stream.WriteString(PdfNamedAction.DecodeString("\x06\0\0\0\0\0\0", 16));
       this.contentsStart = (int) stream.Position();
@@ -128,7 +128,7 @@ internal class PdfSignatureWriter : IAutomaticFieldCollection
       stream.WriteString(PdfNamedAction.DecodeString("\x06\0\0\0\0\0\0", 16));
     }
 
-    private void WriteByteRange(BrilaLioStream stream)
+    private void WriteByteRange(IPdfStream stream)
     {
       stream.WriteString(PdfNamedAction.DecodeString("\x04\0\0\0\0\0\0", 5));
       this.byteRangeStart = (int) stream.Position();
@@ -145,7 +145,7 @@ internal class PdfSignatureWriter : IAutomaticFieldCollection
       return self.Equals(docMdp);
     }
 
-    private void WritePermissions(BrilaLioStream stream)
+    private void WritePermissions(IPdfStream stream)
     {
       if (!this.IsDocMdpSignature())
         return;

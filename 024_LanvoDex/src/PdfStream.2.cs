@@ -390,7 +390,7 @@ internal class PdfStream : PdfDictionary, IToggleSink, IDisposable, PdfObject2
     /// Replaces the stream data with its encoded bytes.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    internal void LoadFromWriter(BrilaLioWriter writer)
+    internal void LoadFromWriter(IPdfWriter writer)
     {
         byte[] data = this.GetEncodedBytes(writer);
         if (this.dataStream != null)
@@ -405,13 +405,13 @@ internal class PdfStream : PdfDictionary, IToggleSink, IDisposable, PdfObject2
 
     #endregion
 
-    #region BrilaLioWrapper Members
+    #region IPdfWrapper Members
 
     /// <summary>
     /// Saves the object data to the specified stream.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    public override void WriteContent(BrilaLioWriter writer)
+    public override void WriteContent(IPdfWriter writer)
     {
         ItemEventArgs args = new ItemEventArgs(writer);
         this.OnSaved(args);
@@ -706,7 +706,7 @@ internal class PdfStream : PdfDictionary, IToggleSink, IDisposable, PdfObject2
     /// <summary>
     /// Gets the stream data, compressed according to the document settings.
     /// </summary>
-    private byte[] CompressContent(BrilaLioWriter writer)
+    private byte[] CompressContent(IPdfWriter writer)
     {
         PdfCompressionLevel compressionLevel = PdfCompressionLevel.None;
         if (writer.GetDocument() != null)
@@ -764,7 +764,7 @@ internal class PdfStream : PdfDictionary, IToggleSink, IDisposable, PdfObject2
     /// <summary>
     /// Gets the stream data, compressed if it is stored without filters.
     /// </summary>
-    private byte[] GetEncodedBytes(BrilaLioWriter writer)
+    private byte[] GetEncodedBytes(IPdfWriter writer)
     {
         byte[] data = this.GetBytes();
         if (this.isEmpty)
@@ -814,7 +814,7 @@ internal class PdfStream : PdfDictionary, IToggleSink, IDisposable, PdfObject2
     /// <summary>
     /// Encrypts the data if the document security is enabled.
     /// </summary>
-    private byte[] EncryptContent(byte[] data, BrilaLioWriter writer)
+    private byte[] EncryptContent(byte[] data, IPdfWriter writer)
     {
         PdfDocumentBase document = writer.GetDocument();
         PdfSecurity security = document.Security;

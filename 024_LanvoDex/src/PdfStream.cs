@@ -7,7 +7,7 @@ using LanvoDex.Exceptions;
 using LanvoDex.Graphics;
 using LanvoDex.Security;
 
-internal class PdfStream : PdfDictionary, BrilaLioElement, IDisposable, PdfObject
+internal class PdfStream : PdfDictionary, IPdfElement, IDisposable, PdfObject
 {
 	private const string StreamKeyword = "stream";
 

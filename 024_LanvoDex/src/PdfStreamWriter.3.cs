@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class PdfStreamWriter : BrilaLioWriter, IDisposable
+internal class PdfStreamWriter : IPdfWriter, IDisposable
 {
 #region Private Fields
 
@@ -136,7 +136,7 @@ internal void ReleaseStream()
 	/// </summary>
 	public void Accept(IVisibility value)
 	{
-		value.__n4e07408562bedb8b60ce05c1((BrilaLioWriter)this);
+		value.__n4e07408562bedb8b60ce05c1((IPdfWriter)this);
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-internal class PdfString : PdfObject, BrilaLioElement {
+internal class PdfString : PdfObject, IPdfElement {
     public const string OpenCloseParens = "()";
 
     public const string AngleBrackets = "<>";
@@ -552,7 +552,7 @@ internal class PdfString : PdfObject, BrilaLioElement {
         text = encoding.GetString(array, 0, array.Length);
     }
 
-    bool BrilaLioElement.IsDirect {
+    bool IPdfElement.IsDirect {
         get {
             throw new System.Exception("");
         }

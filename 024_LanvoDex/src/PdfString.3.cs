@@ -736,7 +736,7 @@ internal class PdfString : PdfObject2, IToggleSink
         return result;
     }
 
-    public void Save(BrilaLioWriter writer)
+    public void Save(IPdfWriter writer)
     {
         if (writer == null)
         {

@@ -6,7 +6,7 @@ using LanvoDex;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfString : PdfObject2, BrilaLioSerializable
+internal class PdfString : PdfObject2, IPdfSerializable
 {
 	internal enum ForceEncoding
 	{
@@ -724,7 +724,7 @@ internal class PdfString : PdfObject2, BrilaLioSerializable
 		x = e.GetString(array2, 0, array2.Length);
 	}
 
-	bool BrilaLioSerializable.IsStateChecked
+	bool IPdfSerializable.IsStateChecked
 	{
 		get
 		{
@@ -732,7 +732,7 @@ internal class PdfString : PdfObject2, BrilaLioSerializable
 		}
 	}
 
-	public void CheckState(BrilaLioReader reader, long objNumber)
+	public void CheckState(IPdfReader reader, long objNumber)
 	{
 		if (reader == null)
 		{

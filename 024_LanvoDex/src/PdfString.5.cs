@@ -6,7 +6,7 @@ using LanvoDex;
 using LanvoDex.IO;
 using LanvoDex.Security;
 
-internal class PdfString : BrilaLioObject, IEncryptable
+internal class PdfString : IPdfObject, IEncryptable
 {
 	#region Fields
 	public const string ParenText = "()";

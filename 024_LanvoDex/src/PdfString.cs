@@ -763,7 +763,7 @@ internal class PdfString : IStatusHolder, IReencodable
         return result;
     }
 
-    public void Attach(BrilaLioStream writer)
+    public void Attach(IPdfStream writer)
     {
         if (writer == null)
         {
@@ -827,7 +827,7 @@ internal class PdfString : IStatusHolder, IReencodable
         throw new Exception("The operation is not supported.");
     }
 
-    public void Decrypt(BrilaLioEncryptor encryptor, long objectNumber)
+    public void Decrypt(IPdfEncryptor encryptor, long objectNumber)
     {
         if (encryptor == null)
         {

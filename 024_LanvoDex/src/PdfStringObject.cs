@@ -7,7 +7,7 @@ using LanvoDex.IO;
 using LanvoDex.Security;
 using LanvoDex.General.Render;
 
-internal class PdfStringObject : IVisibility, BrilaLioWritable
+internal class PdfStringObject : IVisibility, IPdfWritable
 {
 	#region Constants
 
@@ -94,7 +94,7 @@ internal class PdfStringObject : IVisibility, BrilaLioWritable
 		set { m_objectNumber = value; }
 	}
 
-	bool BrilaLioWritable.IsEncrypted
+	bool IPdfWritable.IsEncrypted
 	{
 		get { throw new Exception("This property is not supported."); }
 	}
@@ -739,7 +739,7 @@ internal class PdfStringObject : IVisibility, BrilaLioWritable
 
 	#region Writing and Parsing
 
-	public void WriteValueTo(BrilaLioWriter writer)
+	public void WriteValueTo(IPdfWriter writer)
 	{
 		if (writer == null)
 		{

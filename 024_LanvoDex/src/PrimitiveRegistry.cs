@@ -92,7 +92,7 @@ internal class PrimitiveRegistry : IDisposable
 			get
 			{
 				bool primFlag = this.standalone;
-				BrilaLioChangeTracker pdfStream = this.Primitive as BrilaLioChangeTracker;
+				IPdfChangeTracker pdfStream = this.Primitive as IPdfChangeTracker;
 				if (pdfStream != null)
 				{
 					primFlag |= pdfStream.__n6b86b273ff34fce19d6b804e();

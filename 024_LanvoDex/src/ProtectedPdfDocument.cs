@@ -644,7 +644,7 @@ internal class ProtectedPdfDocument : LanvoDex.PdfDocumentBase, System.IDisposab
 
     var numbers = new PdfArray();
     labels.SetProperty(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6), numbers);
-    BrilaLioPrimitive pagesEntry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6));
+    IPdfPrimitive pagesEntry = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6));
     var pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
     var kids = pages.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6)) as PdfArray;
     int pageIndex = 0;
@@ -657,7 +657,7 @@ internal class ProtectedPdfDocument : LanvoDex.PdfDocumentBase, System.IDisposab
       var kid = CrossTable.GetObject(kidReference) as PdfDictionary;
       var kidPages = kid.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 6)) as PdfArray;
       pageIndex += kidPages.GetCount();
-      numbers.Add(((BrilaLioWrapper)label).GetElement());
+      numbers.Add(((IPdfWrapper)label).GetElement());
     }
   }
 
@@ -808,7 +808,7 @@ internal class ProtectedPdfDocument : LanvoDex.PdfDocumentBase, System.IDisposab
   private void ReadDocumentInformation()
   {
     PdfDictionary info = null;
-    BrilaLioPrimitive infoEntry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 12));
+    IPdfPrimitive infoEntry = CrossTable.GetTrailer().GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 12));
     if (infoEntry != null)
     {
       if (infoEntry is PdfReference) info = PdfCrossTable.Dereference(infoEntry) as PdfDictionary;
@@ -878,7 +878,7 @@ internal class ProtectedPdfDocument : LanvoDex.PdfDocumentBase, System.IDisposab
     if (info != null)
     {
       documentInformation = new LanvoDex.PdfDocumentInformation(info, Catalog);
-      PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)documentInformation).GetElement());
+      PdfObjects.ReplaceObject(info, ((IPdfWrapper)documentInformation).GetElement());
     }
   }
 
@@ -890,7 +890,7 @@ internal class ProtectedPdfDocument : LanvoDex.PdfDocumentBase, System.IDisposab
     if (encryptionDictionary != null)
     {
       if (documentPassword == null) documentPassword = string.Empty;
-      BrilaLioPrimitive idEntry = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
+      IPdfPrimitive idEntry = trailer.GetItem(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
       if (idEntry == null) throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.DecryptString("", 8));
       var ids = idEntry as PdfArray;
       var firstId = ids.GetElement(0) as PdfString;

@@ -272,7 +272,7 @@ internal class PsRenderContext : RenderContextBase, System.IDisposable
 		float alpha = GetGraphicsState().GetFillAlpha();
 		ApplyInheritedFillAlpha(ref alpha);
 		PdfPathWriter writer = path.GetNative() as PdfPathWriter;
-		writer.SetBrush(source.GetNative() as BrilaLioShading);
+		writer.SetBrush(source.GetNative() as IPdfShading);
 		IStrokeStyle style = writer.GetBrush() as IStrokeStyle;
 		if (style != null)
 		{
@@ -296,27 +296,27 @@ internal class PsRenderContext : RenderContextBase, System.IDisposable
 
 	private void ApplyInheritedFillAlpha(ref float alpha)
 	{
-		BrilaLioIterator iterator = (BrilaLioIterator)(object)((GraphicsStateChain)(object)GetGraphicsState()).GetIterator();
+		IPdfIterator iterator = (IPdfIterator)(object)((GraphicsStateChain)(object)GetGraphicsState()).GetIterator();
 		while (iterator.HasNext())
 		{
-			iterator = (BrilaLioIterator)(object)iterator.Next();
+			iterator = (IPdfIterator)(object)iterator.Next();
 			alpha = System.Math.Min(alpha, ((PdfFloatValue)(object)iterator).GetFillAlpha());
 		}
 	}
 
 	private void ApplyInheritedStrokeAlpha(ref float alpha)
 	{
-		BrilaLioIterator iterator = (BrilaLioIterator)(object)((GraphicsStateChain)(object)GetGraphicsState()).GetIterator();
+		IPdfIterator iterator = (IPdfIterator)(object)((GraphicsStateChain)(object)GetGraphicsState()).GetIterator();
 		while (iterator.HasNext())
 		{
-			iterator = (BrilaLioIterator)(object)iterator.Next();
+			iterator = (IPdfIterator)(object)iterator.Next();
 			alpha = System.Math.Min(alpha, ((PdfFloatValue)(object)iterator).GetStrokeAlpha());
 		}
 	}
 
 	protected override void BeginRender(IGraphicsTarget target, out IPathSink sink)
 	{
-		BrilaLioRenderer renderer = target as BrilaLioRenderer;
+		IPdfRenderer renderer = target as IPdfRenderer;
 		renderer.GetNative();
 		LayoutText(target, out sink);
 	}
@@ -326,7 +326,7 @@ internal class PsRenderContext : RenderContextBase, System.IDisposable
 		Trace(string.Format(LanvoDex.Actions.PdfNamedAction.b("", 15), x, y));
 	}
 
-	public override void AddRectangle(BrilaLioSize size)
+	public override void AddRectangle(IPdfSize size)
 	{
 		PdfRectangle rectangle = new PdfRectangle(new System.Drawing.PointF(0f, 0f), new System.Drawing.SizeF((float)size.GetWidth(), (float)size.GetHeight()), ((PdfRectangle)size.GetNative()).GetTransform());
 		VisualGroup group = new VisualGroup();
@@ -335,7 +335,7 @@ internal class PsRenderContext : RenderContextBase, System.IDisposable
 		CurrentLayer.AddChild(group);
 	}
 
-	public override void DrawGlyphs(BrilaLioVisitor visitor)
+	public override void DrawGlyphs(IPdfVisitor visitor)
 	{
 		if (!visible)
 		{
@@ -376,7 +376,7 @@ internal class PsRenderContext : RenderContextBase, System.IDisposable
 	private void LayoutText(IGraphicsTarget target, out IPathSink sink)
 	{
 		sink = null;
-		BrilaLioRenderer renderer = target as BrilaLioRenderer;
+		IPdfRenderer renderer = target as IPdfRenderer;
 		IPathFigure figure = renderer.GetNative() as IPathFigure;
 		if (figure == null)
 		{

@@ -182,12 +182,12 @@ internal class PsRenderer : RendererBase, IDisposable
 	/// </summary>
 	/// <param name="args">Primitive to resolve.</param>
 	/// <param name="firstLine">Always set to null.</param>
-	protected override void ResolveLayer(BrilaLioPrimitive args, out PdfContentBase firstLine)
+	protected override void ResolveLayer(IPdfPrimitive args, out PdfContentBase firstLine)
 	{
 		PdfTextPrimitive primitive = args as PdfTextPrimitive;
 		primitive.GetTarget();
 		ConvertPdfPath(args, out firstLine);
-	} // protected override void ResolveLayer(BrilaLioPrimitive args, out PdfContentBase firstLine)
+	} // protected override void ResolveLayer(IPdfPrimitive args, out PdfContentBase firstLine)
 	/// <summary>
 	/// Formats the given coordinates.
 	/// </summary>
@@ -225,7 +225,7 @@ internal class PsRenderer : RendererBase, IDisposable
 	/// </summary>
 	/// <param name="args">Primitive to convert.</param>
 	/// <param name="firstLine">Always set to null.</param>
-	private void ConvertPdfPath(BrilaLioPrimitive args, out PdfContentBase firstLine)
+	private void ConvertPdfPath(IPdfPrimitive args, out PdfContentBase firstLine)
 	{
 		firstLine = null;
 		PdfTextPrimitive primitive = args as PdfTextPrimitive;
@@ -269,7 +269,7 @@ internal class PsRenderer : RendererBase, IDisposable
 		}
 
 		GetCurrentLayer().AddElement(layer);
-	} // private void ConvertPdfPath(BrilaLioPrimitive args, out PdfContentBase firstLine)
+	} // private void ConvertPdfPath(IPdfPrimitive args, out PdfContentBase firstLine)
 	/// <summary>
 	/// Lowers the fill opacity by the fill opacities of the parent graphics states.
 	/// </summary>

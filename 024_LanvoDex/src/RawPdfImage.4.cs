@@ -282,7 +282,7 @@ internal sealed partial class RawPdfImage : PdfImage
             return;
         }
         int key = 5;
-        BrilaLioDictionary dictionary = (BrilaLioDictionary)Stream;
+        IPdfDictionary dictionary = (IPdfDictionary)Stream;
 
         dictionary.ᜀ(Pdf3DRendermode.b("t", key), new PdfName(Pdf3DRendermode.b("m_", key)));
         dictionary.ᜀ(Pdf3DRendermode.b("t", key), new PdfName(Pdf3DRendermode.b("m_", key)));

@@ -1243,10 +1243,10 @@ internal sealed class RawPdfImage : PdfImage
     {
         if (!this.saved)
         {
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Type", new PdfName("XObject"));
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Subtype", new PdfName("Image"));
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Width", new PdfNumber(this.width));
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Height", new PdfNumber(this.height));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Type", new PdfName("XObject"));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Subtype", new PdfName("Image"));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Width", new PdfNumber(this.width));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Height", new PdfNumber(this.height));
             this.ReadImageData();
             this.saved = true;
             this.Stream.Encode(false);
@@ -1261,19 +1261,19 @@ internal sealed class RawPdfImage : PdfImage
 
     private void Save(byte[] properArray, int bitsPerComponent, int colorComposition)
     {
-        ((BrilaLioObjectWriter)this.Stream).SetProperty("BitsPerComponent", new PdfNumber(bitsPerComponent));
+        ((IPdfObjectWriter)this.Stream).SetProperty("BitsPerComponent", new PdfNumber(bitsPerComponent));
         byte[] array = PdfDataHelper.Compress(properArray);
 
         if (array.Length >= properArray.Length)
         {
             this.Stream.SetData(properArray);
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(properArray.Length));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(properArray.Length));
         }
         else
         {
             this.Stream.SetData(array);
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Filter", new PdfName("FlateDecode"));
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(array.Length));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Filter", new PdfName("FlateDecode"));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(array.Length));
         }
 
         PdfArray item = new PdfArray();
@@ -1283,33 +1283,33 @@ internal sealed class RawPdfImage : PdfImage
         int amount = temp.Length;
         item.Add(new PdfNumber(amount / 3 - 1));
         item.Add(new PdfByteString(temp));
-        ((BrilaLioObjectWriter)this.Stream).SetProperty("ColorSpace", item);
+        ((IPdfObjectWriter)this.Stream).SetProperty("ColorSpace", item);
     }
 
     private void WriteImageData(int colorComponents, int bitsPerComponent, byte[] data)
     {
-        ((BrilaLioObjectWriter)this.Stream).SetProperty("BitsPerComponent", new PdfNumber(bitsPerComponent));
+        ((IPdfObjectWriter)this.Stream).SetProperty("BitsPerComponent", new PdfNumber(bitsPerComponent));
         byte[] array = PdfDataHelper.Compress(data);
 
         if (array.Length >= data.Length)
         {
             this.Stream.SetData(data);
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(data.Length));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(data.Length));
         }
         else
         {
             this.Stream.SetData(array);
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Filter", new PdfName("FlateDecode"));
-            ((BrilaLioObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(array.Length));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Filter", new PdfName("FlateDecode"));
+            ((IPdfObjectWriter)this.Stream).SetProperty("Length", new PdfNumber(array.Length));
         }
 
         switch (colorComponents)
         {
             case 1:
-                ((BrilaLioObjectWriter)this.Stream).SetProperty("ColorSpace", new PdfName("DeviceGray"));
+                ((IPdfObjectWriter)this.Stream).SetProperty("ColorSpace", new PdfName("DeviceGray"));
                 break;
             case 3:
-                ((BrilaLioObjectWriter)this.Stream).SetProperty("ColorSpace", new PdfName("DeviceRGB"));
+                ((IPdfObjectWriter)this.Stream).SetProperty("ColorSpace", new PdfName("DeviceRGB"));
                 break;
         }
     }

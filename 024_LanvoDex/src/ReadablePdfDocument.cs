@@ -359,7 +359,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 		if (_documentForm == null)
 		{
 			_documentForm = new PdfFormWidget(CrossTable);
-			Catalog.SetProperty(PdfActionAnnotation.DecryptString("", 8), new PdfReference((BrilaLioWrapper)_documentForm));
+			Catalog.SetProperty(PdfActionAnnotation.DecryptString("", 8), new PdfReference((IPdfWrapper)_documentForm));
 			Catalog.SetForm(_documentForm);
 		}
 	}
@@ -490,7 +490,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		m_bookmarks = new PdfBookmarkCollection();
-		Catalog.SetProperty(PdfActionAnnotation.DecryptString("", 10), new PdfReference((BrilaLioWrapper)m_bookmarks));
+		Catalog.SetProperty(PdfActionAnnotation.DecryptString("", 10), new PdfReference((IPdfWrapper)m_bookmarks));
 		return m_bookmarks;
 	}
 
@@ -629,7 +629,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 		}
 		PdfArray numbers = new PdfArray();
 		labels[PdfActionAnnotation.DecryptString("", 7)] = numbers;
-		BrilaLioPrimitive pageHld = Catalog["Pages"];
+		IPdfPrimitive pageHld = Catalog["Pages"];
 		PdfDictionary dict = CrossTable.GetObject(pageHld) as PdfDictionary;
 		PdfArray kids = dict["Kids"] as PdfArray;
 		int pageIndex = 0;
@@ -643,7 +643,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary section = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray sectionKids = section["Kids"] as PdfArray;
 			pageIndex += sectionKids.Count;
-			numbers.Add(((BrilaLioWrapper)label).Element);
+			numbers.Add(((IPdfWrapper)label).Element);
 		}
 	}
 
@@ -765,7 +765,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 	private void ReadDocumentInformation()
 	{
 		PdfDictionary info = null;
-		BrilaLioPrimitive infoReference = CrossTable.Trailer["Info"];
+		IPdfPrimitive infoReference = CrossTable.Trailer["Info"];
 		if (infoReference != null)
 		{
 			PdfReference reference = new PdfReference(infoReference);
@@ -828,7 +828,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			_info = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)_info).Element);
+			PdfObjects.ReregisterReference(info, ((IPdfWrapper)_info).Element);
 		}
 	}
 
@@ -850,7 +850,7 @@ internal partial class ReadablePdfDocument : PdfDocumentBase, IDisposable
 		{
 			if (_password == null)
 				_password = string.Empty;
-			BrilaLioPrimitive id = trailer["ID"];
+			IPdfPrimitive id = trailer["ID"];
 			if (id == null)
 				throw new PdfDocumentException(PdfActionAnnotation.DecryptString("", 15));
 			PdfArray ids = id as PdfArray;

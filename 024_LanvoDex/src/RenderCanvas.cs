@@ -49,11 +49,11 @@ internal class RenderCanvas : LayerBase, IDisposable
 	#endregion
 
 	#region Constructors
-	public RenderCanvas(BrilaLioPainter painter) : this(painter, RenderFactory.CreateMatrix(LanvoDex.General.Render.ViewLayer.LayerType.GDIPlus))
+	public RenderCanvas(IPdfPainter painter) : this(painter, RenderFactory.CreateMatrix(LanvoDex.General.Render.ViewLayer.LayerType.GDIPlus))
 	{
 		stateStack.Push(new ShapeGroup2());
 	}
-	public RenderCanvas(BrilaLioPainter painter, TransformMatrix matrix) : base(LanvoDex.General.Render.ViewLayer.LayerType.PS, painter, matrix)
+	public RenderCanvas(IPdfPainter painter, TransformMatrix matrix) : base(LanvoDex.General.Render.ViewLayer.LayerType.PS, painter, matrix)
 	{
 		savedLayers = new Stack();
 		stateStack = new Stack();
@@ -104,7 +104,7 @@ internal class RenderCanvas : LayerBase, IDisposable
 		GraphicsState.Transform.SetElements(m[0], m[1], m[2], m[3], m[4], m[5]);
 	}
 
-	public override BrilaLioPainter Target
+	public override IPdfPainter Target
 	{
 		get
 		{

@@ -151,7 +151,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 			if (IsCompressed())
 			{
 				form = new PdfFormWidget(CrossTable);
-				Catalog.SetProperty(PdfNamedAction.b("", 7), (PdfPrimitive)new PdfReference((BrilaLioPrimitive)form));
+				Catalog.SetProperty(PdfNamedAction.b("", 7), (PdfPrimitive)new PdfReference((IPdfPrimitive)form));
 				Catalog.SetForm(form);
 			}
 		}
@@ -471,7 +471,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 		if (form == null)
 		{
 			form = new PdfFormWidget(CrossTable);
-			Catalog.SetProperty(PdfNamedAction.b("", 10), (PdfPrimitive)new PdfReference((BrilaLioPrimitive)form));
+			Catalog.SetProperty(PdfNamedAction.b("", 10), (PdfPrimitive)new PdfReference((IPdfPrimitive)form));
 			Catalog.SetForm(form);
 		}
 	}
@@ -831,7 +831,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 	public PdfBookmarkCollection CreateBookmarks()
 	{
 		bookmarks = new PdfBookmarkCollection();
-		Catalog.SetProperty(PdfNamedAction.b("", 15), (PdfPrimitive)new PdfReference((BrilaLioPrimitive)bookmarks));
+		Catalog.SetProperty(PdfNamedAction.b("", 15), (PdfPrimitive)new PdfReference((IPdfPrimitive)bookmarks));
 		return bookmarks;
 	}
 
@@ -993,7 +993,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 			PdfDictionary kid = CrossTable.GetObject((PdfPrimitive)kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.Get(PdfNamedAction.b("", 14)) as PdfArray;
 			pageIndex += kidPages.Count();
-			numbers.Add(((BrilaLioPrimitive)number).GetElement());
+			numbers.Add(((IPdfPrimitive)number).GetElement());
 		}
 	}
 
@@ -1237,7 +1237,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 			return;
 		}
 		documentInformation = new PdfDocumentInformation(info, Catalog);
-		PdfObjects.Replace((PdfPrimitive)info, ((BrilaLioPrimitive)documentInformation).GetElement());
+		PdfObjects.Replace((PdfPrimitive)info, ((IPdfPrimitive)documentInformation).GetElement());
 	}
 
 	private bool InitializeSecurity()

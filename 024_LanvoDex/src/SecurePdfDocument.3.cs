@@ -663,7 +663,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
                 {
                     signature = fieldDictionary.gif(PdfNamedAction.b("", 11)) as PdfDictionaryObject;
                 }
-                BrilaLioPrimitive contents = signature.gif(PdfNamedAction.b("", 11));
+                IPdfPrimitive contents = signature.gif(PdfNamedAction.b("", 11));
                 if (contents is PdfNullObject)
                 {
                     return null;
@@ -915,7 +915,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
         }
         PdfArrayObject nums = new PdfArrayObject();
         pageLabels.gie(PdfNamedAction.b("", 9), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.gif(PdfNamedAction.b("", 9));
+        IPdfPrimitive pagesEntry = Catalog.gif(PdfNamedAction.b("", 9));
         PdfDictionaryObject pagesDictionary = CrossTable.xsv(pagesEntry) as PdfDictionaryObject;
         PdfArrayObject kids = pagesDictionary.gif(PdfNamedAction.b("", 9)) as PdfArrayObject;
         int pageIndex = 0;
@@ -931,7 +931,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             PdfDictionaryObject kid = CrossTable.xsv(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.gif(PdfNamedAction.b("", 9)) as PdfArrayObject;
             pageIndex += kidPages.adld();
-            nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+            nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -992,7 +992,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.giq(PdfNamedAction.b("", 2)))
         {
-            BrilaLioPrimitive versionEntry = Catalog.gif(PdfNamedAction.b("", 2));
+            IPdfPrimitive versionEntry = Catalog.gif(PdfNamedAction.b("", 2));
             if (versionEntry is PdfReferenceObject)
             {
                 versionEntry = (versionEntry as PdfReferenceObject).aawx();
@@ -1109,7 +1109,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.xsq().gif(PdfNamedAction.b("", 8));
+        IPdfPrimitive infoEntry = CrossTable.xsq().gif(PdfNamedAction.b("", 8));
         if (infoEntry != null)
         {
             if (infoEntry is PdfReferenceObject)
@@ -1174,7 +1174,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.gjf(info, ((BrilaLioWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
+            PdfObjects.gjf(info, ((IPdfWrapper)documentInformation).__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -1189,7 +1189,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             {
                 decryptionPassword = string.Empty;
             }
-            BrilaLioPrimitive idEntry = trailer.gif(PdfNamedAction.b("", 7));
+            IPdfPrimitive idEntry = trailer.gif(PdfNamedAction.b("", 7));
             if (idEntry == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 7));

@@ -770,7 +770,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
         ArrayObject nums = new ArrayObject();
         pageLabels.SetProperty("", nums);
 
-        BrilaLioPrimitive pagesEntry = Catalog[""];
+        IPdfPrimitive pagesEntry = Catalog[""];
         DictionaryObject pages = CrossTable.GetObject(pagesEntry) as DictionaryObject;
         ArrayObject kids = pages[""] as ArrayObject;
 
@@ -786,7 +786,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             DictionaryObject kid = CrossTable.GetObject(kidReference) as DictionaryObject;
             ArrayObject kidPages = kid[""] as ArrayObject;
             pageIndex += kidPages.Count;
-            nums.Add(((BrilaLioWrapper)number).Element);
+            nums.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -915,7 +915,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
     /// </summary>
     private void WriteXmpInfo() {
         DictionaryObject dictionary = null;
-        BrilaLioPrimitive infoEntry = CrossTable.Trailer[""];
+        IPdfPrimitive infoEntry = CrossTable.Trailer[""];
         if (infoEntry != null) {
             PdfReference infoHolder = new PdfReference(infoEntry);
             dictionary = PdfCrossTable.Dereference(infoHolder) as DictionaryObject;
@@ -965,7 +965,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 
         if (dictionary != null) {
             documentInformation = new PdfDocumentInformation(dictionary, Catalog);
-            PdfObjects.AssignObject(dictionary, ((BrilaLioWrapper)documentInformation).Element);
+            PdfObjects.AssignObject(dictionary, ((IPdfWrapper)documentInformation).Element);
         }
     }
 
@@ -991,7 +991,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             userPassword = string.Empty;
         }
 
-        BrilaLioPrimitive id = trailer[""];
+        IPdfPrimitive id = trailer[""];
         if (id == null) {
             throw new PdfDocumentException("");
         }

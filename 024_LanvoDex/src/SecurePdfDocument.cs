@@ -949,7 +949,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = base.CrossTable.agpf(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.jlr(PdfNamedAction.b("", key)) as PdfArray;
             pageIndex += kidPages.anva();
-            numbers.Add(((BrilaLioElement)number).__n6b86b273ff34fce19d6b804e());
+            numbers.Add(((IPdfElement)number).__n6b86b273ff34fce19d6b804e());
         }
     }
 

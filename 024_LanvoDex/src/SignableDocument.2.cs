@@ -830,12 +830,12 @@ internal partial class SignableDocument : LanvoDex.PdfDocumentBase, System.IDisp
             CrossTable.SetDocument(this);
             if (A_2.GetTrailer() != null)
             {
-                System.Collections.Generic.Dictionary<PdfName, BrilaLioObject>.Enumerator A_3 = A_2.GetTrailer().GetItems().GetEnumerator();
+                System.Collections.Generic.Dictionary<PdfName, IPdfObject>.Enumerator A_3 = A_2.GetTrailer().GetItems().GetEnumerator();
                 try
                 {
                     while (A_3.MoveNext())
                     {
-                        System.Collections.Generic.KeyValuePair<PdfName, BrilaLioObject> A_4 = A_3.Current;
+                        System.Collections.Generic.KeyValuePair<PdfName, IPdfObject> A_4 = A_3.Current;
                         if (A_4.Key != null && A_4.Key.GetValue().ToLower() == LanvoDex.Actions.PdfNamedAction.r2(212130299))
                         {
                             CrossTable.GetTrailer().GetItems().Add(A_4.Key, A_4.Value);
@@ -990,7 +990,7 @@ internal partial class SignableDocument : LanvoDex.PdfDocumentBase, System.IDisp
         }
         PdfArray A_1 = new PdfArray();
         A_0.SetItem(LanvoDex.Actions.PdfNamedAction.r2(212130293), A_1);
-        BrilaLioObject A_2 = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130322));
+        IPdfObject A_2 = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130322));
         IContentWriter A_3 = CrossTable.GetObject(A_2) as IContentWriter;
         PdfArray A_4 = A_3.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130323)) as PdfArray;
         int A_5 = 0;
@@ -1006,7 +1006,7 @@ internal partial class SignableDocument : LanvoDex.PdfDocumentBase, System.IDisp
             IContentWriter A_9 = CrossTable.GetObject(A_8) as IContentWriter;
             PdfArray A_10 = A_9.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130323)) as PdfArray;
             A_5 += A_10.Count();
-            A_1.Add(((BrilaLioWrapper)A_7).GetElement());
+            A_1.Add(((IPdfWrapper)A_7).GetElement());
         }
     }
 
@@ -1069,7 +1069,7 @@ internal partial class SignableDocument : LanvoDex.PdfDocumentBase, System.IDisp
         string A_4 = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(LanvoDex.Actions.PdfNamedAction.r2(212130277)))
         {
-            BrilaLioObject A_5 = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130277));
+            IPdfObject A_5 = Catalog.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130277));
             if (A_5 is PdfReferenceHolder)
             {
                 A_5 = (A_5 as PdfReferenceHolder).GetObject();

@@ -724,7 +724,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 		byte[] result;
 		try
 		{
-			BrilaLioObject contents = signature.GetItem(PdfNamedAction.GetString("", key));
+			IPdfObject contents = signature.GetItem(PdfNamedAction.GetString("", key));
 			if (contents is NullObject)
 				result = null;
 			else
@@ -1022,7 +1022,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 
 		ArrayObject primitive1 = new ArrayObject();
 		primitive.SetItem(PdfNamedAction.GetString("", key), primitive1);
-		BrilaLioObject pagesReference = Catalog.GetItem(PdfNamedAction.GetString("", key));
+		IPdfObject pagesReference = Catalog.GetItem(PdfNamedAction.GetString("", key));
 		DictionaryObject pages = CrossTable.GetObject(pagesReference) as DictionaryObject;
 		ArrayObject kids = pages.GetItem(PdfNamedAction.GetString("", key)) as ArrayObject;
 		int index = 0;
@@ -1036,7 +1036,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 			DictionaryObject kid = CrossTable.GetObject(kidReference) as DictionaryObject;
 			ArrayObject pageKids = kid.GetItem(PdfNamedAction.GetString("", key)) as ArrayObject;
 			index += pageKids.GetCount();
-			primitive1.Add(((BrilaLioPrimitive)pageNumber).GetElement());
+			primitive1.Add(((IPdfPrimitive)pageNumber).GetElement());
 		}
 	}
 
@@ -1100,7 +1100,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 
 		if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.GetString("", key)))
 		{
-			BrilaLioObject versionObject = Catalog.GetItem(PdfNamedAction.GetString("", key));
+			IPdfObject versionObject = Catalog.GetItem(PdfNamedAction.GetString("", key));
 			ReferenceHolder reference = versionObject as ReferenceHolder;
 			if (reference != null)
 				versionObject = reference.GetObject();
@@ -1207,7 +1207,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 	{
 		int key = 12;
 		DictionaryObject info = null;
-		BrilaLioObject infoObject = CrossTable.GetTrailer().GetItem(PdfNamedAction.GetString("", key));
+		IPdfObject infoObject = CrossTable.GetTrailer().GetItem(PdfNamedAction.GetString("", key));
 		if (infoObject != null)
 		{
 			if (infoObject is ReferenceHolder)
@@ -1280,7 +1280,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 		if (info != null)
 		{
 			m_documentInformation = new PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioPrimitive)m_documentInformation).GetElement());
+			PdfObjects.Replace(info, ((IPdfPrimitive)m_documentInformation).GetElement());
 		}
 	}
 
@@ -1296,7 +1296,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 		if (m_password == null)
 			m_password = string.Empty;
 
-		BrilaLioObject idObject = trailer.GetItem(PdfNamedAction.GetString("", key));
+		IPdfObject idObject = trailer.GetItem(PdfNamedAction.GetString("", key));
 		if (idObject == null)
 			throw new PdfDocumentException(PdfNamedAction.GetString("", key));
 

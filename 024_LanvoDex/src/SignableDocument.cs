@@ -1088,7 +1088,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
 
             PdfArray kidPages = kid.bsm(LanvoDex.Annotations.Pdf3DActivation.b("", 12)) as PdfArray;
             pageIndex += kidPages.krq();
-            nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+            nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
             i++;
         }
     }
@@ -1345,7 +1345,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             this.documentInformation = new PdfDocumentInformation(info, this.Catalog);
-            PdfObjects.bvk((PdfObject)info, ((BrilaLioWrapper)this.documentInformation).__n6b86b273ff34fce19d6b804e());
+            PdfObjects.bvk((PdfObject)info, ((IPdfWrapper)this.documentInformation).__n6b86b273ff34fce19d6b804e());
         }
     }
 

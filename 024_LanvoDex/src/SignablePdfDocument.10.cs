@@ -146,7 +146,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
                 if (IsEncrypted)
                 {
                     formWidget = new PdfFormWidget(CrossTable);
-                    Catalog.SetEntry(Pdf3DAnnotation.b("", 12), new PdfReference((BrilaLioReferenceHolder)formWidget));
+                    Catalog.SetEntry(Pdf3DAnnotation.b("", 12), new PdfReference((IPdfReferenceHolder)formWidget));
                     Catalog.SetForm(formWidget);
                 }
             }

@@ -105,7 +105,7 @@ internal partial class SignablePdfDocument
         if (formWidget == null)
         {
             formWidget = new PdfFormWidget(CrossTable);
-            Catalog.SetEntry(Pdf3DAnnotation.b("", 6), new PdfReference((BrilaLioReferenceHolder)formWidget));
+            Catalog.SetEntry(Pdf3DAnnotation.b("", 6), new PdfReference((IPdfReferenceHolder)formWidget));
             Catalog.SetForm(formWidget);
         }
     }
@@ -319,7 +319,7 @@ internal partial class SignablePdfDocument
                 else
                     signatureDictionary = dictionary.GetItem(Pdf3DAnnotation.b("", 19)) as PdfDictionary;
 
-                BrilaLioObject contents = signatureDictionary.GetItem(Pdf3DAnnotation.b("", 19));
+                IPdfObject contents = signatureDictionary.GetItem(Pdf3DAnnotation.b("", 19));
                 if (contents is PdfStreamObject)
                     return null;
 
@@ -418,7 +418,7 @@ internal partial class SignablePdfDocument
     public PdfBookmarkCollection CreateBookmarks()
     {
         bookmarks = new PdfBookmarkCollection();
-        Catalog.SetEntry(Pdf3DAnnotation.b("", 4), new PdfReference((BrilaLioReferenceHolder)bookmarks));
+        Catalog.SetEntry(Pdf3DAnnotation.b("", 4), new PdfReference((IPdfReferenceHolder)bookmarks));
         return bookmarks;
     }
 
@@ -592,7 +592,7 @@ internal partial class SignablePdfDocument
 
         var numbers = new PdfArray();
         labels.SetItem(Pdf3DAnnotation.b("", 1), numbers);
-        BrilaLioObject pagesObject = Catalog.GetItem(Pdf3DAnnotation.b("", 1));
+        IPdfObject pagesObject = Catalog.GetItem(Pdf3DAnnotation.b("", 1));
         var pages = CrossTable.GetObject(pagesObject) as PdfDictionary;
         var kids = pages.GetItem(Pdf3DAnnotation.b("", 1)) as PdfArray;
         var index = 0;
@@ -607,7 +607,7 @@ internal partial class SignablePdfDocument
             var ns = CrossTable.GetObject(numberObj) as PdfDictionary;
             var refNumbers = ns.GetItem(Pdf3DAnnotation.b("", 1)) as PdfArray;
             index += refNumbers.GetCount();
-            numbers.Add(((BrilaLioReferenceHolder)nextOffset).GetElement());
+            numbers.Add(((IPdfReferenceHolder)nextOffset).GetElement());
         }
     }
 
@@ -678,7 +678,7 @@ internal partial class SignablePdfDocument
         string top = reader.ReadToken(), catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(Pdf3DAnnotation.b("", 1)))
         {
-            BrilaLioObject obj = Catalog.GetItem(Pdf3DAnnotation.b("", 1));
+            IPdfObject obj = Catalog.GetItem(Pdf3DAnnotation.b("", 1));
             if (obj is PdfReference)
                 obj = (obj as PdfReference).GetObject();
             catalogVersion = string.Concat(Pdf3DAnnotation.b("", 1), (obj as PdfName).GetValue());
@@ -794,7 +794,7 @@ internal partial class SignablePdfDocument
     private void LoadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioObject o = CrossTable.GetTrailer().GetItem(Pdf3DAnnotation.b("", 19));
+        IPdfObject o = CrossTable.GetTrailer().GetItem(Pdf3DAnnotation.b("", 19));
         if (o != null)
         {
             if (o is PdfReference)
@@ -860,7 +860,7 @@ internal partial class SignablePdfDocument
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
             //addReference for write
-            PdfObjects.Register(info, ((BrilaLioReferenceHolder)documentInformation).GetElement());
+            PdfObjects.Register(info, ((IPdfReferenceHolder)documentInformation).GetElement());
         }
     }
 
@@ -881,7 +881,7 @@ internal partial class SignablePdfDocument
                 password = string.Empty;
             }
 
-            BrilaLioObject identifierObject = trailer.GetItem(Pdf3DAnnotation.b("", 12));
+            IPdfObject identifierObject = trailer.GetItem(Pdf3DAnnotation.b("", 12));
             if (identifierObject == null)
                 throw new PdfDocumentException(Pdf3DAnnotation.b("", 12));
 

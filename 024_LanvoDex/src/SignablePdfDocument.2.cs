@@ -125,7 +125,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         {
             if (ivf == null)
             {
-                BrilaLioDictionary names = GetNamesDictionary();
+                IPdfDictionary names = GetNamesDictionary();
                 if (names == null)
                 {
                     CreateAttachments();
@@ -177,7 +177,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         {
             if (iux == null)
             {
-                BrilaLioDictionary root = GetRootDictionary();
+                IPdfDictionary root = GetRootDictionary();
                 if (root != null)
                 {
                     iux = new LanvoDex.Widget.PdfFormWidget(root, CrossTable);
@@ -225,7 +225,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            foreach (BrilaLioDictionary annotation in page.TerminalAnnotation)
+            foreach (IPdfDictionary annotation in page.TerminalAnnotation)
             {
                 LanvoDex.Fields.PdfField field = pageForm.FieldsWidget.ᜀ(annotation);
                 if (field == null)
@@ -251,7 +251,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 if (Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 5)))
                 {
-                    BrilaLioDictionary outlines = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5))) as BrilaLioDictionary;
+                    IPdfDictionary outlines = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5))) as IPdfDictionary;
                     iuz = new LanvoDex.Bookmarks.PdfBookmarkCollection(outlines, CrossTable);
                     iuz.ᜈ();
                 }
@@ -289,10 +289,10 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 for (int index = 0; index < intents.ᜊ(); index++)
                 {
-                    BrilaLioDictionary intent = intents.ᜂ(index) as BrilaLioDictionary;
+                    IPdfDictionary intent = intents.ᜂ(index) as IPdfDictionary;
                     if (intent == null && intents.ᜂ(index) is sprᷕ)
                     {
-                        intent = (intents.ᜂ(index) as sprᷕ).ᜅ() as BrilaLioDictionary;
+                        intent = (intents.ᜂ(index) as sprᷕ).ᜅ() as IPdfDictionary;
                     }
                     if (intent == null)
                     {
@@ -477,17 +477,17 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         {
             throw new ApplicationException(string.Format(LanvoDex.Actions.PdfNamedAction.b("", 13), signName));
         }
-        BrilaLioDictionary fieldDictionary = field.Dictionary;
+        IPdfDictionary fieldDictionary = field.Dictionary;
         try
         {
-            BrilaLioDictionary signature;
+            IPdfDictionary signature;
             if (fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) is sprᷕ)
             {
-                signature = (fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as sprᷕ).ᜅ() as BrilaLioDictionary;
+                signature = (fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as sprᷕ).ᜅ() as IPdfDictionary;
             }
             else
             {
-                signature = fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as BrilaLioDictionary;
+                signature = fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as IPdfDictionary;
             }
             if (signature == null)
             {
@@ -536,7 +536,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            BrilaLioDictionary dictionary = field.Dictionary;
+            IPdfDictionary dictionary = field.Dictionary;
             if (field.Signature != null && field.Signature.SignatureName == name)
             {
                 return field;
@@ -565,13 +565,13 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            BrilaLioDictionary dictionary = field.Dictionary;
+            IPdfDictionary dictionary = field.Dictionary;
             if (!dictionary.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 19)))
             {
                 continue;
             }
             sprᤢ references = ObjectResolver.ᜂ(dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19))) as sprᤢ;
-            foreach (BrilaLioDictionary reference in references)
+            foreach (IPdfDictionary reference in references)
             {
                 if (reference.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 19))
                     && (ObjectResolver.ᜂ(reference.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19))) as PdfHexString).ᜆ() == LanvoDex.Actions.PdfNamedAction.b("", 19))
@@ -580,7 +580,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
                 }
             }
         }
-        BrilaLioDictionary permissions = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19))) as BrilaLioDictionary;
+        IPdfDictionary permissions = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19))) as IPdfDictionary;
         if (permissions == null)
         {
             return false;
@@ -602,13 +602,13 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            BrilaLioDictionary dictionary = field.Dictionary;
+            IPdfDictionary dictionary = field.Dictionary;
             if (!dictionary.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)))
             {
                 continue;
             }
             sprᤢ references = ObjectResolver.ᜂ(dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16))) as sprᤢ;
-            foreach (BrilaLioDictionary reference in references)
+            foreach (IPdfDictionary reference in references)
             {
                 if (reference.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
                     && (ObjectResolver.ᜂ(reference.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16))) as PdfHexString).ᜆ() == LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -617,7 +617,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
                 }
             }
         }
-        BrilaLioDictionary permissions = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16))) as BrilaLioDictionary;
+        IPdfDictionary permissions = ObjectResolver.ᜂ(Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16))) as IPdfDictionary;
         if (permissions.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)))
         {
             permissions.ᜇ(LanvoDex.Actions.PdfNamedAction.b("", 16));
@@ -634,7 +634,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            BrilaLioDictionary dictionary = field.Dictionary;
+            IPdfDictionary dictionary = field.Dictionary;
             bool matches = dictionary != null
                 && dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 6)) != null
                 && (dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 6)) as PdfHexString).ᜆ() == name;
@@ -657,7 +657,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
 
     internal byte[] GetSignatureContents(string signName)
     {
-        BrilaLioDictionary signature = FindFieldDictionary(signName);
+        IPdfDictionary signature = FindFieldDictionary(signName);
         if (signature == null)
         {
             return null;
@@ -674,7 +674,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         return contents;
     }
 
-    internal BrilaLioDictionary FindFieldDictionary(string signName)
+    internal IPdfDictionary FindFieldDictionary(string signName)
     {
         if (signName == null || signName == "")
         {
@@ -692,7 +692,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             {
                 continue;
             }
-            BrilaLioDictionary dictionary = field.Dictionary;
+            IPdfDictionary dictionary = field.Dictionary;
             if (dictionary == null || dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) == null)
             {
                 continue;
@@ -703,9 +703,9 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             }
             if (dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) is sprᷕ)
             {
-                return (dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) as sprᷕ).ᜅ() as BrilaLioDictionary;
+                return (dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) as sprᷕ).ᜅ() as IPdfDictionary;
             }
-            return dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) as BrilaLioDictionary;
+            return dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 5)) as IPdfDictionary;
         }
         return null;
     }
@@ -806,7 +806,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             CrossTable.ᜂ(this);
             if (previousTable.ᜋ() != null)
             {
-                foreach (KeyValuePair<sprῈ, BrilaLioPrimitive> entry in previousTable.ᜋ().gpt())
+                foreach (KeyValuePair<sprῈ, IPdfPrimitive> entry in previousTable.ᜋ().gpt())
                 {
                     if (entry.Key != null && entry.Key.ᜅ().ToLower() == LanvoDex.Actions.PdfNamedAction.b("", 0))
                     {
@@ -918,16 +918,16 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
 
     internal void RebuildPageNumbers()
     {
-        BrilaLioDictionary labels = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)) as BrilaLioDictionary;
+        IPdfDictionary labels = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)) as IPdfDictionary;
         if (labels == null)
         {
-            labels = new BrilaLioDictionary();
+            labels = new IPdfDictionary();
             Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 0), labels);
         }
         sprᤢ numbers = new sprᤢ();
         labels.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 0), numbers);
-        BrilaLioPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0));
-        BrilaLioDictionary pagesRoot = CrossTable.ᜄ(pagesReference) as BrilaLioDictionary;
+        IPdfPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0));
+        IPdfDictionary pagesRoot = CrossTable.ᜄ(pagesReference) as IPdfDictionary;
         sprᤢ kids = pagesRoot.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)) as sprᤢ;
         int pageIndex = 0;
         for (int i = 0; i < kids.ᜊ(); i++)
@@ -939,10 +939,10 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             }
             numbers.ᜃ(new PdfNumber(pageIndex));
             sprᷕ kidReference = kids.ᜂ(i) as sprᷕ;
-            BrilaLioDictionary kid = CrossTable.ᜄ(kidReference) as BrilaLioDictionary;
+            IPdfDictionary kid = CrossTable.ᜄ(kidReference) as IPdfDictionary;
             sprᤢ kidPages = kid.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 0)) as sprᤢ;
             pageIndex += kidPages.ᜊ();
-            numbers.ᜃ(((BrilaLioWrapper)pageNumber).ᜀ());
+            numbers.ᜃ(((IPdfWrapper)pageNumber).ᜀ());
         }
     }
 
@@ -977,7 +977,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         {
             return;
         }
-        BrilaLioPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 9));
+        IPdfPrimitive flag = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 9));
         if (flag is PdfBoolean && (flag as PdfBoolean).ᜃ())
         {
             HandleCatalogFlag();
@@ -990,7 +990,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
 
     private void ReadTaggedFlag()
     {
-        BrilaLioDictionary markInfo = CrossTable.ᜊ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as BrilaLioDictionary;
+        IPdfDictionary markInfo = CrossTable.ᜊ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as IPdfDictionary;
         if (markInfo != null && markInfo.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16)))
         {
             PdfBoolean marked = markInfo.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfBoolean;
@@ -1014,7 +1014,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 13)))
         {
-            BrilaLioPrimitive entry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13));
+            IPdfPrimitive entry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13));
             if (entry is sprᷕ)
             {
                 entry = (entry as sprᷕ).ᜅ();
@@ -1090,7 +1090,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
     {
         spr᳔ catalog = new spr᳔(this, CrossTable.ᜊ());
         PdfObjects.ᜀ(CrossTable.ᜊ(), catalog);
-        BrilaLioDictionary dictionary = catalog;
+        IPdfDictionary dictionary = catalog;
         if (dictionary != null)
         {
             InspectCatalog(dictionary);
@@ -1098,22 +1098,22 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         return catalog;
     }
 
-    private void InspectCatalog(BrilaLioDictionary catalog)
+    private void InspectCatalog(IPdfDictionary catalog)
     {
         if (catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14)))
         {
             if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is sprᷕ)
             {
                 sprᷕ reference = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as sprᷕ;
-                BrilaLioDictionary target = reference.ᜅ() as BrilaLioDictionary;
+                IPdfDictionary target = reference.ᜅ() as IPdfDictionary;
                 if (target != null && target.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14)))
                 {
                     IsLoaded = true;
                 }
             }
-            else if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is BrilaLioDictionary)
+            else if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is IPdfDictionary)
             {
-                BrilaLioDictionary target = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as BrilaLioDictionary;
+                IPdfDictionary target = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as IPdfDictionary;
                 if (target.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14)) || target.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14)))
                 {
                     IsLoaded = true;
@@ -1124,15 +1124,15 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         {
             return;
         }
-        BrilaLioDictionary entry = null;
+        IPdfDictionary entry = null;
         if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is sprᷕ)
         {
             sprᷕ reference = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as sprᷕ;
-            entry = reference.ᜅ() as BrilaLioDictionary;
+            entry = reference.ᜅ() as IPdfDictionary;
         }
-        else if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is BrilaLioDictionary)
+        else if (catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) is IPdfDictionary)
         {
-            entry = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as BrilaLioDictionary;
+            entry = catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 14)) as IPdfDictionary;
         }
         if (entry != null
             && (entry.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14)) || entry.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 14))))
@@ -1141,10 +1141,10 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         }
     }
 
-    internal BrilaLioDictionary GetRootDictionary()
+    internal IPdfDictionary GetRootDictionary()
     {
         spr᳔ catalog = Catalog;
-        BrilaLioDictionary form = ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 17))) as BrilaLioDictionary;
+        IPdfDictionary form = ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 17))) as IPdfDictionary;
         sprᤢ fields = new sprᤢ();
         if (form != null && form.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 17)))
         {
@@ -1152,15 +1152,15 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
         }
         if (catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 17)) && fields.ᜊ() == 0)
         {
-            form = ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 17))) as BrilaLioDictionary;
+            form = ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 17))) as IPdfDictionary;
         }
         return form;
     }
 
-    private BrilaLioDictionary GetNamesDictionary()
+    private IPdfDictionary GetNamesDictionary()
     {
         spr᳔ catalog = Catalog;
-        return ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 9))) as BrilaLioDictionary;
+        return ObjectResolver.ᜂ(catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 9))) as IPdfDictionary;
     }
 
     private void WriteDocument(PdfWriter writer)

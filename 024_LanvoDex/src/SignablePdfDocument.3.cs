@@ -819,7 +819,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
         byte[] array = null;
         try
         {
-            BrilaLioPrimitive primitive = dictionary.jky(PdfNamedAction.b("", 15));
+            IPdfPrimitive primitive = dictionary.jky(PdfNamedAction.b("", 15));
             if (primitive is PdfNullValue)
             {
                 array = null;
@@ -992,7 +992,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
             CrossTable.agnw(this);
             if (tempCrossTable.agny() != null)
             {
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> arEntry in tempCrossTable.agny().jli())
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> arEntry in tempCrossTable.agny().jli())
                 {
                     if (((arEntry.Key != null)
                                 && (arEntry.Key.acta().ToLower() == PdfNamedAction.b("<684f79ee-7f2f-4cc7-b362-943dd4129accccccccccccccccccccccccccccccccccccccc>", 9))))
@@ -1148,7 +1148,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
         }
         ObjectList nums = new ObjectList();
         labels.jkx(PdfNamedAction.b("", 17), nums);
-        BrilaLioPrimitive pagesEntry = Catalog.jky(PdfNamedAction.b("", 17));
+        IPdfPrimitive pagesEntry = Catalog.jky(PdfNamedAction.b("", 17));
         PdfDictionary pagesDictionary = CrossTable.agod(pagesEntry) as PdfDictionary;
         ObjectList kids = pagesDictionary.jky(PdfNamedAction.b("", 17)) as ObjectList;
         int pageIndex = 0;
@@ -1164,7 +1164,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
             PdfDictionary kidDictionary = CrossTable.agod(kid) as PdfDictionary;
             ObjectList kidPages = kidDictionary.jky(PdfNamedAction.b("", 17)) as ObjectList;
             pageIndex += kidPages.antc();
-            nums.Add(((BrilaLioWrapper)number).__n6b86b273ff34fce19d6b804e());
+            nums.Add(((IPdfWrapper)number).__n6b86b273ff34fce19d6b804e());
         }
     }
 
@@ -1245,7 +1245,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
         string str2 = string.Empty;
         if ((Catalog != null) && Catalog.jlj(PdfNamedAction.b("", 16)))
         {
-            BrilaLioPrimitive entry = Catalog.jky(PdfNamedAction.b("", 16));
+            IPdfPrimitive entry = Catalog.jky(PdfNamedAction.b("", 16));
             if (entry is PdfReferenceObject)
             {
                 entry = (entry as PdfReferenceObject).akji();

@@ -255,7 +255,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
             CrossTable.SetDocument(this);
             if (crossTable.GetTrailer() != null)
             {
-                foreach (KeyValuePair<PdfNameObject, BrilaLioPrimitive> kvp in crossTable.GetTrailer().GetItems())
+                foreach (KeyValuePair<PdfNameObject, IPdfPrimitive> kvp in crossTable.GetTrailer().GetItems())
                 {
                     if (kvp.Key != null && kvp.Key.GetValue().ToLower() == PdfNamedAction.b("", errorMessageStringID))
                         CrossTable.GetTrailer().GetItems().Add(kvp.Key, kvp.Value);
@@ -453,7 +453,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         byte[] data;
         try
         {
-            BrilaLioPrimitive value = signature.GetItem(PdfNamedAction.b("", errorMessageStringID));
+            IPdfPrimitive value = signature.GetItem(PdfNamedAction.b("", errorMessageStringID));
             if (value is PdfNullObject)
                 data = null;
             else
@@ -526,7 +526,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
 
         PdfArrayObject numbers = new PdfArrayObject();
         pageLabels.SetItem(PdfNamedAction.b("", errorMessageStringID), numbers);
-        BrilaLioPrimitive pagesValue = Catalog.GetItem(PdfNamedAction.b("", errorMessageStringID));
+        IPdfPrimitive pagesValue = Catalog.GetItem(PdfNamedAction.b("", errorMessageStringID));
         PdfDictionaryObject pages = CrossTable.GetObject(pagesValue) as PdfDictionaryObject;
         PdfArrayObject kids = pages.GetItem(PdfNamedAction.b("", errorMessageStringID)) as PdfArrayObject;
         int pageIndex = 0;
@@ -541,7 +541,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
             PdfDictionaryObject kid = CrossTable.GetObject(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.GetItem(PdfNamedAction.b("", errorMessageStringID)) as PdfArrayObject;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioElementWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfElementWrapper)pageNumber).GetElement());
         }
     }
 
@@ -739,7 +739,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(PdfNamedAction.b("", versionKey)))
         {
-            BrilaLioPrimitive versionValue = Catalog.GetItem(PdfNamedAction.b("", versionKey));
+            IPdfPrimitive versionValue = Catalog.GetItem(PdfNamedAction.b("", versionKey));
             if (versionValue is PdfReferenceObject)
                 versionValue = (versionValue as PdfReferenceObject).GetObject();
             catalogVersion = string.Concat(PdfNamedAction.b("", versionKey), (versionValue as PdfNameObject).GetValue());
@@ -863,7 +863,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
     {
         int keyId = 4;
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoValue = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", keyId));
+        IPdfPrimitive infoValue = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("", keyId));
         if (infoValue != null)
         {
             if (infoValue is PdfReferenceObject)
@@ -937,7 +937,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioElementWrapper)m_documentInformation).GetElement());
+            PdfObjects.Replace(info, ((IPdfElementWrapper)m_documentInformation).GetElement());
         }
     }
 

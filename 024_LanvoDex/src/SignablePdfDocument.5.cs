@@ -95,7 +95,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
                     Catalog.SetForm(m_form);
                 } else if (HasFormFields) {
                     m_form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-                    Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReferenceObject((BrilaLioWrapper)m_form));
+                    Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 14), new PdfReferenceObject((IPdfWrapper)m_form));
                     Catalog.SetForm(m_form);
                 }
                 if (m_form == null && !m_annotationFieldsLoaded) {
@@ -349,7 +349,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
     public void EnsureFormWidget() {
         if (m_form == null) {
             m_form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-            Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 15), new PdfReferenceObject((BrilaLioWrapper)m_form));
+            Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 15), new PdfReferenceObject((IPdfWrapper)m_form));
             Catalog.SetForm(m_form);
         }
     }
@@ -496,7 +496,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
     internal byte[] GetSignatureContents(string signatureName) {
         PdfDictionaryObject signature;
         if ((signature = GetSignatureDictionary(signatureName)) != null) {
-            BrilaLioPrimitive contents;
+            IPdfPrimitive contents;
             byte[] result;
             try {
                 contents = signature.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 8));
@@ -600,7 +600,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
     }
     public LanvoDex.Bookmarks.PdfBookmarkCollection CreateBookmarks() {
         m_bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-        Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 6), new PdfReferenceObject((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetProperty(LanvoDex.Actions.PdfNamedAction.b("", 6), new PdfReferenceObject((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
     public override void Save(System.IO.Stream stream) {
@@ -616,7 +616,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
             base.SetCrossTable(new PdfCrossTable(previousTable.GetStream(), previousTable.GetDocument()));
             CrossTable.SetDocument((LanvoDex.PdfDocumentBase)this);
             if (previousTable.GetTrailer() != null) {
-                foreach (System.Collections.Generic.KeyValuePair<PdfNameObject, BrilaLioPrimitive> entry in previousTable.GetTrailer().GetItems()) {
+                foreach (System.Collections.Generic.KeyValuePair<PdfNameObject, IPdfPrimitive> entry in previousTable.GetTrailer().GetItems()) {
                     if (entry.Key != null) {
                         if (entry.Key.GetValue().ToLower() == LanvoDex.Actions.PdfNamedAction.b("", 2)) {
                             CrossTable.GetTrailer().GetItems().Add(entry.Key, entry.Value);
@@ -719,7 +719,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
         }
         PdfArrayObject numbers = new PdfArrayObject();
         labels.SetValue(LanvoDex.Actions.PdfNamedAction.b("", 18), numbers);
-        BrilaLioPrimitive pagesReference = Catalog.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 18));
+        IPdfPrimitive pagesReference = Catalog.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 18));
         PdfDictionaryObject pages = CrossTable.GetObject(pagesReference) as PdfDictionaryObject;
         PdfArrayObject kids = pages.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 18)) as PdfArrayObject;
         int pageIndex = 0;
@@ -733,7 +733,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
             PdfDictionaryObject kid = CrossTable.GetObject(kidReference) as PdfDictionaryObject;
             PdfArrayObject kidPages = kid.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 18)) as PdfArrayObject;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
     internal override bool IsEncrypted {
@@ -784,7 +784,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
         string header = reader.ReadLine();
         string catalogVersion = string.Empty;
         if (Catalog != null && Catalog.ContainsKey(LanvoDex.Actions.PdfNamedAction.b("", 2))) {
-            BrilaLioPrimitive value = Catalog.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 2));
+            IPdfPrimitive value = Catalog.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 2));
             if (value is PdfReferenceObject) {
                 value = (value as PdfReferenceObject).GetObject();
             }
@@ -878,7 +878,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
     }
     private void SyncInformationWithMetadata() {
         PdfDictionaryObject info = null;
-        BrilaLioPrimitive infoValue = CrossTable.GetTrailer().GetValue(LanvoDex.Actions.PdfNamedAction.b("", 10));
+        IPdfPrimitive infoValue = CrossTable.GetTrailer().GetValue(LanvoDex.Actions.PdfNamedAction.b("", 10));
         if (infoValue != null) {
             if (infoValue is PdfReferenceObject) {
                 info = PdfCrossTable.Dereference(infoValue) as PdfDictionaryObject;
@@ -925,7 +925,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
         }
         if (info != null) {
             m_documentInfo = new LanvoDex.PdfDocumentInformation(info, Catalog);
-            PdfObjects.Replace(info, ((BrilaLioWrapper)m_documentInfo).GetElement());
+            PdfObjects.Replace(info, ((IPdfWrapper)m_documentInfo).GetElement());
         }
     }
     internal PdfDictionaryObject GetOrCreateDictionary() {

@@ -592,7 +592,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 12)) as PdfArray;
             currentNumber += kidPages.GetCount();
-            nums.Add(((BrilaLioElement)startPageNumber).GetElement());
+            nums.Add(((IPdfElement)startPageNumber).GetElement());
         }
     }
     #endregion
@@ -1211,7 +1211,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ReplaceObject(info, ((BrilaLioElement)documentInformation).GetElement());
+            PdfObjects.ReplaceObject(info, ((IPdfElement)documentInformation).GetElement());
         }
     }
 

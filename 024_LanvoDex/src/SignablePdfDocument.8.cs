@@ -777,7 +777,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
                 else
                     sigDictionary = dictionary.GetPdfObject(Pdf3DAnnotation.b("", 10)) as PdfDictionary;
 
-                BrilaLioObject contents = sigDictionary.GetPdfObject(Pdf3DAnnotation.b("", 10));
+                IPdfObject contents = sigDictionary.GetPdfObject(Pdf3DAnnotation.b("", 10));
                 if (contents is PdfNullValue)
                     return null;
 
@@ -1030,7 +1030,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         PdfArray array = new PdfArray();
         pageLabels.SetItem(Pdf3DAnnotation.b("", 12), array);
 
-        BrilaLioObject pagesObject = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 12));
+        IPdfObject pagesObject = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 12));
         PdfDictionary pages = CrossTable.GetObject(pagesObject) as PdfDictionary;
         PdfArray kids = pages.GetPdfObject(Pdf3DAnnotation.b("", 12)) as PdfArray;
 
@@ -1046,7 +1046,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
             PdfArray kidPages = kid.GetPdfObject(Pdf3DAnnotation.b("", 12)) as PdfArray;
             sumPageCount += kidPages.Count;
-            array.Add(((BrilaLioWrapper)pageNumberPara).Element);
+            array.Add(((IPdfWrapper)pageNumberPara).Element);
         }
     }
 
@@ -1077,7 +1077,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog.ContainsKey(Pdf3DAnnotation.b("", 3)))
         {
-            BrilaLioObject flag = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 3));
+            IPdfObject flag = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 3));
             if (flag is BooleanValue && (flag as BooleanValue).Value)
                 OnCatalogFlagSet();
         }
@@ -1114,7 +1114,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
 
         if (Catalog != null && Catalog.ContainsKey(Pdf3DAnnotation.b("", 1)))
         {
-            BrilaLioObject param = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 1));
+            IPdfObject param = Catalog.GetPdfObject(Pdf3DAnnotation.b("", 1));
             if (param is PdfReference)
                 param = (param as PdfReference).Object;
 
@@ -1231,7 +1231,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary outInfo = null;
-        BrilaLioObject infoObject = CrossTable.Trailer.GetPdfObject(Pdf3DAnnotation.b("", 12));
+        IPdfObject infoObject = CrossTable.Trailer.GetPdfObject(Pdf3DAnnotation.b("", 12));
 
         if (infoObject != null)
         {
@@ -1291,7 +1291,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         if (outInfo != null)
         {
             m_documentInfo = new PdfDocumentInformation(outInfo, Catalog);
-            PdfObjects.Add(outInfo, ((BrilaLioWrapper)m_documentInfo).Element);
+            PdfObjects.Add(outInfo, ((IPdfWrapper)m_documentInfo).Element);
         }
     }
 
@@ -1311,7 +1311,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
         if (m_openPassword == null)
             m_openPassword = string.Empty;
 
-        BrilaLioObject idObject = trailer.GetPdfObject(Pdf3DAnnotation.b("", 6));
+        IPdfObject idObject = trailer.GetPdfObject(Pdf3DAnnotation.b("", 6));
         if (idObject == null)
             throw new PdfDocumentException(Pdf3DAnnotation.b("", 6));
 

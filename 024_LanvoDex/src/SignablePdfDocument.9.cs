@@ -178,7 +178,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 			else if (IsLinearized)
 			{
 				form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-				Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((BrilaLioElement)form));
+				Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((IPdfElement)form));
 				Catalog.SetForm(form);
 			}
 			if (form == null && !formFieldsMerged)
@@ -518,7 +518,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 		if (form == null)
 		{
 			form = new LanvoDex.Widget.PdfFormWidget(CrossTable);
-			Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((BrilaLioElement)form));
+			Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((IPdfElement)form));
 			Catalog.SetForm(form);
 		}
 	}
@@ -884,7 +884,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 	{
 		int stringId = 0;
 		bookmarks = new LanvoDex.Bookmarks.PdfBookmarkCollection();
-		Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((BrilaLioElement)bookmarks));
+		Catalog.SetEntry(LanvoDex.Actions.PdfNamedAction.b("", stringId), new PdfReferenceHolder((IPdfElement)bookmarks));
 		return bookmarks;
 	}
 
@@ -1050,7 +1050,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 			PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
 			PdfArray kidPages = kid.GetValue(LanvoDex.Actions.PdfNamedAction.b("", stringId)) as PdfArray;
 			pageIndex += kidPages.GetCount();
-			numbers.Add(((BrilaLioElement)label).GetElement());
+			numbers.Add(((IPdfElement)label).GetElement());
 		}
 	}
 
@@ -1303,7 +1303,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 		if (info != null)
 		{
 			documentInformation = new LanvoDex.PdfDocumentInformation(info, Catalog);
-			PdfObjects.Replace(info, ((BrilaLioElement)documentInformation).GetElement());
+			PdfObjects.Replace(info, ((IPdfElement)documentInformation).GetElement());
 		}
 	}
 

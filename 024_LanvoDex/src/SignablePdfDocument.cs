@@ -533,7 +533,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 		PdfDictionaryObject sigDictionary = FindSignatureDictionary(_name);
 		if (sigDictionary == null)
 			return null;
-		BrilaLioPrimitive value = null;
+		IPdfPrimitive value = null;
 		try
 		{
 			value = sigDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 11));
@@ -665,7 +665,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 			CrossTable.ᜂ(this);
 			if (previousTable.ᜋ() != null)
 			{
-				foreach (KeyValuePair<PdfName, BrilaLioPrimitive> dic in previousTable.ᜋ().gux())
+				foreach (KeyValuePair<PdfName, IPdfPrimitive> dic in previousTable.ᜋ().gux())
 				{
 					if (dic.Key != null && dic.Key.ᜅ().ToLower() == LanvoDex.Actions.PdfNamedAction.b ("", 7))
 					{
@@ -787,7 +787,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 		}
 		sprᤱ destination = new sprᤱ();
 		names.ᜀ(LanvoDex.Actions.PdfNamedAction.b ("", 8), destination);
-		BrilaLioPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 8));
+		IPdfPrimitive pagesReference = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 8));
 		PdfDictionaryObject pages = CrossTable.ᜄ(pagesReference) as PdfDictionaryObject;
 		sprᤱ kids = pages.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 8)) as sprᤱ;
 		int count = 0;
@@ -796,12 +796,12 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 			PdfPageNumber pnumber = jbm[i];
 			if (pnumber == null)
 				pnumber = new PdfPageNumber();
-			destination.ᜃ((BrilaLioPrimitive)new PdfInteger(count));
+			destination.ᜃ((IPdfPrimitive)new PdfInteger(count));
 			spr᷹ pi = kids.ᜂ(i) as spr᷹;
 			PdfDictionaryObject pic = CrossTable.ᜄ(pi) as PdfDictionaryObject;
 			sprᤱ indexdes = pic.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 8)) as sprᤱ;
 			count = count + indexdes.ᜊ();
-			destination.ᜃ(((BrilaLioElement)pnumber).ᜀ());
+			destination.ᜃ(((IPdfElement)pnumber).ᜀ());
 		}
 	}
 
@@ -855,7 +855,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 		string catalogVersion = string.Empty;
 		if (Catalog != null && Catalog.ᜆ(LanvoDex.Actions.PdfNamedAction.b ("", 10)))
 		{
-			BrilaLioPrimitive versionEntry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 10));
+			IPdfPrimitive versionEntry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 10));
 			if (versionEntry is spr᷹)
 				versionEntry = (versionEntry as spr᷹).ᜅ();
 			catalogVersion = string.Concat(LanvoDex.Actions.PdfNamedAction.b ("", 10), (versionEntry as PdfName).ᜅ());
@@ -894,7 +894,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 	private PdfCrossReferenceTable CreateCrossReferenceTable()
 	{
 		PdfCrossReferenceTable catalog = new PdfCrossReferenceTable(this, CrossTable.ᜊ());
-		PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+		PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
 		UpdateReadOnlyState(catalog);
 		return catalog;
 	}

@@ -1015,7 +1015,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
             PdfDictionary section = CrossTable.GetObject(reference) as PdfDictionary;
             PdfArray sectionKids = section.GetItem(PdfDictionary.KidsKey) as PdfArray;
             pageIndex += sectionKids.GetCount();
-            nums.Add(((BrilaLioWrapper)number).GetElement());
+            nums.Add(((IPdfWrapper)number).GetElement());
         }
     }
 

@@ -141,7 +141,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
             else if (AllowCreateForm)
             {
                 m_form = new PdfFormWidget(CrossTable);
-                Catalog.SetProperty("", new IndirectReference((BrilaLioWrapper)m_form));
+                Catalog.SetProperty("", new IndirectReference((IPdfWrapper)m_form));
                 Catalog.SetForm(m_form);
             }
 
@@ -455,7 +455,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.SetProperty("", new IndirectReference((BrilaLioWrapper)m_form));
+            Catalog.SetProperty("", new IndirectReference((IPdfWrapper)m_form));
             Catalog.SetForm(m_form);
         }
     }
@@ -471,7 +471,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.SetProperty("", new IndirectReference((BrilaLioWrapper)m_bookmarks));
+        Catalog.SetProperty("", new IndirectReference((IPdfWrapper)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -616,7 +616,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
             ObjectDictionary kid = CrossTable.GetObject(kidReference) as ObjectDictionary;
             PdfArrayValue kidPages = kid.GetValue("") as PdfArrayValue;
             pageIndex += kidPages.GetCount();
-            numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+            numbers.Add(((IPdfWrapper)pageNumber).GetElement());
         }
     }
 
@@ -1168,7 +1168,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
         if (info != null)
         {
             m_documentInformation = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.Reregister(info, ((BrilaLioWrapper)m_documentInformation).GetElement());
+            PdfObjects.Reregister(info, ((IPdfWrapper)m_documentInformation).GetElement());
         }
     }
 

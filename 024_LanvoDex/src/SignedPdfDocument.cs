@@ -1043,7 +1043,7 @@ internal partial class SignedPdfDocument : LanvoDex.PdfDocumentBase, System.IDis
             var kid = CrossTable.ahim(kidReference) as PdfDictionary;
             var kidPages = kid.jqk(LanvoDex.Actions.PdfNamedAction.b("", 2)) as PdfArray;
             pageCount += kidPages.aovm();
-            numbers.Add(((BrilaLioWrapper)pageNumber).__n6b86b273ff34fce19d6b804e());
+            numbers.Add(((IPdfWrapper)pageNumber).__n6b86b273ff34fce19d6b804e());
         }
     }
 

@@ -5,7 +5,7 @@ using LanvoDex;
 
 using LanvoDex.Actions;
 
-internal class PdfEncryptingWriter : BrilaLioWriter, IDisposable {
+internal class PdfEncryptingWriter : IPdfWriter, IDisposable {
     private System.IO.Stream stream;
     private LanvoDex.PdfDocumentBase document;
     private bool tracksPosition;

@@ -403,7 +403,7 @@ internal class StandardEncryptionHandler {
 		if (dictionary == null)
 			throw new System.ArgumentNullException(LanvoDex.Actions.PdfNamedAction.b("", 6));
 
-		BrilaLioPrimitive filterObject = PdfObjectConverter.vnw(dictionary.fvb(LanvoDex.Actions.PdfNamedAction.b("", 6)));
+		IPdfPrimitive filterObject = PdfObjectConverter.vnw(dictionary.fvb(LanvoDex.Actions.PdfNamedAction.b("", 6)));
 		PdfName filter = filterObject as PdfName;
 		if (filter.svf() != LanvoDex.Actions.PdfNamedAction.b("", 6))
 			throw new LanvoDex.Exceptions.PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 6) + filter.svf());

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Font.Common;
 /// <summary>
 /// Represents a Type 1 font whose glyphs come from a standard glyph set.
 /// </summary>
-internal class StandardType1Font : Type1Font, BrilaLioFont
+internal class StandardType1Font : Type1Font, IPdfFont
 {
     private FontResources standardMapper;
 
@@ -29,17 +29,17 @@ internal class StandardType1Font : Type1Font, BrilaLioFont
 
     public override string Name
     {
-        get { return ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).FullName; }
+        get { return ((StandardGlyphSet)((IPdfFont)this).GlyphSet).FullName; }
     }
 
     public override string FamilyName
     {
-        get { return ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).FamilyName; }
+        get { return ((StandardGlyphSet)((IPdfFont)this).GlyphSet).FamilyName; }
     }
 
     public override string BaseFontName
     {
-        get { return ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).FontName; }
+        get { return ((StandardGlyphSet)((IPdfFont)this).GlyphSet).FontName; }
     }
 
     public new virtual FontStyle Style
@@ -70,8 +70,8 @@ internal class StandardType1Font : Type1Font, BrilaLioFont
     private FontStyle DetectStyle()
     {
         FontStyle result = default(FontStyle);
-        string fontName = ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).FontName;
-        double italicAngle = ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).ItalicAngle;
+        string fontName = ((StandardGlyphSet)((IPdfFont)this).GlyphSet).FontName;
+        double italicAngle = ((StandardGlyphSet)((IPdfFont)this).GlyphSet).ItalicAngle;
         if (fontName != null)
         {
             string lowerName = fontName.ToLower();

@@ -30,7 +30,7 @@ internal class TextBlock : ElementList
     }
     internal TextBlock(ElementSequence lines)
     {
-        foreach (BrilaLioItem line in lines)
+        foreach (IPdfItem line in lines)
         {
             ((IElementSink)this).Add(line.GetElement());
             RecuculatingFrame();
@@ -96,14 +96,14 @@ internal class TextBlock : ElementList
         }
         else if (child is ElementList)
         {
-            foreach (BrilaLioItem item in (ElementList)child)
+            foreach (IPdfItem item in (ElementList)child)
             {
                 ((IElementSink)this).Add(item.GetElement());
             }
         }
         else if (child is ElementGroup)
         {
-            foreach (BrilaLioItem item in (ElementGroup)child)
+            foreach (IPdfItem item in (ElementGroup)child)
             {
                 ((IElementSink)this).Add(item.GetElement());
             }
@@ -420,7 +420,7 @@ internal class TextBlock : ElementList
         ArrayList fragments = new ArrayList();
         if (hasSuperscript)
         {
-            foreach (BrilaLioItem item in superscripts)
+            foreach (IPdfItem item in superscripts)
             {
                 TextSpan span = item.GetElement() as TextSpan;
                 if (span != null)
@@ -431,7 +431,7 @@ internal class TextBlock : ElementList
         }
         if (hasSubscript)
         {
-            foreach (BrilaLioItem item in subscripts)
+            foreach (IPdfItem item in subscripts)
             {
                 TextSpan span = item.GetElement() as TextSpan;
                 if (span != null)
@@ -440,7 +440,7 @@ internal class TextBlock : ElementList
                 }
             }
         }
-        foreach (BrilaLioItem item in this)
+        foreach (IPdfItem item in this)
         {
             TextSpan span = item.GetElement() as TextSpan;
             if (span != null)
@@ -464,14 +464,14 @@ internal class TextBlock : ElementList
         ElementSequence sequence = new ElementSequence();
         if (hasSubscript)
         {
-            foreach (BrilaLioItem item in subscripts)
+            foreach (IPdfItem item in subscripts)
             {
                 sequence.Append(item);
             }
         }
         if (hasSuperscript)
         {
-            foreach (BrilaLioItem item in superscripts)
+            foreach (IPdfItem item in superscripts)
             {
                 sequence.Append(item);
             }

@@ -48,7 +48,7 @@ internal partial class TextHelper
         return mems;
 
     }
-    public static PdfNumber ToPdfNumber(BrilaLioPrimitive primitive)
+    public static PdfNumber ToPdfNumber(IPdfPrimitive primitive)
     {
         PdfNumber ret = new PdfNumber(0);
         if (primitive is PdfNumber)
@@ -265,7 +265,7 @@ internal partial class TextHelper
     }
 
 
-    public static PdfName ToPdfString(BrilaLioPrimitive primitive)
+    public static PdfName ToPdfString(IPdfPrimitive primitive)
     {
         if (primitive is PdfName)
         {

@@ -1,7 +1,7 @@
 using System;
 using LanvoDex.Actions;
 
-internal class TimestampTracker : BrilaLioWrapper
+internal class TimestampTracker : IPdfWrapper
 {
     private DateTime created = DateTime.Now;
     private DateTime modified = DateTime.Now;
@@ -46,7 +46,7 @@ internal class TimestampTracker : BrilaLioWrapper
       }
     }
 
-    PdfObject BrilaLioWrapper.Element
+    PdfObject IPdfWrapper.Element
     {
       get { return this.dictionary; }
     }

@@ -3,7 +3,7 @@ using System.IO;
 
 internal class TransformedTableDecoder
 {
-	public static void WriteOutput(BrilaLioWriter writer, byte[] glyphData, byte[] codeData, byte[] instructionData, IResultSink sink)
+	public static void WriteOutput(IPdfWriter writer, byte[] glyphData, byte[] codeData, byte[] instructionData, IResultSink sink)
 	{
 		Block2 block = default(Block2);
 		using (MemoryStream glyphStream = new MemoryStream(glyphData))

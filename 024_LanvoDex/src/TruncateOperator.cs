@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-internal class TruncateOperator : Operation, BrilaLioOperator
+internal class TruncateOperator : Operation, IPdfOperator
 {
     public override void SwapTopTwo(Stack<object> stack)
     {
         stack.Push(Math.Truncate(ConvertToDouble(stack.Pop())));
     }
 
-    #region BrilaLioOperator Members
+    #region IPdfOperator Members
 
-    void BrilaLioOperator.Execute(Stack<object> stack)
+    void IPdfOperator.Execute(Stack<object> stack)
     {
         this.SwapTopTwo(stack);
     }

@@ -5,7 +5,7 @@ using LanvoDex.General.Paper.Font.Common;
 /// <summary>
 /// Represents a Type 1 font program.
 /// </summary>
-internal class Type1Font : FontBase, BrilaLioFont
+internal class Type1Font : FontBase, IPdfFont
 {
     #region Constructors
     /// <summary>
@@ -176,7 +176,7 @@ internal class Type1Font : FontBase, BrilaLioFont
     /// <summary>
     /// Gets the glyph set.
     /// </summary>
-    GlyphSet BrilaLioFont.GlyphSet
+    GlyphSet IPdfFont.GlyphSet
     {
         get
         {
@@ -323,7 +323,7 @@ internal class Type1Font : FontBase, BrilaLioFont
             {
                 if (this is StandardType1Font)
                 {
-                    double glyphWidth = ((StandardGlyphSet)((BrilaLioFont)this).GlyphSet).GetWidth(new GlyphName(name));
+                    double glyphWidth = ((StandardGlyphSet)((IPdfFont)this).GlyphSet).GetWidth(new GlyphName(name));
                     if (glyphWidth != 0d)
                     {
                         width += glyphWidth;

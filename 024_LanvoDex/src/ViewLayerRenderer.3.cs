@@ -395,7 +395,7 @@ internal class ViewLayerRenderer : sprὖ, System.IDisposable
 		}
 		if (isTextActive)
 		{
-			BrilaLioTextWriter.ᜂ writer = new BrilaLioTextWriter.ᜂ();
+			IPdfTextWriter.ᜂ writer = new IPdfTextWriter.ᜂ();
 			double offset = 0.0;
 			ITextRun previous = null;
 			foreach (ITextRun run in source.ᜀ().ᜐ())
@@ -410,7 +410,7 @@ internal class ViewLayerRenderer : sprὖ, System.IDisposable
 					{
 						offset += previous.ᜃ();
 					}
-					writer.ᜀ((BrilaLioTextWriter.ᜀ)null, (float)offset, (float)previous.ᜂ().ᜃ, -(float)previous.ᜂ().ᜄ);
+					writer.ᜀ((IPdfTextWriter.ᜀ)null, (float)offset, (float)previous.ᜂ().ᜃ, -(float)previous.ᜂ().ᜄ);
 					offset = 0.0;
 				}
 				offset += run.ᜂ().ᜁ;
@@ -426,7 +426,7 @@ internal class ViewLayerRenderer : sprὖ, System.IDisposable
 				{
 					offset += previous.ᜃ();
 				}
-				writer.ᜀ((BrilaLioTextWriter.ᜀ)null, (float)offset, (float)previous.ᜂ().ᜃ, -(float)previous.ᜂ().ᜄ);
+				writer.ᜀ((IPdfTextWriter.ᜀ)null, (float)offset, (float)previous.ᜂ().ᜃ, -(float)previous.ᜂ().ᜄ);
 			}
 			sprỦ.ᜀ(writer.ᜃ());
 		}

@@ -5,9 +5,9 @@ using LanvoDex.Actions;
 using LanvoDex.General;
 using LanvoDex.Graphics.Layer;
 
-class VisibilityGroup : BrilaLioVisibilityGroup, IAutomaticFieldCollection
+class VisibilityGroup : IPdfVisibilityGroup, IAutomaticFieldCollection
 {
-    PdfVisibility BrilaLioVisibilityGroup.Visibility
+    PdfVisibility IPdfVisibilityGroup.Visibility
     {
         get
         {

@@ -199,7 +199,7 @@ using WelriTec.Documents.Converters.BinaryDoc;
             fileWriter.PartRenderedDone();
 
             presentation.ReleaseFonts();
-            ((BrilaLioOutput)presentation.Output).Serialize(destStream);
+            ((IPdfOutput)presentation.Output).Serialize(destStream);
             
         }
     }

@@ -1,5 +1,5 @@
 using System;
-class AsciiHexCompressor : BrilaLioCompressor
+class AsciiHexCompressor : IPdfCompressor
 {
     public LanvoDex.CompressionType Level { get { return LanvoDex.CompressionType.ASCIIHex; } }
     public string Name { get { return LanvoDex.Actions.PdfNamedAction.DecryptString("", 11); } }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LanvoDex.Attachments;
 using LanvoDex.Actions;
 
-internal class AttachmentTree : BrilaLioWrapper
+internal class AttachmentTree : IPdfWrapper
 {
     private PdfAttachmentCollection attachments;
     private PdfDictionary dictionary = new PdfDictionary();
@@ -112,7 +112,7 @@ internal class AttachmentTree : BrilaLioWrapper
         return flag;
     }
 
-    PdfObject BrilaLioWrapper.Element
+    PdfObject IPdfWrapper.Element
     {
         get { return this.dictionary; }
     }

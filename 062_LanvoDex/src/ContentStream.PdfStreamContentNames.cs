@@ -13,7 +13,7 @@ internal partial class ContentStream
     internal void AppendString(string value) { WriteString(value); }
     internal void AppendBytes(byte[] data) { WriteBytes(data); }
     internal void ResetContent() { Reset(); }
-    internal void SetEncryptedContent(BrilaLioWriter writer) { LoadFrom(writer); }
+    internal void SetEncryptedContent(IPdfWriter writer) { LoadFrom(writer); }
 
     // 024's names (the image streams spr_.19/.21/.2.5: Stream.ᜁ(bytes), Stream.ᜃ().Length) and 015 CMap's (OwnerStream.SetData(bytes)).
     internal void ᜁ(byte[] value) { SetBytes(value); }

@@ -207,7 +207,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
         this.MarkChanged();
     }
 
-    internal void LoadFrom(BrilaLioWriter writer)
+    internal void LoadFrom(IPdfWriter writer)
     {
         byte[] array = this.GetCompressedData(writer);
         if (this.buffer != null)
@@ -497,7 +497,7 @@ internal partial class ContentStream : PdfDictionary, IBoolLong, IDisposable
         return array;
     }
 
-    private byte[] GetCompressedData(BrilaLioWriter writer)
+    private byte[] GetCompressedData(IPdfWriter writer)
     {
         byte[] array = this.ToBytes();
         if (this.compress)

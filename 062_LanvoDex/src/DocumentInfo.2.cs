@@ -1,6 +1,6 @@
 using System;
 
-internal class DocumentInfo : BrilaLioWrapper
+internal class DocumentInfo : IPdfWrapper
 {
     private int revision;
     private System.DateTime created = System.DateTime.Now;
@@ -58,7 +58,7 @@ internal class DocumentInfo : BrilaLioWrapper
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    PdfObject BrilaLioWrapper.GetElement()
+    PdfObject IPdfWrapper.GetElement()
     {
         return this.dictionary;
     }

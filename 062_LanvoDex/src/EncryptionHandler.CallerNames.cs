@@ -1,4 +1,4 @@
-// The standard security handler (062 copy) under the names of its 024 copy BrilaLioEncryptor, which the
+// The standard security handler (062 copy) under the names of its 024 copy IPdfEncryptor, which the
 // cross table, the xref reader and the 3D stream use: Clone3 = Clone6, RequiresEncryption = EncryptionEnabled
 // (PdfDocumentWriter2.WriteObjectRecord tests the same), Encrypt = ComputeObjectKey.
 internal partial class EncryptionHandler

@@ -13,7 +13,7 @@ internal partial class IndirectReference
 
     internal long yjw { get { return ObjectNumber; } }
 
-    public void Attach(BrilaLioWriter writer)
+    public void Attach(IPdfWriter writer)
     {
         Accept(writer);
     }

@@ -140,7 +140,7 @@ internal partial class IndirectReference : PdfObject {
     /// Writes the object identifier to the specified writer.
     /// </summary>
     /// <param name="writer">The writer.</param>
-    public void Accept(BrilaLioWriter writer)
+    public void Accept(IPdfWriter writer)
     {
         writer.WriteName(ToString());
     }

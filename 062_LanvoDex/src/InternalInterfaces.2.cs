@@ -77,7 +77,7 @@ internal interface IObjectWriter
 /// <summary>
 /// Position, Length and WriteInteger use long, so offsets past 2 GB fit without overflow.
 /// </summary>
-internal interface BrilaLioWriter
+internal interface IPdfWriter
 {
     long Position { get; }
     void WriteInteger(long value);

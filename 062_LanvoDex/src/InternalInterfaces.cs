@@ -105,7 +105,7 @@ internal interface IObjectSink
 
 internal interface PdfObject
 {
-	void Accept(BrilaLioWriter writer);
+	void Accept(IPdfWriter writer);
 
 	PrimitiveStatus GetStatus();
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class PdfActionWriter : ElementReaderBase, BrilaLioActionWriter
+internal class PdfActionWriter : ElementReaderBase, IPdfActionWriter
 {
     private IBlobLoader destinations;
     private IResolver resolver;

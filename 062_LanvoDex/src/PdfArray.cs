@@ -358,7 +358,7 @@ internal partial class PdfArray : PdfObject, IEnumerable, IModifiable
     /// Writes the array and its items
     /// </summary>
     /// <param name="writer">Target writer</param>
-    public virtual void Accept(BrilaLioWriter writer)
+    public virtual void Accept(IPdfWriter writer)
     {
         if (writer == null)
             throw new ArgumentNullException(PdfNamedAction.DecryptString("", 15));

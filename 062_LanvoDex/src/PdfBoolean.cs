@@ -38,7 +38,7 @@ internal class PdfBoolean : PdfObject
         return value;
     }
 
-    public void Accept(BrilaLioWriter writer)
+    public void Accept(IPdfWriter writer)
     {
         writer.WriteName(value ? "true" : "false");
     }

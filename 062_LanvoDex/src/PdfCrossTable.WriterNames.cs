@@ -71,12 +71,12 @@ internal partial class PdfCrossTable
         return Catalog;
     }
 
-    internal BrilaLioEncryptor GetReaderSource()
+    internal IPdfEncryptor GetReaderSource()
     {
         return Encryption;
     }
 
-    internal void ApplyReaderSource(BrilaLioEncryptor value)
+    internal void ApplyReaderSource(IPdfEncryptor value)
     {
         Encryption = value;
     }

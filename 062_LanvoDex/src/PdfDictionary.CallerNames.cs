@@ -12,27 +12,27 @@ internal partial class PdfDictionary
     void PdfObject.SetIndex(int index) { Priority = index; }
 
     // PdfObject.Accept: the writer saves every primitive through it (062 PdfArray.Accept, ContentStream.WriteTo
-    // overriding this copy's WriteTo(BrilaLioWriter)); the dictionary writes itself with its save events.
-    public void Accept(BrilaLioWriter writer) { WriteTo(writer); }
+    // overriding this copy's WriteTo(IPdfWriter)); the dictionary writes itself with its save events.
+    public void Accept(IPdfWriter writer) { WriteTo(writer); }
 
     // IModifiable: the change flag is frozen by its owner.
     void IModifiable.SetValue(object value) { FreezeChanges(value); }
 
     // The indexer read by key.
-    internal BrilaLioPrimitive ᜈ(string key) { return this[key]; }
-    internal BrilaLioPrimitive ᜈ(PdfName key) { return this[key]; }
-    internal BrilaLioPrimitive jrm(string key) { return this[key]; }
-    internal BrilaLioPrimitive Get(string key) { return this[key]; }
-    internal BrilaLioPrimitive Get(PdfName key) { return this[key]; }
-    internal BrilaLioPrimitive fgo(string key) { return this[key]; }
-    internal BrilaLioPrimitive bsm(string key) { return this[key]; }
-    internal BrilaLioPrimitive jrd(string key) { return this[key]; }
-    internal BrilaLioPrimitive kiu(string key) { return this[key]; }
-    internal BrilaLioPrimitive izy(string key) { return this[key]; }
-    internal BrilaLioPrimitive GetProperty(string key) { return this[key]; }
-    internal BrilaLioPrimitive GetProperty(PdfName key) { return this[key]; }
-    internal BrilaLioPrimitive GetEntry(string key) { return this[key]; }
-    internal BrilaLioPrimitive GetEntry(PdfName key) { return this[key]; }
+    internal IPdfPrimitive ᜈ(string key) { return this[key]; }
+    internal IPdfPrimitive ᜈ(PdfName key) { return this[key]; }
+    internal IPdfPrimitive jrm(string key) { return this[key]; }
+    internal IPdfPrimitive Get(string key) { return this[key]; }
+    internal IPdfPrimitive Get(PdfName key) { return this[key]; }
+    internal IPdfPrimitive fgo(string key) { return this[key]; }
+    internal IPdfPrimitive bsm(string key) { return this[key]; }
+    internal IPdfPrimitive jrd(string key) { return this[key]; }
+    internal IPdfPrimitive kiu(string key) { return this[key]; }
+    internal IPdfPrimitive izy(string key) { return this[key]; }
+    internal IPdfPrimitive GetProperty(string key) { return this[key]; }
+    internal IPdfPrimitive GetProperty(PdfName key) { return this[key]; }
+    internal IPdfPrimitive GetEntry(string key) { return this[key]; }
+    internal IPdfPrimitive GetEntry(PdfName key) { return this[key]; }
 
     // The key test.
     internal bool ᜆ(string key) { return ContainsKey(key); }
@@ -42,7 +42,7 @@ internal partial class PdfDictionary
     internal bool fgz(string key) { return ContainsKey(key); }
     internal bool ContainsName(string key) { return ContainsKey(key); }
     internal bool ContainsName(PdfName key) { return ContainsKey(key); }
-    internal BrilaLioPrimitive GetValue(PdfName key) { return this[key]; }
+    internal IPdfPrimitive GetValue(PdfName key) { return this[key]; }
     internal bool ContainsEntry(PdfName key) { return ContainsKey(key); }
     internal bool HasName(string key) { return ContainsKey(key); }
     internal bool HasKey(PdfName key) { return ContainsKey(key); }
@@ -51,32 +51,32 @@ internal partial class PdfDictionary
     internal bool ContainsItem(string key) { return ContainsKey(key); }
 
     // The entries themselves.
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> GetItems() { return GetElements; }
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> Items() { return GetElements; }
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> GetEntries() { return GetElements; }
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> jrw() { return GetElements; }
-    internal System.Collections.Generic.Dictionary<PdfName, BrilaLioPrimitive> dmh() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> GetItems() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> Items() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> GetEntries() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> jrw() { return GetElements; }
+    internal System.Collections.Generic.Dictionary<PdfName, IPdfPrimitive> dmh() { return GetElements; }
     internal System.Collections.ICollection GetKeys() { return Keys; }
     internal System.Collections.ICollection GetValues() { return Values; }
     internal int ItemCount() { return Count; }
 
     // The indexer written by key.
-    internal void ᜀ(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void ᜀ(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void fgn(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void fgw(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
-    internal void jrl(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void jru(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void PutEntry(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void Add(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void Set(string key, BrilaLioPrimitive value) { this[key] = value; }
-    internal void Set(PdfName key, BrilaLioPrimitive value) { this[key] = value; }
+    internal void ᜀ(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void ᜀ(PdfName key, IPdfPrimitive value) { this[key] = value; }
+    internal void fgn(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void fgw(string key, IPdfPrimitive value) { SetProperty(key, value); }
+    internal void jrl(PdfName key, IPdfPrimitive value) { this[key] = value; }
+    internal void jru(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void PutEntry(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void Add(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void Set(string key, IPdfPrimitive value) { this[key] = value; }
+    internal void Set(PdfName key, IPdfPrimitive value) { this[key] = value; }
 
     // Set, or remove when the value is null.
-    internal void SetOrRemove(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
-    internal void SetValue(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
-    internal void SetEntry(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
-    internal void Update(string key, BrilaLioPrimitive value) { SetProperty(key, value); }
+    internal void SetOrRemove(string key, IPdfPrimitive value) { SetProperty(key, value); }
+    internal void SetValue(string key, IPdfPrimitive value) { SetProperty(key, value); }
+    internal void SetEntry(string key, IPdfPrimitive value) { SetProperty(key, value); }
+    internal void Update(string key, IPdfPrimitive value) { SetProperty(key, value); }
 
     // Typed setters.
     internal void SetInteger(string key, int value) { SetNumber(key, value); }

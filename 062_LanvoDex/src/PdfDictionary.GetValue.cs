@@ -2,7 +2,7 @@
 // shading, resource and catalog entries with it, as its copies read them through the indexer).
 internal partial class PdfDictionary
 {
-    internal BrilaLioPrimitive GetValue(string key)
+    internal IPdfPrimitive GetValue(string key)
     {
         return this[key];
     }

@@ -2,7 +2,7 @@
 // the same as the string-key form, through the PdfName indexer.
 internal partial class PdfDictionary
 {
-    internal void SetProperty(PdfName key, BrilaLioPrimitive primitive)
+    internal void SetProperty(PdfName key, IPdfPrimitive primitive)
     {
         if (primitive == null)
         {
@@ -14,7 +14,7 @@ internal partial class PdfDictionary
     }
 
     // 062 PdfAnnotation sets its entries by the PdfName keys (PdfName.BS/Border/T/F): the string-key forms.
-    internal void SetProperty(PdfName key, BrilaLioWrapper wrapper)
+    internal void SetProperty(PdfName key, IPdfWrapper wrapper)
     {
         SetProperty(key.Value, wrapper);
     }
@@ -51,5 +51,5 @@ internal partial class PdfDictionary
     internal void ᜀ(string key, float value) { SetNumber(key, value); }
     internal void ᜂ(string key, string value) { SetString(key, value); }
     internal PdfString ᜉ(string key) { return GetDictionary(key); }
-    internal void ᜀ(string key, BrilaLioPrimitive[] values) { SetArray(key, values); }
+    internal void ᜀ(string key, IPdfPrimitive[] values) { SetArray(key, values); }
 }

@@ -632,7 +632,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
                 PdfDictionary v = dict[PdfDictionary.DictionaryProperties.V] is PdfReferenceHolder
                     ? (dict[PdfDictionary.DictionaryProperties.V] as PdfReferenceHolder).Object as PdfDictionary
                     : dict[PdfDictionary.DictionaryProperties.V] as PdfDictionary;
-                BrilaLioPrimitive contents = v[PdfDictionary.DictionaryProperties.Contents];
+                IPdfPrimitive contents = v[PdfDictionary.DictionaryProperties.Contents];
                 if (contents is PdfNull)
                     return null;
                 return PdfSignatureData.FromDictionary(v).GetContents();
@@ -857,7 +857,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
         }
         PdfArray numbers = new PdfArray();
         pageLabels.SetProperty(PdfDictionary.DictionaryProperties.Nums, numbers);
-        BrilaLioPrimitive pagesReference = Catalog[PdfDictionary.DictionaryProperties.Pages];
+        IPdfPrimitive pagesReference = Catalog[PdfDictionary.DictionaryProperties.Pages];
         PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
         PdfArray kids = pages[PdfDictionary.DictionaryProperties.Kids] as PdfArray;
         int pageIndex = 0;
@@ -871,7 +871,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
             PdfDictionary kidDictionary = CrossTable.GetObject(kid) as PdfDictionary;
             PdfArray kidPages = kidDictionary[PdfDictionary.DictionaryProperties.Kids] as PdfArray;
             pageIndex += kidPages.Count;
-            numbers.Add(((BrilaLioWrapper)number).Element);
+            numbers.Add(((IPdfWrapper)number).Element);
         }
     }
 
@@ -990,7 +990,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary dictInfo = null;
-        BrilaLioPrimitive infoReference = CrossTable.Trailer[PdfDictionary.DictionaryProperties.Info];
+        IPdfPrimitive infoReference = CrossTable.Trailer[PdfDictionary.DictionaryProperties.Info];
         if (infoReference != null)
         {
             if (infoReference is PdfReferenceHolder)
@@ -1062,7 +1062,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
         if (dictInfo != null)
         {
             documentInfo = new PdfDocumentInformation(dictInfo, Catalog);
-            PdfObjects.Register(dictInfo, ((BrilaLioWrapper)documentInfo).Element);
+            PdfObjects.Register(dictInfo, ((IPdfWrapper)documentInfo).Element);
         }
     }
 
@@ -1077,7 +1077,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
             {
                 password = String.Empty;
             }
-            BrilaLioPrimitive id = trailer[PdfDictionary.DictionaryProperties.ID];
+            IPdfPrimitive id = trailer[PdfDictionary.DictionaryProperties.ID];
             if (id == null)
             {
                 throw new PdfDocumentException(PdfDocument.Password);

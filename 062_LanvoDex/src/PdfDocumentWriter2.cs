@@ -384,8 +384,8 @@ internal class PdfDocumentWriter2
   }
   if (obj is PdfReferenceHolder)
    obj = (obj as PdfReferenceHolder).GetObject();
-  if (obj is BrilaLioWrapper)
-   obj = ((BrilaLioWrapper)obj).GetElement();
+  if (obj is IPdfWrapper)
+   obj = ((IPdfWrapper)obj).GetElement();
 
   IndirectReference reference = null;
   bool addToCollection;
@@ -495,7 +495,7 @@ internal class PdfDocumentWriter2
    return obj;
 
   PdfPageBase page = ((PdfNorvoTor)Document()).Pages.GetPage(dictionary);
-  obj = ((BrilaLioWrapper)page).GetElement();
+  obj = ((IPdfWrapper)page).GetElement();
   PdfObjectCollection objects = Document().PdfObjects;
   int index = objects.IndexOf(dictionary);
   if (index >= 0)

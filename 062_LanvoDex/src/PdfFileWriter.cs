@@ -77,7 +77,7 @@ internal class PdfFileWriter : ContentStream
     }
     #endregion
     #region Overrides
-    public override void WriteTo(BrilaLioWriter pdfWriter)
+    public override void WriteTo(IPdfWriter pdfWriter)
     {
         MemoryStream tempStream = new MemoryStream((int)m_stream.Length + 100);
         using(tempStream)

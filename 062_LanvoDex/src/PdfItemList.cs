@@ -1,4 +1,4 @@
-internal class PdfItemList : LanvoDex.PdfCollection, BrilaLioWrapper
+internal class PdfItemList : LanvoDex.PdfCollection, IPdfWrapper
 {
     private PdfArray array = new PdfArray();
     public PdfItemList()
@@ -75,13 +75,13 @@ internal class PdfItemList : LanvoDex.PdfCollection, BrilaLioWrapper
 
     private int DoAdd(CollectionItem item)
     {
-        this.array.Add(new PdfReferenceHolder((BrilaLioWrapper)item));
+        this.array.Add(new PdfReferenceHolder((IPdfWrapper)item));
         return this.List.Add(item);
     }
 
     private void DoInsert(int index, CollectionItem item)
     {
-        this.array.Insert(index, new PdfReferenceHolder((BrilaLioWrapper)item));
+        this.array.Insert(index, new PdfReferenceHolder((IPdfWrapper)item));
         this.List.Insert(index, item);
     }
 
@@ -105,7 +105,7 @@ internal class PdfItemList : LanvoDex.PdfCollection, BrilaLioWrapper
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    PdfObject BrilaLioWrapper.GetElement()
+    PdfObject IPdfWrapper.GetElement()
     {
         return this.array;
     }

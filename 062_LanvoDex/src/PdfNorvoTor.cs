@@ -175,7 +175,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 else if (AutoFieldRendering)
                 {
                     m_form = new PdfFormWidget(CrossTable);
-                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 15), (BrilaLioPrimitive)new spr᳸((sprᷦ)m_form));
+                    Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 15), (IPdfPrimitive)new spr᳸((sprᷦ)m_form));
                     Catalog.ᜀ(m_form);
                 }
             }
@@ -551,7 +551,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
         if (m_form == null)
         {
             m_form = new PdfFormWidget(CrossTable);
-            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), (BrilaLioPrimitive)new spr᳸((sprᷦ)m_form));
+            Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 12), (IPdfPrimitive)new spr᳸((sprᷦ)m_form));
             Catalog.ᜀ(m_form);
         }
     }
@@ -816,7 +816,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                     dicv = dictionary.ᜈ("V") as PdfDictionary;
 
                 PdfDictionary dic = dicv;
-                BrilaLioPrimitive contentsObj = dic.ᜈ("Contents");
+                IPdfPrimitive contentsObj = dic.ᜈ("Contents");
                 if (contentsObj is PdfNameToken)
                     return null;
 
@@ -941,7 +941,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     public PdfBookmarkCollection CreateBookmarks()
     {
         m_bookmarks = new PdfBookmarkCollection();
-        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 2), (BrilaLioPrimitive)new spr᳸((sprᷦ)m_bookmarks));
+        Catalog.ᜁ(LanvoDex.Actions.PdfNamedAction.b("", 2), (IPdfPrimitive)new spr᳸((sprᷦ)m_bookmarks));
         return m_bookmarks;
     }
 
@@ -1118,13 +1118,13 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
         if (catalogDictionary == null)
         {
             catalogDictionary = new PdfDictionary();
-            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)catalogDictionary);
+            Catalog.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)catalogDictionary);
         }
 
         pageNumberList = new PdfArray();
-        catalogDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (BrilaLioPrimitive)pageNumberList);
+        catalogDictionary.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 19), (IPdfPrimitive)pageNumberList);
 
-        BrilaLioPrimitive pagesEntry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19));
+        IPdfPrimitive pagesEntry = Catalog.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19));
         innerPages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
         kids = innerPages.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfArray;
         curSum = 0;
@@ -1135,10 +1135,10 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
             if (pageNumber == null)
                 pageNumber = new PdfPageNumber();
 
-            pageNumberList.ᜃ((BrilaLioPrimitive)new PdfNumber(curSum));
+            pageNumberList.ᜃ((IPdfPrimitive)new PdfNumber(curSum));
 
             spr᳸ kidReference = kids.ᜂ(parentPageIndex) as spr᳸;
-            PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+            PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
             PdfArray kidPages = kid.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 19)) as PdfArray;
             curSum += kidPages.ᜈ();
 
@@ -1244,7 +1244,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     private spr᪽ CreateCatalog()
     {
         spr᪽ catalog = new spr᪽(this, CrossTable.ᜊ());
-        PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+        PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
         CheckCatalogEntries(catalog);
         return catalog;
     }
@@ -1311,14 +1311,14 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
     private void ReadDocumentInformation()
     {
         PdfDictionary info = null;
-        BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
+        IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16));
 
         if (infoEntry != null)
         {
             if (infoEntry is spr᳸)
                 info = ObjectResolver.ᜂ(infoEntry) as PdfDictionary;
             else
-                info = ObjectResolver.ᜂ((BrilaLioPrimitive)new spr᳸(infoEntry)) as PdfDictionary;
+                info = ObjectResolver.ᜂ((IPdfPrimitive)new spr᳸(infoEntry)) as PdfDictionary;
         }
 
         if (info != null && m_isEncrypted && Catalog.ᜊ() != null)
@@ -1330,7 +1330,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 && metadata.PDFSchema.ᜅ() != string.Empty
                 && metadata.PDFSchema.ᜅ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringValue).ᜆ())
             {
-                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioPrimitive)new PdfStringValue(metadata.PDFSchema.ᜅ()));
+                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfPrimitive)new PdfStringValue(metadata.PDFSchema.ᜅ()));
             }
 
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -1338,7 +1338,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty
                 && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringValue).ᜆ())
             {
-                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioPrimitive)new PdfStringValue(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfPrimitive)new PdfStringValue(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
             }
 
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -1346,7 +1346,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty
                 && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringValue).ᜆ())
             {
-                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioPrimitive)new PdfStringValue(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfPrimitive)new PdfStringValue(metadata.DublinCoreSchema.ᜂ().ᜀ()));
             }
 
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -1354,7 +1354,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
                 && metadata.BasicSchema.ᜌ() != string.Empty
                 && metadata.BasicSchema.ᜌ() != (info.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 16)) as PdfStringValue).ᜆ())
             {
-                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (BrilaLioPrimitive)new PdfStringValue(metadata.BasicSchema.ᜌ()));
+                info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16), (IPdfPrimitive)new PdfStringValue(metadata.BasicSchema.ᜌ()));
             }
 
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -1364,7 +1364,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
             {
                 DateTime createDate = metadata.BasicSchema.ᜅ();
                 info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16),
-                    (BrilaLioPrimitive)new PdfStringValue(createDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
+                    (IPdfPrimitive)new PdfStringValue(createDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
             }
 
             if (info.ᜆ(LanvoDex.Actions.PdfNamedAction.b("", 16))
@@ -1374,14 +1374,14 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
             {
                 DateTime modifyDate = metadata.BasicSchema.ᜋ();
                 info.ᜀ(LanvoDex.Actions.PdfNamedAction.b("", 16),
-                    (BrilaLioPrimitive)new PdfStringValue(modifyDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
+                    (IPdfPrimitive)new PdfStringValue(modifyDate.ToString(LanvoDex.Actions.PdfNamedAction.b("", 16))));
             }
         }
 
         if (info != null)
         {
             m_info = new PdfDocumentInformation(info, Catalog);
-            PdfObjects.ᜀ((BrilaLioPrimitive)info, ((sprᷦ)m_info).ᜀ());
+            PdfObjects.ᜀ((IPdfPrimitive)info, ((sprᷦ)m_info).ᜀ());
         }
     }
 
@@ -1403,7 +1403,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
             if (m_password == null)
                 m_password = string.Empty;
 
-            BrilaLioPrimitive idEntry = dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
+            IPdfPrimitive idEntry = dictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 2));
             if (idEntry == null)
                 throw new PdfDocumentException(LanvoDex.Actions.PdfNamedAction.b("", 2));
 

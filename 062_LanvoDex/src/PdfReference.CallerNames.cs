@@ -2,9 +2,9 @@
 using LanvoDex.IO;
 internal partial class PdfReference
 {
-    // 062's copy PdfReferenceHolder: made over a wrapper's element (BrilaLioWrapper; 015's IProvider2 form is
+    // 062's copy PdfReferenceHolder: made over a wrapper's element (IPdfWrapper; 015's IProvider2 form is
     // the IDestination ctor), GetReference() = the object reference it was loaded by.
-    public PdfReference(BrilaLioWrapper wrapper) : this(wrapper.Element)
+    public PdfReference(IPdfWrapper wrapper) : this(wrapper.Element)
     {
     }
 
@@ -75,7 +75,7 @@ internal partial class PdfReference
     }
 
     // The primitive interface of the holder, by 024's names of its state (Status, IsMarked, Position, Save).
-    void PdfObject.Accept(BrilaLioWriter writer)
+    void PdfObject.Accept(IPdfWriter writer)
     {
         Save(writer);
     }

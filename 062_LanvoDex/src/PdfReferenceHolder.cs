@@ -22,7 +22,7 @@ internal class PdfReferenceHolder : PdfObject {
 		return holdedObject;
 	}
 	
-    public PdfReferenceHolder(BrilaLioWrapper pdfPrimitive) : this(pdfPrimitive.GetElement())
+    public PdfReferenceHolder(IPdfWrapper pdfPrimitive) : this(pdfPrimitive.GetElement())
     {
 		
 	}

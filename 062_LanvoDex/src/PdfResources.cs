@@ -28,7 +28,7 @@ internal class PdfResources : PdfDictionary
     {
     }
 
-    internal PdfName GetResourceName(BrilaLioWrapper wrapper)
+    internal PdfName GetResourceName(IPdfWrapper wrapper)
     {
         PdfObject element = null;
         PdfName name = null;
@@ -115,7 +115,7 @@ internal class PdfResources : PdfDictionary
         return result;
     }
 
-    private void AddResource(BrilaLioWrapper wrapper, PdfName name)
+    private void AddResource(IPdfWrapper wrapper, PdfName name)
     {
         PdfFontBase pdfFontBase = null;
         PdfTemplate pdfTemplate = null;
@@ -255,7 +255,7 @@ internal class PdfResources : PdfDictionary
     private void AddBrush(PdfBrush brush, PdfName name)
     {
         PdfDictionary dictionary = null;
-        PdfObject element = (brush as BrilaLioWrapper).GetElement();
+        PdfObject element = (brush as IPdfWrapper).GetElement();
         if (element != null)
         {
             dictionary = (base.GetProperty(PdfNamedAction.DecryptString("ŧůŪŤūŬ", 8)) as PdfDictionary);
@@ -327,7 +327,7 @@ internal class PdfResources : PdfDictionary
                 dictionary = PdfDocumentWriter2.Dereference(entry) as PdfDictionary;
             }
         }
-        dictionary.SetProperty(name, new PdfReferenceHolder(((BrilaLioWrapper)value).GetElement()));
+        dictionary.SetProperty(name, new PdfReferenceHolder(((IPdfWrapper)value).GetElement()));
     }
 
     internal void RemoveResourceName(string value)

@@ -1,4 +1,4 @@
-internal partial class PdfStreamWriter : BrilaLioWriter
+internal partial class PdfStreamWriter : IPdfWriter
 {
     private ContentStream stream;
 
@@ -824,12 +824,12 @@ internal partial class PdfStreamWriter : BrilaLioWriter
         }
     }
 
-    long BrilaLioWriter.Position
+    long IPdfWriter.Position
     {
         get { return stream.GetBuffer().Position; }
     }
 
-    void BrilaLioWriter.WriteInteger(long position)
+    void IPdfWriter.WriteInteger(long position)
     {
         throw new System.Exception("");
     }
@@ -844,47 +844,47 @@ internal partial class PdfStreamWriter : BrilaLioWriter
         return GetLength();
     }
 
-    long BrilaLioWriter.Length
+    long IPdfWriter.Length
     {
         get { return this.GetLength(); }
     }
 
-    LanvoDex.PdfDocumentBase BrilaLioWriter.Document
+    LanvoDex.PdfDocumentBase IPdfWriter.Document
     {
         get { return null; }
     }
 
-    void BrilaLioWriter.SetDocument(LanvoDex.PdfDocumentBase value)
+    void IPdfWriter.SetDocument(LanvoDex.PdfDocumentBase value)
     {
         throw new System.Exception("");
     }
 
-    void BrilaLioWriter.WriteEncoded(PdfObject keyValue)
+    void IPdfWriter.WriteEncoded(PdfObject keyValue)
     {
         keyValue.Accept(this);
     }
 
-    void BrilaLioWriter.Seek(long longValue)
+    void IPdfWriter.Seek(long longValue)
     {
         stream.WriteString(longValue.ToString());
     }
 
-    void BrilaLioWriter.WriteNumber(float floatValue)
+    void IPdfWriter.WriteNumber(float floatValue)
     {
         stream.WriteString(PdfNumber.FormatFloat(floatValue));
     }
 
-    void BrilaLioWriter.WriteName(string stringValue)
+    void IPdfWriter.WriteName(string stringValue)
     {
         stream.WriteString(stringValue);
     }
 
-    void BrilaLioWriter.WriteChars(char[] value)
+    void IPdfWriter.WriteChars(char[] value)
     {
         stream.WriteString(new string(value));
     }
 
-    void BrilaLioWriter.WriteBytes(byte[] value)
+    void IPdfWriter.WriteBytes(byte[] value)
     {
         stream.WriteBytes(value);
     }

@@ -2,7 +2,7 @@ using System;
 using LanvoDex;
 using LanvoDex.Graphics;
 
-internal class PdfTransparencyState : BrilaLioWrapper
+internal class PdfTransparencyState : IPdfWrapper
 {
     private PdfDictionary m_dictionary = new PdfDictionary();
 
@@ -103,8 +103,8 @@ internal class PdfTransparencyState : BrilaLioWrapper
     }
     #endregion
 
-    #region BrilaLioWrapper Members
-    PdfObject BrilaLioWrapper.Element
+    #region IPdfWrapper Members
+    PdfObject IPdfWrapper.Element
     {
         get { return m_dictionary; }
     }

@@ -23,6 +23,6 @@ internal class PdfXmpWriter
     // The metadata stream (/Type /Metadata /Subtype /XML).
     internal PdfObject ᜃ()
     {
-        return ((BrilaLioWrapper)metadata).Element;
+        return ((IPdfWrapper)metadata).Element;
     }
 }

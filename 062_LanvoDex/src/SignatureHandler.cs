@@ -9,7 +9,7 @@ using LanvoDex.Security;
 /// <summary>
 /// PDF 签名构建器.
 /// </summary>
-internal class SignatureHandler : BrilaLioSignatureBuilder
+internal class SignatureHandler : IPdfSignatureBuilder
 {
 	#region 常量
 
@@ -219,7 +219,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	/// 写入签名内容的占位符.
 	/// </summary>
 	/// <param name="writer">The writer.</param>
-	private void WriteContents(BrilaLioWriter writer)
+	private void WriteContents(IPdfWriter writer)
 	{
 		int key = 8;
 
@@ -240,7 +240,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	/// 写入字节范围的占位符.
 	/// </summary>
 	/// <param name="writer">The writer.</param>
-	private void WriteByteRange(BrilaLioWriter writer)
+	private void WriteByteRange(IPdfWriter writer)
 	{
 		int key = 0;
 
@@ -270,7 +270,7 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 	/// 写入文档标识和页面标识的占位符.
 	/// </summary>
 	/// <param name="writer">The writer.</param>
-	private void WritePdfObject(BrilaLioWriter writer)
+	private void WritePdfObject(IPdfWriter writer)
 	{
 		int key = 16;
 
@@ -575,8 +575,8 @@ internal class SignatureHandler : BrilaLioSignatureBuilder
 
 	#region 接口实现
 
-	#region BrilaLioSignatureBuilder 成员
-	PdfObject BrilaLioSignatureBuilder.Element
+	#region IPdfSignatureBuilder 成员
+	PdfObject IPdfSignatureBuilder.Element
 	{
 		get
 		{

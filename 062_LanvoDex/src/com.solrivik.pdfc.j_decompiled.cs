@@ -197,8 +197,8 @@ internal class PdfLinkDestination : Asn1Element
         data = child.GetChild(2).GetContentBytes();
     }
 }
-#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on BrilaLioWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs)
-internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
+#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on IPdfWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs)
+internal class PdfStreamWriter : IPdfWriter, System.IDisposable
 {
     private Stream stream;
     private LanvoDex.PdfDocumentBase document;
@@ -238,7 +238,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         }
     }
 
-    LanvoDex.PdfDocumentBase BrilaLioWriter.Document()
+    LanvoDex.PdfDocumentBase IPdfWriter.Document()
     {
         return Document2();
     }
@@ -258,7 +258,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         document = value;
     }
 
-    long BrilaLioWriter.Position()
+    long IPdfWriter.Position()
     {
         return Position2();
     }
@@ -272,7 +272,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         return stream.Position;
     }
 
-    void BrilaLioWriter.WriteInteger(long value)
+    void IPdfWriter.WriteInteger(long value)
     {
         Seek(value);
     }
@@ -287,7 +287,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         stream.Position = offset;
     }
 
-    long BrilaLioWriter.Length()
+    long IPdfWriter.Length()
     {
         return Length3();
     }
@@ -312,7 +312,7 @@ internal class PdfStreamWriter : BrilaLioWriter, System.IDisposable
         number.Accept(this);
     }
 
-    void BrilaLioWriter.Seek(long value)
+    void IPdfWriter.Seek(long value)
     {
         WriteInteger(value);
     }

@@ -8,7 +8,7 @@ internal interface IPageScaler
     void FitToPage(PdfPageBase page);
 
     /// <summary>
-    /// Takes a float, whereas BrilaLioDocumentViewer.ZoomTo takes an int percentage.
+    /// Takes a float, whereas IPdfDocumentViewer.ZoomTo takes an int percentage.
     /// </summary>
     void SetZoom(float zoom);
 }

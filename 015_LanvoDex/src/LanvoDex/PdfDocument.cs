@@ -848,7 +848,7 @@ namespace LanvoDex
                     {
                         sigDict = field[PdfDictionary.Keys.V] as PdfDictionary;
                     }
-                    BrilaLioPrimitive value = sigDict[""];
+                    IPdfPrimitive value = sigDict[""];
                     if (value is PdfNull)
                     {
                         return null;
@@ -1039,7 +1039,7 @@ namespace LanvoDex
             }
             PdfArray array = new PdfArray();
             pageLabels[""] = array;
-            BrilaLioPrimitive pages = Catalog[PdfDictionary.Keys.Pages];
+            IPdfPrimitive pages = Catalog[PdfDictionary.Keys.Pages];
             PdfDictionary pagesDictionary = CrossTable.GetObject(pages) as PdfDictionary;
             PdfArray kids = pagesDictionary[""] as PdfArray;
             int l = 0;
@@ -1055,7 +1055,7 @@ namespace LanvoDex
                 PdfDictionary section = CrossTable.GetObject(rh) as PdfDictionary;
                 PdfArray sectionKids = section[""] as PdfArray;
                 l = l + sectionKids.Count;
-                array.Add((pagenumber as BrilaLioWrapper).Element);
+                array.Add((pagenumber as IPdfWrapper).Element);
             }
         }
 
@@ -1110,7 +1110,7 @@ namespace LanvoDex
             String headerVersion = String.Empty;
             if (Catalog != null && Catalog.ContainsKey(PdfDictionary.Keys.Version))
             {
-                BrilaLioPrimitive item = Catalog[PdfDictionary.Keys.Version];
+                IPdfPrimitive item = Catalog[PdfDictionary.Keys.Version];
                 if (item is PdfReferenceHolder)
                     item = ((PdfReferenceHolder) item).Object;
 
@@ -1249,7 +1249,7 @@ namespace LanvoDex
         private void UpdateInformationFromXmp()
         {
             PdfDictionary information = null;
-            BrilaLioPrimitive info = CrossTable.Trailer[PdfDictionary.Keys.Info];
+            IPdfPrimitive info = CrossTable.Trailer[PdfDictionary.Keys.Info];
             if (info != null)
             {
                 if (info is PdfReferenceHolder)
@@ -1308,7 +1308,7 @@ namespace LanvoDex
             if (information != null)
             {
                 m_info = new PdfDocumentInformation(information, Catalog);
-                PdfObjects.ReplaceObject(information, (m_info as BrilaLioWrapper).Element);
+                PdfObjects.ReplaceObject(information, (m_info as IPdfWrapper).Element);
             }
         }
 
@@ -1323,7 +1323,7 @@ namespace LanvoDex
                 {
                     m_userPassWord = string.Empty;
                 }
-                BrilaLioPrimitive id = trailer[""];
+                IPdfPrimitive id = trailer[""];
                 if (id == null)
                     throw new PdfDocumentException("");
 

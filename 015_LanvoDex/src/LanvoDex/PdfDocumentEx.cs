@@ -148,7 +148,7 @@ namespace LanvoDex
                     else if (AllowCreateForm)
                     {
                         m_form = new PdfFormWidget(CrossTable);
-                        Catalog.SetEntry(PdfNamedAction.b("", 0), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+                        Catalog.SetEntry(PdfNamedAction.b("", 0), new PdfReferenceHolder((IPdfWrapper)m_form));
                         Catalog.SetForm(m_form);
                     }
                 }
@@ -440,7 +440,7 @@ namespace LanvoDex
             if (m_form == null)
             {
                 m_form = new PdfFormWidget(CrossTable);
-                Catalog.SetEntry(PdfNamedAction.b("", 18), new PdfReferenceHolder((BrilaLioWrapper)m_form));
+                Catalog.SetEntry(PdfNamedAction.b("", 18), new PdfReferenceHolder((IPdfWrapper)m_form));
                 Catalog.SetForm(m_form);
             }
         }
@@ -773,7 +773,7 @@ namespace LanvoDex
         public PdfBookmarkCollection CreateBookmarks()
         {
             m_bookmark = new PdfBookmarkCollection();
-            Catalog.SetEntry(PdfNamedAction.b("", 13), new PdfReferenceHolder((BrilaLioWrapper)m_bookmark));
+            Catalog.SetEntry(PdfNamedAction.b("", 13), new PdfReferenceHolder((IPdfWrapper)m_bookmark));
             return m_bookmark;
         }
 
@@ -929,7 +929,7 @@ namespace LanvoDex
 
             PdfArray array = new PdfArray();
             dic.SetProperty(PdfNamedAction.b("", 5), array);
-            BrilaLioPrimitive holder = Catalog[PdfNamedAction.b("", 5)];
+            IPdfPrimitive holder = Catalog[PdfNamedAction.b("", 5)];
             PdfDictionary dictionary = CrossTable.GetObject(holder) as PdfDictionary;
             PdfArray labelsArray = dictionary[PdfNamedAction.b("", 5)] as PdfArray;
             int pageCount = 0;
@@ -944,7 +944,7 @@ namespace LanvoDex
                 PdfDictionary LabelsDictionary = CrossTable.GetObject(labelHolder) as PdfDictionary;
                 PdfArray pageNumberArray = LabelsDictionary[PdfNamedAction.b("", 5)] as PdfArray;
                 pageCount = pageCount + pageNumberArray.Count;
-                array.Add(((BrilaLioWrapper)pageNumber).Element);
+                array.Add(((IPdfWrapper)pageNumber).Element);
             }
         }
 
@@ -982,7 +982,7 @@ namespace LanvoDex
 
             if (Catalog.ContainsKey(PdfNamedAction.b("", 15)))
             {
-                BrilaLioPrimitive value = Catalog[PdfNamedAction.b("", 15)];
+                IPdfPrimitive value = Catalog[PdfNamedAction.b("", 15)];
                 if (value is PdfBoolean && (value as PdfBoolean).Value)
                     LoadFields();
             }
@@ -1109,7 +1109,7 @@ namespace LanvoDex
         private void LoadDocumentInformation()
         {
             PdfDictionary info = null;
-            BrilaLioPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 18)];
+            IPdfPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.b("", 18)];
             if (infoEntry != null)
             {
                 if (infoEntry is PdfReferenceHolder)
@@ -1176,7 +1176,7 @@ namespace LanvoDex
             if (info != null)
             {
                 m_documentInformation = new PdfDocumentInformation(info, Catalog);
-                PdfObjects.ReplaceObject(info, ((BrilaLioWrapper)m_documentInformation).Element);
+                PdfObjects.ReplaceObject(info, ((IPdfWrapper)m_documentInformation).Element);
             }
         }
 
@@ -1193,7 +1193,7 @@ namespace LanvoDex
                     m_userPassword = string.Empty;
                 }
 
-                BrilaLioPrimitive ids = trailer[PdfNamedAction.b("", 9)];
+                IPdfPrimitive ids = trailer[PdfNamedAction.b("", 9)];
                 if (ids == null)
                     throw new PdfDocumentException(PdfNamedAction.b("", 9));
 

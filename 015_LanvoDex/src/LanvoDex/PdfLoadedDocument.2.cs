@@ -875,7 +875,7 @@ namespace LanvoDex
             }
             PdfArray numbers = new PdfArray();
             pageLabels.SetValue(PdfNamedAction.b("", 7), numbers);
-            BrilaLioPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 7));
+            IPdfPrimitive pagesEntry = Catalog.GetValue(PdfNamedAction.b("", 7));
             PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
             PdfArray kids = pages.GetValue(PdfNamedAction.b("", 7)) as PdfArray;
             int num = 0;
@@ -892,7 +892,7 @@ namespace LanvoDex
                 PdfDictionary kid = CrossTable.GetObject(kidReference) as PdfDictionary;
                 PdfArray kidPages = kid.GetValue(PdfNamedAction.b("", 7)) as PdfArray;
                 num += kidPages.GetCount();
-                numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+                numbers.Add(((IPdfWrapper)pageNumber).GetElement());
                 num2++;
             }
         }
@@ -1078,7 +1078,7 @@ namespace LanvoDex
         private void ReadDocumentInformation()
         {
             PdfDictionary information = null;
-            BrilaLioPrimitive informationEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 10));
+            IPdfPrimitive informationEntry = CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", 10));
             if (informationEntry != null)
             {
                 if (informationEntry is PdfReferenceHolder)
@@ -1146,7 +1146,7 @@ namespace LanvoDex
             if (information != null)
             {
                 m_documentInformation = new PdfDocumentInformation(information, Catalog);
-                PdfObjects.Replace(information, ((BrilaLioWrapper)m_documentInformation).GetElement());
+                PdfObjects.Replace(information, ((IPdfWrapper)m_documentInformation).GetElement());
             }
         }
 
@@ -1167,7 +1167,7 @@ namespace LanvoDex
             {
                 m_openPassword = string.Empty;
             }
-            BrilaLioPrimitive id = trailer.GetValue(PdfNamedAction.b("", 17));
+            IPdfPrimitive id = trailer.GetValue(PdfNamedAction.b("", 17));
             if (id == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("", 17));

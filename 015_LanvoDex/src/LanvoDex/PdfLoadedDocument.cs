@@ -941,7 +941,7 @@ namespace LanvoDex
 
             PdfArray numbers = new PdfArray();
             labels.SetProperty(PdfNamedAction.GetString("", 6), numbers);
-            BrilaLioPrimitive pagesEntry = Catalog[PdfNamedAction.GetString("", 6)];
+            IPdfPrimitive pagesEntry = Catalog[PdfNamedAction.GetString("", 6)];
             PdfDictionary pages = CrossTable.GetObject(pagesEntry) as PdfDictionary;
             PdfArray kids = pages[PdfNamedAction.GetString("", 6)] as PdfArray;
 
@@ -957,7 +957,7 @@ namespace LanvoDex
                 PdfDictionary section = CrossTable.GetObject(kid) as PdfDictionary;
                 PdfArray sectionKids = section[PdfNamedAction.GetString("", 6)] as PdfArray;
                 pageIndex += sectionKids.Count;
-                numbers.Add(((BrilaLioWrapper)pageNumber).Element);
+                numbers.Add(((IPdfWrapper)pageNumber).Element);
             }
         }
 
@@ -1074,7 +1074,7 @@ namespace LanvoDex
         private void SyncDocumentInformation()
         {
             PdfDictionary info = null;
-            BrilaLioPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.GetString("", 15)];
+            IPdfPrimitive infoEntry = CrossTable.Trailer[PdfNamedAction.GetString("", 15)];
             if (infoEntry != null)
             {
                 if (infoEntry is PdfReferenceHolder)
@@ -1129,7 +1129,7 @@ namespace LanvoDex
             if (info != null)
             {
                 m_documentInformation = new PdfDocumentInformation(info, Catalog);
-                PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)m_documentInformation).Element);
+                PdfObjects.ReregisterReference(info, ((IPdfWrapper)m_documentInformation).Element);
             }
         }
 
@@ -1143,7 +1143,7 @@ namespace LanvoDex
                 if (m_password == null)
                     m_password = string.Empty;
 
-                BrilaLioPrimitive idEntry = trailer[PdfNamedAction.GetString("", 5)];
+                IPdfPrimitive idEntry = trailer[PdfNamedAction.GetString("", 5)];
                 if (idEntry == null)
                     throw new PdfDocumentException(PdfNamedAction.GetString("", 5));
 

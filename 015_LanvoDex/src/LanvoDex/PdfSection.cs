@@ -15,7 +15,7 @@ namespace LanvoDex
     /// <summary>
     /// Represents a section in the document.
     /// </summary>
-    public partial class PdfSection : BrilaLioWrapper, IEnumerable
+    public partial class PdfSection : IPdfWrapper, IEnumerable
     {
         #region Fields
 
@@ -166,7 +166,7 @@ namespace LanvoDex
             get { return ownerDocument; }
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return userPageDict; }
         }

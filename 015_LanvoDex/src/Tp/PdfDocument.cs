@@ -283,7 +283,7 @@ namespace Tp
                     else if (AllowCreateForm)
                     {
                         m_form = new PdfFormWidget(CrossTable);
-                        Catalog["AcroForm"] = new PdfReferenceHolder((BrilaLioWrapper)m_form);
+                        Catalog["AcroForm"] = new PdfReferenceHolder((IPdfWrapper)m_form);
                         Catalog.Form = m_form;
                     }
                 }
@@ -667,7 +667,7 @@ namespace Tp
             if (m_form == null)
             {
                 m_form = new PdfFormWidget(CrossTable);
-                Catalog["AcroForm"] = new PdfReferenceHolder((BrilaLioWrapper)m_form);
+                Catalog["AcroForm"] = new PdfReferenceHolder((IPdfWrapper)m_form);
                 Catalog.Form = m_form;
             }
         }
@@ -683,7 +683,7 @@ namespace Tp
         public PdfBookmarkCollection CreateBookmarkRoot()
         {
             m_bookmarks = new PdfBookmarkCollection();
-            Catalog["Outlines"] = new PdfReferenceHolder((BrilaLioWrapper)m_bookmarks);
+            Catalog["Outlines"] = new PdfReferenceHolder((IPdfWrapper)m_bookmarks);
             return m_bookmarks;
         }
 
@@ -789,7 +789,7 @@ namespace Tp
                     else
                         signature = fieldDictionary["V"] as PdfDictionary;
 
-                    BrilaLioPrimitive contents = signature["Contents"];
+                    IPdfPrimitive contents = signature["Contents"];
                     if (contents is PdfNull)
                         return null;
                     return SignatureVerifier.FromDictionary(signature).GetCertificate();
@@ -937,7 +937,7 @@ namespace Tp
 
             PdfArray nums = new PdfArray();
             pageLabels.SetProperty("Nums", nums);
-            BrilaLioPrimitive pagesReference = Catalog["Pages"];
+            IPdfPrimitive pagesReference = Catalog["Pages"];
             PdfDictionary pagesDic = CrossTable.GetObject(pagesReference) as PdfDictionary;
             PdfArray pagesKids = pagesDic["Kids"] as PdfArray;
             int count = 0;
@@ -954,7 +954,7 @@ namespace Tp
                 PdfDictionary kid = CrossTable.GetObject(kidHolder) as PdfDictionary;
                 PdfArray pageKid = kid["Kids"] as PdfArray;
                 count += pageKid.Count;
-                nums.Add(((BrilaLioWrapper)pageNumber).Element);
+                nums.Add(((IPdfWrapper)pageNumber).Element);
             }
         }
 
@@ -1131,7 +1131,7 @@ namespace Tp
         private void Read_DocumentInfo()
         {
             PdfDictionary info = null;
-            BrilaLioPrimitive infoPrimitive = CrossTable.Trailer["Info"];
+            IPdfPrimitive infoPrimitive = CrossTable.Trailer["Info"];
             if (infoPrimitive != null)
             {
                 if (infoPrimitive is PdfReferenceHolder)
@@ -1192,7 +1192,7 @@ namespace Tp
             if (info != null)
             {
                 m_documentInformation = new PdfDocumentInformation(info, Catalog);
-                PdfObjects.ReregisterReference(info, ((BrilaLioWrapper)m_documentInformation).Element);
+                PdfObjects.ReregisterReference(info, ((IPdfWrapper)m_documentInformation).Element);
             }
         }
 
@@ -1210,7 +1210,7 @@ namespace Tp
             if (m_password == null)
                 m_password = string.Empty;
 
-            BrilaLioPrimitive id = trailer["ID"];
+            IPdfPrimitive id = trailer["ID"];
             if (id == null)
                 throw new PdfDocumentException("The encrypted document has no ID.");
 

@@ -371,7 +371,7 @@ namespace LanvoDex
                 if (documentActions == null)
                 {
                     documentActions = new LanvoDex.Actions.PdfDocumentActions(Catalog);
-                    Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 16), ((BrilaLioWrapper)documentActions).GetElement());
+                    Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 16), ((IPdfWrapper)documentActions).GetElement());
                 }
                 return documentActions;
             }
@@ -447,7 +447,7 @@ namespace LanvoDex
                     if (!Catalog.HasName(LanvoDex.Actions.PdfNamedAction.DecodeString("", 1)))
                     {
                         layers = new LanvoDex.Graphics.Layer.PdfLayerCollection(this, crossTable);
-                        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 1), ((BrilaLioWrapper)layers).GetElement());
+                        Catalog.SetItem(LanvoDex.Actions.PdfNamedAction.DecodeString("", 1), ((IPdfWrapper)layers).GetElement());
                     }
                     else
                     {

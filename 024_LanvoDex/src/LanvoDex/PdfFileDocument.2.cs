@@ -665,7 +665,7 @@ namespace LanvoDex
                     signatureDictionary = fieldDictionary.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5)) as PdfDictionary;
                 }
 
-                BrilaLioObject contents = signatureDictionary.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5));
+                IPdfObject contents = signatureDictionary.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5));
                 if (contents is PdfNull)
                 {
                     return null;
@@ -950,7 +950,7 @@ namespace LanvoDex
             PdfArray numbers = new PdfArray();
             pageLabels.SetProperty(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 2), numbers);
 
-            BrilaLioObject pagesReference = Catalog.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 2));
+            IPdfObject pagesReference = Catalog.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 2));
             PdfDictionary pages = CrossTable.GetObject(pagesReference) as PdfDictionary;
             PdfArray kids = pages.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 2)) as PdfArray;
 
@@ -969,7 +969,7 @@ namespace LanvoDex
                 var kidPages = kid.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 2)) as PdfArray;
                 pageIndex += kidPages.GetCount();
 
-                numbers.Add(((BrilaLioWrapper)pageNumber).GetElement());
+                numbers.Add(((IPdfWrapper)pageNumber).GetElement());
             }
         }
 
@@ -1000,7 +1000,7 @@ namespace LanvoDex
 
             if (Catalog.ContainsKey(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 0)))
             {
-                BrilaLioObject flag = Catalog.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 0));
+                IPdfObject flag = Catalog.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 0));
                 if (flag is PdfBooleanValue && (flag as PdfBooleanValue).GetValue())
                 {
                     LoadExtendedContent();
@@ -1177,7 +1177,7 @@ namespace LanvoDex
         private void UpdateDocumentInformation()
         {
             PdfDictionary information = null;
-            BrilaLioObject informationEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 1));
+            IPdfObject informationEntry = CrossTable.GetTrailer().GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 1));
             if (informationEntry != null)
             {
                 if (informationEntry is PdfReferenceObject)
@@ -1249,7 +1249,7 @@ namespace LanvoDex
             if (information != null)
             {
                 m_documentInformation = new PdfDocumentInformation(information, Catalog);
-                PdfObjects.Reregister(information, ((BrilaLioWrapper)m_documentInformation).GetElement());
+                PdfObjects.Reregister(information, ((IPdfWrapper)m_documentInformation).GetElement());
             }
         }
 
@@ -1268,7 +1268,7 @@ namespace LanvoDex
                 m_password = string.Empty;
             }
 
-            BrilaLioObject ids = trailer.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5));
+            IPdfObject ids = trailer.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5));
             if (ids == null)
             {
                 throw new PdfDocumentException(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", 5));

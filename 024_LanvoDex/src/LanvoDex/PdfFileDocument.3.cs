@@ -407,7 +407,7 @@ namespace LanvoDex
 			if (m_form == null)
 			{
 				m_form = new PdfFormWidget(CrossTable);
-				Catalog.ᜁ(PdfNamedAction.b("", 9), (BrilaLioPrimitive)new PdfReferenceHolder((BrilaLioWrapper)m_form));
+				Catalog.ᜁ(PdfNamedAction.b("", 9), (IPdfPrimitive)new PdfReferenceHolder((IPdfWrapper)m_form));
 				Catalog.ᜀ(m_form);
 			}
 		}
@@ -659,7 +659,7 @@ namespace LanvoDex
 		public PdfBookmarkCollection CreateBookmarks()
 		{
 			m_bookmarks = new PdfBookmarkCollection();
-			Catalog.ᜁ(PdfNamedAction.b("", 15), (BrilaLioPrimitive)new PdfReferenceHolder((BrilaLioWrapper)m_bookmarks));
+			Catalog.ᜁ(PdfNamedAction.b("", 15), (IPdfPrimitive)new PdfReferenceHolder((IPdfWrapper)m_bookmarks));
 			return m_bookmarks;
 		}
 
@@ -777,11 +777,11 @@ namespace LanvoDex
 			if (labels == null)
 			{
 				labels = new PdfDictionary();
-				Catalog.ᜀ(PdfNamedAction.b("", 10), (BrilaLioPrimitive)labels);
+				Catalog.ᜀ(PdfNamedAction.b("", 10), (IPdfPrimitive)labels);
 			}
 			PdfArray nums = new PdfArray();
-			labels.ᜀ(PdfNamedAction.b("", 10), (BrilaLioPrimitive)nums);
-			BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 10));
+			labels.ᜀ(PdfNamedAction.b("", 10), (IPdfPrimitive)nums);
+			IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 10));
 			PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
 			PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 10)) as PdfArray;
 			int pageIndex = 0;
@@ -792,12 +792,12 @@ namespace LanvoDex
 				{
 					number = new PdfPageNumber();
 				}
-				nums.ᜃ((BrilaLioPrimitive)new PdfIntegerValue(pageIndex));
+				nums.ᜃ((IPdfPrimitive)new PdfIntegerValue(pageIndex));
 				PdfReferenceHolder kidReference = kids.ᜂ(i) as PdfReferenceHolder;
-				PdfDictionary kid = CrossTable.ᜄ((BrilaLioPrimitive)kidReference) as PdfDictionary;
+				PdfDictionary kid = CrossTable.ᜄ((IPdfPrimitive)kidReference) as PdfDictionary;
 				PdfArray kidPages = kid.ᜈ(PdfNamedAction.b("", 10)) as PdfArray;
 				pageIndex += kidPages.ᜈ();
-				nums.ᜃ(((BrilaLioWrapper)number).ᜀ());
+				nums.ᜃ(((IPdfWrapper)number).ᜀ());
 			}
 		}
 
@@ -893,7 +893,7 @@ namespace LanvoDex
 		private PdfCatalog LoadCatalog()
 		{
 			PdfCatalog catalog = new PdfCatalog(this, CrossTable.ᜊ());
-			PdfObjects.ᜀ((BrilaLioPrimitive)CrossTable.ᜊ(), (BrilaLioPrimitive)catalog);
+			PdfObjects.ᜀ((IPdfPrimitive)CrossTable.ᜊ(), (IPdfPrimitive)catalog);
 			PdfDictionary dictionary = catalog;
 			if (dictionary != null)
 			{
@@ -931,7 +931,7 @@ namespace LanvoDex
 		private void ReadDocumentInformation()
 		{
 			PdfDictionary info = null;
-			BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 8));
+			IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 8));
 			if (infoEntry != null)
 			{
 				if (infoEntry is PdfReferenceHolder)
@@ -941,7 +941,7 @@ namespace LanvoDex
 				else
 				{
 					PdfReferenceHolder holder = new PdfReferenceHolder(infoEntry);
-					info = PdfObjectResolver.ᜂ((BrilaLioPrimitive)holder) as PdfDictionary;
+					info = PdfObjectResolver.ᜂ((IPdfPrimitive)holder) as PdfDictionary;
 				}
 			}
 			if (info != null && m_isEncrypted && Catalog.ᜉ() != null)
@@ -949,19 +949,19 @@ namespace LanvoDex
 				XmpMetadata metadata = Catalog.ᜉ();
 				if (info.ᜆ(PdfNamedAction.b("", 8)) && metadata.PDFSchema != null && metadata.PDFSchema.ᜅ() != string.Empty && metadata.PDFSchema.ᜅ() != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 				{
-					info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(metadata.PDFSchema.ᜅ()));
+					info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(metadata.PDFSchema.ᜅ()));
 				}
 				if (info.ᜆ(PdfNamedAction.b("", 8)) && metadata.DublinCoreSchema.ᜍ().ᜄ() != null && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != string.Empty && metadata.DublinCoreSchema.ᜍ().ᜄ()[0] != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 				{
-					info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
+					info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(metadata.DublinCoreSchema.ᜍ().ᜄ()[0]));
 				}
 				if (info.ᜆ(PdfNamedAction.b("", 8)) && metadata.DublinCoreSchema != null && metadata.DublinCoreSchema.ᜂ().ᜀ() != string.Empty && metadata.DublinCoreSchema.ᜂ().ᜀ() != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 				{
-					info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(metadata.DublinCoreSchema.ᜂ().ᜀ()));
+					info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(metadata.DublinCoreSchema.ᜂ().ᜀ()));
 				}
 				if (info.ᜆ(PdfNamedAction.b("", 8)) && metadata.BasicSchema != null && metadata.BasicSchema.ᜌ() != string.Empty && metadata.BasicSchema.ᜌ() != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 				{
-					info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(metadata.BasicSchema.ᜌ()));
+					info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(metadata.BasicSchema.ᜌ()));
 				}
 				if (info.ᜆ(PdfNamedAction.b("", 8)) && metadata.BasicSchema != null)
 				{
@@ -972,7 +972,7 @@ namespace LanvoDex
 						if (currentCreated.ToString() != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 						{
 							DateTime creationDate = metadata.BasicSchema.ᜅ();
-							info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(creationDate.ToString(PdfNamedAction.b("", 8))));
+							info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(creationDate.ToString(PdfNamedAction.b("", 8))));
 						}
 					}
 				}
@@ -985,7 +985,7 @@ namespace LanvoDex
 						if (currentModified.ToString() != (info.ᜈ(PdfNamedAction.b("", 8)) as FileSpecification).ᜆ())
 						{
 							DateTime modificationDate = metadata.BasicSchema.ᜋ();
-							info.ᜀ(PdfNamedAction.b("", 8), (BrilaLioPrimitive)new FileSpecification(modificationDate.ToString(PdfNamedAction.b("", 8))));
+							info.ᜀ(PdfNamedAction.b("", 8), (IPdfPrimitive)new FileSpecification(modificationDate.ToString(PdfNamedAction.b("", 8))));
 						}
 					}
 				}
@@ -993,7 +993,7 @@ namespace LanvoDex
 			if (info != null)
 			{
 				m_documentInformation = new PdfDocumentInformation(info, Catalog);
-				PdfObjects.ᜀ((BrilaLioPrimitive)info, ((BrilaLioWrapper)m_documentInformation).ᜀ());
+				PdfObjects.ᜀ((IPdfPrimitive)info, ((IPdfWrapper)m_documentInformation).ᜀ());
 			}
 		}
 
@@ -1010,7 +1010,7 @@ namespace LanvoDex
 			{
 				m_password = string.Empty;
 			}
-			BrilaLioPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 18));
+			IPdfPrimitive idEntry = trailer.ᜈ(PdfNamedAction.b("", 18));
 			if (idEntry == null)
 			{
 				throw new PdfDocumentException(PdfNamedAction.b("", 18));

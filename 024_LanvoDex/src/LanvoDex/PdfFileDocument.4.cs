@@ -339,7 +339,7 @@ namespace LanvoDex
       if (this.m_form != null)
         return;
       this.m_form = new PdfFormWidget(this.CrossTable);
-      this.Catalog.ᜁ(PdfNamedAction.b("", index), (PdfObject) new PdfReference((BrilaLioWrapper) this.m_form));
+      this.Catalog.ᜁ(PdfNamedAction.b("", index), (PdfObject) new PdfReference((IPdfWrapper) this.m_form));
       this.Catalog.ᜀ(this.m_form);
     }
 
@@ -355,7 +355,7 @@ namespace LanvoDex
     {
       int index = 18;
       this.m_bookmarks = new PdfBookmarkCollection();
-      this.Catalog.ᜁ(PdfNamedAction.b("", index), (PdfObject) new PdfReference((BrilaLioWrapper) this.m_bookmarks));
+      this.Catalog.ᜁ(PdfNamedAction.b("", index), (PdfObject) new PdfReference((IPdfWrapper) this.m_bookmarks));
       return this.m_bookmarks;
     }
 
@@ -489,7 +489,7 @@ namespace LanvoDex
         PdfDictionary node = this.CrossTable.ᜄ((PdfObject) kid) as PdfDictionary;
         PdfArray nodeKids = node.ᜈ(PdfNamedAction.b("", index)) as PdfArray;
         pageIndex += nodeKids.ᜈ();
-        numbers.ᜃ(((BrilaLioWrapper) pageNumber).ᜀ());
+        numbers.ᜃ(((IPdfWrapper) pageNumber).ᜀ());
       }
     }
 
@@ -650,7 +650,7 @@ namespace LanvoDex
       if (info != null)
       {
         this.m_documentInfo = new PdfDocumentInformation(info, this.Catalog);
-        PdfObjects.ᜀ((PdfObject) info, ((BrilaLioWrapper) this.m_documentInfo).ᜀ());
+        PdfObjects.ᜀ((PdfObject) info, ((IPdfWrapper) this.m_documentInfo).ᜀ());
       }
     }
 

@@ -612,7 +612,7 @@ namespace LanvoDex
 					{
 						signature = dictionary.GetValue(PdfNamedAction.b("", num)) as ObjectDictionary;
 					}
-					BrilaLioObject contents = signature.GetValue(PdfNamedAction.b("", num));
+					IPdfObject contents = signature.GetValue(PdfNamedAction.b("", num));
 					if (contents is NullObject)
 					{
 						return null;
@@ -873,7 +873,7 @@ namespace LanvoDex
 			}
 			ArrayObject numbers = new ArrayObject();
 			pageLabels.SetValue(PdfNamedAction.b("", num), numbers);
-			BrilaLioObject pagesEntry = this.Catalog.GetValue(PdfNamedAction.b("", num));
+			IPdfObject pagesEntry = this.Catalog.GetValue(PdfNamedAction.b("", num));
 			ObjectDictionary pages = this.CrossTable.GetObject(pagesEntry) as ObjectDictionary;
 			ArrayObject kids = pages.GetValue(PdfNamedAction.b("", num)) as ArrayObject;
 			int pageIndex = 0;
@@ -889,7 +889,7 @@ namespace LanvoDex
 				ObjectDictionary kid = this.CrossTable.GetObject(kidReference) as ObjectDictionary;
 				ArrayObject kidPages = kid.GetValue(PdfNamedAction.b("", num)) as ArrayObject;
 				pageIndex += kidPages.GetCount();
-				numbers.Add(((BrilaLioWrapper)pdfPageNumber).GetElement());
+				numbers.Add(((IPdfWrapper)pdfPageNumber).GetElement());
 			}
 		}
 
@@ -924,7 +924,7 @@ namespace LanvoDex
 			this.ReadMarkInfo();
 			if (this.Catalog.ContainsKey(PdfNamedAction.b("", index)))
 			{
-				BrilaLioObject value = this.Catalog.GetValue(PdfNamedAction.b("", index));
+				IPdfObject value = this.Catalog.GetValue(PdfNamedAction.b("", index));
 				if (value is BooleanObject && (value as BooleanObject).GetValue())
 				{
 					this.ProcessCatalog();
@@ -1065,7 +1065,7 @@ namespace LanvoDex
 		{
 			int index = 3;
 			ObjectDictionary info = null;
-			BrilaLioObject infoEntry = this.CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", index));
+			IPdfObject infoEntry = this.CrossTable.GetTrailer().GetValue(PdfNamedAction.b("", index));
 			if (infoEntry != null)
 			{
 				if (infoEntry is PdfReference)
@@ -1111,7 +1111,7 @@ namespace LanvoDex
 			if (info != null)
 			{
 				this.documentInformation = new PdfDocumentInformation(info, this.Catalog);
-				this.PdfObjects.Replace(info, ((BrilaLioWrapper)this.documentInformation).GetElement());
+				this.PdfObjects.Replace(info, ((IPdfWrapper)this.documentInformation).GetElement());
 			}
 		}
 
@@ -1127,7 +1127,7 @@ namespace LanvoDex
 				{
 					this.password = string.Empty;
 				}
-				BrilaLioObject ids = trailer.GetValue(PdfNamedAction.b("", num));
+				IPdfObject ids = trailer.GetValue(PdfNamedAction.b("", num));
 				if (ids == null)
 				{
 					throw new PdfDocumentException(PdfNamedAction.b("", num));

@@ -458,7 +458,7 @@ namespace LanvoDex
             {
                 Stream.SetData(compressed);
                 PdfArray filters = new PdfArray();
-                filters.AddRange(new BrilaLioPrimitive[]{new PdfName(""), new PdfName("")});
+                filters.AddRange(new IPdfPrimitive[]{new PdfName(""), new PdfName("")});
                 Stream.SetProperty("", filters);
             }
             Stream.SetCompression(false);

@@ -913,7 +913,7 @@ namespace Spire
 				}
 				PdfArray numbers = new PdfArray();
 				pageLabels.ᜀ(PdfNamedAction.b("", 16), numbers);
-				BrilaLioPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 16));
+				IPdfPrimitive pagesEntry = Catalog.ᜈ(PdfNamedAction.b("", 16));
 				PdfDictionary pages = CrossTable.ᜄ(pagesEntry) as PdfDictionary;
 				PdfArray kids = pages.ᜈ(PdfNamedAction.b("", 16)) as PdfArray;
 				int pageIndex = 0;
@@ -929,7 +929,7 @@ namespace Spire
 					PdfDictionary section = CrossTable.ᜄ(kid) as PdfDictionary;
 					PdfArray sectionKids = section.ᜈ(PdfNamedAction.b("", 16)) as PdfArray;
 					pageIndex += sectionKids.ᜈ();
-					numbers.ᜃ(((BrilaLioWrapper)pageNumber).ᜀ());
+					numbers.ᜃ(((IPdfWrapper)pageNumber).ᜀ());
 				}
 			}
 
@@ -1067,7 +1067,7 @@ namespace Spire
 			private void ReadDocumentInformation()
 			{
 				PdfDictionary info = null;
-				BrilaLioPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 16));
+				IPdfPrimitive infoEntry = CrossTable.ᜋ().ᜈ(PdfNamedAction.b("", 16));
 				if (infoEntry != null)
 				{
 					if (infoEntry is PdfReference)
@@ -1121,7 +1121,7 @@ namespace Spire
 				if (info != null)
 				{
 					m_documentInformation = new PdfDocumentInformation(info, Catalog);
-					PdfObjects.ᜀ(info, ((BrilaLioWrapper)m_documentInformation).ᜀ());
+					PdfObjects.ᜀ(info, ((IPdfWrapper)m_documentInformation).ᜀ());
 				}
 			}
 
@@ -1144,7 +1144,7 @@ namespace Spire
 					{
 						m_password = string.Empty;
 					}
-					BrilaLioPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 11));
+					IPdfPrimitive id = trailer.ᜈ(PdfNamedAction.b("", 11));
 					if (id == null)
 					{
 						throw new LanvoDex.Exceptions.PdfDocumentException(PdfNamedAction.b("", 11));

@@ -29,7 +29,7 @@ namespace LanvoDex
 			list = new List<object>();
 		}
 
-		internal void CopyItemsTo(BrilaLioWrapper[] array, int arrayIndex)
+		internal void CopyItemsTo(IPdfWrapper[] array, int arrayIndex)
 		{
 			if (array == null)
 			{

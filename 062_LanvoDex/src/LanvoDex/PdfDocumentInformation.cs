@@ -8,7 +8,7 @@ namespace LanvoDex
     /// <summary>
     /// This class stores the information of the pdf document such as Author,Creator,Title etc.
     /// </summary>
-    public class PdfDocumentInformation : BrilaLioWrapper
+    public class PdfDocumentInformation : IPdfWrapper
     {
         private const string ReservedKeys = ",title,author,subject,keywords,creator,producer,creationdate,modificationdate,trap,";
 
@@ -420,7 +420,7 @@ namespace LanvoDex
             }
         }
 
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

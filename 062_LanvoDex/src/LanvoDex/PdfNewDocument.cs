@@ -76,14 +76,14 @@ namespace LanvoDex
 
             // The objects whose internals may be shared (the CIE color spaces: PdfLabColorSpace/PdfCalGrayColorSpace look
             // for an equal one before building their array, under PdfColorSpaces.s_syncObject).
-            private readonly List<BrilaLioInternalsHolder> holders = new List<BrilaLioInternalsHolder>();
+            private readonly List<IPdfInternalsHolder> holders = new List<IPdfInternalsHolder>();
 
             /// <summary>
             /// Returns a registered object equal to the given one (its internals are reused), or registers it and returns null.
             /// </summary>
-            internal BrilaLioInternalsHolder Search(BrilaLioInternalsHolder holder)
+            internal IPdfInternalsHolder Search(IPdfInternalsHolder holder)
             {
-                foreach (BrilaLioInternalsHolder cached in holders)
+                foreach (IPdfInternalsHolder cached in holders)
                 {
                     if (cached != holder && cached.IsEqual(holder))
                     {
@@ -245,7 +245,7 @@ namespace LanvoDex
                 PdfSection section = Sections[i];
                 PdfPageNumber number = section.PageNumber ?? new PdfPageNumber();
                 numbers.Add(new PdfNumber(pageIndex));
-                numbers.Add(((BrilaLioWrapper)number).Element);
+                numbers.Add(((IPdfWrapper)number).Element);
                 pageIndex += section.Count;
             }
             PdfDictionary pageLabels = new PdfDictionary();

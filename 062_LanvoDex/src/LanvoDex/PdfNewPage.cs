@@ -56,7 +56,7 @@ namespace LanvoDex
                 if (annotations == null)
                 {
                     annotations = new LanvoDex.Annotations.PdfAnnotationCollection(this);
-                    this.Dictionary.SetProperty("Annots", ((BrilaLioWrapper)annotations).Element);
+                    this.Dictionary.SetProperty("Annots", ((IPdfWrapper)annotations).Element);
                 }
                 return annotations;
             }
@@ -175,7 +175,7 @@ namespace LanvoDex
 				if (transition != null)
 				{
 					this.Dictionary.SetItem("Dur", new PdfNumber(transition.PageDuration));
-					this.Dictionary.SetItem("Trans", ((BrilaLioWrapper)transition).Element);
+					this.Dictionary.SetItem("Trans", ((IPdfWrapper)transition).Element);
 				}
 			}
             this.OnBeginSave(new EventArgs());

@@ -61,11 +61,11 @@ namespace LanvoDex
             }
 
             PdfDictionaryObject alt = resources.GetValue(PdfNamedAction.DecryptString((""), (7))) as PdfDictionaryObject;
-            Dictionary<PdfName, BrilaLioPrimitive> hash = alt.GetItems();
+            Dictionary<PdfName, IPdfPrimitive> hash = alt.GetItems();
 
             List<PdfName> altNames = new List<PdfName>();
-            List<BrilaLioPrimitive> altItems = new List<BrilaLioPrimitive>();
-            foreach (KeyValuePair<PdfName, BrilaLioPrimitive> entry in hash)
+            List<IPdfPrimitive> altItems = new List<IPdfPrimitive>();
+            foreach (KeyValuePair<PdfName, IPdfPrimitive> entry in hash)
             {
                 PdfStream altStream = (entry.Value as PdfReferenceHolder).GetObject() as PdfStream;
                 string itemText = "";
@@ -89,12 +89,12 @@ namespace LanvoDex
                             && altResources.ContainsKey(PdfNamedAction.DecryptString((""), (7)))
                             && altResources.GetValue(PdfNamedAction.DecryptString((""), (7))) is PdfDictionaryObject)
                         {
-                            Dictionary<PdfName, BrilaLioPrimitive> properties = ExtractDictionary(altResources);
+                            Dictionary<PdfName, IPdfPrimitive> properties = ExtractDictionary(altResources);
                             if (properties != null)
                             {
                                 altNames.Clear();
                                 altItems.Clear();
-                                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> property in properties)
+                                foreach (KeyValuePair<PdfName, IPdfPrimitive> property in properties)
                                 {
                                     altNames.Add(property.Key);
                                     altItems.Add(property.Value);
@@ -118,7 +118,7 @@ namespace LanvoDex
                     }
 
                     PdfDictionaryObject nestedItems = nested.GetValue(PdfNamedAction.DecryptString((""), (7))) as PdfDictionaryObject;
-                    foreach (KeyValuePair<PdfName, BrilaLioPrimitive> nestedEntry in nestedItems.GetItems())
+                    foreach (KeyValuePair<PdfName, IPdfPrimitive> nestedEntry in nestedItems.GetItems())
                     {
                         altStream = (nestedEntry.Value as PdfReferenceHolder).GetObject() as PdfStream;
                         bool isNestedOtherType = !(altStream.ContainsKey(PdfNamedAction.DecryptString((""), (7)))
@@ -129,7 +129,7 @@ namespace LanvoDex
                         }
 
                         PdfDictionaryObject nestedResources = altStream.GetValue(PdfNamedAction.DecryptString((""), (7))) as PdfDictionaryObject;
-                        Dictionary<PdfName, BrilaLioPrimitive> nestedProperties = ExtractDictionary(nestedResources);
+                        Dictionary<PdfName, IPdfPrimitive> nestedProperties = ExtractDictionary(nestedResources);
                         if (nestedProperties == null)
                         {
                             itemText = ContentParser.ReadDestinations(altStream.ToBytes(), this, ResourceNames, ContentItems);
@@ -139,7 +139,7 @@ namespace LanvoDex
                         {
                             altNames.Clear();
                             altItems.Clear();
-                            foreach (KeyValuePair<PdfName, BrilaLioPrimitive> property in nestedProperties)
+                            foreach (KeyValuePair<PdfName, IPdfPrimitive> property in nestedProperties)
                             {
                                 altNames.Add(property.Key);
                                 altItems.Add(property.Value);
@@ -171,9 +171,9 @@ namespace LanvoDex
             }
             if (this.ContentItems != null && this.ContentItems.Count > 0)
             {
-                foreach (BrilaLioPrimitive item in this.ContentItems)
+                foreach (IPdfPrimitive item in this.ContentItems)
                 {
-                    BrilaLioPrimitive layerObject = null;
+                    IPdfPrimitive layerObject = null;
                     if (item is PdfReferenceHolder)
                     {
                         layerObject = (item as PdfReferenceHolder).GetObject();

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace LanvoDex
 {
-	public abstract partial class PdfPageBase : BrilaLioWrapper
+	public abstract partial class PdfPageBase : IPdfWrapper
 	{
 		private void FindTextMatches(PdfTextFindCollection A_0, string A_1)
 		{

@@ -166,7 +166,7 @@ namespace LanvoDex
         /// <param name="primitive"><para>Dictionary or reference to a dictionary.</para></param>
         /// <param name="key"><para>The specified key.</para></param>
         /// <returns>The value, or null if the key is not present.</returns>
-        internal BrilaLioPrimitive FindChildObject(BrilaLioPrimitive primitive, string key)
+        internal IPdfPrimitive FindChildObject(IPdfPrimitive primitive, string key)
         {
             PdfDictionaryObject dictionary = primitive as PdfDictionaryObject;
             if (dictionary == null)
@@ -182,14 +182,14 @@ namespace LanvoDex
         /// <param name="primitive"><para>Dictionary or reference to a dictionary.</para></param>
         /// <param name="key"><para>The specified key.</para></param>
         /// <returns>The name or string value, or null.</returns>
-        internal string GetChildValue(BrilaLioPrimitive primitive, string key)
+        internal string GetChildValue(IPdfPrimitive primitive, string key)
         {
             PdfDictionaryObject dictionary = primitive as PdfDictionaryObject;
             if (dictionary == null)
                 dictionary = (primitive as PdfReference).Resolve() as PdfDictionaryObject;
             if (!dictionary.ContainsKey(key))
                 return null;
-            BrilaLioPrimitive value = dictionary.GetValue(key);
+            IPdfPrimitive value = dictionary.GetValue(key);
             if (value is PdfName)
                 return (value as PdfName).GetValue();
             if (value is PdfString)

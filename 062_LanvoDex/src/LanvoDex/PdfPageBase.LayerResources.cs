@@ -9,7 +9,7 @@ namespace LanvoDex
 	/// <summary>
 	/// The abstract base class that defines a pdf page
 	/// </summary>
-	public abstract partial class PdfPageBase : BrilaLioWrapper
+	public abstract partial class PdfPageBase : IPdfWrapper
     {
 		/// <summary>
 		/// Collects the resource entries used by the page's layers

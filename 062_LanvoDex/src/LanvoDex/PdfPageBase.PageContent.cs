@@ -13,7 +13,7 @@ namespace LanvoDex
     /// <summary>
     /// Represents a PDF page.
     /// </summary>
-    public abstract partial class PdfPageBase : BrilaLioWrapper
+    public abstract partial class PdfPageBase : IPdfWrapper
     {
         private string ResolvePageContent(string[] text, string fontname, PdfPageResources page_resource)
         {

@@ -11,7 +11,7 @@ namespace LanvoDex
     /// <summary>
     /// Represents a single page of the <see cref="PdfDocument"/>.
     /// </summary>
-    public abstract partial class PdfPageBase : BrilaLioWrapper
+    public abstract partial class PdfPageBase : IPdfWrapper
     {
         #region Fields
         private bool containsAllDocTemplates = true;

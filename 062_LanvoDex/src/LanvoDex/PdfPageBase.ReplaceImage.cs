@@ -71,7 +71,7 @@ namespace LanvoDex
                 }
 
                 PdfDictionaryObject obj = resources.GetValue(PdfResourceNames.XObject) as PdfDictionaryObject;
-                Dictionary<PdfName, BrilaLioPrimitive> xobjects = obj.GetItems();
+                Dictionary<PdfName, IPdfPrimitive> xobjects = obj.GetItems();
                 if (imageIndex >= xobjects.Count)
                 {
                     throw new ArgumentException("has no xobject error!");
@@ -79,7 +79,7 @@ namespace LanvoDex
 
                 int i = 0;
                 bool isFoundRef = false;
-                foreach (KeyValuePair<PdfName, BrilaLioPrimitive> item in xobjects)
+                foreach (KeyValuePair<PdfName, IPdfPrimitive> item in xobjects)
                 {
                     if (i == imageIndex)
                     {
@@ -187,8 +187,8 @@ namespace LanvoDex
                 return false;
             }
             PdfDictionaryObject resObj = resources.GetValue(PdfResourceNames.XObject) as PdfDictionaryObject;
-            Dictionary<PdfName, BrilaLioPrimitive> xobjects = resObj.GetItems();
-            foreach (KeyValuePair<PdfName, BrilaLioPrimitive> dictionary in xobjects)
+            Dictionary<PdfName, IPdfPrimitive> xobjects = resObj.GetItems();
+            foreach (KeyValuePair<PdfName, IPdfPrimitive> dictionary in xobjects)
             {
                 long imageObjectID = (dictionary.Value as PdfReferenceHolder).GetReference().ObjectNumber;
                 if (imageObjectID == idToReplace)

@@ -14,7 +14,7 @@ namespace LanvoDex
     /// <summary>
     /// The PdfPageBase is a abstract class and represents a page in the PDF document.
     /// </summary>
-    public abstract partial class PdfPageBase : BrilaLioWrapper
+    public abstract partial class PdfPageBase : IPdfWrapper
     {
         /// <summary>
         /// Deletes image from page.
@@ -175,9 +175,9 @@ namespace LanvoDex
             this.pageTree = res;
         }
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return this.pageDictionary; }
         }

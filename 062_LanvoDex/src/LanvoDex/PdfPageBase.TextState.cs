@@ -9,7 +9,7 @@ using LanvoDex.Exporting;
 
 namespace LanvoDex
 {
-    public abstract partial class PdfPageBase : BrilaLioWrapper
+    public abstract partial class PdfPageBase : IPdfWrapper
     {
         private void ProcessContent(ElementList A_0, PdfPageResources A_1)
         {

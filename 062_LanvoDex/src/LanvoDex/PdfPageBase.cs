@@ -10,7 +10,7 @@ using LanvoDex.Actions;
 
 namespace LanvoDex
 {
-    public abstract partial class PdfPageBase : BrilaLioWrapper
+    public abstract partial class PdfPageBase : IPdfWrapper
     {
         #region 变量
         private Color backgroundColor = Color.White;
@@ -29,7 +29,7 @@ namespace LanvoDex
         private PdfAnnotationCollection annotationCollection;
         internal static bool ContentsChanged = false;
         private List<PdfName> ResourceNames;
-        internal List<BrilaLioPrimitive> ContentItems;
+        internal List<IPdfPrimitive> ContentItems;
         private int[] pageIndices;
         private List<RectangleF> imageBounds;
 
@@ -338,7 +338,7 @@ namespace LanvoDex
                     if (this is PdfNewPage)
                     {
                         annotationCollection = new PdfAnnotationCollection(this as PdfNewPage);
-                        Dictionary.SetProperty(PdfNamedAction.DecryptString("", 17), ((BrilaLioWrapper)annotationCollection).GetElement());
+                        Dictionary.SetProperty(PdfNamedAction.DecryptString("", 17), ((IPdfWrapper)annotationCollection).GetElement());
                     }
                     else
                     {
@@ -494,9 +494,9 @@ namespace LanvoDex
             {
                 layer = layers[0];
                 PdfStream stream = null;
-                if (layer != null && ((BrilaLioWrapper)layer).GetElement() is PdfStream)
+                if (layer != null && ((IPdfWrapper)layer).GetElement() is PdfStream)
                 {
-                    stream = ((BrilaLioWrapper)layer).GetElement() as PdfStream;
+                    stream = ((IPdfWrapper)layer).GetElement() as PdfStream;
                 }
                 //内容以Q结尾时整体包裹q和Q
                 if (stream != null
@@ -521,11 +521,11 @@ namespace LanvoDex
             {
                 layer = layers[i];
                 PdfStream stream = null;
-                if (layer == null || !(((BrilaLioWrapper)layer).GetElement() is PdfStream))
+                if (layer == null || !(((IPdfWrapper)layer).GetElement() is PdfStream))
                 {
                     continue;
                 }
-                stream = ((BrilaLioWrapper)layer).GetElement() as PdfStream;
+                stream = ((IPdfWrapper)layer).GetElement() as PdfStream;
                 if (stream == null)
                 {
                     continue;

@@ -335,7 +335,7 @@ namespace LanvoDex
             {
                 PdfPageLayer layer = this[i];
                 layer.RestoreCanvasState();
-                d = ((BrilaLioWrapper)layer).Element as ContentStream;
+                d = ((IPdfWrapper)layer).Element as ContentStream;
                 if (flag)
                     d.WriteObjectTree();
                 d.GetBuffer().WriteTo(stream);

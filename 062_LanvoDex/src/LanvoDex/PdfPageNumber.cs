@@ -7,7 +7,7 @@ namespace LanvoDex
 
     using LanvoDex.Graphics;
 
-    public class PdfPageNumber : BrilaLioWrapper
+    public class PdfPageNumber : IPdfWrapper
     {
         private PdfDictionaryObject pageNumber = new PdfDictionaryObject();
 
@@ -164,8 +164,8 @@ namespace LanvoDex
             return numberStyle;
         }        
 
-        #region BrilaLioWrapper Members
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        #region IPdfWrapper Members
+        IPdfPrimitive IPdfWrapper.Element
         {
             get 
             {                

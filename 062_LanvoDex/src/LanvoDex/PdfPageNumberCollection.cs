@@ -9,7 +9,7 @@ namespace LanvoDex
     /// <summary>
     /// Represents a collection of page labels.
     /// </summary>
-    public class PdfPageNumberCollection : BrilaLioWrapper
+    public class PdfPageNumberCollection : IPdfWrapper
     {
         #region Properties
 
@@ -56,7 +56,7 @@ namespace LanvoDex
         #endregion
 
         #region Private methods
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

@@ -7,7 +7,7 @@ namespace LanvoDex
     /// <summary>
     /// The transition effect of a page.
     /// </summary>
-    public class PdfPageTransition : BrilaLioWrapper, ICloneable
+    public class PdfPageTransition : IPdfWrapper, ICloneable
     {
         private PdfTransitionStyle style = PdfTransitionStyle.Replace;
         private float duration = 1f;
@@ -83,7 +83,7 @@ namespace LanvoDex
             return dictionary;
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return GetDictionary(); }
         }

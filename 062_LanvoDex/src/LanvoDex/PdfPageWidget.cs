@@ -99,7 +99,7 @@ namespace LanvoDex
             PdfResources resource = null;
             if (Dictionary.ContainsKey(PdfNamedAction.DecryptString("", 3)) && !m_disposed)
             {
-                BrilaLioPrimitive resources = Dictionary.GetItem(PdfNamedAction.DecryptString("", 3));
+                IPdfPrimitive resources = Dictionary.GetItem(PdfNamedAction.DecryptString("", 3));
                 PdfDictionaryObject dict = PageContent.ResolveObject(resources) as PdfDictionaryObject;
                 resource = new PdfResources(dict);
                 if (ReferenceEquals(dict, resources))
@@ -114,7 +114,7 @@ namespace LanvoDex
                 if ((resource.CollectEntries().Count == 0 || resource.GetItems().Count == 0)
                     && Dictionary.ContainsKey(PdfNamedAction.DecryptString("", 3)))
                 {
-                    BrilaLioPrimitive item = Dictionary.GetItem(PdfNamedAction.DecryptString("", 3));
+                    IPdfPrimitive item = Dictionary.GetItem(PdfNamedAction.DecryptString("", 3));
                     PdfDictionaryObject parent = null;
                     if (item is PdfReferenceHolder)
                         parent = ((PdfReferenceHolder)item).Object as PdfDictionaryObject;

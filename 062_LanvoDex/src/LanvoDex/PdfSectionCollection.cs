@@ -7,7 +7,7 @@ namespace LanvoDex
     using System.Collections.Generic;
     using System.Drawing;
 
-    public partial class PdfSectionCollection : BrilaLioWrapper, IEnumerable
+    public partial class PdfSectionCollection : IPdfWrapper, IEnumerable
     {
         private List<PdfSection> __sections = new List<PdfSection>();
         internal const int RotationAngleStep = 90;
@@ -107,7 +107,7 @@ namespace LanvoDex
             return new PdfSectionCollectionEnumerator(this);
         }
 
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

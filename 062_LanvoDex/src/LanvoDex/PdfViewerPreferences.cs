@@ -5,7 +5,7 @@ namespace LanvoDex
     /// <summary>
     /// The preferences a viewer applies when it opens the document.
     /// </summary>
-    public class PdfViewerPreferences : BrilaLioWrapper
+    public class PdfViewerPreferences : IPdfWrapper
     {
         private readonly PdfDictionary dictionary = new PdfDictionary();
 
@@ -16,7 +16,7 @@ namespace LanvoDex
         {
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return dictionary; }
         }

@@ -1,13 +1,13 @@
 // Type joins (one class under several names in 062/015/024).
-// 015's PdfWriter2 is the PDF writer interface of 062's BrilaLioWriter (position, seek, length, document,
+// 015's PdfWriter2 is the PDF writer interface of 062's IPdfWriter (position, seek, length, document,
 // write primitive/number/name/chars/bytes); 015 PdfContentWriter (a copy of the file writer) implements it.
-global using PdfWriter2 = global::BrilaLioWriter;
+global using PdfWriter2 = global::IPdfWriter;
 // 024's NumericPrimitive is 062's PdfNumber slot for slot (IntValue=GetStatus, Priority(int)=SetIndex, Priority()=GetIndex,
 // FloatValue(float)=AsFloat, IsSaved=IsIndirect, Index=ObjectNumber, FormatFloat, Attach=Accept); the file parser builds PdfNumber.
 global using NumericPrimitive = global::PdfNumber;
 // 062's sprỘ is the PDF writer interface the primitives save through (PdfNumber/PdfName/PdfString.Accept, ContentStream.WriteTo:
 // WriteName/WriteBytes/Document), the parameter of PdfObject.Accept; the file writer (PdfWriter) and the content writer (PdfContentWriter) both implement it.
-global using sprỘ = global::BrilaLioWriter;
+global using sprỘ = global::IPdfWriter;
 // 024's OptionalContentMembership is the object reference (number, generation) of 062's IndirectReference: same fields,
 // ctors (long,int)/(string,string), ToString "n g", Equals/GetHashCode; the shared alias ObjectKey names IndirectReference.
 global using OptionalContentMembership = global::IndirectReference;
@@ -25,11 +25,11 @@ global using PrimitiveState = global::PdfNullValue;
 // GetObject = Target, AreEqual/AreDifferent, Accept writes "n g R" through the cross table's reference = Save); the cross
 // table resolves and writes only PdfReference.
 global using PdfReferenceHolder = global::PdfReference;
-// 024's BrilaLioEncryptor is the standard security handler of 062's EncryptionHandler member for member (ResolveArray =
+// 024's IPdfEncryptor is the standard security handler of 062's EncryptionHandler member for member (ResolveArray =
 // EncryptionDictionary, HandlerName = FilterName, EncryptionKeySize = KeySize, Revision = GetRevision, OwnerKey = OwnerHash,
 // Clone3 = Clone6, ReadEncryptionDictionary = LoadFromDictionary, TryAuthenticate = TryLoadIdentity, ComputeObjectKey,
 // WriteEncryptionEntries = WriteToDictionary); PdfSecurity.Encryptor and the loaded document make EncryptionHandler.
-global using BrilaLioEncryptor = global::EncryptionHandler;
+global using IPdfEncryptor = global::EncryptionHandler;
 // 062's spr᳸ is the reference holder (x is spr᳸ -> ((spr᳸)x).ᜅ() resolves it; spr᳸.ᜀ(r, null) = AreDifferent) = PdfReference.
 global using spr᳸ = global::PdfReference;
 // 015's PdfStreamContent (015 Program.cs) is the PDF stream object of 062's ContentStream member for member (GetContentStream =
@@ -69,7 +69,7 @@ global using BigEndianReader3 = global::BigEndianReader2;
 // is 062's LicenseValidator (GetLicenseType(License), IsLicenseValid(InternalLicense); 015 holds three more copies). It reads
 // the licence the Spire.License stand-in hands out, which is none: GetLicenseType answers 0 (no licence), the test false.
 global using LicenseResolver = global::LicenseValidator;
-// 015's PdfLayerReference (Graphics/Layer: new PdfLayerReference(((BrilaLioWrapper)layer).Element) into the /OCGs and /Order arrays)
+// 015's PdfLayerReference (Graphics/Layer: new PdfLayerReference(((IPdfWrapper)layer).Element) into the /OCGs and /Order arrays)
 // is the object reference 024's copy of the same code builds there: new PdfReference(((...)item).Element).
 global using PdfLayerReference = global::PdfReference;
 // 024 FontFactory2 (the process-wide font cache TextOperandParser falls back to when the document has none) and 062 FontRegistry
@@ -88,15 +88,15 @@ global using DeflateWriter = global::TrueTypeFontParser;
 global using PrimitiveChangeHandler = global::ChangeHandler;
 global using ChangeEventArgs = global::ResourceEventArgs;
 // 062 PdfPageBase.ReplaceImage ReplaceImage: new PdfReferenceHolder((PdfPageT)image), where 015's copy makes the reference over the image
-// itself (its wrapper form): PdfPageT is the element-wrapper interface PdfImage implements (BrilaLioWrapper, PdfReference(BrilaLioWrapper)).
-global using PdfPageT = global::BrilaLioWrapper;
+// itself (its wrapper form): PdfPageT is the element-wrapper interface PdfImage implements (IPdfWrapper, PdfReference(IPdfWrapper)).
+global using PdfPageT = global::IPdfWrapper;
 // 024's DocumentEventArgs/DocumentEventHandler (024 Pdf3DStreamObject's begin/end save events, 024 OptionalContentLayer =
 // LayerOutlineRoot's dictionary handler) are 062's ResourceEventArgs (ctor(writer), Resource() = Document) and ChangeHandler.
 global using DocumentEventArgs = global::ResourceEventArgs;
 global using DocumentEventHandler = global::ChangeHandler;
 // 024's IAutomaticFieldCollection (new PdfReference((IAutomaticFieldCollection)x), `PdfObject IAutomaticFieldCollection.Element`)
-// is the element-wrapper interface 015/062 name BrilaLioWrapper (Element; PdfReference(BrilaLioWrapper)).
-global using IAutomaticFieldCollection = global::BrilaLioWrapper;
+// is the element-wrapper interface 015/062 name IPdfWrapper (Element; PdfReference(IPdfWrapper)).
+global using IAutomaticFieldCollection = global::IPdfWrapper;
 // The font data source (a file or a byte array the TrueType parser opens): 015 names it ContentPart
 // (FontFinder/ContentProvider.GetSources, ByteStreamSource2, FontSpecification), 024 ContentElement
 // (StreamSource2, ByteArraySource2; that name is compiled for other classes, so 024's sites are retyped),
@@ -124,10 +124,10 @@ global using Margin2 = global::Spacing2;
 // general helper 062 CommonHelper, which declares those members; the other class of that name, 024 Utilities.cs's
 // drawing helpers, which nothing calls, is named DrawingUtilities. 024 names in CommonHelper.CallerNames.cs.
 global using Utilities = global::CommonHelper;
-// The color spaces' cache interface BrilaLioCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
+// The color spaces' cache interface IPdfCache (062 PdfLabColorSpace/PdfCalGrayColorSpace cast `this` to it, call
 // GetInternals()/SetInternals(primitive) and hand it to PdfNewDocument.Cache.Search) is the internals holder the color spaces
-// implement: PdfColorSpaces : BrilaLioInternalsHolder (IsEqual, GetInternals, SetInternals).
-global using BrilaLioCache = global::BrilaLioInternalsHolder;
+// implement: PdfColorSpaces : IPdfInternalsHolder (IsEqual, GetInternals, SetInternals).
+global using IPdfCache = global::IPdfInternalsHolder;
 // The archive of predefined CMaps 015 CMap opens (LoadCollection/OpenResource: new CMapCollection(), Load(stream, false),
 // GetFiles()[name]; CompressingCrcStream takes a CMapCollection.StreamFactory) is the zip archive 062 ZipArchive
 // (ReadFrom(stream, false), EntryMap(), nested StreamFactory; 062 CidMap, the 062 copy of CMap, opens it as ZipArchive).

@@ -198,9 +198,9 @@ global using ElementGroupCollection = global::TokenRuleCollectionList;
 // 062 Glyph (spr_.4.cs, under #if) is another copy of the glyph outline 015 GlyphPage, which the compiled fonts build (GlyfTable,
 // DocumentFont, PdfFont2, TrueTypeFont2); 062 member names (MinX/MinY/Advance/Ascent/Flags/Metrics/Contours) in GlyphPage.CallerNames.cs.
 global using Glyph = global::GlyphPage;
-// 062 SignatureHandler (the signature dictionary writer) implements `PdfObject BrilaLioSignatureBuilder.Element`, and 062 PdfSignature
-// hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface BrilaLioWrapper.
-global using BrilaLioSignatureBuilder = global::BrilaLioWrapper;
+// 062 SignatureHandler (the signature dictionary writer) implements `PdfObject IPdfSignatureBuilder.Element`, and 062 PdfSignature
+// hands it on as a wrapper (GetElement(), new PdfReferenceHolder(handler)): the wrapper interface IPdfWrapper.
+global using IPdfSignatureBuilder = global::IPdfWrapper;
 // 062 Frame's extent (new RecordEntry(), = MatchCriteria.BuildEntry(), Load/Level/Offset/Save) is the drawing record header
 // 062 RecordHeader; 015 StreamHeader2's RecordEntry under the name is an AttributeRecord copy, not built.
 // (062 Frame.cs is out, LanvoDex.B.props; the alias stays for the name.)
@@ -221,5 +221,5 @@ global using DataReader = global::BigEndianReader2;
 // DocumentFont builds the same way: 015 GlyphEncoding2 (GetNameTable).
 global using FontEncoding3 = global::GlyphEncoding2;
 // 062 XPSRenderer registers an XPS named element as a named destination: new spr᳸((sprᷦ)destination), i.e.
-// PdfReference(BrilaLioWrapper) over the PdfDestination, which implements the wrapper interface BrilaLioWrapper.
-global using sprᷦ = global::BrilaLioWrapper;
+// PdfReference(IPdfWrapper) over the PdfDestination, which implements the wrapper interface IPdfWrapper.
+global using sprᷦ = global::IPdfWrapper;

@@ -205,7 +205,7 @@ namespace LanvoDex.Actions
 
 		#region IDictionaryProvider Members
 		[System.Runtime.CompilerServices.SpecialName]
-		BrilaLioPrimitive IDictionaryProvider.Dictionary2()
+		IPdfPrimitive IDictionaryProvider.Dictionary2()
 		{
 			return this.dictionary;
 		}

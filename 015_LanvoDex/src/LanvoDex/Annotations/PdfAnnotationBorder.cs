@@ -122,7 +122,7 @@ namespace LanvoDex.Annotations
     private void UpdateBorder(float width, float hRadius, float vRadius)
     {
 
-        m_border.Add(new BrilaLioValue[] {
+        m_border.Add(new IPdfValue[] {
 
             new PdfNumber(hRadius), 
             new PdfNumber(vRadius), 
@@ -137,7 +137,7 @@ namespace LanvoDex.Annotations
         number.FloatValue(value);
     }
 
-    BrilaLioValue PdfObjectBase.Content
+    IPdfValue PdfObjectBase.Content
     {
         get
         {

@@ -8,7 +8,7 @@ namespace LanvoDex.ColorSpace
     /// <summary>
     /// Represents the calibararted RGB colorspace.
     /// </summary>
-    public  class PdfCalRGBColorSpace : PdfColorSpaces,BrilaLioWrapper
+    public  class PdfCalRGBColorSpace : PdfColorSpaces,IPdfWrapper
     {
         #region Members
 
@@ -154,7 +154,7 @@ namespace LanvoDex.ColorSpace
           {
               lock (s_syncObject)
               {
-                  BrilaLioCache colorSpace = PdfNewDocument.Cache.Search(this);
+                  IPdfCache colorSpace = PdfNewDocument.Cache.Search(this);
                   IEnabledState colorSpaceObject = null;
                   if (colorSpace != null)
                   {
@@ -164,7 +164,7 @@ namespace LanvoDex.ColorSpace
                   {
                       colorSpaceObject = CreateColorSpaceParameters();
                   }
-                  ((BrilaLioCache)this).SetInternals(colorSpaceObject);
+                  ((IPdfCache)this).SetInternals(colorSpaceObject);
               }
           }
 

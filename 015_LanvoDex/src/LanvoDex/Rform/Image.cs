@@ -164,12 +164,12 @@ namespace LanvoDex.Rform
             }
         }
 
-        internal BrilaLioPrimitive Mask
+        internal IPdfPrimitive Mask
         {
             get
             {
                 PdfDictionary dictionary = imageDictionary;
-                BrilaLioPrimitive mask = null;
+                IPdfPrimitive mask = null;
                 if (dictionary["Mask"] != null)
                     mask = dictionary["Mask"];
                 if (mask != null && mask is PdfReferenceHolder)
@@ -210,7 +210,7 @@ namespace LanvoDex.Rform
         internal bool isInlineImage = true;
 
         public Image() { }
-        public Image(PageContext page, BrilaLioPrimitive image)
+        public Image(PageContext page, IPdfPrimitive image)
         {
             this.imageDictionary = image as PdfDictionary;
             this.page = page;
@@ -665,7 +665,7 @@ namespace LanvoDex.Rform
                 decode = dictionary["D"] as PdfArray;
             if (decode == null || decode.Count <= 0)
                 return false;
-            BrilaLioPrimitive first = decode[0];
+            IPdfPrimitive first = decode[0];
             if (first is PdfArray)
             {
                 PdfArray inner = first as PdfArray;
@@ -1050,7 +1050,7 @@ namespace LanvoDex.Rform
             return array;
         }
 
-        private byte[] ReadPalette(BrilaLioPrimitive lookup)
+        private byte[] ReadPalette(IPdfPrimitive lookup)
         {
             if (lookup is PdfReferenceHolder)
                 lookup = (lookup as PdfReferenceHolder).Object;
@@ -1074,7 +1074,7 @@ namespace LanvoDex.Rform
             return palette;
         }
 
-        private string GetColorSpaceName(BrilaLioPrimitive primitive, bool resolveBase)
+        private string GetColorSpaceName(IPdfPrimitive primitive, bool resolveBase)
         {
             string name = string.Empty;
             if (primitive is PdfString)
@@ -1213,7 +1213,7 @@ namespace LanvoDex.Rform
             string name = string.Empty;
             if (imageDictionary == null || !imageDictionary.ContainsKey("Filter"))
                 return name;
-            BrilaLioPrimitive value = imageDictionary["Filter"];
+            IPdfPrimitive value = imageDictionary["Filter"];
             if (value is PdfReferenceHolder)
                 value = (value as PdfReferenceHolder).Object;
             if (value is PdfName)
@@ -1247,7 +1247,7 @@ namespace LanvoDex.Rform
                 }
                 if (imageDictionary["Filter"] is PdfReferenceHolder)
                 {
-                    BrilaLioPrimitive target = (imageDictionary["Filter"] as PdfReferenceHolder).Object;
+                    IPdfPrimitive target = (imageDictionary["Filter"] as PdfReferenceHolder).Object;
                     if (target is PdfArray)
                     {
                         PdfArray array = target as PdfArray;
@@ -1416,7 +1416,7 @@ namespace LanvoDex.Rform
                                 if (imageDictionary.ContainsKey("DecodeParms"))
                                 {
                                     bpc = 8;
-                                    BrilaLioPrimitive parms = imageDictionary["DecodeParms"];
+                                    IPdfPrimitive parms = imageDictionary["DecodeParms"];
                                     PdfDictionary parmsDictionary = null;
                                     if (parms is PdfReferenceHolder && (parms as PdfReferenceHolder).Object is PdfDictionary)
                                         parms = (parms as PdfReferenceHolder).Object as PdfDictionary;

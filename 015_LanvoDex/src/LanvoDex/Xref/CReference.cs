@@ -44,7 +44,7 @@ namespace LanvoDex.Xref
         /// </summary>
 		private CPdfObjectCollection m_Pdfobjects;
 		private bool m_loadingEncryptorDictionary;
-		private Dictionary<BrilaLioPrimitive, object> m_pageCorrespondence;
+		private Dictionary<IPdfPrimitive, object> m_pageCorrespondence;
         /// <summary>
         /// Registered objects by their object number.
         /// </summary>
@@ -162,7 +162,7 @@ namespace LanvoDex.Xref
 			{
 				if (m_count == 0)
 				{
-					BrilaLioPrimitive size = null;
+					IPdfPrimitive size = null;
 					if (m_reader != null)
 						size = m_reader.Trailer[PdfNamedAction.b("", 13)];
 					PdfNumber number;
@@ -262,12 +262,12 @@ namespace LanvoDex.Xref
 			}
 		}
 
-		internal Dictionary<BrilaLioPrimitive, object> PageCorrespondence
+		internal Dictionary<IPdfPrimitive, object> PageCorrespondence
 		{
 			get
 			{
 				if (m_pageCorrespondence == null)
-					m_pageCorrespondence = new Dictionary<BrilaLioPrimitive, object>();
+					m_pageCorrespondence = new Dictionary<IPdfPrimitive, object>();
 				return m_pageCorrespondence;
 			}
 			set
@@ -281,7 +281,7 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Returns the object a reference holder points to.
 		/// </summary>
-		public static BrilaLioPrimitive Dereference(BrilaLioPrimitive obj)
+		public static IPdfPrimitive Dereference(IPdfPrimitive obj)
 		{
 			PdfReferenceHolder holder = obj as PdfReferenceHolder;
 			if (holder != null)
@@ -292,9 +292,9 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Resolves the object the pointer refers to.
 		/// </summary>
-		public BrilaLioPrimitive GetObject(BrilaLioPrimitive pointer)
+		public IPdfPrimitive GetObject(IPdfPrimitive pointer)
 		{
-			BrilaLioPrimitive result = pointer;
+			IPdfPrimitive result = pointer;
 			if (pointer is PdfReferenceHolder)
 			{
 				result = (pointer as PdfReferenceHolder).Object;
@@ -303,7 +303,7 @@ namespace LanvoDex.Xref
 			{
 				PdfReference reference = pointer as PdfReference;
 				m_referenceStack.Push(reference);
-				BrilaLioPrimitive obj = m_reader.GetObject(pointer);
+				IPdfPrimitive obj = m_reader.GetObject(pointer);
 				obj = PageCorrection(obj);
 				CPdfObjectCollection items = PdfObjects;
 				if (obj != null && !items.Contains(obj))
@@ -323,13 +323,13 @@ namespace LanvoDex.Xref
 					DecryptObject(result);
 			}
 			if (Document.WasEncrypted)
-				Decrypt(result as BrilaLioDecryptable);
+				Decrypt(result as IPdfDecryptable);
 			if (pointer is PdfReference)
 				m_referenceStack.Pop();
 			return result;
 		}
 
-		private void Decrypt(BrilaLioDecryptable obj)
+		private void Decrypt(IPdfDecryptable obj)
 		{
 			if (!Document.WasEncrypted || obj == null || obj.Decrypted || m_referenceStack.Count <= 0 || Encryptor == null)
 				return;
@@ -338,20 +338,20 @@ namespace LanvoDex.Xref
 			obj.Decrypt(encryptor, objNum);
 		}
 
-		private void DecryptObject(BrilaLioPrimitive obj)
+		private void DecryptObject(IPdfPrimitive obj)
 		{
 			PdfDictionary dictionary = obj as PdfDictionary;
 			PdfArray array = obj as PdfArray;
 			if (dictionary != null && !dictionary.Decrypted)
 			{
-				foreach (BrilaLioPrimitive value in dictionary.Values)
+				foreach (IPdfPrimitive value in dictionary.Values)
 					DecryptObject(value);
-				Decrypt(dictionary as BrilaLioDecryptable);
+				Decrypt(dictionary as IPdfDecryptable);
 				return;
 			}
 			if (array != null)
 			{
-				foreach (BrilaLioPrimitive element in array)
+				foreach (IPdfPrimitive element in array)
 					DecryptObject(element);
 				return;
 			}
@@ -361,10 +361,10 @@ namespace LanvoDex.Xref
 				if (text.IsParentDecrypted || text.Decrypted)
 					return;
 			}
-			Decrypt(obj as BrilaLioDecryptable);
+			Decrypt(obj as IPdfDecryptable);
 		}
 
-		public byte[] GetStream(BrilaLioPrimitive obj)
+		public byte[] GetStream(IPdfPrimitive obj)
 		{
 			if (obj == null)
 				throw new ArgumentNullException(PdfNamedAction.b("", 15));
@@ -479,7 +479,7 @@ namespace LanvoDex.Xref
 			}
 		}
 
-		internal PdfReference GetReference(BrilaLioPrimitive obj)
+		internal PdfReference GetReference(IPdfPrimitive obj)
 		{
 			bool isNew;
 			return GetReference(obj, out isNew);
@@ -488,7 +488,7 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Returns the reference of the object, registering the object if needed.
 		/// </summary>
-		internal PdfReference GetReference(BrilaLioPrimitive obj, out bool isNew)
+		internal PdfReference GetReference(IPdfPrimitive obj, out bool isNew)
 		{
 			bool created = false;
 			if (obj is PdfArchiveStream)
@@ -503,8 +503,8 @@ namespace LanvoDex.Xref
 				if (m_document is PdfNewDocument)
 					obj.IsSaving = true;
 			}
-			if (obj is BrilaLioWrapper)
-				obj = (obj as BrilaLioWrapper).Element;
+			if (obj is IPdfWrapper)
+				obj = (obj as IPdfWrapper).Element;
 
 			PdfReference reference = null;
 			bool found;
@@ -587,7 +587,7 @@ namespace LanvoDex.Xref
 
 		private void MarkTrailerReferences()
 		{
-			foreach (BrilaLioPrimitive value in Trailer.Values)
+			foreach (IPdfPrimitive value in Trailer.Values)
 			{
 				PdfReferenceHolder holder = value as PdfReferenceHolder;
 				if (holder != null && !Document.PdfObjects.Contains(holder.Object))
@@ -598,14 +598,14 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Replaces a loaded page dictionary with its page element.
 		/// </summary>
-		private BrilaLioPrimitive PageCorrection(BrilaLioPrimitive obj)
+		private IPdfPrimitive PageCorrection(IPdfPrimitive obj)
 		{
 			if (obj is PdfPageWidget)
 				return obj;
 			PdfDictionary dictionary = obj as PdfDictionary;
 			if (dictionary == null || obj is PdfNewPage || !dictionary.ContainsKey(PdfNamedAction.b("", 4)))
 				return obj;
-			BrilaLioPrimitive type = GetObject(dictionary[PdfNamedAction.b("", 4)]);
+			IPdfPrimitive type = GetObject(dictionary[PdfNamedAction.b("", 4)]);
 			string name = string.Empty;
 			if (type is PdfName)
 				name = (type as PdfName).Value;
@@ -614,7 +614,7 @@ namespace LanvoDex.Xref
 			if (name == PdfNamedAction.b("", 4) && !dictionary.ContainsKey(PdfNamedAction.b("", 4)))
 			{
 				PdfPageBase page = (Document as PdfLoadedDocument).Pages.GetPage(dictionary);
-				obj = ((BrilaLioWrapper)page).Element;
+				obj = ((IPdfWrapper)page).Element;
 				CPdfObjectCollection objects = Document.PdfObjects;
 				int index = objects.IndexOf(dictionary);
 				if (index >= 0)
@@ -815,19 +815,19 @@ namespace LanvoDex.Xref
 						}
 					}
 
-					BrilaLioPrimitive pagesEntry = DocumentCatalog[PdfNamedAction.b("", 9)];
+					IPdfPrimitive pagesEntry = DocumentCatalog[PdfNamedAction.b("", 9)];
 					if (pagesEntry is PdfReferenceHolder)
 						pagesEntry = (pagesEntry as PdfReferenceHolder).Object;
 					PdfDictionary pagesDictionary = pagesEntry as PdfDictionary;
-					BrilaLioPrimitive kids = pagesDictionary[PdfNamedAction.b("", 9)];
+					IPdfPrimitive kids = pagesDictionary[PdfNamedAction.b("", 9)];
 					if (kids is PdfReferenceHolder)
 						kids = (kids as PdfReferenceHolder).Object;
 					PdfArray kidsArray = kids as PdfArray;
-					BrilaLioPrimitive firstKid = kidsArray[0];
+					IPdfPrimitive firstKid = kidsArray[0];
 					if (firstKid is PdfReferenceHolder)
 						firstKid = (firstKid as PdfReferenceHolder).Object;
 					PdfDictionary firstKidDictionary = firstKid as PdfDictionary;
-					BrilaLioPrimitive parent = firstKidDictionary[PdfNamedAction.b("", 9)];
+					IPdfPrimitive parent = firstKidDictionary[PdfNamedAction.b("", 9)];
 					for (int r = 0; r < pages.Count; r++)
 					{
 						pages[r].SetProperty(PdfNamedAction.b("", 9), parent);
@@ -848,7 +848,7 @@ namespace LanvoDex.Xref
 				CPdfObjectCollection.ObjectInfo info = objects[i];
 				if (!info.Modified && !m_hybirdSection)
 					continue;
-				BrilaLioPrimitive obj = info.Object;
+				IPdfPrimitive obj = info.Object;
 				if (flatten && obj is PdfDictionary && (obj as PdfDictionary).ContainsKey(PdfNamedAction.b("", 9)))
 					(obj as PdfDictionary).Remove(PdfNamedAction.b("", 9));
 				if (Document is PdfNewDocument)
@@ -939,7 +939,7 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Saves the object either directly or into an object stream.
 		/// </summary>
-		internal void SaveObject(BrilaLioPrimitive obj, PdfWriter writer)
+		internal void SaveObject(IPdfPrimitive obj, PdfWriter writer)
 		{
 			if (writer == null)
 				throw new ArgumentNullException(PdfNamedAction.b("", 2));
@@ -982,7 +982,7 @@ namespace LanvoDex.Xref
 				m_archive = null;
 		}
 
-		private void AddToArchive(BrilaLioPrimitive obj, PdfReference reference, PdfWriter writer)
+		private void AddToArchive(IPdfPrimitive obj, PdfReference reference, PdfWriter writer)
 		{
 			if (m_archive == null)
 			{
@@ -1007,7 +1007,7 @@ namespace LanvoDex.Xref
 		/// <summary>
 		/// Writes an indirect object.
 		/// </summary>
-		private void DoSaveObject(BrilaLioPrimitive obj, PdfReference reference, PdfWriter writer)
+		private void DoSaveObject(IPdfPrimitive obj, PdfReference reference, PdfWriter writer)
 		{
 			long length = writer.Length;
 			if (writer.Stream.CanSeek && writer.Position != length)

@@ -124,7 +124,7 @@ namespace LanvoDex.Annotations
 
 
         #endregion
-        #region BrilaLioPrimitive members
+        #region IPdfPrimitive members
 		IStatusHolder IAutomaticFieldCollection.Element
 		{
 			get

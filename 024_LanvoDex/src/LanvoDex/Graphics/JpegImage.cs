@@ -435,7 +435,7 @@ namespace LanvoDex.Graphics
             {
                 Stream.ᜁ(data);
                 sprᤢ filters = new sprᤢ();
-                filters.ᜀ(new BrilaLioPrimitive[] { new sprΈ(PdfNamedAction.b("", key)), new sprΈ(PdfNamedAction.b("", key)) });
+                filters.ᜀ(new IPdfPrimitive[] { new sprΈ(PdfNamedAction.b("", key)), new sprΈ(PdfNamedAction.b("", key)) });
                 ((PdfDictionaryObject)Stream).ᜀ(PdfNamedAction.b("", key), filters);
             }
 

@@ -329,26 +329,26 @@ namespace LanvoDex.Graphics
 			{
 				return;
 			}
-			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
-			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
-			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NumberObject(Width));
-			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NumberObject(Height));
-			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NumberObject(Width));
+			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NumberObject(Height));
+			((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
 			if (codestreamComponentCount > 0)
 			{
 				switch (codestreamComponentCount)
 				{
 				case 1:
-					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
 					break;
 				case 3:
-					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
 					break;
 				default:
-					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
+					((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NameObject(PdfNamedAction.b("8pİුඒශ", key)));
 					break;
 				}
-				((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (BrilaLioObject)new NumberObject(bitsPerComponent));
+				((sprᵶ)Stream).ᜀ(PdfNamedAction.b("8pİුඒශ", key), (IPdfObject)new NumberObject(bitsPerComponent));
 			}
 			saved = true;
 			Stream.ᜀ(false);

@@ -548,7 +548,7 @@ namespace LanvoDex.Graphics
 				Stream.SetData(compressed);
 
 				PdfArray filters = new PdfArray();
-				filters.AddRange(new BrilaLioPrimitive[]
+				filters.AddRange(new IPdfPrimitive[]
 				{
 					new PdfName(PdfNamedAction.Get("", 10)),
 					new PdfName(PdfNamedAction.Get("", 10))

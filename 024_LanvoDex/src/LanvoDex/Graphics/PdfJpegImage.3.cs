@@ -397,7 +397,7 @@ namespace LanvoDex.Graphics
             {
                 Stream.Data = compressed;
                 PdfArray filters = new PdfArray();
-                filters.AddRange(new BrilaLioPrimitive[] { new PdfName(PdfDictionary.PropertyFlateDecode), new PdfName(PdfDictionary.PropertyDCTDecode) });
+                filters.AddRange(new IPdfPrimitive[] { new PdfName(PdfDictionary.PropertyFlateDecode), new PdfName(PdfDictionary.PropertyDCTDecode) });
                 Stream[PdfDictionary.PropertyFilter] = filters;
             }
             Stream.Compress = false;

@@ -244,7 +244,7 @@ namespace LanvoDex.Graphics
             }
         }
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
         /// <summary>
         /// Gets element.

@@ -58,7 +58,7 @@ namespace LanvoDex.Tables
         {
             if (param == null)
                 throw new ArgumentNullException(PdfNamedAction.b("", 3));
-            PdfTableLayoutFormat format = GetBrilaLioTableLayoutFormat(param.Format);
+            PdfTableLayoutFormat format = GetIPdfTableLayoutFormat(param.Format);
 
             // Check the column range
             if (format != null)
@@ -144,7 +144,7 @@ namespace LanvoDex.Tables
             }
             return result;
         }
-        private PdfTableLayoutFormat GetBrilaLioTableLayoutFormat(PdfTextLayout layout)
+        private PdfTableLayoutFormat GetIPdfTableLayoutFormat(PdfTextLayout layout)
         {
             PdfTableLayoutFormat tableLayout = layout as PdfTableLayoutFormat;
             // Create a table format from the given layout

@@ -180,7 +180,7 @@ namespace LanvoDex.Widget
             List<string> its = new List<string>();
             if (Dictionary.HasName(PdfNamedAction.DecodeString("", pdfCode)))
             {
-                BrilaLioPrimitive primitive = CrossTable.ResolveReference(Dictionary.GetValue(PdfNamedAction.DecodeString("", pdfCode)));
+                IPdfPrimitive primitive = CrossTable.ResolveReference(Dictionary.GetValue(PdfNamedAction.DecodeString("", pdfCode)));
                 if (primitive is PdfString)
                 {
                     its.Add((primitive as PdfString).ReadText());
@@ -261,7 +261,7 @@ namespace LanvoDex.Widget
             }
             if (Dictionary.HasName(PdfNamedAction.DecodeString("", pdfCode)))
             {
-                BrilaLioPrimitive primitive = CrossTable.ResolveReference(Dictionary.GetValue(PdfNamedAction.DecodeString("", pdfCode)));
+                IPdfPrimitive primitive = CrossTable.ResolveReference(Dictionary.GetValue(PdfNamedAction.DecodeString("", pdfCode)));
                 if (primitive == null || primitive is PdfString)
                 {
                     Dictionary.SetText(PdfNamedAction.DecodeString("", pdfCode), values[0]);
@@ -306,7 +306,7 @@ namespace LanvoDex.Widget
             while (num < max)
             {
                 PdfListWidgetItem item;
-                BrilaLioPrimitive pdfBase = CrossTable.ResolveReference(array.GetItem(num));
+                IPdfPrimitive pdfBase = CrossTable.ResolveReference(array.GetItem(num));
                 if (pdfBase is PdfString)
                 {
                     PdfString pdfString = pdfBase as PdfString;

@@ -231,7 +231,7 @@ namespace LanvoDex.Widget
             }
 
             PdfString text = new PdfString(string.Empty);
-            BrilaLioPrimitive value = dict.GetValue(PdfDictionary.V);
+            IPdfPrimitive value = dict.GetValue(PdfDictionary.V);
             if (value is PdfArray)
             {
                 value = (value as PdfArray).Count > 0 ? (value as PdfArray)[0] : null;
@@ -254,9 +254,9 @@ namespace LanvoDex.Widget
             canvas.StreamWriter.BeginText();
             if (daString != null)
             {
-                ((BrilaLioStream)canvas.StreamWriter).WriteBytes(daString.GetCachedBytes());
+                ((IPdfStream)canvas.StreamWriter).WriteBytes(daString.GetCachedBytes());
             }
-            ((BrilaLioStream)canvas.StreamWriter).WriteString(PdfOperators.NewLine);
+            ((IPdfStream)canvas.StreamWriter).WriteString(PdfOperators.NewLine);
 
             if (!string.IsNullOrEmpty(text.ReadText()))
             {

@@ -260,12 +260,12 @@ namespace LanvoDex.Widget
             {
                 afArray = new PdfArray();
             }
-            PdfReferenceHolder reference = new PdfReferenceHolder((BrilaLioWrapper)field);
+            PdfReferenceHolder reference = new PdfReferenceHolder((IPdfWrapper)field);
             if (!afArray.Contains(reference))
             {
                 if (IsNewFieldName(field.Name))
                 {
-                    afArray.Add(new PdfReferenceHolder((BrilaLioWrapper)field));
+                    afArray.Add(new PdfReferenceHolder((IPdfWrapper)field));
                     form.Dictionary.SetOrRemove("Fields", afArray);
                 }
                 else if (form.AutoNaming)
@@ -273,7 +273,7 @@ namespace LanvoDex.Widget
                     string tempFieldName = MakeUniqueName(field.Name);
                     field.ApplyName(tempFieldName);
 
-                    afArray.Add(new PdfReferenceHolder((BrilaLioWrapper)field));
+                    afArray.Add(new PdfReferenceHolder((IPdfWrapper)field));
                     form.Dictionary.SetOrRemove("Fields", afArray);
                 }
                 else
@@ -311,7 +311,7 @@ namespace LanvoDex.Widget
                 {
                     arry = new PdfArray();
                 }
-                arry.Insert(index, new PdfReferenceHolder((BrilaLioWrapper)field));
+                arry.Insert(index, new PdfReferenceHolder((IPdfWrapper)field));
                 form.Dictionary.SetOrRemove("Fields", arry);
             }
             base.DoInsert(index, field);
@@ -390,7 +390,7 @@ namespace LanvoDex.Widget
                 throw new ArgumentNullException("");
             }
             List.Add(formFieldDictionary);
-            Items.Add(new PdfReferenceHolder((BrilaLioPrimitive)formFieldDictionary));
+            Items.Add(new PdfReferenceHolder((IPdfPrimitive)formFieldDictionary));
         }
 
         private void CheckFieldName(string name)
@@ -475,7 +475,7 @@ namespace LanvoDex.Widget
             List<string> names = new List<string>();
 
             PdfArray items = form.FieldsWidget.Items;
-            foreach (BrilaLioPrimitive item in items)
+            foreach (IPdfPrimitive item in items)
             {
                 PdfDictionary field = null;
                 if (item is PdfDictionary)
@@ -529,7 +529,7 @@ namespace LanvoDex.Widget
             }
             if (kids == null)
                 return String.Empty;
-            foreach (BrilaLioPrimitive item in kids)
+            foreach (IPdfPrimitive item in kids)
             {
                 PdfDictionary kid = null;
                 if (item is PdfDictionary)

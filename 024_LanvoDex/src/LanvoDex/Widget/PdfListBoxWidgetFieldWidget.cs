@@ -178,7 +178,7 @@ namespace LanvoDex.Widget
 
                     if (!string.IsNullOrEmpty(prefix))
                     {
-                        ((BrilaLioStream)template.Graphics.StreamWriter).WriteString(prefix);
+                        ((IPdfStream)template.Graphics.StreamWriter).WriteString(prefix);
                     }
                 }
             }

@@ -259,7 +259,7 @@ namespace LanvoDex.Widget
                 return;
             }
 
-            foreach (BrilaLioPrimitive kid in field)
+            foreach (IPdfPrimitive kid in field)
             {
                 if ((kid is PdfField) == false)
                 {

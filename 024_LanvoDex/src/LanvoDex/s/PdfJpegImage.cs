@@ -468,7 +468,7 @@ namespace LanvoDex.s
 			{
 				Stream.Data = compressedData;
 				PdfArray filterArray = new PdfArray();
-				filterArray.AddRange(new BrilaLioPrimitive[] { new PdfName(PdfName.FlateDecode.Value), new PdfName(PdfName.DCTDecode.Value) });
+				filterArray.AddRange(new IPdfPrimitive[] { new PdfName(PdfName.FlateDecode.Value), new PdfName(PdfName.DCTDecode.Value) });
 				Stream.SetProperty(PdfName.Filter.Value, filterArray);
 			}
 

@@ -499,7 +499,7 @@ namespace PdfFiles.SetPdfActions
 			{
 				Stream.SetData(compressed);
 				PdfArray filters = new PdfArray();
-				filters.AddRange(new BrilaLioPrimitive[]
+				filters.AddRange(new IPdfPrimitive[]
 				{
 					new PdfName(PdfNamedAction.DecryptString("", key)),
 					new PdfName(PdfNamedAction.DecryptString("", key))

@@ -8,7 +8,7 @@ using System.IO;
 using System.Text;
 using LanvoDex;
 
-internal class PdfWriter : BrilaLioWriter, IDisposable
+internal class PdfWriter : IPdfWriter, IDisposable
 {
     private Stream stream;
     private PdfDocumentBase document;

@@ -9,11 +9,11 @@ namespace LanvoDex.Actions
     /// <summary>
     /// The base class of actions.
     /// </summary>
-    public abstract class PdfAction : BrilaLioWrapper
+    public abstract class PdfAction : IPdfWrapper
     {
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

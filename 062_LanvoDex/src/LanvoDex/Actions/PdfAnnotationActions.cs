@@ -1,6 +1,6 @@
 namespace LanvoDex.Actions
 {
-    public class PdfAnnotationActions : BrilaLioWrapper
+    public class PdfAnnotationActions : IPdfWrapper
     {
         float _displayDuration;
         PdfAction _mouseEnter;
@@ -113,10 +113,10 @@ namespace LanvoDex.Actions
         }
 
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
        
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

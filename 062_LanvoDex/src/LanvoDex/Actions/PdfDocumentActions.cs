@@ -9,7 +9,7 @@ namespace LanvoDex.Actions
     /// Represent the document action, like before or after saving and
     /// begin or end prining.
     /// </summary>
-    public class PdfDocumentActions : BrilaLioWrapper
+    public class PdfDocumentActions : IPdfWrapper
     {
         #region Fields
         /// <summary>
@@ -170,12 +170,12 @@ namespace LanvoDex.Actions
 
         #endregion
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
         /// <summary>
         /// Gets the element.
         /// </summary>
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

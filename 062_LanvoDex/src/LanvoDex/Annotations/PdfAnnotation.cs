@@ -9,7 +9,7 @@ namespace LanvoDex.Annotations
     /// <summary>
     /// Represents an annotation in a PDF document.
     /// </summary>
-    public abstract class PdfAnnotation : BrilaLioWrapper
+    public abstract class PdfAnnotation : IPdfWrapper
     {
         #region Variables
 
@@ -200,9 +200,9 @@ namespace LanvoDex.Annotations
         }
         #endregion
         
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return dictionary; }
         }

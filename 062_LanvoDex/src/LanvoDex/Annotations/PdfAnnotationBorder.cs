@@ -5,7 +5,7 @@ namespace LanvoDex.Annotations
     /// <summary>
     /// This class represents a PdfAnnotationBorder
     /// </summary>
-    public class PdfAnnotationBorder : BrilaLioWrapper
+    public class PdfAnnotationBorder : IPdfWrapper
     {
         #region Fields
 
@@ -106,7 +106,7 @@ namespace LanvoDex.Annotations
 
         void UpdateBorderArray(float borderWidth, float horizontalRadius ,float verticalRadius)
         {
-            this.m_pBorderArray.AddRange(new BrilaLioPrimitive[]
+            this.m_pBorderArray.AddRange(new IPdfPrimitive[]
             {
                 new PdfNumber(horizontalRadius),
                 new PdfNumber(verticalRadius),
@@ -122,7 +122,7 @@ namespace LanvoDex.Annotations
 
         #endregion
 
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get { return this.m_pBorderArray; }
         }

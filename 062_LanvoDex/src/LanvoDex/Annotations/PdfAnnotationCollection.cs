@@ -9,7 +9,7 @@ namespace LanvoDex.Annotations
     /// <summary>
     /// The annotations of a page.
     /// </summary>
-    public class PdfAnnotationCollection : PdfCollection, BrilaLioWrapper
+    public class PdfAnnotationCollection : PdfCollection, IPdfWrapper
     {
         private readonly PdfArray annotations = new PdfArray();
         private PdfNewPage page;
@@ -124,7 +124,7 @@ namespace LanvoDex.Annotations
             List.Clear();
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return annotations; }
         }

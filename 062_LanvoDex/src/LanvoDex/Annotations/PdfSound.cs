@@ -6,7 +6,7 @@ using System.IO;
 
 namespace LanvoDex.Annotations
 {
-    public class PdfSound : BrilaLioWrapper
+    public class PdfSound : IPdfWrapper
     {
         private string fileName;
         private int rate = 22050;
@@ -59,7 +59,7 @@ namespace LanvoDex.Annotations
             set { encoding = value; }
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

@@ -8,7 +8,7 @@ using LanvoDex.Security;
 
 namespace LanvoDex.Attachments
 {
-	public class PdfAttachmentCollection : PdfCollection, BrilaLioWrapper
+	public class PdfAttachmentCollection : PdfCollection, IPdfWrapper
 	{
 		private PdfArray array = new PdfArray();
 
@@ -201,7 +201,7 @@ namespace LanvoDex.Attachments
 			array.Clear();
 		}
 
-		PdfObject BrilaLioWrapper.Element
+		PdfObject IPdfWrapper.Element
 		{
 			get
 			{

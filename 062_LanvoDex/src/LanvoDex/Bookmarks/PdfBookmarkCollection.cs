@@ -5,7 +5,7 @@ using LanvoDex.Actions;
 
 namespace LanvoDex.Bookmarks
 {
-    public class PdfBookmarkCollection : BrilaLioWrapper, IEnumerable
+    public class PdfBookmarkCollection : IPdfWrapper, IEnumerable
     {
         #region Private Fields
         private List<PdfBookmarkCollection> m_kidsWrappers = new List<PdfBookmarkCollection>();
@@ -344,7 +344,7 @@ namespace LanvoDex.Bookmarks
             return result;
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

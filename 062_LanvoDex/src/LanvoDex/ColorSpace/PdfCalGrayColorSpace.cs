@@ -10,7 +10,7 @@ namespace LanvoDex.ColorSpace
 	///	 Represents gray color space that is gamma corrected and transformed 
 	///  into a device-independent colour space. 
 	/// </summary>
-	public class PdfCalGrayColorSpace : PdfColorSpaces, BrilaLioWrapper
+	public class PdfCalGrayColorSpace : PdfColorSpaces, IPdfWrapper
 	{
 		// Array of 3 numbers specifying the tristimulus value, in the CIE 1931 XYZ space, 
 		// of the diffuse white point. The numbers WhitePoint[0] and WhitePoint[2] must be 
@@ -105,10 +105,10 @@ namespace LanvoDex.ColorSpace
 
         private void UpdateColorSpace()
         {
-            BrilaLioCache cache;
+            IPdfCache cache;
 
 
-            BrilaLioPrimitive cachedItem;
+            IPdfPrimitive cachedItem;
             object syncMonitor = PdfColorSpaces.s_syncObject;
 
             lock (syncMonitor)
@@ -123,7 +123,7 @@ namespace LanvoDex.ColorSpace
                     cachedItem = cache.GetInternals();
                 }
 
-                ((BrilaLioCache)this).SetInternals(cachedItem);
+                ((IPdfCache)this).SetInternals(cachedItem);
             }
         }
         private PdfBoxArray CreateInternals()

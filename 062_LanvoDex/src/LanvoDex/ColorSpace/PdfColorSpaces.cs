@@ -8,22 +8,22 @@ namespace LanvoDex.ColorSpace
 	/// <summary>
 	/// Represent a Color Space in pdf document.
 	/// </summary>
-	public abstract class PdfColorSpaces:BrilaLioWrapper, BrilaLioInternalsHolder
+	public abstract class PdfColorSpaces:IPdfWrapper, IPdfInternalsHolder
 	{
         internal PdfResources InternalState;
 		#region Static Fields
 		protected static System.Object s_syncObject;
 		#endregion
 
-        #region BrilaLioWrapper Implementation
+        #region IPdfWrapper Implementation
         #region Field
-        private BrilaLioPrimitive element;
+        private IPdfPrimitive element;
         private PdfDictionaryObject dictionary = new PdfDictionaryObject();
         private PdfBoxArray elements = new PdfBoxArray();
         #endregion
 
         #region Properties
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
           get
           {
@@ -33,19 +33,19 @@ namespace LanvoDex.ColorSpace
         #endregion
         #endregion
 
-        #region BrilaLioInternalsHolder Implementation
-        bool BrilaLioInternalsHolder.IsEqual(BrilaLioInternalsHolder obj)
+        #region IPdfInternalsHolder Implementation
+        bool IPdfInternalsHolder.IsEqual(IPdfInternalsHolder obj)
         {   
             return false;
         }
 
         #region Methods
-        BrilaLioPrimitive BrilaLioInternalsHolder.GetInternals()
+        IPdfPrimitive IPdfInternalsHolder.GetInternals()
         {   
           return this.element;
         }
 
-        void BrilaLioInternalsHolder.SetInternals(BrilaLioPrimitive internals)
+        void IPdfInternalsHolder.SetInternals(IPdfPrimitive internals)
         {
           if (internals == null)
           {   

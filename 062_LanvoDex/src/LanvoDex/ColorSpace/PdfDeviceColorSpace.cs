@@ -14,7 +14,7 @@ namespace LanvoDex.ColorSpace
         public PdfDeviceColorSpace(PdfColorSpace colorspace)
         {
             deviceColorSpaceType = colorspace;
-            ((BrilaLioInternalsHolder)this).SetInternals(new PdfName(GetDeviceName(colorspace)));
+            ((IPdfInternalsHolder)this).SetInternals(new PdfName(GetDeviceName(colorspace)));
         }
 
         /// <summary>

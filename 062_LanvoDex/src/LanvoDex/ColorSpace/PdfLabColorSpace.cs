@@ -8,7 +8,7 @@ namespace LanvoDex.ColorSpace
     /// Represents a representation of a three-dimentional color space, such as RGB, 
     /// representation of the the non-linear properties of human color vision.
     /// </summary>
-    public class PdfLabColorSpace : PdfColorSpaces, BrilaLioWrapper
+    public class PdfLabColorSpace : PdfColorSpaces, IPdfWrapper
     {
         // Array of 3 numbers specifying the tristimulus value, in the CIE 1931 XYZ space, 
         // of the diffuse white point. The numbers WhitePoint[0] and WhitePoint[2] must be 
@@ -114,8 +114,8 @@ namespace LanvoDex.ColorSpace
         private void UpdateColorSpace()
         {
             object cacheSync = PdfColorSpaces.s_syncObject;
-            BrilaLioCache cache;
-            BrilaLioPrimitive cachedItem;
+            IPdfCache cache;
+            IPdfPrimitive cachedItem;
             lock (cacheSync)
             {
                 cache = PdfNewDocument.Cache.Search(this);
@@ -127,7 +127,7 @@ namespace LanvoDex.ColorSpace
                 {
                     cachedItem = cache.GetInternals();
                 }
-                ((BrilaLioCache)this).SetInternals(cachedItem);
+                ((IPdfCache)this).SetInternals(cachedItem);
             }
         }
         private PdfBoxArray CreateInternals()

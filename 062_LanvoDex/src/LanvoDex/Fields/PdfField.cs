@@ -5,7 +5,7 @@ namespace LanvoDex.Fields
     /// the form it belongs to. Written from its callers (the field collections, the loaded form, the
     /// signature, XFAForm, the document id generator); each field kind draws its own appearance.
     /// </summary>
-    public abstract class PdfField : BrilaLioWrapper
+    public abstract class PdfField : IPdfWrapper
     {
         // Field flag bit 1 (/Ff): the field is read only.
         private const int ReadOnlyFlag = 1;
@@ -111,7 +111,7 @@ namespace LanvoDex.Fields
         {
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return dictionary; }
         }

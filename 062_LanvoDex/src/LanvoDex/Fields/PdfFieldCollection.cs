@@ -12,7 +12,7 @@ namespace LanvoDex.Fields
     /// <summary>
     /// Represents the collection of <see cref="LanvoDex.Fields.PdfField"></see>
     /// </summary>
-    public class PdfFieldCollection : PdfCollection, BrilaLioWrapper
+    public class PdfFieldCollection : PdfCollection, IPdfWrapper
     {
         #region fields
         internal string defaultFieldName;
@@ -224,7 +224,7 @@ namespace LanvoDex.Fields
         {
             if (kids == null)
                 return;
-            BrilaLioPrimitive element;
+            IPdfPrimitive element;
             int count = kids.Count;
             for (int i = 0; i < count; i++)
             {
@@ -266,7 +266,7 @@ namespace LanvoDex.Fields
         #endregion
 
         #region explicit
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

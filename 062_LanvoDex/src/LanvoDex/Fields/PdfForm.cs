@@ -9,7 +9,7 @@ namespace LanvoDex.Fields
     /// NeedAppearances, Resources, GetCorrectName and Dictionary_BeginSave; the documents, the signature
     /// and the catalog use Fields, IsXFA, IsFlatten, SetAppearanceDictionary and the dictionary.
     /// </summary>
-    public class PdfForm : BrilaLioWrapper
+    public class PdfForm : IPdfWrapper
     {
         private PdfDictionary dictionary = new PdfDictionary();
         private PdfFieldCollection fields;
@@ -156,7 +156,7 @@ namespace LanvoDex.Fields
             }
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return dictionary; }
         }

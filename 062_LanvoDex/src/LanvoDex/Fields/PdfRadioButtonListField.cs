@@ -111,7 +111,7 @@ namespace LanvoDex.Fields
                 if (items == null)
                 {
                     items = new PdfRadioButtonItemCollection(this);
-                    Dictionary.SetProperty(PdfName.Kids, (BrilaLioWrapper)items);
+                    Dictionary.SetProperty(PdfName.Kids, (IPdfWrapper)items);
                 }
                 return items;
             }

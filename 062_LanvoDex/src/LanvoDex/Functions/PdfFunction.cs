@@ -9,7 +9,7 @@ namespace LanvoDex.Functions
     /// <summary>
     /// Represents the basic functionality of the function object.
     /// </summary>
-    public abstract partial class PdfFunction : BrilaLioWrapper, IDisposable
+    public abstract partial class PdfFunction : IPdfWrapper, IDisposable
     {
         private string name;
 		private PdfDictionary dictionary;
@@ -48,7 +48,7 @@ namespace LanvoDex.Functions
 			}
 		}
 		
-		PdfObject BrilaLioWrapper.Element
+		PdfObject IPdfWrapper.Element
 		{
 			get { return this.dictionary; }
 		}

@@ -5,7 +5,7 @@ using LanvoDex.Actions;
 using LanvoDex.General.Render.ViewLayer;
 namespace LanvoDex.General
 {
-    public abstract class PdfFileSpecificationBase:BrilaLioWrapper
+    public abstract class PdfFileSpecificationBase:IPdfWrapper
     {
         public abstract string FileName{get;set;}
         protected abstract void Save();
@@ -63,7 +63,7 @@ namespace LanvoDex.General
         {
             Save();
         }
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get { return dictionary; }
         }

@@ -8,7 +8,7 @@ namespace LanvoDex.General
     /// <summary>
     /// Represents a destination: a page, a location on it, a zoom and a view mode.
     /// </summary>
-    public class PdfDestination : BrilaLioWrapper
+    public class PdfDestination : IPdfWrapper
     {
         private PdfPageBase page;
         private PointF location = PointF.Empty;
@@ -117,7 +117,7 @@ namespace LanvoDex.General
             return array;
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return GetArray(); }
         }

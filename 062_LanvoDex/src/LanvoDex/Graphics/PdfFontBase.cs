@@ -8,7 +8,7 @@ namespace LanvoDex.Graphics
     /// layouter and the canvas read, the measuring calls, and the font dictionary the page resources
     /// hold (written from the callers: PdfCanvas, PdfStringLayouter, PdfResources, PdfPageBase fonts).
     /// </summary>
-    public abstract class PdfFontBase : BrilaLioWrapper
+    public abstract class PdfFontBase : IPdfWrapper
     {
         internal const float CharSizeMultiplier = 0.001f;
 
@@ -108,7 +108,7 @@ namespace LanvoDex.Graphics
             return true;
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return fontInternal; }
         }

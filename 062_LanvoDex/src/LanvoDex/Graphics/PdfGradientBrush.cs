@@ -9,7 +9,7 @@ namespace LanvoDex.Graphics
     /// whose function and colour space this class keeps in step. Written from its subclasses and the
     /// canvas; the brush selects the pattern by its resource name like the tiling brush.
     /// </summary>
-    public abstract class PdfGradientBrush : PdfBrush, BrilaLioWrapper
+    public abstract class PdfGradientBrush : PdfBrush, IPdfWrapper
     {
         private PdfDictionary patternDictionary;
         private PdfDictionary shading;
@@ -156,7 +156,7 @@ namespace LanvoDex.Graphics
             }
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return patternDictionary; }
         }

@@ -11,7 +11,7 @@ namespace LanvoDex.Graphics
     /// image.Draw(page.Canvas) (015 PdfSection.LoadFromHTML) draws it at its physical size, and the metafile
     /// layouter takes it as its widget (024 MetafilePageLayout: base(metafile)).
     /// </summary>
-    public abstract class PdfImage : PdfShapeWidget, BrilaLioWrapper
+    public abstract class PdfImage : PdfShapeWidget, IPdfWrapper
     {
         private PdfStream imageStream;
 
@@ -35,7 +35,7 @@ namespace LanvoDex.Graphics
             imageStream = stream;
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

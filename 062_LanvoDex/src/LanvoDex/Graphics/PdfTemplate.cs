@@ -7,7 +7,7 @@ namespace LanvoDex.Graphics
     /// <summary>
     /// Represents a special kind of Form XObject.
     /// </summary>
-    public class PdfTemplate : PdfShapeWidget, BrilaLioWrapper
+    public class PdfTemplate : PdfShapeWidget, IPdfWrapper
     {
         #region Fields
         
@@ -111,7 +111,7 @@ namespace LanvoDex.Graphics
             if (dictionary == null)
                 throw new ArgumentNullException("dictionary");
             content                 = dictionary;
-            BrilaLioPrimitive primitive = PageContentSink.Dereference(content["BBox"]);
+            IPdfPrimitive primitive = PageContentSink.Dereference(content["BBox"]);
             RectangleF rect = (primitive as PdfArray).ToRectangleF();
             m_containerSize         = rect.Size;
             m_immutable             = true;
@@ -190,9 +190,9 @@ namespace LanvoDex.Graphics
                 m_graphics.SetSize(Size);
         }
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        BrilaLioPrimitive BrilaLioWrapper.Element { get { return content; } }
+        IPdfPrimitive IPdfWrapper.Element { get { return content; } }
 
         #endregion
 

@@ -9,7 +9,7 @@ namespace LanvoDex.Graphics
     /// resource name. Written from its callers, over PdfTemplate, which holds the tile's content stream,
     /// resources and bounding box.
     /// </summary>
-    public sealed class PdfTilingBrush : PdfBrush, BrilaLioWrapper
+    public sealed class PdfTilingBrush : PdfBrush, IPdfWrapper
     {
         private readonly PdfTemplate tile;
         private readonly RectangleF box;
@@ -69,7 +69,7 @@ namespace LanvoDex.Graphics
             tile.content.SetProperty("YStep", new PdfNumber(yStep));
         }
 
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get { return tile.content; }
         }

@@ -11,7 +11,7 @@ using System.Xml;
 
 namespace LanvoDex.Xmp
 {
-    public class XmpMetadata : BrilaLioWrapper
+    public class XmpMetadata : IPdfWrapper
     {
         internal const string RdfNamespace = "http://www.w3.org/1999/02/22-rdf-syntax-ns#";
         internal const string MetaNamespace = "adobe:ns:meta/";
@@ -116,7 +116,7 @@ namespace LanvoDex.Xmp
         }
 
         /// <summary>The metadata stream (/Type /Metadata /Subtype /XML); its bytes are the packet as it stands at save.</summary>
-        PdfObject BrilaLioWrapper.Element
+        PdfObject IPdfWrapper.Element
         {
             get
             {

@@ -7,7 +7,7 @@ namespace LanvoDex.Graphics.Layer
     /// <summary>
     /// Represent an optional content group in a PDF.
     /// </summary>
-    public class PdfLayer : BrilaLioVisibilityGroup, BrilaLioWrapper
+    public class PdfLayer : IPdfVisibilityGroup, IPdfWrapper
     {
         #region Fields
         private PdfCrossTable crossTable;
@@ -107,7 +107,7 @@ namespace LanvoDex.Graphics.Layer
         #endregion
 
         #region Interfaces
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

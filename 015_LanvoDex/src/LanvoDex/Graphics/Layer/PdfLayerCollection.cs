@@ -13,7 +13,7 @@ namespace LanvoDex.Graphics.Layer
     /// PDF documents can contain several layers of content.
     /// Layers are also known as Optional Content Groups.
     /// </remarks>
-    public class PdfLayerCollection : BrilaLioWrapper
+    public class PdfLayerCollection : IPdfWrapper
     {
         #region Fields
 
@@ -203,9 +203,9 @@ namespace LanvoDex.Graphics.Layer
 
         #endregion
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {
@@ -228,7 +228,7 @@ namespace LanvoDex.Graphics.Layer
         private void SetOCProperties(PdfDictionary dictionary)
         {
             byte num = 4;
-            dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), ((BrilaLioWrapper)this.m_outline).Element);
+            dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), ((IPdfWrapper)this.m_outline).Element);
         }
 
         private void SetLayerArray(PdfDictionary dictionary)
@@ -237,7 +237,7 @@ namespace LanvoDex.Graphics.Layer
             PdfArray pdfArray = new PdfArray();
             foreach (PdfLayer layer in layerCol)
             {
-                PdfLayerReference element = new PdfLayerReference(((BrilaLioWrapper)layer).Element);
+                PdfLayerReference element = new PdfLayerReference(((IPdfWrapper)layer).Element);
                 pdfArray.Add(element);
             }
             dictionary.SetProperty(PdfNamedAction.ToPdfKey(0, num), pdfArray);
@@ -268,7 +268,7 @@ namespace LanvoDex.Graphics.Layer
 
             byte num = 16;
             PdfArray array = dictionary.GetProperty(PdfNamedAction.ToPdfKey(0, num)) as PdfArray;
-            foreach (BrilaLioPrimitive pdf in array)
+            foreach (IPdfPrimitive pdf in array)
             {
                 if (pdf is PdfReferenceHolder)
                 {

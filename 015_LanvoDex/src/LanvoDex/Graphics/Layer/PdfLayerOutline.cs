@@ -5,7 +5,7 @@ namespace LanvoDex.Graphics.Layer
     /// <summary>
     /// classifying or grouping categories, can be nested.
     /// </summary>
-    public class PdfLayerOutline : BrilaLioWrapper
+    public class PdfLayerOutline : IPdfWrapper
     {
         private float tabOut;
         private PdfCrossTable crossTable;
@@ -49,7 +49,7 @@ namespace LanvoDex.Graphics.Layer
         /// <returns></returns>
         public PdfLayerOutline AddGroup(PdfLayer layer)
         {
-            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Element));
+            tabind.Add(new PdfLayerReference(((IPdfWrapper)layer).Element));
             PdfArray labelOutline = new PdfArray();
             tabind.Add(labelOutline);
             PdfLayerOutline grp = new PdfLayerOutline(labelOutline, crossTable);
@@ -62,7 +62,7 @@ namespace LanvoDex.Graphics.Layer
         /// <param name="layer"></param>
         public void AddEntry(PdfLayer layer)
         {
-            tabind.Add(new PdfLayerReference(((BrilaLioWrapper)layer).Element));
+            tabind.Add(new PdfLayerReference(((IPdfWrapper)layer).Element));
         }
 
         internal void Register(PdfLayer regLayer)
@@ -81,7 +81,7 @@ namespace LanvoDex.Graphics.Layer
                 else if (tabInd[j] is PdfReferenceHolder || tabInd[j] is PdfLayerReference)
                 {
                     PdfDictionary dictionary = crossTable.WriteObject(tabInd[j]) as PdfDictionary;
-                    if (dictionary != null && (((BrilaLioWrapper)regLayer).Element) == dictionary)
+                    if (dictionary != null && (((IPdfWrapper)regLayer).Element) == dictionary)
                     {
                         if (j == tabInd.ItemCount() - 1)
                         {
@@ -114,9 +114,9 @@ namespace LanvoDex.Graphics.Layer
             }
         }
 
-        #region BrilaLioWrapper Members
+        #region IPdfWrapper Members
 
-        BrilaLioPrimitive BrilaLioWrapper.Element
+        IPdfPrimitive IPdfWrapper.Element
         {
             get
             {

@@ -217,16 +217,16 @@ namespace LanvoDex.Graphics.Layer
 			{
 				while (enumerator.MoveNext())
 				{
-					IStatusHolder brilaLioPrimitive = (IStatusHolder)enumerator.Current;
+					IStatusHolder iPdfPrimitive = (IStatusHolder)enumerator.Current;
 
-					if (brilaLioPrimitive is OptionalContentMembership)
+					if (iPdfPrimitive is OptionalContentMembership)
 					{
-						pdfDictionary = crossTable.ResolveReference(brilaLioPrimitive) as PdfDictionary;
+						pdfDictionary = crossTable.ResolveReference(iPdfPrimitive) as PdfDictionary;
 					}
 
-					if (brilaLioPrimitive is PdfReference)
+					if (iPdfPrimitive is PdfReference)
 					{
-						pdfDictionary = (brilaLioPrimitive as PdfReference).get_ResolvedObject() as PdfDictionary;
+						pdfDictionary = (iPdfPrimitive as PdfReference).get_ResolvedObject() as PdfDictionary;
 					}
 
 					if (pdfDictionary == null || !pdfDictionary.HasName(PdfNamedAction.DecodeString("", 2)))
@@ -241,7 +241,7 @@ namespace LanvoDex.Graphics.Layer
 
 					if ((pdfDictionary.GetValue(PdfNamedAction.DecodeString("", 2)) as PdfString).ReadText() == baseLayer.Name)
 					{
-						pdfArray.Remove(brilaLioPrimitive);
+						pdfArray.Remove(iPdfPrimitive);
 						break;
 					}
 				}

@@ -201,7 +201,7 @@ namespace LanvoDex.Graphics.Renderer
                     }
                 }
                 TextureBrush tileBrush = new TextureBrush(tileImage);
-                BrilaLioPrimitive scale = template.GetValue("");
+                IPdfPrimitive scale = template.GetValue("");
                 if (scale is PdfArray)
                 {
                     PdfArray scaleArray = scale as PdfArray;

@@ -1,4 +1,4 @@
-// Written from its caller (the viewer interface BrilaLioDocumentViewer of 064 that the ASP viewer declares): page and zoom state of the server control; the page shown is CurrentPage, the zoom ZoomFactor, the page count that of the cached page bounds.
+// Written from its caller (the viewer interface IPdfDocumentViewer of 064 that the ASP viewer declares): page and zoom state of the server control; the page shown is CurrentPage, the zoom ZoomFactor, the page count that of the cached page bounds.
 using Spire.PdfViewer.Forms;
 
 namespace Spire.PdfViewer.Asp

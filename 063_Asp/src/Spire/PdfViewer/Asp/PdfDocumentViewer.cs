@@ -13,7 +13,7 @@ namespace Spire.PdfViewer.Asp
 	using System.Web.UI.WebControls;
 
 	[ToolboxData("<{0}:PdfDocumentViewer runat=server></{0}:PdfDocumentViewer>"), LicenseProviderAttribute(typeof(Spire.License.LicenseProvider))]
-	public partial class PdfDocumentViewer : Panel, ICallbackEventHandler, IPostBackEventHandler, Spire.PdfViewer.Drawing.BrilaLioDocumentViewer
+	public partial class PdfDocumentViewer : Panel, ICallbackEventHandler, IPostBackEventHandler, Spire.PdfViewer.Drawing.IPdfDocumentViewer
 	{
 		private bool usedPdfViewer;
 		private string virtualPdfFile;

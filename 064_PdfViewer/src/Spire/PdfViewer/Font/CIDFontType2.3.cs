@@ -8,7 +8,7 @@ namespace Spire.PdfViewer.Font
     {
         internal CIDFontType2(
                 string id,
-                BRILALIOObject fontDict,
+                IPDFObject fontDict,
                 PDFFontDescriptor fd)
             : base(id, fontDict, fd)
         {
@@ -18,32 +18,32 @@ namespace Spire.PdfViewer.Font
             defaultWidthVertical = 1000;
             ParseWidths(fontDict);
 
-            BRILALIOObject encoding = PDFFontViewer.ResolveReference(fontDict, PDFName.Encoding);
+            IPDFObject encoding = PDFFontViewer.ResolveReference(fontDict, PDFName.Encoding);
             if (encoding != null)
             {
                 if (encoding is PDFReference)
                 {
-                    BRILALIOStream o = (encoding as PDFReference).GetObject() as BRILALIOStream;
+                    IPDFStream o = (encoding as PDFReference).GetObject() as IPDFStream;
                     o.DecodeStream();
                     cmap = o.GetData();
                 }
-                else if (encoding is BRILALIOStream)
+                else if (encoding is IPDFStream)
                 {
-                    cmap = (encoding as BRILALIOStream).GetData();
+                    cmap = (encoding as IPDFStream).GetData();
                 }
             }
         }
 
-        private void ParseWidths(BRILALIOObject fontDict)
+        private void ParseWidths(IPDFObject fontDict)
         {
-            BRILALIOObject value = PDFFontViewer.ResolveReference(fontDict, PDFName.ARKW);
+            IPDFObject value = PDFFontViewer.ResolveReference(fontDict, PDFName.ARKW);
             if (value != null)
             {
                 defaultWidth = (value as PDFNumber).IntValue();
             }
 
             int state = 0, first = 0, last = 0;
-            BRILALIOObject array = PDFFontViewer.ResolveReference(fontDict, PDFName.W);
+            IPDFObject array = PDFFontViewer.ResolveReference(fontDict, PDFName.W);
             if (array != null)
             {
                 widths = new System.Collections.Generic.Dictionary<char, float>();
@@ -55,7 +55,7 @@ namespace Spire.PdfViewer.Font
 
                 for (int i = 0; i < a.Size(); i++)
                 {
-                    BRILALIOObject item = a.Get(i);
+                    IPDFObject item = a.Get(i);
                     if (state == 0)
                     {
                         first = (item as PDFNumber).IntValue();
@@ -109,7 +109,7 @@ namespace Spire.PdfViewer.Font
             last = 0;
             for (int i = 0; i < arrayOfArray.Size(); i++)
             {
-                BRILALIOObject item = arrayOfArray.Get(i);
+                IPDFObject item = arrayOfArray.Get(i);
                 if (state == 0)
                 {
                     first = (item as PDFNumber).IntValue();

@@ -15,7 +15,7 @@ namespace Spire.PdfViewer.Font
 
             this.ReadDisplay2(desc);
             desc.GetDictionaryObject(Constants.PdfName.DESCENDANTFONTS);
-            BrilaLioObject map = desc.GetDictionaryObject(Constants.PdfName.W2);
+            IPdfObject map = desc.GetDictionaryObject(Constants.PdfName.W2);
             if (map != null) {
                 if (map is PdfReference) {
                     PdfStream stream = ((PdfReference)map).GetObject() as PdfStream;
@@ -33,7 +33,7 @@ namespace Spire.PdfViewer.Font
             int state, first, last;
             PdfArray ar1;
             PdfArray ar2;
-            BrilaLioObject ar;
+            IPdfObject ar;
             ar = array.GetDictionaryObject(Constants.PdfName.DW);//"Int"
             if (ar != null) {
                 cidDefaultWidth = ((PdfNumber)ar).IntValue;
@@ -41,7 +41,7 @@ namespace Spire.PdfViewer.Font
             state = 0;
             first = 0;
             last = 0;
-            BrilaLioObject w = array.GetDictionaryObject(Constants.PdfName.W);
+            IPdfObject w = array.GetDictionaryObject(Constants.PdfName.W);
             if (w != null) {
                 cidWidths = new Dictionary<char, float>();
                 if (w is PdfReference)
@@ -49,7 +49,7 @@ namespace Spire.PdfViewer.Font
                 else
                     ar1 = w as PdfArray;
                 for (int i = 0; i < ar1.Length; ++i, ++state) {
-                    BrilaLioObject o = ar1[i];
+                    IPdfObject o = ar1[i];
                     if (state == 0) {
                         first = ((PdfNumber)o).IntValue;
                     }
@@ -79,7 +79,7 @@ namespace Spire.PdfViewer.Font
             if (ar!=null){
                 cidDefaultWidthVertical = ((PdfNumber)ar).IntValue;
             }
-            BrilaLioObject w2 = array.GetDictionaryObject(Constants.PdfName.W2);
+            IPdfObject w2 = array.GetDictionaryObject(Constants.PdfName.W2);
             if (w2 != null) {
                 cidWidthsVertical = new Dictionary<char, float>();
                 PdfArray warr2 = w2 as PdfArray;
@@ -87,7 +87,7 @@ namespace Spire.PdfViewer.Font
                 first = 0;
                 last = 0;
                 for (int idx = 0; idx < warr2.Length; ++idx, ++state) {
-                    BrilaLioObject next = warr2[idx];
+                    IPdfObject next = warr2[idx];
                     if (state == 0) {
                         first = ((PdfNumber)next).IntValue;
                     }

@@ -9,7 +9,7 @@ using Spire.PdfViewer.Forms.PdfThumbnails;
 
 namespace Spire.PdfViewer.Forms
 {
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
     {
         public string ExtractText(int pageIndex)
         {

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace Spire.PdfViewer.Forms
 {
-	public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+	public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
 	{
         private void UpdateLayout()
         {

@@ -10,7 +10,7 @@ using Spire.PdfViewer.Win32Utilities;
 
 namespace Spire.PdfViewer.Forms
 {
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
 	{
 		#region Private Methods
 

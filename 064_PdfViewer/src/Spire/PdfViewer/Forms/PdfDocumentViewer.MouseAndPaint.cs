@@ -10,7 +10,7 @@ namespace Spire.PdfViewer.Forms
 	/// <summary>
 	/// Provides a .NET Windows Forms control for displaying PDF document.
 	/// </summary>
-	public partial class PdfDocumentViewer: System.Windows.Forms.ScrollableControl, BrilaLioDocumentViewer
+	public partial class PdfDocumentViewer: System.Windows.Forms.ScrollableControl, IPdfDocumentViewer
 	{
 		/// <summary>
 		/// m_singlePagePanel_MouseMove event

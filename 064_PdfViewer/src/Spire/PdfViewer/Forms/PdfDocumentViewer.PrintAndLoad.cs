@@ -17,7 +17,7 @@ using LanvoDex.Bookmarks;
 
 namespace Spire.PdfViewer.Forms
 {
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
     {
         #region Member "Print"
 

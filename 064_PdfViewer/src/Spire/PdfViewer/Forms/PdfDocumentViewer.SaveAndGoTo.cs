@@ -12,7 +12,7 @@ namespace Spire.PdfViewer.Forms
     /// Represents a Windows control for displaying a PDF document.
     /// </summary>
     public partial class PdfDocumentViewer
-        : ScrollableControl, BrilaLioDocumentViewer
+        : ScrollableControl, IPdfDocumentViewer
     {
 
         #region Public methods

@@ -14,7 +14,7 @@ namespace Spire.PdfViewer.Forms
     /// <summary>
     /// This control can be used to view PDF documents.
     /// </summary>
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
     {
         private delegate void ScrollCallback(int index, float value);
         private delegate void UiUpdateDelegate();

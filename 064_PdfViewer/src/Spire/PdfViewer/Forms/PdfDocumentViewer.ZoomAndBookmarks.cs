@@ -13,7 +13,7 @@ using Spire.PdfViewer.Win32Utilities;
 
 namespace Spire.PdfViewer.Forms
 {
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
     {
         internal void ApplyZoomPercent(int percentage)
         {

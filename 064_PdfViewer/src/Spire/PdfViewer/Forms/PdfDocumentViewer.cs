@@ -21,7 +21,7 @@ namespace Spire.PdfViewer.Forms
 {
     [ToolboxBitmap(typeof(PdfDocumentViewer), "PdfDocumentViewer.bmp")]
     [LicenseProvider(typeof(Spire.License.LicenseProvider))]
-    public partial class PdfDocumentViewer : ScrollableControl, BrilaLioDocumentViewer
+    public partial class PdfDocumentViewer : ScrollableControl, IPdfDocumentViewer
     {
         int pageSpacing = 8;
         int currentPageIndex;

@@ -20,13 +20,13 @@ namespace Spire.PdfViewer.Font
         private int _defaultWidthVertical = 1000;
         private byte[] _cgMap;
 
-        internal CIDFontType2(string key, BrilaLioPrimitive obj, PDFFontDescriptor descEntry)
+        internal CIDFontType2(string key, IPdfPrimitive obj, PDFFontDescriptor descEntry)
             : base(key, obj, descEntry)
         {
             EnsureWidths(obj);
             // cidtogidmap
             // Identity or missing --> null
-            BrilaLioPrimitive p = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u0061\u008f\u0048\u002c\u009b\u0014\u005c\u004b", 9));
+            IPdfPrimitive p = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u0061\u008f\u0048\u002c\u009b\u0014\u005c\u004b", 9));
             p = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u0061\u008f\u0048\u002c\u009b\u0014\u005c\u004b", 9));
             if (p != null)
             {
@@ -41,15 +41,15 @@ namespace Spire.PdfViewer.Font
             }
         }
 
-        private void EnsureWidths(BrilaLioPrimitive obj)
+        private void EnsureWidths(IPdfPrimitive obj)
         {
             // default width
-            BrilaLioPrimitive p = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u006f\u008b\u005f\u0012\u00aa\u0003", 2));
+            IPdfPrimitive p = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u006f\u008b\u005f\u0012\u00aa\u0003", 2));
             if (p != null)
                 _defaultWidth = (p as PDFNumber).IntValue();
 
             // W array
-            BrilaLioPrimitive w_value = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u006f\u008b\u005f\u0012\u00aa\u0003", 2));
+            IPdfPrimitive w_value = PDFFontViewer.GetValue(obj, LookUpTableFPInterp.Decode("\u006f\u008b\u005f\u0012\u00aa\u0003", 2));
             if (w_value != null)
             {
                 _widths = new Dictionary<char, float>();

@@ -12,7 +12,7 @@ namespace Spire.PdfViewer.Font
 
     public class Type3Font : PDFFontViewer
     {
-        internal Type3Font(string key, BrilaLioPrimitive obj, PdfFontObject basefont, Font.PDFFontDescriptor descEntry)
+        internal Type3Font(string key, IPdfPrimitive obj, PdfFontObject basefont, Font.PDFFontDescriptor descEntry)
             : base(key, descEntry)
         {
             // dictionary to hold the glyph-chracter map. We need to do this, because type 3 fonts can have
@@ -23,7 +23,7 @@ namespace Spire.PdfViewer.Font
                 PDFFontViewer.FillGlyphNames((IDictionary)_glyphNames, (PDFDictionary)basefont);
 
             // parse /FontMatrix
-            BrilaLioPrimitive p = GetValue(obj, LookUpTableFPInterp.Decode("\u0061\u0083\u005a", 10));
+            IPdfPrimitive p = GetValue(obj, LookUpTableFPInterp.Decode("\u0061\u0083\u005a", 10));
             if (p is PdfIndirectReference)
                 p = (p as PdfIndirectReference).GetObject() as PDFArray;
 
@@ -62,7 +62,7 @@ namespace Spire.PdfViewer.Font
             _charProcs = GetValue(obj, LookUpTableFPInterp.Decode("", 10)) as PDFDictionary;
             _fontBBox = PDFFontViewer.GetRectangle(GetValue(obj, LookUpTableFPInterp.Decode("", 10)));
 
-            BrilaLioPrimitive widthsPrim = GetValue(obj, LookUpTableFPInterp.Decode("", 10));
+            IPdfPrimitive widthsPrim = GetValue(obj, LookUpTableFPInterp.Decode("", 10));
             if (widthsPrim is PdfIndirectReference)
                 widthsPrim = (widthsPrim as PdfIndirectReference).GetObject();
             PDFArray widths = widthsPrim as PDFArray;
@@ -92,7 +92,7 @@ namespace Spire.PdfViewer.Font
             if (name == null)
                 throw new ArgumentException(LookUpTableFPInterp.Decode("\u0070\u0076\n\u001a|\u0070\u0076\u0014k~\u002b", 11) + (int)src);
 
-            BrilaLioPrimitive charProc = _charProcs.Get(name);
+            IPdfPrimitive charProc = _charProcs.Get(name);
             if (charProc == null)
                 return new PDFGlyph(src, name, new WPFGraphicsPath(), new Point(0, 0));
 

@@ -16,7 +16,7 @@ using Spire.PdfViewer.Drawing;
 
 namespace Spire.PdfViewer.SL
 {
-    public class PdfDocumentViewer : System.Windows.Controls.UserControl, BrilaLioDocumentViewer
+    public class PdfDocumentViewer : System.Windows.Controls.UserControl, IPdfDocumentViewer
     {
         #region private field
 

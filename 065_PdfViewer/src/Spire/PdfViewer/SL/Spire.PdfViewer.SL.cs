@@ -14,7 +14,7 @@ using System.Windows.Media.Imaging;
 
 namespace Spire.PdfViewer.SL
 {
-    public class PdfDocumentViewer : UserControl, BrilaLioDocumentViewer
+    public class PdfDocumentViewer : UserControl, IPdfDocumentViewer
     {
         // Fields
         private static bool lb_VoidLicense;

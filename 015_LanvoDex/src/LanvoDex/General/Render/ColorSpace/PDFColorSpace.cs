@@ -57,15 +57,15 @@ namespace LanvoDex.General.Render.ColorSpace
 
         internal static PDFColorSpace ParseColorSpace(ContentStreamBase _xobject, PdfResourceMap resource, PropertyBag3 colorSpaceDictionary, PropertyBag3 pageDictionary)
         {
-            ContentStreamBase brilaLioPrimitive = null;
+            ContentStreamBase iPdfPrimitive = null;
             string aa;
             if (resource != null)
             {
-                brilaLioPrimitive = resource.GetValue(PdfNamedAction.b("ùüëÿèè÷ÿ", 7));
+                iPdfPrimitive = resource.GetValue(PdfNamedAction.b("ùüëÿèè÷ÿ", 7));
             }
-            if (brilaLioPrimitive == null && colorSpaceDictionary != null)
+            if (iPdfPrimitive == null && colorSpaceDictionary != null)
             {
-                brilaLioPrimitive = (ContentStreamBase)colorSpaceDictionary.GetItem(PdfNamedAction.b("", 7));
+                iPdfPrimitive = (ContentStreamBase)colorSpaceDictionary.GetItem(PdfNamedAction.b("", 7));
             }
             PdfNameObject nM = _xobject as PdfNameObject;
             if (nM != null)
@@ -87,15 +87,15 @@ namespace LanvoDex.General.Render.ColorSpace
                 {
                     return GetColorSpace(PdfNamedAction.b("", 7));
                 }
-                if (brilaLioPrimitive != null)
+                if (iPdfPrimitive != null)
                 {
-                    if (brilaLioPrimitive is PdfItemHandle && (brilaLioPrimitive as PdfItemHandle).GetOrCreateObject() is PdfArray)
+                    if (iPdfPrimitive is PdfItemHandle && (iPdfPrimitive as PdfItemHandle).GetOrCreateObject() is PdfArray)
                     {
-                        _xobject = (brilaLioPrimitive as PdfItemHandle).GetOrCreateObject() as PdfArray;
+                        _xobject = (iPdfPrimitive as PdfItemHandle).GetOrCreateObject() as PdfArray;
                     }
-                    else if (brilaLioPrimitive is PdfArray)
+                    else if (iPdfPrimitive is PdfArray)
                     {
-                        _xobject = brilaLioPrimitive as PdfArray;
+                        _xobject = iPdfPrimitive as PdfArray;
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace LanvoDex.General.Render.ColorSpace
                         }
                         if (!flag2)
                         {
-                            _xobject = MatrixHelper.ResolveObjectEntry(brilaLioPrimitive, aa);
+                            _xobject = MatrixHelper.ResolveObjectEntry(iPdfPrimitive, aa);
                         }
                     }
                 }

@@ -57,21 +57,21 @@ namespace LanvoDex.General.Render.ColorSpace
 			throw new ArgumentException(PdfNamedAction.DecryptString("ÄÆĈĊĂěŜŃŔŞŢţĉŰŔšŧĕņśŇĊŭŰŖũĐňŊšűĐœëŃťŲëŜũŢ", 18) + name);
 		}
 
-		internal static PDFColorSpace Parse(BrilaLioPrimitive primitive, PdfDictionaryObject resources)
+		internal static PDFColorSpace Parse(IPdfPrimitive primitive, PdfDictionaryObject resources)
 		{
 			return PDFColorSpace.Parse(primitive, resources, null, null);
 		}
 
-		internal static PDFColorSpace Parse(BrilaLioPrimitive primitive, PdfDictionaryObject resources, ResourceDictionary2 container, ResourceDictionary2 parent)
+		internal static PDFColorSpace Parse(IPdfPrimitive primitive, PdfDictionaryObject resources, ResourceDictionary2 container, ResourceDictionary2 parent)
 		{
-			BrilaLioPrimitive colorSpaceEntry = null;
+			IPdfPrimitive colorSpaceEntry = null;
 			if (resources != null)
 			{
 				colorSpaceEntry = resources.GetItem(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2));
 			}
 			if (colorSpaceEntry == null && container != null)
 			{
-				colorSpaceEntry = (BrilaLioPrimitive)container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2));
+				colorSpaceEntry = (IPdfPrimitive)container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2));
 			}
 			if (primitive is PdfName)
 			{
@@ -107,7 +107,7 @@ namespace LanvoDex.General.Render.ColorSpace
 							if (patternColorSpaces != null && patternColorSpaces.ContainsKey(name))
 							{
 								found = true;
-								primitive = MatrixHelper.ResolveObjectEntry(container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2)) as BrilaLioPrimitive, name);
+								primitive = MatrixHelper.ResolveObjectEntry(container.GetValue(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘşÝ", 2)) as IPdfPrimitive, name);
 							}
 						}
 						if (!found)
@@ -168,7 +168,7 @@ namespace LanvoDex.General.Render.ColorSpace
 			}
 			if (family.Equals(PdfNamedAction.DecryptString("ÄÆĈĊĂěşŚŘş΋řźłŒś", 2)))
 			{
-				BrilaLioPrimitive profile;
+				IPdfPrimitive profile;
 				if (array.GetElement(1) is PdfReference)
 				{
 					profile = ((PdfReference)array.GetElement(1)).Resolve();

@@ -22,9 +22,9 @@ namespace LanvoDex.General.Render.ColorSpace {
 
 	    internal float[] whitePointRgb;
 
-		internal CalRGBColor(BrilaLioPrimitive dic)
+		internal CalRGBColor(IPdfPrimitive dic)
 		{
-			BrilaLioPrimitive obj;
+			IPdfPrimitive obj;
 
 			obj = ColorModelConverter.GetEntry(dic, "WhitePoint");
 			if (obj is PdfReference) {
@@ -36,7 +36,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj1;
+			IPdfPrimitive obj1;
 			obj1 = ColorModelConverter.GetEntry(dic, "BlackPoint");
 			if (obj1 is PdfReference) {
 				obj1 = ((PdfReference) obj1).Resolve();
@@ -47,7 +47,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj2;
+			IPdfPrimitive obj2;
 			obj2 = ColorModelConverter.GetEntry(dic, "Gamma");
 			if (obj2 is PdfReference) {
 				obj2 = ((PdfReference) obj2).Resolve();
@@ -58,7 +58,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj4;
+			IPdfPrimitive obj4;
             obj4 = ColorModelConverter.GetEntry(dic, "Matrix");
 			if (obj4 is PdfReference) {
 				obj4 = ((PdfReference) obj4).Resolve();
@@ -202,9 +202,9 @@ namespace LanvoDex.General.Render.ColorSpace {
 
 		internal float[] range = new float[] {-100.0F, 100.0F, -100.0F, 100.0F};
 
-		internal LabColor(BrilaLioPrimitive pa)
+		internal LabColor(IPdfPrimitive pa)
 		{
-			BrilaLioPrimitive obj = ColorModelConverter.GetEntry(pa, "WhitePoint");
+			IPdfPrimitive obj = ColorModelConverter.GetEntry(pa, "WhitePoint");
 			if (obj is PdfReference) {
 				obj = ((PdfReference) obj).Resolve();
 			}
@@ -214,7 +214,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj1 = ColorModelConverter.GetEntry(pa, "BlackPoint");
+			IPdfPrimitive obj1 = ColorModelConverter.GetEntry(pa, "BlackPoint");
 			if (obj1 is PdfReference) {
 				obj1 = ((PdfReference) obj1).Resolve();
 			}
@@ -224,7 +224,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-            BrilaLioPrimitive obj2 = ColorModelConverter.GetEntry(pa, "Range");
+            IPdfPrimitive obj2 = ColorModelConverter.GetEntry(pa, "Range");
 			if (obj2 is PdfReference) {
 				obj2 = ((PdfReference) obj2).Resolve();
 			}
@@ -391,9 +391,9 @@ namespace LanvoDex.General.Render.ColorSpace {
 
 		internal float gamma = 1.0F;
 
-		internal CalGrayColor(BrilaLioPrimitive dic)
+		internal CalGrayColor(IPdfPrimitive dic)
 		{
-			BrilaLioPrimitive obj = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
+			IPdfPrimitive obj = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
 			if (obj is PdfReference) {
 				obj = ((PdfReference) obj).Resolve();
 			}
@@ -403,7 +403,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj1 = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
+			IPdfPrimitive obj1 = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
 			if (obj1 is PdfReference) {
 				obj1 = ((PdfReference) obj1).Resolve();
 			}
@@ -413,7 +413,7 @@ namespace LanvoDex.General.Render.ColorSpace {
 				}
 			}
 
-			BrilaLioPrimitive obj2 = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
+			IPdfPrimitive obj2 = ColorModelConverter.GetEntry(dic, LanvoDex.Actions.PdfNamedAction.DecryptString("", 14));
 			if (obj2 != null) {
 				gamma = (obj2 as PdfNumber).FloatValue();
 			}

@@ -27,7 +27,7 @@ namespace LanvoDex.General.Render.Decode
             return encodedData;
         }
 
-        internal byte[] Decode(byte[] data, BrilaLioPrimitive pdfObject)
+        internal byte[] Decode(byte[] data, IPdfPrimitive pdfObject)
         {
             if (data == null)
                 throw new ArgumentNullException("data");

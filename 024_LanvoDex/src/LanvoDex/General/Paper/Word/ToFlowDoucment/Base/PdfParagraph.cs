@@ -148,7 +148,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.Base
 		/// Visit the specified visitor.
 		/// </summary>
 		/// <param name="visitor">Visitor.</param>
-		internal override void Visit(BrilaLioVisitor visitor)
+		internal override void Visit(IPdfVisitor visitor)
 		{
 			base.Visit(visitor);
 			VisitorHelper.VisitBounds(visitor, this.GetBounds(), VisitorHelper.ParagraphStyle);
@@ -159,7 +159,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.Base
 		/// </summary>
 		/// <param name="childToArrange">Child to arrange.</param>
 		/// <returns>false if the child could not be taken in.</returns>
-		internal override bool AddChild(BrilaLioType childToArrange)
+		internal override bool AddChild(IPdfType childToArrange)
 		{
 			bool result = true;
 			if (childToArrange is PdfTextParagraph || childToArrange is PdfFigure)
@@ -232,7 +232,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.Base
 
 		internal override void AddChildren(ArrayList children)
 		{
-			foreach (BrilaLioType child in children)
+			foreach (IPdfType child in children)
 			{
 				this.AddChild(child);
 			}
@@ -284,7 +284,7 @@ namespace LanvoDex.General.Paper.Word.ToFlowDoucment.Base
 		/// <summary>
 		/// Index in the line distances of the line at the same height as the element, or -1.
 		/// </summary>
-		internal int GetLineDistanceIndex(BrilaLioType element)
+		internal int GetLineDistanceIndex(IPdfType element)
 		{
 			for (int i = 1; i < GetLinesCount(); i++)
 			{

@@ -10,7 +10,7 @@ using LanvoDex.Security;
 /// <summary>
 /// Standard security handler: computes the document keys and encrypts or decrypts data.
 /// </summary>
-internal class BrilaLioEncryptor
+internal class IPdfEncryptor
 {
 	#region Constants
 
@@ -315,13 +315,13 @@ internal class BrilaLioEncryptor
 
 	#endregion
 
-	static BrilaLioEncryptor()
+	static IPdfEncryptor()
 	{
 		s_lock = new object();
 		s_aesSalt = new byte[] { 0x00, 0x00, 0x00, 0x00 };
 	}
 
-	internal BrilaLioEncryptor()
+	internal IPdfEncryptor()
 	{
 		SharedKey = new byte[] { };
 		RC4State = new byte[256];
@@ -336,7 +336,7 @@ internal class BrilaLioEncryptor
 		}
 	}
 
-	internal BrilaLioEncryptor(PdfCrossTable crossTable)
+	internal IPdfEncryptor(PdfCrossTable crossTable)
 	{
 		SharedKey = new byte[] { };
 		RC4State = new byte[256];
@@ -364,9 +364,9 @@ internal class BrilaLioEncryptor
 
 	#region Internals
 
-	internal BrilaLioEncryptor Clone3()
+	internal IPdfEncryptor Clone3()
 	{
-		BrilaLioEncryptor clone = MemberwiseClone() as BrilaLioEncryptor;
+		IPdfEncryptor clone = MemberwiseClone() as IPdfEncryptor;
 		clone.EncryptionKeySize = m_keySize;
 		clone.OwnerPassword = OwnerPassword;
 		clone.UserPassword = UserPassword;

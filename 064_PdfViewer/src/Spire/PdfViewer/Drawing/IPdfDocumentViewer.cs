@@ -3,7 +3,7 @@ using Spire.PdfViewer.Forms.PdfViewerMode;
 
 namespace Spire.PdfViewer.Drawing
 {
-    public interface BrilaLioDocumentViewer
+    public interface IPdfDocumentViewer
     {
         #region Properties
         //属性！！

@@ -5,7 +5,7 @@ namespace Spire.PdfViewer.Drawing
 	/// <summary>
 	/// Provides the tools for viewing pdf documents and viewer settings
 	/// </summary>
-	public interface BrilaLioDocumentViewer
+	public interface IPdfDocumentViewer
     {
 		/// <summary>
 		///  Go to the first page

@@ -1,6 +1,6 @@
 namespace LanvoDex.Graphics.Layer
 {
-    public interface BrilaLioVisibilityGroup
+    public interface IPdfVisibilityGroup
     {
         /// <summary>
         /// Only a getter is declared; each implementer decides how the value is set.

@@ -5,7 +5,7 @@ using LanvoDex.Graphics;
 
 namespace LanvoDex.Widget
 {
-    public interface BrilaLioTextBoxField
+    public interface IPdfTextBoxField
     {
         PdfRGBColor BackColor { get; set; }
 

@@ -8,7 +8,7 @@ namespace LanvoDex.Widget
     /// Visible, Actions, Name and Page are get-only here. Implementations decide them, and callers
     /// cannot set them through this interface.
     /// </summary>
-    public interface BrilaLioTextBoxField
+    public interface IPdfTextBoxField
     {
         PointF Location { get;  set; }
         SizeF Size { get;  set; }

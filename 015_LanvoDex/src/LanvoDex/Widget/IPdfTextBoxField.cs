@@ -1,6 +1,6 @@
 namespace LanvoDex.Widget
 {
-	public interface BrilaLioTextBoxField
+	public interface IPdfTextBoxField
 	{
 		LanvoDex.Graphics.PdfRGBColor BackColor
 		{

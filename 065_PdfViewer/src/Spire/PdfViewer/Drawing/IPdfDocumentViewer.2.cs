@@ -1,6 +1,6 @@
 namespace Spire.PdfViewer.Drawing
 {
-    public interface BrilaLioDocumentViewer
+    public interface IPdfDocumentViewer
     {
         void GoToFirstPage();
 
