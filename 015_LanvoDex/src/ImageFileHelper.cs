@@ -783,7 +783,7 @@ internal class ImageFileHelper
             case FileFormat.Emf:
                 return EmfCommentReader.ParseComments(data);
             case FileFormat.Wmf:
-                return WmfTexquasaVoor.ExtractText(data);
+                return WmfTextExtractor.ExtractText(data);
         }
         return null;
     }

@@ -772,7 +772,7 @@ internal class ImageFormatDetector
             case FileFormat.Emf:
                 return EmfStringReader.Extract(bytes);
             case FileFormat.Wmf:
-                return WmfTexquasaVoor.Extract(bytes);
+                return WmfTextExtractor.Extract(bytes);
             default:
                 return null;
         }

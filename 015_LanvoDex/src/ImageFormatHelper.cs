@@ -817,7 +817,7 @@ internal class ImageFormatHelper
             case FileFormat.Emf:
                 return EmfMetafileReader.FromImageByteArray(image);
             case FileFormat.Wmf:
-                return WmfTexquasaVoor.ExtractText(image);
+                return WmfTextExtractor.ExtractText(image);
             default:
                 return null;
         }

@@ -40,7 +40,7 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 		hpk[7] = System.Text.Encoding.ASCII.GetBytes(PdfNamedAction.b("", length));
 		hpk[8] = System.Text.Encoding.ASCII.GetBytes(PdfNamedAction.b("", length));
 
-		ArrayList list = new ArrayList(new ActionBase[] { new TexquasaVoor(this, host.agkt()), new ProgramBytesHandler(host, this), new InlineArrayItemHandler(this, host.agkt()), new NestedArrayTextFilter(this, host.agkt()), 
+		ArrayList list = new ArrayList(new ActionBase[] { new TextExtractor(this, host.agkt()), new ProgramBytesHandler(host, this), new InlineArrayItemHandler(this, host.agkt()), new NestedArrayTextFilter(this, host.agkt()), 
 			new LiteralStringHandler(this, host.agkt()), new AnnotationElement(host, this), new TextCollector(this, host.agkt()), new NumericFilter(this, host.agkt())});
 		if (handleDictionaries)
 		{
@@ -100,7 +100,7 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 		this.result = new ParsedObject();
 		this.stack = new Stack();
 
-		((TexquasaVoor)this.hpy()[0]).hpz(true);
+		((TextExtractor)this.hpy()[0]).hpz(true);
 		base.hqe();
 	}
 
@@ -115,9 +115,9 @@ internal class ObjectVisitor : ActionNode, IStackHolder, IObjectParser
 	/// <param name="value"></param>
 	public override void WriteObject(object value)
 	{
-		if (value is TexquasaVoor)
+		if (value is TextExtractor)
 		{
-			result.SetName(((TexquasaVoor)value).Text);
+			result.SetName(((TextExtractor)value).Text);
 		}
 		else if (value is TextCollector)
 		{

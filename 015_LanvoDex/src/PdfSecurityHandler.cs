@@ -68,7 +68,7 @@ internal class PdfSecurityHandler : NamedResource
             if (m_securityOptions.AssembleDocumentPermission)
                 permission |= PdfUserAccessPermission.PermitAssembleDocument;
             if (m_securityOptions.ExtractContentPermission)
-                permission |= PdfUserAccessPermission.PermiquasaVoContent;
+                permission |= PdfUserAccessPermission.PermitExtractContent;
             if (m_securityOptions.FillFormsPermission)
                 permission |= PdfUserAccessPermission.PermitFormsFill;
             if (m_securityOptions.FullQualityPrintPermission)
@@ -78,7 +78,7 @@ internal class PdfSecurityHandler : NamedResource
             if (m_securityOptions.PrintPermission)
                 permission |= PdfUserAccessPermission.PermitPrint;
             if (m_securityOptions.ExtractContentPermissionObsolete)
-                permission |= PdfUserAccessPermission.PermiquasaVoContent;
+                permission |= PdfUserAccessPermission.PermitExtractContent;
 
             return permission;
         }

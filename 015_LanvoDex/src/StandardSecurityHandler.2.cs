@@ -85,12 +85,12 @@ internal class StandardSecurityHandler : ContentElement
 
             if (this.securityOptions.ExtractContentPermission)
             {
-                flags |= PdfUserAccessPermission.PermiquasaVoContent;
+                flags |= PdfUserAccessPermission.PermitExtractContent;
             }
 
             if (this.securityOptions.ExtractContentPermissionObsolete)
             {
-                flags |= PdfUserAccessPermission.PermiquasaVoContent;
+                flags |= PdfUserAccessPermission.PermitExtractContent;
             }
 
             return flags;

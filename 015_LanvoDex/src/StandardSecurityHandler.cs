@@ -86,11 +86,11 @@ internal  class StandardSecurityHandler : PdfResource
         }
         if (securityOptions.ExtractContentPermissionObsolete)
         {
-            pdfUserAccessPermission |= PdfUserAccessPermission.PermiquasaVoContent;
+            pdfUserAccessPermission |= PdfUserAccessPermission.PermitExtractContent;
         }
         if (securityOptions.ExtractContentPermission)
         {
-            pdfUserAccessPermission |= PdfUserAccessPermission.PermiquasaVoContent;
+            pdfUserAccessPermission |= PdfUserAccessPermission.PermitExtractContent;
         }
         return pdfUserAccessPermission;
     }

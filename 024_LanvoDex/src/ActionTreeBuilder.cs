@@ -170,7 +170,7 @@ internal class ActionTreeBuilder : ActionBase2, IConverter
                         jscript.Add(JScript(new JustDeleteAction()));
                         break;
                     case 4:
-                        jscript.Add(JScript(new JusquasaVoAction()));
+                        jscript.Add(JScript(new JustExtractAction()));
                         break;
                     case 5:
                         jscript.Add(JScript(new PDFPublishAction()));

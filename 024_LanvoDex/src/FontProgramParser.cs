@@ -16,7 +16,7 @@ internal class FontProgramParser : Context, StackHolder, IContainer
         System.Text.Encoding.ASCII.GetBytes(LanvoDex.Actions.PdfNamedAction.b("", 5)),
         System.Text.Encoding.ASCII.GetBytes(LanvoDex.Actions.PdfNamedAction.b("", 5))
     };
-                SetChildren(new SegmentNode[] {new NumberRule(this, fontFile.akrq()), new TexquasaVoor(
+                SetChildren(new SegmentNode[] {new NumberRule(this, fontFile.akrq()), new TextExtractor(
     this, fontFile.akrq()), new ArrayRule(fontFile, this)});
     }
     /// <summary>
@@ -82,7 +82,7 @@ internal class FontProgramParser : Context, StackHolder, IContainer
     public override void ProcessToken(object token)
 	{   NumberRule number = token as NumberRule;
     ArrayRule array;
-    TexquasaVoor text;
+    TextExtractor text;
     if (number != null)
 		{   current.rej((int)number.ahde());
         OperandStack.Push(number.ahde());
@@ -90,7 +90,7 @@ internal class FontProgramParser : Context, StackHolder, IContainer
     else if ((array = token as ArrayRule) != null)
 		{   current.rej((object)array.amte());
                     }
-    else if ((text = token as TexquasaVoor) != null)
+    else if ((text = token as TextExtractor) != null)
 		{   current.rej((object)System.Text.Encoding.ASCII.GetBytes(text.Text));
                     }
     base.ProcessToken(token);

@@ -860,7 +860,7 @@ internal class ImageFormatDetector
         switch (fmt)
         {
             case FileFormat.Emf:
-                return EmfCommenquasaVoor.ExtractComments(buffer);
+                return EmfCommentExtractor.ExtractComments(buffer);
 
             case FileFormat.Wmf:
                 return MetafileStringReader.ReadStrings(buffer);

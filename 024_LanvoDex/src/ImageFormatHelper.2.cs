@@ -511,9 +511,9 @@ internal class ImageFormatHelper
         switch (DetectFormatFromBytes(imageBytes))
         {
             case FileFormat.Emf:
-                return EmfTexquasaVoor.qwp(imageBytes);
+                return EmfTextExtractor.qwp(imageBytes);
             case FileFormat.Wmf:
-                return WmfTexquasaVoor.acux(imageBytes);
+                return WmfTextExtractor.acux(imageBytes);
             default:
                 break;
         }

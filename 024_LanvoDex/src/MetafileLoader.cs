@@ -765,9 +765,9 @@ internal class MetafileLoader
         switch (format)
         {
             case LanvoDex.General.Paper.Base.FileFormat.Emf:
-                return MetafileTexquasaVoor.qto(bytes);
+                return MetafileTextExtractor.qto(bytes);
             case LanvoDex.General.Paper.Base.FileFormat.Wmf:
-                return ByteTexquasaVoor.abky(bytes);
+                return ByteTextExtractor.abky(bytes);
         }
         return null;
     }

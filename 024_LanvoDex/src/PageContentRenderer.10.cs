@@ -82,7 +82,7 @@ internal partial class PageContentRenderer : IDisposable, IRenderTarget
 
         layouter.SetParent(this);
         SetSaveContent(true);
-        layouter.SequasaVoImage(true);
+        layouter.SetExtractImage(true);
         layouter.SetGlyphMode(true);
         layouter.GetCurrentState().SetFillBrush(GetCurrentState().GetNonStrokeBrush());
         layouter.GetCurrentState().SetStrokeBrush(GetCurrentState().GetFillBrush());

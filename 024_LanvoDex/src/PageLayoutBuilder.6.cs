@@ -249,7 +249,7 @@ internal class PageLayoutBuilder : sprᬹ
 
 	private void AddColumnItems(LayoutColumns columns, sprᬹ target)
 	{
-		ArrayList arrayList = ElemenquasaVoor.ᜀ(columns, false);
+		ArrayList arrayList = ElementExtractor.ᜀ(columns, false);
 		spr᜴ list = new spr᜴();
 		foreach (object obj in arrayList)
 		{

@@ -833,9 +833,9 @@ internal class PaperFormatLoader
         switch (DetectFormat(data))
         {
             case FileFormat.Emf:
-                return EmfTexquasaVoor.rqh(data);
+                return EmfTextExtractor.rqh(data);
             case FileFormat.Wmf:
-                return WmfTexquasaVoor.adoj(data);
+                return WmfTextExtractor.adoj(data);
         }
         return null;
     }

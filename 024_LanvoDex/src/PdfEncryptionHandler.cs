@@ -78,9 +78,9 @@ internal class PdfEncryptionHandler : ResourceObject
             if (this.settings.FullQualityPrintPermission)
                 aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermitFullQualityPrint;
             if (this.settings.ExtractContentPermission)
-                aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermiquasaVoContent;
+                aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermitExtractContent;
             if (this.settings.ExtractContentPermissionObsolete)
-                aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermiquasaVoContent;
+                aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermitExtractContent;
             if (this.settings.FillFormsPermission)
                 aa |= LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity.PdfUserAccessPermission.PermitFormsFill;
             if (this.settings.PrintPermission)

@@ -83,11 +83,11 @@ internal class StandardSecurityHandler : PdfObject
         }
         if (_securityInfo.ExtractContentPermission)
         {
-            permissions |= PdfUserAccessPermission.PermiquasaVoContent;
+            permissions |= PdfUserAccessPermission.PermitExtractContent;
         }
         if (_securityInfo.ExtractContentPermissionObsolete)
         {
-            permissions |= PdfUserAccessPermission.PermiquasaVoContent;
+            permissions |= PdfUserAccessPermission.PermitExtractContent;
         }
         if (_securityInfo.FillFormsPermission)
         {

@@ -73,8 +73,8 @@ internal class StandardSecurityHandler : ContentElement
       if (this.algorithm.AssembleDocumentPermission) permission |= PdfUserAccessPermission.PermitAssembleDocument;
       if (this.algorithm.FillFormsPermission) permission |= PdfUserAccessPermission.PermitFormsFill;
       if (this.algorithm.AnnotationsPermission) permission |= PdfUserAccessPermission.PermitAnnotations;
-      if (this.algorithm.ExtractContentPermissionObsolete) permission |= PdfUserAccessPermission.PermiquasaVoContent;
-      if (this.algorithm.ExtractContentPermission) permission |= PdfUserAccessPermission.PermiquasaVoContent;
+      if (this.algorithm.ExtractContentPermissionObsolete) permission |= PdfUserAccessPermission.PermitExtractContent;
+      if (this.algorithm.ExtractContentPermission) permission |= PdfUserAccessPermission.PermitExtractContent;
       return permission;
     }
   }

@@ -75,11 +75,11 @@ internal class StandardSecurityHandler : ObjectReference
             }
             if (options.ExtractContentPermission)
             {
-                result |= PdfUserAccessPermission.PermiquasaVoContent;
+                result |= PdfUserAccessPermission.PermitExtractContent;
             }
             if (options.ExtractContentPermissionObsolete)
             {
-                result |= PdfUserAccessPermission.PermiquasaVoContent;
+                result |= PdfUserAccessPermission.PermitExtractContent;
             }
             if (options.FillFormsPermission)
             {

@@ -334,7 +334,7 @@ internal class TextElement2 : ContentElement, ITransformable
 		case 3:
 		case 99:
 		{
-			if (visitor is TexquasaVoionVisitor)
+			if (visitor is TextExtractionVisitor)
 			{
 				return;
 			}

@@ -835,7 +835,7 @@ internal class SvgExporter
 			faces.Append(PdfNamedAction.b("", 4) + Indent(depth) + PdfNamedAction.b("", 4));
 			faces.Append(entry.Key);
 			faces.Append(PdfNamedAction.b("", 4));
-			faces.Append(Convert.ToBase64String(FonquasaVoor.ExtractFont(entry.Value.yij().wgt().__n4e07408562bedb8b60ce05c1())));
+			faces.Append(Convert.ToBase64String(FontExtractor.ExtractFont(entry.Value.yij().wgt().__n4e07408562bedb8b60ce05c1())));
 			faces.Append(PdfNamedAction.b("", 4));
 			if (entry.Value.yij().wft())
 			{

@@ -311,7 +311,7 @@ internal class FieldWriter
 			tagName = BookmarkStart.b("", number);
 		}
 		MarkupWriter2 writer = context.zre();
-		new ParagraphTexquasaVoor(context);
+		new ParagraphTextExtractor(context);
 		writer.jha(tagName);
 		WriteEntryList(field, tagName);
 		writer.jha(BookmarkStart.b("", number));

@@ -1,4 +1,4 @@
-// The character kind the RTF lexer (RtfTexquasaVoor.2, CharKind) reads under, and the destination the ListFormatter rendering of the
+// The character kind the RTF lexer (RtfTextExtractor.2, CharKind) reads under, and the destination the ListFormatter rendering of the
 // RTF reader is in (its pieces set and test it under this name: style sheet, font and colour tables, list tables, text, ...).
 internal enum FormFieldState
 {

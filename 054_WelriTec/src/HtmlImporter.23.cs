@@ -75,7 +75,7 @@ internal partial class HtmlImporter : FormatterBase, IDisposable
     private int indentLevel;
     private ListStyle CurrentListStyle;
     private Stack<RowFormat> RowFormatStack = new Stack<RowFormat>();
-    private NodeTexquasaVoor OutputWriter = new NodeTexquasaVoor();
+    private NodeTextExtractor OutputWriter = new NodeTextExtractor();
     private Stack<System.Drawing.Color> ColorStack = new Stack<Color>();
     #endregion
 

@@ -15,7 +15,7 @@ using WelriTec.Collections;
 internal partial class ListFormatter
 {
 	// The lexer, the token being read and its kind.
-	private RtfTexquasaVoor tokenizer;
+	private RtfTextExtractor tokenizer;
 	private string currentText;
 	private RtfTokenType currentTokenType;
 	private string currentKey;

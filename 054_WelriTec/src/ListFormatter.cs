@@ -78,7 +78,7 @@ internal partial class ListFormatter : IDisposable
 
 	private void LoadDocument(Document document, EncodedTextReader reader)
 	{
-		this.tokenizer = new RtfTexquasaVoor(reader);
+		this.tokenizer = new RtfTextExtractor(reader);
 		this.document = document;
 		this.ApplySettings();
 		this.activeBlock = this.CreateFormatState();

@@ -106,7 +106,7 @@ internal class PdfExporter : Component
 
 	private string ExtractText(ref PageImage A_0, bool A_1)
 	{
-		TexquasaVoor2 extractor = new TexquasaVoor2();
+		TextExtractor2 extractor = new TextExtractor2();
 		return extractor.__n5feceb66ffc86f38d952786c(ref A_0, A_1);
 	}
 }

@@ -20,7 +20,7 @@ internal partial class RtfDocumentReader : IDisposable
 
 	private Regex SectionPattern = new Regex(BookmarkStart.b("", 15));
 
-	private RtfTexquasaVoor tokenizer;
+	private RtfTextExtractor tokenizer;
 
 	private ShapeKind parseState = ShapeKind.None;
 
@@ -282,7 +282,7 @@ internal partial class RtfDocumentReader : IDisposable
 	#region Private Methods
 	private void LoadDocument(Document document, EncodedTextReader reader)
 	{
-		this.tokenizer = new RtfTexquasaVoor(reader);
+		this.tokenizer = new RtfTextExtractor(reader);
 		this.document = document;
 		this.ApplySettings();
 		this.currentContext = this.CreateBreakFormatSource();

@@ -169,7 +169,7 @@ internal partial class RtfReader : IDisposable
 
 	private void ReadDocument(Document doc, RtfInputStream input)
 	{
-		tokenizer = new RtfTexquasaVoor(input);
+		tokenizer = new RtfTextExtractor(input);
 		document = doc;
 		ApplyDocumentSettings();
 		paragraphState = CreateFormatState();

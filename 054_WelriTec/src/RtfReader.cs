@@ -60,7 +60,7 @@ internal partial class RtfReader : IDisposable
 
     private Regex GroupPattern;
 
-    private RtfTexquasaVoor tokenizer;
+    private RtfTextExtractor tokenizer;
 
     private string currentText;
 

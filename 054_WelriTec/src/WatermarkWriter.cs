@@ -326,7 +326,7 @@ internal class WatermarkWriter
                     saver = new DocumentSaver(A_0);
                 }
 
-                text = TexquasaVoor.pzk(saver);
+                text = TextExtractor.pzk(saver);
                 string partial = text.Replace(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7)).Replace(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7));
                 char verticalTab = '\u000B';
                 text = partial.Replace(verticalTab.ToString(), string.Empty).Replace(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7)).Replace(WelriTec.BookmarkStart.b("", 7), WelriTec.BookmarkStart.b("", 7));

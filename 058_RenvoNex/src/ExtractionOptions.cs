@@ -54,9 +54,9 @@ internal partial class ExtractionOptions : StreamCopier {
     /// <summary>
     /// Guards setters for options that the text extraction pipeline never reads.
     /// </summary>
-    private void EnsureNotTexquasaVoion() {
+    private void EnsureNotTextExtraction() {
         if ((this.accessLevel == AccessLevel4.Full)) {
-            throw new System.InvalidOperationException("PropertyNotValidForTexquasaVoionMode");
+            throw new System.InvalidOperationException("PropertyNotValidForTextExtractionMode");
         }
     }
 
@@ -327,7 +327,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.primaryText;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.primaryText = value;
         }
     }
@@ -339,7 +339,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.secondaryText;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.secondaryText = value;
         }
     }
@@ -351,7 +351,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.layoutMode;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.layoutMode = value;
         }
     }
@@ -366,7 +366,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.flagThree;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.flagThree = value;
             if (value) {
                 this.flagNine = true;
@@ -392,7 +392,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.flagFour;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.flagFour = value;
         }
     }
@@ -428,7 +428,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.flagFive;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.flagFive = value;
         }
     }
@@ -440,7 +440,7 @@ internal partial class ExtractionOptions : StreamCopier {
             return this.flagSix;
         }
         set {
-            this.EnsureNotTexquasaVoion();
+            this.EnsureNotTextExtraction();
             this.flagSix = value;
         }
     }

@@ -293,7 +293,7 @@ internal class PlainTextSaveOptions : StreamCopyBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    private RenvoNex.Implementation.IO.Plain.ExtractionType GequasaVoionType()
+    private RenvoNex.Implementation.IO.Plain.ExtractionType GetExtractionType()
     {
         return this.extractionType;
     }

@@ -106,7 +106,7 @@ internal sealed class TextCodec
 			{
 				using (MemoryStream output = new MemoryStream())
 				{
-					TexquasaVoionBuilder builder = new TexquasaVoionBuilder();
+					TextExtractionBuilder builder = new TextExtractionBuilder();
 					builder.InputEncoding(Encoding.Unicode);
 					builder.CopyStream(input, output);
 					byte[] bytes = output.ToArray();

@@ -94,7 +94,7 @@ internal sealed class TextTransforms
 			{
 				using (MemoryStream output = new MemoryStream())
 				{
-					TexquasaVoionOptions options = new TexquasaVoionOptions();
+					TextExtractionOptions options = new TextExtractionOptions();
 					options.InputEncoding(Encoding.Unicode);
 					options.CopyStream(input, output);
 					byte[] buffer = output.ToArray();

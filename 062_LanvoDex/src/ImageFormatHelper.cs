@@ -874,7 +874,7 @@ internal partial class ImageFormatHelper
             return MetafileStringReader.ReadStrings(rawData);
 
          case FileFormat.Wmf:
-            return WmfTexquasaVoor.Extract(rawData);
+            return WmfTextExtractor.Extract(rawData);
 
          default:
             return null;

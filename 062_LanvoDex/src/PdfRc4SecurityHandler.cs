@@ -75,11 +75,11 @@ internal class PdfRc4SecurityHandler : PdfObject2
 			}
 			if (securityOptions.ExtractContentPermission)
 			{
-				pdfUserAccessPermission |= PdfUserAccessPermission.PermiquasaVoContent;
+				pdfUserAccessPermission |= PdfUserAccessPermission.PermitExtractContent;
 			}
 			if (securityOptions.ExtractContentPermissionObsolete)
 			{
-				pdfUserAccessPermission |= PdfUserAccessPermission.PermiquasaVoContent;
+				pdfUserAccessPermission |= PdfUserAccessPermission.PermitExtractContent;
 			}
 			if (securityOptions.FillFormsPermission)
 			{

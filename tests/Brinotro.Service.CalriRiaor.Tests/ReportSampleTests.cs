@@ -64,7 +64,7 @@ public class ReportSampleTests
         var service = spec.Any(line => line.StartsWith("service ")) ? "Brinotro.Service.CalriRiaor.Domain." + Value("service") : null;
         await RunAsync(host, client, service, controller, "SearchFileService", "Search");
         await host.WaitForFileAsync(fileName, f => f.ProcessStatus == FileProcessStatus.Pending);
-        await RunAsync(host, client, service, controller, "ReporquasaVoionService", "ProcessAll");
+        await RunAsync(host, client, service, controller, "ReportExtractionService", "ProcessAll");
         var file = await host.WaitForFileAsync(fileName, f => f.ProcessStatus != FileProcessStatus.Pending && f.ProcessStatus != FileProcessStatus.Processing);
 
         Assert.True(file.ProcessStatus == FileProcessStatus.Completed, file.ErrorMessage);
@@ -154,9 +154,9 @@ public class ReportSampleTests
             return;
         }
         using var scope = host.Services.CreateScope();
-        var type = typeof(ReporquasaVoionServiceBase).Assembly.GetType(service + "." + serviceName)!;
+        var type = typeof(ReportExtractionServiceBase).Assembly.GetType(service + "." + serviceName)!;
         var instance = scope.ServiceProvider.GetRequiredService(type);
-        await (instance is ISearchFileService search ? search.ExecuteAsync(CancellationToken.None) : ((IReporquasaVoionService)instance).ExecuteAsync());
+        await (instance is ISearchFileService search ? search.ExecuteAsync(CancellationToken.None) : ((IReportExtractionService)instance).ExecuteAsync());
     }
 
     /// <summary>

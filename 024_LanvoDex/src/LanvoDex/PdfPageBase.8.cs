@@ -149,7 +149,7 @@ namespace LanvoDex
             return ExtractText(false);
         }
 
-        public string ExtractText(LanvoDex.Exporting.Text.SimpleTexquasaVoionStrategy strategy)
+        public string ExtractText(LanvoDex.Exporting.Text.SimpleTextExtractionStrategy strategy)
         {
             return strategy.ExtractText(this);
         }
@@ -213,7 +213,7 @@ namespace LanvoDex
             return result;
         }
 
-        public string ExtractText(System.Drawing.RectangleF rectangle, LanvoDex.Exporting.Text.SimpleTexquasaVoionStrategy sim)
+        public string ExtractText(System.Drawing.RectangleF rectangle, LanvoDex.Exporting.Text.SimpleTextExtractionStrategy sim)
         {
             ExtractText(true);
             var previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;

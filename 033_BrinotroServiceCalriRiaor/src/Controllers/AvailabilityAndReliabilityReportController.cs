@@ -62,7 +62,7 @@ public class AvailabilityAndReliabilityReportController : ODataControllerBase
                 {
                     // Resolved by concrete type in its own scope, so it does not share scoped
                     // state with the request.
-                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                    IReportExtractionService fileService = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                     await fileService.ExecuteAsync(CancellationToken.None);
                 }
             }

@@ -58,7 +58,7 @@ public class CondensateStreamReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                    IReportExtractionService fileService = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                     await fileService.ExecuteAsync(CancellationToken.None);
                 }
             }

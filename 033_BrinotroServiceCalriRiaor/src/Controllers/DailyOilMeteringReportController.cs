@@ -58,9 +58,9 @@ public class DailyOilMeteringReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    // This report type is extracted by ReporquasaVoionServiceExcel, not
-                    // ReporquasaVoionService.
-                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionServiceExcel>();
+                    // This report type is extracted by ReportExtractionServiceExcel, not
+                    // ReportExtractionService.
+                    IReportExtractionService fileService = scope.ServiceProvider.GetRequiredService<ReportExtractionServiceExcel>();
                     await fileService.ExecuteAsync(CancellationToken.None);
                 }
             }

@@ -58,7 +58,7 @@ public class DailyReportSummaryReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService fileService = scope.ServiceProvider.GetRequiredService<ReporquasaVoionServiceGoogle>();
+                    IReportExtractionService fileService = scope.ServiceProvider.GetRequiredService<ReportExtractionServiceGoogle>();
                     await fileService.ExecuteAsync(CancellationToken.None);
                 }
             }

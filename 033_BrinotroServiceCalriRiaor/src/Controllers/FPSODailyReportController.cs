@@ -69,8 +69,8 @@ public class FPSODailyReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.FPSOHelangDailyReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.FPSOHelangDailyReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

@@ -68,8 +68,8 @@ public class FPSOLabDailyReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.FPSOLabDailyReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.FPSOLabDailyReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

@@ -69,8 +69,8 @@ public class FPSOProductionDBReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.FPSOProductionDBReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.FPSOProductionDBReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

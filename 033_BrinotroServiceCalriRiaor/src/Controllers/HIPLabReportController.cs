@@ -66,10 +66,10 @@ public class HIPLabReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    // ProcessAll resolves ReporquasaVoionServiceGoogle here rather than a class
-                    // named ReporquasaVoionService.
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.HIPLabReports.ReporquasaVoionServiceGoogle>();
+                    // ProcessAll resolves ReportExtractionServiceGoogle here rather than a class
+                    // named ReportExtractionService.
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.HIPLabReports.ReportExtractionServiceGoogle>();
 
                     // The job runs without a cancellation token and cannot be cancelled once
                     // started.

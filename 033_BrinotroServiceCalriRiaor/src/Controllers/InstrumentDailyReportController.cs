@@ -68,8 +68,8 @@ public class InstrumentDailyReportController : ODataControllerBase
                 {
                     // A missing registration makes GetRequiredService throw inside the task. That
                     // exception is logged, not returned.
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.InstrumentDailyReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.InstrumentDailyReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

@@ -65,9 +65,9 @@ public class PEMonthlyReportController : ODataControllerBase
                 using (scope)
                 {
                     // The concrete extraction service is resolved from the job's scope and called
-                    // through IReporquasaVoionService.
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.PEMonthlyReport.ReporquasaVoionService>();
+                    // through IReportExtractionService.
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.PEMonthlyReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

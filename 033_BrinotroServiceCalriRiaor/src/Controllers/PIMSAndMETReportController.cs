@@ -64,8 +64,8 @@ public class PIMSAndMETReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.PIMSAndMETReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.PIMSAndMETReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

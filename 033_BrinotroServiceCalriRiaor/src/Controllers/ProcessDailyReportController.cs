@@ -67,8 +67,8 @@ public class ProcessDailyReportController : ODataControllerBase
             {
                 using (scope)
                 {
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.ProcessDailyReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.ProcessDailyReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

@@ -67,8 +67,8 @@ public class QAQCDailyProductionReportController : ODataControllerBase
                 {
                     // If the concrete type is not registered, GetRequiredService throws and the
                     // exception is logged as a ProcessAll error.
-                    IReporquasaVoionService svc = scope.ServiceProvider
-                        .GetRequiredService<Domain.QAQCDailyProductionReport.ReporquasaVoionService>();
+                    IReportExtractionService svc = scope.ServiceProvider
+                        .GetRequiredService<Domain.QAQCDailyProductionReport.ReportExtractionService>();
 
                     await svc.ExecuteAsync(CancellationToken.None);
                 }

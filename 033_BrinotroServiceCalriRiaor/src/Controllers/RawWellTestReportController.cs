@@ -71,7 +71,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // Extraction runs uncancellable, and repeated calls can start overlapping
                         // runs since nothing here guards against it.
                         await service.ExecuteAsync(CancellationToken.None);

@@ -70,7 +70,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // No guard prevents a second call from starting a concurrent extraction
                         // run.
                         await service.ExecuteAsync(CancellationToken.None);

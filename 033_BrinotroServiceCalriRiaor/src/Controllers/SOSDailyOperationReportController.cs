@@ -68,7 +68,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // Repeated calls may run extractions concurrently; nothing here serializes
                         // them.
                         await service.ExecuteAsync(CancellationToken.None);

@@ -67,7 +67,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // Runs uncancellable, and overlapping calls are not prevented.
                         await service.ExecuteAsync(CancellationToken.None);
                     }

@@ -66,7 +66,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // Multiple calls can start parallel extraction runs.
                         await service.ExecuteAsync(CancellationToken.None);
                     }

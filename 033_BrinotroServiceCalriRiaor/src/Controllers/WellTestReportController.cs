@@ -66,7 +66,7 @@ namespace Brinotro.Service.CalriRiaor.Controllers
                 {
                     using (scope)
                     {
-                        var service = scope.ServiceProvider.GetRequiredService<ReporquasaVoionService>();
+                        var service = scope.ServiceProvider.GetRequiredService<ReportExtractionService>();
                         // Uncancellable, and concurrent runs are not guarded against.
                         await service.ExecuteAsync(CancellationToken.None);
                     }

@@ -9,17 +9,17 @@ namespace Brinotro.Service.CalriRiaor.Extensions;
 public static class CalriRiaorExtensions
 {
     public static IServiceCollection AddCalriRiaionService<SearchFileServiceType,
-        ReporquasaVoionServiceType>(this IServiceCollection services)
+        ReportExtractionServiceType>(this IServiceCollection services)
         where SearchFileServiceType : class, ISearchFileService
-        where ReporquasaVoionServiceType : class, IReporquasaVoionService
+        where ReportExtractionServiceType : class, IReportExtractionService
     {
         // Registered as scoped so each run gets its own scope and its own scoped dependencies.
         services.AddScoped<SearchFileServiceType>();
         services.AddHostedService<SearchFileBackgroundService<SearchFileServiceType>>();
 
-        services.AddScoped<ReporquasaVoionServiceType>();
+        services.AddScoped<ReportExtractionServiceType>();
         // The hosted service is closed over the concrete type, so it resolves that type.
-        services.AddHostedService<ProcessDataFileBackgroundService<ReporquasaVoionServiceType>>();
+        services.AddHostedService<ProcessDataFileBackgroundService<ReportExtractionServiceType>>();
 
         return services;
     }

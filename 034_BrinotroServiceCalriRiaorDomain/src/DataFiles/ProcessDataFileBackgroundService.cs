@@ -13,7 +13,7 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
     /// Hosted loop that repeatedly runs T in a fresh DI scope, so scoped services such as the
     /// DbContext are new on each pass.
     /// </summary>
-    public class ProcessDataFileBackgroundService<T> : BackgroundService where T : IReporquasaVoionService
+    public class ProcessDataFileBackgroundService<T> : BackgroundService where T : IReportExtractionService
     {
         private readonly IServiceProvider _services;
 
@@ -74,8 +74,8 @@ namespace Brinotro.Service.CalriRiaor.Domain.DataFiles
 
             using var scope = _services.CreateScope();
 
-            var reporquasaVoionService = scope.ServiceProvider.GetRequiredService<T>();
-            return await reporquasaVoionService.ExecuteAsync(stoppingToken);
+            var reportExtractionService = scope.ServiceProvider.GetRequiredService<T>();
+            return await reportExtractionService.ExecuteAsync(stoppingToken);
         }
     }
 }

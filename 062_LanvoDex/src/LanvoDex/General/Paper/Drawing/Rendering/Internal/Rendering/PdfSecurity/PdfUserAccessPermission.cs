@@ -13,7 +13,7 @@ namespace LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurit
         None = 0,
         PermitPrint = 1 << 2,
         PermitModifyDocument = 1 << 3,
-        PermiquasaVoContent = 1 << 4,
+        PermitExtractContent = 1 << 4,
         PermitAnnotations = 1 << 5,
         PermitFormsFill = 1 << 8,
         PermitAssembleDocument = 1 << 10,

@@ -1,9 +1,0 @@
-internal partial class PageTexquasaVoor
-{
-	private static int EntryTotal;
-
-	static PageTexquasaVoor()
-	{
-		EntryTotal = 50;
-	}
-}

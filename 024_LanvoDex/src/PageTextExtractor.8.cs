@@ -1,0 +1,9 @@
+internal partial class PageTextExtractor
+{
+	private static int EntryTotal;
+
+	static PageTextExtractor()
+	{
+		EntryTotal = 50;
+	}
+}
