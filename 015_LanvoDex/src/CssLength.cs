@@ -43,7 +43,7 @@ internal class CssLength
         this.value = value;
     }
 
-#if LANVODEX_CSS_WORD_GROUP // ToString: the unit names come from the CSS converter registry 015 CssConverterRegistry, out with the CSS engine (LanvoDex.C.props); without it the length prints as its type name
+#if LANVODEX_CSS_WORD_GROUP // ToString: the unit names come from the CSS converter registry 015 CssConverterRegistry, out with the CSS engine (LanvoDex.Layout.props); without it the length prints as its type name
     public override string ToString()
     {
         IEnumConverter<CssUnitType> converter = CssConverterRegistry.GetConverter<CssUnitType>();

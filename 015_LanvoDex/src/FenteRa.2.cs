@@ -198,7 +198,7 @@ internal class NumberParser
 	}
 }
 #if LANVODEX_015_TYPE1_FONT_SERIALIZER
-// Out: a Type 1 font serializer (over 015 PdfObjectStream.cs, made only here, LanvoDex.A.props) named by no compiled file.
+// Out: a Type 1 font serializer (over 015 PdfObjectStream.cs, made only here, LanvoDex.Front.props) named by no compiled file.
 internal class Type1FontSerializer : SourcedNode, IByteWriter
 {
 	private byte[] data;

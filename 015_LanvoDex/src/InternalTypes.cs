@@ -264,7 +264,7 @@ internal interface IUpdatable
     void EndUpdate();
 }
 
-#if LANVODEX_015_DUPLICATE_COPIES // Graphics2: the view-layer path interface, built once as 062 Interfaces.cs IPathGeometry (alias in RenamedTypes.A.cs)
+#if LANVODEX_015_DUPLICATE_COPIES // Graphics2: the view-layer path interface, built once as 062 Interfaces.cs IPathGeometry (alias in RenamedTypes.Front.cs)
 internal interface Graphics2 : IDrawable
 {
     void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3);
@@ -464,7 +464,7 @@ internal interface LayerBase
 }
 #endif
 
-#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderCallback: named by no compiled file; its GlyphRenderOptions is out with the closed group FontTables2/GlyphRenderOptions/VisitNodeFunc (LanvoDex.D.props)
+#if LANVODEX_015_UNNAMED_COPIES // GlyphRenderCallback: named by no compiled file; its GlyphRenderOptions is out with the closed group FontTables2/GlyphRenderOptions/VisitNodeFunc (LanvoDex.Graphics.props)
 internal delegate void GlyphRenderCallback(GlyphRenderOptions options);
 #endif
 

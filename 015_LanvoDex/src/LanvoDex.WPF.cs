@@ -110,7 +110,7 @@ internal class PdfXrefWriter : PdfStreamContent
 #endif
 
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): the writer's transparency group settings, named by no compiled file.
+// Out with 015 XrefWriter (LanvoDex.Front.props): the writer's transparency group settings, named by no compiled file.
 internal partial class TransparencySettings : IFlagProvider
 {
     // Fields
@@ -300,7 +300,7 @@ internal abstract class WidthTable : ICloneable
 }
 
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): the writer's /W width arrays (ArrayWidthTable, ListWidthTable over
+// Out with 015 XrefWriter (LanvoDex.Front.props): the writer's /W width arrays (ArrayWidthTable, ListWidthTable over
 // IWidthRange, which no file holds, WidthRange), named by no compiled file; their base WidthTable stays.
 internal class ArrayWidthTable : WidthTable
 {

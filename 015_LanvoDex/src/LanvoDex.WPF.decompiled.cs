@@ -1,4 +1,4 @@
-// The Word property-modifier list (Sprm2 items) belongs to the Word model (CSS/Word group, LanvoDex.C.props); nothing compiled
+// The Word property-modifier list (Sprm2 items) belongs to the Word model (CSS/Word group, LanvoDex.Layout.props); nothing compiled
 // means it (015 OTF.cs's expressions mean ItemCollection5).
 #if LANVODEX_CSS_WORD_GROUP
 internal class ItemList3 : SerializableBase

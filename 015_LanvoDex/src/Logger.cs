@@ -198,7 +198,7 @@ internal class StreamException2 : FontException
 	}
 }
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): the stream filters of 015's PDF writer (Encode + WriteFilter(XrefWriter)), made only by that writer's objects.
+// Out with 015 XrefWriter (LanvoDex.Front.props): the stream filters of 015's PDF writer (Encode + WriteFilter(XrefWriter)), made only by that writer's objects.
 internal abstract class StreamFilter
 {
     internal virtual System.IO.MemoryStream Encode(System.IO.MemoryStream A_0)

@@ -5,7 +5,7 @@ using System.Text;
 using LanvoDex.IO;
 
 // The 015 copy of the PDF boolean object (Enabled = value). The file parser builds PdfBoolean, so every
-// `as PdfActionState` on a loaded dictionary would be null; the name is joined to PdfBoolean (RenamedTypes.B.cs)
+// `as PdfActionState` on a loaded dictionary would be null; the name is joined to PdfBoolean (RenamedTypes.PdfCore.cs)
 // and this copy stays out of the build.
 #if LANVODEX_015_BOOLEAN_COPY
 internal class PdfActionState : IEnabledState

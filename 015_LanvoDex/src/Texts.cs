@@ -78,7 +78,7 @@ internal partial class PdfContentStream
 }
 
 #if LANVODEX_015_OPERATORCOLLECTION_COPY
-// Out: the same list as 062 OperationCollection (alias OperatorCollection = OperationCollection, RenamedTypes.B.cs).
+// Out: the same list as 062 OperationCollection (alias OperatorCollection = OperationCollection, RenamedTypes.PdfCore.cs).
 /// <summary>
 /// Represents a collection of content shape items. 
 /// </summary>

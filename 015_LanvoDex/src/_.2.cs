@@ -37,7 +37,7 @@ internal class BrightnessShift : ColorFilter
 }
 #endif
 
-// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.Graphics.props).
 #if LANVODEX_015_FILL_COPY
 internal partial class ThemeColorFill : FillBase
 {
@@ -368,7 +368,7 @@ internal class SaturationMultiplier : ColorFilter
 }
 #endif
 
-// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+// A rendering of the DrawingML scheme/named colour on FillBase/FillDefinition (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.Graphics.props).
 #if LANVODEX_015_FILL_COPY
 internal partial class NamedColorFill : FillBase
 {

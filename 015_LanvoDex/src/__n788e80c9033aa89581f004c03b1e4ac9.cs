@@ -465,7 +465,7 @@ internal class MetadataRecord : SerializableBase
 }
 
 // The Word property-modifier list record (Sprm2 items) and its one-byte-marker wrapper belong to the Word model (CSS/Word group,
-// LanvoDex.C.props); nothing compiled reaches them (the record reader HandlerAwareReader and ObjectListComparer are out).
+// LanvoDex.Layout.props); nothing compiled reaches them (the record reader HandlerAwareReader and ObjectListComparer are out).
 #if LANVODEX_CSS_WORD_GROUP
 internal class EntryListRecord : SerializableBase
 {

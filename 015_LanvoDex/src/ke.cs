@@ -71,7 +71,7 @@ internal class ListRecord : BinaryRecord
 
 #if LANVODEX_015_HEADEREDRECORD_COPY
 // Out: no user. The HeaderedRecord TaggedObjectList.Outlines reads/writes (the 0xF122 property table) is CompositeRecord
-// (alias in RenamedTypes.B.cs); this one (another record) merged by name into protected.cs's copy (CS0260/CS0263).
+// (alias in RenamedTypes.PdfCore.cs); this one (another record) merged by name into protected.cs's copy (CS0260/CS0263).
 internal class HeaderedRecord : BinaryRecord
 {
     private int _recordId;

@@ -526,7 +526,7 @@ internal struct IntQuad
 	internal int Fourth;
 }
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): a factory of font maps over its NamedResource, implemented and named by nothing.
+// Out with 015 XrefWriter (LanvoDex.Front.props): a factory of font maps over its NamedResource, implemented and named by nothing.
 internal interface IObjectFactory
 {
 	FontEncodingMap Create(ComposedResult result);
@@ -707,7 +707,7 @@ internal class SimpleRecord : RecordContainer
 #endif
 #if LANVODEX_015_HEADEREDRECORD_COPY
 // Out: the hashed copy of CompositeRecord (the 0xF122 property table, tag check, header instance = count, length
-// patched after the body): alias HeaderedRecord = CompositeRecord (RenamedTypes.B.cs).
+// patched after the body): alias HeaderedRecord = CompositeRecord (RenamedTypes.PdfCore.cs).
 internal partial class HeaderedRecord : RecordBase2
 {
 	internal ShapeBrush Table

@@ -7,7 +7,7 @@ using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
 // PdfDocumentException: the library's one document exception is LanvoDex.Exceptions.PdfDocumentException
-// (the name is joined to it in 062 src/LanvoDex/RenamedTypes.B.cs); this copy's base class is held by no folder.
+// (the name is joined to it in 062 src/LanvoDex/RenamedTypes.PdfCore.cs); this copy's base class is held by no folder.
 
 #if LANVODEX_015_PAGE_DRAWING_HELPER
 // Out: static page-setup writers over IPdfWriter (document start, page size, content), named by no compiled file.
@@ -90,7 +90,7 @@ internal class PageDrawingHelper {
 #endif
 
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): the shading resource of 015's PDF writer (made only by its GraphicsContentWriter/ResourceRegistry2) and its object writer.
+// Out with 015 XrefWriter (LanvoDex.Front.props): the shading resource of 015's PDF writer (made only by its GraphicsContentWriter/ResourceRegistry2) and its object writer.
 internal class ShadingResource : ContentElement {
     private DocumentContext context;
     private PageGeometry geometry;

@@ -293,7 +293,7 @@ internal class ArraySegment : PathSegment
 #endregion
 
 #region PathBuilder7
-#if LANVODEX_015_PSPATH_COPY // the PostScript layer's path, built once as 062 PathBuilder (PathBuilder.2.cs, same members; this copy's fields stand nowhere); PathBuilder7 is an alias of it (RenamedTypes.A.cs)
+#if LANVODEX_015_PSPATH_COPY // the PostScript layer's path, built once as 062 PathBuilder (PathBuilder.2.cs, same members; this copy's fields stand nowhere); PathBuilder7 is an alias of it (RenamedTypes.Front.cs)
 /// <summary>
 /// Builds a geometry from lines and Bezier curves.
 /// </summary>

@@ -231,7 +231,7 @@ internal class TypedItemList : CollectionBase
 }
 
 #if LANVODEX_015_TYPE1_OBJECT_PARSER
-// Out: a Type 1 font object parser (with its charstring writer Type1CharstringWriter.cs, LanvoDex.A.props) named by no compiled file.
+// Out: a Type 1 font object parser (with its charstring writer Type1CharstringWriter.cs, LanvoDex.Front.props) named by no compiled file.
 internal class Type1ObjectParser : SourcedNode, ContainerNode, IByteWriter
 {
   private TypedItem currentItem;

@@ -59,7 +59,7 @@ internal class SignatureFormat
     }
 }
 
-#if LANVODEX_024_TEXTSTATEBASE // out (LanvoDex.D.props): the PostScript view layer text-state base; nothing compiled names or derives from it (its subclasses are outside the build)
+#if LANVODEX_024_TEXTSTATEBASE // out (LanvoDex.Graphics.props): the PostScript view layer text-state base; nothing compiled names or derives from it (its subclasses are outside the build)
 /// <summary>
 /// Abstract base for layer states that link into a two-way chain. Each node keeps one link forward
 /// and one back.

@@ -481,7 +481,7 @@ internal class ContentHelper
             }
         }
 
-#if LANVODEX_024_UNNAMED_DECLS // ProcessOperators: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.D.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members
+#if LANVODEX_024_UNNAMED_DECLS // ProcessOperators: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.Graphics.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members
         public void ProcessOperators(ResourceDictionary2 resources, ContentStreamRenderer renderer)
         {
             PdfDictionary formDictionary = this.dictionary;
@@ -685,7 +685,7 @@ internal class ContentHelper
             return type3FontGraphics;
         }
 
-#if LANVODEX_024_UNNAMED_DECLS // BuildType3Image, PaintImageObject: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.D.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members
+#if LANVODEX_024_UNNAMED_DECLS // BuildType3Image, PaintImageObject: entries of the PostScript view-layer content renderer ContentStreamRenderer (062 ContentStreamRenderer.cs, out: LanvoDex.Graphics.props), called only from inside it; the compiled page renderer (024 GraphicsRenderer) calls the other members
         public static Type3FontGraphics BuildType3Image(ContentStreamRenderer renderer, PdfDictionary glyphDictionary, Type3FontGraphics cached)
         {
             Image image = null;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Drawing;
 
-// The Word binary file record and its property-modifier list (SprmOperation items) belong to the Word model (CSS/Word group, LanvoDex.C.props);
+// The Word binary file record and its property-modifier list (SprmOperation items) belong to the Word model (CSS/Word group, LanvoDex.Layout.props);
 // no compiled class means them (062 ForwardingNode's ItemList is another class).
 #if LANVODEX_CSS_WORD_GROUP
 internal class FileRecord : RecordBase2 {
@@ -202,7 +202,7 @@ internal class LabeledShape : ElementBase {
 }
 #endif
 
-// Type 3 writer font over another writer rendering (ContextWrapper/XrefTableWriter), named by nothing (LanvoDex.A.props)
+// Type 3 writer font over another writer rendering (ContextWrapper/XrefTableWriter), named by nothing (LanvoDex.Front.props)
 #if LANVODEX_024_TYPE3_WRITER_FONT
 internal class GlyphRangeEncoder : FontBase {
     private bool[] usedGlyphs;
@@ -321,7 +321,7 @@ internal class ScaleTransform2 : ColorTransform {
 }
 #endif
 
-// 024's rendering of the DrawingML scheme colour on Fill2 (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+// 024's rendering of the DrawingML scheme colour on Fill2 (held nowhere); the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.Graphics.props).
 #if LANVODEX_024_COLOR_COPY
 internal class ThemeColorFill : Fill2 {
     private LanvoDex.General.Paper.Drawing.Rendering.Dml.Themes.ThemeColor themeColor;

@@ -55,7 +55,7 @@ internal class RenderMetrics
 
     public long Anchor = long.MinValue;
 }
-#if LANVODEX_024_FONT_KIND_COPY // LabelProvider: a font-format kind on 024's key base KeyedItem (= 015 NamedItem, RenamedTypes.A.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
+#if LANVODEX_024_FONT_KIND_COPY // LabelProvider: a font-format kind on 024's key base KeyedItem (= 015 NamedItem, RenamedTypes.Front.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
 internal class LabelProvider : KeyedItem
 {
     [SpecialName]

@@ -142,7 +142,7 @@ internal interface IIndexedData
     byte[] Data();
 }
 
-#if LANVODEX_015_ACTION_DICTIONARY // IDrawingContext: named by no compiled file; out with IEvaluator/015 ActionDictionary (LanvoDex.B.props)
+#if LANVODEX_015_ACTION_DICTIONARY // IDrawingContext: named by no compiled file; out with IEvaluator/015 ActionDictionary (LanvoDex.PdfCore.props)
 /// <summary>
 /// Groups the current canvas, brush, pen, font and transform. Only the brush and the font have
 /// setters here, so the other members are read-only through this interface.

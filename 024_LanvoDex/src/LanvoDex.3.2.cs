@@ -295,7 +295,7 @@ internal partial class LayoutElement : LayoutItem, IEnumerable, IEnumerator
 }
 #endif
 
-// A Word table-cell border record over CellFormat2 (Word model, CSS/Word group, LanvoDex.C.props); named by no compiled file.
+// A Word table-cell border record over CellFormat2 (Word model, CSS/Word group, LanvoDex.Layout.props); named by no compiled file.
 #if LANVODEX_CSS_WORD_GROUP
 internal partial class BorderSpec2 : RecordBase
 {
@@ -454,7 +454,7 @@ internal partial class EntryCollection : RecordBase
 }
 #endif
 
-// A Word property modifier (sprm) copy of the Word model (CSS/Word group, LanvoDex.C.props).
+// A Word property modifier (sprm) copy of the Word model (CSS/Word group, LanvoDex.Layout.props).
 #if LANVODEX_CSS_WORD_GROUP
 internal partial class Sprm : RecordBase
 {

@@ -209,7 +209,7 @@ internal class HatchBrush2 : BrushElement
 
 // The glyph-map entry (code, glyph id, advance width, bearing) is compiled as 015 Spacing2 (the same four values in the same
 // order, as properties: Left/Top/Right/Bottom); the compiled callers (CidFont, SymbolFont, FontInfo) read it in that form.
-// Alias Margin2 = Spacing2 in RenamedTypes.A.cs.
+// Alias Margin2 = Spacing2 in RenamedTypes.Front.cs.
 #if LANVODEX_024_MARGIN2_COPY
 internal class Margin2
 {

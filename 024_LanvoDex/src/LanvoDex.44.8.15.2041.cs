@@ -7,7 +7,7 @@ using System.Text;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 
 // C: this ShapeGroup is a third copy of the element box (sorted item buffer, cached bounds/centre/style/measures), in another naming
-// (PageElementBase/IStateMachine/IPageElement.GetElement); the box is built once as 015 ElementBox (ShapeGroup = ElementBox in RenamedTypes.C.cs).
+// (PageElementBase/IStateMachine/IPageElement.GetElement); the box is built once as 015 ElementBox (ShapeGroup = ElementBox in RenamedTypes.Css.cs).
 #if LANVODEX_024_SHAPEGROUP_COPY
 internal class ShapeGroup : PageElementBase, System.Collections.IEnumerator, IStateMachine, System.Collections.IEnumerable
 {
@@ -275,7 +275,7 @@ internal class ShapeGroup : PageElementBase, System.Collections.IEnumerator, ISt
     }
 }
 #endif
-// D: this InnerShadowEffect (inner shadow over RenderContext2/ShadowBuilder) is named by nothing built but its own family; out with them (LanvoDex.D.props).
+// D: this InnerShadowEffect (inner shadow over RenderContext2/ShadowBuilder) is named by nothing built but its own family; out with them (LanvoDex.Graphics.props).
 #if LANVODEX_024_INNERSHADOW_COPY
 internal class InnerShadowEffect : ShapeEffectBase
 {

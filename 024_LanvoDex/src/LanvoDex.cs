@@ -148,7 +148,7 @@ internal class ArrayItemCollection : System.Collections.CollectionBase
         List.Add(item);
     }
 }
-// PostScript array parser on 024 PostScriptParser (out, LanvoDex.A.props); named by nothing
+// PostScript array parser on 024 PostScriptParser (out, LanvoDex.Front.props); named by nothing
 #if LANVODEX_024_PS_ARRAY_PARSER
 internal class ArrayParser : PostScriptParser, IOperandStackOwner
 {
@@ -285,7 +285,7 @@ internal class SyntaxException : ParseException3
 }
 // A cmap format 6 (trimmed table) subtable on a subtable base (ctor(platformId, encodingId), ReadData, GetGlyphIndex) no file holds
 // (TableBase is aliased to FontTable, the sfnt table); constructed by no file (024 Project.cs CodeTableBase is its copy; 024 FileRecord's
-// GlyphMap(context, font) is another sense, under #if): out with 024 ByteTable.cs (LanvoDex.A.props).
+// GlyphMap(context, font) is another sense, under #if): out with 024 ByteTable.cs (LanvoDex.Front.props).
 #if LANVODEX_024_CMAP_FORMAT6_COPY
 internal class GlyphMap : TableBase
 {

@@ -510,7 +510,7 @@ internal sealed class ColorChannel
 }
 #endif
 
-#if LANVODEX_024_FONT_KIND_COPY // ObjectDescriptor: a font-format kind (key, label, category) on 024's key base KeyedItem (= 015 NamedItem, RenamedTypes.A.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
+#if LANVODEX_024_FONT_KIND_COPY // ObjectDescriptor: a font-format kind (key, label, category) on 024's key base KeyedItem (= 015 NamedItem, RenamedTypes.Front.cs; the built kinds are 015 NamedActionKeys/TrueTypeActions/NamedEntry); named by nothing built
 internal class ObjectDescriptor : KeyedItem
 {
 	[SpecialName]

@@ -45,7 +45,7 @@ internal class PdfPageRenderer
 
     public void RenderPages(ArrayList pages, IPageWriter writer, ConversionOptionsStore options)
     {
-#if LANVODEX_FLOW_ENGINE // needs the PDF-to-flow engine FlowDocumentBuilder2, out of the build (its closure is the ~7,000-file CSS/Word part, LanvoDex.C.props); the default HTML export (embedded SVG) does not come here
+#if LANVODEX_FLOW_ENGINE // needs the PDF-to-flow engine FlowDocumentBuilder2, out of the build (its closure is the ~7,000-file CSS/Word part, LanvoDex.Layout.props); the default HTML export (embedded SVG) does not come here
         FlowDocumentBuilder2 builder = new FlowDocumentBuilder2(options);
         int index = 0;
 

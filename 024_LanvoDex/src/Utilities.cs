@@ -4,7 +4,7 @@ using System.Collections;
 using System.Drawing;
 
 // Drawing helpers (Min/Max/GetCenter/SortIndices/...) that no compiled file calls; the name Utilities is the general
-// helper 062 CommonHelper (alias in RenamedTypes.A.cs) its callers mean.
+// helper 062 CommonHelper (alias in RenamedTypes.Front.cs) its callers mean.
 class DrawingUtilities
 {
 	static internal float Min(float first, float second)

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Collections.Specialized;
 
-// 024 copy of 062 prat.cs TextContentWriter over HostAdapterOwner (out with that writer, LanvoDex.A.props)
+// 024 copy of 062 prat.cs TextContentWriter over HostAdapterOwner (out with that writer, LanvoDex.Front.props)
 #if LANVODEX_024_HOSTADAPTER_WRITER
 internal partial class PageContentWriter
 {
@@ -394,7 +394,7 @@ internal struct TableCell
 		flags = value;
 	}
 }
-#if LANVODEX_024_UNNAMED_DECLS // CcittCompressionFilter: one of the PdfStreamFilter encoders (a closed group: only PdfStreamFilter.Create names them and nothing calls Create; the group is out, LanvoDex.D.props)
+#if LANVODEX_024_UNNAMED_DECLS // CcittCompressionFilter: one of the PdfStreamFilter encoders (a closed group: only PdfStreamFilter.Create names them and nothing calls Create; the group is out, LanvoDex.Graphics.props)
 internal class CcittCompressionFilter : PdfStreamFilter
 {
 	private LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfImageCompressionCore compression;

@@ -1,4 +1,4 @@
-// The cubic curve element of 062's glyph path (ICloneableSink): class BezierSink (the name AffineMatrix is the 015 matrix the compiled 015 callers mean; LanvoDex.B.props).
+// The cubic curve element of 062's glyph path (ICloneableSink): class BezierSink (the name AffineMatrix is the 015 matrix the compiled 015 callers mean; LanvoDex.PdfCore.props).
 using System;
 
 internal class BezierSink : ICloneableSink

@@ -1,4 +1,4 @@
-// 015's names of the big-endian stream reader (015 BigEndianReader3 = 062 BigEndianReader2, alias in RenamedTypes.A.cs).
+// 015's names of the big-endian stream reader (015 BigEndianReader3 = 062 BigEndianReader2, alias in RenamedTypes.Front.cs).
 // Lined up by 015 BigEndianReader3.cs: ReadBigEndianInt16/UInt16/Int32/UInt32 = ReadInt16/UInt16/Int32/UInt32,
 // ReadBigEndianInt24 = ReadUInt24 (the same 3-byte body), ReadUInt8 = ReadByteValue, ReadChars = ReadCharArray.
 internal static class BigEndianReader3Names

@@ -1,4 +1,4 @@
-// 024's names of the big-endian font reader (024 BinaryInput = 062 BigEndianReader2, alias in RenamedTypes.A.cs).
+// 024's names of the big-endian font reader (024 BinaryInput = 062 BigEndianReader2, alias in RenamedTypes.Front.cs).
 // Lined up by the twins: 024 TableRecord.ReadFrom / 062 TableRecord.Read (abrp(4) = ReadCharArray(4), abrn = ReadInt32,
 // abrp = ReadUInt32), 024 HeaderTable.ReadFrom / 015 HeadTable2.Read (abrr = UInt16, abrs = Int64, abrq = Int16),
 // 024 FontFileReader (GetStream, ReadBytes) and 024 BitmapImage.2 (abrq(n) = the next n bytes).

@@ -40,7 +40,7 @@ internal abstract class ChartValue : IComparable
         return Value().CompareTo(((ChartValue)other).Value());
     }
 
-#if LANVODEX_062_CHART_RENDERERS // the value's label shape for the 062 chart renderers (062 PlacedShape); no built caller, the 062 renderer copy is out (LanvoDex.D.props)
+#if LANVODEX_062_CHART_RENDERERS // the value's label shape for the 062 chart renderers (062 PlacedShape); no built caller, the 062 renderer copy is out (LanvoDex.Graphics.props)
     internal PlacedShape CreateElement(float width, spr᳨ font, SeriesStyle style, ChartContext2 context)
     {
         spr᷐ document = TextLayoutHelper.CreateFromLines(GetLabelLines());

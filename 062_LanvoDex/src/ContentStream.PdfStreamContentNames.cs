@@ -1,5 +1,5 @@
 // The PDF stream object under the member names of its 015 copy PdfStreamContent (015 Program.cs, joined by alias in
-// RenamedTypes.A.cs) that its callers use (the content-stream writer 015 PdfContentWriter, XFA/WPF code): each forwards
+// RenamedTypes.Front.cs) that its callers use (the content-stream writer 015 PdfContentWriter, XFA/WPF code): each forwards
 // to the member of ContentStream in the same place of the two copies.
 using System.IO;
 

@@ -1,4 +1,4 @@
-// The PDF stream object under the member names of its 015 copy (PdfStream, joined by alias in RenamedTypes.B.cs)
+// The PDF stream object under the member names of its 015 copy (PdfStream, joined by alias in RenamedTypes.PdfCore.cs)
 // and of the other renderings' callers: each member forwards to the member of 062 ContentStream doing that work
 // (the two copies line up member for member).
 using System.IO;

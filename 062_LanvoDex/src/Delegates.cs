@@ -1,6 +1,6 @@
 internal delegate void ProgressCallback();
 
-// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props); the compiled ItemHandler is 024 V.cs's (another sense)
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.Front.props); the compiled ItemHandler is 024 V.cs's (another sense)
 #if LANVODEX_062_FONT_TABLES
 internal delegate void ItemHandler(StateNode node, RectBounds bounds);
 #endif
@@ -12,7 +12,7 @@ internal delegate void MessageHandler(string message);
 internal delegate int ItemComparer(ItemInfo item, object state);
 #endif
 
-// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props)
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.Front.props)
 #if LANVODEX_062_FONT_TABLES
 internal delegate int ItemVisitor(StateNode node, LongQuad range, ItemInfo item);
 #endif
@@ -33,7 +33,7 @@ internal delegate void DataCallback(ImageState state, byte[] data, ulong length)
 
 internal delegate int ItemComparerFn(ItemInfo first, ItemInfo second, ItemInfo third, object state);
 
-// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.A.props)
+// the FreeType-style outline/state-node delegates used only by 062 FontTables.cs (out with GlyphOutline.cs/StateNode.cs, see LanvoDex.Front.props)
 #if LANVODEX_062_FONT_TABLES
 internal delegate int ItemSearch(StateNode node, uint key, ItemInfo item);
 #endif
@@ -59,7 +59,7 @@ internal delegate int ItemPredicate(ItemInfo item, object state);
 /// </summary>
 internal delegate void ShortPairAdjuster(ref short first, ref short second);
 
-// a callback over 062 StateNode (out with GlyphOutline.cs/FontTables.cs, see LanvoDex.A.props); named by no file
+// a callback over 062 StateNode (out with GlyphOutline.cs/FontTables.cs, see LanvoDex.Front.props); named by no file
 #if LANVODEX_062_FONT_TABLES
 internal delegate int StateNodeCallback(StateNode node);
 #endif

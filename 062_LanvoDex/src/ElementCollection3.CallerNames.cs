@@ -1,7 +1,7 @@
 using System.Drawing;
 using LanvoDex.General.Paper.Word.ToFlowDoucment.PageElement;
 
-// The names 062 PageElementList (the same sorted buffer, joined in RenamedTypes.C.cs) gives the members
+// The names 062 PageElementList (the same sorted buffer, joined in RenamedTypes.Css.cs) gives the members
 // its callers (062 ElementGroup, PageRenderer2, 024 ShapeGroup) use; each is the member at the same place.
 internal partial class ElementCollection3
 {

@@ -1,4 +1,4 @@
-// 062 member names of the TrueType face: 062's FontMetrics is this class (alias in RenamedTypes.A.cs, A.props; 062 ScaledFont and
+// 062 member names of the TrueType face: 062's FontMetrics is this class (alias in RenamedTypes.Front.cs, A.props; 062 ScaledFont and
 // Graphics read it by these names). Each 062 slot forwards to the field 024's TrueTypeFontParser.CreateFontInfo fills from the same
 // table value as 062's parser copy DeflateWriter.CreateMetrics did (062 ItalicAngle = head yMax = MissingWidth, 062 PointSize =
 // the italic angle from hhea = Scale, 062 TableDirectory = the OS/2 table = Descriptor).

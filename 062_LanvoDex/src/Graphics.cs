@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
-// Page writer over the HostAdapterOwner resource cache PdfResourceManager, made by nothing (out with it, LanvoDex.A.props)
+// Page writer over the HostAdapterOwner resource cache PdfResourceManager, made by nothing (out with it, LanvoDex.Front.props)
 #if LANVODEX_024_HOSTADAPTER_WRITER
 internal class PdfGraphicsWriter
 {
@@ -270,7 +270,7 @@ internal class PdfGraphicsWriter
 }
 #endif
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class EmbeddedFontWriter : PdfObject2
 {

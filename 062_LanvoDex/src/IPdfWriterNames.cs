@@ -1,5 +1,5 @@
 // The names 015's copies give the members of the PDF writer interface (015 PdfWriter2 = 062 IPdfWriter,
-// see RenamedTypes.A.cs), lined up by 015 PdfContentWriter's explicit implementations: each forwards to
+// see RenamedTypes.Front.cs), lined up by 015 PdfContentWriter's explicit implementations: each forwards to
 // the IPdfWriter member of the same shape.
 internal static class IPdfWriterNames
 {

@@ -1,4 +1,4 @@
-// 024's names of the int-keyed sorted list (024 AttributeList = 015 IntKeyedSortedList, alias in RenamedTypes.A.cs).
+// 024's names of the int-keyed sorted list (024 AttributeList = 015 IntKeyedSortedList, alias in RenamedTypes.Front.cs).
 // Lined up by the twins: 024 CidFont / 015 StyledFont (altu(0, 0) = Add(0, 0); altq = Count, alto(i) = GetKeyAt(i),
 // altx(i) = GetValueAt(i); altt(k, v) = 015's other setter ahnt, the key's value set or replaced: the reverse glyph -> code
 // map, where several codes can share a glyph) and 024 GlyphLoader / 062 GlyphLoader (alts(k) = GetValueByKey(k), the value

@@ -195,7 +195,7 @@ internal interface IContainerVisitor
 
 // 062's font-face interface; no compiled class implements it any more (062 PageFontBase/OpenTypeFont and XGraphics FontBase2/SubsetFont
 // are out as copies of the 015 faces), and its callers get 015 faces (OpenTypeFace, DocumentFont, PdfFont2): IFontFace is aliased to
-// 015's face interface ITextRun (RenamedTypes.A.cs).
+// 015's face interface ITextRun (RenamedTypes.Front.cs).
 #if LANVODEX_062_IFONTFACE_COPY
 internal interface IFontFace
 {
@@ -260,7 +260,7 @@ internal interface IFontFaceFactory
 }
 
 // A copy of the glyph outline element EntryItem (Tag, Duplicate, Offset, Transform) under other member names; the name is
-// aliased to EntryItem (RenamedTypes.B.cs), this copy is not built.
+// aliased to EntryItem (RenamedTypes.PdfCore.cs), this copy is not built.
 #if LANVODEX_062_DUPLICATE_COPIES
 internal interface ICloneableSink : ICloneable
 {
@@ -479,7 +479,7 @@ internal interface IStyleHostSource
 }
 #endif
 
-#if LANVODEX_062_UNNAMED_DECLS // IErrorReporterSource: named by no compiled file; its ErrorReporter is out (LanvoDex.D.props)
+#if LANVODEX_062_UNNAMED_DECLS // IErrorReporterSource: named by no compiled file; its ErrorReporter is out (LanvoDex.Graphics.props)
 internal interface IErrorReporterSource
 {
 	ErrorReporter Items();

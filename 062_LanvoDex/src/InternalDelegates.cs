@@ -1,7 +1,7 @@
 using System.Drawing.Drawing2D;
 using LanvoDex.General.Render.Font;
 
-#if LANVODEX_062_UNNAMED_DECLS // SampleCallback: named by no compiled file; its FontRecord is out (LanvoDex.D.props)
+#if LANVODEX_062_UNNAMED_DECLS // SampleCallback: named by no compiled file; its FontRecord is out (LanvoDex.Graphics.props)
 internal delegate int SampleCallback(FontRecord record);
 #endif
 
@@ -18,7 +18,7 @@ internal delegate void UrlActionEventHandler(object sender, UrlActionEventArgs e
 
 internal delegate IByteProperty ObjectSource(double x, double y, object[] arguments, object state);
 
-// used only by 062 FontTables.cs and GlyphFormatInfo.cs (out, LanvoDex.A.props); over CharMapContext, which no file holds
+// used only by 062 FontTables.cs and GlyphFormatInfo.cs (out, LanvoDex.Front.props); over CharMapContext, which no file holds
 #if LANVODEX_062_FONT_TABLES
 internal delegate int CharMapTable(FontRecord record, CharMapContext context);
 #endif

@@ -55,7 +55,7 @@ internal interface IPrimarySource
 	LayoutInfo GetLayout();
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // ContentElement: the document model's visitor hook (ApplyVisitor(DocumentBuilder)), implemented only by 062 ContentBlock/Paragraph/TextStyle, which are out (LanvoDex.D.props); the compiled ContentElement is 015 InternalTypes.cs's path element
+#if LANVODEX_062_UNNAMED_DECLS // ContentElement: the document model's visitor hook (ApplyVisitor(DocumentBuilder)), implemented only by 062 ContentBlock/Paragraph/TextStyle, which are out (LanvoDex.Graphics.props); the compiled ContentElement is 015 InternalTypes.cs's path element
 internal interface ContentElement
 {
 	void ApplyVisitor(DocumentBuilder builder);
@@ -167,7 +167,7 @@ internal interface AttributeBag
 	void SetValue(object key, object value);
 }
 
-#if LANVODEX_062_DUPLICATE_COPIES // ReaderContext: 015 InternalTypes.cs ActionContext (Data, ThemeResolver) under a second name; its compiled users reach only Outline (= Data) and Fill (= ThemeResolver); alias in RenamedTypes.E.cs
+#if LANVODEX_062_DUPLICATE_COPIES // ReaderContext: 015 InternalTypes.cs ActionContext (Data, ThemeResolver) under a second name; its compiled users reach only Outline (= Data) and Fill (= ThemeResolver); alias in RenamedTypes.ReaderContext.cs
 internal interface ReaderContext
 {
 	ReaderStyle get_Style();
@@ -268,7 +268,7 @@ internal interface IActionHandler
 }
 #endif
 
-#if LANVODEX_062_DUPLICATE_COPIES // ConversionOptions: 024 IDocumentLoader.cs (the same seven members in the same order) under a second name; alias in RenamedTypes.E.cs
+#if LANVODEX_062_DUPLICATE_COPIES // ConversionOptions: 024 IDocumentLoader.cs (the same seven members in the same order) under a second name; alias in RenamedTypes.ReaderContext.cs
 internal interface ConversionOptions
 {
 	void SetBaseUri(string uri);

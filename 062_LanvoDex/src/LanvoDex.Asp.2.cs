@@ -291,7 +291,7 @@ internal class XmlStreamReader : XmlElementReader
     }
 }
 
-#if LANVODEX_062_ERRORBAR_RENDERER // out (LanvoDex.D.props): a chart error-bar renderer nothing compiled constructs or names
+#if LANVODEX_062_ERRORBAR_RENDERER // out (LanvoDex.Graphics.props): a chart error-bar renderer nothing compiled constructs or names
 internal class ErrorBarRenderer
 {
     private readonly sprᷯ chart;

@@ -8,7 +8,7 @@ using System.Text;
 using LanvoDex.General.Paper.Drawing.Rendering.Metafiles.Player;
 
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal abstract class PdfPattern : PdfResourceObject
 {
@@ -312,7 +312,7 @@ internal class ObjectTable2
     }
 }
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class XmpMetadata2 : PdfObject2
 {

@@ -18,7 +18,7 @@ internal class Placeholder
     }
 }
 
-// The outline path point is built from 015 PointD.cs (X()/Y() on Coordinate2, what the compiled callers use): this copy is not built (LanvoDex.B.props).
+// The outline path point is built from 015 PointD.cs (X()/Y() on Coordinate2, what the compiled callers use): this copy is not built (LanvoDex.PdfCore.props).
 #if LANVODEX_062_POINTD_COPY
 internal class PointD
 {
@@ -114,7 +114,7 @@ internal class FileStreamSource : StreamSource
     }
 }
 
-#if LANVODEX_062_UNNAMED_DECLS // PostScriptDataWriter: the CFF/Type 1 charstring interpreter on CacheBase (out with it and ForwardingNode, LanvoDex.D.props); made by no compiled file
+#if LANVODEX_062_UNNAMED_DECLS // PostScriptDataWriter: the CFF/Type 1 charstring interpreter on CacheBase (out with it and ForwardingNode, LanvoDex.Graphics.props); made by no compiled file
 internal class PostScriptDataWriter : CacheBase
 {
     protected override void ExecuteObject(CharStringReader reader)
@@ -343,7 +343,7 @@ internal struct QuadPoints
     }
 }
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class PdfShading : PdfObject2
 {

@@ -63,7 +63,7 @@ internal partial class LoadedDocument
 }
 
 // Members the other two compiled copies of this class held and this copy lacks (062 PdfLoadedDocument and
-// PdfNorvoTor, joined to this class in RenamedTypes.B.cs; EditablePdfDocument for the layer lookup): written as
+// PdfNorvoTor, joined to this class in RenamedTypes.PdfCore.cs; EditablePdfDocument for the layer lookup): written as
 // they stand there, in this copy's names (PdfCrossTable.UnwrapReference is their static Dereference).
 internal partial class LoadedDocument
 {

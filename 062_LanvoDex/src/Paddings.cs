@@ -80,7 +80,7 @@ internal struct RectBounds
     }
 }
 
-#if LANVODEX_062_METAFILE_RECORDER // out (LanvoDex.D.props): the metafile recorder over 062 PdfGraphicsAdapter; nothing compiled names either
+#if LANVODEX_062_METAFILE_RECORDER // out (LanvoDex.Graphics.props): the metafile recorder over 062 PdfGraphicsAdapter; nothing compiled names either
 internal abstract class MetafileRecorder
 {
 	#region Fields

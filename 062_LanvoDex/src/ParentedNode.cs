@@ -22,7 +22,7 @@ internal abstract class ParentedNode
     }
 }
 
-#if LANVODEX_062_FILLEDNODE // out (LanvoDex.D.props): a filled node base nothing compiled names or derives from (its subclass 062 ContainerNode is outside the build)
+#if LANVODEX_062_FILLEDNODE // out (LanvoDex.Graphics.props): a filled node base nothing compiled names or derives from (its subclass 062 ContainerNode is outside the build)
 internal abstract class FilledNode : ParentedNode, IFillSource
 {
     private FillProvider fill;

@@ -1,5 +1,5 @@
 // The 015 copy of the PDF array, PdfArray2, is this class (same fields and members in the same order; joined in
-// RenamedTypes.B.cs). Its member names that PdfArray lacks, forwarded to the member in the same place here.
+// RenamedTypes.PdfCore.cs). Its member names that PdfArray lacks, forwarded to the member in the same place here.
 using System.Collections.Generic;
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// The content-stream writer under the member names its 062 copy (PdfStreamWriter, joined by alias in RenamedTypes.A.cs)
+// The content-stream writer under the member names its 062 copy (PdfStreamWriter, joined by alias in RenamedTypes.Front.cs)
 // gives its callers (PdfCanvas, pens, brushes): each name forwards to the 015 member in the same slot of the two copies
 // (lined up position for position). Where a 062 name is also a 015 member name of another slot
 // (WritePoint, WriteCoordinates, WritePointOperator) the callers call the 015 member of their slot instead.

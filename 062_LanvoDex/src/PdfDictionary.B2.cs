@@ -1,5 +1,5 @@
 // The 015 copy of the PDF dictionary, PdfObjectDictionary, is this class (same fields and members in the same
-// order; joined in RenamedTypes.B.cs). Its member names that PdfDictionary lacks, forwarded to the member
+// order; joined in RenamedTypes.PdfCore.cs). Its member names that PdfDictionary lacks, forwarded to the member
 // in the same place of this copy.
 internal partial class PdfDictionary
 {

@@ -1,4 +1,4 @@
-// The shared font cache under the name 015's callers use: 015 NamedActionCache is 024 PdfFontCache (alias in RenamedTypes.B.cs);
+// The shared font cache under the name 015's callers use: 015 NamedActionCache is 024 PdfFontCache (alias in RenamedTypes.PdfCore.cs);
 // its callers take the shared instance by Instance().
 using System.Drawing;
 

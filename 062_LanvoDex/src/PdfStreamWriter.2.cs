@@ -7,10 +7,10 @@ using LanvoDex.Actions;
 
 
 // The PDF file-level writer (keys, strings, dates, hex with the RC4 handler) and the number/point format helpers; named
-// PdfFileStreamWriter because the build gives PdfStreamWriter to the content-stream writer (RenamedTypes.A.cs).
+// PdfFileStreamWriter because the build gives PdfStreamWriter to the content-stream writer (RenamedTypes.Front.cs).
 internal class PdfFileStreamWriter
 {
-	// The writer itself (made only by the small PDF writer's CrossReferenceWriter, out with PdfRc4SecurityHandler: LanvoDex.A.props); the Format helpers below are built.
+	// The writer itself (made only by the small PDF writer's CrossReferenceWriter, out with PdfRc4SecurityHandler: LanvoDex.Front.props); the Format helpers below are built.
 #if LANVODEX_062_SMALL_WRITER
 	private Stream stream;
 

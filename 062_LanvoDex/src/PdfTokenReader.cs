@@ -159,7 +159,7 @@ internal class PdfTokenReader
 		return new ZipEntryEnumerator(stream);
 	}
 
-#if LANVODEX_062_UNNAMED_DECLS // ReadNumber: the OLE compound-file sniff, called by no compiled file; its CompoundFile group is out (LanvoDex.D.props)
+#if LANVODEX_062_UNNAMED_DECLS // ReadNumber: the OLE compound-file sniff, called by no compiled file; its CompoundFile group is out (LanvoDex.Graphics.props)
 	public CompoundFile ReadNumber()
 	{
 		Reset();

@@ -14,7 +14,7 @@ internal partial class RowCollection
     }
 
     // The names of the row's other copies (062 PointList, 015 PolylinePath, 062 PointCollection; joined
-    // in RenamedTypes.C.cs) that their subclasses (the text run sequences) call.
+    // in RenamedTypes.Css.cs) that their subclasses (the text run sequences) call.
     internal ItemLocation GetGroup(int index)
     {
         return GetLine(index);

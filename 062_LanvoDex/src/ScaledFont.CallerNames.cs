@@ -1,4 +1,4 @@
-// 015 member names of the scaled font: 015 FontMetrics2 is 062 ScaledFont member for member (alias in RenamedTypes.B.cs); the
+// 015 member names of the scaled font: 015 FontMetrics2 is 062 ScaledFont member for member (alias in RenamedTypes.PdfCore.cs); the
 // names its compiled callers use, forwarded to ScaledFont's.
 using System.Drawing;
 
@@ -48,7 +48,7 @@ internal partial class ScaledFont
 
 // 015 FontMetrics.cs (not compiled) is the same scaled font under 015 names, member for member; its compiled 015 callers
 // (TextElement3/4/5, MetafileRecordBuilder, MetafilePlayer3, FontRegistry2, PageElementSequence, TextLayoutHelper, ...)
-// name ScaledFont (062's FontMetrics is the TrueType face FontInfo, RenamedTypes.A.cs); the 015 names they use:
+// name ScaledFont (062's FontMetrics is the TrueType face FontInfo, RenamedTypes.Front.cs); the 015 names they use:
 internal partial class ScaledFont
 {
 	public FontMetrics Typeface

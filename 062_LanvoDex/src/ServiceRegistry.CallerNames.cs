@@ -1,4 +1,4 @@
-// 024 TextOperandParser.RenderFonts's names on the font service registry (its XpselneTraHost = 062 ServiceRegistry, RenamedTypes.A.cs):
+// 024 TextOperandParser.RenderFonts's names on the font service registry (its XpselneTraHost = 062 ServiceRegistry, RenamedTypes.Front.cs):
 // ᜀ() the registry instance, ᜃ() its font-face factory, and on the factory ᜀ(FontSource) the face made from a font source (Create).
 internal partial class ServiceRegistry
 {

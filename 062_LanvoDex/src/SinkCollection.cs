@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-	// A copy of the glyph outline store 015 PathEntryCollection (Add, indexer); the name is aliased to it (RenamedTypes.B.cs), this copy is not built.
+	// A copy of the glyph outline store 015 PathEntryCollection (Add, indexer); the name is aliased to it (RenamedTypes.PdfCore.cs), this copy is not built.
 #if LANVODEX_062_DUPLICATE_COPIES
 	/// <summary>
 	/// Provides a collection like object to hold sinks.

@@ -134,7 +134,7 @@ internal class EllipseArc
 
 
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class OutlineNode : PdfObject2
 {
@@ -231,7 +231,7 @@ internal class OutlineNode : PdfObject2
 
 
 #if LANVODEX_015_XREF_WRITER
-// Out with 015 XrefWriter (LanvoDex.A.props): an LZW encoding stream and its filter over a writer StreamFilter (CreateTransform/FilterName), named by nothing.
+// Out with 015 XrefWriter (LanvoDex.Front.props): an LZW encoding stream and its filter over a writer StreamFilter (CreateTransform/FilterName), named by nothing.
 internal class LzwEncoder : FilterStream
 {
     private const int TableSize = 5021;
@@ -381,7 +381,7 @@ internal class LzwFilterFactory : StreamFilter
 #endif
 
 
-#if LANVODEX_062_EMF_HEADER_COPY // out (LanvoDex.D.props): the EMF header (bounds, frame, device and millimetre sizes) a second time, = the built 015 MetafileHeader2; its one user, 015 MetafileImage, means the WMF header 015 MetafileHeader3.cs
+#if LANVODEX_062_EMF_HEADER_COPY // out (LanvoDex.Graphics.props): the EMF header (bounds, frame, device and millimetre sizes) a second time, = the built 015 MetafileHeader2; its one user, 015 MetafileImage, means the WMF header 015 MetafileHeader3.cs
 internal class MetafileHeader3
 {
     private int millimeterHeight;

@@ -4,7 +4,7 @@ using System.IO;
 using LanvoDex.Actions;
 
 // Out: a Word-file font table reader (DocumentStorage's resource/content tables, embedded font data through FontSubsetter),
-// named by no compiled file; 062 FontSubsetter.cs, made only here, out with it (LanvoDex.A.props).
+// named by no compiled file; 062 FontSubsetter.cs, made only here, out with it (LanvoDex.Front.props).
 #if LANVODEX_062_WORD_FONT_TABLE
 class FontResourceRegistry
 {
@@ -258,7 +258,7 @@ partial class ObservedFont : PageFontBase, IFontHandle, IItemHandler, IRefreshLi
 }
 #endif
 
-#if LANVODEX_062_FONT_KIND_COPY // TrueTypeFormat: 062's copy of the TrueType font kind 015 TrueTypeActions (the "ttf" kind with three names; 062's registry names it RegistryContext, aliased to TrueTypeActions in RenamedTypes.A.cs); named by nothing built
+#if LANVODEX_062_FONT_KIND_COPY // TrueTypeFormat: 062's copy of the TrueType font kind 015 TrueTypeActions (the "ttf" kind with three names; 062's registry names it RegistryContext, aliased to TrueTypeActions in RenamedTypes.Front.cs); named by nothing built
 class TrueTypeFormat : FontLocator
 {
 	private const string Extension = "ttf";

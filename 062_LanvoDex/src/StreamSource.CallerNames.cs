@@ -1,4 +1,4 @@
-// 015/062 names of the font data source (015 ContentSource2 = 062 StreamSource, RenamedTypes.A.cs): the read position the CFF table
+// 015/062 names of the font data source (015 ContentSource2 = 062 StreamSource, RenamedTypes.Front.cs): the read position the CFF table
 // sets; BaseStream(), the source's own stream opened once, which the name tables (062 NameTable4, 015 NameTable3 as __nd4735...())
 // seek and read in place and EexecFontWriter copies; OwnsStream, the readers' test before closing the stream OpenStream gave them
 // (every source here opens a new stream per call, so the reader owns and closes it); __n4e07...() = Clone (015 CffTable);

@@ -1,6 +1,6 @@
 /// <summary>
 /// The text run the page renderer draws under the method names 024 GraphicsRenderer.RenderText gives it
-/// (024 calls the class GraphicStringHelper; alias in RenamedTypes.D.cs). The setters pair with 062's copy of the
+/// (024 calls the class GraphicStringHelper; alias in RenamedTypes.Graphics.cs). The setters pair with 062's copy of the
 /// same method (PageContentRenderer.DrawGlyph), which sets the properties Font, FontSize, ScalePercent,
 /// CharacterSpacing, HorizontalScale, IsJustified, Color, WordSpacing; Draw; XPosition (062's IsHidden, "a line
 /// width was set", has no 024 counterpart: 024 passes the Tr fill/stroke flags instead).

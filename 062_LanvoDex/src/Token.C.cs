@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Css.Parser;
 
 internal partial class CssToken
 {
-    // The members under the names of its twin 015 Token (out; alias Token = CssToken in RenamedTypes.C.cs).
+    // The members under the names of its twin 015 Token (out; alias Token = CssToken in RenamedTypes.Css.cs).
     public TokenType Kind
     {
         get { return this.Type; }
@@ -103,7 +103,7 @@ internal partial class CssToken
     }
 
     // The kind, text and place under the names of the CSS files that call the token TokenReader
-    // (RenamedTypes.C.cs): the enum converters' TryParse(TokenReader token, out T) switch on the
+    // (RenamedTypes.Css.cs): the enum converters' TryParse(TokenReader token, out T) switch on the
     // token's kind under these names; the selectors read its text, the cascade its place.
     internal TokenType Next()
     {

@@ -1,7 +1,7 @@
 // Writes a value into an XMP element: text (string, number in the invariant culture) or, for a structure added to
 // an array, the structure's fields and attributes moved into the array item. Held by no folder; written from its
 // callers 062 XmpArrayProperty (SetXmlValue(item, value / structure.XmlData)) and 024 XmpSimpleValue (spr5265.dzl,
-// the same call under the obfuscated copy's names; joined in RenamedTypes.B.cs).
+// the same call under the obfuscated copy's names; joined in RenamedTypes.PdfCore.cs).
 using System;
 using System.Globalization;
 using System.Xml;

@@ -197,7 +197,7 @@ internal class PdfLinkDestination : Asn1Element
         data = child.GetChild(2).GetContentBytes();
     }
 }
-#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on IPdfWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.A.cs)
+#if LANVODEX_062_UNNAMED_DECLS // PdfStreamWriter here: a stream-writer copy on IPdfWriter; the compiled PdfStreamWriter is the alias of 015 PdfContentWriter (RenamedTypes.Front.cs)
 internal class PdfStreamWriter : IPdfWriter, System.IDisposable
 {
     private Stream stream;

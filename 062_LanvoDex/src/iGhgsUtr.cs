@@ -127,7 +127,7 @@ internal class MetafileStringReader : RecordReader2 {
 	{
 	}
 }
-#if LANVODEX_062_TRANSFORMPAIR // out (LanvoDex.D.props): a transform pair nothing compiled names (its user 024 TransformStack is outside the build)
+#if LANVODEX_062_TRANSFORMPAIR // out (LanvoDex.Graphics.props): a transform pair nothing compiled names (its user 024 TransformStack is outside the build)
 internal class TransformPair {
 	public Matrix2D Local {
 		get { return local; }
@@ -236,7 +236,7 @@ internal class PageMargins {
 		return hash;
 	}
 }
-#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (RenamedTypes.L.cs)
+#if LANVODEX_062_SHAPECONTAINER2_COPY // ShapeContainer2: 015 ChartSection a second time (TextFrame/PictureFrame/Placement/ApplyPlacement = Properties/Layout/Owner/Attach); the name is an alias of ChartSection (RenamedTypes.ShapeFill.cs)
 internal class ShapeContainer2 {
 	private RunProperties pictureFrame;
 

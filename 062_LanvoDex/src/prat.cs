@@ -5,7 +5,7 @@ using System.IO;
 using LanvoDex.Actions;
 using LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering;
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class TextContentWriter
 {
@@ -365,7 +365,7 @@ internal struct RasterSize
     }
 }
 
-// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.A.props).
+// Part of the small PDF writer of 062 (ContentStreamWriter/PdfDocument2), which nothing constructs: not built (LanvoDex.Front.props).
 #if LANVODEX_062_SMALL_WRITER
 internal class CcittFilter : StreamFilter
 {

@@ -40,7 +40,7 @@ internal class OpacityOperation : ColorOperation
         return new OpacityOperation();
     }
 }
-// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.Graphics.props).
 #if LANVODEX_062_COLOR_COPY
 internal class ThemeColorFill : ProcessChain
 {
@@ -165,7 +165,7 @@ internal class XmpPagedTextSchema : XmpSchema
 #region Shapes
 
 #if LANVODEX_062_ROW_COPY
-// 062's copy of the element group's row class; the compiled copy is 015 RowCollection (same members in the same order; alias in RenamedTypes.C.cs).
+// 062's copy of the element group's row class; the compiled copy is 015 RowCollection (same members in the same order; alias in RenamedTypes.Css.cs).
 /// <summary>
 /// An shape object used internally by primitive layout.
 /// </summary>
@@ -452,7 +452,7 @@ internal class HueScaleOperation : ColorOperation
 /// <summary>
 /// Color resolved from its name.
 /// </summary>
-// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.D.props).
+// 062's rendering of the DrawingML scheme/named colour on ProcessChain; the compiled copy is 015 ThemeColorFill.cs on ItemGroup (LanvoDex.Graphics.props).
 #if LANVODEX_062_COLOR_COPY
 internal class NamedColorFill : ProcessChain
 {

@@ -4,7 +4,7 @@ using LanvoDex.General.Paper.Font.Common;
 
 #if LANVODEX_062_GLYPH_COPY
 // Out: another copy of the glyph outline 015 GlyphPage (the one the compiled fonts build; same fields and members under
-// 062 names); Glyph is an alias of GlyphPage (RenamedTypes.B.cs), the 062 names forwarded in GlyphPage.CallerNames.cs. GlyphNameMap below stays.
+// 062 names); Glyph is an alias of GlyphPage (RenamedTypes.PdfCore.cs), the 062 names forwarded in GlyphPage.CallerNames.cs. GlyphNameMap below stays.
 internal class Glyph
 {
 	internal class GlyphDescriptor

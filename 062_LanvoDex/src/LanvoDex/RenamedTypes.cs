@@ -18,7 +18,7 @@ global using BinaryFieldIO = global::BinaryHelpers;
 global using BinaryFontReader = global::BigEndianReader2;
 global using BinaryReaderSource = global::BigEndianReader2;
 global using BinaryStream = global::BigEndianReader;
-// BitmapFactory: its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (RenamedTypes.G.cs).
+// BitmapFactory: its callers (024 BitmapAdapter: CreateBitmap(width, height)) mean the image file helper 062 ImageFormatHelper, as ImageLoader's do (RenamedTypes.HyperlinkAnnotation.cs).
 global using BitmapFactory = global::ImageFormatHelper;
 global using Block2 = global::LayoutElement;
 global using BoxCommand = global::BoundsRecord;
@@ -27,16 +27,16 @@ global using IPdfStream = global::IPdfWriter;
 global using BrushObject = global::GdiBrushObject;
 global using BrushRecord = global::Brush2;
 // No alias BrushStyle = ShapeRenderContext: no built file names BrushStyle as a type (its users 015 ElementFactory.3, TransformedShape, DmlTextPropertiesWriter, StyledElementWrapper are not built); 024 ShapeRenderContext.cs (a chart-area shape builder on types held nowhere) is out.
-// No alias ByteImage = Glyph: its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.B.cs).
+// No alias ByteImage = Glyph: its users (015 StreamHeader2/GenericRegionDecoder, the JBIG2 copy) are under #if; the 062 Glyph class is out (alias of GlyphPage, RenamedTypes.PdfCore.cs).
 global using ByteReader2 = global::BigEndianReader2;
 global using CMapMapping = global::CharacterMap;
 global using CategoryLabel = global::ChartLabel;
 global using CharTypeNative = global::NativeKernel;
 global using CharacterMaps = global::SymbolTables;
-// No aliases ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane: no built file names them; the 062 chart data model they name is out (LanvoDex.D.props).
+// No aliases ChartDataReference = ChartDataSource, ChartDrawContext = IChartPlane: no built file names them; the 062 chart data model they name is out (LanvoDex.Graphics.props).
 global using ChartMath = global::TextLayoutHelper;
 global using ChartSeriesLayout = global::ChartReferences;
-global using ClipNode = global::PathBuilder4; // the path figure (ClipNode.FromRectangle); 015 PathSegment3.cs, a copy of it on the wrong base, is out (LanvoDex.D.props).
+global using ClipNode = global::PathBuilder4; // the path figure (ClipNode.FromRectangle); 015 PathSegment3.cs, a copy of it on the wrong base, is out (LanvoDex.Graphics.props).
 global using CodeMap = global::IntKeyedSortedList; // the cmap subtable's sorted code-to-glyph map (062 spr.cs MappingBlock/TaggedBlock; its 015 copy TableRecord2 names IntKeyedSortedList)
 global using Color2 = global::ArgbColor;
 global using ColorComponents = global::HslColor;
@@ -60,7 +60,7 @@ global using CssSource = global::StyleSource;
 global using CssValue3 = global::CssToken;
 global using CurveFactory = global::PathFactory;
 global using DataWriter2 = global::NumberFormatter2;
-// (DeflateState = Deflater: the embedded zlib copy is out of the build, LanvoDex.B.props.)
+// (DeflateState = Deflater: the embedded zlib copy is out of the build, LanvoDex.PdfCore.props.)
 global using Diagnostics = global::NativeMethods;
 global using DrawPolyline = global::PointListElement;
 // DrawingPen: the 024 name (EmfRecordPlayer/FormatHelper: new DrawingPen(colour, width); DashPatternElement.ApplyTo(pen)) of the pen 015 PenSettings.
@@ -68,7 +68,7 @@ global using DrawingPen = global::PenSettings;
 global using Element4 = global::ElementNode;
 global using ElementBase2 = global::LayoutElement;
 global using ElementItem = global::ContentItem;
-// ElementPainter: its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.D.props); so no alias ElementPainter.
+// ElementPainter: its callers (015 CompositeTextRun, ParagraphElement: DrawFrame/DrawBounds) are out, and its target 024 pdf_.cs LanvoDex.sprᯨ is a polar chart plane, not a painter (out, LanvoDex.Graphics.props); so no alias ElementPainter.
 global using ElementSorter = global::ListUtil;
 global using FlagStore2 = global::FlagSet;
 global using FontFaceInfo = global::FontKey;
@@ -132,7 +132,7 @@ global using TableBase = global::FontTable;
 // TrueTypeRenderFont (PDFFontViewer.GetRenderTTFont: the face made from the embedded font program, 062 TTFFont:
 // Factory().CreateFont(context, MemoryFontSource(bytes)); 015 TTFFont: FontLoader().LoadFont(format, source)) is the font
 // face IFontFace 062 TTFFont/Type0Font return, not the PostScript brush Brush2 (024's renamed copies wrote Brush2 there).
-// (IFontFace is 015's face interface ITextRun, RenamedTypes.A.cs; an alias may not name another alias.)
+// (IFontFace is 015's face interface ITextRun, RenamedTypes.Front.cs; an alias may not name another alias.)
 global using TrueTypeRenderFont = global::ITextRun;
 global using XmpValue = global::XmpSimpleValue;
 global using hfa = global::Limits;

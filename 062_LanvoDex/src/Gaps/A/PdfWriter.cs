@@ -2,7 +2,7 @@
 // PdfNorvoTor/PdfLoadedDocument saving): `new PdfWriter(stream)`. Its copy in 062's
 // com.solrivik.pdfc.j_decompiled.cs (there named PdfStreamWriter, a name the build gives to the content
 // stream writer) is not compiled; this class takes its members, plus the names its other callers use.
-// 062's src/PdfWriter.cs (an FDF container nothing calls) stays out of the build (LanvoDex.A.props).
+// 062's src/PdfWriter.cs (an FDF container nothing calls) stays out of the build (LanvoDex.Front.props).
 using System;
 using System.IO;
 using System.Text;

@@ -1,6 +1,6 @@
 // The text-format enums of 057's WPFStringFormat (Graphics/WPFStringFormat.cs), written from their callers, values as the
 // project's own table of them (065 SL/Graphics/GraphicsEnums.cs); the format flags are the GDI+ string format flags, as
-// LanvoDex names them (062 src/RenamedTypes.F.cs).
+// LanvoDex names them (062 src/RenamedTypes.WPFStringFormatFlags.cs).
 global using WPFStringFormatFlags = global::System.Drawing.StringFormatFlags;
 // The viewer's Unit (Page, DocDocumentViewer, VirtualizingPagePanel) is the library's page length, as 056 names it
 // (056 Page/VirtualizingPagePanel import WelriTec.Documents.Rendering); 057's files do not import that namespace.

@@ -2,7 +2,7 @@
 // (015 PdfSecurityHandler/StandardSecurityHandler, 062 PdfRc4SecurityHandler: (int)permissions is written as /P after
 // the reserved bits are set). Held by no folder; the values are the permission bits of ISO 32000-1 Table 22
 // (bit 3 print, 4 modify, 5 copy/extract content, 6 annotations, 9 fill forms, 11 assemble, 12 full-quality print).
-// Namespace as 024 PdfEncryptionHandler names it and 015 imports it; global alias in RenamedTypes.B.cs.
+// Namespace as 024 PdfEncryptionHandler names it and 015 imports it; global alias in RenamedTypes.PdfCore.cs.
 using System;
 
 namespace LanvoDex.General.Paper.Drawing.Rendering.Internal.Rendering.PdfSecurity

@@ -1,6 +1,6 @@
 // CSS property classes that one rendering names X and the chosen copy names Y. Each pair
 // parses the same CSS property (same PropertyType, same value kind); the copy written against the
-// other naming of the CSS model stays out of the build (LanvoDex.C.props).
+// other naming of the CSS model stays out of the build (LanvoDex.Layout.props).
 // The layouter of a shape widget: 024 holds six copies named PdfShapeWidgetLayouter, 062 one named
 // ShapeWidgetLayouter (same constructor, same base ElementLayouter, same HTML offsets path).
 global using PdfShapeWidgetLayouter = global::ShapeWidgetLayouter;
@@ -107,7 +107,7 @@ global using CssUnexpectedTokenException = global::UnexpectedTokenException;
 global using ParagraphElement = global::ElementGroup3;
 // The CSS token under a third name: ~40 015 and ~30 024 CSS files (TokenReader source,
 // IList<TokenReader> values; TokenReader.Empty()/CreateEmpty()) name the token TokenReader. The 024
-// tokenizer under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.C.props); the
+// tokenizer under that name (TokenReader.cs) is 015 CssTokenizer (LanvoDex.Layout.props); the
 // 024 token-list scanner new TokenReader(token, values) is 015 DeclarationValues.
 global using TokenReader = global::CssToken;
 // Another copy of the element box: 024 ElementEnumerator.2 (a fourth copy of 015 ElementBox; 015
@@ -132,7 +132,7 @@ global using IDocumentRenderer = global::IFlowWriter;
 global using IPageWriter = global::IFlowWriter;
 // The shared font cache under a third name: 024 MultiLineText, TextBlockElement and PdfPageRenderer take it by FontFactory3.GetInstance()/
 // Instance() and cast it to FontFactory for CreateFont(name, size, style); that is 024 PdfFontCache (FontCache.2.cs, : FontFactory),
-// whose shared instance 062 gives under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.A.cs).
+// whose shared instance 062 gives under those names (FontFactory2 and FontRegistry are aliases of it, RenamedTypes.Front.cs).
 global using FontFactory3 = global::PdfFontCache;
 // The crop margins of a page-tree image (024 PaperImage's attributes/Parent2; SvgExporter.2 crops the bitmap to
 // attributes.Intersect(bounds) where 062 HtmlWriter.2, the same code over the 062 image, uses CropMargins.ApplyTo, the call

@@ -54,7 +54,7 @@ global using sprᴘ = global::TrendlineFormat;
 // 062 MetafileBinaryReader, RenamedTypes).
 global using EmfReader = global::MetafileBinaryReader;
 // Layer: 015 RasterImage's name (ApplyEffect, ApplyLayer, CreateImageAttributes, its grayscale/tone layers) of the image attribute
-// layer 015 Layer2; 015 Layer.cs, the same class under older member names, is out (LanvoDex.D.props).
+// layer 015 Layer2; 015 Layer.cs, the same class under older member names, is out (LanvoDex.Graphics.props).
 global using Layer = global::Layer2;
 // sprᬻ: 062 CffDictReader.ReadOperator's name (CharStringReader.cs: thrown with a message for an operator byte above 31) of the
 // CFF format error its 024 copy CffDictOperandParser.GetOperatorName throws at the same check: 024 CffFormatException.

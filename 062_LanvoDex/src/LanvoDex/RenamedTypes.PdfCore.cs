@@ -8,7 +8,7 @@ global using PdfNull = global::PdfNullValue;
 global using ActionIo = global::BinaryHelper;
 // The loaded document: 015 holds it as LoadedDocument (what PdfDocument.LoadFrom* creates), EditablePdfDocument,
 // LoadedPdfDocument and PdfFileDocument: the same class (base PdfDocumentBase, IDisposable; the same six
-// constructors filename/bytes/stream with and without password). One copy is compiled (LanvoDex.B.props).
+// constructors filename/bytes/stream with and without password). One copy is compiled (LanvoDex.PdfCore.props).
 global using EditablePdfDocument = global::LoadedDocument;
 global using LoadedPdfDocument = global::LoadedDocument;
 global using PdfFileDocument = global::LoadedDocument;
@@ -42,7 +42,7 @@ global using IEnabledState = global::PdfObject;
 global using IndirectObjectEntry = global::PdfReference;
 global using PrimitiveStateHolder = global::PdfNullValue;
 // The loaded document under its other two compiled names: 062 PdfLoadedDocument (LanvoDex.Asp.10.cs) and 062
-// PdfNorvoTor are 015 LoadedDocument method for method (LanvoDex.B.props keeps one copy). The page, bookmark,
+// PdfNorvoTor are 015 LoadedDocument method for method (LanvoDex.PdfCore.props keeps one copy). The page, bookmark,
 // booklet and writer code casts the page's document to those names.
 global using PdfLoadedDocument = global::LoadedDocument;
 global using PdfNorvoTor = global::LoadedDocument;
@@ -60,7 +60,7 @@ global using IPageSettingsSource = global::ResourceEventArgs;
 // The PDF stream object: 015 PdfStream is 062 ContentStream member for member (buffer, Bytes=ToBytes/SetBytes,
 // IsDirty=IsEmpty/SetEmpty, ReadStreamBytes=ReadAllBytes, WriteReferencedObjects=WriteObjectTree, rif=WriteTo,
 // EncryptContent=Write(handler, number), EncryptBytes=EncodeFilter, same filters/predictor/compression); the file
-// parser builds ContentStream, so the 015 `is PdfStream` tests need the one class. 062 copy compiled (LanvoDex.B.props).
+// parser builds ContentStream, so the 015 `is PdfStream` tests need the one class. 062 copy compiled (LanvoDex.PdfCore.props).
 global using PdfStream = global::ContentStream;
 // The XMP layer (062 XmpMetadata/XmpSchema/XmpType/XmpStructure/XmpSimpleProperty): the compiled copies name its
 // classes differently. XmpArray (062 DublinCoreSchema, PagedTextSchema, 015 schemas) is the array property 062
@@ -77,13 +77,13 @@ global using spr᷁ = global::LanvoDex.Xmp.XmpSimpleProperty;
 global using XmpSimpleField = global::LanvoDex.Xmp.XmpSimpleProperty;
 global using spr5265 = global::XmpXmlHelper;
 // The reference holder: 015 ReferenceHolder (ReferenceHolder.2.cs) is 024 PdfReference member for member (see
-// LanvoDex.B.props); 062 ContentStreamRenderer tests annotation entries with `is ReferenceHolder` / GetObject().
+// LanvoDex.PdfCore.props); 062 ContentStreamRenderer tests annotation entries with `is ReferenceHolder` / GetObject().
 // (015 ReferenceHolder.cs, a colour-scheme reference that PdfActionParser builds, is another class, not compiled.)
 global using ReferenceHolder = global::PdfReference;
 // 015 PdfDictionary2 is another copy of the PDF dictionary 015 PdfDictionary (same fields and members in the same
 // order: indexers, Count/EntryCount, ContainsKey2/3, RemoveKey, ResolveEntry = GetValue(crossTable, key, parentKey),
 // WriteEntries = SaveItems, SetEntry/SetEntryFrom = SetProperty, SetBool/SetInt/SetFloat, HasChanges = Changed2,
-// ResetChanged = FreezeChanges); the parser builds PdfDictionary, so `as PdfDictionary2` never held (LanvoDex.B.props).
+// ResetChanged = FreezeChanges); the parser builds PdfDictionary, so `as PdfDictionary2` never held (LanvoDex.PdfCore.props).
 global using PdfDictionary2 = global::PdfDictionary;
 // The icon of a loaded text annotation (024 PdfTextAnnotationWidget.IconNmae: Comment, Key, Note, Help, NewParagraph,
 // Paragraph, Insert read from /Name) is the icon enum of the new text (pop-up) annotation, 062 PdfPopupIcon: the same
@@ -107,12 +107,12 @@ global using SortedListWithDefaults = global::SortedNameList;
 // LanvoDex.9.cs Type3GlyphFactory (glyph procedure, font resources, System.Drawing Matrix, cached Type3FontGraphics,
 // ref width -> Type3FontGraphics; the shape of 024 GraphicsRenderer.TextRendering DrawGlyph). 015's WPF twin is FontResources.
 global using spr᩵ = global::Type3GlyphFactory;
-// The CSS engine aliases below name classes that are out with the CSS engine group (LanvoDex.C.props): off with it.
+// The CSS engine aliases below name classes that are out with the CSS engine group (LanvoDex.Layout.props): off with it.
 #if LANVODEX_CSS_ENGINE
 // The CSS keyword converter registry: 015 CssEnumRegistry is 015 CssConverterRegistry (the same static GetConverter<T>,
 // ParseEnum, FormatEnum over a lazily built type -> converter table holding the same entries; its CssEnumMapper<T> /
 // IObjectConverter are the IEnumConverter<T> / ICssConverter of the compiled converters). CssEnumRegistry.cs is out
-// (LanvoDex.B.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ are mended to GetConverter<T>/Format.
+// (LanvoDex.PdfCore.props); callers' GetHandler<T>/ToText/ToCssString/GetName/ᜈ are mended to GetConverter<T>/Format.
 global using CssEnumRegistry = global::CssConverterRegistry;
 // CSS keyword strings: the readable converters name the one table Keywords, CssKeywords (Orientation/OverflowWrap/
 // TextCombineHorizontalType parsers) or CssConstant (VoiceBalanceConverter); written once in Gaps/B/Keywords.cs.
@@ -134,7 +134,7 @@ global using TrueTypeFontReader = global::TrueTypeFontParser;
 // ResourceEventArgs, so 015 InternalTypes' ChangeHandler(sender, PayloadEventArgs) takes it; no compiled handler reads Payload().
 global using PayloadEventArgs = global::ResourceEventArgs;
 // No alias HeaderedRecord (= 015 CompositeRecord, the 0xF122 property table): its one user 015 TaggedObjectList
-// is out with ListContainer and CompositeRecord (LanvoDex.B.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
+// is out with ListContainer and CompositeRecord (LanvoDex.PdfCore.props); both HeaderedRecord copies (protected.cs, ke.cs) are under #if.
 // The parsed content operations list: 015 OperatorCollection (Texts.cs: same List<ContentOperation>, Add, GetEnumerator;
 // its users assign 062 ContentStreamParser.Parse() to it) is 062 OperationCollection; the 015 name's GetCount()/ParseOperations
 // are Count()/Parse(), its ToContentString in OperationCollection.ContentString.cs.
@@ -151,12 +151,12 @@ global using IItemHandler = global::IItemAddedListener;
 global using IFontCache = global::IItemRemovedObserver;
 global using IItemRemovedListener = global::IItemRemovedObserver;
 // The shape placement and its shapes under their 015 names (015 ShapeTransform.cs / TransformableShape.cs are copies, out in
-// LanvoDex.B.props): ShapeTransform = 062 Placement, TransformableShape = 062 Sprite, their base AnnotationActionTarget = 062 Transformable.
+// LanvoDex.PdfCore.props): ShapeTransform = 062 Placement, TransformableShape = 062 Sprite, their base AnnotationActionTarget = 062 Transformable.
 global using ShapeTransform = global::Placement;
 global using TransformableShape = global::Sprite;
 global using AnnotationActionTarget = global::Transformable;
-// 015 FontCore (FontWrapper.cs, out in LanvoDex.B.props) is a copy of 062 FontBase, itself a copy of 015 PdfFont2 (062 FontBase.cs out,
-// LanvoDex.A.props); 024 TextOperandParser.ApplyText tests the render font against the name: the built CFF/Type1 face PdfFont2.
+// 015 FontCore (FontWrapper.cs, out in LanvoDex.PdfCore.props) is a copy of 062 FontBase, itself a copy of 015 PdfFont2 (062 FontBase.cs out,
+// LanvoDex.Front.props); 024 TextOperandParser.ApplyText tests the render font against the name: the built CFF/Type1 face PdfFont2.
 global using FontCore = global::PdfFont2;
 // The shared font cache: 015 NamedActionCache is 024 PdfFontCache (the same fields substitutions/entries/syncRoot/default name/
 // sources/fonts/name index and the same methods in the same order: Set/Get/ResetSources = SetFonts/GetFonts/ResetFonts,
@@ -164,7 +164,7 @@ global using FontCore = global::PdfFont2;
 // SelectPreferred = PickPreferred, AddEntry/AddAlias/GetValue/SetData/RefreshEntries = RegisterFontObject/RegisterFontAlias/
 // GetFontTag/RegisterFontData/EmitFontResources; its Document4 = FontInfo, CacheEntry = FontResource, ActionCacheBase = FontFactory).
 global using NamedActionCache = global::PdfFontCache;
-// 015 FontCache3 (FontCache3.cs, out in LanvoDex.B.props) is another copy of the font cache: fields aliases/entries/syncRoot/default
+// 015 FontCache3 (FontCache3.cs, out in LanvoDex.PdfCore.props) is another copy of the font cache: fields aliases/entries/syncRoot/default
 // name/sources/fonts/name map and ReplaceFonts/GetFonts/LoadDefaultFonts/ResolveFont/GetDefaultFont/FindAnyFont in the order of
 // SetFonts/GetFonts/ResetFonts/LookupFont/ResolveDefaultFont/FindFirstFont; the metafile image and the text layers carry it.
 global using FontCache3 = global::PdfFontCache;
@@ -181,9 +181,9 @@ global using FontMetrics2 = global::ScaledFont;
 // SR.index_out_of_range (the same index check); no folder holds a StringsResource, SR is the table (SR.cs).
 global using StringsResource = global::SR;
 // The hint-range entry of a glyph outline: 062 TokenRuleCollection/IRangeMapper name it Entry2, 015 IRangeChecker and the path hint collection
-// (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.B.props) CurveItem (CurveItem.cs).
+// (015 ElementCollection.cs, a copy of TokenRuleCollection, out in LanvoDex.PdfCore.props) CurveItem (CurveItem.cs).
 global using Entry2 = global::CurveItem;
-// One glyph outline element model (LanvoDex.B.props): 062's names for the 015 elements its copy DrawingContext and
+// One glyph outline element model (LanvoDex.PdfCore.props): 062's names for the 015 elements its copy DrawingContext and
 // 062 Glyph's outline walks use: the element interface, its store, move (MovablePoint, DrawingContext.AddMarker), curve
 // (BezierSink, AddCurve), and the close element (015 PathDrawer.AddMarker builds LineSegment4 where DrawingContext.AddText
 // builds SegmentPoint; 062 Glyph's walks test the same element as ControlPoint).
@@ -203,7 +203,7 @@ global using Glyph = global::GlyphPage;
 global using IPdfSignatureBuilder = global::IPdfWrapper;
 // 062 Frame's extent (new RecordEntry(), = MatchCriteria.BuildEntry(), Load/Level/Offset/Save) is the drawing record header
 // 062 RecordHeader; 015 StreamHeader2's RecordEntry under the name is an AttributeRecord copy, not built.
-// (062 Frame.cs is out, LanvoDex.B.props; the alias stays for the name.)
+// (062 Frame.cs is out, LanvoDex.PdfCore.props; the alias stays for the name.)
 global using RecordEntry = global::RecordHeader;
 // PathFigure2: the 062 name of the path figure 015 PathBuilder4 (062 PathFigure2.cs, the same class in the 062 element tree, is out).
 global using PathFigure2 = global::PathBuilder4;

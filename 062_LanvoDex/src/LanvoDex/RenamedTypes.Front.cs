@@ -35,7 +35,7 @@ global using spr᳸ = global::PdfReference;
 // 015's PdfStreamContent (015 Program.cs) is the PDF stream object of 062's ContentStream member for member (GetContentStream =
 // GetBuffer, Get/SetContentBytes = ToBytes/SetBytes, Get/SetIsNewContent = IsEmpty/SetEmpty, AppendChar/AppendString/AppendBytes
 // = WriteChar/WriteString/WriteBytes, SkipEncryption = MarkFlushed, ResetContent = Reset, SetEncryptedContent = LoadFrom, same
-// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.B.cs). 015 names in ContentStream.PdfStreamContentNames.cs.
+// filters and save path); 015 PdfStream is already ContentStream (RenamedTypes.PdfCore.cs). 015 names in ContentStream.PdfStreamContentNames.cs.
 global using PdfStreamContent = global::ContentStream;
 // 062's content-stream writer PdfStreamWriter (operators from hidden strings) is 015's PdfContentWriter (PdfContentWriter.3.cs,
 // operators readable) slot for slot; 062 member names forwarded in PdfContentWriter.CallerNames.cs.
@@ -84,7 +84,7 @@ global using FontMetrics = global::FontInfo;
 global using DeflateWriter = global::TrueTypeFontParser;
 // 015 Graphics/Layer (PdfLayer, PdfLayerCollection): dictionary.AddChanging(new PrimitiveChangeHandler(h)), h(object sender,
 // ChangeEventArgs e): the dictionary's BeginSave delegate and its arguments, as B's aliases CanvasRestoreCallback/PdfChangeHandler
-// and CanvasRestoreArgs name them (RenamedTypes.B.cs); 024's copy of the layer code names the pair DocumentEventHandler/DocumentEventArgs.
+// and CanvasRestoreArgs name them (RenamedTypes.PdfCore.cs); 024's copy of the layer code names the pair DocumentEventHandler/DocumentEventArgs.
 global using PrimitiveChangeHandler = global::ChangeHandler;
 global using ChangeEventArgs = global::ResourceEventArgs;
 // 062 PdfPageBase.ReplaceImage ReplaceImage: new PdfReferenceHolder((PdfPageT)image), where 015's copy makes the reference over the image
