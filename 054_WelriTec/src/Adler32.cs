@@ -68,8 +68,8 @@ internal sealed class Adler32
                 high += low;
                 blockLength--;
             }
-            low %= (long) modulus;
-            high %= (long) modulus;
+            low %= modulus;
+            high %= modulus;
         }
         return ((high << 0x10) | low);
     }
