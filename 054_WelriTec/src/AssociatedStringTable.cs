@@ -170,20 +170,20 @@ internal class AssociatedStringTable
 		BinaryRecord2.WriteUInt16(stream, version);
 		BinaryRecord2.WriteUInt16(stream, flags);
 		// A zero length here keeps the skipped slot so later entries stay at the same positions.
-		BinaryRecord2.WriteUInt16(stream, (ushort)0);
+		BinaryRecord2.WriteUInt16(stream, 0);
 
 		WriteEntry(stream, title);
 		WriteEntry(stream, author);
 		WriteEntry(stream, subject);
 		WriteEntry(stream, keywords);
-		BinaryRecord2.WriteUInt16(stream, (ushort)0);
+		BinaryRecord2.WriteUInt16(stream, 0);
 		WriteEntry(stream, creator);
 		WriteEntry(stream, producer);
 		WriteEntry(stream, comments);
 		WriteEntry(stream, caption);
 		for (int i = 0; i < 7; i++)
 		{
-			BinaryRecord2.WriteUInt16(stream, (ushort)0);
+			BinaryRecord2.WriteUInt16(stream, 0);
 		}
 
 		if (!string.IsNullOrEmpty(label))
@@ -198,7 +198,7 @@ internal class AssociatedStringTable
 		}
 		else
 		{
-			BinaryRecord2.WriteUInt16(stream, (ushort)0);
+			BinaryRecord2.WriteUInt16(stream, 0);
 		}
 
 		byte[] result = new byte[stream.Length];
@@ -234,7 +234,7 @@ internal class AssociatedStringTable
 		{
 			// Null and empty values both become a zero length and read back as whatever ReadString
 			// returns for zero bytes.
-			BinaryRecord2.WriteUInt16(stream, (ushort)0);
+			BinaryRecord2.WriteUInt16(stream, 0);
 		}
 	}
 }
