@@ -273,7 +273,7 @@ internal static class AttributeConverter2
     {
         if (value == null)
         {
-            return (ZoomLevel)0;
+            return 0;
         }
         if (LookupTables.ahon == null)
         {
@@ -290,12 +290,12 @@ internal static class AttributeConverter2
         int index;
         if (!LookupTables.ahon.TryGetValue(value, out index))
         {
-            return (ZoomLevel)0;
+            return 0;
         }
         switch (index)
         {
             case 0:
-                return (ZoomLevel)0;
+                return 0;
             case 1:
                 return (ZoomLevel)1;
             case 2:
@@ -307,7 +307,7 @@ internal static class AttributeConverter2
             case 6:
                 return (ZoomLevel)4;
             default:
-                return (ZoomLevel)0;
+                return 0;
         }
     }
 
