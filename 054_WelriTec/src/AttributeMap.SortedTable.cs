@@ -15,7 +15,7 @@ internal partial class AttributeMap : SortedList
 	}
 
 	public AttributeMap(bool caseSensitive)
-		: base(caseSensitive ? (IComparer)Comparer.DefaultInvariant : CaseInsensitiveComparer.Instance)
+		: base(caseSensitive ? Comparer.DefaultInvariant : CaseInsensitiveComparer.Instance)
 	{
 	}
 
