@@ -216,7 +216,7 @@ internal partial class AttributeSink : ArchiveStreamWriter
         }
         if (value is short)
         {
-            WriteIntValue(name, (int)(short)value);
+            WriteIntValue(name, (short)value);
             return;
         }
         if (value is float)
