@@ -82,7 +82,7 @@ internal abstract class BinaryCodec
 	{
 		if (bit >= 0 && bit < 8)
 		{
-			return BinaryCodec.TestIntBit((int)value, bit);
+			return BinaryCodec.TestIntBit(value, bit);
 		}
 		throw new ArgumentOutOfRangeException(WelriTec.BookmarkStart.b("", 12), bit, WelriTec.BookmarkStart.b("", 12));
 	}
@@ -97,7 +97,7 @@ internal abstract class BinaryCodec
 		{
 			return value < 0;
 		}
-		return BinaryCodec.TestIntBit((int)value, bit);
+		return BinaryCodec.TestIntBit(value, bit);
 	}
 
 	internal static bool TestIntBit(int value, int bit)
@@ -120,7 +120,7 @@ internal abstract class BinaryCodec
 
 	internal static uint ExtractUIntBits(uint value, int mask, int shift)
 	{
-		return (uint)((long)(value & mask) >> shift);
+		return (uint)((value & mask) >> shift);
 	}
 
 	internal static int SetIntBit(int value, int bit, bool set)
@@ -176,7 +176,7 @@ internal abstract class BinaryCodec
 		{
 			throw new ArgumentOutOfRangeException(WelriTec.BookmarkStart.b("栆邮", 7), WelriTec.BookmarkStart.b("栆邮", 7));
 		}
-		return ((long)value & 1 << bit) != 0L;
+		return (value & 1 << bit) != 0L;
 	}
 
 	internal static uint SetUIntBit(uint value, int bit, bool set)
@@ -300,7 +300,7 @@ internal abstract class BinaryCodec
 			{
 				ushort num = BinaryCodec.ReadUInt16At(data, offset);
 				offset += 2;
-				return Encoding.Unicode.GetString(data, offset, (int)num);
+				return Encoding.Unicode.GetString(data, offset, num);
 			}
 			throw new ArgumentOutOfRangeException(WelriTec.BookmarkStart.b("栁滳䝵佷呹ႻԽھКᜀЂ号丗抙愛峛origin", 1), WelriTec.BookmarkStart.b("栁滳䝵佷呹ႻԽھКᜀЂ号丗抙愛峛origin", 1));
 		}
@@ -317,7 +317,7 @@ internal abstract class BinaryCodec
 		{
 			if (offset <= data.Length - 2)
 			{
-				return Encoding.Unicode.GetString(data, offset, (int)length);
+				return Encoding.Unicode.GetString(data, offset, length);
 			}
 			throw new ArgumentOutOfRangeException(WelriTec.BookmarkStart.b("栉䑋现儍呏䕑未嵓口娕꥗恙坛㡝䵟嵡ꩣ坥栧", 15), WelriTec.BookmarkStart.b("栉䑋现儍呏䕑未嵓口娕꥗恙坛㡝䵟嵡ꩣ坥栧", 15));
 		}
@@ -332,7 +332,7 @@ internal abstract class BinaryCodec
 		end = offset + b * 2;
 		if (b != 0)
 		{
-			result = Encoding.Unicode.GetString(data, offset, (int)(b * 2));
+			result = Encoding.Unicode.GetString(data, offset, (b * 2));
 		}
 		int num = end;
 		while (num < data.Length - 1)
