@@ -70,7 +70,7 @@ internal abstract partial class BinaryIoHelper
     {
         if (index < 0 || index >= 8)
             throw new ArgumentOutOfRangeException("index", index, "index");
-        return TestIntBit((int)value, index);
+        return TestIntBit(value, index);
     }
 
     internal static bool TestShortBit(short flags, int index)
@@ -79,7 +79,7 @@ internal abstract partial class BinaryIoHelper
             throw new ArgumentOutOfRangeException("index", index, "index");
         if (index == 15)
             return flags < 0;
-        return TestIntBit((int)flags, index);
+        return TestIntBit(flags, index);
     }
 
     internal static bool TestIntBit(int flags, int index)
@@ -98,7 +98,7 @@ internal abstract partial class BinaryIoHelper
 
     internal static uint ExtractUIntBits(uint value, int mask, int startBit)
     {
-        return (uint)(((uint)(value) & (mask)) >> (startBit));
+        return (uint)(((value) & (mask)) >> (startBit));
     }
 
     internal static int SetIntBit(int value, int index, bool bit)
@@ -143,7 +143,7 @@ internal abstract partial class BinaryIoHelper
     {
         if (index < 0 || index > 32)
             throw new ArgumentOutOfRangeException("index", "index");
-        return ((long)value & (1 << index)) != 0L;
+        return (value & (1 << index)) != 0L;
     }
 
     internal static uint SetUIntBit(uint value, int index, bool bit)
