@@ -87,7 +87,7 @@ internal abstract class BinaryRecord2
     // 按掩码取出并右移
     internal static uint ExtractBits(uint value, int mask, int start)
     {
-        return (uint)(((long)value & mask) >> start);
+        return (uint)((value & mask) >> start);
     }
 
     // 用新值替换掩码所覆盖的位
@@ -102,7 +102,7 @@ internal abstract class BinaryRecord2
     internal static int ReplaceShiftedBits(int value, int mask, int count, int newvalue)
     {
         value &= ~mask;
-        value += (int)(newvalue << count) & mask;
+        value += (newvalue << count) & mask;
         return value;
     }
 
@@ -110,7 +110,7 @@ internal abstract class BinaryRecord2
     internal static uint ReplaceBits(uint value, int mask, int newvalue)
     {
         value &= (uint)~mask;
-        value += (uint)((int)newvalue & mask);
+        value += (uint)(newvalue & mask);
         return value;
     }
 
@@ -119,7 +119,7 @@ internal abstract class BinaryRecord2
     {
         if (bit < 0 || bit > 32)
             throw new ArgumentOutOfRangeException("index", "index");
-        return ((long)value & 1 << bit) != 0L;
+        return (value & 1 << bit) != 0L;
     }
 
     // 设置或清除指定位（最高位按符号处理）
@@ -268,7 +268,7 @@ internal abstract class BinaryRecord2
         //首先，认定数组中前2个字节为字节长度
         ushort num1 = ReadUInt16(bytes, start_index);
         start_index += 2;
-        int count = (int)num1;
+        int count = num1;
         //最后，根据字节长度，从byte类型数组中提出字符串，并返回
         return System.Text.Encoding.Unicode.GetString(bytes, start_index, count);
     }
@@ -294,10 +294,10 @@ internal abstract class BinaryRecord2
         //跳过长度字段
         position += 2;
         //获取下一个字符的位置（下一个位置等于：本次字符的起始位置+本次字符的长度）
-        next_position = position + (int)num2 * 2;
+        next_position = position + num2 * 2;
         if (num2 != 0)
         {
-            result = System.Text.Encoding.Unicode.GetString(bytes, position, (int)num2 * 2);
+            result = System.Text.Encoding.Unicode.GetString(bytes, position, num2 * 2);
         }
         index = next_position;
         while (index < bytes.Length - 1)
