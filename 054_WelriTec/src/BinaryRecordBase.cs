@@ -26,7 +26,7 @@ internal abstract class BinaryRecordBase
             return;
         }
 
-        reader.BaseStream.Position = (long)offset;
+        reader.BaseStream.Position = offset;
         int marker = reader.ReadUInt16();
         bool extended = marker == 65535;
         int count = extended ? reader.ReadInt16() : marker;
