@@ -11,7 +11,7 @@ internal static class BinaryRecordReader2
 		}
 		int count = (length - 4) / (4 + blockSize);
 		Stream stream = reader.BaseStream;
-		if (stream.CanSeek && ((long)count + 1L) * 4L > stream.Length - stream.Position)
+		if (stream.CanSeek && (count + 1L) * 4L > stream.Length - stream.Position)
 		{
 			throw new EndOfStreamException();
 		}
