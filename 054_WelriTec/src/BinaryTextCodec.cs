@@ -37,7 +37,7 @@ internal class BinaryTextCodec
 			}
 			return result;
 		}
-		int ansiLength = (int)reader.ReadByte();
+		int ansiLength = reader.ReadByte();
 		byte[] bytes2 = reader.ReadBytes(ansiLength);
 		string result2 = BinaryTextCodec.SelectEncoding(isUnicode).GetString(bytes2);
 		if (hasTerminator)
@@ -72,7 +72,7 @@ internal class BinaryTextCodec
 			byte b = (byte)Math.Min(text.Length, 255);
 			writer.Write(b);
 			byte[] bytes2 = BinaryTextCodec.SelectEncoding(false).GetBytes(text);
-			writer.Write(bytes2, 0, (int)b);
+			writer.Write(bytes2, 0, b);
 			if (hasTerminator)
 			{
 				writer.Write((byte)0);
@@ -88,7 +88,7 @@ internal class BinaryTextCodec
 		num = Math.Min(num, fieldSize - 2);
 		byte[] bytes = reader.ReadBytes(num);
 		string result = BinaryTextCodec.unicode.GetString(bytes);
-		reader.BaseStream.Position = position + (long)fieldSize;
+		reader.BaseStream.Position = position + fieldSize;
 		return result;
 	}
 	internal static void WriteFixedUnicode(string text, BinaryWriter writer, int fieldSize)
@@ -178,7 +178,7 @@ internal class BinaryTextCodec
 	}
 	internal static string ReadShortEncodedString(BinaryReader reader, int codePage)
 	{
-		int length = (int)reader.ReadInt16();
+		int length = reader.ReadInt16();
 		return BinaryTextCodec.ReadEncodedString(reader, length, codePage);
 	}
 	internal static string ReadCountedEncodedString(BinaryReader reader, int codePage)
