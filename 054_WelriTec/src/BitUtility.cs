@@ -52,17 +52,17 @@ internal class BitUtility
 
     public static bool HasAnyBits(uint A_0, uint A_1)
     {
-        return (A_0 & A_1) != (uint)0;
+        return (A_0 & A_1) != 0;
     }
 
     public static bool HasAnyBits(ushort A_0, ushort A_1)
     {
-        return (A_0 & A_1) != (ushort)0;
+        return (A_0 & A_1) != 0;
     }
 
     public static bool HasAnyBits(byte A_0, byte A_1)
     {
-        return (A_0 & A_1) != (byte)0;
+        return (A_0 & A_1) != 0;
     }
 
     public static int ExclusiveOr(int A_0, int A_1)
