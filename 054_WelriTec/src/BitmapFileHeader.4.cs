@@ -23,10 +23,10 @@ internal class BitmapFileHeader
     }
     internal void Write(BinaryWriter writer)
     {
-        writer.Write((UInt16)this.FileType);
-        writer.Write((UInt32)this.FileSize);
-        writer.Write((UInt16)this.Reserved1);
-        writer.Write((UInt16)this.Reserved2);
-        writer.Write((UInt32)this.PixelDataOffset);
+        writer.Write(this.FileType);
+        writer.Write(this.FileSize);
+        writer.Write(this.Reserved1);
+        writer.Write(this.Reserved2);
+        writer.Write(this.PixelDataOffset);
     }
 }
