@@ -77,7 +77,7 @@ internal class PropertySetStream
 			stream.Read(array, 0, 16);
 			stream.Read(array, 0, 4);
 			int count = BitConverter.ToInt32(array, 0);
-			if (count < 0 || (long)count * 20L > stream.Length - stream.Position)
+			if (count < 0 || count * 20L > stream.Length - stream.Position)
 			{
 				throw new IOException();
 			}
@@ -110,8 +110,8 @@ internal class PropertySetStream
 		private void Write(Stream stream)
 		{
 			StreamHelper.WriteInt32(stream, ByteOrderMark);
-			StreamHelper.WriteInt16(stream, (short)261);
-			StreamHelper.WriteInt16(stream, (short)2);
+			StreamHelper.WriteInt16(stream, 261);
+			StreamHelper.WriteInt16(stream, 2);
 			for (int i = 0; i < 16; i++)
 			{
 				stream.WriteByte(0);
