@@ -53,7 +53,7 @@ class BorderFormat2
 			borderData.LineColor = A_0.Color;
 			borderData.LineWidth = DocumentFormatHelper.ScaleBorderWidth(borderData.LineStyle, A_0.Width);
 		}
-		borderData.DistanceFromText = (double)MathHelper.RoundToInt(A_1 > 31.0 ? 31.0 : A_1);
+		borderData.DistanceFromText = MathHelper.RoundToInt(A_1 > 31.0 ? 31.0 : A_1);
 		return borderData;
 	}
 
