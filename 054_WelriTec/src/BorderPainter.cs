@@ -19,10 +19,10 @@ internal class BorderPainter
 	internal void WriteBorderLines(MarkupWriter writer, string side)
 	{
 		int key = 10;
-		writer.pvq(string.Format(WelriTec.BookmarkStart.b("水汮株た吸坻嘷嗶嚸坻唺嬼婾听呀婾坂垄奆噈吊壌奊坊嚌唎嗖坊奌", key), (object)side), TopLine);
-		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵䍚嶄怠呂䞸唬嬄䞰嬸呂䞸唬嬄䙜嬸呀一嶀嚌嗺嬼嗖廨嘤一嗌嗺", key), (object)side), LeftLine);
-		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵䞸噬唢塠呎噠唬", key), (object)side), RightLine);
-		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵仚嶄䜨簘唔一嘨䜔一嘨簘唔三嬬䜀䛸唬嬄䞰嬸呂䞸唬嬄", key), (object)side), BottomLine);
+		writer.pvq(string.Format(WelriTec.BookmarkStart.b("水汮株た吸坻嘷嗶嚸坻唺嬼婾听呀婾坂垄奆噈吊壌奊坊嚌唎嗖坊奌", key), side), TopLine);
+		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵䍚嶄怠呂䞸唬嬄䞰嬸呂䞸唬嬄䙜嬸呀一嶀嚌嗺嬼嗖廨嘤一嗌嗺", key), side), LeftLine);
+		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵䞸噬唢塠呎噠唬", key), side), RightLine);
+		writer.pvq(string.Format(WelriTec.BookmarkStart.b("嚸匀噈封唊一嬮丨嘹嗺唐憲唵仚嶄䜨簘唔一嘨䜔一嘨簘唔三嬬䜀䛸唬嬄䞰嬸呂䞸唬嬄", key), side), BottomLine);
 	}
 
 	internal bool MeasureBorders(bool lineOption, bool includeSpacing)
