@@ -34,7 +34,7 @@ internal class ByteReader2
 		int level = 0;
 		while (position < text.Length)
 		{
-			builder.Append(FormatIndexPlusOne((int)text[position++]));
+			builder.Append(FormatIndexPlusOne(text[position++]));
 			builder.Append(WelriTec.BookmarkStart.b("", 13));
 			builder.Append(ValueConverter.ades(starts[level]));
 			builder.Append(WelriTec.BookmarkStart.b("", 13));
