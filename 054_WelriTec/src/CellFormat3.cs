@@ -180,7 +180,7 @@ internal partial class CellFormat3
             {
                 return string.Empty;
             }
-            return styleSheet.GetNames()[(int)FontIndex];
+            return styleSheet.GetNames()[FontIndex];
         }
         set
         {
@@ -203,7 +203,7 @@ internal partial class CellFormat3
             {
                 return string.Empty;
             }
-            return styleSheet.GetNames()[(int)FontIndex];
+            return styleSheet.GetNames()[FontIndex];
         }
         set
         {
@@ -226,7 +226,7 @@ internal partial class CellFormat3
             {
                 return string.Empty;
             }
-            return styleSheet.GetNames()[(int)FillIndex];
+            return styleSheet.GetNames()[FillIndex];
         }
         set
         {
@@ -255,7 +255,7 @@ internal partial class CellFormat3
             {
                 return string.Empty;
             }
-            return styleSheet.GetNames()[(int)BorderIndex];
+            return styleSheet.GetNames()[BorderIndex];
         }
         set
         {
@@ -278,7 +278,7 @@ internal partial class CellFormat3
             {
                 return string.Empty;
             }
-            return styleSheet.GetNames()[(int)ParentIndex];
+            return styleSheet.GetNames()[ParentIndex];
         }
         set
         {
@@ -369,7 +369,7 @@ internal partial class CellFormat3
             {
                 return NamedColor.UnpackColor(value);
             }
-            return NamedColor.ColorAt((int)Pattern);
+            return NamedColor.ColorAt(Pattern);
         }
         set
         {
@@ -388,7 +388,7 @@ internal partial class CellFormat3
             {
                 return value;
             }
-            return NamedColor.PackedAt((int)Pattern);
+            return NamedColor.PackedAt(Pattern);
         }
         set { Entries.SetValue(26736, value); }
     }
@@ -1096,7 +1096,7 @@ internal partial class CellFormat3
         {
             return Spire.CompoundFile.Doc.ClipboardData.b("", 6);
         }
-        return styleSheet.GetNames()[(int)sprm.GetOperandUInt16()];
+        return styleSheet.GetNames()[sprm.GetOperandUInt16()];
     }
 
     internal BorderRecord GetBorderInfo(WordSprm sprm)
@@ -1138,7 +1138,7 @@ internal partial class CellFormat3
         {
             return NamedColor.UnpackColor(value);
         }
-        return NamedColor.ColorAt((int)Pattern);
+        return NamedColor.ColorAt(Pattern);
     }
 
     internal void AddSheetReference(string name)
