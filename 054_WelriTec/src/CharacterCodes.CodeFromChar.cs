@@ -14,7 +14,7 @@ internal partial class CharacterCodes
             case 'H':
             case 'L':
             case 'V':
-                return (CharacterCode2)0;
+                return 0;
             case 'M':
                 return (CharacterCode2)2;
             case 'Q':
@@ -32,7 +32,7 @@ internal partial class CharacterCodes
         switch (code)
         {
             case (CharacterCode2)(-1):
-            case (CharacterCode2)0:
+            case 0:
                 return BookmarkStart.b("", 7);
             case (CharacterCode2)1:
                 return BookmarkStart.b("", 7);
@@ -73,7 +73,7 @@ internal partial class CharacterCodes
     {
         switch (state)
         {
-            case (BreakType2)0:
+            case 0:
                 return BookmarkStart.b("", 3);
             case (BreakType2)2:
                 return BookmarkStart.b("", 3);
@@ -91,12 +91,12 @@ internal partial class CharacterCodes
 
         if (text == BookmarkStart.b("", 1))
         {
-            return (BreakType2)0;
+            return 0;
         }
 
         if (text == BookmarkStart.b("", 1))
         {
-            return (BreakType2)0;
+            return 0;
         }
 
         if (text == BookmarkStart.b("", 1))
@@ -168,7 +168,7 @@ internal partial class CharacterCodes
                     return BookmarkStart.b("", 16);
                 }
 
-                if ((int)horizontalAlignment == 0)
+                if (horizontalAlignment == 0)
                 {
                     return BookmarkStart.b("", 16);
                 }
@@ -185,7 +185,7 @@ internal partial class CharacterCodes
                     return BookmarkStart.b("", 16);
                 }
 
-                if ((int)horizontalAlignment == 0)
+                if (horizontalAlignment == 0)
                 {
                     return BookmarkStart.b("", 16);
                 }
@@ -261,7 +261,7 @@ internal partial class CharacterCodes
                     return BookmarkStart.b("", 14);
                 }
 
-                if ((int)verticalAlignment == 0)
+                if (verticalAlignment == 0)
                 {
                     return null;
                 }
