@@ -59,7 +59,7 @@ internal partial class CharacterFormatSerializer
   private void WriteListNumberingAttribute(ListPatternType patternType, ListFormat listFormat)
   {
     int num1 = 14;
-    string str = (string) null;
+    string str = null;
     if (patternType == ListPatternType.Bullet)
     {
       switch (listFormat.CurrentListLevel.LevelNumber)
@@ -264,7 +264,7 @@ internal partial class CharacterFormatSerializer
     if (paragraph.ListFormat.IsEmptyList)
       return paragraph.ListFormat;
     ListFormat listFormat = new ListFormat(paragraph);
-    WelriTec.Documents.ParagraphStyle baseStyle = (WelriTec.Documents.ParagraphStyle) null;
+    WelriTec.Documents.ParagraphStyle baseStyle = null;
     while (listFormat.CurrentListLevel == null && listFormat.CurrentListStyle == null)
     {
       if (baseStyle == null)
