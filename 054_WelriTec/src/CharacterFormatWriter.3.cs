@@ -218,7 +218,7 @@ internal class CharacterFormatWriter {
 				attr330 = format.GetBoolValue((short)key);
 				break;
 			case 340:
-				attr340 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
+				attr340 = EnumTextMappings.GetLocaleName((short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr340))
 				{
 					count--;
@@ -234,14 +234,14 @@ internal class CharacterFormatWriter {
 				attr370 = (ShadingInfo)value;
 				break;
 			case 380:
-				attr380 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
+				attr380 = EnumTextMappings.GetLocaleName((short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr380))
 				{
 					count--;
 				}
 				break;
 			case 390:
-				attr390 = EnumTextMappings.GetLocaleName((int)(short)value, alternate);
+				attr390 = EnumTextMappings.GetLocaleName((short)value, alternate);
 				if (!Utilities.IsNonEmptyString(attr390))
 				{
 					count--;
