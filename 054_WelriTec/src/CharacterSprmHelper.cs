@@ -327,7 +327,7 @@ internal class CharacterSprmHelper
         for (int num = 0; num < count; num++)
         {
             WordSprm spr2 = spr.__n5feceb66ffc86f38d952786c()[num];
-            if (!GetExcludedSprms().Contains((int)spr2.GetRawValue()))
+            if (!GetExcludedSprms().Contains(spr2.GetRawValue()))
             {
                 sprms.Add(spr2);
             }
