@@ -152,7 +152,7 @@ public ushort ComputeChecksum16(byte[] data)
         ushort verifier = ComputeChecksum16(passwordBytes);
         uint hash = 0;
         hash = (uint)((ulong)hash | (ulong)((ulong)key << 16));
-        hash |= (uint)verifier;
+        hash |= verifier;
         return hash;
     }
 
