@@ -117,7 +117,7 @@ internal class ChecksumCodec {
         ushort crc = this.ComputeCrc16(bytes);
         uint checksum = 0u;
         checksum |= (uint)tableCrc << 16;
-        checksum |= (uint)crc;
+        checksum |= crc;
         return checksum;
     }
 
