@@ -17,7 +17,7 @@ internal partial class ChunkReader
 	{
 		if (this.characterOffsets.Count == 0 || this.characterOffsets[this.characterOffsets.Count - 1] < offset)
 		{
-			this.pee(offset, (PropertySet2)null);
+			this.pee(offset, null);
 		}
 	}
 
