@@ -144,7 +144,7 @@ internal partial class CipherUtility
 	/// </summary>
 	internal byte[] DeriveKey(string password, byte[] salt, byte[] blockKey, int keyLength, int spinCount, bool useSha512)
 	{
-		using (HashAlgorithm hashAlgorithm = useSha512 ? (HashAlgorithm)SHA512.Create() : SHA1.Create())
+		using (HashAlgorithm hashAlgorithm = useSha512 ? SHA512.Create() : SHA1.Create())
 		{
 			byte[] hash = HashPassword(hashAlgorithm, password, salt, spinCount);
 			byte[] final = hashAlgorithm.ComputeHash(Concat(hash, blockKey));
