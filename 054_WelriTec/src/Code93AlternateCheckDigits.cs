@@ -64,7 +64,7 @@ internal class Code93AlternateCheckDigits : ICheckDigitCalculator
             }
             if ("ABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
             {
-                num4 = (int)c - 65 + "0123456789".Length;
+                num4 = c - 65 + "0123456789".Length;
             }
             if ("-. $/+%".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
             {
