@@ -8,8 +8,8 @@ internal class CodePairRecord : IBinarySerializable
 
 	internal CodePairRecord(BinaryReader reader)
 	{
-		this.Id = (int)reader.ReadUInt16();
-		this.Value = (int)reader.ReadInt16();
+		this.Id = reader.ReadUInt16();
+		this.Value = reader.ReadInt16();
 	}
 
 	void IBinarySerializable.WriteTo(BinaryWriter A_0)
