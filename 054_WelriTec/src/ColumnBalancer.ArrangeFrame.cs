@@ -316,7 +316,7 @@ internal partial class ColumnBalancer : LayoutBase
 
     private float MeasureLineHeight(Font font)
     {
-        return eje().MeasureString(ClipboardData.DecodeString("", MeasureTextKey), font, (StringFormat)null).Height;
+        return eje().MeasureString(ClipboardData.DecodeString("", MeasureTextKey), font, null).Height;
     }
 
     private float GetBreakLineHeight(Paragraph paragraph, float height)
