@@ -56,7 +56,7 @@ internal partial class ColumnBalancer : LayoutBase
                 section = null;
             }
 
-            WrapShape region = eje().GetActiveItem().FindTopLayoutItem(PageBounds.Bounds(), (LayoutElement2)section);
+            WrapShape region = eje().GetActiveItem().FindTopLayoutItem(PageBounds.Bounds(), section);
             RectangleF regionBounds = region.GetBounds();
             // Pull-back happens only when the laid-out area is narrower than the wrap region
             // around it.
@@ -75,7 +75,7 @@ internal partial class ColumnBalancer : LayoutBase
                     {
                         break;
                     }
-                    region = eje().GetActiveItem().FindTopLayoutItem(floatingBlock.Bounds(), (LayoutElement2)section);
+                    region = eje().GetActiveItem().FindTopLayoutItem(floatingBlock.Bounds(), section);
                     RectangleF blockRegionBounds = region.GetBounds();
                     // A block that does not fit narrower than its region clears resumeItem, which
                     // cancels the relayout below, and the blocks collected so far stay in place.
