@@ -100,7 +100,7 @@ internal partial class ColumnBalancer : LayoutBase
                 }
                 else
                 {
-                    RectangleF objSize = this.CalculateBounds((DocumentObject)paragraph, eiw.hvp());
+                    RectangleF objSize = this.CalculateBounds(paragraph, eiw.hvp());
                     ParagraphLayoutInfo partTemp = item.GetLayoutInfo() as ParagraphLayoutInfo;
                     partTemp.cdm(objSize.Y);
                     partTemp.cdo(objSize.X);
@@ -122,7 +122,7 @@ internal partial class ColumnBalancer : LayoutBase
             Table table = item as Table;
             if (table != null && IsStandaloneTable(table))
             {
-                this.CalculateBounds((DocumentObject)table, eiw.hvp());
+                this.CalculateBounds(table, eiw.hvp());
             }
 
             TextRange textRange = item as TextRange;
@@ -191,7 +191,7 @@ internal partial class ColumnBalancer : LayoutBase
 
             textBox.ShapeInfo.SetOwner(textBox.Owner);
             textBox.ShapeInfo.ParentContainer = textBox;
-            return LayoutBase.ejl((LayoutElement2)textBox.ShapeInfo, eix, eiw.hvg(), ejk());
+            return LayoutBase.ejl(textBox.ShapeInfo, eix, eiw.hvg(), ejk());
         }
     }
 
@@ -208,7 +208,7 @@ internal partial class ColumnBalancer : LayoutBase
             }
             else
             {
-                RectangleF objSize = this.CalculateBounds((DocumentObject)(A_0 as Paragraph), eiw.hvp());
+                RectangleF objSize = this.CalculateBounds((A_0 as Paragraph), eiw.hvp());
                 (A_0.GetLayoutInfo() as ParagraphLayoutInfo).cdm(objSize.Y);
             }
         }
