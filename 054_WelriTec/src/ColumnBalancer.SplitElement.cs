@@ -134,7 +134,7 @@ internal partial class ColumnBalancer : LayoutBase
     }
     if (this.BuildFieldTextRange is WelriTec.Documents.Paragraph && this.IsFloatingFrameParagraph(this.BuildFieldTextRange as WelriTec.Documents.Paragraph))
     {
-      System.Drawing.RectangleF frameBounds = this.CalculateBounds((WelriTec.DocumentObject) (this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.LayoutMetrics.GetClientBounds());
+      System.Drawing.RectangleF frameBounds = this.CalculateBounds((this.BuildFieldTextRange as WelriTec.Documents.Paragraph), this.LayoutMetrics.GetClientBounds());
       if (this.ExceedsPageBounds(frameBounds) && !this.eje().IsRunning)
       {
         (this.LayoutContext as SectionLayouter).ClipBounds = new System.Drawing.RectangleF();
