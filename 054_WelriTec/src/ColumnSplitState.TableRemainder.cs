@@ -4,7 +4,7 @@ internal partial class ColumnSplitState : LayoutElement2
 	// The table the rest belongs to (the 055 rendering's CellSequence.GetContext()).
 	internal LayoutElement2 mlm()
 	{
-		return (LayoutElement2)m_table;
+		return m_table;
 	}
 
 	// The rest keeps the table's layout data and draws as the table.
