@@ -12,7 +12,7 @@ internal class ComStorage : IReader {
     private void Refresh() {
         storages.Clear();
         streams.Clear();
-        Enumerate(new ComStorage.NodeVisitor(Collect), (object)null);
+        Enumerate(new ComStorage.NodeVisitor(Collect), null);
     }
 
     private delegate void NodeVisitor(StorageStat stat, object state);
@@ -55,7 +55,7 @@ internal class ComStorage : IReader {
         }
         if (hr > 1 || hr < 0)
             throw new System.Runtime.InteropServices.ExternalException("HrError is ", hr);
-        System.Runtime.InteropServices.Marshal.ReleaseComObject((object) enumerator);
+        System.Runtime.InteropServices.Marshal.ReleaseComObject(enumerator);
         enumerator = null;
     }
 
@@ -182,8 +182,8 @@ internal class ComStorage : IReader {
 	public void Dispose() {
         if (this.storage != null)
         {
-            System.Runtime.InteropServices.Marshal.FinalReleaseComObject((object) this.storage);
-            System.GC.SuppressFinalize((object) this.storage);
+            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.storage);
+            System.GC.SuppressFinalize(this.storage);
             this.storage = null;
         }
     }
