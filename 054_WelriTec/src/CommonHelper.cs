@@ -415,10 +415,10 @@ internal class CommonHelper
     {
         switch (value)
         {
-            case (int)' ':
-            case (int)'\t':
-            case (int)'\n':
-            case (int)'\r':
+            case ' ':
+            case '\t':
+            case '\n':
+            case '\r':
                 return true;
             default:
                 return false;
@@ -489,7 +489,7 @@ internal class CommonHelper
     {
         foreach (char ch in str)
         {
-            if (IsAsciiDigit((int)ch))
+            if (IsAsciiDigit(ch))
                 continue;
 
             return false;
@@ -639,8 +639,8 @@ internal class CommonHelper
     /// <returns></returns>
     public static bool IsAsciiDigit(int val)
     {
-        if (val >= (int)'0')
-            return val <= (int)'9';
+        if (val >= '0')
+            return val <= '9';
 
         return false;
     }
