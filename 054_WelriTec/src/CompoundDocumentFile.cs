@@ -204,7 +204,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			throw new System.InvalidOperationException(Spire.CompoundFile.Doc.ClipboardData.b("", 18));
 		}
 		this.isRead = true;
-		this.Context.Model.onj((System.IO.Stream)this.FileStream.due());
+		this.Context.Model.onj(this.FileStream.due());
 		this.Context.Model.olz();
 		this.FileStream.dva(this.Context.Model.oma());
 		if (this.Context.Model.ork())
@@ -219,7 +219,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			DocumentEncryptor decryptor = new DocumentEncryptor();
 			decryptor.TransformDocumentStreams(this.FileStream, this.Context.Model, password);
 		}
-		this.Context.Styles.ReadTables((System.IO.Stream)this.FileStream.duf());
+		this.Context.Styles.ReadTables(this.FileStream.duf());
 		FontTableSerializer.ReadFontEntries(document.FontInfoList, this.Context.Styles.Fib, this.FileStream.dux(), this.FileStream.duw());
 		this.EnsureChildren();
 		this.LoadStyles();
@@ -233,7 +233,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			this.Drawings = (new DocumentDrawing((System.IO.Stream)this.FileStream.duf(), (System.IO.Stream)this.FileStream.due(), this.Context.Model.ory(), this.Context.Model.otd(), document));
 		}
 		this.PieceDescriptors.Initialize();
-		this.FileStream.due().Position = (long)this.PieceDescriptors.GetRangeStart();
+		this.FileStream.due().Position = this.PieceDescriptors.GetRangeStart();
 		this.FixShapeOrder();
 	}
 
@@ -243,7 +243,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		{
 			return;
 		}
-		WelriTec.Collections.SortedItemList<int, FloatingShapeLayout> shapes = (WelriTec.Collections.SortedItemList<int, FloatingShapeLayout>)this.Context.Styles.ShapeTableOrNull.MainTextRecords().CloneAll();
+		WelriTec.Collections.SortedItemList<int, FloatingShapeLayout> shapes = this.Context.Styles.ShapeTableOrNull.MainTextRecords().CloneAll();
 		foreach (System.Collections.Generic.KeyValuePair<int, FloatingShapeLayout> entry in shapes)
 		{
 			int key = entry.Key;
@@ -569,13 +569,13 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 		this.FileStream.SummaryInformationStream();
 		if (this.FileStream.SummaryInformationStream() != null && this.FileStream.SummaryInformationStream().Length > 0L)
 		{
-			PropertySetStream summarySet = new PropertySetStream((System.IO.Stream)this.FileStream.SummaryInformationStream());
+			PropertySetStream summarySet = new PropertySetStream(this.FileStream.SummaryInformationStream());
 			this.ReadPropertyStreams(summarySet);
 		}
 		this.FileStream.DocumentSummaryInformationStream();
 		if (this.FileStream.DocumentSummaryInformationStream() != null && this.FileStream.DocumentSummaryInformationStream().Length > 0L)
 		{
-			PropertySetStream documentSet = new PropertySetStream((System.IO.Stream)this.FileStream.DocumentSummaryInformationStream());
+			PropertySetStream documentSet = new PropertySetStream(this.FileStream.DocumentSummaryInformationStream());
 			this.ReadPropertyStreams(documentSet);
 		}
 	}
@@ -625,7 +625,7 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 			{
 				continue;
 			}
-			WelriTec.DocumentProperty property = new WelriTec.DocumentProperty((IVariantValue)value, overwrite);
+			WelriTec.DocumentProperty property = new WelriTec.DocumentProperty(value, overwrite);
 			object key;
 			if (isBuiltIn)
 			{
@@ -766,10 +766,10 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				continue;
 			}
 			ListOverrideHandle target = this.Owner.nhb(index, style.GetStyleName());
-			target.ec((int)style.GetStyleIndex());
-			target.ef((int)style.GetBaseStyleIndex());
-			target.ei((int)style.GetUserIndex());
-			target.eh((int)style.GetFlagsWord());
+			target.ec(style.GetStyleIndex());
+			target.ef(style.GetBaseStyleIndex());
+			target.ei(style.GetUserIndex());
+			target.eh(style.GetFlagsWord());
 			target.eh(style.GetStyleType() == WelriTec.Core.Biff_Records.WordStyleType.CharacterStyle);
 			target.ei(style.GetExtendedFlag());
 			target.ec(style.GetSecondaryKeyFlag());
@@ -791,10 +791,10 @@ internal partial class CompoundDocumentFile : DocumentChunkReader, DocumentChunk
 				continue;
 			}
 			ListOverrideHandle target = this.Owner.nhb(style.GetStyleName(), false);
-			target.ec((int)style.GetStyleIndex());
-			target.ef((int)style.GetBaseStyleIndex());
-			target.ei((int)style.GetUserIndex());
-			target.eh((int)style.GetFlagsWord());
+			target.ec(style.GetStyleIndex());
+			target.ef(style.GetBaseStyleIndex());
+			target.ei(style.GetUserIndex());
+			target.eh(style.GetFlagsWord());
 			target.ei(style.GetExtendedFlag());
 			target.ec(style.GetSecondaryKeyFlag());
 			target.ef(style.GetMarkFlag());
