@@ -234,7 +234,7 @@ internal partial class CompoundFileHeader
 
     internal bool IsStandardStream(long size)
     {
-        return size >= (long)MiniStreamCutoff;
+        return size >= MiniStreamCutoff;
     }
 }
 
