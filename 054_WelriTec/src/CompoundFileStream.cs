@@ -571,7 +571,7 @@ internal class CompoundFileStream : System.IO.Stream, System.IDisposable
 		while (true)
 		{
 			uint bytesRead;
-			int num = lockBytes.ReadAt((ulong)offset, array, (uint)BufferSize, out bytesRead);
+			int num = lockBytes.ReadAt((ulong)offset, array, BufferSize, out bytesRead);
 			if (num != 0)
 			{
 				throw new System.Runtime.InteropServices.ExternalException("Error reading second stream", num);
