@@ -259,7 +259,7 @@ internal partial class CompoundStorage
             throw new InvalidOperationException("");
         }
         capacity = Math.Min(size, capacity);
-        bool useFat = bigSectors || this.header.IsStandardStream((long) size);
+        bool useFat = bigSectors || this.header.IsStandardStream(size);
         if (!useFat)
         {
             DirectoryEntry2 rootEntry = this.entries.GetEntry(0);
@@ -274,7 +274,7 @@ internal partial class CompoundStorage
         }
         SectorStream table = useFat ? this.fat : this.miniFat;
         Stream source = useFat ? this.stream : this.miniStream;
-        capacity = (int) Math.Min((long) capacity, source.Length);
+        capacity = (int) Math.Min(capacity, source.Length);
         MemoryStream ms = new MemoryStream(capacity);
         ms.SetLength(capacity);
         int num = useFat ? 0x200 : 0x40;
