@@ -72,7 +72,7 @@ internal class Crc32Calculator
     /// <param name="stream">Поток для вычисления хэша.</param>
     public Int32 ComputeChecksum( Stream stream )
     {
-        return CopyStream(stream, (Stream)null);
+        return CopyStream(stream, null);
     }
 
     /// <summary>
