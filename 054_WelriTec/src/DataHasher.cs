@@ -39,7 +39,7 @@ internal class DataHasher
 		// packed as second << 16 plus first.
 		for (int length = value.Length; length > 0; length -= 4)
 		{
-			int num3 = (int)value[i];
+			int num3 = value[i];
 			int num4;
 			if (length <= 1)
 			{
@@ -47,7 +47,7 @@ internal class DataHasher
 			}
 			else
 			{
-				num4 = (int)value[i + 1];
+				num4 = value[i + 1];
 			}
 			int num5 = num4;
 			int num6;
@@ -57,7 +57,7 @@ internal class DataHasher
 			}
 			else
 			{
-				num6 = (int)value[i + 2];
+				num6 = value[i + 2];
 			}
 			int num7 = num6;
 			int num8;
@@ -67,7 +67,7 @@ internal class DataHasher
 			}
 			else
 			{
-				num8 = (int)value[i + 3];
+				num8 = value[i + 3];
 			}
 			int num9 = num5;
 			num9 <<= 16;
