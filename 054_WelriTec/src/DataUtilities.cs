@@ -407,7 +407,7 @@ internal class DataUtilities
 	{
 		foreach(char c in text)
 		{
-			if((int)c > 127) 
+			if(c > 127) 
 				return false;
 		}
 		return true;
@@ -564,7 +564,7 @@ internal class DataUtilities
 	{
 		foreach(char c in text)
 		{			
-			if(!IsAsciiDigit((int)c))
+			if(!IsAsciiDigit(c))
 				return false;
 		}
 		return true;
