@@ -121,7 +121,7 @@ internal class DigestComputer
         for (int i = 0; i < 16; i++)
         {
             int j = startAt + i * 4;
-            words[i] = ((uint)data[j] << 24 | (uint)data[j + 1] << 16 | (uint)data[j + 2] << 8 | (uint)data[j + 3]);
+            words[i] = ((uint)data[j] << 24 | (uint)data[j + 1] << 16 | (uint)data[j + 2] << 8 | data[j + 3]);
         }
 
         for (int i = 16; i < 80; i++)
