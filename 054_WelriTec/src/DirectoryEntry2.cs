@@ -76,7 +76,7 @@ internal partial class DirectoryEntry2
 		{
 			return;
 		}
-		int nameLength = (int)reader.ReadUInt16();
+		int nameLength = reader.ReadUInt16();
 		if (nameLength > NameBufferSize)
 		{
 			return;
@@ -114,7 +114,7 @@ internal partial class DirectoryEntry2
 		}
 		else
 		{
-			reader.BaseStream.Position = (long)(position + EntrySize);
+			reader.BaseStream.Position = (position + EntrySize);
 		}
 	}
 
