@@ -298,7 +298,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
     public FormFieldRecord ReadFormFieldData(FieldType fieldType)
     {
-        FileStream.dug().Position = (long)Range.efv();
+        FileStream.dug().Position = Range.efv();
         FormFieldRecord data = new FormFieldRecord(fieldType, FileStream.duw());
         return data;
     }
@@ -612,7 +612,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             cp = positions[headerCursor.GetHeaderLevel() + 1];
 
         uint offset = Context.Navigator.peh().ConvertCpToFileOffset((uint)cp);
-        if ((long)offset != FileStream.due().Position)
+        if (offset != FileStream.due().Position)
             return WordChunkType.PageBreak;
         return WordChunkType.SectionEnd;
     }
@@ -653,7 +653,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
             data = new byte[2];
             FileStream.dug().Read(data, 0, data.Length);
             short size = BitConverter.ToInt16(data, 0);
-            record = new ParagraphRecord((Stream)FileStream.dug(), size, true);
+            record = new ParagraphRecord(FileStream.dug(), size, true);
         }
         if (record == null)
             record = run;
@@ -678,13 +678,13 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     {
         uint current = Context.Styles.FindCharacterOffset((uint)FileStream.due().Position);
         uint start = Context.Styles.FindCharacterOffset((uint)cp);
-        return (int)((long)(current - start) - delta);
+        return (int)((current - start) - delta);
     }
 
     internal long GetStreamPosition(int offset, int cp, int extra)
     {
         uint start = Context.Styles.FindCharacterOffset((uint)cp);
-        uint target = (uint)(offset + (long)start + extra);
+        uint target = (uint)(offset + start + extra);
         return Context.Styles.FindStreamPosition(target);
     }
     #endregion
@@ -738,7 +738,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
     private PictureComponent CreatePicture(ShapeRecordBuilder shape, FloatingShapeLayout properties)
     {
-        BlipData container = ShapeRecordBuilder.ToPictureShape((OfficeArtRecord)shape);
+        BlipData container = ShapeRecordBuilder.ToPictureShape(shape);
         PictureComponent picture = null;
         if (container != null)
         {
@@ -767,7 +767,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
         uint value = shape.GetPropertyValue(195);
         if (value != uint.MaxValue)
-            watermark.FontSize = (float)(value >> 16);
+            watermark.FontSize = (value >> 16);
 
         data = shape.GetComplexProperty(197);
         if (data != null)
@@ -886,7 +886,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     {
         uint value = shape.GetPropertyValue(459);
         if (value != uint.MaxValue)
-            textBox.pes().SetLineWidth((float)value / 12700f);
+            textBox.pes().SetLineWidth(value / 12700f);
 
         value = shape.GetPropertyValue(461);
         if (value != uint.MaxValue)
@@ -917,7 +917,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (value != uint.MaxValue)
             textBox.pes().SetNoLine((value & 8u) == 0u);
 
-        textBox.pes().SetTextId((float)shape.GetPropertyValue(128));
+        textBox.pes().SetTextId(shape.GetPropertyValue(128));
 
         if (shape.GetShapeLayout() != null)
         {
@@ -958,14 +958,14 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         if (value != uint.MaxValue)
         {
             if (value <= 4294934528u)
-                picture.lnk().SetWidthPercent((float)(50u + value / 655u));
+                picture.lnk().SetWidthPercent((50u + value / 655u));
             else
-                picture.lnk().SetWidthPercent((float)((value - 4294934528u) / 655u));
+                picture.lnk().SetWidthPercent(((value - 4294934528u) / 655u));
         }
 
         value = shape.GetPropertyValue(264);
         if (value != uint.MaxValue && value < 64226u)
-            picture.lnk().SetHeightPercent((float)(value / 1310u));
+            picture.lnk().SetHeightPercent((value / 1310u));
 
         value = shape.GetPropertyValue(319);
         if (value != uint.MaxValue)
@@ -992,7 +992,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         value = shape.GetPropertyValue(258);
         if (value != uint.MaxValue)
         {
-            float cropLeft = (float)value / 65536f;
+            float cropLeft = value / 65536f;
             if (cropLeft >= 65535f)
                 cropLeft -= 65536f;
             picture.lnk().SetCropLeft(cropLeft);
@@ -1001,7 +1001,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         value = shape.GetPropertyValue(259);
         if (value != uint.MaxValue)
         {
-            float cropRight = (float)value / 65536f;
+            float cropRight = value / 65536f;
             if (cropRight >= 65535f)
                 cropRight -= 65536f;
             picture.lnk().SetCropTop(cropRight);
@@ -1010,7 +1010,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         value = shape.GetPropertyValue(256);
         if (value != uint.MaxValue)
         {
-            float cropTop = (float)value / 65536f;
+            float cropTop = value / 65536f;
             if (cropTop >= 65535f)
                 cropTop -= 65536f;
             picture.lnk().SetCropRight(cropTop);
@@ -1019,7 +1019,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
         value = shape.GetPropertyValue(257);
         if (value != uint.MaxValue)
         {
-            float cropBottom = (float)value / 65536f;
+            float cropBottom = value / 65536f;
             if (cropBottom >= 65535f)
                 cropBottom -= 65536f;
             picture.lnk().SetCropBottom(cropBottom);
@@ -1027,19 +1027,19 @@ internal abstract partial class DocumentChunkReader : IWordChunk
 
         value = shape.GetPropertyValue(900);
         if (value != uint.MaxValue)
-            picture.lnk().SetHorizontalSpacing((float)value / 12700f);
+            picture.lnk().SetHorizontalSpacing(value / 12700f);
 
         value = shape.GetPropertyValue(902);
         if (value != uint.MaxValue)
-            picture.lnk().SetVerticalSpacing((float)value / 12700f);
+            picture.lnk().SetVerticalSpacing(value / 12700f);
 
         value = shape.GetPropertyValue(903);
         if (value != uint.MaxValue)
-            picture.lnk().SetScaleY((float)value / 12700f);
+            picture.lnk().SetScaleY(value / 12700f);
 
         value = shape.GetPropertyValue(901);
         if (value != uint.MaxValue)
-            picture.lnk().SetScaleX((float)value / 12700f);
+            picture.lnk().SetScaleX(value / 12700f);
     }
 
     private int ReadChunkText(int length)
