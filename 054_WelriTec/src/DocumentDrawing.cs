@@ -87,7 +87,7 @@ internal class DocumentDrawing
         foreach (object obj2 in TopRecords)
         {
             DrawingContainerRecord element = (DrawingContainerRecord)obj2;
-            LoadBlips((EscherContainerBase)element, stream);
+            LoadBlips(element, stream);
         }
     }
     internal void WriteShapeOptions(Stream stream)
@@ -198,7 +198,7 @@ internal class DocumentDrawing
         {
             return null;
         }
-        if ((int)dggContainer.GetShapeRecord().ull() != 0)
+        if (dggContainer.GetShapeRecord().ull() != 0)
         {
             return dggContainer;
         }
@@ -206,7 +206,7 @@ internal class DocumentDrawing
         {
             return dggContainer;
         }
-        return FindContainer((EscherContainerBase)dggContainer);
+        return FindContainer(dggContainer);
     }
     internal ShapeRecordBuilder FindShape(int cp)
     {
@@ -248,7 +248,7 @@ internal class DocumentDrawing
         }
         EscherContainerBase dptContainerClone = (EscherContainerBase)ShapeIndex()[originalShapeId].Duplicate();
         dptContainerClone.TrySetShapeId(newShapeId);
-        doc.Escher.AddSubdocumentShape(refDoc, (OfficeArtRecord)dptContainerClone);
+        doc.Escher.AddSubdocumentShape(refDoc, dptContainerClone);
         dptContainerClone.hmz(doc);
         return newShapeId;
     }
@@ -387,7 +387,7 @@ internal class DocumentDrawing
             }
             else
             {
-                int shapeCount = CountShapes((EscherContainerBase)container.puy());
+                int shapeCount = CountShapes(container.puy());
                 m_drawingGroup.hne().Blips().Add(new IntPairRecord(container.pux().GetDrawingId(), shapeCount + 1));
                 shapesSaved += shapeCount + 1;
             }
@@ -457,13 +457,13 @@ internal class DocumentDrawing
         data.ukw(EscherShapeType.msosptMin);
 
         gMolder.hmy().Add(data);
-        ShapeIndex().Add(gMolder.GetShapeRecord().uky(), (EscherContainerBase)gMolder);
+        ShapeIndex().Add(gMolder.GetShapeRecord().uky(), gMolder);
 
         if (type == ShapeDocType.Main)
         {
             ShapeRecordBuilder background = new ShapeRecordBuilder(m_doc);
             container.hmy().Add(background.CreateBackgroundShape());
-            ShapeIndex().Add(background.GetShapeRecord().uky(), (EscherContainerBase)gMolder);
+            ShapeIndex().Add(background.GetShapeRecord().uky(), gMolder);
         }
 
         container.hmy().Add(new WelriTec.Core.SolverContainerWriter(m_doc));
@@ -589,7 +589,7 @@ internal class DocumentDrawing
         foreach (object obj2 in TopRecords)
         {
             DrawingContainerRecord element = (DrawingContainerRecord)obj2;
-            IndexContainer((EscherContainerBase)element);
+            IndexContainer(element);
         }
     }
     internal void IndexContainer(EscherContainerBase shape)
@@ -610,7 +610,7 @@ internal class DocumentDrawing
                 ShapeGroupContainer group = element as ShapeGroupContainer;
                 if (!ShapeIndex().ContainsKey(group.GetFirstShape().uky()))
                 {
-                    ShapeIndex().Add(group.GetFirstShape().uky(), (EscherContainerBase)group);
+                    ShapeIndex().Add(group.GetFirstShape().uky(), group);
                 }
             }
         }
@@ -623,10 +623,10 @@ internal class DocumentDrawing
         }
         if (shape.GetShapeRecord().ukw())
         {
-            ShapeIndex().Add(shape.GetShapeRecord().uky(), FindContainer((EscherContainerBase)shape));
+            ShapeIndex().Add(shape.GetShapeRecord().uky(), FindContainer(shape));
             return;
         }
-        ShapeIndex().Add(shape.GetShapeRecord().uky(), (EscherContainerBase)shape);
+        ShapeIndex().Add(shape.GetShapeRecord().uky(), shape);
     }
     internal void Release()
     {
