@@ -172,7 +172,7 @@ internal partial class DocumentEncryptor
             EncryptionHeader keyInfo = header.Trailer;
             CipherParameters algorithm = header.Payload;
             IntPtr key = provider.DeriveKey(password, keyInfo.Salt, block, algorithm.GetKeySize());
-            while ((long)position < length)
+            while (position < length)
             {
                 int read = source.Read(array, 0, 16);
                 if (read < 16)
@@ -227,7 +227,7 @@ internal partial class DocumentEncryptor
 
     private void EncryptStream(Rc4Cipher cipher, CompoundStorage storage, string streamName, int headerSize)
     {
-        Stream stream = (MemoryStream)storage.ahci()[streamName];
+        Stream stream = storage.ahci()[streamName];
         if (stream == null)
         {
             return;
@@ -255,7 +255,7 @@ internal partial class DocumentEncryptor
         {
             int read = stream.Read(array, 0, array.Length);
             cipher.ahmj(array, read);
-            stream.Position -= (long)read;
+            stream.Position -= read;
             stream.Write(array, 0, read);
             processed += read;
             if (processed % 512 == 0)
