@@ -109,7 +109,7 @@ internal static class DocumentIoHelpers
 	{
 		if (ch <= 255)
 		{
-			return (Alignment3)0;
+			return 0;
 		}
 		if (ch >= 11904 && ch <= 55215)
 		{
@@ -146,7 +146,7 @@ internal static class DocumentIoHelpers
 	{
 		if (codePoint >= 0 && codePoint <= 255)
 		{
-			return (Alignment3)0;
+			return 0;
 		}
 		if (codePoint >= 11904 && codePoint <= 55215)
 		{
@@ -202,7 +202,7 @@ internal static class DocumentIoHelpers
 
 	internal static Alignment3 ClassifyString(string text)
 	{
-		Alignment3 result = (Alignment3)0;
+		Alignment3 result = 0;
 		if (string.IsNullOrEmpty(text))
 		{
 			return result;
@@ -210,7 +210,7 @@ internal static class DocumentIoHelpers
 		for (int i = 0; i < text.Length; i++)
 		{
 			result = DocumentIoHelpers.ClassifyChar(text[i]);
-			if ((int)result != 0 && result != (Alignment3)255)
+			if (result != 0 && result != (Alignment3)255)
 			{
 				return result;
 			}
@@ -343,7 +343,7 @@ internal static class DocumentIoHelpers
 	public static System.IO.MemoryStream ReadNodeToStream(System.Xml.XmlReader reader)
 	{
 		System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
-		System.Xml.XmlWriter xmlWriter = DocumentIoHelpers.CreateXmlWriter((System.IO.Stream)memoryStream, System.Text.Encoding.UTF8);
+		System.Xml.XmlWriter xmlWriter = DocumentIoHelpers.CreateXmlWriter(memoryStream, System.Text.Encoding.UTF8);
 		xmlWriter.WriteNode(reader, false);
 		xmlWriter.Flush();
 		memoryStream.Position = 0L;
