@@ -32,7 +32,7 @@ internal class DocumentOptions2
 	{
 		if (!IsValidNestingLevel(value))
 		{
-			throw new System.ArgumentOutOfRangeException(WelriTec.BookmarkStart.b((string)null, 11));
+			throw new System.ArgumentOutOfRangeException(WelriTec.BookmarkStart.b(null, 11));
 		}
 		nestingLevel = value;
 	}
