@@ -233,7 +233,7 @@ internal partial class DocumentPaginator : IDisposable
         }
         else
         {
-            Image image = CreatePageImage(CurrentPage.GetPageSetup(), imageType, (MemoryStream)null, ImageDpi);
+            Image image = CreatePageImage(CurrentPage.GetPageSetup(), imageType, null, ImageDpi);
             Graphics graphics = Graphics.FromImage(image);
             try
             {
