@@ -61,7 +61,7 @@ internal partial class DocumentPaginator : IDisposable
 					string fontKey = baseName + suffix;
 					FontResource value = default(FontResource);
 					value.FontCollection = privateFontCollection2;
-					value.ResourceStream = (Stream)new MemoryStream(spec.GetFontBytes());
+					value.ResourceStream = new MemoryStream(spec.GetFontBytes());
 					AddFontResource(fontKey, value);
 					WriteBytes(spec.GetFontBytes());
 				}
@@ -239,7 +239,7 @@ internal partial class DocumentPaginator : IDisposable
 
 	private void AddPageToDocument(int pageIndex, SizeF[] pageSizes, Image image, List<Dictionary<string, RectangleF>> floatingBounds, List<Dictionary<string, BookmarkEntry2>> bookmarkEntries, int pageCount, List<PageLayoutCalculator> pages)
 	{
-		if (!((object)document is Document))
+		if (!(document is Document))
 		{
 			return;
 		}
