@@ -419,7 +419,7 @@ continue;
 }
 float space = A_0.Columns[by].Space;
 float width = A_0.Columns[by].Width;
-LayoutBlock line = new LayoutBlock((LayoutElement2)A_0);
+LayoutBlock line = new LayoutBlock(A_0);
 line.Bounds(new RectangleF(p.X + width + space / 2, p.Y, 1, s));
 line.Label = BookmarkStart.b("", 14);
 ly.AddNode(line);
