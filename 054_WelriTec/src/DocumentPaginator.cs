@@ -228,7 +228,7 @@ internal partial class DocumentPaginator : System.IDisposable
     /// </returns>
     internal Column GetCurrentColumn()
     {
-        return this.GetSection().Columns.Count > 0 ? this.GetSection().Columns[this.columnIndex] : ((Column)null);
+        return this.GetSection().Columns.Count > 0 ? this.GetSection().Columns[this.columnIndex] : (null);
     }
 
     /// <summary>Verifies if the page index is even.</summary>
@@ -545,7 +545,7 @@ internal partial class DocumentPaginator : System.IDisposable
                 page.UpdateFieldResults(doc.DocLayoter);
             }
         }
-        doc.DocLayoter = (DocumentPaginator)null;
+        doc.DocLayoter = null;
         return this.Pages;
     }
 
@@ -564,7 +564,7 @@ internal partial class DocumentPaginator : System.IDisposable
                 this.Pages[i].RefreshFields(count);
             }
         }
-        doc.DocLayoter = (DocumentPaginator)null;
+        doc.DocLayoter = null;
         return this.Pages;
     }
 
