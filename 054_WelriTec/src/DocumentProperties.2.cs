@@ -30,7 +30,7 @@ internal class DocumentProperties : BinaryIoHelper
     [System.Runtime.CompilerServices.SpecialName]
     internal ushort PageWidth()
     {
-        return properties.GetUShortOrDefault( 45079, (ushort)0 );
+        return properties.GetUShortOrDefault( 45079, 0 );
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -45,7 +45,7 @@ internal class DocumentProperties : BinaryIoHelper
     [System.Runtime.CompilerServices.SpecialName]
     internal ushort PageHeight()
     {
-        return properties.GetUShortOrDefault( 45080, (ushort)0 );
+        return properties.GetUShortOrDefault( 45080, 0 );
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -75,7 +75,7 @@ internal class DocumentProperties : BinaryIoHelper
     [System.Runtime.CompilerServices.SpecialName]
     internal byte Scale()
     {
-        return properties.GetByteOrDefault( 12297, (byte)2 );
+        return properties.GetByteOrDefault( 12297, 2 );
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -90,7 +90,7 @@ internal class DocumentProperties : BinaryIoHelper
     [System.Runtime.CompilerServices.SpecialName]
     internal int Columns2()
     {
-        return properties.GetUShortOrDefault( 20491, (ushort)0 ) + 1;
+        return properties.GetUShortOrDefault( 20491, 0 ) + 1;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -143,7 +143,7 @@ internal class DocumentProperties : BinaryIoHelper
         {
             throw new System.Exception(Spire.CompoundFile.Doc.ClipboardData.DecodeString("\x56b7\x1b72\x2b4c\x11d9\xb775\xc69f\xa01\x3beb\x5b0c\x2bb0\x126a\xb86b\xc51d\x70d\x5b29\x2bfa\x125c\xb877\xc5b0\x72a\x5ba7\x2bf4\x1178\xb17e\xc590\x78b\x5b2f\x2ba2\x1179", 9 ));
         }
-        int num2 = (int)( (ulong)System.BitConverter.ToUInt16( array, 0 ) + (ulong)A_0.Position );
+        int num2 = (int)( System.BitConverter.ToUInt16( array, 0 ) + (ulong)A_0.Position );
         while( A_0.Position < num2 )
         {
             WordSprm item = new WordSprm(A_0);
@@ -158,7 +158,7 @@ internal class DocumentProperties : BinaryIoHelper
         {
             throw new System.ArgumentNullException(Spire.CompoundFile.Doc.ClipboardData.DecodeString("\x56b7\x1b74\x2b6b\x11fe\xb744\xc6a5\xa03\x3bf7\x5b23\x2bb9\x1264\xb868\xc52b\x70c\x5b10\x2bea\x1244\xb86a\xc5a2\x725\x5ba0\x2be8\x1262\xb15d\xc58a\x78d\x5b10\x2bf5\x1262", 6 ));
         }
-        if( A_1 < 0 || A_1 + (int)num > A_0.Length )
+        if( A_1 < 0 || A_1 + num > A_0.Length )
         {
             throw new System.ArgumentOutOfRangeException(Spire.CompoundFile.Doc.ClipboardData.DecodeString("\x56b7\x1b75\x2b6b\x11fe\xb744\xc6a5\xa03\x3bf7\x5b23\x2bb9\x1264\xb868\xc52b\x70c\x5b10\x2bea\x1244\xb86a\xc5a2\x725\x5ba0\x2be8\x1262\xb15d\xc58a\x78d\x5b10\x2bf5\x1262", 6 ));
         }
