@@ -133,7 +133,7 @@ internal class DocumentPropertyWriter2
 			{
 				stringBuilder.Append(BookmarkStart.b("",2));
 				stringBuilder.Append(
-					ValueConverter2.FormatIntegerPadEight((int)c));
+					ValueConverter2.FormatIntegerPadEight(c));
 				stringBuilder.Append('_');
 			}
 			num++;
