@@ -59,7 +59,7 @@ internal partial class DocumentReader : ContentReaderBase
 #endif
     internal string ReadValue()
     {
-        return jhm(RTFHelper.Gr, (string)null);
+        return jhm(RTFHelper.Gr, null);
     }
     internal int ReadInt()
     {
