@@ -94,7 +94,7 @@ internal abstract partial class DocumentWriterBase
 	{
 		if (this.mzj == null)
 		{
-			WelriTec.Body container = this.currentCell != null ? (WelriTec.Body)this.currentCell : this.currentBody;
+			WelriTec.Body container = this.currentCell != null ? this.currentCell : this.currentBody;
 			this.mzj = container.AddParagraph();
 			this.paragraphStarted = true;
 		}
@@ -291,8 +291,8 @@ internal abstract partial class DocumentWriterBase
 		WelriTec.Documents.Paragraph paragraph = this.StartParagraph(chunk);
 		this.nae(chunk, paragraph.ListFormat);
 		this.nae(chunk, paragraph.BreakCharacterFormat);
-		this.nae(chunk, (WelriTec.Interface.IParagraph)paragraph);
-		this.nae((WelriTec.Interface.IParagraph)paragraph, chunk);
+		this.nae(chunk, paragraph);
+		this.nae(paragraph, chunk);
 		this.mzj = null;
 	}
 
