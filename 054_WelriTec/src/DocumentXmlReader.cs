@@ -190,15 +190,15 @@ internal partial class DocxReader : System.IDisposable
     System.IO.MemoryStream styleStream)
   {
     shapeStream.Position = 0L;
-    System.Xml.XmlReader xmlReader = XmlReaderFactory.Create((System.IO.Stream) shapeStream);
-    WelriTec.Fields.TextBox shapeBox = new WelriTec.Fields.TextBox((WelriTec.Document) this.document);
+    System.Xml.XmlReader xmlReader = XmlReaderFactory.Create(shapeStream);
+    WelriTec.Fields.TextBox shapeBox = new WelriTec.Fields.TextBox(this.document);
     if (styleStream != null)
     {
       styleStream.Position = 0L;
-      System.Xml.XmlReader styleReader = XmlReaderFactory.Create((System.IO.Stream) styleStream);
+      System.Xml.XmlReader styleReader = XmlReaderFactory.Create(styleStream);
       ReadTextBoxFormat(styleReader, shapeBox);
     }
-    ReadShapeElement(xmlReader, (WelriTec.Interface.IDocumentObject) shapeBox);
+    ReadShapeElement(xmlReader, shapeBox);
     WelriTec.Fields.Shape.ShapeBase shapeBase = ParseShape(shapeStream);
     shapeBox.ShapeInfo = shapeBase as global::ShapeObject;
     return shapeBox;
