@@ -169,7 +169,7 @@ partial class DocxPackageWriter : IDisposable {
 			return result;
 		}
 		foreach (string key in images.Keys) {
-			if ((object)image == images[key]) {
+			if (image == images[key]) {
 				result = key;
 				break;
 			}
@@ -181,7 +181,7 @@ partial class DocxPackageWriter : IDisposable {
 		foreach (HeaderFooterType current in headerFootersByType.Keys) {
 			Dictionary<string, HeaderFooter> dictionary = headerFootersByType[current];
 			foreach (string partKey in dictionary.Keys) {
-				if ((object)dictionary[partKey] != headerFooter) {
+				if (dictionary[partKey] != headerFooter) {
 					continue;
 				}
 				Dictionary<string, ImageReference> value = null;
@@ -205,7 +205,7 @@ partial class DocxPackageWriter : IDisposable {
 		foreach (HeaderFooterType current in headerFootersByType.Keys) {
 			Dictionary<string, HeaderFooter> dictionary = headerFootersByType[current];
 			foreach (string partKey in dictionary.Keys) {
-				if ((object)dictionary[partKey] != headerFooter) {
+				if (dictionary[partKey] != headerFooter) {
 					continue;
 				}
 				Dictionary<string, ImageReference> imageRecords;
