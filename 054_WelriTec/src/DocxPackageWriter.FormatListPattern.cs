@@ -244,7 +244,7 @@ internal partial class DocxPackageWriter : System.IDisposable {
     }
 #endif
     private void AddToCollection(WelriTec.Fields.ParagraphBase item, string key, System.Collections.DictionaryEntry entry) {
-        WelriTec.DocumentObject container = GetOwnerContainer((WelriTec.DocumentObject)item);
+        WelriTec.DocumentObject container = GetOwnerContainer(item);
         if (container is WelriTec.HeaderFooter) {
             WelriTec.HeaderFooter headerFooter = container as WelriTec.HeaderFooter;
             AddToHeaderFooterMap(key, headerFooter, entry);
