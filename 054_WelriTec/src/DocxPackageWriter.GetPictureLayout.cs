@@ -51,7 +51,7 @@ internal partial class DocxPackageWriter : System.IDisposable
   {
     if (group == null)
       return;
-    this.ExportShape((global::ShapeObject) group);
+    this.ExportShape(group);
   }
 
   private string GetDocumentObjectText(WelriTec.Interface.IDocumentObject documentObject) => new System.Text.StringBuilder().ToString();
@@ -85,12 +85,12 @@ internal partial class DocxPackageWriter : System.IDisposable
     if (shape.HorizontalAlignment != WelriTec.ShapeHorizontalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$火", 13));
-      stringBuilder.Append(((object) shape.HorizontalAlignment).ToString().ToLower());
+      stringBuilder.Append(shape.HorizontalAlignment.ToString().ToLower());
     }
     if (shape.VerticalAlignment != WelriTec.ShapeVerticalAlignment.None)
     {
       stringBuilder.Append(WelriTec.BookmarkStart.b("geo$火", 13));
-      stringBuilder.Append(((object) shape.VerticalAlignment).ToString().ToLower());
+      stringBuilder.Append(shape.VerticalAlignment.ToString().ToLower());
     }
     if (shape.ZOrder != int.MaxValue)
     {
@@ -210,7 +210,7 @@ internal partial class DocxPackageWriter : System.IDisposable
     this.writer.aexs();
   }
 
-  private void WriteBreakType(WelriTec.Documents.BreakType breakType) => this.WriteBreakRange((WelriTec.Fields.TextRange) null, breakType, WelriTec.Documents.LineBreakClear.None);
+  private void WriteBreakType(WelriTec.Documents.BreakType breakType) => this.WriteBreakRange(null, breakType, WelriTec.Documents.LineBreakClear.None);
 
   private void WriteBreakRange(
     WelriTec.Fields.TextRange textRange,
@@ -264,9 +264,9 @@ internal partial class DocxPackageWriter : System.IDisposable
       breakParagraph.AppendText(WelriTec.BookmarkStart.b("geo$灢", 15));
       WelriTec.Interface.ICompositeObject owner = paragraph.Owner as WelriTec.Interface.ICompositeObject;
       if (owner.ChildObjects.Count == index + 1)
-        owner.ChildObjects.Add((WelriTec.Interface.IDocumentObject) breakParagraph);
+        owner.ChildObjects.Add(breakParagraph);
       else
-        owner.ChildObjects.Insert(index + 1, (WelriTec.Interface.IDocumentObject) breakParagraph);
+        owner.ChildObjects.Insert(index + 1, breakParagraph);
     }
   }
 }
