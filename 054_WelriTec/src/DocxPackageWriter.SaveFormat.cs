@@ -92,7 +92,7 @@ internal partial class DocxPackageWriter:IDisposable
           StringBuilder stringBuilder1 = stringBuilder;
           float rotation = A_0.Rotation;
           CultureInfo invariantCulture = CultureInfo.InvariantCulture;
-          string rotationText = rotation.ToString((IFormatProvider) invariantCulture);
+          string rotationText = rotation.ToString(invariantCulture);
           stringBuilder1.Append(rotationText);
         }
         stringBuilder.Append(BookmarkStart.b("\uE82B", 2));
