@@ -14,7 +14,7 @@ internal partial class DocxPackageWriter : System.IDisposable
 			return;
 		}
 		WelriTec.Documents.BorderStyle borderStyle = border.BorderType;
-		int num = (int)(border.LineWidth * (float)scaleBorderWidthFactor);
+		int num = (int)(border.LineWidth * scaleBorderWidthFactor);
 		float space = border.Space;
 		if (borderStyle == WelriTec.Documents.BorderStyle.Cleared)
 		{
@@ -51,17 +51,17 @@ internal partial class DocxPackageWriter : System.IDisposable
 		writer.WriteStartElement(WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)]);
 		if (characterFormat.HasValue(380))
 		{
-			string asciiLocale = FormatLocaleId((int)characterFormat.LocaleIdASCII);
+			string asciiLocale = FormatLocaleId(characterFormat.LocaleIdASCII);
 			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], asciiLocale);
 		}
 		if (characterFormat.HasValue(390))
 		{
-			string farEastLocale = FormatLocaleId((int)characterFormat.LocaleIdFarEast);
+			string farEastLocale = FormatLocaleId(characterFormat.LocaleIdFarEast);
 			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], farEastLocale);
 		}
 		if (characterFormat.HasValue(340))
 		{
-			string bidiLocale = FormatLocaleId((int)characterFormat.LocaleIdBi);
+			string bidiLocale = FormatLocaleId(characterFormat.LocaleIdBi);
 			writer.WriteAttributeString(WelriTec.BookmarkStart.b("", 1), WelriTec.BookmarkStart.b("", 1), tagNames[WelriTec.BookmarkStart.b("", 1)], bidiLocale);
 		}
 		writer.WriteEndElement();
