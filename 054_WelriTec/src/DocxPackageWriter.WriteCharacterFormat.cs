@@ -34,15 +34,15 @@ internal partial class DocxPackageWriter : IDisposable
 		WriteCharacterFormat2(format);
 		if (format.HasKey(268))
 		{
-			WriteCharacterFlag((short)268, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(268, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(60))
 		{
-			WriteCharacterFlag((short)60, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(60, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(250))
 		{
-			WriteCharacterFlag((short)250, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(250, ColumnCollection.b("", stringKey), format);
 		}
 		else if (format.Bidi && format.Bold)
 		{
@@ -51,11 +51,11 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (format.HasKey(70))
 		{
-			WriteCharacterFlag((short)70, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(70, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(260))
 		{
-			WriteCharacterFlag((short)260, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(260, ColumnCollection.b("", stringKey), format);
 		}
 		else if (format.Bidi && format.Italic)
 		{
@@ -64,51 +64,51 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (format.HasKey(120))
 		{
-			WriteCharacterFlag((short)120, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(120, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(110))
 		{
-			WriteCharacterFlag((short)110, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(110, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(80))
 		{
-			WriteCharacterFlag((short)80, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(80, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(300))
 		{
-			WriteCharacterFlag((short)300, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(300, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(90))
 		{
-			WriteCharacterFlag((short)90, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(90, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(100))
 		{
-			WriteCharacterFlag((short)100, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(100, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(170))
 		{
-			WriteCharacterFlag((short)170, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(170, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(180))
 		{
-			WriteCharacterFlag((short)180, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(180, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(440))
 		{
-			WriteCharacterFlag((short)440, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(440, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(132))
 		{
-			WriteCharacterFlag((short)132, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(132, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(330))
 		{
-			WriteCharacterFlag((short)330, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(330, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(130))
 		{
-			WriteCharacterFlag((short)130, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(130, ColumnCollection.b("", stringKey), format);
 		}
 		if (!string.IsNullOrEmpty(format.TextThemeColor.GetThemeColorName()))
 		{
@@ -155,7 +155,7 @@ internal partial class DocxPackageWriter : IDisposable
 		if (format.HasKey(290) && format.TextScale != 100)
 		{
 			writer.WriteStartElement(ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)]);
-			writer.WriteAttributeString(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)], ToRoundedString((float)format.TextScale));
+			writer.WriteAttributeString(ColumnCollection.b("", stringKey), ColumnCollection.b("", stringKey), namespaceMap[ColumnCollection.b("", stringKey)], ToRoundedString(format.TextScale));
 			writer.WriteEndElement();
 		}
 		bool hasMarkedProps = false;
@@ -246,7 +246,7 @@ internal partial class DocxPackageWriter : IDisposable
 		}
 		if (format.HasKey(265))
 		{
-			WriteCharacterFlag((short)265, ColumnCollection.b("", stringKey), format);
+			WriteCharacterFlag(265, ColumnCollection.b("", stringKey), format);
 		}
 		if (format.HasKey(380) || format.HasKey(390))
 		{
