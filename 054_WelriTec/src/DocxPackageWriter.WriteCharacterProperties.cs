@@ -55,12 +55,12 @@ internal partial class DocxPackageWriter : System.IDisposable
         }
         WriteCharacterFormat2(dummyCharFormat);
         if (dummyCharFormat.HasKey(268))
-            WriteCharacterFlag((short)268, "webHidden", dummyCharFormat);
+            WriteCharacterFlag(268, "webHidden", dummyCharFormat);
         if (dummyCharFormat.HasKey(60))
-            WriteCharacterFlag((short)60, "", dummyCharFormat);
+            WriteCharacterFlag(60, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(250))
         {
-            WriteCharacterFlag((short)250, "i", dummyCharFormat);
+            WriteCharacterFlag(250, "i", dummyCharFormat);
         }
         else if (dummyCharFormat.Bidi && dummyCharFormat.Bold)
         {
@@ -68,10 +68,10 @@ internal partial class DocxPackageWriter : System.IDisposable
             this.writer.WriteEndElement();
         }
         if (dummyCharFormat.HasKey(70))
-            WriteCharacterFlag((short)70, "", dummyCharFormat);
+            WriteCharacterFlag(70, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(260))
         {
-            WriteCharacterFlag((short)260, "caps", dummyCharFormat);
+            WriteCharacterFlag(260, "caps", dummyCharFormat);
         }
         else if (dummyCharFormat.Bidi && dummyCharFormat.Italic)
         {
@@ -79,29 +79,29 @@ internal partial class DocxPackageWriter : System.IDisposable
             this.writer.WriteEndElement();
         }
         if (dummyCharFormat.HasKey(120))
-            WriteCharacterFlag((short)120, "", dummyCharFormat);
+            WriteCharacterFlag(120, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(110))
-            WriteCharacterFlag((short)110, "", dummyCharFormat);
+            WriteCharacterFlag(110, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(80))
-            WriteCharacterFlag((short)80, "", dummyCharFormat);
+            WriteCharacterFlag(80, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(300))
-            WriteCharacterFlag((short)300, "", dummyCharFormat);
+            WriteCharacterFlag(300, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(90))
-            WriteCharacterFlag((short)90, "", dummyCharFormat);
+            WriteCharacterFlag(90, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(100))
-            WriteCharacterFlag((short)100, "", dummyCharFormat);
+            WriteCharacterFlag(100, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(170))
-            WriteCharacterFlag((short)170, "bCs", dummyCharFormat);
+            WriteCharacterFlag(170, "bCs", dummyCharFormat);
         if (dummyCharFormat.HasKey(180))
-            WriteCharacterFlag((short)180, "", dummyCharFormat);
+            WriteCharacterFlag(180, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(440))
-            WriteCharacterFlag((short)440, "", dummyCharFormat);
+            WriteCharacterFlag(440, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(132))
-            WriteCharacterFlag((short)132, "", dummyCharFormat);
+            WriteCharacterFlag(132, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(330))
-            WriteCharacterFlag((short)330, "", dummyCharFormat);
+            WriteCharacterFlag(330, "", dummyCharFormat);
         if (dummyCharFormat.HasKey(130))
-            WriteCharacterFlag((short)130, "", dummyCharFormat);
+            WriteCharacterFlag(130, "", dummyCharFormat);
         if (!string.IsNullOrEmpty(dummyCharFormat.TextThemeColor.GetThemeColor()))
         {
             this.writer.WriteStartElement("color", this.namespaceMap["w"]);
@@ -144,7 +144,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (dummyCharFormat.HasKey(290) && dummyCharFormat.TextScale != 100)
         {
             this.writer.WriteStartElement("", this.namespaceMap["w"]);
-            this.writer.WriteAttributeString("w", "", this.namespaceMap["w"], RoundToIntegerText((float)dummyCharFormat.TextScale));
+            this.writer.WriteAttributeString("w", "", this.namespaceMap["w"], RoundToIntegerText(dummyCharFormat.TextScale));
             this.writer.WriteEndElement();
         }
         replaceNode = false;
@@ -226,7 +226,7 @@ internal partial class DocxPackageWriter : System.IDisposable
             this.writer.WriteEndElement();
         }
         if (dummyCharFormat.HasKey(265))
-            WriteCharacterFlag((short)265, "vanish", dummyCharFormat);
+            WriteCharacterFlag(265, "vanish", dummyCharFormat);
         if (dummyCharFormat.HasKey(380) || dummyCharFormat.HasKey(390))
             WriteLocaleIds(dummyCharFormat);
         WriteLigatures(dummyCharFormat);
