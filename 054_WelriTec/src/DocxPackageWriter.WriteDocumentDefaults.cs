@@ -35,7 +35,7 @@ internal partial class DocxPackageWriter : IDisposable
                 writer.WriteEndElement();
             }
 
-            float value = GetStyleFontSize(document, (short)190);
+            float value = GetStyleFontSize(document, 190);
             if (value != 0f)
             {
                 writer.WriteStartElementNotEmpty(WelriTec.BookmarkStart.b("", 19), tagNames[WelriTec.BookmarkStart.b("", 19)]);
@@ -43,7 +43,7 @@ internal partial class DocxPackageWriter : IDisposable
                 writer.WriteEndElement();
             }
 
-            value = GetStyleFontSize(document, (short)350);
+            value = GetStyleFontSize(document, 350);
             if (value != 0f)
             {
                 writer.WriteStartElementNotEmpty(WelriTec.BookmarkStart.b("", 19), tagNames[WelriTec.BookmarkStart.b("", 19)]);
