@@ -46,7 +46,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(3))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameX));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameX));
         }
         if (format.Frame.HasKey(8))
         {
@@ -54,7 +54,7 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(4))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameY));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameY));
         }
         if (format.Frame.HasKey(15))
         {
@@ -62,11 +62,11 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(17))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameWidth));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameWidth));
         }
         if (format.Frame.HasKey(6))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameHeight));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameHeight));
         }
         if (format.Frame.HasKey(7))
         {
@@ -122,11 +122,11 @@ internal partial class DocxPackageWriter : IDisposable
         }
         if (format.Frame.HasKey(9))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameHorizontalDistanceFromText));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameHorizontalDistanceFromText));
         }
         if (format.Frame.HasKey(16))
         {
-            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText((float) format.FrameVerticalDistanceFromText));
+            this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], this.RoundToIntegerText(format.FrameVerticalDistanceFromText));
         }
         if (format.Frame.HasKey(5))
         {
@@ -149,17 +149,17 @@ internal partial class DocxPackageWriter : IDisposable
         this.writer.aexu(Constants.rFonts, this.namespaceMap[Constants.rFonts]);
         if (format.HasValue(380))
         {
-            string asciiLocale = this.LocaleIdToName((int) format.LocaleIdASCII);
+            string asciiLocale = this.LocaleIdToName(format.LocaleIdASCII);
             this.writer.aexs(Constants.Attr_eastAsia, Constants.Attr_eastAsia, this.namespaceMap[Constants.Attr_eastAsia], asciiLocale);
         }
         if (format.HasValue(390))
         {
-            string farEastLocale = this.LocaleIdToName((int) format.LocaleIdFarEast);
+            string farEastLocale = this.LocaleIdToName(format.LocaleIdFarEast);
             this.writer.aexs(Constants._hAnsi, Constants._hAnsi, this.namespaceMap[Constants.Attr_eastAsia], farEastLocale);
         }
         if (format.HasValue(340))
         {
-            string bidiLocale = this.LocaleIdToName((int) format.LocaleIdBi);
+            string bidiLocale = this.LocaleIdToName(format.LocaleIdBi);
             this.writer.aexs(Constants.Attr_cs, Constants.Attr_cs, this.namespaceMap[Constants.Attr_eastAsia], bidiLocale);
         }
         this.writer.aexs();
@@ -169,11 +169,11 @@ internal partial class DocxPackageWriter : IDisposable
     {
         int key = 7;
         this.writer.aexu(BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)]);
-        string first = this.LocaleIdToName((int) settings.GetLanguage());
+        string first = this.LocaleIdToName(settings.GetLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], first);
-        string second = this.LocaleIdToName((int) settings.GetEastAsiaLanguage());
+        string second = this.LocaleIdToName(settings.GetEastAsiaLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], second);
-        string third = this.LocaleIdToName((int) settings.GetBidiLanguage());
+        string third = this.LocaleIdToName(settings.GetBidiLanguage());
         this.writer.aexs(BookmarkStart.b("", key), BookmarkStart.b("", key), this.namespaceMap[BookmarkStart.b("", key)], third);
         this.writer.aexs();
     }
