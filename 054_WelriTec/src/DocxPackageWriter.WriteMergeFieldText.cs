@@ -69,12 +69,12 @@ internal partial class DocxPackageWriter : IDisposable
 			mergeField.Text += mergeField.TextAfter;
 			mergeField.TextAfter = string.Empty;
 		}
-		WriteParagraphItem((ParagraphBase)mergeField);
+		WriteParagraphItem(mergeField);
 	}
 
 	private void WriteFieldMark(FieldMark fieldMark)
 	{
-		Field field = FindTocParagraph((ParagraphBase)fieldMark) as Field;
+		Field field = FindTocParagraph(fieldMark) as Field;
 		bool skipRun = field != null
 			&& (field.Type == WelriTec.FieldType.FieldDatabase
 				|| field.Type == WelriTec.FieldType.FieldNext
@@ -129,7 +129,7 @@ internal partial class DocxPackageWriter : IDisposable
 		{
 			return field.Code == field.GetFieldCodeText();
 		}
-		return HasHyperlinkField((ParagraphBase)field);
+		return HasHyperlinkField(field);
 	}
 
 	private bool MatchesHyperlinkCode(ParagraphBase item)
