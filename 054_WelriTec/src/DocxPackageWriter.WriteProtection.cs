@@ -67,7 +67,7 @@ internal partial class DocxPackageWriter : IDisposable
 
 	private void WriteEmptySection()
 	{
-		this.WriteNoteOptions((Section)null, false);
+		this.WriteNoteOptions(null, false);
 	}
 
 	private void WriteEndnoteOptions()
