@@ -164,7 +164,7 @@ internal partial class DocxPackageWriter : IDisposable
     {
         foreach (var item in widths)
         {
-            this.WriteWidthValue((float)Convert.ToInt32(item));
+            this.WriteWidthValue(Convert.ToInt32(item));
         }
     }
 
