@@ -41,7 +41,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         foreach (object width in widths)
         {
             int value = System.Convert.ToInt32(width);
-            WriteColumnWidth((float)value);
+            WriteColumnWidth(value);
         }
     }
 
@@ -81,7 +81,7 @@ internal partial class DocxPackageWriter : System.IDisposable
         if (item.NextSibling is WelriTec.Documents.Paragraph)
         {
             WelriTec.Documents.Paragraph next = item.NextSibling as WelriTec.Documents.Paragraph;
-            next.Items.Insert(0, new WelriTec.Break((WelriTec.Document)next.Document, WelriTec.Documents.BreakType.ColumnBreak));
+            next.Items.Insert(0, new WelriTec.Break(next.Document, WelriTec.Documents.BreakType.ColumnBreak));
             return;
         }
 
