@@ -83,7 +83,7 @@ internal partial class DocxReader : IDisposable
 								}
 								IParagraph paragraph = GetOrAddParagraph(owner);
 								if (document.Styles.DefaultParaStyle != null)
-									(paragraph as Paragraph).SetStyle((IParagraphStyle)document.Styles.DefaultParaStyle);
+									(paragraph as Paragraph).SetStyle(document.Styles.DefaultParaStyle);
 								Field field = fka();
 								if (field != null && field.Range.ᜅ().Contains(paragraph))
 									inFieldRange = true;
@@ -166,7 +166,7 @@ internal partial class DocxReader : IDisposable
 								ReadComment(reader);
 								break;
 							case 8:
-								ReadCommentRangeStart(reader, (ParagraphItemCollection)null);
+								ReadCommentRangeStart(reader, null);
 								break;
 							case 9:
 								ReadCommentEnd(reader, null);
