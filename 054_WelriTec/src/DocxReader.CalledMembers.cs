@@ -164,14 +164,14 @@ internal partial class DocxReader
 				cellFormat2.CellWidth = num2;
 				return;
 			}
-			float num = (float)int.Parse(attribute, NumberStyles.Integer, CultureInfo.InvariantCulture) / 50f;
+			float num = int.Parse(attribute, NumberStyles.Integer, CultureInfo.InvariantCulture) / 50f;
 			cellFormat2.WidthUnit = FtsWidth.Percentage;
 			cellFormat2.CellWidth = num;
 			return;
 		}
 		string valueString = A_0.GetAttribute(BookmarkStart.b("", 3), this.attributeNames[BookmarkStart.b("", 3)]);
 		int units = this.ParseTwips2(valueString);
-		float cellWidth = (float)units / 20f;
+		float cellWidth = units / 20f;
 		cellFormat2.WidthUnit = FtsWidth.Point;
 		cellFormat2.CellWidth = cellWidth;
 	}
