@@ -236,7 +236,7 @@ internal partial class DocxReader
         if (val.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("ⱺ", 4)))
         {
             int inches = int.Parse(val.Replace(Spire.CompoundFile.Doc.ClipboardData.b("㙺", 4), string.Empty));
-            return (float) UnitConverter.GetInstance().ConvertUnits((double) inches, PrintUnits.Inch, PrintUnits.Point);
+            return (float) UnitConverter.GetInstance().ConvertUnits(inches, PrintUnits.Inch, PrintUnits.Point);
         }
         val = val.Replace(Spire.CompoundFile.Doc.ClipboardData.b("㙺", 4), string.Empty);
         return this.ParseLength2(val);
