@@ -420,7 +420,7 @@ internal partial class DocxReader : IDisposable
 
 	private void ApplyFontStyle(CharacterFormat format)
 	{
-		string text = format.HasValue(230) ? (string)format.GetPropertyValue((short)230) : null;
+		string text = format.HasValue(230) ? (string)format.GetPropertyValue(230) : null;
 		if (string.IsNullOrEmpty(text))
 		{
 			return;
