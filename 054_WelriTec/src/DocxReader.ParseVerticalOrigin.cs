@@ -50,7 +50,7 @@ internal partial class DocxReader : IDisposable
     {
         for (int i = 0; i < breaks.Count; )
         {
-            AddParagraphItem((ParagraphBase)breaks[i++], container);
+            AddParagraphItem(breaks[i++], container);
         }
         breaks.Clear();
     }
