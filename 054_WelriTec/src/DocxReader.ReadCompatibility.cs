@@ -293,7 +293,7 @@ internal partial class DocxReader : IDisposable
 			}
 		}
 
-		document.DocxPropsCompat2010.Add((Stream)CaptureNode(reader));
+		document.DocxPropsCompat2010.Add(CaptureNode(reader));
 		return true;
 	}
 }
