@@ -122,7 +122,7 @@ internal partial class DocxReader : IDisposable
 						ReadFootnoteOptions(reader, false, true);
 						break;
 					case 13:
-						ReadTextDirection(reader, (IDocumentObject)(owner as Section));
+						ReadTextDirection(reader, (owner as Section));
 						break;
 					case 14:
 						sectionProperties.SetDifferentFirstPage(ReadToggleValue(reader));
