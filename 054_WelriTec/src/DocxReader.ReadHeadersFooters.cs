@@ -75,7 +75,7 @@ internal partial class DocxReader : IDisposable
                         ReadHeadersFooters(reader, false, true);
                         break;
                     case "bidi":
-                        ReadTextDirection(reader, (IDocumentObject)(owner as Section));
+                        ReadTextDirection(reader, (owner as Section));
                         break;
                     case "rtlGutter":
                         format.SetAttr(2410, ReadBoolValue(reader));
@@ -115,7 +115,7 @@ internal partial class DocxReader : IDisposable
         if (reader.LocalName == BookmarkStart.b("", 8))
         {
             inHeaderFooter = true;
-            ReadSectionElement(reader, (IDocumentObject)section);
+            ReadSectionElement(reader, section);
             inHeaderFooter = false;
         }
     }
