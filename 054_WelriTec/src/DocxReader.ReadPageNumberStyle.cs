@@ -351,6 +351,6 @@ internal partial class DocxReader : IDisposable
             node10.SetPageBordersInFront(false);
         }
 
-        ReadBorders(reader, (IDocumentObject)section);
+        ReadBorders(reader, section);
     }
 }
