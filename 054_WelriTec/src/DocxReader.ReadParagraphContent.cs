@@ -90,7 +90,7 @@ internal partial class DocxReader : IDisposable
 						case 1:
 							{
 								RubyAnnotation ruby = this.ReadRuby(reader, items);
-								this.AddParagraphItem((ParagraphBase)ruby, items);
+								this.AddParagraphItem(ruby, items);
 								break;
 							}
 						case 2:
