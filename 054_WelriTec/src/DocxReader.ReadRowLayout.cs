@@ -168,7 +168,7 @@ private void ReadTableGrid(System.Xml.XmlReader reader, WelriTec.Table table, bo
                 {
                     float item = list[list.Count - 1];
                     int num2 = this.ParseTwips2(attribute);
-                    list.Add((float)num2 + item);
+                    list.Add(num2 + item);
                     if (!tracked)
                     {
                         arrayList.Add(num2);
