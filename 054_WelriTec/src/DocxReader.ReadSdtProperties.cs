@@ -118,12 +118,12 @@ internal partial class DocxReader : IDisposable
             AltChunkPart part = this.FindPart(folder, name);
             if (part != null)
                 return part.GetStream();
-            return (Stream)null;
+            return null;
         }
         AltChunkPart rootPart = this.FindPart(BookmarkStart.b("", 5), path);
         if (rootPart != null)
             return rootPart.GetStream();
-        return (Stream)null;
+        return null;
     }
 
     private void ReadCharacterFormat2(XmlReader reader, CharacterFormat format)
@@ -146,6 +146,6 @@ internal partial class DocxReader : IDisposable
 
     private void ReadSdtContent(XmlReader reader, StructureDocumentTag sdt)
     {
-        this.ParseElement(reader, (IDocumentObject)sdt);
+        this.ParseElement(reader, sdt);
     }
 }
