@@ -418,7 +418,7 @@ internal partial class DocxReader : System.IDisposable {
                     break;
 
                 default:
-                    document.DocxProps2010.Add((Stream)CopyNodeToStream(A_0));
+                    document.DocxProps2010.Add(CopyNodeToStream(A_0));
                     skipRead = true;
                     break;
             }
