@@ -71,7 +71,7 @@ internal partial class DocxReader
                     else if (widthType == WelriTec.BookmarkStart.b("", 4))
                     {
                         int width = Convert.ToInt32(Convert.ToDecimal(ParseLengthToTwips(reader.GetAttribute(WelriTec.BookmarkStart.b("", 4), attributeNames[WelriTec.BookmarkStart.b("", 4)]))));
-                        widthSetter.SetWidth((float)width);
+                        widthSetter.SetWidth(width);
                         widthSetter.SetWidthType(FtsWidth.Point);
                     }
                 }
@@ -148,11 +148,11 @@ internal partial class DocxReader
                 {
                     if (formatRevisionEnabled)
                     {
-                        table.TrackTblFormat.NodeArray2010.Add((Stream)CaptureNodeToStream(reader));
+                        table.TrackTblFormat.NodeArray2010.Add(CaptureNodeToStream(reader));
                     }
                     else
                     {
-                        table.DocxTableFormat.NodeArray2010.Add((Stream)CaptureNodeToStream(reader));
+                        table.DocxTableFormat.NodeArray2010.Add(CaptureNodeToStream(reader));
                     }
                     captured = true;
                 }
@@ -176,8 +176,8 @@ internal partial class DocxReader
         string author = reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]);
         DateTime date = XmlDateConverter.ToDateTime(reader.GetAttribute(WelriTec.BookmarkStart.b("", 15), attributeNames[WelriTec.BookmarkStart.b("", 15)]));
         RowFormat oldFormat = new RowFormat(document);
-        ((OwnerHolder)oldFormat).ᜀ(format.OwnerBase);
-        ((WordAttrCollection)format).FormatRevision = new FormatRevision2(oldFormat, author, date);
+        oldFormat.ᜀ(format.OwnerBase);
+        format.FormatRevision = new FormatRevision2(oldFormat, author, date);
         format.IsChangedFormat = true;
         reader.Read();
         SkipWhitespaceNodes(reader);
