@@ -65,7 +65,7 @@ internal class DosDateTime
         result |= (value.Hour << 6);
         result |= (value.Day << 11);
         result |= (value.Month << 16);
-        result |= (((int)value.Year - BaseYear) << 20);
+        result |= ((value.Year - BaseYear) << 20);
         result |= ((int)value.DayOfWeek << 29);
 
         return result;
