@@ -73,7 +73,7 @@ internal class DrawingGroupContainer : OfficeArtRecord
 		if (A_0.CanSeek)
 		{
 			long num3 = Math.Max(0L, A_0.Length - A_0.Position) / 8L;
-			if ((long)num > num3)
+			if (num > num3)
 			{
 				num = (int)num3;
 			}
