@@ -231,7 +231,7 @@ internal class FontTableSerializer
 		int flags = 0;
 		flags |= (int)font.Pitch;
 		flags |= (font.IsTrueType ? 4 : 0);
-		flags |= (int)((int)font.Family << 4);
+		flags |= ((int)font.Family << 4);
 		writer.Write((byte)flags);
 		writer.Write((short)font.Flags);
 		writer.Write((byte)font.Charset);
