@@ -43,7 +43,7 @@ internal class EncryptedStreamWriter
 			byte[] lengthBytes = BitConverter.GetBytes(length);
 			packageStream.Write(lengthBytes, 0, 8);
 
-			EncryptStream(stream, key, (Stream)packageStream);
+			EncryptStream(stream, key, packageStream);
 		}
 		finally
 		{
@@ -86,7 +86,7 @@ internal class EncryptedStreamWriter
 		try
 		{
 			writer = new ObjectWriter();
-			writer.WriteTo((Stream)stream);
+			writer.WriteTo(stream);
 		}
 		finally
 		{
@@ -114,11 +114,11 @@ internal class EncryptedStreamWriter
 					header.SetReaderVersion(1);
 					header.SetUpdaterVersion(1);
 					header.SetWriterVersion(1);
-					header.WriteTo((Stream)stream);
+					header.WriteTo(stream);
 
 					EncryptionTransformInfo info = new EncryptionTransformInfo();
 					info.SetSignature(String.Empty);
-					info.Write((Stream)stream);
+					info.Write(stream);
 				}
 				finally
 				{
@@ -151,7 +151,7 @@ internal class EncryptedStreamWriter
 			{
 				DataSpaceMap definition = new DataSpaceMap();
 				definition.GetTransformNames().Add(ClipboardData.b("", 2));
-				definition.WriteTo((Stream)stream);
+				definition.WriteTo(stream);
 			}
 			finally
 			{
@@ -186,7 +186,7 @@ internal class EncryptedStreamWriter
 		stream = storage.CreateStream(ClipboardData.b("", 18));
 		try
 		{
-			map.WriteTo((Stream)stream);
+			map.WriteTo(stream);
 		}
 		finally
 		{
@@ -246,7 +246,7 @@ internal class EncryptedStreamWriter
 			}
 
 			record.EncryptedVerifier = Encrypt(hash, key);
-			info.WriteTo((Stream)stream);
+			info.WriteTo(stream);
 		}
 		finally
 		{
