@@ -90,7 +90,7 @@ internal class EscherStringTable
         if (stringCount != 0)
         {
             startPosition = writer.BaseStream.Position;
-            writer.Write((ushort)(ushort.MaxValue));
+            writer.Write((ushort.MaxValue));
             writer.Write((short)stringCount);
             writer.Write((short)0x2);
 
