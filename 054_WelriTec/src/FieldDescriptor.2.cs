@@ -28,7 +28,7 @@ internal class FieldDescriptor : RecordBase3
     [System.Runtime.CompilerServices.SpecialName]
     internal void HasSeparator(bool value)
     {
-        flags = (byte)BinaryIoHelper.SetIntBit((int)flags, 7, value);
+        flags = (byte)BinaryIoHelper.SetIntBit(flags, 7, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -40,7 +40,7 @@ internal class FieldDescriptor : RecordBase3
     [System.Runtime.CompilerServices.SpecialName]
     internal void IsLocked(bool value)
     {
-        flags = (byte)BinaryIoHelper.SetIntBit((int)flags, 4, value);
+        flags = (byte)BinaryIoHelper.SetIntBit(flags, 4, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -64,7 +64,7 @@ internal class FieldDescriptor : RecordBase3
     [System.Runtime.CompilerServices.SpecialName]
     internal void IsResultDirty(bool value)
     {
-        flags = (byte)BinaryIoHelper.SetIntBit((int)flags, 2, value);
+        flags = (byte)BinaryIoHelper.SetIntBit(flags, 2, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -76,7 +76,7 @@ internal class FieldDescriptor : RecordBase3
     [System.Runtime.CompilerServices.SpecialName]
     internal void IsResultEdited(bool value)
     {
-        flags = (byte)BinaryIoHelper.SetIntBit((int)flags, 3, value);
+        flags = (byte)BinaryIoHelper.SetIntBit(flags, 3, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -88,7 +88,7 @@ internal class FieldDescriptor : RecordBase3
     [System.Runtime.CompilerServices.SpecialName]
     internal void IsNested(bool value)
     {
-        flags = (byte)BinaryIoHelper.SetIntBit((int)flags, 6, value);
+        flags = (byte)BinaryIoHelper.SetIntBit(flags, 6, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
