@@ -55,7 +55,7 @@ internal class FieldTextProcessor
 		{
 			return;
 		}
-		if ((int)text[0] == 1)
+		if (text[0] == 1)
 		{
 			return;
 		}
@@ -72,7 +72,7 @@ internal class FieldTextProcessor
 					WelriTec.BookmarkStart.b("מجऌ", 17),
 					textRange.CharacterFormat.FontNameNonFarEast,
 					WelriTec.BookmarkStart.b("מجऌ", 17),
-					NumberParser.adfg((int)text[num2])
+					NumberParser.adfg(text[num2])
 				});
 				ResetRevisionFlags();
 				num2++;
@@ -207,7 +207,7 @@ internal class FieldTextProcessor
 
 	private void BeginRun(WelriTec.Fields.ParagraphBase item)
 	{
-		ApplyRunFormatting(item.CharacterFormat, (WelriTec.Documents.IRunAttrSource)item, false);
+		ApplyRunFormatting(item.CharacterFormat, item, false);
 	}
 
 	internal bool ApplyRunFormatting(WelriTec.Formatting.CharacterFormat format, WelriTec.Documents.IRunAttrSource source, bool flag)
