@@ -243,7 +243,7 @@ internal class FieldValueWriter : ArchiveStreamWriter
         else if (value is short)
         {
             short shortNumber = (short)value;
-            this.WriteIntElement(name, (int)shortNumber);
+            this.WriteIntElement(name, shortNumber);
         }
         else if (value is string)
         {
