@@ -318,24 +318,24 @@ internal partial class FileInformationBlock
         writer.Write(nextPage);
         ushort record8 = 0;
         if (IsDot)
-            record8 |= (ushort)0x01;
+            record8 |= 0x01;
         if (isGlossary)
-            record8 |= (ushort)0x02;
+            record8 |= 0x02;
         if (IsComplex)
-            record8 |= (ushort)0x04;
+            record8 |= 0x04;
         if (HasPictures)
-            record8 |= (ushort)0x08;
+            record8 |= 0x08;
         record8 |= (ushort)(0xF0 & (QuickSaveCount << 4));
         if (IsEncrypted)
-            record8 |= (ushort)0x0100;
+            record8 |= 0x0100;
         if (IsTableStreamOne)
-            record8 |= (ushort)0x0200;
+            record8 |= 0x0200;
         if (IsReadOnlyRecommended)
-            record8 |= (ushort)0x0400;
+            record8 |= 0x0400;
         if (HasWriteReservation)
-            record8 |= (ushort)0x0800;
+            record8 |= 0x0800;
         if (hasExtChar)
-            record8 |= (ushort)0x1000;
+            record8 |= 0x1000;
         writer.Write(record8);
         writer.Write(Key);
         writer.Write(EncryptionKey);
