@@ -193,7 +193,7 @@ internal static class FontFactory
 		{
 			return 0;
 		}
-		return (byte)ToLogFont(font).lfCharSet;
+		return ToLogFont(font).lfCharSet;
 	}
 
 	internal static LOGFONT ToLogFont(Font font)
