@@ -309,7 +309,7 @@ internal class FontInfo : FormatBase, IDisposable
     public FontInfo CloneFont()
     {
         FontInfo obj = (FontInfo)base.Clone();
-        obj.ApplyBase((FormatBase)this);
+        obj.ApplyBase(this);
         if (this.embeddedFonts != null)
             obj.embeddedFonts = this.embeddedFonts.Clone();
         return obj;
