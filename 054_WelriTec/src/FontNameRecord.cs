@@ -6,7 +6,7 @@ internal class FontNameRecord
     internal FontNameRecord(BinaryReader reader)
     {
         this.RecordOffset = reader.ReadInt32();
-        this.Format = (int) reader.ReadUInt16();
+        this.Format = reader.ReadUInt16();
         if (this.Format != 2)
         {
             return;
