@@ -116,7 +116,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			return font;
 		}
 		ResolvedFont resolved = ResolveCharacterFormatFont(format, font);
-		if ((object)resolved != null)
+		if (resolved != null)
 		{
 			font = resolved;
 		}
