@@ -99,12 +99,12 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
     }
 
     Border nextLeft = cell.OwnerRow.Cells[nextCellIndex].CellFormat.Borders.Left;
-    CellLayoutInfo layout = (object)node.Owner().GetLayoutInfo() as CellLayoutInfo;
-    CellLayout props = (object)node.Owner().GetLayoutInfo() as CellLayout;
+    CellLayoutInfo layout = node.Owner().GetLayoutInfo() as CellLayoutInfo;
+    CellLayout props = node.Owner().GetLayoutInfo() as CellLayout;
     CellLayout layoutProps = (object)layout as CellLayout;
     bool isSplitted = ((object)tableNode.Owner() as ITableModel).Layout().IsSplitted;
-    bool isRowHead = ((object)rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsFirstRow();
-    bool isRowTail = ((object)rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsLastRow();
+    bool isRowHead = (rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsFirstRow();
+    bool isRowTail = (rowNode.Owner().GetLayoutInfo() as CellLayoutInfo).IsLastRow();
 
     bool skipTop = props.IsMergedWithPrevious && (!isRowHead || !isSplitted);
     bool skipBottom = props.IsSpanStart && (!isRowTail || isRowHead || !isSplitted);
