@@ -62,7 +62,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 			// The per-character path runs only when there is width and at least one of erw, letter
 			// spacing or small capitals is set. Each character must then be measured and placed on
 			// its own.
-			if (textSize.Width > 0f && ((int)paragraphInfo.erw != 0 || paragraphInfo.esc != 0f || paragraphInfo.esb))
+			if (textSize.Width > 0f && (paragraphInfo.erw != 0 || paragraphInfo.esc != 0f || paragraphInfo.esb))
 			{
 				char[] charArray = str.ToCharArray();
 				foreach (char c in charArray)
