@@ -32,7 +32,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
         float total_width = A_4.X;
         float total_height = A_4.Y;
 
-        if (ext.Width > 0 && ((int)A_1.erw != 0 || A_1.esc != 0 || A_1.esb))
+        if (ext.Width > 0 && (A_1.erw != 0 || A_1.esc != 0 || A_1.esb))
         {
             char[] array = A_0.ToCharArray();
             foreach (char c in array)
