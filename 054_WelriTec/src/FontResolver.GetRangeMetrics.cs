@@ -160,7 +160,7 @@ internal partial class FontResolver : DocumentPaginator, IDisposable
 
     private StringFormat CreateDefaultStringFormat()
     {
-        return this.CreateStringFormat((CharacterFormat)null);
+        return this.CreateStringFormat(null);
     }
 
     private SolidBrush CreateBrush(Color color)
