@@ -119,7 +119,7 @@ internal partial class FontResolver
 		{
 			if (stringFormat != null)
 			{
-				((System.IDisposable)stringFormat).Dispose();
+				stringFormat.Dispose();
 			}
 		}
 	}
