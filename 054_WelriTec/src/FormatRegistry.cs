@@ -30,7 +30,7 @@ internal class FormatRegistry
 
         if (StringHelper.gnq(mimeType))
         {
-            format = formatsByMimeType[(object)mimeType];
+            format = formatsByMimeType[mimeType];
 
             if (format == null)
             {
@@ -56,7 +56,7 @@ internal class FormatRegistry
                 extension = extension.Substring(1);
             }
 
-            format = formatsByImageExtension[(object)extension];
+            format = formatsByImageExtension[extension];
 
             if (format == null)
             {
@@ -116,7 +116,7 @@ internal class FormatRegistry
                     mimeTypes.Add((int)format, mimeType);
                 }
 
-                if (!formatsByMimeType.Contains((object)mimeType))
+                if (!formatsByMimeType.Contains(mimeType))
                 {
                     formatsByMimeType.Add((object)mimeType, (object)format);
                 }
@@ -132,7 +132,7 @@ internal class FormatRegistry
                 imageExtensions.Add((int)format, imageExtension);
             }
 
-            if (!formatsByImageExtension.Contains((object)imageExtension))
+            if (!formatsByImageExtension.Contains(imageExtension))
             {
                 formatsByImageExtension.Add((object)imageExtension, (object)format);
             }
