@@ -42,7 +42,7 @@ internal class ImageCursor : RangeCursorBase
         uint baseCp = (uint)(Context.pee().onr() + Context.pee().ont() + Context.pee().onz() + Context.pee().onv() + Context.pee().oob());
         baseCp += (uint)Context.pee().omy();
         Index++;
-        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().ShapeTable.ResolveCharacterOffset(true, Index + 1)));
+        EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().ShapeTable.ResolveCharacterOffset(true, Index + 1)));
         return true;
     }
 }
