@@ -306,7 +306,7 @@ internal class ImageSizeReader : IDisposable
     {
         int widthTag = 256;
         int heightTag = 257;
-        this.stream.Position = (long)4;
+        this.stream.Position = 4;
         int offset = this.ReadInt32LittleEndian();
         if (offset < 0 || offset > this.stream.Length)
         {
@@ -359,7 +359,7 @@ internal class ImageSizeReader : IDisposable
     {
         byte[] buffer = new byte[2];
         this.stream.Read(buffer, 0, 2);
-        return (int)(buffer[0] | buffer[1] << 8);
+        return (buffer[0] | buffer[1] << 8);
     }
 
     private int ReadWord()
@@ -390,7 +390,7 @@ internal class ImageSizeReader : IDisposable
 
     private void Reset()
     {
-        this.stream.Position = (long)0;
+        this.stream.Position = 0;
     }
 
     internal static ImageSizeReader Create(MemoryStream A_0)
