@@ -28,12 +28,12 @@ internal class ImageStreamWriter
         seriesRepr.ApplyPicture(picture);
         long start = stream.Position;
         stream.Position += 68;
-        seriesRepr.WriteTo((Stream)stream);
+        seriesRepr.WriteTo(stream);
         int end = (int)stream.Position;
         header.TotalSize = (int)(end - start);
         header.HeaderSize = 68;
         stream.Position = start;
-        header.Write((Stream)stream);
+        header.Write(stream);
         stream.Position = end;
         return end;
     }
@@ -45,19 +45,19 @@ internal class ImageStreamWriter
         {
             if (shape.GetDescriptor().HeaderSize != 68)
             {
-                shape.GetDescriptor().Write((Stream)stream);
-                builder.WriteTo((Stream)stream);
+                shape.GetDescriptor().Write(stream);
+                builder.WriteTo(stream);
             }
             else
             {
                 long seriesLen = stream.Position;
                 stream.Position += 68;
-                builder.WriteTo((Stream)stream);
+                builder.WriteTo(stream);
                 int checkPosition = (int)stream.Position;
                 shape.GetDescriptor().TotalSize = (int)(checkPosition - seriesLen);
                 shape.GetDescriptor().HeaderSize = 68;
                 stream.Position = seriesLen;
-                shape.GetDescriptor().Write((Stream)stream);
+                shape.GetDescriptor().Write(stream);
                 stream.Position = checkPosition;
             }
         }
@@ -73,7 +73,7 @@ internal class ImageStreamWriter
             shape.GetDescriptor().TotalSize = (int)(end - start);
             shape.GetDescriptor().HeaderSize = 68;
             stream.Position = start;
-            shape.GetDescriptor().Write((Stream)stream);
+            shape.GetDescriptor().Write(stream);
             stream.Position = end;
         }
         return (int)stream.Position;
@@ -89,14 +89,14 @@ internal class ImageStreamWriter
         header.SetDimensions(height, width, 100, 100);
         long start = (int)stream.Position;
         stream.Position += 68;
-        builder.WriteTo((Stream)stream);
+        builder.WriteTo(stream);
         long end = (int)stream.Position;
         header.TotalSize = (int)(end - start);
         header.HeaderSize = 68;
         header.MappingMode = 100;
         header.PictureKind = 2;
         stream.Position = start;
-        header.Write((Stream)stream);
+        header.Write(stream);
         stream.Position = end;
         return (int)stream.Position;
     }
