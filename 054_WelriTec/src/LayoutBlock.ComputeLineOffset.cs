@@ -94,7 +94,7 @@ internal partial class LayoutBlock : IDisposable
 
 	private float ScaleSegments(int count, double length, int[] weights, int startIndex)
 	{
-		float ratio = (count != 0) ? (Convert.ToSingle(length) / (float)count) : 0f;
+		float ratio = (count != 0) ? (Convert.ToSingle(length) / count) : 0f;
 		LineSpacing = Convert.ToSingle(length);
 		for (int i = startIndex; i < Children().Count; i++)
 		{
