@@ -36,7 +36,7 @@ internal class LineCursor : RangeCursorBase
         {
             uint baseCp = (uint)(Context.pee().onr() + Context.pee().ont() + Context.pee().onv() + Context.pee().onz());
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Endnotes.PositionMap.dnf(Index + 1)));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Endnotes.PositionMap.dnf(Index + 1)));
             return true;
         }
         return false;
