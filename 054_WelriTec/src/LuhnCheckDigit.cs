@@ -30,7 +30,7 @@ internal class LuhnCheckDigit : ICheckDigitCalculator
         string text = data;
         char[] array = text.ToCharArray();
         // The string is reversed so that index 0 is the rightmost digit, which takes weight 3.
-        Array.Reverse((Array)array);
+        Array.Reverse(array);
         text = new string(array);
         for (int i = 0; i < text.Length; i++)
         {
