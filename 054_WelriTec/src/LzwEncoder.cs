@@ -199,7 +199,7 @@ internal class LzwEncoder
 			return 255;
 		}
 		byte value = this.pixels[this.currentPixel++];
-		return (int)value & 255;
+		return value & 255;
 	}
 
 	private void WriteCode(int code, Stream output)
