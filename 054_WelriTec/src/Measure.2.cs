@@ -499,7 +499,7 @@ internal struct Measure : IFormattable
 	{
 		Measure result;
 		
-		result._value	= (double)from;
+		result._value	= from;
 		result._quantify	= UnitGraphics.Point;
 
 		return result;
