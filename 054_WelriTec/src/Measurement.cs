@@ -329,7 +329,7 @@ internal struct Measurement : IFormattable
 
 	public static Measurement FromInt(int value)
 	{
-		return new Measurement((double)value, UnitGraphics.Point);
+		return new Measurement(value, UnitGraphics.Point);
 	}
 
 	public static Measurement FromValue(double value)
