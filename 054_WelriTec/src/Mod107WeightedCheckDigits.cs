@@ -46,7 +46,7 @@ class Mod107WeightedCheckDigits : ICheckDigitCalculator
         int num = 0;
         for (int j = 0; j < array.Length; j++)
         {
-            int num2 = (int)s[j] * array[j];
+            int num2 = s[j] * array[j];
             num += num2;
         }
         int num3 = num % 107;
