@@ -40,7 +40,7 @@ internal class Mod11WeightedCheckDigit : ICheckDigitCalculator
         for (int i = 0; i < Weights.Length; i++)
         {
             // Subtracting 48 turns an ASCII digit into its value.
-            num += ((int)text[i] - 48) * Weights[i];
+            num += (text[i] - 48) * Weights[i];
         }
         int num2 = num / 11;
         int num3 = num - num2 * 11;
