@@ -35,13 +35,13 @@ internal class Mod43CharsetCheckDigit : ICheckDigitCalculator
             else if ("ABCDEFGHIJKLMNOPQRSTUVWXYZ".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
             {
                 // Letters take values 10..35, right after the ten digits, so 'A' is 10.
-                int num2 = (int)c - 65 + "0123456789".Length;
+                int num2 = c - 65 + "0123456789".Length;
                 num += num2;
             }
             else if ("abcdefghijklmnopqrstuvwxyz".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
             {
                 // Subtracting 32 folds lowercase onto uppercase, so 'a' is also 10.
-                int num3 = ((int)c - 32 - 65) + "0123456789".Length;
+                int num3 = (c - 32 - 65) + "0123456789".Length;
                 num += num3;
             }
             else if ("-%$*.+ /".IndexOf(c.ToString(), StringComparison.Ordinal) > -1)
