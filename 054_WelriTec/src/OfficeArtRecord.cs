@@ -71,9 +71,9 @@ internal abstract class OfficeArtRecord : BinaryIoHelper
 		WriteBody(stream);
 		int end = Convert.ToInt32(stream.Position);
 		GetHeader().Length = end - bodyStart;
-		stream.Position = (long)start;
+		stream.Position = start;
 		GetHeader().WriteHeader(stream);
-		stream.Position = (long)end;
+		stream.Position = end;
 		return end - start;
 	}
 
