@@ -94,12 +94,12 @@ internal class PageBounds
 
     public double WidthInPoints
     {
-        get { return UnitConverter.ToPointsFromDpi((double)width, resolutionX); }
+        get { return UnitConverter.ToPointsFromDpi(width, resolutionX); }
     }
 
     public double HeightInPoints
     {
-        get { return UnitConverter.ToPointsFromDpi((double)height, resolutionY); }
+        get { return UnitConverter.ToPointsFromDpi(height, resolutionY); }
     }
 
     public int RoundedWidthInPoints
@@ -114,12 +114,12 @@ internal class PageBounds
 
     public int WidthAtResolution
     {
-        get { return UnitConverter.ToTwipsRounded((double)Width, HorizontalResolution); }
+        get { return UnitConverter.ToTwipsRounded(Width, HorizontalResolution); }
     }
 
     public int HeightAtResolution
     {
-        get { return UnitConverter.ToTwipsRounded((double)Height, VerticalResolution); }
+        get { return UnitConverter.ToTwipsRounded(Height, VerticalResolution); }
     }
 
     public Size PixelSize
