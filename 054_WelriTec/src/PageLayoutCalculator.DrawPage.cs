@@ -46,7 +46,7 @@ internal partial class PageLayoutCalculator : IDisposable
 		float right = left + section.PageSetup.ClientWidth - size.Width;
 		location = new PointF(left, location.Y);
 		RectangleF bounds = new RectangleF(location, size);
-		WrapShape layout = FindTopLayoutItem(bounds, (LayoutElement2)range);
+		WrapShape layout = FindTopLayoutItem(bounds, range);
 		while (true)
 		{
 			bool arrange = false;
@@ -78,7 +78,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				}
 				else
 				{
-					layout = FindTopLayoutItem(arranged, (LayoutElement2)range);
+					layout = FindTopLayoutItem(arranged, range);
 				}
 				continue;
 			}
@@ -87,7 +87,7 @@ internal partial class PageLayoutCalculator : IDisposable
 				return offset;
 			}
 			RectangleF nextBounds = new RectangleF(new PointF(offset, limit.Y), size);
-			layout = FindTopLayoutItem(nextBounds, (LayoutElement2)range);
+			layout = FindTopLayoutItem(nextBounds, range);
 			RectangleF nextLayoutBounds = layout.Bounds;
 			if (nextLayoutBounds.IsEmpty)
 			{
@@ -95,7 +95,7 @@ internal partial class PageLayoutCalculator : IDisposable
 			}
 			location = nextBounds.Location;
 			bounds = nextBounds;
-			layout = FindTopLayoutItem(bounds, (LayoutElement2)range);
+			layout = FindTopLayoutItem(bounds, range);
 		}
 	}
 
