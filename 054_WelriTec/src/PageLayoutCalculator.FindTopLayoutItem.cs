@@ -195,7 +195,7 @@ internal partial class PageLayoutCalculator : IDisposable
 
     private bool ResolveTextRangeCell(TextRange range, ref Table table, ref TableCell cell)
     {
-        return this.ResolveParagraphCell((ParagraphBase)range, ref table, ref cell);
+        return this.ResolveParagraphCell(range, ref table, ref cell);
     }
     /// <summary>
     /// Three sources are tried in order: the direct Owner paragraph, then OwnerParagraph, then the
@@ -239,7 +239,7 @@ internal partial class PageLayoutCalculator : IDisposable
     }
     private bool IsTextRangeInFrame(TextRange range)
     {
-        return this.IsInFrame((ParagraphBase)range);
+        return this.IsInFrame(range);
     }
     private bool IsInFrame(ParagraphBase item)
     {
