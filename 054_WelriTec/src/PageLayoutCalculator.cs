@@ -415,9 +415,9 @@ internal partial class PageLayoutCalculator : IDisposable
 		}
 		// The BorderSet getters create empty lists when none exist, so these calls never pass
 		// null, and a list that was never used is created only to be cleared.
-		DisposeItems((List<PictureRecord>)BorderSetPrimary);
-		DisposeItems((List<PictureRecord>)BorderSetFirst);
-		DisposeItems((List<PictureRecord>)BorderSetEven);
+		DisposeItems(BorderSetPrimary);
+		DisposeItems(BorderSetFirst);
+		DisposeItems(BorderSetEven);
 		// Only the floating shapes are disposed here; InlineShapes, FooterFields and EvenFields
 		// are left as they are.
 		ClearShapes();
