@@ -17,8 +17,8 @@ internal class PairTable
 
 	internal PairTable(BinaryReader reader)
 	{
-		this.Id = (int)reader.ReadUInt16();
-		int num = (int)reader.ReadUInt16();
+		this.Id = reader.ReadUInt16();
+		int num = reader.ReadUInt16();
 		this.Keys = new int[num];
 		this.Values = new int[num];
 		reader.ReadUInt16();
