@@ -38,7 +38,7 @@ internal class ParagraphCursor : RangeCursorBase
         {
             uint baseCp = (uint)Context.pee().onr();
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Footnotes.PositionMap.dnf(Index + 1)));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Footnotes.PositionMap.dnf(Index + 1)));
             return true;
         }
         return false;
