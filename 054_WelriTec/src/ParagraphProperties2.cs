@@ -1010,7 +1010,7 @@ internal class ParagraphProperties2
 	  {
 		  get
 		  {
-			  return Sprms.GetByteOrDefault(9291, (byte)0) == 1;
+			  return Sprms.GetByteOrDefault(9291, 0) == 1;
 		  }
 		  set
 		  {
@@ -1439,7 +1439,7 @@ internal class ParagraphProperties2
 	  {
 		  get
 		  {
-			  return Sprms.GetUShortOrDefault(17920, (ushort)0);
+			  return Sprms.GetUShortOrDefault(17920, 0);
 		  }
 		  set
 		  {
@@ -1630,14 +1630,14 @@ internal class ParagraphProperties2
 			  sprm = new WordSprm(17931);
 			  Sprms.Items.Add(sprm);
 		  }
-		  sprm.SetOperandInt16((short)0);
+		  sprm.SetOperandInt16(0);
 		  sprm = Sprms[9738];
 		  if ( sprm == null )
 		  {
 			  sprm = new WordSprm(9738);
 			  Sprms.Items.Add(sprm);
 		  }
-		  sprm.SetOperandInt16((short)0);
+		  sprm.SetOperandInt16(0);
 	  }
 
 	  internal ParagraphRecord CloneSprmStore()
