@@ -164,7 +164,7 @@ internal partial class PartContainer : System.IDisposable
             {
                 dirEntry.Value.fbs("/" + dirEntry.Value.fbt());
                 dirEntry.Value.fbo("/");
-                res.Add((DocumentPart)dirEntry.Value);
+                res.Add(dirEntry.Value);
             }
         }
         if (!string.IsNullOrEmpty(name) && files != null && files.Count > 0)
