@@ -19,7 +19,7 @@ internal class PasswordHasher
     {
         string keyText;
         byte[] keyBytes = new byte[4];
-        for (int i = 0; i < 4; i++) { keyBytes[i] = Convert.ToByte((uint)(key & (uint)(0xFF << (i * 8))) >> (i * 8)); }
+        for (int i = 0; i < 4; i++) { keyBytes[i] = Convert.ToByte((key & (uint)(0xFF << (i * 8))) >> (i * 8)); }
         keyText = string.Empty;
         for (int i = 0; i < 4; i++)
         {
