@@ -42,7 +42,7 @@ internal partial class PictureLayouter : LayoutBase
 
 		if (paragraph == null && element is TextRange && (element as TextRange).OwnerEmptyParagraph != null)
 		{
-			Section section = FindParentSection((DocumentObject)(element as TextRange).OwnerEmptyParagraph);
+			Section section = FindParentSection((element as TextRange).OwnerEmptyParagraph);
 			if (section.ReLayout)
 			{
 				return;
