@@ -101,7 +101,7 @@ internal partial class PictureLayouter : LayoutBase {
 				}
 				if (previous != null && previous.Text.Contains(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 					string tail = previous.Text.Substring(previous.Text.LastIndexOf(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey)) + 1);
-					usedWidth += Measurer().MeasureString(tail, Measurer().GetFont(previous.CharacterFormat), (StringFormat)null).Width;
+					usedWidth += Measurer().MeasureString(tail, Measurer().GetFont(previous.CharacterFormat), null).Width;
 				}
 				if (usedWidth + nextSize.Width > cellWidth - indentWidth) {
 					return null;
@@ -115,7 +115,7 @@ internal partial class PictureLayouter : LayoutBase {
 		}
 
 		RectangleF textArea = new RectangleF(area.Location, new SizeF(size.Width + nextSize.Width, size.Height));
-		WrapShape region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
+		WrapShape region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, range);
 		RectangleF regionBounds;
 		float tolerance;
 		if (nextSize.Width > 0.5) {
@@ -202,7 +202,7 @@ internal partial class PictureLayouter : LayoutBase {
 					}
 					if (current != null && !current.Text.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 						string tail = current.Text.Substring(current.Text.LastIndexOf(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey)) + 1);
-						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, (StringFormat)null).Width;
+						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, null).Width;
 					}
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
 					if (fits && current != null && count <= Target().CurrentBlock().Children().Count) {
@@ -313,9 +313,9 @@ internal partial class PictureLayouter : LayoutBase {
 					string fullText = text;
 					int lastSpace = fullText.LastIndexOf(' ');
 					string head = fullText.Substring(0, lastSpace);
-					SizeF headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
+					SizeF headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, null);
 					textArea = new RectangleF(area.Location, headSize);
-					region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
+					region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, range);
 					regionBounds = region.GetBounds();
 					while (!regionBounds.IsEmpty) {
 						lastSpace = head.LastIndexOf(' ');
@@ -323,9 +323,9 @@ internal partial class PictureLayouter : LayoutBase {
 							break;
 						}
 						head = head.Substring(0, lastSpace);
-						headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, (StringFormat)null);
+						headSize = Measurer().MeasureString(head, range.CharacterFormat.Font, null);
 						textArea = new RectangleF(area.Location, headSize);
-						region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, (LayoutElement2)range);
+						region = Measurer().GetActiveItem().FindTopLayoutItem(textArea, range);
 						regionBounds = region.GetBounds();
 					}
 					parts[0] = new TextSegment(range, fullText.Substring(0, lastSpace + 1));
@@ -345,7 +345,7 @@ internal partial class PictureLayouter : LayoutBase {
 					}
 					if (current != null && !current.Text.EndsWith(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey))) {
 						string tail = current.Text.Substring(current.Text.LastIndexOf(Spire.CompoundFile.Doc.ClipboardData.b("", stringKey)) + 1);
-						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, (StringFormat)null).Width;
+						width += Measurer().MeasureString(tail, current.CharacterFormat.Font, null).Width;
 					}
 					bool fits = inCell ? width <= cellWidth : width <= maxWidth;
 					if (fits && current != null && Target().CurrentBlock().Children().Count > 0 && count <= Target().CurrentBlock().Children().Count) {
@@ -393,7 +393,7 @@ internal partial class PictureLayouter : LayoutBase {
 		if (!splitFound) {
 			return null;
 		}
-		LayoutResult = new LayoutBlock((LayoutElement2)parts[0]);
+		LayoutResult = new LayoutBlock(parts[0]);
 		SizeF firstSize = parts[0].Measure(Measurer());
 		LayoutResult.Bounds(new RectangleF(key.Location, firstSize));
 		if (parts[1] != null) {
