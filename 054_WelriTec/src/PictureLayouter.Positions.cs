@@ -257,7 +257,7 @@ internal partial class PictureLayouter : LayoutBase
             }
         }
 
-        LayoutPicture(size, (LayoutElement2)stringsplitresult[0]);
+        LayoutPicture(size, stringsplitresult[0]);
 
         if (ejc().IsAutoSize || stringsplitresult[1] != null)
         {
