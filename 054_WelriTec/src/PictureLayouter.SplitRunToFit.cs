@@ -146,7 +146,7 @@ internal partial class PictureLayouter : LayoutBase
 			}
 			if ((Host() as TextRange).OwnerParagraph.IsInCell)
 			{
-				availableWidth = eje().GetAvailableHeight((DocumentObject)(Host() as TextRange));
+				availableWidth = eje().GetAvailableHeight((Host() as TextRange));
 			}
 		}
 		if (ejc() is TabStopLayout)
@@ -181,7 +181,7 @@ internal partial class PictureLayouter : LayoutBase
 		{
 			A_1.Width = LayoutGeometry.hvo().Width;
 		}
-		LayoutPicture(A_1, (LayoutElement2)result[0]);
+		LayoutPicture(A_1, result[0]);
 		SplitRemainder = result[1];
 		LayoutStatus = LayoutState.Splitted;
 	}
