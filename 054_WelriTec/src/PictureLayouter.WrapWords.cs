@@ -112,7 +112,7 @@ internal partial class PictureLayouter : LayoutBase
             tabs.Offset = (double)(cell.LayoutInfo as CellLayoutInfo).GetContentLeft();
         }
 
-        Section section = FindParentSection((DocumentObject)range);
+        Section section = FindParentSection(range);
         if (section != null
             && section.Columns.Count > 1
             && LayoutContext is SectionLayouter
