@@ -440,7 +440,7 @@ internal partial class PictureParagraph : ParagraphBase, IPictureHolder, IDocume
     {
         if (_shape is ShapeObject)
         {
-            ((OwnerHolder)this._shape).SetOwner(Owner);
+            this._shape.SetOwner(Owner);
             (this._shape as ShapeObject).ParentContainer = this;
             return (this._shape as ShapeObject).CreatePicture(mc);
         }
