@@ -109,7 +109,7 @@ internal partial class PreferredWidth : WordAttrCollection
 		: this()
 	{
 		WidthType = widthType;
-		WidthValue = (float)widthValue;
+		WidthValue = widthValue;
 	}
 
 	internal override void CopyPropertiesTo(FormatBase target)
