@@ -25,7 +25,7 @@ internal class PropertyAccessor
 		columns.Clear();
 		if (properties.HasEntry(20491))
 		{
-			EnsureColumn(properties.GetShortOrDefault(20491, (short)0));
+			EnsureColumn(properties.GetShortOrDefault(20491, 0));
 		}
 		List<WordSprm> sprms = properties.ToList();
 		for (int i = 0; i < sprms.Count; i++)
