@@ -82,7 +82,7 @@ internal partial class PropertyCollection : BinaryIoHelper, ICollection
                     byte value = sprm.GetOperandByte();
                     if (value != 0 && value != 1 && value != 128 && value != 129)
                     {
-                        sprm.SetOperandByte((byte)0);
+                        sprm.SetOperandByte(0);
                     }
                     return true;
                 }
