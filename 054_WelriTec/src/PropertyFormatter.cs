@@ -110,9 +110,9 @@ partial class PropertyFormatter
 		StringBuilder retVal = new StringBuilder();
 		for (int i = 129; i <= 132; ++i)
 		{
-			if (colors[(int)i] != null)
+			if (colors[i] != null)
 			{
-				retVal.Append(PropertyFormatter.FormatIntValue(UnitConverter.ConvertValue((int)colors[(int)i])));
+				retVal.Append(PropertyFormatter.FormatIntValue(UnitConverter.ConvertValue((int)colors[i])));
 			}
 			retVal.Append(',');
 		}
@@ -450,7 +450,7 @@ partial class PropertyFormatter
 	{
 		if (PropertyFormatter.IsCompressed(data))
 		{
-			MemoryStream store = new MemoryStream(data, 10, (int)data.Length - 10);
+			MemoryStream store = new MemoryStream(data, 10, data.Length - 10);
 			byte[] retVal = ZipCompressionHelper.DecompressStreamLength(store, 0, CompressionMethod.Deflated);
 			return retVal;
 		}
