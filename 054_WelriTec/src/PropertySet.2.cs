@@ -410,7 +410,7 @@ internal class PropertySet
       case VarEnum.VT_BOOL:
         short value = reader.ReadInt16();
         bool boolValue = (value == 0x0000) ? false : true;
-        return (bool)boolValue;
+        return boolValue;
       case VarEnum.VT_BLOB:
         {
           // Read length
@@ -421,7 +421,7 @@ internal class PropertySet
           }
           // Read bytes
           byte[] bytes = reader.ReadBytes(length);
-          return (byte[])bytes;
+          return bytes;
         }
       case VarEnum.VT_VECTOR | VarEnum.VT_LPSTR:
         return ReadStringVector(reader, codePage != 1200 ? codePage : 1252);
@@ -633,7 +633,7 @@ internal class PropertySet
   }
   private static void WriteUnicodeString(BinaryWriter writer, string value)
   {
-    writer.Write((int)value.Length + 1);
+    writer.Write(value.Length + 1);
     writer.Write(Encoding.Unicode.GetBytes(value));
     writer.Write((short)0); // terminating \0
   }
