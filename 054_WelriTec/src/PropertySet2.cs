@@ -63,7 +63,7 @@ internal class PropertySet2 : BinaryIoHelper
             if (value != 0)
                 Buffer.SetValue(18992, value);
         }
-        get { return Buffer.GetUShortOrDefault(18992, (ushort)0); }
+        get { return Buffer.GetUShortOrDefault(18992, 0); }
     }
 
     internal bool BoolA
@@ -87,37 +87,37 @@ internal class PropertySet2 : BinaryIoHelper
     internal byte ByteA
     {
         set { Buffer.SetValue(10814, value); }
-        get { return Buffer.GetByteOrDefault(10814, (byte)0); }
+        get { return Buffer.GetByteOrDefault(10814, 0); }
     }
 
     internal ushort UShortB
     {
         set { Buffer.SetValue(19023, value); }
-        get { return Buffer.GetUShortOrDefault(19023, (ushort)65535); }
+        get { return Buffer.GetUShortOrDefault(19023, 65535); }
     }
 
     internal ushort UShortC
     {
         set { Buffer.SetValue(19024, value); }
-        get { return Buffer.GetUShortOrDefault(19024, (ushort)65535); }
+        get { return Buffer.GetUShortOrDefault(19024, 65535); }
     }
 
     internal ushort UShortD
     {
         set { Buffer.SetValue(19025, value); }
-        get { return Buffer.GetUShortOrDefault(19025, (ushort)65535); }
+        get { return Buffer.GetUShortOrDefault(19025, 65535); }
     }
 
     internal ushort UShortE
     {
         set { Buffer.SetValue(19011, value); }
-        get { return Buffer.GetUShortOrDefault(19011, (ushort)1); }
+        get { return Buffer.GetUShortOrDefault(19011, 1); }
     }
 
     internal byte ByteB
     {
         set { Buffer.SetValue(10818, value); }
-        get { return Buffer.GetByteOrDefault(10818, (byte)0); }
+        get { return Buffer.GetByteOrDefault(10818, 0); }
     }
 
     internal Color ColorA
@@ -196,7 +196,7 @@ internal class PropertySet2 : BinaryIoHelper
     {
         dataLength = bytes[offset];
         offset++;
-        Buffer.Read(bytes, offset, (int)dataLength);
+        Buffer.Read(bytes, offset, dataLength);
     }
 
     internal override int CopyToBuffer(byte[] bytes, int offset)
@@ -249,7 +249,7 @@ internal class PropertySet2 : BinaryIoHelper
 
         if (buffer != null)
         {
-            buffer.Save(sw, wt, (int)size);
+            buffer.Save(sw, wt, size);
         }
 
         return size + 1;
@@ -272,7 +272,7 @@ internal class PropertySet2 : BinaryIoHelper
         {
             ushort op = sprm.GetRawValue();
 
-            if (!other.Buffer.ContainsKey((int)op))
+            if (!other.Buffer.ContainsKey(op))
             {
                 equal = false;
             }
