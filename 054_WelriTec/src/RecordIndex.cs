@@ -67,7 +67,7 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
         blip.WriteData(stream);
     }
     // Returns the number of bytes written, counted from the stream position at entry.
-    return (int) (stream.Position - (long) start);
+    return (int) (stream.Position - start);
   }
   /// <summary>
   /// Reads headers until length bytes are consumed from the current position; offset is not used
@@ -75,13 +75,13 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
   /// </summary>
   internal void LoadRecords(Stream stream, int offset, int length)
   {
-    long num = stream.Position + (long) length;
+    long num = stream.Position + length;
     while (stream.Position < num)
     {
       byte[] numArray = new byte[4];
       if (stream.Read(numArray, 0, 2) != 2)
         throw new InvalidDataException();
-      int int16 = (int) BitConverter.ToInt16(numArray, 0);
+      int int16 = BitConverter.ToInt16(numArray, 0);
       // Bit 14 is passed through to the entry as its flag, bit 15 marks embedded binary data, and
       // the low 14 bits give the record key, so keys range from 0 to 16383.
       int key = int16 & 16383;
@@ -94,13 +94,13 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
       {
         // The declared size must fit in what remains of the section, otherwise the later data read
         // would overrun the record area.
-        if ((long) size > num - stream.Position)
+        if (size > num - stream.Position)
           throw new InvalidDataException();
-        Add(key, (EscherPropertyBase) new BinaryBlip(key, isBlipId, (int) size));
+        Add(key, new BinaryBlip(key, isBlipId, (int) size));
         // The embedded data sits after all headers, so the header loop must stop that many bytes
         // earlier; for example a 100-byte section holding one 6-byte header with size 40 ends the
         // header loop at offset 60.
-        num -= (long) size;
+        num -= size;
         this.lastKey = key;
       }
       else
@@ -117,7 +117,7 @@ internal class RecordIndex : SortedList<int, EscherPropertyBase>
         {
           this.lastKey = key;
         }
-        Add(key, (EscherPropertyBase) new FlaggedRecord(key, isBlipId, size));
+        Add(key, new FlaggedRecord(key, isBlipId, size));
       }
     }
     // Data blocks are read only after every header, in ascending key order, so their order on disk
