@@ -74,7 +74,7 @@ internal partial class RtfDocumentReader : IDisposable
 	private float ParseTwipsToPoints(string value)
 	{
 		int twips = Convert.ToInt32(value);
-		return Convert.ToSingle((float)twips / 20f);
+		return Convert.ToSingle(twips / 20f);
 	}
 
 	private string[] SplitFontList(string value)
