@@ -157,7 +157,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
         if (fieldType == WelriTec.FieldType.FieldDocVariable)
             ((WelriTec.Fields.Field)field).FormattingString = WelriTec.BookmarkStart.DecodeString("'\x144e", decodeKey);
 
-        InsertDocumentObject(index++, (WelriTec.Interface.IDocumentObject)field);
+        InsertDocumentObject(index++, field);
         if (field.Type != WelriTec.FieldType.FieldMergeField && field.Type != WelriTec.FieldType.FieldNext) {
             separator = new WelriTec.Fields.FieldMark(document, WelriTec.Documents.FieldMarkType.FieldSeparator);
             InsertDocumentObject(index++, separator);
