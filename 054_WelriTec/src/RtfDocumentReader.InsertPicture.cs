@@ -173,11 +173,11 @@ internal partial class RtfDocumentReader : IDisposable
         {
             if (state.Width == 0f)
             {
-                state.Width = (float)(state.PictureWidth * 72 / 96);
+                state.Width = (state.PictureWidth * 72 / 96);
             }
             if (state.Height == 0f)
             {
-                state.Height = (float)(state.PictureHeight * 72 / 96);
+                state.Height = (state.PictureHeight * 72 / 96);
             }
         }
 
