@@ -270,7 +270,7 @@ internal partial class RtfDocumentReader
 				{
 					AddCurrentParagraph();
 					currentParagraph = paragraphScope.Pop();
-					AddDocumentObject((WelriTec.Interface.IDocumentObject)currentFootnote);
+					AddDocumentObject(currentFootnote);
 				}
 				if (bodyScopeStack.Count > 0)
 				{
