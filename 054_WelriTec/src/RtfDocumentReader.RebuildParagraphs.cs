@@ -157,7 +157,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
             return;
         }
         if (currentName != WelriTec.BookmarkStart.GetText("", 1)) {
-            SetColumn((WelriTec.Column)null);
+            SetColumn(null);
             GetSection().Columns.Clear();
             GetSection().BreakCode = WelriTec.Documents.SectionBreakType.NewPage;
             return;
@@ -175,7 +175,7 @@ internal partial class RtfDocumentReader : System.IDisposable {
             CopySectionState(savedLayout, pageLayout);
         }
         ApplyPageLayout();
-        SetColumn((WelriTec.Column)null);
+        SetColumn(null);
     }
     private void CopySectionState(RtfDocumentReader.PageLayout source, RtfDocumentReader.PageLayout target) {
         target.SetBottomMargin(source.wku());
