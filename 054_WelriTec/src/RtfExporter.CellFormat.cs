@@ -134,7 +134,7 @@ internal partial class RtfExporter : LayoutConstants, System.IDisposable {
             cgVar.Append(WritePaddings(cellFormat.Paddings, false));
         }
         cgVar.Append(controlPrefix + WelriTec.BookmarkStart.b("¹w\u0001“\u0007w\u0007˜\u0005„", 8));
-        cgVar.Append((int)cellFormat.Cellx);
+        cgVar.Append(cellFormat.Cellx);
         if (cellFormat.FitText) {
             cgVar.Append(controlPrefix + WelriTec.BookmarkStart.b("¹w\u0001“\u0007w\u0007˜\u0005„", 8));
         }
