@@ -101,10 +101,10 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                 rtfStr.Append(GetFontNames()[cf.CharStyleName]);
             }
 
-            AppendFormatProperty((short)60, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)70, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)120, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)110, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(60, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(70, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(120, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(110, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
 
             //underline style
             if (cf.HasValue(140))
@@ -116,9 +116,9 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
                 WriteUnderline(charFormat.UnderlineStyle, rtfStr);
             }
 
-            AppendFormatProperty((short)80, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)300, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)100, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(80, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(300, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(100, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
 
             //characterspacing
             if (cf.CharacterSpacing != 0f)
@@ -175,12 +175,12 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             rtfStr.Append(ResolveFontColor(cf, cf.HighlightColor, charFormat, shading, 20, controlPrefix + BookmarkStart.b("", stringKey)));
 
             rtfStr.Append(BuildBorder(cf.Border));
-            AppendFormatProperty((short)110, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)130, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)90, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)120, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)170, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
-            AppendFormatProperty((short)180, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(110, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(130, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(90, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(120, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(170, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
+            AppendFormatProperty(180, controlPrefix + BookmarkStart.b("", stringKey), cf, rtfStr);
         }
         return rtfStr;
     }
