@@ -35,11 +35,11 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
       return prefix + GetColorIndex()[color].ToString();
     GetColorIndex().Add(color, this.nextColorIndex);
     GetFooterBuffer().AppendText(this.controlPrefix + WelriTec.BookmarkStart.b("", 0));
-    GetFooterBuffer().AppendInt((int) color.R);
+    GetFooterBuffer().AppendInt(color.R);
     GetFooterBuffer().AppendText(this.controlPrefix + WelriTec.BookmarkStart.b("", 0));
-    GetFooterBuffer().AppendInt((int) color.G);
+    GetFooterBuffer().AppendInt(color.G);
     GetFooterBuffer().AppendText(this.controlPrefix + WelriTec.BookmarkStart.b("", 0));
-    GetFooterBuffer().AppendInt((int) color.B);
+    GetFooterBuffer().AppendInt(color.B);
     GetFooterBuffer().AppendText(WelriTec.BookmarkStart.b("", 0));
     GetFooterBuffer().AppendText(Environment.NewLine);
     return string.Concat((object) prefix, (object) NextTokenCounter());
@@ -232,7 +232,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
     while (obj != null && obj.DocumentObjectType != DocumentObjectType.Section)
       obj = obj.Owner;
     if (obj == null)
-      return (Section) null;
+      return null;
     return obj as Section;
   }
 
@@ -270,10 +270,10 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
       for (int index = 0; index < this.segments.Count; index++)
       {
         this.segments[index].Dispose();
-        this.segments[index] = (BufferedTextWriter) null;
+        this.segments[index] = null;
       }
       this.segments.Clear();
-      this.segments = (List<BufferedTextWriter>) null;
+      this.segments = null;
     }
 
     public void Append(BufferedTextWriter writer)
@@ -306,7 +306,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
     public void AppendAll(RtfBuffer other)
     {
-      this.segments.AddRange((IEnumerable<BufferedTextWriter>) other.Segments());
+      this.segments.AddRange(other.Segments());
     }
 
     public void WriteTo(System.IO.StreamWriter output)
@@ -337,7 +337,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
       if (this.buffer == null)
         return;
       this.buffer.Length = 0;
-      this.buffer = (StringBuilder) null;
+      this.buffer = null;
     }
   }
 }
