@@ -7,7 +7,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 {
   private RtfBuffer WriteFieldItem(TextFormField field)
   {
-    this.GetStateStack().Push((object) field);
+    this.GetStateStack().Push(field);
     RtfBuffer buffer = new RtfBuffer();
     buffer.AppendText(BookmarkStart.b("\u3B5C\u3B58\u3B54", 6) + this.controlPrefix + BookmarkStart.b("\u3A51\u3A5B", 6));
     if (field.IsLocked)
@@ -97,7 +97,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
   private RtfBuffer WriteCheckBoxField(CheckBoxFormField field)
   {
-    this.GetStateStack().Push((object) field);
+    this.GetStateStack().Push(field);
     RtfBuffer buffer = new RtfBuffer();
     buffer.AppendText(BookmarkStart.b("\u3A53\u3A5B\u3A47\u3A53", 18) + this.controlPrefix + BookmarkStart.b("\u3A6A\u3A52\u3A59\u3A5F\u3A5B", 18));
     if (field.IsLocked)
@@ -133,7 +133,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
 
   private RtfBuffer WriteDropDownField(DropDownFormField field)
   {
-    this.GetStateStack().Push((object) field);
+    this.GetStateStack().Push(field);
     RtfBuffer buffer = new RtfBuffer();
     buffer.AppendText(BookmarkStart.b("\u3A59\u3A58\u3A47\u3A5B\u3A5B", 1) + this.controlPrefix + BookmarkStart.b("\u3A5B\u3A43\u3A51\u3A51\u3A58\u3A55\u3A45\u3A58", 1));
     if (field.IsLocked)
@@ -190,7 +190,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
   private void WriteComment(Comment comment)
   {
     RtfBuffer buffer = new RtfBuffer();
-    string commentId = (string) null;
+    string commentId = null;
     if (this.commentIndexes != null && this.GetNumberMap().ContainsKey(comment.Format.CommentId))
     {
       int num = this.GetNumberMap()[comment.Format.CommentId];
