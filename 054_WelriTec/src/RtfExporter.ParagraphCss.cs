@@ -145,7 +145,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
         if (format.HasKey(1280) && (((byte) format.OutlineLevel) < 9))
         {
             cf.AppendText(this.controlPrefix + BookmarkStart.b("", 15));
-            cf.AppendInt((int) ((byte) format.OutlineLevel));
+            cf.AppendInt(((byte) format.OutlineLevel));
         }
 
         if (format.HasValue(ParagraphFormat.ShadingKey))
