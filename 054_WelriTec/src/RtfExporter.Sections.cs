@@ -34,7 +34,7 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             this.controlPrefix,
             WelriTec.BookmarkStart.b("", key)
         }));
-        buffer.AppendText(this.BuildParagraphCss(this.document.DefParaFormat, (Paragraph)null));
+        buffer.AppendText(this.BuildParagraphCss(this.document.DefParaFormat, null));
         buffer.AppendText(WelriTec.BookmarkStart.b("", key));
         buffer.AppendText(Environment.NewLine);
 
