@@ -65,27 +65,27 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             d = A_0.FrameX;
             switch (d)
             {
-                case ((short)0):
+                case (0):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-4):
+                case (-4):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-8):
+                case (-8):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-12):
+                case (-12):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-16):
+                case (-16):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
@@ -99,32 +99,32 @@ internal partial class RtfExporter : LayoutConstants, IDisposable
             p = A_0.FrameY;
             switch (p)
             {
-                case ((short)0):
+                case (0):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-4):
+                case (-4):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-8):
+                case (-8):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-12):
+                case (-12):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-16):
+                case (-16):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
                     }
-                case ((short)-20):
+                case (-20):
                     {
                         a.AppendText(controlPrefix + WelriTec.BookmarkStart.b("", 1));
                         break;
