@@ -1212,25 +1212,25 @@ internal partial class RtfDocumentReader : IDisposable
                         pageLayout.wkj = ParseTwipsToPoints(value);
                         return;
                     case 129:
-                        byteBuffer.Add((byte)146);
+                        byteBuffer.Add(146);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 130:
-                        byteBuffer.Add((byte)145);
+                        byteBuffer.Add(145);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 131:
-                        byteBuffer.Add((byte)148);
+                        byteBuffer.Add(148);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 132:
-                        byteBuffer.Add((byte)147);
+                        byteBuffer.Add(147);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
@@ -1239,13 +1239,13 @@ internal partial class RtfDocumentReader : IDisposable
                         GetParagraph().Document.Settings.GetCompatibility().SetOption(CompatibilityOptions.DontVertAlignInTxbx, false);
                         return;
                     case 134:
-                        byteBuffer.Add((byte)150);
+                        byteBuffer.Add(150);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
                         return;
                     case 135:
-                        byteBuffer.Add((byte)151);
+                        byteBuffer.Add(151);
                         currentTextRange = GetParagraph().AppendText(DecodeBytes(byteBuffer));
                         byteBuffer.Clear();
                         ApplyCharacterFormat(currentTextRange.CharacterFormat, currentContext);
@@ -1374,7 +1374,7 @@ internal partial class RtfDocumentReader : IDisposable
                         layout = new ListState();
                         if (currentShape != null)
                         {
-                            CopyShapeProperties((ShapeObject2)currentShape, layout);
+                            CopyShapeProperties(currentShape, layout);
                         }
                         return;
                     case 151:
@@ -2233,7 +2233,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameHorizontalPos = (byte)1;
+                        GetParagraph().Format.FrameHorizontalPos = 1;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 313:
@@ -2241,7 +2241,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameHorizontalPos = (byte)2;
+                        GetParagraph().Format.FrameHorizontalPos = 2;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 314:
@@ -2249,7 +2249,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameHorizontalPos = (byte)0;
+                        GetParagraph().Format.FrameHorizontalPos = 0;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 315:
@@ -2257,7 +2257,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameVerticalPos = (byte)0;
+                        GetParagraph().Format.FrameVerticalPos = 0;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 316:
@@ -2265,7 +2265,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameVerticalPos = (byte)1;
+                        GetParagraph().Format.FrameVerticalPos = 1;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 317:
@@ -2273,7 +2273,7 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameVerticalPos = (byte)2;
+                        GetParagraph().Format.FrameVerticalPos = 2;
                         GetParagraph().Format.IsFrame = true;
                         return;
                     case 318:
@@ -2281,21 +2281,21 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameX = (short)(-8);
+                        GetParagraph().Format.FrameX = (-8);
                         return;
                     case 319:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameX = (short)0;
+                        GetParagraph().Format.FrameX = 0;
                         return;
                     case 320:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameX = (short)(-4);
+                        GetParagraph().Format.FrameX = (-4);
                         return;
                     case 321:
                         if (GetParagraph() == null)
@@ -2309,42 +2309,42 @@ internal partial class RtfDocumentReader : IDisposable
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)0;
+                        GetParagraph().Format.FrameY = 0;
                         return;
                     case 323:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)(-4);
+                        GetParagraph().Format.FrameY = (-4);
                         return;
                     case 324:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)(-8);
+                        GetParagraph().Format.FrameY = (-8);
                         return;
                     case 325:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)(-12);
+                        GetParagraph().Format.FrameY = (-12);
                         return;
                     case 326:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)(-16);
+                        GetParagraph().Format.FrameY = (-16);
                         return;
                     case 327:
                         if (GetParagraph() == null)
                         {
                             return;
                         }
-                        GetParagraph().Format.FrameY = (short)(-20);
+                        GetParagraph().Format.FrameY = (-20);
                         return;
                     case 328:
                         if (GetParagraph() == null)
