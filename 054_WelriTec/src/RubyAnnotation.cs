@@ -110,31 +110,31 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 	{
 		string[] array = fieldCode.Split(new string[2]
 		{
-			WelriTec.BookmarkStart.b((string)null, 14),
-			WelriTec.BookmarkStart.b((string)null, 14)
+			WelriTec.BookmarkStart.b(null, 14),
+			WelriTec.BookmarkStart.b(null, 14)
 		}, System.StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < array.Length; i++)
 		{
 			string text = array[i];
 			string[] pair = SplitKeyValue(text);
 			string key = pair[0].ToLower().Trim();
-			if (key == WelriTec.BookmarkStart.b((string)null, 14))
+			if (key == WelriTec.BookmarkStart.b(null, 14))
 			{
 				SetAlignment(ParseAlignment(pair[1]));
 			}
-			else if (key == WelriTec.BookmarkStart.b((string)null, 14))
+			else if (key == WelriTec.BookmarkStart.b(null, 14))
 			{
 				float fontSize = float.Parse(pair[1]) / 2f;
 				SetFontSize(fontSize);
 			}
-			else if (key == WelriTec.BookmarkStart.b((string)null, 14))
+			else if (key == WelriTec.BookmarkStart.b(null, 14))
 			{
 				SetRubyOffset(float.Parse(pair[1]));
-				System.Text.RegularExpressions.Match match = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b((string)null, 14)).Match(text.Trim(')'));
+				System.Text.RegularExpressions.Match match = new System.Text.RegularExpressions.Regex(WelriTec.BookmarkStart.b(null, 14)).Match(text.Trim(')'));
 				GetSourceRange().Text = match.Groups[0].Value.Trim('(', ')');
-				Text = text.Substring(text.IndexOf(WelriTec.BookmarkStart.b((string)null, 14)) + 1).Trim(')');
+				Text = text.Substring(text.IndexOf(WelriTec.BookmarkStart.b(null, 14)) + 1).Trim(')');
 			}
-			else if (key == WelriTec.BookmarkStart.b((string)null, 14))
+			else if (key == WelriTec.BookmarkStart.b(null, 14))
 			{
 				GetSourceRange().CharacterFormat.FontName = pair[1].Trim();
 			}
@@ -144,14 +144,14 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 	public WelriTec.Fields.Field CreateField()
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17));
-		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetAlignmentCode(GetAlignment()));
+		stringBuilder.Append(WelriTec.BookmarkStart.b(null, 17));
+		stringBuilder.Append(WelriTec.BookmarkStart.b(null, 17) + GetAlignmentCode(GetAlignment()));
 		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetSourceRange().CharacterFormat.FontName + WelriTec.BookmarkStart.b((string)null, 17));
 		float rubyFontSize = GetFontSize() * 2f;
-		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + rubyFontSize.ToString());
-		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetRubyOffset().ToString());
+		stringBuilder.Append(WelriTec.BookmarkStart.b(null, 17) + rubyFontSize.ToString());
+		stringBuilder.Append(WelriTec.BookmarkStart.b(null, 17) + GetRubyOffset().ToString());
 		stringBuilder.Append(WelriTec.BookmarkStart.b((string)null, 17) + GetSourceRange().Text + WelriTec.BookmarkStart.b((string)null, 17));
-		stringBuilder.Append(Text + WelriTec.BookmarkStart.b((string)null, 17));
+		stringBuilder.Append(Text + WelriTec.BookmarkStart.b(null, 17));
 		WelriTec.Fields.Field result = new WelriTec.Fields.Field(Document, WelriTec.FieldType.FieldFormula, stringBuilder.ToString());
 		WelriTec.Fields.FieldMark fieldMark = new WelriTec.Fields.FieldMark(Document, CharacterFormat, WelriTec.Documents.FieldMarkType.FieldEnd);
 		fieldMark.SetOwner(Owner);
@@ -193,27 +193,27 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 
 	private WelriTec.Documents.RubyAlign ParseAlignment(string value)
 	{
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.DistributeLetter;
 		}
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.DistributeSpace;
 		}
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.Left;
 		}
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.Right;
 		}
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.RightVertical;
 		}
-		if (value == WelriTec.BookmarkStart.b((string)null, 11))
+		if (value == WelriTec.BookmarkStart.b(null, 11))
 		{
 			return WelriTec.Documents.RubyAlign.Center;
 		}
@@ -225,18 +225,18 @@ internal class RubyAnnotation : WelriTec.Fields.TextRange, WelriTec.Interface.ID
 		switch (value)
 		{
 		case WelriTec.Documents.RubyAlign.DistributeLetter:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		case WelriTec.Documents.RubyAlign.DistributeSpace:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		case WelriTec.Documents.RubyAlign.Left:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		case WelriTec.Documents.RubyAlign.Right:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		case WelriTec.Documents.RubyAlign.RightVertical:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		case WelriTec.Documents.RubyAlign.Center:
 		default:
-			return WelriTec.BookmarkStart.b((string)null, 13);
+			return WelriTec.BookmarkStart.b(null, 13);
 		}
 	}
 
