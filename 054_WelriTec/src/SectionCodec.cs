@@ -445,7 +445,7 @@ internal class SectionCodec {
 		{
 			// When the section has no columns, the fixed value 720 is written under property id
 			// 36876.
-			format.CurrentProperties().SetShort(36876, (short)720);
+			format.CurrentProperties().SetShort(36876, 720);
 		}
 		format.SetSuppressFootnotes(pageSetup.ColumnsLineBetween);
 		format.SetColumnBreakType((byte)(int)section.BreakCode);
@@ -506,11 +506,11 @@ internal class SectionCodec {
 		}
 		else
 		{
-			target.SetColorIndex((byte)0);
+			target.SetColorIndex(0);
 			target.SetColor(System.Drawing.Color.Empty);
-			target.SetBorderType((byte)0);
-			target.SetLineWidth((byte)0);
-			target.SetSpace((byte)0);
+			target.SetBorderType(0);
+			target.SetLineWidth(0);
+			target.SetSpace(0);
 			target.SetShadow(false);
 		}
 	}
