@@ -29,7 +29,7 @@ internal class SectionConverter
 			{
 				writer.WriteAttributeString(BookmarkStart.b("", 3), HtmlColorCodec.ObjectToHex(wordAttrCollection.GetAttrValue(2250)));
 			}
-			WriteSectionProperties((WordAttrCollection)wordAttrCollection.FormatRevision.ᜀ(), true, context);
+			WriteSectionProperties(wordAttrCollection.FormatRevision.ᜀ(), true, context);
 			writer.ᜐ();
 			writer.Finish();
 		}
@@ -99,11 +99,11 @@ internal class SectionConverter
 			case 2000:
 			{
 				MarginsF margins = (MarginsF)value;
-				marginTop = context.ᜁ().ScaleValue((object)margins.Top, 20f).ToString();
-				marginLeft = context.ᜁ().ScaleValue((object)margins.Left, 20f).ToString();
-				marginRight = context.ᜁ().ScaleValue((object)margins.Right, 20f).ToString();
-				marginBottom = context.ᜁ().ScaleValue((object)margins.Bottom, 20f).ToString();
-				gutter = context.ᜁ().ScaleValue((object)margins.Gutter, 20f).ToString();
+				marginTop = context.ᜁ().ScaleValue(margins.Top, 20f).ToString();
+				marginLeft = context.ᜁ().ScaleValue(margins.Left, 20f).ToString();
+				marginRight = context.ᜁ().ScaleValue(margins.Right, 20f).ToString();
+				marginBottom = context.ᜁ().ScaleValue(margins.Bottom, 20f).ToString();
+				gutter = context.ᜁ().ScaleValue(margins.Gutter, 20f).ToString();
 				break;
 			}
 			case 2010:
@@ -229,11 +229,11 @@ internal class SectionConverter
 		{
 			if (headerDistance == null)
 			{
-				headerDistance = context.ᜁ().ScaleValue((object)(float)attrs.GetAttr(2320), 20f).ToString();
+				headerDistance = context.ᜁ().ScaleValue((float)attrs.GetAttr(2320), 20f).ToString();
 			}
 			if (footerDistance == null)
 			{
-				footerDistance = context.ᜁ().ScaleValue((object)(float)attrs.GetAttr(2330), 20f).ToString();
+				footerDistance = context.ᜁ().ScaleValue((float)attrs.GetAttr(2330), 20f).ToString();
 			}
 			if (columnSpacing == null && columnCollection != null && columnCollection.Count > 0)
 			{
@@ -340,9 +340,9 @@ internal class SectionConverter
 					writer.WriteElement(BookmarkStart.b("", 15), new object[4]
 					{
 						BookmarkStart.b("", 15),
-						columnCollection[j].Width > 0f ? ((object)(columnCollection[j].Width * 20f)) : null,
+						columnCollection[j].Width > 0f ? ((columnCollection[j].Width * 20f)) : null,
 						BookmarkStart.b("", 15),
-						columnCollection[j].Space > 0f ? ((object)(columnCollection[j].Space * 20f)) : null
+						columnCollection[j].Space > 0f ? ((columnCollection[j].Space * 20f)) : null
 					});
 				}
 			}
