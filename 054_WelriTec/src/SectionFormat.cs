@@ -71,7 +71,7 @@ internal class BinarySectionFormat
 
     internal short TopMargin()
     {
-        return CurrentProperties().GetShortOrDefault(45079, (short)-1);
+        return CurrentProperties().GetShortOrDefault(45079, -1);
     }
 
     internal void SetTopMargin(short value)
@@ -88,7 +88,7 @@ internal class BinarySectionFormat
 
     internal short BottomMargin()
     {
-        return CurrentProperties().GetShortOrDefault(45080, (short)-1);
+        return CurrentProperties().GetShortOrDefault(45080, -1);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ internal class BinarySectionFormat
     internal byte ColumnBreakType()
     {
         // An absent property reads as 2.
-        return CurrentProperties().GetByteOrDefault(12297, (byte)2);
+        return CurrentProperties().GetByteOrDefault(12297, 2);
     }
 
     internal void SetColumnBreakType(byte value)
@@ -137,7 +137,7 @@ internal class BinarySectionFormat
 
     internal short LeftMargin()
     {
-        return CurrentProperties().GetShortOrDefault(36900, (short)-1);
+        return CurrentProperties().GetShortOrDefault(36900, -1);
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ internal class BinarySectionFormat
 
     internal short RightMargin()
     {
-        return CurrentProperties().GetShortOrDefault(36899, (short)-1);
+        return CurrentProperties().GetShortOrDefault(36899, -1);
     }
 
     internal void SetRightMargin(short value)
@@ -167,7 +167,7 @@ internal class BinarySectionFormat
 
     internal short GutterWidth()
     {
-        return CurrentProperties().GetShortOrDefault(45089, (short)-1);
+        return CurrentProperties().GetShortOrDefault(45089, -1);
     }
 
     internal void SetGutterWidth(short value)
@@ -180,7 +180,7 @@ internal class BinarySectionFormat
 
     internal short HeaderDistance()
     {
-        return CurrentProperties().GetShortOrDefault(45090, (short)-1);
+        return CurrentProperties().GetShortOrDefault(45090, -1);
     }
 
     internal void SetHeaderDistance(short value)
@@ -193,7 +193,7 @@ internal class BinarySectionFormat
 
     internal byte PageNumberStyle()
     {
-        return CurrentProperties().GetByteOrDefault(12317, (byte)0);
+        return CurrentProperties().GetByteOrDefault(12317, 0);
     }
 
     internal void SetPageNumberStyle(byte value)
@@ -203,7 +203,7 @@ internal class BinarySectionFormat
 
     internal ushort ColumnCount()
     {
-        return CurrentProperties().GetUShortOrDefault(45088, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(45088, 0);
     }
 
     internal void SetColumnCount(ushort value)
@@ -218,7 +218,7 @@ internal class BinarySectionFormat
 
     internal ushort ColumnSpacing()
     {
-        return CurrentProperties().GetUShortOrDefault(45087, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(45087, 0);
     }
 
     internal void SetColumnSpacing(ushort value)
@@ -231,7 +231,7 @@ internal class BinarySectionFormat
 
     internal byte LineNumberingMode()
     {
-        return CurrentProperties().GetByteOrDefault(12314, (byte)0);
+        return CurrentProperties().GetByteOrDefault(12314, 0);
     }
 
     internal void SetLineNumberingMode(byte value)
@@ -241,7 +241,7 @@ internal class BinarySectionFormat
 
     internal int LineNumberingStep()
     {
-        return CurrentProperties().GetByteOrDefault(20531, (byte)0);
+        return CurrentProperties().GetByteOrDefault(20531, 0);
     }
 
     internal void SetLineNumberingStep(int value)
@@ -256,7 +256,7 @@ internal class BinarySectionFormat
 
     internal short FooterDistance()
     {
-        return CurrentProperties().GetShortOrDefault(45093, (short)0);
+        return CurrentProperties().GetShortOrDefault(45093, 0);
     }
 
     internal void SetFooterDistance(short value)
@@ -286,7 +286,7 @@ internal class BinarySectionFormat
 
     internal byte VerticalAlignment()
     {
-        return CurrentProperties().GetByteOrDefault(12302, (byte)0);
+        return CurrentProperties().GetByteOrDefault(12302, 0);
     }
 
     internal void SetVerticalAlignment(byte value)
@@ -296,7 +296,7 @@ internal class BinarySectionFormat
 
     internal ushort LineNumberingDistance()
     {
-        return CurrentProperties().GetUShortOrDefault(20508, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(20508, 0);
     }
 
     internal void SetLineNumberingDistance(ushort value)
@@ -316,7 +316,7 @@ internal class BinarySectionFormat
 
     internal ushort PageNumberStart()
     {
-        return CurrentProperties().GetUShortOrDefault(36913, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(36913, 0);
     }
 
     internal void SetPageNumberStart(ushort value)
@@ -326,7 +326,7 @@ internal class BinarySectionFormat
 
     internal ushort LineNumberingStart()
     {
-        return CurrentProperties().GetUShortOrDefault(20530, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(20530, 0);
     }
 
     internal void SetLineNumberingStart(ushort value)
@@ -374,7 +374,7 @@ internal class BinarySectionFormat
 
     internal LineNumberingRestartMode LineNumberingRestart()
     {
-        return (LineNumberingRestartMode)CurrentProperties().GetByteOrDefault(12307, (byte)0);
+        return (LineNumberingRestartMode)CurrentProperties().GetByteOrDefault(12307, 0);
     }
 
     internal void SetLineNumberingRestart(LineNumberingRestartMode value)
@@ -384,7 +384,7 @@ internal class BinarySectionFormat
 
     internal ushort VerticalPosition()
     {
-        return CurrentProperties().GetUShortOrDefault(20501, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(20501, 0);
     }
 
     internal void SetVerticalPosition(ushort value)
@@ -396,7 +396,7 @@ internal class BinarySectionFormat
     {
         // The stored value is one less than the count. An absent property reads as 0 + 1 = 1, and
         // SetSectionCount stores value - 1 to match.
-        return (short)(CurrentProperties().GetShortOrDefault(20507, (short)0) + 1);
+        return (short)(CurrentProperties().GetShortOrDefault(20507, 0) + 1);
     }
 
     internal void SetSectionCount(short value)
@@ -408,7 +408,7 @@ internal class BinarySectionFormat
 
     internal short ParagraphSpacing()
     {
-        return CurrentProperties().GetShortOrDefault(36886, (short)0);
+        return CurrentProperties().GetShortOrDefault(36886, 0);
     }
 
     internal void SetParagraphSpacing(short value)
@@ -574,7 +574,7 @@ internal class BinarySectionFormat
 
     internal PageBordersApplyType BordersApplyTo()
     {
-        short value = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short value = CurrentProperties().GetShortOrDefault(21039, 0);
         // Only the low three bits are returned, and the higher bits that other accessors share are
         // ignored.
         return (PageBordersApplyType)(value & 7);
@@ -582,7 +582,7 @@ internal class BinarySectionFormat
 
     internal void SetBordersApplyTo(PageBordersApplyType value)
     {
-        short sprmValue = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short sprmValue = CurrentProperties().GetShortOrDefault(21039, 0);
         short sprmModifier = (short)(int)value;
         // Bits 0-2 of property 21039 hold the apply-to value; masking with 65528 keeps every other
         // bit. For example, a stored 0x0029 set to 3 becomes 0x0028 + 3 = 0x002B. The sum is only
@@ -598,7 +598,7 @@ internal class BinarySectionFormat
 
     internal bool BordersOnAllPages()
     {
-        short sprmValue = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short sprmValue = CurrentProperties().GetShortOrDefault(21039, 0);
         // Bits 3-4 are read as one field. Only the value 1 means "not on all pages", so a stored 2
         // or 3 still reads as true.
         return ((sprmValue & 24) >> 3) != 1;
@@ -606,7 +606,7 @@ internal class BinarySectionFormat
 
     internal void SetBordersOnAllPages(bool value)
     {
-        short sprmValue = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short sprmValue = CurrentProperties().GetShortOrDefault(21039, 0);
         int p = value ? 0 : 1;
         short sprmModifier = (short)(p << 3);
         // Masking with 65511 clears bits 3-4 before adding the flag shifted into bit 3. For
@@ -620,7 +620,7 @@ internal class BinarySectionFormat
 
     internal PageBorderOffsetFrom BorderOffsetFrom()
     {
-        short sprmValue = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short sprmValue = CurrentProperties().GetShortOrDefault(21039, 0);
         // Bits 5-7 hold the offset origin. For example, a stored 0x0040 gives (0x40 & 224) >> 5 =
         // 2.
         return (PageBorderOffsetFrom)((sprmValue & 224) >> 5);
@@ -628,7 +628,7 @@ internal class BinarySectionFormat
 
     internal void SetBorderOffsetFrom(PageBorderOffsetFrom value)
     {
-        short sprmValue = CurrentProperties().GetShortOrDefault(21039, (short)0);
+        short sprmValue = CurrentProperties().GetShortOrDefault(21039, 0);
         short sprmModifier = (short)((short)(int)value << 5);
         // Masking with 65311 clears bits 5-7 while keeping the apply-to and all-pages bits. The
         // enum value is shifted into place, so 1 adds 0x20.
@@ -643,7 +643,7 @@ internal class BinarySectionFormat
     {
         // The same off-by-one storage applies here. An absent property reads as 1, and
         // SetRowCount(1) stores 0.
-        return (ushort)(CurrentProperties().GetUShortOrDefault(20491, (ushort)0) + 1);
+        return (ushort)(CurrentProperties().GetUShortOrDefault(20491, 0) + 1);
     }
 
     internal void SetRowCount(ushort value)
@@ -666,7 +666,7 @@ internal class BinarySectionFormat
 
     internal byte PageHeightRule()
     {
-        return CurrentProperties().GetByteOrDefault(12350, (byte)0);
+        return CurrentProperties().GetByteOrDefault(12350, 0);
     }
 
     internal void SetPageHeightRule(byte value)
@@ -677,7 +677,7 @@ internal class BinarySectionFormat
     internal ushort FirstLineIndent()
     {
         // An absent property reads as 1, not 0.
-        return CurrentProperties().GetUShortOrDefault(20545, (ushort)1);
+        return CurrentProperties().GetUShortOrDefault(20545, 1);
     }
 
     internal void SetFirstLineIndent(ushort value)
@@ -688,7 +688,7 @@ internal class BinarySectionFormat
     internal ushort LeftIndent()
     {
         // An absent property reads as 2.
-        return CurrentProperties().GetUShortOrDefault(20546, (ushort)2);
+        return CurrentProperties().GetUShortOrDefault(20546, 2);
     }
 
     internal void SetLeftIndent(ushort value)
@@ -699,7 +699,7 @@ internal class BinarySectionFormat
     internal byte Orientation()
     {
         // An absent property reads as 1.
-        return CurrentProperties().GetByteOrDefault(12347, (byte)1);
+        return CurrentProperties().GetByteOrDefault(12347, 1);
     }
 
     internal void SetOrientation(byte value)
@@ -709,7 +709,7 @@ internal class BinarySectionFormat
 
     internal byte PaperSize()
     {
-        return CurrentProperties().GetByteOrDefault(12348, (byte)0);
+        return CurrentProperties().GetByteOrDefault(12348, 0);
     }
 
     internal void SetPaperSize(byte value)
@@ -719,7 +719,7 @@ internal class BinarySectionFormat
 
     internal ushort PageWidth()
     {
-        return CurrentProperties().GetUShortOrDefault(20543, (ushort)1);
+        return CurrentProperties().GetUShortOrDefault(20543, 1);
     }
 
     internal void SetPageWidth(ushort value)
@@ -729,7 +729,7 @@ internal class BinarySectionFormat
 
     internal ushort PageHeight()
     {
-        return CurrentProperties().GetUShortOrDefault(20544, (ushort)0);
+        return CurrentProperties().GetUShortOrDefault(20544, 0);
     }
 
     internal void SetPageHeight(ushort value)
