@@ -14,9 +14,9 @@ internal class SectorMath
     {
         if (isLarge)
         {
-            return (sector + 1u) * (uint)SectorSize;
+            return (sector + 1u) * SectorSize;
         }
-        return sector * (uint)SmallBlockSize;
+        return sector * SmallBlockSize;
     }
 
     internal static uint ConvertFromOffset(long offset, bool isLarge)
