@@ -63,13 +63,13 @@ internal class CharacterPropertyPage : BinaryIoHelper
 		this.offsets = new uint[block.GetCount() + 1];
 
 		Int32 i, j;
-		byte[] positions = new byte[(Int32)block.GetCount()];
+		byte[] positions = new byte[block.GetCount()];
 		Int32 headerLength = (block.GetCount() + 1) * sizeof(uint);
 		System.Buffer.BlockCopy(data, 0, this.offsets, 0, headerLength);
 
-		Array.Copy(data, headerLength, positions, 0, (Int32)block.GetCount());
+		Array.Copy(data, headerLength, positions, 0, block.GetCount());
 
-		this.sectors = new PropertySet2[(Int32)block.GetCount()];
+		this.sectors = new PropertySet2[block.GetCount()];
 		for (i = 0; i < block.GetCount(); i++)
 		{
 			j = positions[i] * 2;
