@@ -3377,7 +3377,7 @@ internal class SerializedDocument
 		{
 			return;
 		}
-		reader.BaseStream.Position = (long)(recordStart + this.headerCount * 8);
+		reader.BaseStream.Position = (recordStart + this.headerCount * 8);
 		this.ordinal2 = reader.ReadUInt16();
 		if(this.ordinal2 < 2)
 		{
