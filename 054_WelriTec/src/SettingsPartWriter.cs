@@ -40,7 +40,7 @@ internal class SettingsPartWriter
 		writer.WriteText(BookmarkStart.b("", key), EnumNameMapper2.FormatBreakKind(settings.AutoFormatType));
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.TrackRevisions);
 		WriteProtection(document, writer);
-		writer.WriteValue(BookmarkStart.b("", key), (object)document.Settings.DefaultTabStop);
+		writer.WriteValue(BookmarkStart.b("", key), document.Settings.DefaultTabStop);
 		writer.WriteFlagIfTrue(BookmarkStart.b("", key), settings.AutoHyphenation);
 		writer.WritePositiveInt(BookmarkStart.b("", key), settings.ConsecutiveHyphenLimit);
 		writer.WriteIntIfDifferent(BookmarkStart.b("", key), settings.HyphenationZone, 360);
@@ -168,7 +168,7 @@ internal class SettingsPartWriter
 			string name = BookmarkStart.b("", key);
 			string enforcement = document.EnforceDocProt ? BookmarkStart.b("", key) : BookmarkStart.b("", key);
 			writer.WriteAttributeString(name, enforcement);
-			writer.WriteAttributeString(BookmarkStart.b("", key), HtmlColorCodec.ObjectToHex((object)document.LegacyHash));
+			writer.WriteAttributeString(BookmarkStart.b("", key), HtmlColorCodec.ObjectToHex(document.LegacyHash));
 			writer.ᜐ();
 		}
 	}
