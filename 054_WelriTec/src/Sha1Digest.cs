@@ -330,7 +330,7 @@ internal class Sha1Digest
     {
         // Total message length in bytes, counted before this method's own ProcessBlock calls raise
         // processedBytes.
-        long totalLength = this.processedBytes + (long)count;
+        long totalLength = this.processedBytes + count;
         // Padding brings the length to 56 mod 64, leaving 8 bytes for the bit count; e.g. total
         // 100 gives 56 - 36 = 20.
         int padding = 56 - (int)(totalLength % 64L);
