@@ -1,6 +1,6 @@
 internal class ShapeFlags
 {
-	internal const uint FlagCount = (uint)46;
+	internal const uint FlagCount = 46;
 	private int location;
 	private RecordIndex container;
 
