@@ -3,7 +3,7 @@ internal partial class ShapeImporter
     private static void ApplyShapeOptions(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader)
     {
         int value;
-        shape.SetShapeAttribute(1980, (object)true);
+        shape.SetShapeAttribute(1980, true);
         while (reader.MoveToNextAttribute())
         {
             string text2;
@@ -41,7 +41,7 @@ internal partial class ShapeImporter
                 shape.SetShapeAttribute(1927, reader.GetValue());
                 break;
             case 1:
-                shape.SetShapeAttribute(1981, (object)reader.ReadShadowFlag());
+                shape.SetShapeAttribute(1981, reader.ReadShadowFlag());
                 break;
             case 2:
                 break;
@@ -49,19 +49,19 @@ internal partial class ShapeImporter
                 shape.SetShapeAttribute(1921, reader.GetValue());
                 break;
             case 4:
-                shape.SetShapeAttribute(1983, (object)reader.ReadShadowFlag());
+                shape.SetShapeAttribute(1983, reader.ReadShadowFlag());
                 break;
             case 5:
                 shape.SetShapeAttribute(1922, reader.GetValue());
                 break;
             case 6:
-                shape.SetShapeAttribute(1980, (object)reader.ReadShadowFlag());
+                shape.SetShapeAttribute(1980, reader.ReadShadowFlag());
                 break;
             case 7:
                 shape.SetShapeAttribute(1926, reader.GetValue());
                 break;
             case 8:
-                shape.SetShapeAttribute(1982, (object)reader.ReadShadowFlag());
+                shape.SetShapeAttribute(1982, reader.ReadShadowFlag());
                 break;
             case 9:
                 shape.SetShapeAttribute(1928, reader.GetValue());
@@ -112,7 +112,7 @@ internal partial class ShapeImporter
         {
             return;
         }
-        shape.SetShapeAttribute(key, (object)num);
+        shape.SetShapeAttribute(key, num);
     }
 
     private static void ApplyShapeEntries(WelriTec.Fields.Shape.ShapeBase shape, string style, DocumentContext context, DocumentReader reader, bool isTopLevel)
@@ -131,7 +131,7 @@ internal partial class ShapeImporter
         }
         if (flag)
         {
-            shape.SetShapeAttribute(4097, (object)WelriTec.Documents.TextWrappingStyle.Inline);
+            shape.SetShapeAttribute(4097, WelriTec.Documents.TextWrappingStyle.Inline);
         }
     }
 
@@ -211,10 +211,10 @@ internal partial class ShapeImporter
             shape.SetHeight(ParseDoubleOrDefault(value, 50.25));
             return;
         case 7:
-            shape.SetShapeAttribute(4, (object)ParseIntOrZero(value));
+            shape.SetShapeAttribute(4, ParseIntOrZero(value));
             return;
         case 8:
-            shape.SetShapeAttribute(4096, (object)ShapeEnumConverter.ParseFlipOrientation(value));
+            shape.SetShapeAttribute(4096, ShapeEnumConverter.ParseFlipOrientation(value));
             return;
         case 9:
             SetFlagByMatch(shape, 958, WelriTec.BookmarkStart.DecodeString("", 15), WelriTec.BookmarkStart.DecodeString("", 15), value);
@@ -223,7 +223,7 @@ internal partial class ShapeImporter
             zOrder = NumberParser.ParseInteger(value);
             if (zOrder < 0)
             {
-                shape.SetShapeAttribute(954, (object)true);
+                shape.SetShapeAttribute(954, true);
                 shape.TextWrappingStyle = WelriTec.Documents.TextWrappingStyle.Behind;
             }
             shape.ZOrder = zOrder;
@@ -245,42 +245,42 @@ internal partial class ShapeImporter
             SetTextAttribute(shape, 903, value);
             return;
         case 16:
-            shape.SetShapeAttribute(911, (object)EnumStringMaps.ShapeHorizontalAlignmentFromName(value));
+            shape.SetShapeAttribute(911, EnumStringMaps.ShapeHorizontalAlignmentFromName(value));
             return;
         case 17:
-            shape.SetShapeAttribute(912, (object)EmptyMarker.ParseRelativeHorizontalPosition(value));
+            shape.SetShapeAttribute(912, EmptyMarker.ParseRelativeHorizontalPosition(value));
             return;
         case 18:
-            shape.SetShapeAttribute(913, (object)EnumStringMaps.ShapeVerticalAlignmentFromName(value));
+            shape.SetShapeAttribute(913, EnumStringMaps.ShapeVerticalAlignmentFromName(value));
             return;
         case 19:
-            shape.SetShapeAttribute(914, (object)EmptyMarker.ParseRelativeVerticalPositionWithDefault(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
+            shape.SetShapeAttribute(914, EmptyMarker.ParseRelativeVerticalPositionWithDefault(value, WelriTec.Fields.Shape.RelativeVerticalPosition.Paragraph));
             return;
         case 20:
-            shape.SetShapeAttribute(133, (object)ShapeEnumConverter.ParseTextBoxWrapMode(value));
+            shape.SetShapeAttribute(133, ShapeEnumConverter.ParseTextBoxWrapMode(value));
             return;
         case 21:
             return;
         case 22:
-            shape.SetShapeAttribute(135, (object)ShapeEnumConverter.ParseTextBoxAnchor(value));
+            shape.SetShapeAttribute(135, ShapeEnumConverter.ParseTextBoxAnchor(value));
             return;
         case 23:
-            shape.SetShapeAttribute(1986, (object)NumberParser.ParseDistance(value));
+            shape.SetShapeAttribute(1986, NumberParser.ParseDistance(value));
             return;
         case 24:
-            shape.SetShapeAttribute(1987, (object)NumberParser.ParseDistance(value));
+            shape.SetShapeAttribute(1987, NumberParser.ParseDistance(value));
             return;
         case 25:
-            shape.SetShapeAttribute(1984, (object)NumberParser.ParseDistance(value));
+            shape.SetShapeAttribute(1984, NumberParser.ParseDistance(value));
             return;
         case 26:
-            shape.SetShapeAttribute(1985, (object)NumberParser.ParseDistance(value));
+            shape.SetShapeAttribute(1985, NumberParser.ParseDistance(value));
             return;
         case 27:
-            shape.SetShapeAttribute(1988, (object)EmptyMarker.ParseRelativeWidth(value));
+            shape.SetShapeAttribute(1988, EmptyMarker.ParseRelativeWidth(value));
             return;
         case 28:
-            shape.SetShapeAttribute(1989, (object)EmptyMarker.ParseRelativeHeight(value));
+            shape.SetShapeAttribute(1989, EmptyMarker.ParseRelativeHeight(value));
             return;
         default:
             return;
