@@ -61,12 +61,12 @@ internal partial class ShapeImporter
                 if (!shape.ShapePr.HasKey(4097) || wrappingStyle != TextWrappingStyle.Inline)
                 {
                     shape.ShapePr.Remove(954);
-                    shape.__n5feceb66ffc86f38d952786c(4097, (object)wrappingStyle);
+                    shape.__n5feceb66ffc86f38d952786c(4097, wrappingStyle);
                 }
             }
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 7))
             {
-                shape.__n5feceb66ffc86f38d952786c(4098, (object)(ShapeEnumConverter.ParseTextWrappingType(value)));
+                shape.__n5feceb66ffc86f38d952786c(4098, (ShapeEnumConverter.ParseTextWrappingType(value)));
             }
         }
     }
@@ -87,7 +87,7 @@ internal partial class ShapeImporter
                 continue;
 
             if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
-                border.SetAttr(2, (object)(ShapeEnumConverter.ParseBorderStyle(value)));
+                border.SetAttr(2, (ShapeEnumConverter.ParseBorderStyle(value)));
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
                 border.LineWidth = (NumberParser.adfp(value) / 8f);
             else if (name == BookmarkStart.b("ióÿ×ãìâØöíï×m", 19))
@@ -106,19 +106,19 @@ internal partial class ShapeImporter
         if ((value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
             || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
             || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11)))
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(true));
+            shape.__n5feceb66ffc86f38d952786c(key, (true));
         else if ((value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
             || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11))
             || (value == BookmarkStart.b("ióÿ×ãìâØöíï×m", 11)))
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(false));
+            shape.__n5feceb66ffc86f38d952786c(key, (false));
     }
 
     private static void SetFlagByMatch(ShapeBase shape, int key, string trueValue, string falseValue, string value)
     {
         if (value == trueValue)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(true));
+            shape.__n5feceb66ffc86f38d952786c(key, (true));
         else if (value == falseValue)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(false));
+            shape.__n5feceb66ffc86f38d952786c(key, (false));
     }
 
     private static BorderFormat2 CreateStyleValue(string text)
@@ -138,7 +138,7 @@ internal partial class ShapeImporter
     private static void SetValueAttribute(ShapeBase shape, int key, MeasurementParser context)
     {
         if (context.IsKnownUnit)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)context.ToEmus());
+            shape.__n5feceb66ffc86f38d952786c(key, context.ToEmus());
     }
 
     private static void SetParsedAttribute(ShapeBase shape, int key, string text)
@@ -149,7 +149,7 @@ internal partial class ShapeImporter
     private static void SetOptionalAttribute(ShapeBase shape, int key, MeasurementParser context)
     {
         if (context.IsUnitTwo)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)context.ToFixedPointOrWhole());
+            shape.__n5feceb66ffc86f38d952786c(key, context.ToFixedPointOrWhole());
     }
 
     private static void SetAlternateAttribute(ShapeBase shape, int key, string text)
@@ -159,7 +159,7 @@ internal partial class ShapeImporter
         context = new MeasurementParser(text);
 
         if (context.IsUnitThree)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(context.ToWholeNumber()));
+            shape.__n5feceb66ffc86f38d952786c(key, (context.ToWholeNumber()));
     }
 
     private static void SetMeasuredAttribute(ShapeBase shape, int key, string text)
@@ -168,9 +168,9 @@ internal partial class ShapeImporter
             return;
 
         if (key == 915)
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(NumberParser.adfp(text)));
+            shape.__n5feceb66ffc86f38d952786c(key, (NumberParser.adfp(text)));
         else
-            shape.__n5feceb66ffc86f38d952786c(key, (object)(NumberParser.adfw(text)));
+            shape.__n5feceb66ffc86f38d952786c(key, (NumberParser.adfw(text)));
     }
 
     private static int[] ParseRoundedInts(string text)
@@ -204,7 +204,7 @@ internal partial class ShapeImporter
             {
                 part = parts[index];
                 if (part != "")
-                    shape.__n5feceb66ffc86f38d952786c(0x147 + index, (object)(NumberParser.adfw(part)));
+                    shape.__n5feceb66ffc86f38d952786c(0x147 + index, (NumberParser.adfw(part)));
             }
         }
     }
@@ -275,7 +275,7 @@ internal partial class ShapeImporter
         {
             value = parts[index];
             if (value != "")
-                shape.__n5feceb66ffc86f38d952786c(key, (object)(PropertyFormatter.ParseFixedPoint(value)));
+                shape.__n5feceb66ffc86f38d952786c(key, (PropertyFormatter.ParseFixedPoint(value)));
             index++;
         }
     }
