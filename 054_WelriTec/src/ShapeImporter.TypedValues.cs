@@ -113,10 +113,10 @@ internal partial class ShapeImporter {
             return;
         }
         if (flowValue == "auto" && flowAltValue == WelriTec.BookmarkStart.DecodeString("", 2)) {
-            shape.SetShapeAttribute(136, (object)WelriTec.Fields.Shape.LayoutFlow.BottomToTop);
+            shape.SetShapeAttribute(136, WelriTec.Fields.Shape.LayoutFlow.BottomToTop);
             return;
         }
-        shape.SetShapeAttribute(136, (object)ShapeEnumConverter.ParseLayoutFlow(flowValue));
+        shape.SetShapeAttribute(136, ShapeEnumConverter.ParseLayoutFlow(flowValue));
     }
     private static void ParseFlags(WelriTec.Fields.Shape.ShapeBase shape, DocumentReader reader) {
         string name;
@@ -132,16 +132,16 @@ internal partial class ShapeImporter {
             if (LookupTables.FlagNames.TryGetValue(name, out index)) {
                 switch (index) {
                     case 1:
-                        shape.SetShapeAttribute(1281, (object)reader.ReadParsedValue());
+                        shape.SetShapeAttribute(1281, reader.ReadParsedValue());
                         break;
                     case 2:
-                        shape.SetShapeAttribute(1285, (object)reader.ReadParsedValue());
+                        shape.SetShapeAttribute(1285, reader.ReadParsedValue());
                         break;
                     case 3:
-                        shape.SetShapeAttribute(1286, (object)reader.ReadParsedValue());
+                        shape.SetShapeAttribute(1286, reader.ReadParsedValue());
                         break;
                     case 4:
-                        shape.SetShapeAttribute(1287, (object)reader.ReadParsedValue());
+                        shape.SetShapeAttribute(1287, reader.ReadParsedValue());
                         break;
                     case 5:
                         shape.SetShapeAttribute(1288, ParseRoundedInts(reader.GetValue()));
@@ -213,16 +213,16 @@ internal partial class ShapeImporter {
             if (LookupTables.PropertyNames.TryGetValue(name, out index)) {
                 switch (index) {
                     case 1:
-                        shape.SetShapeAttribute(832, (object)ShapeEnumConverter.ParseCalloutType(value));
+                        shape.SetShapeAttribute(832, ShapeEnumConverter.ParseCalloutType(value));
                         break;
                     case 2:
                         SetTextAttribute(shape, 833, value);
                         break;
                     case 3:
-                        shape.SetShapeAttribute(834, (object)ShapeEnumConverter.ParseCalloutAngle(value));
+                        shape.SetShapeAttribute(834, ShapeEnumConverter.ParseCalloutAngle(value));
                         break;
                     case 4:
-                        shape.SetShapeAttribute(835, (object)ShapeEnumConverter.ParseCalloutDropType(value));
+                        shape.SetShapeAttribute(835, ShapeEnumConverter.ParseCalloutDropType(value));
                         break;
                     case 5:
                         SetTextAttribute(shape, 836, value);
