@@ -123,8 +123,8 @@ internal class ShapeLayout
 	{
 		int coordSizeWidth = ishape.CoordSizeWidth;
 		int coordSizeHeight = ishape.CoordSizeHeight;
-		float num = szi.Width / (float)coordSizeWidth;
-		float num2 = szi.Height / (float)coordSizeHeight;
+		float num = szi.Width / coordSizeWidth;
+		float num2 = szi.Height / coordSizeHeight;
 		if (ishape is ShapeObject shapeObject && (shapeObject.LimoX != 0 || shapeObject.LimoY != 0))
 		{
 			// With limo set, both axes take the smaller ratio to match BuildMatrices.
@@ -162,12 +162,12 @@ internal class ShapeLayout
 				float d = pointF.Y;
 				if (positionMode == PositionMode.Horizontal)
 				{
-					if (c > (float)limoX)
+					if (c > limoX)
 					{
 						c += offset;
 					}
 				}
-				else if (d > (float)limoY)
+				else if (d > limoY)
 				{
 					d += offset;
 				}
@@ -194,9 +194,9 @@ internal class ShapeLayout
 		PointF[] array = new PointF[4]
 		{
 			PointF.Empty,
-			new PointF((float)shape.CoordSizeWidth, 0f),
+			new PointF(shape.CoordSizeWidth, 0f),
 			new PointF((float)shape.CoordSizeWidth, (float)shape.CoordSizeHeight),
-			new PointF(0f, (float)shape.CoordSizeHeight)
+			new PointF(0f, shape.CoordSizeHeight)
 		};
 		PointF[] array2 = array;
 		TransformPoints(array2, false);
@@ -260,8 +260,8 @@ internal class ShapeLayout
 	{
 		// Tile ScaleX and ScaleY are percentages of the source size, e.g. a 64-pixel width at 50
 		// gives 32.
-		rect.Width = (float)source.GetWidth() * txfmtoption.ScaleX / 100f;
-		rect.Height = (float)source.GetHeight() * txfmtoption.ScaleY / 100f;
+		rect.Width = source.GetWidth() * txfmtoption.ScaleX / 100f;
+		rect.Height = source.GetHeight() * txfmtoption.ScaleY / 100f;
 		AlignRect(ref rect, irfi, txfmtoption.Alignment);
 		rect.X += txfmtoption.OffsetX;
 		rect.Y += txfmtoption.OffsetY;
@@ -390,10 +390,10 @@ internal class ShapeLayout
 		int num4 = ignoreOrigin ? 0 : shape.CoordOriginY;
 		int coordSizeWidth = shape.CoordSizeWidth;
 		int coordSizeHeight = shape.CoordSizeHeight;
-		float num6 = (float)coordSizeWidth * 0.5f;
-		float num7 = (float)coordSizeHeight * 0.5f;
-		float num8 = size.Width / (float)coordSizeWidth;
-		float num9 = size.Height / (float)coordSizeHeight;
+		float num6 = coordSizeWidth * 0.5f;
+		float num7 = coordSizeHeight * 0.5f;
+		float num8 = size.Width / coordSizeWidth;
+		float num9 = size.Height / coordSizeHeight;
 		float a = (float)shape.Rotation;
 		// When LimoX or LimoY is set, scale is forced uniform (the smaller axis) and the spare
 		// room on the longer axis becomes offset, which TransformPoints adds to points past the
@@ -404,7 +404,7 @@ internal class ShapeLayout
 			if (num8 > num9)
 			{
 				positionMode = PositionMode.Horizontal;
-				offset = (float)coordSizeWidth * (float)((float)(num8 / num9) - 1f);
+				offset = coordSizeWidth * (float)((float)(num8 / num9) - 1f);
 				// The centre moves by half the offset so rotation pivots on the widened shape, not
 				// the original coord box.
 				num6 += offset * 0.5f;
@@ -412,7 +412,7 @@ internal class ShapeLayout
 			else
 			{
 				positionMode = PositionMode.Vertical;
-				offset = (float)coordSizeHeight * (float)((float)(num9 / num8) - 1f);
+				offset = coordSizeHeight * (float)((float)(num9 / num8) - 1f);
 				num7 += offset * 0.5f;
 			}
 			float num10 = Math.Min(num8, num9);
@@ -533,8 +533,8 @@ internal class ShapeLayout
 		int coordOriginY = shape.CoordOriginY;
 		int coordSizeWidth = shape.CoordSizeWidth;
 		int coordSizeHeight = shape.CoordSizeHeight;
-		float x = (float)coordSizeWidth * 0.5f;
-		float y = (float)coordSizeHeight * 0.5f;
+		float x = coordSizeWidth * 0.5f;
+		float y = coordSizeHeight * 0.5f;
 		if (size.IsEmpty)
 		{
 			size = shape.Size;
@@ -545,13 +545,13 @@ internal class ShapeLayout
 		// sideways.
 		if (swapAxes)
 		{
-			num = size.Height / (float)coordSizeHeight;
-			num2 = size.Width / (float)coordSizeWidth;
+			num = size.Height / coordSizeHeight;
+			num2 = size.Width / coordSizeWidth;
 		}
 		else
 		{
-			num = size.Width / (float)coordSizeWidth;
-			num2 = size.Height / (float)coordSizeHeight;
+			num = size.Width / coordSizeWidth;
+			num2 = size.Height / coordSizeHeight;
 		}
 		TransformMatrix matrix = new TransformMatrix();
 		matrix.Translate((float)(-coordOriginX), (float)(-coordOriginY), MatrixOrder.Append);
