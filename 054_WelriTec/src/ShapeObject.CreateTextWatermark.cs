@@ -15,7 +15,7 @@ internal partial class ShapeObject
 		}
 		if (HasShapeAttr(195))
 		{
-			textWatermark.FontSize = (float)((int)GetShapeAttr(195) >> 16);
+			textWatermark.FontSize = ((int)GetShapeAttr(195) >> 16);
 		}
 		if (HasShapeAttr(197))
 		{
