@@ -178,7 +178,7 @@ internal class ShapePathCodec
 
 		// Kinds of 0xA0 or more do not fit in three bits, so they are packed into the top byte
 		// with the count in the low byte.
-		if (((int)segmentInfo.GetState()) >= ((int)0xA0))
+		if (((int)segmentInfo.GetState()) >= (0xA0))
 		{
 			segment = segmentInfo.GetLevel();
 			segment |= ((int)segmentInfo.GetState()) << (0x008);
