@@ -63,7 +63,7 @@ internal abstract class ShapeRecordBase
     {
         var header = reader.ReadUInt16();
         var hasLongSizes = header == 65535;
-        var count = hasLongSizes ? (int)reader.ReadInt32() : header;
+        var count = hasLongSizes ? reader.ReadInt32() : header;
 
         reader.ReadInt16();
 
