@@ -666,9 +666,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 			System.Guid uid = blip.GetUid();
 			PictureBlipEntry entry = new PictureBlipEntry(this.OwnerDocument);
-			entry.GetHeader().Instance = (int)blip.GetLength();
-			entry.BseRecord().MajorVersion = (int)blip.GetLength();
-			entry.BseRecord().MinorVersion = (int)blip.GetLength();
+			entry.GetHeader().Instance = blip.GetLength();
+			entry.BseRecord().MajorVersion = blip.GetLength();
+			entry.BseRecord().MinorVersion = blip.GetLength();
 			entry.BseRecord().Uid = uid.ToByteArray();
 			entry.BseRecord().Format = 255;
 			entry.BseRecord().DataOffset = 1;
@@ -736,9 +736,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		PictureBlipEntry entry = new PictureBlipEntry(this.OwnerDocument);
 
-		entry.GetHeader().Instance = (int)blip.GetLength();
-		entry.BseRecord().MajorVersion = (int)blip.GetLength();
-		entry.BseRecord().MinorVersion = (int)blip.GetLength();
+		entry.GetHeader().Instance = blip.GetLength();
+		entry.BseRecord().MajorVersion = blip.GetLength();
+		entry.BseRecord().MinorVersion = blip.GetLength();
 		entry.BseRecord().Uid = blip.GetUid().ToByteArray();
 		entry.BseRecord().Format = 255;
 		entry.BseRecord().DataOffset = 1;
@@ -814,9 +814,9 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 
 		System.Guid uid = blip.GetUid();
 		entry = new PictureBlipEntry(this.OwnerDocument);
-		entry.GetHeader().Instance = (int)blip.GetLength();
-		entry.BseRecord().MajorVersion = (int)blip.GetLength();
-		entry.BseRecord().MinorVersion = (int)blip.GetLength();
+		entry.GetHeader().Instance = blip.GetLength();
+		entry.BseRecord().MajorVersion = blip.GetLength();
+		entry.BseRecord().MinorVersion = blip.GetLength();
 		entry.BseRecord().Uid = uid.ToByteArray();
 		entry.BseRecord().Format = 255;
 		entry.BseRecord().DataOffset = 1;
@@ -1439,7 +1439,7 @@ internal partial class ShapeRecordBuilder : EscherContainerBase
 	private uint ConvertAlphaToOpacity(byte alpha)
 	{
 		float transparency =
-			(float)(100d - (float)alpha / 2.55);
+			(float)(100d - alpha / 2.55);
 
 		if (transparency == 0f)
 		{
