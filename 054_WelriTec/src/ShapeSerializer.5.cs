@@ -333,9 +333,9 @@ internal class ShapeSerializer {
             }
             if (shape.IsTopLevel && !shape.IsInline) {
                 if (shape.BehindText && shape.ZOrder > 0L) {
-                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.TempZIndex);
+                    style.SetDouble(BookmarkStart.b("", stringKey), shape.TempZIndex);
                 } else {
-                    style.SetDouble(BookmarkStart.b("", stringKey), (double)shape.ZOrder);
+                    style.SetDouble(BookmarkStart.b("", stringKey), shape.ZOrder);
                 }
             }
             if (properties[958] != null) {
