@@ -143,7 +143,7 @@ internal partial class SortedArrayDictionary<TKey, TValue> : System.Collections.
     {
         SetCapacity(capacity);
     }
-    public SortedArrayDictionary(System.Collections.Generic.IDictionary<TKey, TValue> dictionary) : this(dictionary, (System.Collections.Generic.IComparer<TKey>)null)
+    public SortedArrayDictionary(System.Collections.Generic.IDictionary<TKey, TValue> dictionary) : this(dictionary, null)
     {
     }
     public virtual void Add(TKey key, TValue value)
@@ -297,7 +297,7 @@ internal partial class SortedArrayDictionary<TKey, TValue> : System.Collections.
         object foundKey;
         System.Collections.IDictionaryEnumerator enumerator;
         foundKey = null;
-        enumerator = (System.Collections.IDictionaryEnumerator)lookup.GetEnumerator();
+        enumerator = lookup.GetEnumerator();
         enumerator.Reset();
         while (enumerator.MoveNext())
         {
