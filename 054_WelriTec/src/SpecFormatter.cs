@@ -194,7 +194,7 @@ internal class SpecFormatter
 		string s = buffer.ToString();
 		buffer.Length = 0;
 		TitledValue value = ParseOffset(s);
-		bool isY = Utilities.IsOddNumber((long)valueCount);
+		bool isY = Utilities.IsOddNumber(valueCount);
 		if (isRelative)
 		{
 			if (isY)
