@@ -245,7 +245,7 @@ namespace Spire.CompoundFile.Doc
                     st = new MemoryStream();
                     available = 0;
                 }
-                st.SetLength(System.Math.Min((long)dirEntry.Size(), available));
+                st.SetLength(System.Math.Min(dirEntry.Size(), available));
             }
 
             return st;
@@ -368,7 +368,7 @@ namespace Spire.CompoundFile.Doc
 			if (entry.CachedSector < 0)
 			{
 				var sectNumber = entry.StartSector();
-				index = (int)sectNumber;
+				index = sectNumber;
 			}
 			else
 				index = entry.CachedSector;
@@ -548,7 +548,7 @@ namespace Spire.CompoundFile.Doc
 				//The current sector is written we pass to the next if data to write still remain
 				sectNumber = _sectorTable.GetChainEntry(sectNumber);
 			}
-			entry.SetSize((uint)System.Math.Max((long)entry.Size(), newEntryLength));
+			entry.SetSize((uint)System.Math.Max(entry.Size(), newEntryLength));
 		}
 
 		/// <summary>
