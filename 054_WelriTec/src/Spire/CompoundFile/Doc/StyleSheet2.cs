@@ -279,7 +279,7 @@ namespace Spire.CompoundFile.Doc
             {
                 throw new ArgumentOutOfRangeException(string.Format("Index must be 0(for {0}) and greater", GetStyleCount() - 1));
             }
-            if ((object)(result = GetStyle(index)) == ListOverrideHandle.dr)
+            if ((result = GetStyle(index)) == ListOverrideHandle.dr)
             {
                 styles[index] = (result = new ListOverrideHandle(this, name));
             }
