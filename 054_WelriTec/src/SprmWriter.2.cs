@@ -66,11 +66,11 @@ internal partial class SprmWriter
         }
         else
         {
-            borderFormat.SetColorIndex((byte)0x0);
+            borderFormat.SetColorIndex(0x0);
             borderFormat.SetColor(Color.Empty);
-            borderFormat.SetBorderType((byte)0x0);
-            borderFormat.SetLineWidth((byte)0x0);
-            borderFormat.SetSpace((byte)0x0);
+            borderFormat.SetBorderType(0x0);
+            borderFormat.SetLineWidth(0x0);
+            borderFormat.SetSpace(0x0);
             borderFormat.SetShadow(false);
         }
     }
@@ -91,7 +91,7 @@ internal partial class SprmWriter
             // position.
             if (settings == null)
             {
-                settings = new TabStopSettings((byte)0);
+                settings = new TabStopSettings(0);
             }
 
             Tab newTab = tabCollection.AddTab();
@@ -209,7 +209,7 @@ internal partial class SprmWriter
             {
                 paragraphFormat.ParaProps.Alignment(properties.Alignment);
             }
-            else if ((int)properties.RowAlignment != 0 && properties.RowAlignment != ParagraphJustify.Right)
+            else if (properties.RowAlignment != 0 && properties.RowAlignment != ParagraphJustify.Right)
             {
                 // A non-zero row alignment other than Right is copied as it is.
                 paragraphFormat.ParaProps.Alignment(properties.RowAlignment);
@@ -232,7 +232,7 @@ internal partial class SprmWriter
 
         // With no texture, only a back color that is not empty is copied, so an empty record color
         // never clears the existing back color.
-        if ((int)properties.Shading.GetTexture() == 0)
+        if (properties.Shading.GetTexture() == 0)
         {
             Color backColor = properties.Shading.GetBackColor();
             if (!backColor.IsEmpty)
@@ -242,7 +242,7 @@ internal partial class SprmWriter
         }
 
         // With a texture, all three shading values are copied, including empty colors.
-        if ((int)properties.Shading.GetTexture() != 0)
+        if (properties.Shading.GetTexture() != 0)
         {
             paragraphFormat.TextureStyle = properties.Shading.GetTexture();
             paragraphFormat.ForeColor = properties.Shading.GetForeColor();
@@ -505,7 +505,7 @@ internal partial class SprmWriter
             if (height < 0)
             {
                 // A negative height with height type 0 is made positive.
-                if ((int)row.HeightType == 0)
+                if (row.HeightType == 0)
                 {
                     height *= -1;
                 }
@@ -519,7 +519,7 @@ internal partial class SprmWriter
         }
 
         // A horizontal alignment of 0 is not written, so the default is left to the record.
-        if ((int)row.RowFormat.HorizontalAlignment != 0)
+        if (row.RowFormat.HorizontalAlignment != 0)
         {
             properties.TextAlignment = (ParagraphJustify)row.RowFormat.HorizontalAlignment;
             properties.CharacterAlignment = (ParagraphJustify)row.RowFormat.HorizontalAlignment;
@@ -600,7 +600,7 @@ internal partial class SprmWriter
                 break;
             case 33:
                 // Shading is only written when a texture is set.
-                if ((int)paragraphFormat.TextureStyle != 0)
+                if (paragraphFormat.TextureStyle != 0)
                 {
                     ApplyShading(properties, paragraphFormat.BackColor, paragraphFormat.ForeColor, paragraphFormat);
                 }
@@ -630,7 +630,7 @@ internal partial class SprmWriter
                 // unchanged.
                 if (properties.TableOverlap == 1)
                 {
-                    properties.LineHeight = (ushort)100;
+                    properties.LineHeight = 100;
                 }
                 break;
             case 55:
@@ -639,7 +639,7 @@ internal partial class SprmWriter
                 // HeightRuleFlags unchanged.
                 if (properties.TableJustification == 1)
                 {
-                    properties.HeightRuleFlags = (ushort)100;
+                    properties.HeightRuleFlags = 100;
                 }
                 break;
             case 56:
@@ -711,7 +711,7 @@ internal partial class SprmWriter
             ApplyShading(properties, paragraphFormat.BackColor, paragraphFormat.ForeColor, paragraphFormat);
         }
 
-        if ((int)paragraphFormat.TextureStyle != 0)
+        if (paragraphFormat.TextureStyle != 0)
         {
             ApplyShading(properties, paragraphFormat.BackColor, paragraphFormat.ForeColor, paragraphFormat);
         }
