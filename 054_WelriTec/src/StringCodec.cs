@@ -99,7 +99,7 @@ internal class StringCodec
         byteCount = Math.Min(byteCount, size - 2);
         byte[] bytes = reader.ReadBytes(byteCount);
         string text = Encoding.Unicode.GetString(bytes);
-        reader.BaseStream.Position = (long)(position + size);
+        reader.BaseStream.Position = (position + size);
         return text;
     }
 
