@@ -117,7 +117,7 @@ internal class StringTable2
 		// сохраняем количество строк в блоке
 		BitConverter.GetBytes(strings.Count).CopyTo(tmpData, 2);
 		// дополняем "магическими" байтами
-		tmpData[0] = tmpData[1] = (byte)(255);
+		tmpData[0] = tmpData[1] = (255);
 
 		// сохранить данные
 		stream.Write(tmpData, 0, tmpCaption);
