@@ -18,7 +18,7 @@ internal class StyleNameApplier
         }
         else
         {
-            styleId = (BuiltInStyleId)EmptyMarker.ParseStyleIdentifier(name);
+            styleId = EmptyMarker.ParseStyleIdentifier(name);
         }
 
         if (styleId != BuiltInStyleId.User)
