@@ -13,7 +13,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
     public SubdocumentReader(CompoundDocumentFile document) : base(document.FileStream)
     {
         this.document = document;
-        this.TextStore = ((DocumentChunkReader) document).Owner;
+        this.TextStore = document.Owner;
         this.CharacterOffset = document.CurrentStyleIndex;
         this.document.SavePosition();
         this.Setup();
@@ -87,7 +87,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
     protected override long FindNextBoundary(long length)
     {
         long limited = base.FindNextBoundary(length);
-        return Math.Min(limited, (long) this.Cursor.GetEndOffset());
+        return Math.Min(limited, this.Cursor.GetEndOffset());
     }
 
     protected override void Setup()
@@ -97,7 +97,7 @@ internal abstract class SubdocumentReader : DocumentChunkReader, FootnotePart
 
     protected virtual void MoveToPiece()
     {
-        this.FileStream.GetStream().Position = (long) this.Cursor.GetAdjustment(this.ChunkIndex2);
+        this.FileStream.GetStream().Position = this.Cursor.GetAdjustment(this.ChunkIndex2);
     }
 
     protected override void SeekTo(long offset)
