@@ -19,7 +19,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		document.arp = true;
 		this.WriteStyles(context);
 		this.WriteDefaultFonts(document, context.Context.Styles);
-		document.FontSubstitutionTable = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e().GetProperties();
+		document.FontSubstitutionTable = context.__n6b86b273ff34fce19d6b804e().GetProperties();
 		this.WriteEscherData(context);
 		this.ResetState();
 		this.WriteSubdocument(context, WelriTec.Core.WordSubdocument.Footnote);
@@ -30,7 +30,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		do
 		{
 			section = document.AddSection();
-			this.nae((DocumentChunkReader)context, section.Body);
+			this.nae(context, section.Body);
 			this.WriteSectionContent(context, section);
 		}
 		while (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd);
@@ -77,7 +77,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 
 	private void WriteStyles(CompoundDocumentFile context)
 	{
-		Spire.CompoundFile.Doc.StyleSheet2 styleSheet = ((DocumentChunkReader)context).__n6b86b273ff34fce19d6b804e();
+		Spire.CompoundFile.Doc.StyleSheet2 styleSheet = context.__n6b86b273ff34fce19d6b804e();
 		int styleCount = styleSheet.GetStyleCount();
 		Dictionary<string, int> nameCounts = new Dictionary<string, int>();
 		for (int i = 0; i < styleCount; i++)
@@ -162,7 +162,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 				{
 					int listId = styleInfo.ek().FrameHeight;
 					int levelNumber = styleInfo.ek().TableCellSpacing;
-					ListStyleWriter.ApplyListLevels(listId, levelNumber, paragraphStyle.ListFormat, (DocumentChunkReader)context);
+					ListStyleWriter.ApplyListLevels(listId, levelNumber, paragraphStyle.ListFormat, context);
 					if (paragraphStyle.ListFormat.CurrentListLevel != null)
 					{
 						paragraphStyle.ListFormat.CurrentListLevel.ParaStyleName = paragraphStyle.StyleId.Replace(Convert.ToChar(13).ToString(), string.Empty);
@@ -305,8 +305,8 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 	{
 		if (context.__n4e07408562bedb8b60ce05c1() != WelriTec.Core.WordChunkType.DocumentEnd)
 		{
-			this.nae((DocumentChunkReader)context, this.naa().ListFormat);
-			this.nae((DocumentChunkReader)context, this.naa().BreakCharacterFormat);
+			this.nae(context, this.naa().ListFormat);
+			this.nae(context, this.naa().BreakCharacterFormat);
 			this.nae((DocumentChunkReader)context, (WelriTec.Interface.IParagraph)this.naa());
 			this.nae((WelriTec.Interface.IParagraph)this.naa(), (DocumentChunkReader)context);
 		}
@@ -364,7 +364,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			}
 			if (context.PropertyTable.ZoomPercent() != 0 && context.PropertyTable.ZoomPercent() != 100)
 			{
-				this.mzz.ViewSetup.SetZoomPercent((int)context.PropertyTable.ZoomPercent());
+				this.mzz.ViewSetup.SetZoomPercent(context.PropertyTable.ZoomPercent());
 			}
 		}
 		this.mzz.StandardAsciiFont = context.psz();
@@ -523,10 +523,10 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 			{
 				ByteBlob symbol = chunk.__ne7f6c011776e8db7cd330b54().ego();
 				footnote.SymbolCode = symbol.mfp();
-				footnote.SymbolFontName = chunk.__n6b86b273ff34fce19d6b804e().GetNames()[(int)symbol.mfn()];
+				footnote.SymbolFontName = chunk.__n6b86b273ff34fce19d6b804e().GetNames()[symbol.mfn()];
 			}
 			this.nae(chunk, footnote.MarkerCharacterFormat);
-			this.nae(chunk, (WelriTec.Interface.IParagraph)this.naa());
+			this.nae(chunk, this.naa());
 			if (footnote.FootnoteType == WelriTec.FootnoteType.Endnote)
 			{
 				this.mzz.Endnotes.Add(footnote);
@@ -570,7 +570,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 		if (paragraph != null && paragraph.Text.StartsWith(text))
 		{
-			((DocumentChunkReader)context).__n5feceb66ffc86f38d952786c(text);
+			context.__n5feceb66ffc86f38d952786c(text);
 			return true;
 		}
 		marker = context.__nef2d127de37b942baad06145();
@@ -588,7 +588,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		if (textBox != null)
 		{
 			textBox.Format.OrderIndex = this.GetOrderIndex(this.mzz.Escher.ShapeIndex(), properties.GetId());
-			CharacterSprmHelper.ApplyFromPropertyContainer((PropertyContainer)chunk, textBox.CharacterFormat);
+			CharacterSprmHelper.ApplyFromPropertyContainer(chunk, textBox.CharacterFormat);
 			this.naa().Items.Add(textBox);
 		}
 	}
@@ -705,7 +705,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		}
 		WelriTec.Documents.CommentMark value = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk, WelriTec.Documents.CommentMarkType.CommentStart);
 		WelriTec.Documents.CommentMark commentMark = new WelriTec.Documents.CommentMark(this.mzz, comment.Format.TagBkmk, WelriTec.Documents.CommentMarkType.CommentEnd);
-		WelriTec.Fields.ParagraphBase paragraphBase = (WelriTec.Fields.ParagraphBase)comment.Items[0];
+		WelriTec.Fields.ParagraphBase paragraphBase = comment.Items[0];
 		if (paragraphBase.PreviousSibling != null)
 		{
 			int index = paragraphBase.Index;
@@ -715,7 +715,7 @@ internal partial class SubdocumentWriters : DocumentWriterBase
 		{
 			paragraphBase.OwnerParagraph.Items.Insert(0, value);
 		}
-		WelriTec.Fields.ParagraphBase paragraphBase2 = (WelriTec.Fields.ParagraphBase)comment.Items[comment.Items.Count - 1];
+		WelriTec.Fields.ParagraphBase paragraphBase2 = comment.Items[comment.Items.Count - 1];
 		if (paragraphBase2.NextSibling != null)
 		{
 			int index2 = paragraphBase2.Index;
