@@ -132,19 +132,19 @@ internal class SummaryInformation
         BinaryCodec.WriteUInt16(stream, reserved);
         // Placeholder for the slot Parse skips before the title; writing it keeps the two layouts
         // aligned.
-        BinaryCodec.WriteUInt16(stream, (ushort)0);
+        BinaryCodec.WriteUInt16(stream, 0);
         WriteEntry(stream, title);
         WriteEntry(stream, author);
         WriteEntry(stream, subject);
         WriteEntry(stream, keywords);
-        BinaryCodec.WriteUInt16(stream, (ushort)0);
+        BinaryCodec.WriteUInt16(stream, 0);
         WriteEntry(stream, comments);
         WriteEntry(stream, company);
         WriteEntry(stream, manager);
         WriteEntry(stream, category);
         for (int i = 0; i < 7; i++)
         {
-            BinaryCodec.WriteUInt16(stream, (ushort)0);
+            BinaryCodec.WriteUInt16(stream, 0);
         }
         // The body is cut to its first 15 characters before writing, and the field itself is
         // changed, so Body returns the truncated text afterwards.
@@ -188,7 +188,7 @@ internal class SummaryInformation
         }
         else
         {
-            BinaryCodec.WriteUInt16(stream, (ushort)0);
+            BinaryCodec.WriteUInt16(stream, 0);
         }
     }
 }
