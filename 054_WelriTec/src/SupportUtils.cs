@@ -363,7 +363,7 @@ internal class SupportUtils
 	{
 		foreach (char c in value)
 		{
-			if (!IsAsciiDigit((int)c))
+			if (!IsAsciiDigit(c))
 			{
 				return false;
 			}
