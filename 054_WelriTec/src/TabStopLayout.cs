@@ -351,9 +351,9 @@ internal class TabStopLayout : BlockSpacing, IDisposable
 			}
 			else if (isTabPosExist)
 			{
-				layout.stops[position].Justification = (TabJustification)tab.Justification;
+				layout.stops[position].Justification = tab.Justification;
 				layout.stops[position].Position = (tab.Position != 0f ? tab.Position : tab.DeletePosition / fTabCoeffConvert) + fOffset;
-				layout.stops[position].Leader = (TabLeader)tab.TabLeader;
+				layout.stops[position].Leader = tab.TabLeader;
 			}
 		}
 	}
