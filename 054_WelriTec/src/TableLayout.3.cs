@@ -450,7 +450,7 @@ internal class TableLayout
 		ReadRowFormats(A_0);
 		ReadDefaultRowGroup(A_0);
 		WriteTableFrameSprms(A_0);
-		SetAutoFitEnabled(A_0.vhg(13316, (byte)0) == 1);
+		SetAutoFitEnabled(A_0.vhg(13316, 0) == 1);
 		byte[] array = A_0.vhi(54835);
 		if (array != null && array.Length == 6)
 		{
