@@ -1074,7 +1074,7 @@ internal class TableLayout2 : IDisposable
     {
         ArrayList arrayList = new ArrayList();
         float num = 0f;
-        arrayList.Add((object)num);
+        arrayList.Add(num);
         int index = 0;
         for (int count = this.rows.Count; index < count; ++index)
         {
@@ -1085,8 +1085,8 @@ internal class TableLayout2 : IDisposable
                 // edge once. The result is the union of every row's cell edges. Example: rows
                 // 30+70 and 50+50 give 0, 30, 50, 100.
                 num = (float)Math.Round(num + row.FindCell(index2).GetLayoutWidth(), 4);
-                if (!arrayList.Contains((object)num))
-                    arrayList.Add((object)num);
+                if (!arrayList.Contains(num))
+                    arrayList.Add(num);
             }
             // Each row's running edge restarts at the table's left edge.
             num = 0.0f;
@@ -1612,7 +1612,7 @@ internal class TableLayout2 : IDisposable
         }
         // columnCount keeps the largest GetCount seen across rows. consistentCellCount turns false as
         // soon as a row differs from it.
-        this.columnCount = (ushort)Math.Max((int)this.ColumnCount(), A_1.GetCount());
+        this.columnCount = (ushort)Math.Max(this.ColumnCount(), A_1.GetCount());
         if (!this.isSealed && A_1.GetFixed())
         {
             this.isSealed = true;
@@ -1621,7 +1621,7 @@ internal class TableLayout2 : IDisposable
         {
             this.widthRule = false;
         }
-        this.maxRowCells = (ushort)Math.Max((int)this.maxRowCells, A_1.GetTotalSpan());
+        this.maxRowCells = (ushort)Math.Max(this.maxRowCells, A_1.GetTotalSpan());
         float rowMinimum = A_1.GetRoundedWidth();
         // float.MaxValue means no row has been added yet. Rows whose value is 1 do not make the
         // minimum inconsistent.
@@ -1675,12 +1675,12 @@ internal class TableLayout2 : IDisposable
             }
             if (A_2)
             {
-                LayoutGridCell cell = row.GetCell((int)A_0);
+                LayoutGridCell cell = row.GetCell(A_0);
                 cell.SetWidth(cell.GetWidth() + A_1);
             }
             else
             {
-                row.GetCell((int)A_0).SetWidth(A_1);
+                row.GetCell(A_0).SetWidth(A_1);
             }
         }
     }
