@@ -139,7 +139,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 IIndexedCollection nextCell = qbs().GetCell(qbt() + 1, spanEnd);
                 if (nextCell != null)
                 {
-                    nextCellSpans = (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
+                    nextCellSpans = (nextCell.GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
                 }
             }
             if ((cellSpans || cellLayout.IsVerticalMergeStart) && !nextCellSpans)
