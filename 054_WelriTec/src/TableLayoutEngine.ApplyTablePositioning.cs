@@ -77,7 +77,7 @@ internal partial class TableLayoutEngine : LayoutBase
                         WelriTec.Documents.Paragraph paragraph = table.TextBoxFormat.OwnerBase.OwnerBase as WelriTec.Documents.Paragraph;
                         // A paragraph-anchored text box is measured from the position its owning
                         // paragraph reports through its cell metrics.
-                        bounds.Y = ((object)((IIndexable)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).GetTop() + positioning.VertPosition;
+                        bounds.Y = (((IIndexable)paragraph).GetLayoutInfo() as ParagraphLayoutInfo).GetTop() + positioning.VertPosition;
                     }
                     else
                     {
@@ -156,7 +156,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     && table.TextBox.OwnerParagraph != null)
                 {
                     WelriTec.Documents.Paragraph paragraph = table.TextBox.OwnerParagraph;
-                    float paragraphPosition = eiq().GetActiveItem().ComputeTextBoxY(paragraph, (object)((IIndexable)paragraph).GetLayoutInfo() as ParagraphLayoutInfo, bounds.Location, eiq(), table.TextBoxFormat);
+                    float paragraphPosition = eiq().GetActiveItem().ComputeTextBoxY(paragraph, ((IIndexable)paragraph).GetLayoutInfo() as ParagraphLayoutInfo, bounds.Location, eiq(), table.TextBoxFormat);
                     // A zero paragraph position means none was found, and the table's own offset
                     // is used instead: added within a cell, absolute otherwise.
                     if (paragraphPosition != 0f)
@@ -218,7 +218,7 @@ internal partial class TableLayoutEngine : LayoutBase
             && qbe.TableFormat.Positioning.VertRelationTo == WelriTec.VerticalRelation.Page
             && !(qbe.OwnerTextBody is WelriTec.TableCell))
         {
-            RectangleF columnBounds = ((object)eij as SectionLayouter).LastBounds;
+            RectangleF columnBounds = (eij as SectionLayouter).LastBounds;
             bounds.Height = columnBounds.Height;
         }
     }
