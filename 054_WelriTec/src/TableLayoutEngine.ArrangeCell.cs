@@ -125,7 +125,7 @@ internal partial class TableLayoutEngine : LayoutBase
         {
             cellLayout = this.qbs().GetCell(this.qbt(), this.qat);
         }
-        return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
+        return LayoutBase.ejl(cellLayout, this.eij, (float)this.eii.hus());
     }
 
     private LayoutBase GetCurrentElement()
@@ -134,7 +134,7 @@ internal partial class TableLayoutEngine : LayoutBase
         if (this.qat > -1 && this.qat < this.qbe.Rows[this.qbt()].Cells.Count)
         {
             IIndexedCollection cellLayout = this.qbs().GetCell(this.qbt(), this.qat);
-            return LayoutBase.ejl((IIndexable)cellLayout, this.eij, (float)this.eii.hus());
+            return LayoutBase.ejl(cellLayout, this.eij, (float)this.eii.hus());
         }
         return null;
     }
