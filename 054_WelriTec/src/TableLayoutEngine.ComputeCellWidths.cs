@@ -66,7 +66,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 {
                     LayoutGridCell gridBeforeCell = new LayoutGridCell(cells);
 
-                    gridBeforeCell.SetColumnIndex((int)gridColumn);
+                    gridBeforeCell.SetColumnIndex(gridColumn);
                     gridBeforeCell.SetSpan(row.RowFormat.GridBefore);
 
                     if (row.RowFormat.GridBeforeWidth.HasPreferredWidth)
@@ -91,7 +91,7 @@ internal partial class TableLayoutEngine : LayoutBase
                         LayoutGridCell fillCell = new LayoutGridCell(cells);
 
                         fillCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
-                        fillCell.SetColumnIndex((int)gridColumn);
+                        fillCell.SetColumnIndex(gridColumn);
 
                         cells.AddMergedCell(gridColumn, fillCell, gridBeforeIndex);
                         gridColumn++;
@@ -129,12 +129,12 @@ internal partial class TableLayoutEngine : LayoutBase
                 layoutCell.SetPreferredWidth(layoutCell.GetWidth());
                 layoutCell.SetHorizontalMerge(cell.CellFormat.HorizontalMerge);
                 layoutCell.SetVerticalMerge(cell.CellFormat.VerticalMerge);
-                layoutCell.SetSpan((int)cell.GridSpan);
+                layoutCell.SetSpan(cell.GridSpan);
                 layoutCell.SetWidthType(cell.WidthType);
                 layoutCell.SetMargins(paddingWidth);
                 layoutCell.SetSpacing(spacing);
                 layoutCell.SetTopEdge(cell.Tables.Count > 0);
-                layoutCell.SetColumnIndex((int)gridColumn);
+                layoutCell.SetColumnIndex(gridColumn);
 
                 if (cell.Scaling != 100f || cell.WidthType == WelriTec.FtsWidth.Percentage)
                     layoutCell.SetScale(cell.Scaling / 100f);
@@ -305,7 +305,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     LayoutGridCell spanCell = new LayoutGridCell(cells);
 
                     spanCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
-                    spanCell.SetColumnIndex((int)gridColumn);
+                    spanCell.SetColumnIndex(gridColumn);
 
                     cells.AddMergedCell(gridColumn, spanCell, spanStart);
                     gridColumn++;
@@ -316,7 +316,7 @@ internal partial class TableLayoutEngine : LayoutBase
                     LayoutGridCell gridAfterCell = new LayoutGridCell(cells);
 
                     gridAfterCell.SetSpan(row.RowFormat.GridAfter);
-                    gridAfterCell.SetColumnIndex((int)gridColumn);
+                    gridAfterCell.SetColumnIndex(gridColumn);
 
                     if (row.RowFormat.GridAfterWidth.HasPreferredWidth)
                     {
@@ -340,7 +340,7 @@ internal partial class TableLayoutEngine : LayoutBase
                         LayoutGridCell fillCell = new LayoutGridCell(cells);
 
                         fillCell.SetHorizontalMerge(WelriTec.Documents.CellMerge.Continue);
-                        fillCell.SetColumnIndex((int)gridColumn);
+                        fillCell.SetColumnIndex(gridColumn);
 
                         cells.AddMergedCell(gridColumn, fillCell, gridAfterIndex);
                         gridColumn++;
