@@ -185,7 +185,7 @@ internal partial class TableLayoutEngine : LayoutBase
 		}
 		if (tableCell != null && tableCell.CellFormat.HorizontalMerge == CellMerge.Continue && previousCell != null && previousCell.CellFormat.HorizontalMerge != CellMerge.None)
 		{
-			element = new LayoutElement((IIndexable)tableCell);
+			element = new LayoutElement(tableCell);
 			element.skf(bounds);
 		}
 		else
