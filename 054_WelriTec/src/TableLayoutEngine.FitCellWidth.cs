@@ -151,7 +151,7 @@ internal partial class TableLayoutEngine : LayoutBase
             IIndexedCollection nextCell = qbs().GetCell(qbt() + 1, index);
             if (nextCell != null)
             {
-                _ = (((IIndexable)nextCell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
+                _ = (nextCell.GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
             }
         }
 
@@ -220,8 +220,8 @@ internal partial class TableLayoutEngine : LayoutBase
         do
         {
             IIndexedCollection cell = qbs().GetCell(rowIndex, index);
-            mergeStart = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeStart;
-            continued = (((IIndexable)cell).GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
+            mergeStart = (cell.GetLayoutInfo() as CellLayout).IsVerticalMergeStart;
+            continued = (cell.GetLayoutInfo() as CellLayout).IsVerticalMergeContinue;
             if (continued)
             {
                 rowIndex--;
