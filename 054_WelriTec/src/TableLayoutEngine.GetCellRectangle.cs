@@ -232,7 +232,7 @@ internal partial class TableLayoutEngine : LayoutBase
         float width = cell.LayoutWidth;
         if (width == 0f && !mergedWithPrevious)
         {
-            IIndexable indexed = (IIndexable)qbe.Rows[rowIndex].Cells[cellIndex];
+            IIndexable indexed = qbe.Rows[rowIndex].Cells[cellIndex];
             width = (float)((indexed.GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
                 + (indexed.GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq()
                 + (indexed.GetLayoutInfo() as LayoutInfo).__n4fc82b26aecb47d2868c4efb().ucp()
@@ -366,9 +366,9 @@ internal partial class TableLayoutEngine : LayoutBase
         RectangleF bounds = qaw.sli();
         // The area is widened by the first border pair and extended down to the page bottom plus a
         // further border value.
-        area.Width = bounds.Width + (float)((((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
-            + (((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq());
-        area.Height = qaw.sli().Bottom - area.Top + (float)(((IIndexable)qbs()).GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucs();
+        area.Width = bounds.Width + (float)((qbs().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucp()
+            + (qbs().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucq());
+        area.Height = qaw.sli().Bottom - area.Top + (float)(qbs().GetLayoutInfo() as LayoutInfo).__n4a44dc15364204a80fe80e90().ucs();
         DocumentLayout.skf(area);
     }
 
