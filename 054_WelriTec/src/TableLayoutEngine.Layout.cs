@@ -154,7 +154,7 @@ internal partial class TableLayoutEngine : LayoutBase
         Font font = this.qbe.Rows[0].Cells[0].LastParagraph != null
             ? this.qbe.Rows[0].Cells[0].LastParagraph.BreakCharacterFormat.Font
             : this.qbe.Rows[0].Cells[0].CharacterFormat.Font;
-        SizeF textSize = this.eiq().MeasureText("", font, (StringFormat)null);
+        SizeF textSize = this.eiq().MeasureText("", font, null);
         textSize.Width = this.qbe.LayoutWidth;
         Section ownerSection = this.qbe.OwnerSection();
         RectangleF tableBounds = this.qbe.TableBounds;
