@@ -113,7 +113,7 @@ internal partial class TableLayoutEngine : LayoutBase
         while (rowIndex > -1)
         {
             column = FindSpanEnd(rowIndex, startColumn);
-            CellLayout cellLayout = ((IIndexable)GetCellGrid().GetCell(rowIndex, column)).GetLayoutInfo() as CellLayout;
+            CellLayout cellLayout = (GetCellGrid().GetCell(rowIndex, column)).GetLayoutInfo() as CellLayout;
             if (!cellLayout.IsVerticalMergeStart && !cellLayout.IsVerticalMergeContinue)
             {
                 return;
@@ -125,7 +125,7 @@ internal partial class TableLayoutEngine : LayoutBase
                 IIndexedCollection previousCell = GetCellGrid().GetCell(rowIndex - 1, column);
                 if (previousCell != null)
                 {
-                    CellLayout previousLayout = ((IIndexable)previousCell).GetLayoutInfo() as CellLayout;
+                    CellLayout previousLayout = previousCell.GetLayoutInfo() as CellLayout;
                     if (!previousLayout.IsVerticalMergeStart && !previousLayout.IsVerticalMergeContinue)
                     {
                         cellLayout.IsVerticalMergeStart = true;
@@ -213,7 +213,7 @@ internal partial class TableLayoutEngine : LayoutBase
             // top padding is taken off the height.
             if (cellLayout.IsVerticalMergeStart && DocumentLayout.GetChildren().Count <= rowIndex)
             {
-                LayoutElement cellElement = new LayoutElement((IIndexable)GetCellGrid().GetCell(rowIndex, column));
+                LayoutElement cellElement = new LayoutElement(GetCellGrid().GetCell(rowIndex, column));
                 bool cellIsHeader = false;
                 if (cellElement.GetEntity() is TableCell)
                 {
