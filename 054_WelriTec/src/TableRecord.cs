@@ -26,16 +26,16 @@ internal class TableRecord
 		int word = 0;
 		while (word < wordCount)
 		{
-			uint byte0 = (uint)data[position++];
-			uint byte1 = (uint)data[position++];
-			uint byte2 = (uint)data[position++];
-			uint byte3 = (uint)data[position++];
+			uint byte0 = data[position++];
+			uint byte1 = data[position++];
+			uint byte2 = data[position++];
+			uint byte3 = data[position++];
 			sum += (int)(byte3 | byte2 << 8 | byte1 << 16 | byte0 << 24);
 			word++;
 		}
-		uint tail0 = (position < length) ? (uint)data[position++] : 0u;
-		uint tail1 = (position < length) ? (uint)data[position++] : 0u;
-		uint tail2 = (position < length) ? (uint)data[position] : 0u;
+		uint tail0 = (position < length) ? data[position++] : 0u;
+		uint tail1 = (position < length) ? data[position++] : 0u;
+		uint tail2 = (position < length) ? data[position] : 0u;
 		sum += (int)(tail2 << 8 | tail1 << 16 | tail0 << 24);
 		return sum;
 	}
