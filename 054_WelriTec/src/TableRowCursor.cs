@@ -69,6 +69,6 @@ internal class TableRowCursor : RangeCursorBase
 
     internal override long GetNextBoundary(long offset)
     {
-        return Math.Min(base.GetNextBoundary(offset), (long)nextRowBoundary);
+        return Math.Min(base.GetNextBoundary(offset), nextRowBoundary);
     }
 }
