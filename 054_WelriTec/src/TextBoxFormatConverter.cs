@@ -128,7 +128,7 @@ internal class TextBoxFormatConverter
             if (num2 != uint.MaxValue)
             {
                 // Line width and wrap distances are stored in EMUs: 12700 EMUs give 1 point.
-                format.LineWidth = (float)num2 / 12700f;
+                format.LineWidth = num2 / 12700f;
             }
             num2 = builder.GetPropertyValue(461);
             if (num2 != uint.MaxValue)
@@ -172,7 +172,7 @@ internal class TextBoxFormatConverter
             num2 = builder.GetPropertyValue(385);
             if (num2 != uint.MaxValue)
             {
-                if ((int)format.FillEfects.Type == 0)
+                if (format.FillEfects.Type == 0)
                 {
                     format.FillColor = ColorConverter.sfe(num2);
                 }
@@ -193,11 +193,11 @@ internal class TextBoxFormatConverter
                     // Property 386 is a fraction of 65535, and opacity is one minus that fraction,
                     // rounded to two places. For example, 32768 gives 1 - 0.50000763, which rounds
                     // to 0.5.
-                    format.Opacity = (float)Math.Round((double)(1f - (float)num2 / 65535f), 2);
+                    format.Opacity = (float)Math.Round((double)(1f - num2 / 65535f), 2);
                 }
                 else
                 {
-                    format.Opacity = (float)num2;
+                    format.Opacity = num2;
                 }
             }
             // This runs after the fill colour steps and overrides them. If flag bit 0x100000 is
@@ -220,7 +220,7 @@ internal class TextBoxFormatConverter
                 // NoLine is the inverse of bit 8, so a set bit 8 means a line is drawn.
                 format.NoLine = (num2 & 8) == 0;
             }
-            format.TextBoxIdentificator = (float)builder.GetPropertyValue(128);
+            format.TextBoxIdentificator = builder.GetPropertyValue(128);
             num2 = builder.GetPropertyValue(959);
             if (num2 != uint.MaxValue)
             {
@@ -235,22 +235,22 @@ internal class TextBoxFormatConverter
             num2 = builder.GetPropertyValue(900);
             if (num2 != uint.MaxValue)
             {
-                format.WrapDistanceLeft = (float)num2 / 12700f;
+                format.WrapDistanceLeft = num2 / 12700f;
             }
             num2 = builder.GetPropertyValue(902);
             if (num2 != uint.MaxValue)
             {
-                format.WrapDistanceRight = (float)num2 / 12700f;
+                format.WrapDistanceRight = num2 / 12700f;
             }
             num2 = builder.GetPropertyValue(903);
             if (num2 != uint.MaxValue)
             {
-                format.WrapDistanceBottom = (float)num2 / 12700f;
+                format.WrapDistanceBottom = num2 / 12700f;
             }
             num2 = builder.GetPropertyValue(901);
             if (num2 != uint.MaxValue)
             {
-                format.WrapDistanceTop = (float)num2 / 12700f;
+                format.WrapDistanceTop = num2 / 12700f;
             }
             // The layout runs after the origins were read from shapeProperties, so its origins and
             // alignments replace those values. It also sets origins when preserveOrigins is true.
@@ -311,22 +311,22 @@ internal class TextBoxFormatConverter
             uint num = builder.GetPropertyValue(129);
             if (num != uint.MaxValue)
             {
-                format.InternalMargin.Left = (float)num / 12700f;
+                format.InternalMargin.Left = num / 12700f;
             }
             num = builder.GetPropertyValue(131);
             if (num != uint.MaxValue)
             {
-                format.InternalMargin.Right = (float)num / 12700f;
+                format.InternalMargin.Right = num / 12700f;
             }
             num = builder.GetPropertyValue(130);
             if (num != uint.MaxValue)
             {
-                format.InternalMargin.Top = (float)num / 12700f;
+                format.InternalMargin.Top = num / 12700f;
             }
             num = builder.GetPropertyValue(132);
             if (num != uint.MaxValue)
             {
-                format.InternalMargin.Bottom = (float)num / 12700f;
+                format.InternalMargin.Bottom = num / 12700f;
             }
         }
 }
