@@ -550,7 +550,7 @@ internal partial class TextMeasurer
 
                 if (candidate.Length == token.Length && !breakable)
                 {
-                    int wordCount = text.Split((char[])null).Length;
+                    int wordCount = text.Split(null).Length;
                     if (GetTrimming() == StringTrimming.Word || wordCount == 1)
                     {
                         result.RemainingText = text.Substring(reader.Position);
