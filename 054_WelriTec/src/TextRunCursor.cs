@@ -35,7 +35,7 @@ internal class TextRunCursor : RangeCursorBase
         {
             uint baseCp = (uint)(Context.pee().onr() + Context.pee().ont() + Context.pee().onv());
             Index++;
-            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)((long)baseCp + Context.peh().Comments.PositionList[Index + 1]));
+            EndOffset = (int)Context.peh().ConvertCpToFileOffset((uint)(baseCp + Context.peh().Comments.PositionList[Index + 1]));
             return true;
         }
         return false;
