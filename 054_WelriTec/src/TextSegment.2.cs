@@ -61,7 +61,7 @@ internal partial class TextSegment : BlockLayout
     {
         get
         {
-            return ((IIndexable)_tstr).GetLayoutInfo();
+            return _tstr.GetLayoutInfo();
         }
     }
 
@@ -71,7 +71,7 @@ internal partial class TextSegment : BlockLayout
         {
             string temptext = (Source as WelriTec.Fields.Field).Text;
             (Source as WelriTec.Fields.Field).Text = this.Text;
-            ((IIndexable)Source).RenderBackground(context, element);
+            Source.RenderBackground(context, element);
             (Source as WelriTec.Fields.Field).Text = temptext;
         }
         else
@@ -89,7 +89,7 @@ internal partial class TextSegment : BlockLayout
 
     public SizeF Measure(FontResolver context)
     {
-        return ((ITextMeasurer)_tstr).MeasureText(context, GetText());
+        return _tstr.MeasureText(context, GetText());
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ internal partial class TextSegment : BlockLayout
             tempStr.SetOwner((tstr as WelriTec.Fields.TextRange).Owner);
             tempStr.CharacterFormat.Font = (tstr as WelriTec.Fields.TextRange).CharacterFormat.Font;
             tempStr.CharacterFormat.FontSize = (tstr as WelriTec.Fields.TextRange).CharacterFormat.FontSize;
-            resultArray[0] = new TextSegment((ITextWidget)tempStr, string.Empty);
+            resultArray[0] = new TextSegment(tempStr, string.Empty);
         }
 
         if (resultArray[0] == null)
