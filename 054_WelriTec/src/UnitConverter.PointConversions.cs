@@ -202,7 +202,7 @@ internal partial class UnitConverter
 
 	public static int PercentToTwentieths(int percent)
 	{
-		return MathHelper.RoundToInt((double)percent * 240.0 / 100.0);
+		return MathHelper.RoundToInt(percent * 240.0 / 100.0);
 	}
 
 	public static double PointsToPicas(double points)
@@ -217,7 +217,7 @@ internal partial class UnitConverter
 
 	public static double HalfPointsToPoints(int halfPoints)
 	{
-		return (double)halfPoints / 2.0;
+		return halfPoints / 2.0;
 	}
 
 	public static int EighthPointsRounded(double points)
@@ -227,12 +227,12 @@ internal partial class UnitConverter
 
 	public static double EighthPointsToPoints(int eighthPoints)
 	{
-		return (double)eighthPoints / 8.0;
+		return eighthPoints / 8.0;
 	}
 
 	public static int TwoPointFiveRounded(int value)
 	{
-		return MathHelper.RoundToInt((double)value * 2.5);
+		return MathHelper.RoundToInt(value * 2.5);
 	}
 
 	public static int TwentiethPointsRounded(double points)
@@ -242,7 +242,7 @@ internal partial class UnitConverter
 
 	public static double TwentiethPointsToPoints(int twips)
 	{
-		return (double)twips / 20.0;
+		return twips / 20.0;
 	}
 
 	public static double TwentiethPointsValue(double twips)
@@ -252,12 +252,12 @@ internal partial class UnitConverter
 
 	public static double PointsFromHalfCentimeters(int value)
 	{
-		return (double)value / 56.69291338582678;
+		return value / 56.69291338582678;
 	}
 
 	public static double PicasToPointsInt(int value)
 	{
-		return (double)value / 12.0;
+		return value / 12.0;
 	}
 
 	public static int PicaFromTwentieths(int twips)
@@ -272,12 +272,12 @@ internal partial class UnitConverter
 
 	public static int EmuToTwips(int emu)
 	{
-		return MathHelper.RoundToInt((double)emu / 635.0);
+		return MathHelper.RoundToInt(emu / 635.0);
 	}
 
 	public static int TwipsToEmu(int twips)
 	{
-		return MathHelper.RoundToInt((double)twips * 635.0);
+		return MathHelper.RoundToInt(twips * 635.0);
 	}
 
 	public static int PointsToEmu(double points)
@@ -292,7 +292,7 @@ internal partial class UnitConverter
 
 	public static double EmuToPoints(int emu)
 	{
-		return (double)emu / 12700.0;
+		return emu / 12700.0;
 	}
 
 	public static double EmuToPointsExact(double emu)
@@ -312,7 +312,7 @@ internal partial class UnitConverter
 
 	public static double DpiToEmu(int value, double dpi)
 	{
-		return PointsToEmu(ToPointsFromDpi((double)value, dpi));
+		return PointsToEmu(ToPointsFromDpi(value, dpi));
 	}
 
 	public static RectangleF ScaleRectangle(RectangleF rect, double dpi)
@@ -327,12 +327,12 @@ internal partial class UnitConverter
 
 	public static double EmuToInches(int emu)
 	{
-		return (double)emu / 914400.0;
+		return emu / 914400.0;
 	}
 
 	public static float EmuToPointsSingle(int emu)
 	{
-		return (float)PointsToPixels((double)emu / 12700.0);
+		return (float)PointsToPixels(emu / 12700.0);
 	}
 
 	public static RectangleF RectangleEmuToPoints(RectangleF rect)
@@ -342,7 +342,7 @@ internal partial class UnitConverter
 
 	public static double AngleUnitsToDegrees(int value)
 	{
-		return (double)value / 36000.00000000001;
+		return value / 36000.00000000001;
 	}
 
 	public static int ThousandthPointsRounded(double value, double dpi)
@@ -352,7 +352,7 @@ internal partial class UnitConverter
 
 	public static int PixelsToThousandthPoints(int pixels)
 	{
-		return ThousandthPointsRounded((double)pixels, 96.0);
+		return ThousandthPointsRounded(pixels, 96.0);
 	}
 
 	public static int ToThousandths(double value)
@@ -362,7 +362,7 @@ internal partial class UnitConverter
 
 	public static float ThousandthsToSingle(int value)
 	{
-		return (float)value / 1000f;
+		return value / 1000f;
 	}
 
 	public static int ScaleByFifty(int value)
@@ -382,7 +382,7 @@ internal partial class UnitConverter
 
 	public static float FiveHundredthsToSingle(int value)
 	{
-		return (float)value / 500f;
+		return value / 500f;
 	}
 
 	public static RectangleF RectangleToRectangleF(Rectangle rect)
@@ -412,7 +412,7 @@ internal partial class UnitConverter
 
 	public static float ThousandthsToPicas(int value)
 	{
-		return (float)value / 1000f / 12f;
+		return value / 1000f / 12f;
 	}
 
 	public static Color NormalizeColor(Color color)
@@ -426,7 +426,7 @@ internal partial class UnitConverter
 
 	public static double FixedToDouble(int value)
 	{
-		double result = (double)value / 65536.0;
+		double result = value / 65536.0;
 		if (result == 32767.99998474121)
 		{
 			return 3.4028234663852886E+38;
@@ -440,7 +440,7 @@ internal partial class UnitConverter
 
 	public static float FixedToSingle(int value)
 	{
-		return (float)((float)value / 65536f);
+		return (float)(value / 65536f);
 	}
 
 	public static int SingleToFixed(float value)
