@@ -190,8 +190,8 @@ internal partial class UnitConverter : IDisposable
 	//Performs conversion from the pixel units to pageUnit.
 	public SizeF ToPixels(Size size, PrintUnits units)
 	{
-		float Width = (float)FromPixels((float)size.Width, units);
-		float Height = (float)FromPixels((float)size.Height, units);
+		float Width = (float)FromPixels(size.Width, units);
+		float Height = (float)FromPixels(size.Height, units);
 		return new SizeF(Width, Height);
 	}
 
