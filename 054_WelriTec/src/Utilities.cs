@@ -458,7 +458,7 @@ internal class Utilities
     {
         foreach (char c in text)
         {
-            if (!IsAsciiDigit((int)c))
+            if (!IsAsciiDigit(c))
             {
                 return false;
             }
@@ -534,9 +534,9 @@ internal class Utilities
     public static byte[] GuidToBytesLittleEndian(Guid value)
     {
         byte[] array = value.ToByteArray();
-        Array.Reverse((Array)array, 0, 4);
-        Array.Reverse((Array)array, 4, 2);
-        Array.Reverse((Array)array, 6, 2);
+        Array.Reverse(array, 0, 4);
+        Array.Reverse(array, 4, 2);
+        Array.Reverse(array, 6, 2);
         return array;
     }
 
@@ -552,7 +552,7 @@ internal class Utilities
 
     public static bool CanReadBytes(BinaryReader reader, int count)
     {
-        return (long)count <= reader.BaseStream.Length - reader.BaseStream.Position;
+        return count <= reader.BaseStream.Length - reader.BaseStream.Position;
     }
 
     public static PointF OffsetPoint(PointF point, SizeF offset)
@@ -645,7 +645,7 @@ internal class Utilities
     public static string ReverseString(string text)
     {
         char[] array = text.ToCharArray();
-        Array.Reverse((Array)array);
+        Array.Reverse(array);
         return new string(array);
     }
 
