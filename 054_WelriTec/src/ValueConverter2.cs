@@ -31,7 +31,7 @@ internal partial class ValueConverter2
 
     public static System.DateTime ParseDateUniversal(string text)
     {
-        return ParseDateWithProvider(text, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return ParseDateWithProvider(text, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatDateTrimmedColon(System.DateTime date)
@@ -95,12 +95,12 @@ internal partial class ValueConverter2
 
     public static string FormatLongDefault(long value)
     {
-        return value.ToString((System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatUnsignedDefault(uint value)
     {
-        return value.ToString((System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static int ParseRoundedInt(string text)
@@ -137,7 +137,7 @@ internal partial class ValueConverter2
 
     public static double ParseDoubleInvariant(string text)
     {
-        if (!double.TryParse(text, System.Globalization.NumberStyles.Float, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, out var result))
+        if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var result))
         {
             return double.NaN;
         }
@@ -147,7 +147,7 @@ internal partial class ValueConverter2
 
     public static double ParseDoubleCurrent(string text)
     {
-        if (!double.TryParse(text, System.Globalization.NumberStyles.Float, (System.IFormatProvider)System.Globalization.CultureInfo.CurrentCulture, out var result))
+        if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out var result))
         {
             return double.NaN;
         }
@@ -157,12 +157,12 @@ internal partial class ValueConverter2
 
     public static bool IsDecimalText(string text)
     {
-        return double.TryParse(text, System.Globalization.NumberStyles.None, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, out var _);
+        return double.TryParse(text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out var _);
     }
 
     public static int ParseIntegerOrMin(string text)
     {
-        if (!double.TryParse(text, System.Globalization.NumberStyles.Integer, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, out var result))
+        if (!double.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var result))
         {
             return int.MinValue;
         }
@@ -189,7 +189,7 @@ internal partial class ValueConverter2
 
     public static double ParseCurrencyAmount(string text)
     {
-        if (!double.TryParse(text, System.Globalization.NumberStyles.Currency, (System.IFormatProvider)System.Globalization.CultureInfo.CurrentCulture, out var result))
+        if (!double.TryParse(text, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.CurrentCulture, out var result))
         {
             return double.NaN;
         }
@@ -199,7 +199,7 @@ internal partial class ValueConverter2
 
     public static System.DateTime ParseDateCurrent(string text)
     {
-        return ParseDateWithProvider(text, (System.IFormatProvider)CurrentDateTimeFormat());
+        return ParseDateWithProvider(text, CurrentDateTimeFormat());
     }
 
     private static System.DateTime ParseDateWithProvider(string text, System.IFormatProvider provider)
@@ -214,27 +214,27 @@ internal partial class ValueConverter2
 
     public static int ParseIntegerStrict(string text)
     {
-        return int.Parse(text, System.Globalization.NumberStyles.Integer, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return int.Parse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static bool TryParseInteger(string text, out int value)
     {
-        return int.TryParse(text, System.Globalization.NumberStyles.Integer, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, out value);
+        return int.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out value);
     }
 
     public static long ParseLongInvariant(string text)
     {
-        return long.Parse(text, System.Globalization.NumberStyles.Integer, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return long.Parse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static int ParseHexInteger(string text)
     {
-        return int.Parse(text, System.Globalization.NumberStyles.HexNumber, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return int.Parse(text, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static int ParseHexOrMin(string text)
     {
-        if (!int.TryParse(text, System.Globalization.NumberStyles.HexNumber, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture, out var result))
+        if (!int.TryParse(text, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out var result))
         {
             return int.MinValue;
         }
@@ -259,12 +259,12 @@ internal partial class ValueConverter2
 
     public static string FormatIntegerInvariant(int value)
     {
-        return value.ToString((System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatLongInvariant(long value)
     {
-        return value.ToString((System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatIntegerWidthFive(int value)
@@ -334,7 +334,7 @@ internal partial class ValueConverter2
 
     public static string FormatDoubleInvariant(double value)
     {
-        return value.ToString((System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string FormatDoubleWidthEighteen(double value)
@@ -386,7 +386,7 @@ internal partial class ValueConverter2
             format = WelriTec.BookmarkStart.b("", 8);
         }
 
-        return value.ToString(format, (System.IFormatProvider)System.Globalization.CultureInfo.CurrentCulture);
+        return value.ToString(format, System.Globalization.CultureInfo.CurrentCulture);
     }
 
     public static string FormatDoubleWithPattern(double value, string pattern, bool keepPattern)
@@ -411,7 +411,7 @@ internal partial class ValueConverter2
             }
         }
 
-        return value.ToString(text, (System.IFormatProvider)System.Globalization.CultureInfo.CurrentCulture);
+        return value.ToString(text, System.Globalization.CultureInfo.CurrentCulture);
     }
 
     private static string NormalizeNumberPattern(string pattern)
