@@ -84,7 +84,7 @@ internal partial class CollectionSlice : IIndexedCollection
 	{
 		get
 		{
-			return ((IRenderSurface)source).GetLayoutInfo();
+			return source.GetLayoutInfo();
 		}
 	}
 
@@ -139,7 +139,7 @@ internal partial class CollectionSlice : IIndexedCollection
 				}
 			}
 		}
-		((IRenderSurface)Parent).RenderBackground(context, element);
+		Parent.RenderBackground(context, element);
 	}
 
 	void IRenderSurface.RenderBackground(FontResolver context, LayoutElement element)
@@ -149,7 +149,7 @@ internal partial class CollectionSlice : IIndexedCollection
 
 	public void ArrangeInContainer(FontResolver context, LayoutElement element)
 	{
-		((IRenderSurface)Parent).RenderDecorations(context, element);
+		Parent.RenderDecorations(context, element);
 	}
 
 	void IRenderSurface.RenderDecorations(FontResolver context, LayoutElement element)
