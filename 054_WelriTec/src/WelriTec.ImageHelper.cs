@@ -520,8 +520,8 @@ internal class ImageHelper
         int left = BitHelper.ReverseBytes(reader.ReadUInt16());
         int bottom = BitHelper.ReverseBytes(reader.ReadUInt16());
         int right = BitHelper.ReverseBytes(reader.ReadUInt16());
-        int width = UnitConverter.PointsToEmu((double) (right - left));
-        int height = UnitConverter.PointsToEmu((double) (bottom - top));
+        int width = UnitConverter.PointsToEmu((right - left));
+        int height = UnitConverter.PointsToEmu((bottom - top));
         return PageGeometry2.FromCornersAndResolution(left, top, right, bottom, width, height);
     }
 
@@ -690,7 +690,7 @@ internal class ImageHelper
     /// </summary>
     internal static double ConvertInchesToMeters(long value)
     {
-        return (((double) value) / 39.37007874015748);
+        return ((value) / 39.37007874015748);
     }
 
     /// <summary>
