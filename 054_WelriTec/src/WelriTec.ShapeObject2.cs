@@ -240,7 +240,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
 
         if (GetHeightPercent() != null && (int)GetHeightPercent() > 0)
         {
-            float height = ResolveRelative(GetRelativeHeight(), (float)(int)GetHeightPercent());
+            float height = ResolveRelative(GetRelativeHeight(), (int)GetHeightPercent());
             if (height > 0f && Height != height)
             {
                 Height = (double)height;
@@ -249,7 +249,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
 
         if (GetWidthPercent() != null && (int)GetWidthPercent() > 0)
         {
-            float width = ResolveRelative(GetRelativeWidth(), (float)(int)GetWidthPercent());
+            float width = ResolveRelative(GetRelativeWidth(), (int)GetWidthPercent());
             if (width > 0f && width != Width)
             {
                 Width = (double)width;
@@ -258,7 +258,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
 
         if (GetLeftPercent() != null && (int)GetLeftPercent() != 0)
         {
-            float horizontal = ResolveRelative(ShapePr.GetHorizontalRelative(), (float)(int)GetLeftPercent());
+            float horizontal = ResolveRelative(ShapePr.GetHorizontalRelative(), (int)GetLeftPercent());
             if (horizontal != 0f && Left != horizontal)
             {
                 Left = (double)horizontal;
@@ -267,7 +267,7 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
 
         if (GetTopPercent() != null && (int)GetTopPercent() != 0)
         {
-            float vertical = ResolveRelative(ShapePr.GetVerticalRelative(), (float)(int)GetTopPercent());
+            float vertical = ResolveRelative(ShapePr.GetVerticalRelative(), (int)GetTopPercent());
             if (vertical != 0f && Top != vertical)
             {
                 Top = (double)vertical;
@@ -329,8 +329,8 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
 
         picture.TextWrappingStyle = TextWrappingStyle;
         picture.TextWrappingType = TextWrappingType;
-        picture.HorizontalAlignment = (ShapeHorizontalAlignment)ShapePr.GetHorizontalAlignment();
-        picture.VerticalAlignment = (ShapeVerticalAlignment)ShapePr.GetVerticalAlignment();
+        picture.HorizontalAlignment = ShapePr.GetHorizontalAlignment();
+        picture.VerticalAlignment = ShapePr.GetVerticalAlignment();
         picture.HorizontalOrigin = (HorizontalOrigin)ShapePr.GetHorizontalRelative();
         picture.VerticalOrigin = (VerticalOrigin)ShapePr.GetVerticalRelative();
         picture.LayoutInCell = ShapePr.GetFlag944();
@@ -454,8 +454,8 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
         textBox.Format.Height = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Height) : ((float)Height / 20f));
         textBox.Format.TextWrappingStyle = TextWrappingStyle;
         textBox.Format.TextWrappingType = TextWrappingType;
-        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)ShapePr.GetHorizontalAlignment();
-        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)ShapePr.GetVerticalAlignment();
+        textBox.Format.HorizontalAlignment = ShapePr.GetHorizontalAlignment();
+        textBox.Format.VerticalAlignment = ShapePr.GetVerticalAlignment();
         textBox.Format.HorizontalOrigin = (HorizontalOrigin)ShapePr.GetHorizontalRelative();
         textBox.Format.VerticalOrigin = (VerticalOrigin)ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = ((Owner.DocumentObjectType != DocumentObjectType.ShapeGroup) ? ((float)Left) : ((float)Left / 20f));
@@ -549,8 +549,8 @@ internal partial class ShapeObject2 : ShapeBase, IMeasurable
         textBox.Format.Height = shape.GetBounds().Height;
         textBox.Format.TextWrappingStyle = shape.TextWrappingStyle;
         textBox.Format.TextWrappingType = shape.TextWrappingType;
-        textBox.Format.HorizontalAlignment = (ShapeHorizontalAlignment)shape.ShapePr.GetHorizontalAlignment();
-        textBox.Format.VerticalAlignment = (ShapeVerticalAlignment)shape.ShapePr.GetVerticalAlignment();
+        textBox.Format.HorizontalAlignment = shape.ShapePr.GetHorizontalAlignment();
+        textBox.Format.VerticalAlignment = shape.ShapePr.GetVerticalAlignment();
         textBox.Format.HorizontalOrigin = (HorizontalOrigin)shape.ShapePr.GetHorizontalRelative();
         textBox.Format.VerticalOrigin = (VerticalOrigin)shape.ShapePr.GetVerticalRelative();
         textBox.Format.HorizontalPosition = (inGroup ? offset.X : ((float)shape.Left));
