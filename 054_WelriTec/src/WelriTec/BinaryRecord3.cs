@@ -207,7 +207,7 @@ namespace WelriTec
 			{
 				throw new ArgumentOutOfRangeException(BookmarkStart.DecryptString("", 11), BookmarkStart.DecryptString("", 11));
 			}
-			return ((long)value & (1 << bit)) != 0L;
+			return (value & (1 << bit)) != 0L;
 		}
 
 		internal static uint SetBitValue(uint value, int bit, bool set)
@@ -338,7 +338,7 @@ namespace WelriTec
 			}
 			ushort num = BinaryRecord3.ReadUInt16(data, offset);
 			offset += 2;
-			return Encoding.Unicode.GetString(data, offset, (int)num);
+			return Encoding.Unicode.GetString(data, offset, num);
 		}
 
 		internal static string ReadString(byte[] data, int offset, ushort byteCount)
@@ -351,7 +351,7 @@ namespace WelriTec
 			{
 				throw new ArgumentOutOfRangeException(BookmarkStart.DecryptString("", 0), BookmarkStart.DecryptString("", 0));
 			}
-			return Encoding.Unicode.GetString(data, offset, (int)byteCount);
+			return Encoding.Unicode.GetString(data, offset, byteCount);
 		}
 
 		internal static string ReadStringAt(byte[] data, int offset, out int end)
