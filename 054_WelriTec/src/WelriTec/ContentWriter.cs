@@ -316,7 +316,7 @@ namespace WelriTec
 			}
 			else if (value is Int16)
 			{
-				this.WriteIntValue(name, (int)(Int16)value);
+				this.WriteIntValue(name, (Int16)value);
 			}
 			else if (value is float)
 			{
