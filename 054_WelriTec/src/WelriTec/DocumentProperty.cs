@@ -39,7 +39,7 @@ namespace WelriTec
 		/// A built-in property of the summary or document summary information, by its id.
 		/// </summary>
 		internal DocumentProperty(Spire.CompoundFile.Doc.BuiltInProperty id, object value)
-			: this((string)null, value)
+			: this(null, value)
 		{
 			PropertyId = id;
 		}
