@@ -24,7 +24,7 @@ internal partial class ContextSource
 	{
 		data = new byte[Dop2003End];
 		SetDefaultTabStop(720);
-		SetUInt16(82, (ushort)(1 | (100 << 3)));
+		SetUInt16(82, (1 | (100 << 3)));
 		data[Dop2003Start + 4] = 7 << 4;
 	}
 
