@@ -25,12 +25,12 @@ namespace WelriTec.Fields.Shape
 
 		internal double WidthPixels
 		{
-			get { return (double)this.width; }
+			get { return this.width; }
 		}
 
 		internal double HeightPixels
 		{
-			get { return (double)this.height; }
+			get { return this.height; }
 		}
 	}
 }
