@@ -215,70 +215,70 @@ namespace WelriTec
             uint tmpb_ = this.state[3];
             uint[] values = new uint[16];
             Md5Hasher2.Decode(values, 0, input, offset, 64);
-            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[0], (byte) 7, 3614090360U);
-            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[1], (byte) 12, 3905402710U);
-            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[2], (byte) 17, 606105819U);
-            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[3], (byte) 22, 3250441966U);
-            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[4], (byte) 7, 4118548399U);
-            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[5], (byte) 12, 1200080426U);
-            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[6], (byte) 17, 2821735955U);
-            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[7], (byte) 22, 4249261313U);
-            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[8], (byte) 7, 1770035416U);
-            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[9], (byte) 12, 2336552879U);
-            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[10], (byte) 17, 4294925233U);
-            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[11], (byte) 22, 2304563134U);
-            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[12], (byte) 7, 1804603682U);
-            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[13], (byte) 12, 4254626195U);
-            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[14], (byte) 17, 2792965006U);
-            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[15], (byte) 22, 1236535329U);
-            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[1], (byte) 5, 4129170786U);
-            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[6], (byte) 9, 3225465664U);
-            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[11], (byte) 14, 643717713U);
-            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[0], (byte) 20, 3921069994U);
-            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[5], (byte) 5, 3593408605U);
-            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[10], (byte) 9, 38016083U);
-            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[15], (byte) 14, 3634488961U);
-            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[4], (byte) 20, 3889429448U);
-            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[9], (byte) 5, 568446438U);
-            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[14], (byte) 9, 3275163606U);
-            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[3], (byte) 14, 4107603335U);
-            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[8], (byte) 20, 1163531501U);
-            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[13], (byte) 5, 2850285829U);
-            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[2], (byte) 9, 4243563512U);
-            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[7], (byte) 14, 1735328473U);
-            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[12], (byte) 20, 2368359562U);
-            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[5], (byte) 4, 4294588738U);
-            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[8], (byte) 11, 2272392833U);
-            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[11], (byte) 16, 1839030562U);
-            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[14], (byte) 23, 4259657740U);
-            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[1], (byte) 4, 2763975236U);
-            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[4], (byte) 11, 1272893353U);
-            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[7], (byte) 16, 4139469664U);
-            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[10], (byte) 23, 3200236656U);
-            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[13], (byte) 4, 681279174U);
-            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[0], (byte) 11, 3936430074U);
-            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[3], (byte) 16, 3572445317U);
-            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[6], (byte) 23, 76029189U);
-            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[9], (byte) 4, 3654602809U);
-            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[12], (byte) 11, 3873151461U);
-            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[15], (byte) 16, 530742520U);
-            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[2], (byte) 23, 3299628645U);
-            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[0], (byte) 6, 4096336452U);
-            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[7], (byte) 10, 1126891415U);
-            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[14], (byte) 15, 2878612391U);
-            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[5], (byte) 21, 4237533241U);
-            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[12], (byte) 6, 1700485571U);
-            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[3], (byte) 10, 2399980690U);
-            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[10], (byte) 15, 4293915773U);
-            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[1], (byte) 21, 2240044497U);
-            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[8], (byte) 6, 1873313359U);
-            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[15], (byte) 10, 4264355552U);
-            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[6], (byte) 15, 2734768916U);
-            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[13], (byte) 21, 1309151649U);
-            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[4], (byte) 6, 4149444226U);
-            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[11], (byte) 10, 3174756917U);
-            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[2], (byte) 15, 718787259U);
-            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[9], (byte) 21, 3951481745U);
+            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[0], 7, 3614090360U);
+            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[1], 12, 3905402710U);
+            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[2], 17, 606105819U);
+            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[3], 22, 3250441966U);
+            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[4], 7, 4118548399U);
+            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[5], 12, 1200080426U);
+            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[6], 17, 2821735955U);
+            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[7], 22, 4249261313U);
+            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[8], 7, 1770035416U);
+            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[9], 12, 2336552879U);
+            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[10], 17, 4294925233U);
+            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[11], 22, 2304563134U);
+            Md5Hasher2.FF(ref ds, res, tmpa_, tmpb_, values[12], 7, 1804603682U);
+            Md5Hasher2.FF(ref tmpb_, ds, res, tmpa_, values[13], 12, 4254626195U);
+            Md5Hasher2.FF(ref tmpa_, tmpb_, ds, res, values[14], 17, 2792965006U);
+            Md5Hasher2.FF(ref res, tmpa_, tmpb_, ds, values[15], 22, 1236535329U);
+            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[1], 5, 4129170786U);
+            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[6], 9, 3225465664U);
+            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[11], 14, 643717713U);
+            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[0], 20, 3921069994U);
+            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[5], 5, 3593408605U);
+            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[10], 9, 38016083U);
+            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[15], 14, 3634488961U);
+            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[4], 20, 3889429448U);
+            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[9], 5, 568446438U);
+            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[14], 9, 3275163606U);
+            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[3], 14, 4107603335U);
+            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[8], 20, 1163531501U);
+            Md5Hasher2.GG(ref ds, res, tmpa_, tmpb_, values[13], 5, 2850285829U);
+            Md5Hasher2.GG(ref tmpb_, ds, res, tmpa_, values[2], 9, 4243563512U);
+            Md5Hasher2.GG(ref tmpa_, tmpb_, ds, res, values[7], 14, 1735328473U);
+            Md5Hasher2.GG(ref res, tmpa_, tmpb_, ds, values[12], 20, 2368359562U);
+            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[5], 4, 4294588738U);
+            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[8], 11, 2272392833U);
+            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[11], 16, 1839030562U);
+            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[14], 23, 4259657740U);
+            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[1], 4, 2763975236U);
+            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[4], 11, 1272893353U);
+            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[7], 16, 4139469664U);
+            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[10], 23, 3200236656U);
+            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[13], 4, 681279174U);
+            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[0], 11, 3936430074U);
+            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[3], 16, 3572445317U);
+            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[6], 23, 76029189U);
+            Md5Hasher2.HH(ref ds, res, tmpa_, tmpb_, values[9], 4, 3654602809U);
+            Md5Hasher2.HH(ref tmpb_, ds, res, tmpa_, values[12], 11, 3873151461U);
+            Md5Hasher2.HH(ref tmpa_, tmpb_, ds, res, values[15], 16, 530742520U);
+            Md5Hasher2.HH(ref res, tmpa_, tmpb_, ds, values[2], 23, 3299628645U);
+            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[0], 6, 4096336452U);
+            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[7], 10, 1126891415U);
+            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[14], 15, 2878612391U);
+            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[5], 21, 4237533241U);
+            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[12], 6, 1700485571U);
+            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[3], 10, 2399980690U);
+            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[10], 15, 4293915773U);
+            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[1], 21, 2240044497U);
+            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[8], 6, 1873313359U);
+            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[15], 10, 4264355552U);
+            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[6], 15, 2734768916U);
+            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[13], 21, 1309151649U);
+            Md5Hasher2.II(ref ds, res, tmpa_, tmpb_, values[4], 6, 4149444226U);
+            Md5Hasher2.II(ref tmpb_, ds, res, tmpa_, values[11], 10, 3174756917U);
+            Md5Hasher2.II(ref tmpa_, tmpb_, ds, res, values[2], 15, 718787259U);
+            Md5Hasher2.II(ref res, tmpa_, tmpb_, ds, values[9], 21, 3951481745U);
             this.state[0] = this.state[0] + ds;
             this.state[1] = this.state[1] + res;
             this.state[2] = this.state[2] + tmpa_;
@@ -294,10 +294,10 @@ namespace WelriTec
             for (int index1 = outputOffset; index1 < num1; index1 += 4)
             {
                 uint num2 = input[index];
-                output[index1] = (byte) (num2 & (uint) byte.MaxValue);
-                output[index1 + 1] = (byte) ((num2 >> 8) & (uint) byte.MaxValue);
-                output[index1 + 2] = (byte) ((num2 >> 16) & (uint) byte.MaxValue);
-                output[index1 + 3] = (byte) ((num2 >> 24) & (uint) byte.MaxValue);
+                output[index1] = (byte) (num2 & byte.MaxValue);
+                output[index1 + 1] = (byte) ((num2 >> 8) & byte.MaxValue);
+                output[index1 + 2] = (byte) ((num2 >> 16) & byte.MaxValue);
+                output[index1 + 3] = (byte) ((num2 >> 24) & byte.MaxValue);
                 ++index;
             }
         }
@@ -308,7 +308,7 @@ namespace WelriTec
             int index = outputOffset;
             for (int in2 = inputOffset; in2 < num1; in2 += 4)
             {
-                output[index] = (uint) input[in2] | (uint) input[in2 + 1] << 8 | (uint) input[in2 + 2] << 16 | (uint) input[in2 + 3] << 24;
+                output[index] = input[in2] | (uint) input[in2 + 1] << 8 | (uint) input[in2 + 2] << 16 | (uint) input[in2 + 3] << 24;
                 ++index;
             }
         }
@@ -441,7 +441,7 @@ namespace WelriTec
         static Md5Hasher2()
         {
             byte[] numArray = new byte[64];
-            numArray[0] = (byte) 128;
+            numArray[0] = 128;
             Md5Hasher2.padding = numArray;
         }
     }
