@@ -69,7 +69,7 @@ internal partial class WordBinaryDocument
     /// <summary>
     /// Style sheet header.
     /// </summary>
-    private StyleSheetInfo styleSheet = new StyleSheetInfo((ushort)18);
+    private StyleSheetInfo styleSheet = new StyleSheetInfo(18);
 
     /// <summary>
     /// Style records of the document.
@@ -367,7 +367,7 @@ internal partial class WordBinaryDocument
         get
         {
             if (drawings == null)
-                drawings = new DocumentDrawing((Document)null);
+                drawings = new DocumentDrawing(null);
             return drawings;
         }
         set
@@ -740,11 +740,11 @@ internal partial class WordBinaryDocument
                 {
                     style.SetStyleType(WordStyleType.CharacterStyle);
                     style.SetCharacterFormat(info.CharacterFormat().RecordGroup);
-                    style.SetParagraphFormat((ParagraphRecord)null);
+                    style.SetParagraphFormat(null);
                 }
                 else if (style.GetStyleType() == WordStyleType.TableStyle && info.TableStyleData() != null)
                 {
-                    style.SetLinkedIndex((ushort)3);
+                    style.SetLinkedIndex(3);
                     style.SetExtraData(new byte[info.TableStyleData().Length]);
                     Buffer.BlockCopy(info.TableStyleData(), 0, style.GetExtraData(), 0, info.TableStyleData().Length);
                 }
@@ -995,7 +995,7 @@ internal partial class WordBinaryDocument
             }
 
             if (style.GetStyleIndex() == 0 || style.GetStyleIndex() == 65)
-                style.SetBaseStyleIndex((ushort)4095);
+                style.SetBaseStyleIndex(4095);
 
             WriteUInt16(stream, (ushort)style.ComputeSize());
             style.WriteTo(stream);
