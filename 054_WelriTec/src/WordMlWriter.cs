@@ -126,7 +126,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.Write))
         {
-            SaveDocument(doc, (Stream)stream);
+            SaveDocument(doc, stream);
             stream.Flush();
         }
     }
@@ -174,7 +174,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         WriteStyles();
         WriteOleData();
         WriteCustomData();
-        WriteBackground(document.Background, writer.Writer, (IPicturePartContext)documentContext);
+        WriteBackground(document.Background, writer.Writer, documentContext);
         SettingsPartWriter.WriteDocument(this);
         writer.ᜊ(BookmarkStart.b("", 13));
         DocumentObject child = document.FirstChild;
@@ -223,7 +223,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             table.ApplyStyle();
         }
         writer.ᜊ(BookmarkStart.b("", 9));
-        RowFormatRevisionWriter.WriteRowFormat(table.TableFormat, true, false, (IWriterContext)this);
+        RowFormatRevisionWriter.WriteRowFormat(table.TableFormat, true, false, this);
         TableGridWriter.WriteTableColumns(writer, table);
         return VisitorAction.Continue;
     }
@@ -237,7 +237,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitTableRow(TableRow tableRow)
     {
         writer.ᜊ(BookmarkStart.b("", 13));
-        RowFormatRevisionWriter.WriteRowFormat(tableRow.RowFormat, false, false, (IWriterContext)this);
+        RowFormatRevisionWriter.WriteRowFormat(tableRow.RowFormat, false, false, this);
         return VisitorAction.Continue;
     }
 
@@ -251,7 +251,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitTableCell(TableCell tableCell)
     {
         writer.ᜊ(BookmarkStart.b("", 7));
-        CellFormatWriter.WriteCellFormat(tableCell.CellFormat, (IWriterContext)this);
+        CellFormatWriter.WriteCellFormat(tableCell.CellFormat, this);
         return VisitorAction.Continue;
     }
 
@@ -290,7 +290,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         sdtCell.UpdateDataBinding();
         writer.ᜊ(BookmarkStart.b("", 14));
-        CellFormatWriter.WriteCellFormat(sdtCell.CellFormat, (IWriterContext)this);
+        CellFormatWriter.WriteCellFormat(sdtCell.CellFormat, this);
         return base.VisitStructureDocumentTagCell(sdtCell);
     }
 
@@ -306,7 +306,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (sdtRow.ChildObjects.Count > 0 && !(sdtRow.ChildObjects[0] is StructureDocumentTagRow))
         {
             writer.ᜊ(BookmarkStart.b("", 8));
-            RowFormatRevisionWriter.WriteRowFormat(sdtRow.RowFormat, false, false, (IWriterContext)this);
+            RowFormatRevisionWriter.WriteRowFormat(sdtRow.RowFormat, false, false, this);
         }
         return VisitorAction.Continue;
     }
@@ -349,7 +349,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
-            documentContext.Options.WriteParagraphItem((ParagraphBase)field);
+            documentContext.Options.WriteParagraphItem(field);
             if (field.Type == FieldType.FieldHyperlink)
             {
                 foreach (ParagraphBase item in field.Range)
@@ -371,7 +371,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         else
         {
-            WriteFieldMark((FieldMark)null, field);
+            WriteFieldMark(null, field);
         }
         return VisitorAction.Continue;
     }
@@ -380,11 +380,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     {
         if (documentContext != null && ((IPicturePartContext)documentContext).IsActive && documentContext.Options != null)
         {
-            documentContext.Options.WriteParagraphItem((ParagraphBase)fldChar);
+            documentContext.Options.WriteParagraphItem(fldChar);
         }
         else
         {
-            WriteFieldMark(fldChar, (Field)null);
+            WriteFieldMark(fldChar, null);
         }
         return VisitorAction.Continue;
     }
@@ -575,7 +575,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 #endif
         if (shape.IsTopLevel)
         {
-            OpenShapeRun((ShapeObject)shape);
+            OpenShapeRun(shape);
         }
         ShapeSerializer.WriteShapeWithDefaults((ShapeBase)shape, writer, (IPicturePartContext)documentContext);
         return VisitorAction.Continue;
@@ -583,7 +583,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
 
     public override VisitorAction LeaveShapeGroup(ShapeGroup shape)
     {
-        ShapeSerializer.WriteShapeLayout((ShapeBase)shape, writer);
+        ShapeSerializer.WriteShapeLayout(shape, writer);
         if (shape.HasChildElements && !shape.IsGroup && !documentContext.Source.LinkedTextBoxes.ContainsKey(shape.Id))
         {
             writer.ᜐ();
@@ -642,7 +642,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         if (!IsInlineOleControl(shape))
         {
-            ShapeSerializer.WriteShapeLayout((ShapeBase)shape, writer);
+            ShapeSerializer.WriteShapeLayout(shape, writer);
             writer.ᜐ();
         }
         if (shape.IsOle)
@@ -676,7 +676,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitComment(Comment comment)
     {
         WriteRevisionStart(comment.CharacterFormat);
-        runFormatWriter.ApplyRunFormatting(comment.CharacterFormat, (IRunAttrSource)comment.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(comment.CharacterFormat, comment.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 10));
         writer.ᜀ(BookmarkStart.b("", 10), GetCommentId(comment.Format.CommentId));
         writer.WriteAttributeString(BookmarkStart.b("", 10), comment.Format.Author);
@@ -729,7 +729,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     public override VisitorAction VisitFootnote(Footnote footnote)
     {
         WriteRevisionStart(footnote.CharacterFormat);
-        runFormatWriter.ApplyRunFormatting(footnote.CharacterFormat, (IRunAttrSource)footnote.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(footnote.CharacterFormat, footnote.OwnerParagraph, false);
         switch (footnote.FootnoteType)
         {
             case FootnoteType.Footnote:
@@ -809,7 +809,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             case BackgroundType.Picture:
             case BackgroundType.Texture:
                 {
-                    DocPicture picture = new DocPicture((Document)background.Document);
+                    DocPicture picture = new DocPicture(background.Document);
                     picture.LoadImage(background.ImageBytes);
                     if (picture.HasImage)
                     {
@@ -959,7 +959,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.WriteAttributeString(BookmarkStart.b("", 3), BookmarkStart.b("", 3));
-        writer.ᜀ((Stream)documentContext.Archive);
+        writer.ᜀ(documentContext.Archive);
         writer.ᜐ();
         writer.ᜐ();
     }
@@ -989,7 +989,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         Utilities2.WriteUInt32ToStream(4027252736u, stream);
         Utilities2.WriteUInt32ToStream(4u, stream);
         Utilities2.WriteUInt32ToStream(2018915346u, stream);
-        writer.ᜀ((Stream)stream);
+        writer.ᜀ(stream);
         writer.ᜐ();
         writer.ᜐ();
     }
@@ -1310,11 +1310,11 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         {
             if (((IWriterContext)this).ᜀ().DefCharFormat != null)
             {
-                ((FormatBase)style.CharacterFormat).ImportContainer(((IWriterContext)this).ᜀ().DefCharFormat);
+                style.CharacterFormat.ImportContainer(((IWriterContext)this).ᜀ().DefCharFormat);
             }
             if (((IWriterContext)this).ᜀ().DefParaFormat != null)
             {
-                ((FormatBase)style.ParaPr).ImportContainer(((IWriterContext)this).ᜀ().DefParaFormat);
+                style.ParaPr.ImportContainer(((IWriterContext)this).ᜀ().DefParaFormat);
             }
         }
 
@@ -1449,7 +1449,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (documentContext.Options != null && shape.OleData() != null)
         {
             DocOleObject oleFormat = shape.OleFormat;
-            documentContext.Options.WriteOleObject(oleFormat, PropertyFormatter.GetShapeName((ShapeBase)shape));
+            documentContext.Options.WriteOleObject(oleFormat, PropertyFormatter.GetShapeName(shape));
             return;
         }
 
@@ -1522,7 +1522,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             || (shape.ShapeType != ShapeType.Image && shape.ShapeType != ShapeType.TextBox))
         {
             shapeRunOpened = true;
-            runFormatWriter.ApplyRunFormatting(shape.CharacterFormat, (IRunAttrSource)shape, false);
+            runFormatWriter.ApplyRunFormatting(shape.CharacterFormat, shape, false);
         }
         shapeRunStack.Push(shapeRunOpened);
         writer.ᜊ(BookmarkStart.b("", 10));
@@ -1558,12 +1558,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (mark != null)
         {
             WriteRevisionStart(mark.CharacterFormat);
-            runFormatWriter.ApplyRunFormatting(mark.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.ApplyRunFormatting(mark.CharacterFormat, mark, false);
         }
         else
         {
             WriteRevisionStart(field.CharacterFormat);
-            runFormatWriter.ApplyRunFormatting(field.CharacterFormat, (IRunAttrSource)mark, false);
+            runFormatWriter.ApplyRunFormatting(field.CharacterFormat, mark, false);
         }
 
         string markType = BookmarkStart.b("", 2);
@@ -1642,7 +1642,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         }
         writer.ᜊ(BookmarkStart.b("", 9));
         MemoryStream data = formField.GetFormFieldData();
-        writer.ᜀ((Stream)data);
+        writer.ᜀ(data);
         writer.ᜐ();
     }
 
@@ -1681,7 +1681,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private void WriteSymbol(Symbol symbol)
     {
         WriteRevisionStart(symbol.CharacterFormat);
-        runFormatWriter.ApplyRunFormatting(symbol.CharacterFormat, (IRunAttrSource)symbol.OwnerParagraph, false);
+        runFormatWriter.ApplyRunFormatting(symbol.CharacterFormat, symbol.OwnerParagraph, false);
         writer.ᜊ(BookmarkStart.b("", 3));
         writer.WriteAttributeString(BookmarkStart.b("", 3), symbol.FontName);
         writer.WriteAttributeString(BookmarkStart.b("", 3), Convert.ToString((int)symbol.CharacterCode, 16).ToUpper());
@@ -1732,8 +1732,8 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
     private void WriteHyperlinkField(Field field)
     {
         string value = BookmarkStart.b("", 11) + field.Value;
-        WriteFieldMark((FieldMark)null, field);
-        runFormatWriter.ApplyRunFormatting(field.CharacterFormat, (IRunAttrSource)null, false);
+        WriteFieldMark(null, field);
+        runFormatWriter.ApplyRunFormatting(field.CharacterFormat, null, false);
         if (string.IsNullOrEmpty(field.Code))
         {
             writer.WriteEntry(BookmarkStart.b("", 11), value);
@@ -1807,7 +1807,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
         if (cell != null)
         {
             format = paragraph.Format.Clone() as ParagraphFormat;
-            ((OwnerHolder)format).ᜀ(paragraph);
+            format.ᜀ(paragraph);
             if (cell.Owner.Owner is Table && (cell.Owner.Owner as Table).TableStyle != null)
             {
                 TableStyle2 tableStyle = (cell.Owner.Owner as Table).TableStyle;
@@ -1852,7 +1852,7 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             listFontName = paragraph.ListFormat.CurrentListLevel.CharacterFormat.FontName;
         }
 
-        bool written = ParagraphFormatWriter.WriteParagraphProperties(format, (IWriterContext)this);
+        bool written = ParagraphFormatWriter.WriteParagraphProperties(format, this);
         listText = null;
         listFontName = null;
         bool breakWritten = CharacterFormatWriter.TryWriteRunFormat(paragraph.BreakCharacterFormat, (IRunAttrSource)paragraph, !written, (IWriterContext)this);
@@ -1971,12 +1971,12 @@ internal partial class WordMlWriter : DocumentVisitor2, IWordMlConverter, IWrite
             FootEndnoteOptions footnoteOptions = (attr as SectionFormat).lsf();
             if (!footnoteOptions.IsDefault && footnoteOptions.OptionsType == FootnoteType.Footnote)
             {
-                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Footnote, (FormatBase)footnoteOptions, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Footnote, footnoteOptions, isImplicit);
             }
             FootEndnoteOptions endnoteOptions = (attr as SectionFormat).ᜯ();
             if (!endnoteOptions.IsDefault && endnoteOptions.OptionsType == FootnoteType.Endnote)
             {
-                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Endnote, (FormatBase)endnoteOptions, isImplicit);
+                FootnoteFormatter.ApplyFootnoteProperties(this, FootnoteType.Endnote, endnoteOptions, isImplicit);
             }
         }
     }
