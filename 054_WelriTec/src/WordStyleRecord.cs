@@ -289,7 +289,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
     #region Utilities
     internal override int ComputeSize()
     {
-        int count = Math.Max((int)m_context.sii(), pfo.__n5feceb66ffc86f38d952786c());
+        int count = Math.Max(m_context.sii(), pfo.__n5feceb66ffc86f38d952786c());
         if (count % 2 != 0)
             count++;
 
@@ -377,7 +377,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
 
         if (reserveds != null && GetStyleType() == WordStyleType.TableStyle)
         {
-            pfo.pxb((ushort)3);
+            pfo.pxb(3);
         }
         else
         {
@@ -388,7 +388,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
         if (m_Name == ClipboardData.b("", 15))
         {
             SetStyleType(WordStyleType.ListStyle);
-            pfo.pxd((ushort)40);
+            pfo.pxd(40);
         }
         else
         {
@@ -430,9 +430,9 @@ internal partial class WordStyleRecord : BinaryIoHelper
         pfo = new RecordBuffer();
         m_Name = name;
 
-        pfo.pxh((ushort)4095);
+        pfo.pxh(4095);
         pfo.pxb(false);
-        pfo.pxc((ushort)0);
+        pfo.pxc(0);
         pfo.pww(styleIndex);
         SetStyleType(WordStyleType.CharacterStyle);
 
@@ -483,7 +483,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
 
     private void ReadUpxs(byte[] data, int offset)
     {
-        m_levels = new ByteContainer[(int)pfo.pxi()];
+        m_levels = new ByteContainer[pfo.pxi()];
 
         if (offset < 0 || offset > data.Length)
             throw new StyleException(ClipboardData.b("", 19));
@@ -510,7 +510,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
             if (length > data.Length - offset)
                 throw new StyleException(ClipboardData.b("", 19));
 
-            m_levels[i] = new ByteContainer(data, offset, (int)length);
+            m_levels[i] = new ByteContainer(data, offset, length);
 
             if (pfo.pxi() == 1 || (GetLinkedIndex() == 2 && i == 1))
                 m_characterFormat = new PropertySet2(m_levels[i]);
@@ -555,7 +555,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
                 if (paragraphSize != paragraphWritten)
                     throw new StyleException(ClipboardData.b("", 19));
                 if (paragraphSize % 2 != 0)
-                    stream.WriteByte((byte)0);
+                    stream.WriteByte(0);
             }
 
             ushort characterSize = (ushort)m_characterFormat.Buffer.ComputeSize();
@@ -565,7 +565,7 @@ internal partial class WordStyleRecord : BinaryIoHelper
             if (characterSize != characterWritten)
                 throw new StyleException(ClipboardData.b("", 19));
             if (characterSize % 2 != 0)
-                stream.WriteByte((byte)0);
+                stream.WriteByte(0);
         }
 
         if (stream.Position - streamPos != ComputeUpxSize())
