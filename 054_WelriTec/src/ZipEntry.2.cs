@@ -289,8 +289,8 @@ internal partial class ZipEntry : IDisposable
         byte[] numArray = new byte[num];
         A_0.Read(numArray, 0, num);
         Encoding encod = (this.flags & GeneralPurposeBitFlags.UnicodeFileName) != 0 ? Encoding.UTF8 : Encoding.Default;
-        this.fileName = encod.GetString(numArray, 0, (int)numArray.Length);
-        A_0.Position += (long)(num1 + num2); 
+        this.fileName = encod.GetString(numArray, 0, numArray.Length);
+        A_0.Position += (num1 + num2); 
     }
 
     internal void OpenEntry(Stream A_0, bool A_1)
@@ -298,7 +298,7 @@ internal partial class ZipEntry : IDisposable
        
         if (A_0 == null) throw new ArgumentNullException(BookmarkStart.b("", 8));
         
-        A_0.Position = (long)this.localHeaderOffset;
+        A_0.Position = this.localHeaderOffset;
         this.checkCrc = A_1;
         this.SkipLocalHeader(A_0);
         this.ReadData(A_0);
@@ -324,7 +324,7 @@ internal partial class ZipEntry : IDisposable
                 }
                 if (num1 == 80 && numArray1[0] == 75)
                 {
-                    A_0.Position = A_0.Position - (long)2;
+                    A_0.Position = A_0.Position - 2;
                     break;
                 }
                 position = A_0.Position;
@@ -374,7 +374,7 @@ internal partial class ZipEntry : IDisposable
         A_0.Position += 22; 
         int num = ZipArchive.ReadInt16(A_0);
         int num1 = ZipArchive.ReadInt16(A_0);
-        A_0.Position += (long)(num + num1);
+        A_0.Position += (num + num1);
     }
 
     private void Decompress()
@@ -389,7 +389,7 @@ internal partial class ZipEntry : IDisposable
                 }
                 else
                 {
-                    this.stream.Position = (long)0;
+                    this.stream.Position = 0;
                     if (this.isEncrypted)
                     {
                         this.WrapInflateStream();
@@ -419,7 +419,7 @@ internal partial class ZipEntry : IDisposable
         }
         if (this.uncompressedSize <= (long)0 || this.uncompressedSize > (long)num)
         {
-            this.uncompressedSize = (long)num;
+            this.uncompressedSize = num;
         }
         if (this.ownsStream)
         {
@@ -433,7 +433,7 @@ internal partial class ZipEntry : IDisposable
         {
             this.CheckCrc(memoryStream.GetBuffer());
         }
-        this.stream.Position = (long)0;
+        this.stream.Position = 0;
     }
 
     private void WrapInflateStream()
@@ -458,7 +458,7 @@ internal partial class ZipEntry : IDisposable
             {
                 flag = true;
                 memoryStream.Write(numArray, 0, num2);
-                num = num + (long)num2;
+                num = num + num2;
             }
             else
             {
@@ -472,7 +472,7 @@ internal partial class ZipEntry : IDisposable
         }
         if (!flag)
         {
-            this.stream.Position = (long)0;
+            this.stream.Position = 0;
             this.InflateWithReader();
             return;
         }
@@ -488,7 +488,7 @@ internal partial class ZipEntry : IDisposable
         {
             this.CheckCrc(memoryStream.GetBuffer());
         }
-        this.stream.Position = (long)0;
+        this.stream.Position = 0;
     }
 
     private void WriteLocalHeader(Stream A_0)
@@ -514,11 +514,11 @@ internal partial class ZipEntry : IDisposable
         A_0.Write(BitConverter.GetBytes((int)this.uncompressedSize), 0, 4);
         Encoding encod = (this.flags & GeneralPurposeBitFlags.UnicodeFileName) != 0 ? Encoding.UTF8 : Encoding.Default;
         byte[] bytes = encod.GetBytes(this.fileName);
-        int length = (int)bytes.Length;
+        int length = bytes.Length;
         A_0.Write(BitConverter.GetBytes((short)length), 0, 2);
         A_0.WriteByte(0);
         A_0.WriteByte(0);
-        A_0.Write(bytes, 0, (int)bytes.Length);
+        A_0.Write(bytes, 0, bytes.Length);
     }
 
     private void WriteData(Stream A_0)
@@ -531,14 +531,14 @@ internal partial class ZipEntry : IDisposable
         long num1 = A_0.Position;
         if (this.hasData || this.compressionMethod == CompressionMethod.Stored)
         {
-            this.stream.Position = (long)0;
+            this.stream.Position = 0;
             byte[] numArray = new byte[4096];
             bool computeCrc = this.compressionMethod == CompressionMethod.Stored && this.crc == 0;
-            while (num > (long)0)
+            while (num > 0)
             {
                 int num2 = this.stream.Read(numArray, 0, 4096);
                 A_0.Write(numArray, 0, num2);
-                num = num - (long)num2;
+                num = num - num2;
                 if (computeCrc)
                 {
                     this.crc = Crc32.ahkt(numArray, 0, num2, this.crc);
@@ -548,15 +548,15 @@ internal partial class ZipEntry : IDisposable
         else if (this.compressionMethod == CompressionMethod.Deflated)
         {
             this.uncompressedSize = num;
-            this.stream.Position = (long)0;
+            this.stream.Position = 0;
             this.crc = 0;
             byte[] numArray1 = new byte[4096];
             Stream stream = this.archive.Factory(A_0);
-            while (num > (long)0)
+            while (num > 0)
             {
                 int num2 = this.stream.Read(numArray1, 0, 4096);
                 stream.Write(numArray1, 0, num2);
-                num = num - (long)num2;
+                num = num - num2;
                 this.crc = Crc32.ahkt(numArray1, 0, num2, this.crc);
             }
             stream.Close();
@@ -580,7 +580,7 @@ internal partial class ZipEntry : IDisposable
 
     private void CheckCrc()
     {
-        this.stream.Position = (long)0;
+        this.stream.Position = 0;
         if (Crc32.ahkt(this.stream, (int)this.uncompressedSize) != this.crc)
         {
             throw new ArchiveException(BookmarkStart.b("", 7));
@@ -610,7 +610,7 @@ internal partial class ZipEntry : IDisposable
         }
         long position = A_0.Position;
         MemoryStream memoryStream = new MemoryStream((int)A_0.Length);
-        A_0.Position = (long)0;
+        A_0.Position = 0;
         byte[] numArray = new byte[32768];
         while (true)
         {
