@@ -207,14 +207,14 @@ internal class ZipLocalHeader
 		BinaryIoHelper.WriteUInt16(memoryStream, this.flags);
 		// This zero length stands for the field that ReadHeader skips first; dropping it would
 		// shift every later field.
-		BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+		BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		if (!string.IsNullOrEmpty(this.fileName))
 		{
 			BinaryIoHelper.WriteUnicodeString(memoryStream, this.fileName);
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.extraData))
 		{
@@ -222,7 +222,7 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.comment))
 		{
@@ -230,7 +230,7 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.modifiedName))
 		{
@@ -238,17 +238,17 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		// Zero length for the unnamed field that ReadHeader skips after modifiedName.
-		BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+		BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		if (!string.IsNullOrEmpty(this.archiveComment))
 		{
 			BinaryIoHelper.WriteUnicodeString(memoryStream, this.archiveComment);
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.extraFieldLocal))
 		{
@@ -256,7 +256,7 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.password))
 		{
@@ -264,7 +264,7 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.linkTarget))
 		{
@@ -272,12 +272,12 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		// Seven empty placeholders that ReadHeader steps over before reaching shortName.
 		for (int i = 0; i < 7; i++)
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		if (!string.IsNullOrEmpty(this.shortName))
 		{
@@ -291,7 +291,7 @@ internal class ZipLocalHeader
 		}
 		else
 		{
-			BinaryIoHelper.WriteUInt16(memoryStream, (ushort)0);
+			BinaryIoHelper.WriteUInt16(memoryStream, 0);
 		}
 		byte[] array = new byte[memoryStream.Length];
 		// GetBuffer may be longer than the data written, so only memoryStream.Length bytes are
