@@ -509,14 +509,14 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
  internal TableStyle2(WelriTec.Documents.ConditionalFormattingCode code, WelriTec.Interface.IDocument document) : base((WelriTec.Document)document)
  {
   this.m_conditionalCode = code;
-  this.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Document)this.Document);
-  ((WelriTec.OwnerHolder)this.m_ParaPr).SetOwner(this);
+  this.m_ParaPr = new WelriTec.Formatting.ParagraphFormat(this.Document);
+  this.m_ParaPr.SetOwner(this);
   this.m_cellFormat = new ExtendedCellFormat(this.Document);
-  ((WelriTec.OwnerHolder)this.m_cellFormat).SetOwner(this);
+  this.m_cellFormat.SetOwner(this);
   this.m_listFormat = new WelriTec.Formatting.ListFormat(this.Document);
-  ((WelriTec.OwnerHolder)this.m_listFormat).SetOwner(this);
+  this.m_listFormat.SetOwner(this);
   this.m_tableFormat = new WelriTec.Formatting.RowFormat(this.Document);
-  ((WelriTec.OwnerHolder)this.m_tableFormat).SetOwner(this);
+  this.m_tableFormat.SetOwner(this);
  }
 
  public override WelriTec.Interface.IStyle Clone()
@@ -526,7 +526,7 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
 
  WelriTec.Interface.IStyle WelriTec.Interface.IStyle.Clone()
  {
-  return ((WelriTec.Documents.Style)this).Clone();
+  return this.Clone();
  }
 
  protected override object CloneImpl()
@@ -536,18 +536,18 @@ internal partial class TableStyle2 : WelriTec.Documents.Style, WelriTec.Interfac
   {
    clone.m_conditionalStyles = new System.Collections.Generic.Dictionary<WelriTec.Documents.ConditionalFormattingCode, TableStyle2>(this.m_conditionalStyles);
   }
-  clone.m_ParaPr = new WelriTec.Formatting.ParagraphFormat((WelriTec.Document)this.Document);
+  clone.m_ParaPr = new WelriTec.Formatting.ParagraphFormat(this.Document);
   clone.m_ParaPr.ImportContainer(this.GetOwnParagraphFormat());
-  ((WelriTec.OwnerHolder)clone.m_ParaPr).SetOwner(clone);
+  clone.m_ParaPr.SetOwner(clone);
   clone.m_cellFormat = new ExtendedCellFormat(this.Document);
   clone.m_cellFormat.ImportContainer(this.GetCharacterFormat());
-  ((WelriTec.OwnerHolder)clone.m_cellFormat).SetOwner(clone);
+  clone.m_cellFormat.SetOwner(clone);
   clone.m_listFormat = new WelriTec.Formatting.ListFormat(this.Document);
   clone.m_listFormat.ImportContainer(this.GetListFormat());
-  ((WelriTec.OwnerHolder)clone.m_listFormat).SetOwner(clone);
+  clone.m_listFormat.SetOwner(clone);
   clone.m_tableFormat = new WelriTec.Formatting.RowFormat(this.Document);
   clone.m_tableFormat.ImportContainer(this.GetTableFormat());
-  ((WelriTec.OwnerHolder)clone.m_tableFormat).SetOwner(clone);
+  clone.m_tableFormat.SetOwner(clone);
   return clone;
  }
 
