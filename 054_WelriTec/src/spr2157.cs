@@ -190,7 +190,7 @@ internal class ParagraphRecord : BinaryIoHelper
     {
         get
         {
-            return SprmList.GetUShortOrDefault(17920, (ushort)0);
+            return SprmList.GetUShortOrDefault(17920, 0);
         }
     }
 
@@ -209,7 +209,7 @@ internal class ParagraphRecord : BinaryIoHelper
     {
         get
         {
-            return (WelriTec.Core.Biff_Records.ParagraphJustify)SprmList.GetByteOrDefault(9219, (byte)0);
+            return (WelriTec.Core.Biff_Records.ParagraphJustify)SprmList.GetByteOrDefault(9219, 0);
         }
     }
 
@@ -402,7 +402,7 @@ internal class ListLevel2 : BinaryIoHelper
 	{
 		long oldPos = stream.Position;
 
-		BinaryIoHelper.WriteInt32(stream, (int)StartAt);
+		BinaryIoHelper.WriteInt32(stream, StartAt);
         stream.WriteByte((byte)NumberFormat);
 
 		int _proper_byte = 0;
@@ -463,7 +463,7 @@ internal class ListLevel2 : BinaryIoHelper
 		_two_was = stream.ReadByte();
 		TabPosition = BinaryIoHelper.ReadUInt16(stream);
 
-		CharacterProps = new BookmarkRef((IParentNode)null);
+		CharacterProps = new BookmarkRef(null);
 		ParagraphProps = new ParagraphProperties2();
 
 		ReadSprms(_two_was, stream, false);
