@@ -103,7 +103,7 @@ internal class Bookmarks : OwnerHolder, IEnumerable
         {
             if (enumerator is IDisposable)
             {
-                ((IDisposable)(enumerator as IDisposable)).Dispose();
+                (enumerator as IDisposable).Dispose();
             }
         }
     }
