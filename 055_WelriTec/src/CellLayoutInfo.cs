@@ -166,6 +166,6 @@ internal partial class CellLayoutInfo : LayoutInfo
 	public CellLayoutInfo(bool A_0, float A_1)
 	{
 		this.isFixedSize = A_0;
-		this.size = (double)A_1;
+		this.size = A_1;
 	}
 }
