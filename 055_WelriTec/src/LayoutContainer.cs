@@ -284,9 +284,9 @@ internal class LayoutContainer : ChildContainer, IDisposable
 			}
 			else if (flag2)
 			{
-				container.TabStopItems[num2].Justification = (TabJustification)tab2.Justification;
+				container.TabStopItems[num2].Justification = tab2.Justification;
 				container.TabStopItems[num2].Position = ((tab2.Position != 0f) ? tab2.Position : (tab2.DeletePosition / 20f)) + offset;
-				container.TabStopItems[num2].Leader = (TabLeader)tab2.TabLeader;
+				container.TabStopItems[num2].Leader = tab2.TabLeader;
 			}
 			else if (tab2.Position != 0f || tab2.DeletePosition == 0f)
 			{
