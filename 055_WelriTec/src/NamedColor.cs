@@ -173,12 +173,12 @@ internal partial class NamedColor
 
 	public int Argb()
 	{
-		return NamedColor.argbTable[(int)this.index];
+		return NamedColor.argbTable[this.index];
 	}
 
 	public NamedColor(byte styleValue)
 	{
-		this.color = System.Drawing.Color.FromArgb(NamedColor.argbTable[(int)styleValue]);
+		this.color = System.Drawing.Color.FromArgb(NamedColor.argbTable[styleValue]);
 		this.index = styleValue;
 	}
 
@@ -299,6 +299,6 @@ internal partial class NamedColor
 		byte b2 = (byte)(argb & 255u);
 		byte b3 = (byte)((argb & 65280u) >> 8);
 		byte b4 = (byte)((argb & 16711680u) >> 16);
-		return (double)(Math.Abs(b - b2) + Math.Abs(g - b3) + Math.Abs(r - b4));
+		return (Math.Abs(b - b2) + Math.Abs(g - b3) + Math.Abs(r - b4));
 	}
 }
