@@ -107,7 +107,7 @@ internal static class NumericHelper
 	}
 	public static float Round(float value)
 	{
-		return Round(value, (byte)2);
+		return Round(value, 2);
 	}
 	public static int RoundToInt(float value, int digits)
 	{
