@@ -72,9 +72,9 @@ internal class PictureBlipEntry : OfficeArtRecord
 			bool isPngOrBmp = IsPngOrBmp(reader.GetImageFormat());
 			loadedBlip = new BlipImageRecord(reader, isPngOrBmp, document);
 		}
-		GetHeader().Instance = (int)loadedBlip.GetLength();
-		BseRecord().MajorVersion = (int)loadedBlip.GetLength();
-		BseRecord().MinorVersion = (int)loadedBlip.GetLength();
+		GetHeader().Instance = loadedBlip.GetLength();
+		BseRecord().MajorVersion = loadedBlip.GetLength();
+		BseRecord().MinorVersion = loadedBlip.GetLength();
 		EmbeddedObjectHeader record = BseRecord();
 		Guid uid = loadedBlip.GetUid();
 		record.Uid = uid.ToByteArray();
