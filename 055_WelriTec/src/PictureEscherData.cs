@@ -179,9 +179,9 @@ internal partial class PictureEscherData : IBlipData
             this._offsetInMemoryStream = offset;
 
             // Set the EscherStream to it's initial state.
-            this._stream.Position = (long)offset;
+            this._stream.Position = offset;
 
-            BinaryReader br = new BinaryReader((Stream)stream);
+            BinaryReader br = new BinaryReader(stream);
 
             //read the picture header
             _header = new PictureDescriptor(br);
