@@ -57,7 +57,7 @@ internal class UIntTable
       uint index = 0;
       while (true)
       {
-         if ((long)index < this.items.Count)
+         if (index < this.items.Count)
          {
             writer.Write(this[index]);
             ++index;
