@@ -299,8 +299,7 @@ internal abstract partial class DocumentChunkReader : IWordChunk
     public FormFieldRecord ReadFormFieldData(FieldType fieldType)
     {
         FileStream.dug().Position = Range.efv();
-        FormFieldRecord data = new FormFieldRecord(fieldType, FileStream.duw());
-        return data;
+        return new FormFieldRecord(fieldType, FileStream.duw());
     }
 
     public bool ReadWatermark(Document document)
