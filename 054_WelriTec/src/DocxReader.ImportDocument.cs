@@ -102,8 +102,7 @@ internal partial class DocxReader : IDisposable
             shape.Entries.Add(relId, image);
         }
 
-        bool hasFound = image != null;
-        return hasFound;
+        return image != null;
     }
 
     private List<string> ReadStringList(Stream reader)
