@@ -29,16 +29,14 @@ internal partial class DocxReader : System.IDisposable {
 
 		if(part != null)
 		{
-			var bytes = this.ReadStreamBytes(part);
-			return bytes;
+			return this.ReadStreamBytes(part);
 		}
 
 		part = this.FindPackagePart(folder, partKey);
 
 		if (part != null)
 		{
-			var bytes = this.ReadStreamBytes(part);
-			return bytes;
+			return this.ReadStreamBytes(part);
 		}
 
 		return null;
