@@ -241,8 +241,7 @@ internal partial class DocxReader : IDisposable
     private ShapeBase ParseShape(MemoryStream stream)
     {
         stream.Position = 0;
-        ShapeBase shape = ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
-        return shape;
+        return ShapeImporter.ReadShapeReference(new DocumentPartImporter(stream, document, this));
     }
 
     private ParagraphBase ReadShapeParagraph(MemoryStream stream)
