@@ -410,8 +410,7 @@ internal class FormFieldConverter
                 rounded -= 0.01;
         }
 
-        string returnText = rounded.ToString(text);
-        return returnText;
+        return rounded.ToString(text);
     }
     #endregion
 }
