@@ -451,8 +451,7 @@ partial class PropertyFormatter
 		if (PropertyFormatter.IsCompressed(data))
 		{
 			MemoryStream store = new MemoryStream(data, 10, data.Length - 10);
-			byte[] retVal = ZipCompressionHelper.DecompressStreamLength(store, 0, CompressionMethod.Deflated);
-			return retVal;
+			return ZipCompressionHelper.DecompressStreamLength(store, 0, CompressionMethod.Deflated);
 		}
 		return data;
 	}
