@@ -420,8 +420,7 @@ internal class PropertySet
             length = 0;
           }
           // Read bytes
-          byte[] bytes = reader.ReadBytes(length);
-          return bytes;
+          return reader.ReadBytes(length);
         }
       case VarEnum.VT_VECTOR | VarEnum.VT_LPSTR:
         return ReadStringVector(reader, codePage != 1200 ? codePage : 1252);
@@ -764,7 +763,6 @@ internal class PropertyEntry
   /// </summary>
   public bool HasName()
   {
-    bool result = Utilities.IsNonEmptyString(Name);
-    return result;
+    return Utilities.IsNonEmptyString(Name);
   }
 }
