@@ -85,8 +85,7 @@ internal abstract class RangeCursorBase
 
     internal ParagraphRecord GetCurrentRun()
     {
-        ParagraphRecord run = Context.pei(runTableIndex).edr()[runIndex];
-        return run;
+        return Context.pei(runTableIndex).edr()[runIndex];
     }
 
     internal int GetPosition()
