@@ -109,8 +109,7 @@ internal partial class ThemeColorMapper
         r = (int)(1f * r * factor);
         g = (int)(1f * g * factor);
         b = (int)(1f * b * factor);
-        Color color2 = Color.FromArgb(r, g, b);
-        return color2;
+        return Color.FromArgb(r, g, b);
     }
 
     public Color Lighten(string color, int themeShade)
@@ -123,8 +122,7 @@ internal partial class ThemeColorMapper
         r = (int)((255 - r) * (1 - factor) + r);
         g = (int)((255 - g) * (1 - factor) + g);
         b = (int)((255 - b) * (1 - factor) + b);
-        Color color2 = Color.FromArgb(r, g, b);
-        return color2;
+        return Color.FromArgb(r, g, b);
     }
 
     private void GetThemeColorRGB(string color, ref int r, ref int g, ref int b)
