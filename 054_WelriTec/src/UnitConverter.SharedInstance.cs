@@ -78,8 +78,7 @@ internal partial class UnitConverter : IDisposable
 		{
 			//sourceUnits -> pixel -> targetUnits.
 			double pixels = ToPixels(value, sourceUnits);
-			double result = FromPixels(pixels, targetUnits);
-			return result;
+			return FromPixels(pixels, targetUnits);
 		}
 	}
 
