@@ -536,14 +536,12 @@ internal struct UnitMeasure : IFormattable
     /// <returns>A string representation of UnitValue.</returns>
     public string ToString2(IFormatProvider provider)
     {
-        string stringUnit = _value.ToString(provider) + StringUnit;
-        return stringUnit;
+        return _value.ToString(provider) + StringUnit;
     }
 
     string IFormattable.ToString(string format, IFormatProvider provider)
     {
-        string stringUnit = _value.ToString(format, provider) + StringUnit;
-        return stringUnit;
+        return _value.ToString(format, provider) + StringUnit;
     }
 
     /// <summary>
@@ -552,8 +550,7 @@ internal struct UnitMeasure : IFormattable
     /// <returns> A string representation of UnitMeasure.</returns>
     public override string ToString()
     {
-        string stringUnit = _value.ToString(CultureInfo.InvariantCulture) + StringUnit;
-        return stringUnit;
+        return _value.ToString(CultureInfo.InvariantCulture) + StringUnit;
     }
 
 
