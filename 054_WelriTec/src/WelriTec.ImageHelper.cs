@@ -634,8 +634,7 @@ internal class ImageHelper
         writer.Write((uint) 3);
         writer.Write((ushort) 0);
         writer.Close();
-        byte[] result = output.ToArray();
-        return result;
+        return output.ToArray();
     }
 
     /// <summary>
@@ -667,8 +666,7 @@ internal class ImageHelper
         writer.Write((uint) 3);
         writer.Write((ushort) 0);
         writer.Close();
-        byte[] result = stream.ToArray();
-        return result;
+        return stream.ToArray();
     }
 
     public static Graphics CreateGraphics(Image image)
