@@ -266,8 +266,7 @@ internal partial class ZipEntry : IDisposable
         A_0 = A_0.ToLocalTime();
         ushort sqt = (ushort)(A_0.Day & 31 | (A_0.Month << 5 & 480) | (A_0.Year - 1980 << 9 & 65024));
         ushort num = (ushort)(A_0.Second / 2 & 31 | (A_0.Minute << 5 & 2016) | (A_0.Hour << 11 & 63488));
-        int num1 = sqt << 16 | num;
-        return num1;
+        return sqt << 16 | num;
     }
 
     internal void ReadCentralHeader(Stream A_0)
