@@ -46,7 +46,7 @@ internal sealed class ActivityItem : IMailAddressInfo
 		// start, e.g. 09:00 to 10:30 gives 90 minutes.
 		if (minutes > 0)
 		{
-			duration = TimeSpan.FromMinutes((double)minutes);
+			duration = TimeSpan.FromMinutes(minutes);
 		}
 		else
 		{
