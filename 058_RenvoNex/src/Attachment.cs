@@ -309,7 +309,7 @@ internal class AttachmentPart : MimeEntity2, IMailMessage
     {
         AttachmentPart attachment = new AttachmentPart();
         // A null encoding and an empty subtype leave both choices to SetText.
-        attachment.SetText(text, (Encoding)null, string.Empty);
+        attachment.SetText(text, null, string.Empty);
         attachment.Name = name;
         attachment.Writer.IsAttachment = true;
         return attachment;
