@@ -116,7 +116,7 @@ internal class Attachment3 : MimeEntity2
         Attachment3 attachment = new Attachment3();
         // Loads with a null encoding and an empty name; LoadEncoded is the overload that passes
         // both.
-        attachment.zb(content, (Encoding)null, "", default(SyncState3));
+        attachment.zb(content, null, "", default(SyncState3));
         // Cleared after zb() runs, since the header object it applies to is set during loading.
         attachment.zf().fag = false;
         return attachment;
