@@ -399,35 +399,35 @@ internal sealed class SmtpAuthenticationType
 	{
 		// Reference checks suffice because no other instances can be made; the bracketed form is
 		// only a fallback.
-		if ((object)this == cramMd5)
+		if (this == cramMd5)
 		{
 			return "CramMD5";
 		}
-		if ((object)this == digestMd5)
+		if (this == digestMd5)
 		{
 			return "DigestMD5";
 		}
-		if ((object)this == plain)
+		if (this == plain)
 		{
 			return "Plain";
 		}
-		if ((object)this == login)
+		if (this == login)
 		{
 			return "Login";
 		}
-		if ((object)this == none)
+		if (this == none)
 		{
 			return "None";
 		}
-		if ((object)this == ntlm)
+		if (this == ntlm)
 		{
 			return "Ntlm";
 		}
-		if ((object)this == auto)
+		if (this == auto)
 		{
 			return "Auto";
 		}
-		if ((object)this == xoauth2)
+		if (this == xoauth2)
 		{
 			return "XOAUTH2";
 		}
