@@ -10,13 +10,13 @@ internal class AuxiliaryHandler1 : ImapCommandBase
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().Write(tag);
-		connection.GetWriteBuffer().Write((byte)32);
+		connection.GetWriteBuffer().Write(32);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes04);
-		connection.GetWriteBuffer().Write((byte)32);
+		connection.GetWriteBuffer().Write(32);
 		// Byte 34 is the double quote around the mailbox name.
-		connection.GetWriteBuffer().Write((byte)34);
+		connection.GetWriteBuffer().Write(34);
 		connection.GetWriteBuffer().Write(mailbox);
-		connection.GetWriteBuffer().Write((byte)34);
+		connection.GetWriteBuffer().Write(34);
 		connection.GetWriteBuffer().Write(ReservedWordTables.LineEnding);
 		return tag;
 	}
