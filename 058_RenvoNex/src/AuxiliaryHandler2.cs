@@ -10,9 +10,9 @@ internal class AuxiliaryHandler2 : ImapCommandBase
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteString(tag);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes15);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		connection.GetWriteBuffer().WriteString(names);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
 		return tag;
