@@ -10,9 +10,9 @@ internal class AuxiliaryHandler3 : ImapCommandBase
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().Write(tag);
-		connection.GetWriteBuffer().Write((byte)32);
+		connection.GetWriteBuffer().Write(32);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes17);
-		connection.GetWriteBuffer().Write((byte)32);
+		connection.GetWriteBuffer().Write(32);
 		connection.GetWriteBuffer().Write(mailbox);
 		connection.GetWriteBuffer().Write(ReservedWordTables.LineEnding);
 		return tag;
