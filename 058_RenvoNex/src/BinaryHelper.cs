@@ -109,9 +109,9 @@ internal class BinaryHelper {
     public static void AlignStreamPosition(Stream stream, int alignment) {
         int position = RoundDownToMultiple(stream.Position, alignment);
         if (stream.Length < position) {
-            stream.SetLength((long) position);
+            stream.SetLength(position);
         }
-        stream.Position = (long) position;
+        stream.Position = position;
     }
 
     public static bool FilesAreEqual(string fileName1, string fileName2) {
