@@ -63,7 +63,7 @@ internal struct BitPairSet
 
 	internal bool IsSlotSet(ushort slot)
 	{
-		return 0L != (long)(2L << (ushort)(slot - 1) * 2 & Bits);
+		return 0L != (2L << (ushort)(slot - 1) * 2 & Bits);
 	}
 
 	internal bool Any()
@@ -73,7 +73,7 @@ internal struct BitPairSet
 
 	internal bool IsSlotValue(ushort slot)
 	{
-		return 0L != (long)(1L << (ushort)(slot - 1) * 2 & Bits);
+		return 0L != (1L << (ushort)(slot - 1) * 2 & Bits);
 	}
 
 	internal OperandValue GetSlotValue(ushort slot)
