@@ -269,14 +269,14 @@ internal class BlockBuilder : IStorageRecord
         if (this.blocks.Count == 1021)
         {
             BlockBuilder next = new BlockBuilder();
-            next.EntryCount((ushort) 1);
+            next.EntryCount(1);
             next.DataSize((uint) blockData.Length);
             next.Blocks().Add(key.Id());
             BlockHandle nextKey = store.SaveNode(next);
             store.PersistItem(new BlockLocator(nextKey, (ushort) next.EncodedSize(), 2));
             BlockPage page = new BlockPage();
-            page.MinorVersion((byte) 2);
-            page.EntryCount((ushort) 2);
+            page.MinorVersion(2);
+            page.EntryCount(2);
             page.DataSize((uint) (this.DataSize() + blockData.Length));
             page.Blocks().Add(this.metadata.Owner());
             page.Blocks().Add(nextKey.Id());
@@ -317,7 +317,7 @@ internal class BlockBuilder : IStorageRecord
     {
         int blockIndex = GetBlockIndex(index, itemSize);
         BlockBuilder list = new BlockBuilder();
-        list.DataSize((uint) (this.DataSize() - itemSize));
+        list.DataSize((this.DataSize() - itemSize));
         for (int position = 0; position < this.blocks.Count && position < blockIndex; position++)
         {
             list.Blocks().Add(this.blocks[position]);
@@ -429,7 +429,7 @@ internal class BlockBuilder : IStorageRecord
         byte[] bytes = new byte[0x1ff0];
         int i = 0;
         BlockBuilder builder = new BlockBuilder();
-        builder.Level((byte) 1);
+        builder.Level(1);
         builder.DataSize((uint) data.Length);
         while (i != data.Length)
         {
