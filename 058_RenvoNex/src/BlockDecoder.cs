@@ -150,7 +150,7 @@ internal class BlockDecoder : RtfTokenizer
             {
                 this.PopGroup();
             }
-            else if (this.Output.FileType == 20480 && CodePageTable.ebj[(int)this.Output.Permissions].eok)
+            else if (this.Output.FileType == 20480 && CodePageTable.ebj[this.Output.Permissions].eok)
             {
                 this.ProcessControlWord();
             }
@@ -195,7 +195,7 @@ internal class BlockDecoder : RtfTokenizer
             {
                 this.PopGroup();
             }
-            else if (this.Output.FileType == 20480 && CodePageTable.ebj[(int)this.Output.Permissions].eok)
+            else if (this.Output.FileType == 20480 && CodePageTable.ebj[this.Output.Permissions].eok)
             {
                 this.ProcessControlWord();
             }
@@ -211,7 +211,7 @@ internal class BlockDecoder : RtfTokenizer
         }
         else if (kind == 7)
         {
-            this.chunkDecoder.SetCodePage((int)this.CurrentControlWord, this.CurrentMode);
+            this.chunkDecoder.SetCodePage(this.CurrentControlWord, this.CurrentMode);
             if (this.state.Mode() == Mode.Active && !this.attributes.IsComplete())
             {
                 // In an active table group, the text bytes of type 28672 tokens are fed to the
@@ -229,7 +229,7 @@ internal class BlockDecoder : RtfTokenizer
                     }
                     else if (this.tokens[i].FileType != 0 && this.tokens[i].FileType != 40960)
                     {
-                        this.attributes.Add((byte)255);
+                        this.attributes.Add(255);
                     }
                     offset += this.tokens[i].OwnerId;
                 }
@@ -275,14 +275,14 @@ internal class BlockDecoder : RtfTokenizer
                 {
                     this.entries[index].Tag = this.attributes.Result();
                     // An entry of kind 10 that got no attribute value is given tag 3.
-                    if ((byte)this.entries[index].Tag == 0 && this.entries[index].Kind == 10)
+                    if (this.entries[index].Tag == 0 && this.entries[index].Kind == 10)
                     {
                         this.entries[index].Tag = (BodyFormat)3;
                     }
                 }
                 this.attributes = default(AttributeSet);
-                this.state.SetIndex((short)0);
-                this.state.SetLeft((short)0);
+                this.state.SetIndex(0);
+                this.state.SetLeft(0);
                 // If no code page is set yet, it is taken from the secondary index, then from the
                 // primary one. Values -1 and 1033 are skipped.
                 if (this.CodePage == 0)
@@ -347,7 +347,7 @@ internal class BlockDecoder : RtfTokenizer
                 if (!this.state.IsAligned() && this.entries[current].Code != 42)
                 {
                     this.state.SetCode(this.entries[current].Code);
-                    this.state.SetTag((BodyFormat)0);
+                    this.state.SetTag(0);
                     if (this.CodePage == 0)
                     {
                         this.CodePage = this.state.Code();
@@ -408,7 +408,7 @@ internal class BlockDecoder : RtfTokenizer
                     {
                         current = this.state.Index();
                         this.entries[current].Tag = this.attributes.Result();
-                        if ((byte)this.entries[current].Tag == 0 && this.entries[current].Kind == 10)
+                        if (this.entries[current].Tag == 0 && this.entries[current].Kind == 10)
                         {
                             this.entries[current].Tag = (BodyFormat)3;
                         }
@@ -471,7 +471,7 @@ internal class BlockDecoder : RtfTokenizer
                 this.SwitchDirection(value);
                 break;
             case 148:
-                if (Charset.TryFromCodePage((int)(short)value, out charset) && CharCodes.hce(CharCodes.hcd((short)value)))
+                if (Charset.TryFromCodePage((short)value, out charset) && CharCodes.hce(CharCodes.hcd((short)value)))
                 {
                     this.state.SetSecondaryIndex((short)value);
                 }
@@ -500,10 +500,10 @@ internal class BlockDecoder : RtfTokenizer
                     break;
                 }
                 this.state.SetMode(Mode.Active);
-                this.state.SetIndex((short)(-1));
+                this.state.SetIndex((-1));
                 if (this.CodePage != 0 && !this.state.IsAligned())
                 {
-                    this.SetCurrentControl(this.CodePage, (BodyFormat)0);
+                    this.SetCurrentControl(this.CodePage, 0);
                 }
                 break;
             case 209:
@@ -535,10 +535,10 @@ internal class BlockDecoder : RtfTokenizer
                 if (!this.state.IsAligned())
                 {
                     this.state.SetCode((ushort)value);
-                    this.state.SetTag((BodyFormat)0);
+                    this.state.SetTag(0);
                     if (value != 42 || this.state.Mode() != Mode.Active)
                     {
-                        this.SetCurrentControl((ushort)value, (BodyFormat)0);
+                        this.SetCurrentControl((ushort)value, 0);
                     }
                 }
                 if (this.state.Mode() != Mode.Active || this.state.Index() < 0)
@@ -568,8 +568,8 @@ internal class BlockDecoder : RtfTokenizer
                 // aligned. After that, code changes are skipped wherever IsAligned is checked.
                 if (this.state.depth == 1 && this.Output.HasSticky)
                 {
-                    this.state.SetCode((ushort)65001);
-                    this.state.SetTag((BodyFormat)0);
+                    this.state.SetCode(65001);
+                    this.state.SetTag(0);
                     this.state.SetAligned(true);
                     this.CodePage = 65001;
                     this.SetCurrentControl((ushort)65001, (BodyFormat)0);
@@ -613,7 +613,7 @@ internal class BlockDecoder : RtfTokenizer
 
     private void SelectCharset(int codePage, out Charset charset)
     {
-        if (Charset.TryFromCodePage((int)(short)codePage, out charset))
+        if (Charset.TryFromCodePage((short)codePage, out charset))
         {
             this.state.SetPrimaryIndex((short)codePage);
         }
@@ -626,9 +626,9 @@ internal class BlockDecoder : RtfTokenizer
             return;
         }
         this.entries[(int)this.state.Index()].Mode = (RenvoNex.Implementation.IO.Rtf.RtfFontFamily)(byte)CodePageTable.ebj[(int)this.Output.Permissions].eoh;
-        if (this.Output.Permissions == 265 && this.entries[(int)this.state.Index()].Kind == 9)
+        if (this.Output.Permissions == 265 && this.entries[this.state.Index()].Kind == 9)
         {
-            this.entries[(int)this.state.Index()].Kind = 10;
+            this.entries[this.state.Index()].Kind = 10;
         }
     }
 
@@ -719,13 +719,13 @@ internal class BlockDecoder : RtfTokenizer
         }
         this.state.SetCurrentByte(CharCodes.hcd(value));
         // Status 0 is moved to 1 once a byte value is set.
-        if ((byte)this.state.Status() == 0)
+        if (this.state.Status() == 0)
         {
             this.state.SetStatus((ConnectionState2)1);
         }
         if (this.state.CurrentByte() > 20 && this.state.Index() >= 0)
         {
-            this.entries[(int)this.state.Index()].Kind = this.state.CurrentByte();
+            this.entries[this.state.Index()].Kind = this.state.CurrentByte();
         }
     }
 
@@ -898,7 +898,7 @@ internal class BlockDecoder : RtfTokenizer
         }
         if (this.state.Mode() != Mode.Active)
         {
-            this.LastChar = this.entries[(int)this.state.Index()].Kind;
+            this.LastChar = this.entries[this.state.Index()].Kind;
             this.state.SetKind(this.LastChar);
             if (this.state.Kind() == 9 && this.state.Length() != -1)
             {
@@ -914,24 +914,24 @@ internal class BlockDecoder : RtfTokenizer
                 }
             }
             // An entry still on the default 1252 takes the code derived from its kind.
-            if (CharCodes.hcc(this.state.Kind()) && this.entries[(int)this.state.Index()].Code == 1252)
+            if (CharCodes.hcc(this.state.Kind()) && this.entries[this.state.Index()].Code == 1252)
             {
-                this.entries[(int)this.state.Index()].Code = CharCodes.hcf(this.state.Kind());
+                this.entries[this.state.Index()].Code = CharCodes.hcf(this.state.Kind());
             }
         }
         if (this.state.IsAligned())
         {
             return;
         }
-        if (this.entries[(int)this.state.Index()].Code != 0)
+        if (this.entries[this.state.Index()].Code != 0)
         {
-            this.state.SetCode(this.entries[(int)this.state.Index()].Code);
-            this.state.SetTag(this.entries[(int)this.state.Index()].Tag);
+            this.state.SetCode(this.entries[this.state.Index()].Code);
+            this.state.SetTag(this.entries[this.state.Index()].Tag);
         }
         else
         {
             this.state.SetCode(this.CodePage);
-            this.state.SetTag((BodyFormat)0);
+            this.state.SetTag(0);
         }
         // For 1255, 1256 and 874 an unsuitable length is replaced with 13, 1 or 30. A code of 0 or
         // less falls back to 1252.
@@ -940,29 +940,29 @@ internal class BlockDecoder : RtfTokenizer
             switch (this.state.Code())
             {
                 case 1255:
-                    if (!CharCodes.hcf((int)this.state.Length()))
+                    if (!CharCodes.hcf(this.state.Length()))
                     {
-                        this.state.SetLength((short)13);
+                        this.state.SetLength(13);
                     }
                     break;
                 case 1256:
                     if (!CharCodes.hcg(this.state.Length()))
                     {
-                        this.state.SetLength((short)1);
+                        this.state.SetLength(1);
                     }
                     break;
                 case 874:
-                    if (!CharCodes.hce((int)this.state.Length()))
+                    if (!CharCodes.hce(this.state.Length()))
                     {
-                        this.state.SetLength((short)30);
+                        this.state.SetLength(30);
                     }
                     break;
             }
         }
         else
         {
-            this.state.SetCode((ushort)1252);
-            this.state.SetTag((BodyFormat)0);
+            this.state.SetCode(1252);
+            this.state.SetTag(0);
         }
         // The control is not updated while the left side is allowed and a side is active.
         if (!this.state.CanGoLeft() || !this.state.IsRightActive())
