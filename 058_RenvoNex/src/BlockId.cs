@@ -21,7 +21,7 @@ internal class BlockId
             // The id has bit 0 cleared. The flag comes from bit 1, which is not cleared, so that
             // bit stays in the masked id.
             this.maskedId = value & 0xfffffffffffffffeL;
-            this.flag = Convert.ToBoolean((int) ((value & (ulong) 2L) >> 1));
+            this.flag = Convert.ToBoolean((int) ((value & 2L) >> 1));
         }
         else
         {
@@ -29,7 +29,7 @@ internal class BlockId
             // is dropped.
             uint num = (uint) value;
             this.maskedId = num & 0xfffffffeU;
-            this.flag = Convert.ToBoolean((uint) ((num & 2) >> 1));
+            this.flag = Convert.ToBoolean(((num & 2) >> 1));
         }
     }
 
