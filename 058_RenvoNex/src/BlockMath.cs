@@ -28,7 +28,7 @@ class BlockMath
     {
         if (large)
             return (block + 1u) * BlockSize;
-        return block * (uint)BlockBytes;
+        return block * BlockBytes;
     }
 
     internal static uint OffsetToBlock(long offset, bool large)
