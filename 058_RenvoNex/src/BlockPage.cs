@@ -195,8 +195,8 @@ internal partial class BlockPage : IStorageRecord
             throw new System.InvalidOperationException("Unable to perform operation. Data structure limit reached.");
         }
         BlockBuilder btree = new BlockBuilder();
-        btree.Level((byte) 1);
-        btree.EntryCount((ushort) 1);
+        btree.Level(1);
+        btree.EntryCount(1);
         btree.DataSize((uint) blockData.Length);
         btree.Blocks().Add(key.Id());
         BlockHandle btreeKey = store.SaveNode(btree);
@@ -262,10 +262,10 @@ internal partial class BlockPage : IStorageRecord
         int i = 0;
         int builderSize = 0;
         BlockPage p1no0 = new BlockPage();
-        p1no0.MinorVersion((byte) 2);
+        p1no0.MinorVersion(2);
         p1no0.DataSize((uint) data.Length);
         BlockBuilder parentNode = new BlockBuilder();
-        parentNode.Level((byte) 1);
+        parentNode.Level(1);
         // Empty data gives a page with no builders.
         while (i != data.Length)
         {
@@ -293,7 +293,7 @@ internal partial class BlockPage : IStorageRecord
                 p1no0.Blocks().Add(leaf.Id());
                 builderSize = 0;
                 parentNode = new BlockBuilder();
-                parentNode.Level((byte) 1);
+                parentNode.Level(1);
             }
         }
         p1no0.EntryCount((ushort) p1no0.Blocks().Count);
