@@ -25,7 +25,7 @@ internal class BlockSizing
         {
             // Reverses ToFileOffset: offset 0x600 at 0x200 gives index 2. An offset below one
             // block goes negative and wraps around when cast to uint.
-            return (uint) ((offset / ((long) GetActiveSize())) - 1L);
+            return (uint) ((offset / (GetActiveSize())) - 1L);
         }
         return (uint) (offset / 0x40L);
     }
@@ -34,7 +34,7 @@ internal class BlockSizing
     {
         // Writes 4-byte 0xFFFFFFFF words until the position is a multiple of the active size. The
         // loop only ends if the position is already a multiple of 4.
-        while ((writer.BaseStream.Position % ((long) GetActiveSize())) != 0L)
+        while ((writer.BaseStream.Position % (GetActiveSize())) != 0L)
         {
             writer.Write(uint.MaxValue);
         }
