@@ -13,7 +13,7 @@ internal class BufferState : IDisposable {
 	private const FlagMask SpecialRun = (FlagMask)0x28000000;
 	private const FlagMask TextRun = (FlagMask)0x30000000;
 	private const RenvoNex.Implementation.IO.Plain.PlainRunType QuotingLevelRun = RenvoNex.Implementation.IO.Plain.PlainRunType.QuotingLevel;
-	private const PrintMode NeedMoreData = (PrintMode)0;
+	private const PrintMode NeedMoreData = 0;
 	private const PrintMode EndOfFile = (PrintMode)1;
 	private const PrintMode EncodingChange = (PrintMode)3;
 
@@ -38,7 +38,7 @@ internal class BufferState : IDisposable {
 
 	public BufferState(TokenReaderBase source, bool useCompact, bool isStrict, int bufferSize) {
 		Source = source;
-		Writer = new FragmentWriter((char[])null, bufferSize);
+		Writer = new FragmentWriter(null, bufferSize);
 		Result = (MethodBody)Writer.Output();
 		UseCompact = useCompact;
 		IsStrict = isStrict;
