@@ -712,7 +712,7 @@ internal class SectorLayout
 		// already a multiple of 4.
 		while (writer.BaseStream.Position % SectorSize != 0)
 		{
-			writer.Write((UInt32)0xFFFFFFFF);
+			writer.Write(0xFFFFFFFF);
 		}
 	}
 	
