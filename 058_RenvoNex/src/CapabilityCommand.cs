@@ -43,7 +43,7 @@ internal class CapabilityCommand
 		}
 		// A single response is accepted only when its status code is 0, and then null is returned.
 		// Any other shape throws.
-		if (responses == null || responses.Length != 1 || (int)responses[0].StatusCode() != 0)
+		if (responses == null || responses.Length != 1 || responses[0].StatusCode() != 0)
 		{
 			throw new Pop3Exception("The server returned an invalid response for the CAPA command.");
 		}
