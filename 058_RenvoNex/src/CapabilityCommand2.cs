@@ -50,7 +50,7 @@ internal class CapabilityCommand2
 	{
 		string text = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().xiz(text);
-		connection.GetWriteBuffer().xiz((byte)32);
+		connection.GetWriteBuffer().xiz(32);
 		connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes19);
 		connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes21);
 		return text;
