@@ -41,7 +41,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 			{
 				if (Op != (CalendarType)31)
 				{
-					return Op == (CalendarType)0;
+					return Op == 0;
 				}
 				return true;
 			}
@@ -392,8 +392,8 @@ internal abstract class CodeEmitter : RtfConversionStep
 		EmitInstruction((CalendarType)31, false);
 		// The default font and size are written into the slot that the preceding opcode-31 push
 		// left on top.
-		Top.WriteStream((ScanMode)0, 22, LookupCached(false, "Times New Roman"));
-		Top.WriteStream((ScanMode)0, 21, new Operand((ValueKind)2, 11));
+		Top.WriteStream(0, 22, LookupCached(false, "Times New Roman"));
+		Top.WriteStream(0, 21, new Operand((ValueKind)2, 11));
 		return cursor.GetSpan();
 	}
 
@@ -557,7 +557,7 @@ internal abstract class CodeEmitter : RtfConversionStep
 		}
 		Backend.BreakRun();
 		Slots[index].Op = opcode;
-		Slots[index].Handle = (ContentType2)0;
+		Slots[index].Handle = 0;
 		Slots[index].Flags = 0;
 		Slots[index].ValueBuffer = default(SlotFlags);
 		Slots[index].LabelSet.Reset();
