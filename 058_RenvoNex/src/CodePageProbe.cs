@@ -24,7 +24,7 @@ internal struct CodePageProbe
 		{
 			return false;
 		}
-		int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+		int tableCodePage = CodePageTables.CodePageTable[b].CodePage;
 		// 28598 shares the 38598 entry and 54936 shares the 936 entry, so each is accepted for the
 		// other's slot.
 		if (tableCodePage != codePage
@@ -38,7 +38,7 @@ internal struct CodePageProbe
 			return true;
 		}
 		// ExcludedMask holds only pages whose charset reports IsDetectable.
-		return 0u != (CodePageProbe.ExcludedMask & CodePageTables.CodePageTable[(int)b].Flags);
+		return 0u != (CodePageProbe.ExcludedMask & CodePageTables.CodePageTable[b].Flags);
 	}
 	public static char[] CloneCharTable()
 	{
@@ -147,16 +147,16 @@ internal struct CodePageProbe
 					byte b = CodePageTables.PrimaryCodeBytes[preferred[i] % CodePageTables.PrimaryCodeBytes.Length];
 					if (b != 255)
 					{
-						if ((mask & CodePageTables.CodePageTable[(int)b].Flags) != 0u)
+						if ((mask & CodePageTables.CodePageTable[b].Flags) != 0u)
 						{
-							int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+							int tableCodePage = CodePageTables.CodePageTable[b].CodePage;
 							if (tableCodePage == preferred[i]
 								|| (tableCodePage == 38598 && preferred[i] == 28598)
 								|| (tableCodePage == 936 && preferred[i] == 54936))
 							{
 								// Clears the returned page's bits so repeated calls yield each
 								// page once.
-								mask &= ~CodePageTables.CodePageTable[(int)b].Flags;
+								mask &= ~CodePageTables.CodePageTable[b].Flags;
 								return preferred[i];
 							}
 						}
@@ -233,12 +233,12 @@ internal struct CodePageProbe
 		{
 			return 0;
 		}
-		int tableCodePage = CodePageTables.CodePageTable[(int)b].CodePage;
+		int tableCodePage = CodePageTables.CodePageTable[b].CodePage;
 		if (tableCodePage == codePage
 			|| (tableCodePage == 38598 && codePage == 28598)
 			|| (tableCodePage == 936 && codePage == 54936))
 		{
-			num = CodePageTables.CodePageTable[(int)b].Flags;
+			num = CodePageTables.CodePageTable[b].Flags;
 		}
 		if (num != 0u)
 		{
@@ -324,7 +324,7 @@ internal struct CodePageProbe
 		for (int i = 0; i < CodePageTables.CodePageTable.Length; i++)
 		{
 			CodePageLookup resolver;
-			if (!CodePageLookup.TryGetByCodePage((int)CodePageTables.CodePageTable[i].CodePage, out resolver))
+			if (!CodePageLookup.TryGetByCodePage(CodePageTables.CodePageTable[i].CodePage, out resolver))
 			{
 				continue;
 			}
