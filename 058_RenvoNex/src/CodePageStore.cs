@@ -333,7 +333,7 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
 
         if (current == null)
         {
-            PropertyValue created = new PropertyValue(tag, (byte[])null);
+            PropertyValue created = new PropertyValue(tag, null);
             // A new entry takes a reference to the caller's array rather than copying it, so later
             // changes to value show through.
             created.SetDataReference(value);
@@ -354,13 +354,13 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
 
         if (existing != null)
         {
-            existing.SetDataFromInt64Pair((long)value.Length, count);
+            existing.SetDataFromInt64Pair(value.Length, count);
             return;
         }
 
         // Headers are created with kind 6.
-        PropertyValue header = new PropertyValue(tag, 6L, (byte[])null);
-        header.SetDataFromInt64Pair((long)value.Length, count);
+        PropertyValue header = new PropertyValue(tag, 6L, null);
+        header.SetDataFromInt64Pair(value.Length, count);
         owner.GetEntries().Put(tag, header);
     }
 
@@ -377,7 +377,7 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
 
         if (current == null)
         {
-            PropertyValue created = new PropertyValue(tag, (byte[])null);
+            PropertyValue created = new PropertyValue(tag, null);
             created.SetDataReference(buffer);
 
             target.Put(tag, created);
@@ -397,12 +397,12 @@ internal abstract partial class CodePageStore : IRangeCursor, ILookupService
 
         if (existing != null)
         {
-            existing.SetDataFromInt64((long)(buffer.Length + end.Length));
+            existing.SetDataFromInt64((buffer.Length + end.Length));
             return;
         }
 
-        PropertyValue header = new PropertyValue(tag, 6L, (byte[])null);
-        header.SetDataFromInt64((long)(buffer.Length + end.Length));
+        PropertyValue header = new PropertyValue(tag, 6L, null);
+        header.SetDataFromInt64((buffer.Length + end.Length));
         owner.GetEntries().Put(tag, header);
     }
     #endregion
