@@ -117,7 +117,7 @@ internal struct Color
         get
         {
             // Multiplying by 100/255 turns 0-255 back into a percentage, so 255 gives 100.
-            return (((float) ((this.packedValue >> 0x10) & 0xff)) * 0.3921569f);
+            return ((((this.packedValue >> 0x10) & 0xff)) * 0.3921569f);
         }
     }
 
@@ -125,7 +125,7 @@ internal struct Color
     {
         get
         {
-            return (((float) ((this.packedValue >> 8) & 0xff)) * 0.3921569f);
+            return ((((this.packedValue >> 8) & 0xff)) * 0.3921569f);
         }
     }
 
@@ -133,7 +133,7 @@ internal struct Color
     {
         get
         {
-            return (((float) (this.packedValue & 0xff)) * 0.3921569f);
+            return (((this.packedValue & 0xff)) * 0.3921569f);
         }
     }
 
@@ -142,7 +142,7 @@ internal struct Color
         get
         {
             // Multiplying by 100/7 turns levels 0-7 back into a percentage, so 7 gives about 100.
-            return (((float) ((this.packedValue >> 0x18) & 7)) * 14.28571f);
+            return ((((this.packedValue >> 0x18) & 7)) * 14.28571f);
         }
     }
 
