@@ -62,7 +62,7 @@ class CommandExecutor
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(tag);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes03);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes21);
 		return tag;
