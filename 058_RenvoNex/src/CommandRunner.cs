@@ -10,7 +10,7 @@ internal class CommandRunner
         // The same tag is passed to ReadResponses so the reply can be matched to this command.
         string Tag = Connection.GetResponseBuffer().NextTag();
         Connection.GetWriter().Write(Tag);
-        Connection.GetWriter().Write((byte)32);
+        Connection.GetWriter().Write(32);
         Connection.GetWriter().Write(ReservedWordTables.ReservedWordBytes25);
         Connection.GetWriter().Write(ReservedWordTables.LineEnding);
         return Tag;
