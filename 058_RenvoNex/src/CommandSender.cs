@@ -35,7 +35,7 @@ internal class CommandSender
 	internal void EndSendCommand(IAsyncResult asyncResult)
 	{
 		string response;
-		ReplyCode replyCode = (ReplyCode)SmtpCommands.ReplyParser.uao(asyncResult, out response);
+		ReplyCode replyCode = SmtpCommands.ReplyParser.uao(asyncResult, out response);
 		CheckResponse(replyCode, response);
 	}
 
