@@ -159,7 +159,7 @@ internal class ContentReader : ValueReaderBase
             buffer = this.reader.ReadValue(header.Sequence());
             index = 0;
             offsets = new List<uint>();
-            Collect(header.Sequence(), (int)header.Counter());
+            Collect(header.Sequence(), header.Counter());
             position = 0;
         }
 
