@@ -179,7 +179,7 @@ internal class ProtocolSender {
 	}
 	internal void EndSend(System.IAsyncResult result) {
 		string response;
-		ReplyCode code = (ReplyCode)SmtpCommands.ReplyParser.uao(result, out response);
+		ReplyCode code = SmtpCommands.ReplyParser.uao(result, out response);
 		CheckResponse(code, response);
 	}
 	internal void Send(DataStream stream) {
