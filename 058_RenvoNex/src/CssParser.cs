@@ -231,7 +231,7 @@ internal class CssParser : IDisposable
 			inError = true;
 			return c;
 		}
-		output.SetMode(start, (byte)4);
+		output.SetMode(start, 4);
 		// When the record table is full, the rest of the buffer is skipped, in the same way as a
 		// rejected token.
 		if (!output.HasRecordRoom())
@@ -626,7 +626,7 @@ internal class CssParser : IDisposable
 			int pseudoStart = pos;
 			int pseudoLength;
 			c = ReadName(c, ref flags, ref pos, out pseudoLength);
-			output.SetRecordFlag((byte)1);
+			output.SetRecordFlag(1);
 			WriteToken(1207959552u, pseudoStart, ref pos);
 			output.SetRecordMark();
 			if (pos == end)
@@ -684,7 +684,7 @@ internal class CssParser : IDisposable
 
 	private char ParseRule(char c, ref WindowStyle flags, ref int pos)
 	{
-		output.SetMode(pos, (byte)6);
+		output.SetMode(pos, 6);
 		c = ParseSelectorGroup(c, ref flags, ref pos);
 		if (pos == end || inError)
 		{
@@ -950,7 +950,7 @@ internal class CssParser : IDisposable
 	{
 		if (c == '[')
 		{
-			output.SetRecordFlag((byte)3);
+			output.SetRecordFlag(3);
 			c = ParseAttributeSelector(c, ref flags, ref pos);
 			output.SetRecordMark();
 			return c;
@@ -966,7 +966,7 @@ internal class CssParser : IDisposable
 			{
 				return c;
 			}
-			output.SetRecordFlag((byte)1);
+			output.SetRecordFlag(1);
 			c = ParsePseudo(c, ref flags, ref pos);
 			output.SetRecordMark();
 			return c;
