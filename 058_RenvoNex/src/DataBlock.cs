@@ -122,10 +122,10 @@ internal partial class DataBlock : IStorageRecord
         }
         BlockHandle handle = store.WriteBlock(blockData, true);
         // The chained block is stored with flag value 2.
-        BlockLocator locator = new BlockLocator(handle, (ushort)blockData.Length, (ushort)2);
+        BlockLocator locator = new BlockLocator(handle, (ushort)blockData.Length, 2);
         store.PersistItem(locator);
         BlockBuilder builder = new BlockBuilder();
-        builder.qzb((byte)1);
+        builder.qzb(1);
         builder.qzb((ushort)2);
         // Records the total size as the current first index plus the new data length, then lists
         // the owner block and the new block.
@@ -148,18 +148,18 @@ internal partial class DataBlock : IStorageRecord
     public BlockHandle RemoveItem(int index, ushort itemSize, DataStore store)
     {
         // Data is treated as whole fixed-size items; e.g. 40 bytes with size 8 is 5 items.
-        int count = this.Data.Length / (int)itemSize;
+        int count = this.Data.Length / itemSize;
         // Removing the only item returns null and writes nothing.
         if (count == 1 && index == 0)
         {
             return null;
         }
         // Removing index 2 of 5 eight-byte items copies bytes 0-15 and 24-39 into a 32-byte array.
-        int newLength = (count - 1) * (int)itemSize;
+        int newLength = (count - 1) * itemSize;
         byte[] array = new byte[newLength];
         int nextIndex = index + 1;
-        int sourceOffset = (index == 0) ? (int)itemSize : 0;
-        System.Buffer.BlockCopy(this.Data, sourceOffset, array, 0, index * (int)itemSize);
+        int sourceOffset = (index == 0) ? itemSize : 0;
+        System.Buffer.BlockCopy(this.Data, sourceOffset, array, 0, index * itemSize);
         System.Buffer.BlockCopy(this.Data, nextIndex * (int)itemSize, array, index * (int)itemSize, (count - nextIndex) * (int)itemSize);
         return this.StoreData(null, this.metadata.Owner(), array, store);
     }
