@@ -106,7 +106,7 @@ internal class DataStore : IDisposable {
     }
 
     public IndexEntry GetEntry(NodeId id) {
-        return nodeTree.Find((ulong)id.Id()) as IndexEntry;
+        return nodeTree.Find(id.Id()) as IndexEntry;
     }
 
     public BlockLocator GetItem(AddressPair id) {
@@ -196,7 +196,7 @@ internal class DataStore : IDisposable {
             WriteId(record.Metadata.Owner().Value);
             AdvanceNextBlock();
             if (record.Header == BorderStyle.SubnodeLeaf) {
-                PersistItem(new BlockLocator(handle, (ushort)size, (ushort)2));
+                PersistItem(new BlockLocator(handle, (ushort)size, 2));
             }
         }
         writer.Flush();
@@ -265,7 +265,7 @@ internal class DataStore : IDisposable {
     internal BlockHandle WriteNewBlock(byte[] data, ErrorCode2 type) {
         IncrementCounter(type);
         BlockHandle handle = WriteBlock(data, true);
-        PersistItem(new BlockLocator(handle, (ushort)data.Length, (ushort)2));
+        PersistItem(new BlockLocator(handle, (ushort)data.Length, 2));
         return handle;
     }
 
@@ -334,7 +334,7 @@ internal class DataStore : IDisposable {
     internal void MoveItem(BlockLocator previous, BlockLocator block, bool isNew) {
         if (previous.Flags > 2) {
             if (isNew) {
-                block.Flags = (ushort)2;
+                block.Flags = 2;
             }
             previous.Flags = (ushort)(previous.Flags - 1);
             blockTree.Update(previous);
@@ -362,7 +362,7 @@ internal class DataStore : IDisposable {
         IndexEntry entry = GetEntry(id);
         BlockLocator block = GetItem(entry.DataBlock);
         IStorageRecord record = LoadPageNode(block);
-        nodeTree.DeleteKey((ulong)id.Id());
+        nodeTree.DeleteKey(id.Id());
         nodeTree.Commit();
         record.Release(this);
     }
@@ -395,7 +395,7 @@ internal class DataStore : IDisposable {
         IndexEntry entry = GetEntry(id);
         BlockLocator block = GetItem(entry.DataBlock);
         IStorageRecord record = LoadPageNode(block);
-        nodeTree.DeleteKey((ulong)id.Id());
+        nodeTree.DeleteKey(id.Id());
         nodeTree.Commit();
         record.Release(this);
         if (entry.SubnodeBlock != null && entry.SubnodeBlock.Value != 0ul) {
@@ -443,7 +443,7 @@ internal class DataStore : IDisposable {
         IndexEntry entry = new IndexEntry(id, handle.Id(), subnodeId.Value, parent, Version);
         nodeTree.Insert2(entry);
         nodeTree.Commit();
-        PersistItem(new BlockLocator(handle, (ushort)data.Length, (ushort)2));
+        PersistItem(new BlockLocator(handle, (ushort)data.Length, 2));
         return entry;
     }
 
@@ -463,7 +463,7 @@ internal class DataStore : IDisposable {
     }
 
     private static int GetPadding(int length) {
-        return (int)(Math.Ceiling((decimal)(length + 16) / new decimal(64)) * new decimal(64)) - (length + 16);
+        return (int)(Math.Ceiling((length + 16) / new decimal(64)) * new decimal(64)) - (length + 16);
     }
 
     private void Dispose(bool disposing) {
@@ -654,7 +654,7 @@ internal class DataStore : IDisposable {
         reader.ReadUInt32();
         reader.ReadUInt32();
         if (result.GetFormatKind() != VisibilityLevel.Unicode) {
-            result.NextBlock((ulong)reader.ReadUInt32());
+            result.NextBlock(reader.ReadUInt32());
         } else {
             result.FileEofOffset(reader.ReadUInt64());
         }
@@ -765,7 +765,7 @@ internal class DataStore : IDisposable {
     private DataBlock ReadDataBlock(BlockLocator block) {
         long delta = block.Address.Offset() - reader.BaseStream.Position;
         reader.BaseStream.Seek(delta, SeekOrigin.Current);
-        byte[] data = reader.ReadBytes((int)block.Length);
+        byte[] data = reader.ReadBytes(block.Length);
         if (header.FileKind() == DisplayMode2.Permute) {
             ByteUtil.Permute(data, false);
         } else if (header.FileKind() == DisplayMode2.Cyclic) {
@@ -1144,7 +1144,7 @@ internal class DataStore : IDisposable {
             node.Data.Link = trailer.Link;
             node.Data.Size = trailer.Size;
             node.Data.NameLength = trailer.NameLength;
-            byte[] buffer = new byte[(int)entrySize];
+            byte[] buffer = new byte[entrySize];
             for (int offset = 0; offset < count * entrySize; offset += entrySize) {
                 int length = entries.Length - offset < entrySize ? entries.Length - offset : entrySize;
                 Buffer.BlockCopy(entries, offset, buffer, 0, length);
@@ -1349,14 +1349,14 @@ internal class DataStore : IDisposable {
         }
 
         private void UpdateParentKeys(Dictionary<byte, DirectoryNode> path, ulong key) {
-            bool first = IsFirstKey(path[(byte)0], key);
+            bool first = IsFirstKey(path[0], key);
             if (!first) {
                 return;
             }
-            if (path[(byte)0].Children.Count == 1) {
+            if (path[0].Children.Count == 1) {
                 return;
             }
-            ulong newKey = path[(byte)0].Children[1].Timestamp;
+            ulong newKey = path[0].Children[1].Timestamp;
             for (byte level = 1; level < path.Count; level++) {
                 if (!first) {
                     return;
@@ -1408,7 +1408,7 @@ internal class DataStore : IDisposable {
             switch (node.Data.Color) {
                 case CustomPropertyId.BlockTree:
                     for (byte i = 0; i < node.Children.Count; i++) {
-                        if (((BlockLocator)node.Children[(int)i]).Address.Id().Value == key) {
+                        if (((BlockLocator)node.Children[i]).Address.Id().Value == key) {
                             index = i;
                             break;
                         }
@@ -1416,7 +1416,7 @@ internal class DataStore : IDisposable {
                     break;
                 case CustomPropertyId.NodeTree:
                     for (byte i = 0; i < node.Children.Count; i++) {
-                        if (((IndexEntry)node.Children[(int)i]).Node.Id() == key) {
+                        if (((IndexEntry)node.Children[i]).Node.Id() == key) {
                             index = i;
                             break;
                         }
@@ -1537,16 +1537,16 @@ internal class DataStore : IDisposable {
             byte[] filler = new byte[253952 - count * 512];
             writer.Write(filler);
             ulong fileEnd = (ulong)writer.BaseStream.Position;
-            writer.BaseStream.Seek((long)store.header.AltMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.AltMapOffset(), SeekOrigin.Begin);
             writer.Write(fileEnd);
             store.header.RootInfo().FileEof = fileEnd;
-            writer.BaseStream.Seek((long)store.header.NodeMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.NodeMapOffset(), SeekOrigin.Begin);
             writer.Write(offset);
             store.header.RootInfo().AMapLast = (ulong)offset;
-            writer.BaseStream.Seek((long)store.header.RootMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.RootMapOffset(), SeekOrigin.Begin);
             store.header.RootInfo().AMapFree = (ulong)filler.Length;
             writer.Write(store.header.RootInfo().AMapFree);
-            writer.BaseStream.Seek((long)store.header.ItemMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.ItemMapOffset(), SeekOrigin.Begin);
             store.header.RootInfo().AMapFree = 0ul;
             writer.Write(0);
             writer.Flush();
@@ -1637,13 +1637,13 @@ internal class DataStore : IDisposable {
         }
 
         private void SetMapValidity(DisplayMode state) {
-            writer.BaseStream.Seek((long)store.header.TableMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.TableMapOffset(), SeekOrigin.Begin);
             writer.Write((byte)state);
             writer.Flush();
         }
 
         private void WriteFreeSpace(ulong value) {
-            writer.BaseStream.Seek((long)store.header.RootMapOffset(), SeekOrigin.Begin);
+            writer.BaseStream.Seek(store.header.RootMapOffset(), SeekOrigin.Begin);
             store.WriteId(value);
             writer.Flush();
         }
