@@ -12,7 +12,7 @@ internal class DeleteCommand : CommandBase
 	{
 		string command = "DELE";
 		session.GetWriteBuffer().xiz(ProtocolRegistry.DeleCommand);
-		session.GetWriteBuffer().xiz((byte)32);
+		session.GetWriteBuffer().xiz(32);
 		session.GetWriteBuffer().xiz(argument);
 		session.GetWriteBuffer().xiz(ProtocolRegistry.CrLfBytes);
 		return command;
