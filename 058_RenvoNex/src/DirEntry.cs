@@ -257,7 +257,7 @@ internal class DirEntryList : List<DirEntry> {
 		}
 		// When the entries do not fill a whole block, blank 128-byte entries are appended until
 		// the stream length is a whole number of blocks.
-		while(mem.Length % (long)BlockSizing.GetActiveSize() != 0L) {
+		while(mem.Length % BlockSizing.GetActiveSize() != 0L) {
 			DirEntry dirEntry = new DirEntry();
 			dirEntry.WriteTo(writer);
 		}
@@ -333,7 +333,7 @@ internal class DirEntry {
 		// The start position is kept so an unused entry can be skipped by its fixed 128-byte size.
 		int startPos = (int)reader.BaseStream.Position;
 		byte[] nameData = reader.ReadBytes(64);
-		int num3 = (int)reader.ReadUInt16();
+		int num3 = reader.ReadUInt16();
 		if(num3 > 0) {
 			// A length above the 64-byte name field cannot be decoded from this entry, so the
 			// storage is treated as corrupt.
@@ -351,7 +351,7 @@ internal class DirEntry {
 		if(this.EntryType == RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryType.Invalid) {
 			// An unused entry carries no further fields worth reading; the stream skips to the
 			// start of the next 128-byte entry so the following entries stay aligned.
-			reader.BaseStream.Position = (long)(startPos + 128);
+			reader.BaseStream.Position = (startPos + 128);
 		}
 		else {
 			this.Color = (RenvoNex.Implementation.Parsing.Outlook.Storage.System.DirEntryColor)reader.ReadByte();
