@@ -78,7 +78,7 @@ internal class DirectoryEntry
 
         // The stored length counts bytes including the two-byte terminator, e.g. "Ab" is stored as
         // 6.
-        nameLength = (int)reader.ReadUInt16();
+        nameLength = reader.ReadUInt16();
         if (nameLength > 0)
         {
             // A length beyond the 64-byte buffer can only come from a damaged file.
@@ -97,7 +97,7 @@ internal class DirectoryEntry
         if (this.EntryKind == EntryKind.Empty)
         {
             // Empty entries carry nothing further, so the rest of the record is skipped unread.
-            reader.BaseStream.Position = (long)(position + 128);
+            reader.BaseStream.Position = (position + 128);
             return;
         }
         this.NodeColor = (DirEntryColor)reader.ReadByte();
