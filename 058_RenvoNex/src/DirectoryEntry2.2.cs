@@ -72,7 +72,7 @@ internal class DirectoryEntry2 {
 
 		Type = (ResponseFormat)reader.ReadByte();
 		if (Type == ResponseFormat.Empty) {
-			reader.BaseStream.Position = (long)(start + EntrySize);
+			reader.BaseStream.Position = (start + EntrySize);
 			return;
 		}
 
