@@ -18,7 +18,7 @@ internal class DirectoryEntryList : System.Collections.Generic.List<DirectoryEnt
     internal DirectoryEntry GetEntryOrNull(uint index)
     {
         // The all-ones id is the "no stream" marker, so it yields null like any out-of-range id.
-        if ((ulong)index >= (ulong)this.Count || index == 4294967295u)
+        if (index >= (ulong)this.Count || index == 4294967295u)
         {
             return null;
         }
@@ -29,7 +29,7 @@ internal class DirectoryEntryList : System.Collections.Generic.List<DirectoryEnt
         System.IO.MemoryStream stream = new System.IO.MemoryStream();
         System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(stream, System.Text.Encoding.Unicode);
         uint index = 0u;
-        while ((ulong)index < (ulong)this.Count)
+        while (index < (ulong)this.Count)
         {
             this[index].WriteTo(binaryWriter);
             index += 1u;
