@@ -23,7 +23,7 @@ internal class DocumentWriter2 : TokenBuilder
     internal void StartEntry()
     {
         AddRecordSlot();
-        AddRecord(0, (short)0);
+        AddRecord(0, 0);
     }
     internal bool HasItemRoom()
     {
@@ -38,7 +38,7 @@ internal class DocumentWriter2 : TokenBuilder
         if (Stage == 44)
         {
             state.Entries[state.EntryCount].KeyRange.End = state.Range.End;
-            SetEntryName(0, (short)0);
+            SetEntryName(0, 0);
         }
         else if (Stage == 46)
         {
@@ -124,11 +124,11 @@ internal class DocumentWriter2 : TokenBuilder
         {
             index--;
             TextNodeReader.TextNode node = buffer.NodeArray[index];
-            if ((uint)node.Kind != 0)
+            if (node.Kind != 0)
             {
                 if (tag == node.PayloadTag)
                 {
-                    buffer.NodeArray[index].Initialize((ProtectionMask)0u, node.Flags, node.PayloadTag, node.Length, node.Value);
+                    buffer.NodeArray[index].Initialize(0u, node.Flags, node.PayloadTag, node.Length, node.Value);
                 }
                 return;
             }
@@ -141,7 +141,7 @@ internal class DocumentWriter2 : TokenBuilder
         {
             return 0;
         }
-        int index = CssPropertyTable.Instance.HashIndex()[(int)hash];
+        int index = CssPropertyTable.Instance.HashIndex()[hash];
         if (index <= 0)
         {
             return 0;
@@ -241,7 +241,7 @@ internal class DocumentWriter2 : TokenBuilder
     internal void StartSegment(int offset)
     {
         Stage = 43;
-        if ((byte)state.Context == 0)
+        if (state.Context == 0)
         {
             state.Context = (Priority2)5;
         }
@@ -268,7 +268,7 @@ internal class DocumentWriter2 : TokenBuilder
             Array.Copy(state.Entries, 0, grown, 0, state.EntryCount);
             state.Entries = grown;
         }
-        if ((byte)state.FlagBits == 0)
+        if (state.FlagBits == 0)
         {
             state.FlagBits = (PageTable.EntryMask)24;
         }
