@@ -288,7 +288,7 @@ internal class EmailUtilities
     public static long ToFileTime(DateTime value)
     {
         // Dates before the file-time epoch give a negative duration and are rejected below.
-        long duration = (long)(value.Ticks - 504911232000000000);
+        long duration = (value.Ticks - 504911232000000000);
         if (duration < 0)
         {
             throw new ArgumentOutOfRangeException("value");
