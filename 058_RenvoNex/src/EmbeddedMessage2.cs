@@ -15,7 +15,7 @@ internal class EmbeddedMessage2 : PropertyValue, IRangeCursor
     private readonly System.Collections.Generic.List<object> objectValues = new System.Collections.Generic.List<object>();
 
     public EmbeddedMessage2(long propertyTag)
-        : base(propertyTag, (byte[])null)
+        : base(propertyTag, null)
     {
     }
 
