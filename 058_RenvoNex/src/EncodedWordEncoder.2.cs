@@ -390,7 +390,7 @@ internal class EncodedWordEncoder : Base64Transform
 	{
 		// Bytes of 128 and above, and bytes flagged with bit 16 in the class table, are written as
 		// "=XX".
-		return value >= 128 || 0 != ((int)Base64Transform.aj.ept[value] & 16);
+		return value >= 128 || 0 != (Base64Transform.aj.ept[value] & 16);
 	}
 
 	internal sealed override void rht()
