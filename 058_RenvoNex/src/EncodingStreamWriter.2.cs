@@ -52,7 +52,7 @@ internal class EncodingStreamWriter : HtmlEscapingWriter, IBufferReader, CharBuf
         else
         {
             this.descriptor = (object)output as BlockStream;
-            this.descriptor.SetReader((IBufferReader)this);
+            this.descriptor.SetReader(this);
         }
         this.isBuffering = buffered;
         // Characters gather here before encoding. The last reservedSpace slots (256 of 4096) are
