@@ -261,7 +261,7 @@ internal static class FlagPropertyCodec
         messageImpl.SetNamedProperty(ContactKind2.Integer32, BitConverter.GetBytes((long)flagString), 34240L, CommonPropertySet);
         if (todoFlags != 0)
         {
-            messageImpl.SaveEntry(PropertyValue.CreateWithTag(237699075L, (long)todoFlags));
+            messageImpl.SaveEntry(PropertyValue.CreateWithTag(237699075L, todoFlags));
         }
 
         if (completed)
