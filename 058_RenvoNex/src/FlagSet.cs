@@ -13,7 +13,7 @@ using System;
 internal struct FlagSet
 {
 	// Private bitmask for the internal bit
-	private const uint InternalBit           = (uint)0x80000000;
+	private const uint InternalBit           = 0x80000000;
 
 	// Private value for first / lowest code
 	private const ushort iFirstCode        =  17;
@@ -54,13 +54,13 @@ internal struct FlagSet
 	// Is the bit of this code present ?
 	internal bool IsNotSet(ushort ccode)
 	{
-		return ((long)Bits & GetMask(ccode)) != 0;
+		return (Bits & GetMask(ccode)) != 0;
 	}
 
 	// Is the bit of this code absent ?
 	internal bool IsSet(ushort ccode)
 	{
-		return ((long)Bits & GetMask(ccode)) == 0;
+		return (Bits & GetMask(ccode)) == 0;
 	}
 
 	// Add the flag with this code
