@@ -7,7 +7,7 @@ internal class FolderStatusReader
     {
         // The folder name is wrapped in double quotes with quotes and backslashes escaped; a name
         // holding a line break is refused.
-        string tag = WriteStatusCommand(connection, string.Format("\"{0}\" (MESSAGES RECENT UNSEEN UIDNEXT UIDVALIDITY)", (object)QuoteFolderName(folderName)));
+        string tag = WriteStatusCommand(connection, string.Format("\"{0}\" (MESSAGES RECENT UNSEEN UIDNEXT UIDVALIDITY)", QuoteFolderName(folderName)));
         return ParseStatus(ReservedWordTables.SharedInstance14.FetchResponsesWithTimeout(connection, tag, timeout), folderName);
     }
 
@@ -145,9 +145,9 @@ internal class FolderStatusReader
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().xiz(tag);
-        connection.GetWriteBuffer().xiz((byte)32);
+        connection.GetWriteBuffer().xiz(32);
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes06);
-        connection.GetWriteBuffer().xiz((byte)32);
+        connection.GetWriteBuffer().xiz(32);
         connection.GetWriteBuffer().xiz(arguments);
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes21);
         return tag;
