@@ -22,7 +22,7 @@ internal class FormatterService
 	{
 		string command = "RETR";
 		session.GetWriteBuffer().Write(ProtocolRegistry.RetrCommand);
-		session.GetWriteBuffer().WriteByte((byte)32);
+		session.GetWriteBuffer().WriteByte(32);
 		session.GetWriteBuffer().WriteString(number);
 		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
 		ImapStatusResponse[] response = ProtocolRegistry.Mapper.ExecuteMultiLine(session, command);
