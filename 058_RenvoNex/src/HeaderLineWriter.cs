@@ -14,9 +14,9 @@ internal class HeaderLineWriter : ImapCommandBase
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
         // Byte 32 is the ASCII space between fields.
-        connection.GetWriteBuffer().Write((byte)32);
+        connection.GetWriteBuffer().Write(32);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes18);
-        connection.GetWriteBuffer().Write((byte)32);
+        connection.GetWriteBuffer().Write(32);
         connection.GetWriteBuffer().Write(argument);
         connection.GetWriteBuffer().Write(ReservedWordTables.LineEnding);
         return tag;
