@@ -15,7 +15,7 @@ class HeloCommand : ImapCommandBase
 		// Writes the tag, a space, the keyword and the closing bytes; value is ignored.
 		string text = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(text);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes11);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes21);
 		return text;
