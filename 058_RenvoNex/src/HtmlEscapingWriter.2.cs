@@ -63,12 +63,12 @@ internal abstract class HtmlEscapingWriter : ContainerReference, IDisposable
 
 	internal void Write(char value)
 	{
-		Write(value, (ICharEscaper)null);
+		Write(value, null);
 	}
 
 	internal void WriteCodePoint(int value)
 	{
-		Write(value, (ICharEscaper)null);
+		Write(value, null);
 	}
 
 	internal abstract void Write(char[] chars, int start, int count, ICharEscaper charEscaper);
