@@ -23,7 +23,7 @@ internal partial class ImapAsyncCommands
 		IAsyncResult flushResult = connection.BeginFlush(flushCallback, state);
 		if (flushResult.CompletedSynchronously)
 		{
-			((ServerConnection)connection).EndFlush(flushResult);
+			connection.EndFlush(flushResult);
 			state.ilg();
 		}
 		MessageFetcher fetcher = connection.GetTransport2().CreateCommand(command);
@@ -69,17 +69,17 @@ internal partial class ImapAsyncCommands
 				ImapResponse[] responses = connection.GetTransport2().CurrentCommand().EndFetchAll(asyncResult);
 				if (!(state.apj() is Exception))
 				{
-					state.apk((object)responses);
+					state.apk(responses);
 				}
 				state.ilg();
 			}
 			catch (Exception ex)
 			{
-				state.ilh((object)ex);
+				state.ilh(ex);
 			}
 			catch
 			{
-				state.ilh((object)new Exception("A non-CLS Compliant Exception."));
+				state.ilh(new Exception("A non-CLS Compliant Exception."));
 			}
 		}
 	}
@@ -92,18 +92,18 @@ internal partial class ImapAsyncCommands
 			try
 			{
 				MailConnection connection = (MailConnection)state.ile();
-				((ServerConnection)connection).EndFlush(asyncResult);
+				connection.EndFlush(asyncResult);
 				state.ilg();
 				return;
 			}
 			catch (Exception ex)
 			{
-				state.ilh((object)ex);
+				state.ilh(ex);
 				return;
 			}
 			catch
 			{
-				state.ilh((object)new Exception("A non-CLS Compliant Exception."));
+				state.ilh(new Exception("A non-CLS Compliant Exception."));
 				return;
 			}
 		}
