@@ -182,11 +182,11 @@ partial class ImapClient2 : SecureTransport
             throw new ArgumentOutOfRangeException("port");
 
         qwh = new MailConnection(this, qwf, Transport, Sources);
-        ((ServerConnection)qwh).SetTimeout(timeoutMilliseconds);
+        qwh.SetTimeout(timeoutMilliseconds);
         if (GetAllowRenegotiation())
         {
-            ((ServerConnection)qwh).SetIsSecure(true);
-            ((ServerConnection)qwh).SetClientCertificates(GetClientCertificates());
+            qwh.SetIsSecure(true);
+            qwh.SetClientCertificates(GetClientCertificates());
         }
         qwh.Connect(host, port);
     }
