@@ -17,7 +17,7 @@ internal class ImapCloseCommand
 	{
 		string text = connection.GetResponseBuffer().NextTag();
 		connection.gyk().xiz(text);
-		connection.gyk().xiz((byte)32);
+		connection.gyk().xiz(32);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes05);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes21);
 		return text;
