@@ -10,7 +10,7 @@ internal class ImapCommands
     {
         string tag = WriteSelectCommand(connection, folder);
         // The tag travels as the async state so the matching End method can find the tagged reply.
-        return ImapAsyncCommands.BeginCommand(connection, tag, callback, (object)tag);
+        return ImapAsyncCommands.BeginCommand(connection, tag, callback, tag);
     }
 
     /// <summary>
@@ -42,9 +42,9 @@ internal class ImapCommands
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().xiz(tag);
-        connection.GetWriteBuffer().xiz((byte)32);
+        connection.GetWriteBuffer().xiz(32);
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes01);
-        connection.GetWriteBuffer().xiz((byte)32);
+        connection.GetWriteBuffer().xiz(32);
         connection.GetWriteBuffer().xiz(folder);
         connection.GetWriteBuffer().xiz(ReservedWordTables.ReservedWordBytes21);
         return tag;
