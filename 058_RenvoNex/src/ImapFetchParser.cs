@@ -533,15 +533,15 @@ internal class ImapFetchParser
         // The tag comes from the response buffer so each command gets the next tag in order.
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte)32);
+        connection.GetWriteBuffer().Write(32);
         if (useUidMode)
         {
             connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes12);
-            connection.GetWriteBuffer().Write((byte)32);
+            connection.GetWriteBuffer().Write(32);
         }
 
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes07);
-        connection.GetWriteBuffer().Write((byte)32);
+        connection.GetWriteBuffer().Write(32);
         connection.GetWriteBuffer().Write(start);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
         return tag;
