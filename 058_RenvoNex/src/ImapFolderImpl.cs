@@ -413,7 +413,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 		this.khj = value;
 		// Clearing the stored credential makes the next login rebuild it from the new value
 		// through ApplyCredentials.
-		this.pch.__n5feceb66ffc86f38d952786c((ICredentialProvider)null);
+		this.pch.__n5feceb66ffc86f38d952786c(null);
 	}
 
 	public override string GetUserName()
@@ -436,7 +436,7 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 			throw new ArgumentException("This property can not be an empty string.", "value");
 		}
 		this.khk = value;
-		this.pch.__n5feceb66ffc86f38d952786c((ICredentialProvider)null);
+		this.pch.__n5feceb66ffc86f38d952786c(null);
 	}
 
 	public int GetTimeout()
@@ -1542,12 +1542,12 @@ internal sealed partial class ImapFolderImpl : SmtpHostSettings
 		// both are set. Otherwise nothing is stored.
 		if (!this.GetUseSsl() && this.khk != null && this.khj != null)
 		{
-			this.pch.__n5feceb66ffc86f38d952786c((ICredentialProvider)new LoginCredential(this.khk, this.khj));
+			this.pch.__n5feceb66ffc86f38d952786c(new LoginCredential(this.khk, this.khj));
 			return;
 		}
 		if (this.khk != null && this.khm != null)
 		{
-			this.pch.__n5feceb66ffc86f38d952786c((ICredentialProvider)new OAuth2Credential(this.khk, this.khm));
+			this.pch.__n5feceb66ffc86f38d952786c(new OAuth2Credential(this.khk, this.khm));
 		}
 	}
 
