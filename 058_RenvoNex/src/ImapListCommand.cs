@@ -90,9 +90,9 @@ internal class ImapListCommand
 	{
 		string text = connection.GetResponseBuffer().NextTag();
 		connection.gyk().xiz(text);
-		connection.gyk().xiz((byte)32);
+		connection.gyk().xiz(32);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes08);
-		connection.gyk().xiz((byte)32);
+		connection.gyk().xiz(32);
 		connection.gyk().xiz(arguments);
 		connection.gyk().xiz(ReservedWordTables.ReservedWordBytes21);
 		return text;
