@@ -41,7 +41,7 @@ internal class KeyedSegment : MsgEntryBase, IRemoteEntity
 			message.AddValue(formatter.Header());
 			message.AddValue(formatter.Label);
 		}
-		cursor.Write((PropertyValue)message, PropertyValue.DefaultKind, EntityVersion());
+		cursor.Write(message, PropertyValue.DefaultKind, EntityVersion());
 	}
 
 	/// <summary>
