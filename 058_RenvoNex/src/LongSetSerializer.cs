@@ -20,21 +20,21 @@ internal class LongSetSerializer : VersionedPropertyStore
 
 				if (value.IsDefaultKind())
 				{
-					stream.WriteByte((byte) 6);
+					stream.WriteByte(6);
 				}
 				else
 				{
-					stream.WriteByte((byte) 2);
+					stream.WriteByte(2);
 				}
 
-				stream.WriteByte((byte) 0);
-				stream.WriteByte((byte) 0);
-				stream.WriteByte((byte) 0);
+				stream.WriteByte(0);
+				stream.WriteByte(0);
+				stream.WriteByte(0);
 
 				int padding = 8 - value.Data().Length;
 				while (padding > 0)
 				{
-					stream.WriteByte((byte) 0);
+					stream.WriteByte(0);
 					padding--;
 				}
 
