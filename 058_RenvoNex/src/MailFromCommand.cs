@@ -16,12 +16,12 @@ class MailFromCommand : ImapCommandBase
 		// closing byte sequence. Quotes inside value are not escaped here.
 		string text = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(text);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes16);
-		connection.GetWriteBuffer().WriteByte((byte)32);
-		connection.GetWriteBuffer().WriteByte((byte)34);
+		connection.GetWriteBuffer().WriteByte(32);
+		connection.GetWriteBuffer().WriteByte(34);
 		connection.GetWriteBuffer().WriteByte(value);
-		connection.GetWriteBuffer().WriteByte((byte)34);
+		connection.GetWriteBuffer().WriteByte(34);
 		connection.GetWriteBuffer().WriteByte(ReservedWordTables.ReservedWordBytes21);
 		return text;
 	}
