@@ -49,7 +49,7 @@ class MailHtmlRenderer : IStringSettings
         // The Bcc and importance entries are keyed by names from HeaderNames.ilm rather than
         // literal strings. Their getters and setters use the same calls, so the keys must stay in
         // step.
-        this.fields.Add(HeaderNames.ilm((ErrorCode4)0), "<span >Bcc:</span><span >{0}</span><br/>");
+        this.fields.Add(HeaderNames.ilm(0), "<span >Bcc:</span><span >{0}</span><br/>");
         this.fields.Add("Subject", "<span >Subject:</span><span >{0}</span><br/>");
         this.fields.Add("Attachments", "<span >Attachments:</span><span >{0}</span><br/>");
         this.fields.Add(HeaderNames.ilm((ErrorCode4)11), "<span >ImportanceType:</span><span >{0}</span><br/>");
@@ -183,13 +183,13 @@ class MailHtmlRenderer : IStringSettings
     [System.Runtime.CompilerServices.SpecialName]
     public string GetBccTemplate()
     {
-        return this.fields[HeaderNames.ilm((ErrorCode4)0)];
+        return this.fields[HeaderNames.ilm(0)];
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public void SetBccTemplate(string A_0)
     {
-        this.SetTemplate(HeaderNames.ilm((ErrorCode4)0), A_0, "<span >Bcc:</span><span >{0}</span><br/>");
+        this.SetTemplate(HeaderNames.ilm(0), A_0, "<span >Bcc:</span><span >{0}</span><br/>");
     }
 
     [System.Runtime.CompilerServices.SpecialName]
