@@ -241,40 +241,40 @@ internal partial class MailMessage2
         {
             case "multipart/parallel":
             case "multipart/mixed":
-                this.AddPartRecursive((AsciiValidator)A_0, true);
+                this.AddPartRecursive(A_0, true);
                 return;
             case "multipart/related":
-                this.ClassifyParts((AsciiValidator)A_0);
+                this.ClassifyParts(A_0);
                 return;
             case "multipart/alternative":
-                this.ParseChildParts((AsciiValidator)A_0);
+                this.ParseChildParts(A_0);
                 return;
             case "text/plain":
-                this.ProcessPart((BasePart)A_0, true, null);
+                this.ProcessPart(A_0, true, null);
                 return;
             case "text/html":
-                this.LoadBody((BasePart)A_0, true, null);
+                this.LoadBody(A_0, true, null);
                 return;
             case "application/pkcs7-mime":
-                this.AddAttachmentPart((BasePart)A_0, true);
+                this.AddAttachmentPart(A_0, true);
                 return;
             case "application/ms-tnef":
-                this.ProcessTnefPart((BasePart)A_0);
+                this.ProcessTnefPart(A_0);
                 return;
         }
         // Unlisted multipart subtypes are walked like mixed, other text subtypes are read as plain
         // text, and everything else becomes an attachment.
         if (text.StartsWith("multipart/"))
         {
-            this.AddPartRecursive((AsciiValidator)A_0, true);
+            this.AddPartRecursive(A_0, true);
         }
         else if (text.StartsWith("text/"))
         {
-            this.ProcessPart((BasePart)A_0, true, null);
+            this.ProcessPart(A_0, true, null);
         }
         else
         {
-            this.AddAttachmentPart((BasePart)A_0, true);
+            this.AddAttachmentPart(A_0, true);
         }
     }
 
