@@ -220,7 +220,7 @@ internal partial class MailMessage2 : IDisposable, IMailMessage, IMailbocydaRel,
         // Only the first nine bytes are taken from the formatted length, and the tenth byte is the
         // line feed below.
         tmpStream.Write(System.Text.Encoding.ASCII.GetBytes(s), 0, pos - 1);
-        tmpStream.WriteByte((byte)0x0A);
+        tmpStream.WriteByte(0x0A);
         // Moves back to the end so later writes follow the body and do not overwrite it.
         tmpStream.Seek(0, SeekOrigin.End);
     }
