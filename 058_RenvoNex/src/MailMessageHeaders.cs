@@ -511,7 +511,7 @@ internal class MailMessageHeaders
 		}
 		// Rejects a result created by another instance, since its completion state belongs to a
 		// different send.
-		if (result.GetAsyncObject() != (object)this)
+		if (result.GetAsyncObject() != this)
 		{
 			throw new ArgumentException("The IAsyncResult object was not returned from the corresponding asynchronous method on this class.");
 		}
