@@ -101,26 +101,26 @@ internal class MapiProperty
         }
         this.values = new ArrayList(values);
         this.tag = tag;
-        this.kind = (long)6;
+        this.kind = 6;
         this.Name = string.Empty;
         // The 8-byte buffer holds the item count times 4 in its first four little-endian bytes,
         // e.g. 3 items give 0C 00 00 00 00 00 00 00.
         this.data = new byte[8];
         this.data.Initialize();
-        Array.Copy(BitConverter.GetBytes((int)(values.Count * 4)), 0,
+        Array.Copy(BitConverter.GetBytes((values.Count * 4)), 0,
                    this.data, 0, 4);
     }
 
     internal static MapiProperty CreateFromLong(long tag, long value)
     {
-        MapiProperty property = new MapiProperty(tag, (byte[])null);
+        MapiProperty property = new MapiProperty(tag, null);
         property.SetLongData(value);
         return property;
     }
 
     internal static MapiProperty CreateFromLongPair(long tag, long first, long second)
     {
-        MapiProperty property = new MapiProperty(tag, (byte[])null);
+        MapiProperty property = new MapiProperty(tag, null);
         property.SetLongPairData(first, second);
         return property;
     }
@@ -130,14 +130,14 @@ internal class MapiProperty
     /// </summary>
     internal static MapiProperty CreateFromBytes(long tag, byte[] data)
     {
-        MapiProperty property = new MapiProperty(tag, (byte[])null);
+        MapiProperty property = new MapiProperty(tag, null);
         property.data = data;
         return property;
     }
 
     internal static MapiProperty CreateFromDateTime(long tag, DateTime value)
     {
-        MapiProperty property = new MapiProperty(tag, (byte[])null);
+        MapiProperty property = new MapiProperty(tag, null);
         property.SetDateTime(value);
         return property;
     }
