@@ -554,7 +554,7 @@ internal sealed class MeetingInvitation : Attachment3
 			PropertyList properties = calendarObject.GetPropertyList();
 			properties.RemoveByName( "METHOD" );
 			properties.AddProperty( CalendarMethod.Cancel );
-			CalendarComponent meeting = (CalendarComponent) calendarObject.GetPropertyGroup( "VEVENT" );
+			CalendarComponent meeting = calendarObject.GetPropertyGroup( "VEVENT" );
 			if( meeting != null )
 			{
 				properties = meeting.GetProperties();
