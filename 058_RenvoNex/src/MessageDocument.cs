@@ -120,10 +120,10 @@ internal sealed partial class MessageDocument : RenvoNex.ResourceScope, IDisposa
             
             table = new EntryReference(WstreamGetTableV2(dirEntry, PropertyHeaderSize));
             ret.Add(table);
-            hasData = dirEntry.ContainsKey((object)SubstorageNames.Stream3701Name());
+            hasData = dirEntry.ContainsKey(SubstorageNames.Stream3701Name());
             
             if (hasData) {
-                dataStorage = dirEntry[(object)SubstorageNames.Stream3701Name()] as CompoundStorage;
+                dataStorage = dirEntry[SubstorageNames.Stream3701Name()] as CompoundStorage;
             }
             else {
                 dataStorage = null;
@@ -161,7 +161,7 @@ internal sealed partial class MessageDocument : RenvoNex.ResourceScope, IDisposa
                 }
                 finally {
                     if (embedded != null) {
-                        ((IDisposable)embedded).Dispose();
+                        embedded.Dispose();
                     }
                 }
                 
