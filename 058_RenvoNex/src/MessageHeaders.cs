@@ -399,7 +399,7 @@ internal class MessageHeaders {
             return;
         }
         AsyncOperationResult result = asyncResult as AsyncOperationResult;
-        if(result == null || result.GetRequestOwner() != (object)this) {
+        if(result == null || result.GetRequestOwner() != this) {
             throw new ArgumentException("The IAsyncResult object was not returned from the corresponding asynchronous method on this class.");
         }
         // The ran-inline flag marks that EndWrite already consumed this result, so a second call
