@@ -23,7 +23,7 @@ internal class MimeEntity2 : IDisposable
 
 	internal MimeEntity2(string fileName) : this()
 	{
-		SetContentFromFile(fileName, (ContentType)null);
+		SetContentFromFile(fileName, null);
 	}
 
 	internal MimeEntity2(string fileName, string mediaType) : this()
