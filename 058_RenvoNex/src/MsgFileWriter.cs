@@ -135,7 +135,7 @@ internal sealed class MsgFileWriter {
             case 30:
                 //write size to string
                 CreateNamedStream(propertyTag, data, name);
-                PropertyValue d30 = new PropertyValue(propertyTag, (byte[])null);
+                PropertyValue d30 = new PropertyValue(propertyTag, null);
                 // The recorded size includes the terminator, which is one byte in ASCII. A 10-byte
                 // string is recorded as 11.
                 d30.SetDataFromInt64((data.Length 
@@ -145,7 +145,7 @@ internal sealed class MsgFileWriter {
             case 31:
                 //write size to string
                 CreateNamedStream(propertyTag, data, name);
-                PropertyValue d31 = new PropertyValue(propertyTag, (byte[])null);
+                PropertyValue d31 = new PropertyValue(propertyTag, null);
                 // A Unicode terminator is two bytes, so 20 bytes of text are recorded as 22.
                 d31.SetDataFromInt64((data.Length 
                                 + System.Text.Encoding.Unicode.GetBytes("\0").Length));
@@ -154,7 +154,7 @@ internal sealed class MsgFileWriter {
             case 258:
                 //write size to object
                 CreateNamedStream(propertyTag, data, name);
-                PropertyValue d258 = new PropertyValue(propertyTag, (byte[])null);
+                PropertyValue d258 = new PropertyValue(propertyTag, null);
                 // Object properties record the data length paired with a fixed second value.
                 d258.SetDataFromInt64Pair(data.Length, 50391559);
                 store.GetEntries().__n5feceb66ffc86f38d952786c(propertyTag, d258);
