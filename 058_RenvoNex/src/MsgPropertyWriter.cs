@@ -102,7 +102,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
             uint crc = 0u;
             // Bucket stream for numeric names, e.g. flags 0x8000 with GUID index 1 gives 4096 +
             // (0x8000 ^ 2) % 31.
-            long streamId = 4096L + ((long)property.GetFlags() ^ (guidIndex << 1)) % 31L;
+            long streamId = 4096L + (property.GetFlags() ^ (guidIndex << 1)) % 31L;
             if (property.GetParameters() == AvailabilityState.Value1) // string-named
             {
                 nameOrId = (uint)stringStream.Position;
@@ -118,7 +118,7 @@ internal sealed partial class MsgPropertyWriter : ContentWriter
 
                 crc = ByteUtil.ComputeCrc(bytes);
                 // String names are bucketed by their CRC instead of the numeric id.
-                streamId = 4096L + ((long)crc ^ ((guidIndex << 1) | 1)) % 31L;
+                streamId = 4096L + (crc ^ ((guidIndex << 1) | 1)) % 31L;
             }
 
             // Low bit holds the name kind, upper bits the GUID index shifted left by one.
