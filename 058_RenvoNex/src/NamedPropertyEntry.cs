@@ -381,8 +381,8 @@ internal sealed class NamedPropertyEntry : PropertyValue
 		Id2 = BitConverter.ToUInt32(data, 0);
 		ushort num = BitConverter.ToUInt16(data, 4);
 		// Example: a stored word of 0x0007 gives TypeCode 3 and isNamed 1.
-		TypeCode = (int)(num >> 1);
-		isNamed = (int)(num & 1);
+		TypeCode = (num >> 1);
+		isNamed = (num & 1);
 		Index = BitConverter.ToUInt16(data, 6);
 	}
 	internal void SetIdText(string text)
