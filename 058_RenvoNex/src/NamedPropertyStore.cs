@@ -193,7 +193,7 @@ internal sealed partial class NamedPropertyStore : CodePageStore {
             // String names hash their UTF-16 CRC instead of the id, and XOR in the string flag bit
             // as well, so a string and a number can map to different buckets under the same
             // property set.
-            key = Convert.ToUInt16(4096L + ((long)crc ^ (guidIndex << 1 | 1)) % 31L) << 16 | 258;
+            key = Convert.ToUInt16(4096L + (crc ^ (guidIndex << 1 | 1)) % 31L) << 16 | 258;
             Array.Copy(BitConverter.GetBytes(crc), 0, keyEntry, 0, 4);
             Array.Copy(header, 4, keyEntry, 4, 4);
         }
