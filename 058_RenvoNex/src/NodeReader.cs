@@ -111,7 +111,7 @@ internal class NodeReader
         {
             return this.currentBlock.Items()[key];
         }
-        DataBlock block = this.LoadBlock((int) key.PropertyType());
+        DataBlock block = this.LoadBlock(key.PropertyType());
         if (block != null)
         {
             return block.Items()[key];
@@ -151,7 +151,7 @@ internal class NodeReader
         }
         else
         {
-            DataBlock block = this.LoadBlock((int) key.PropertyType());
+            DataBlock block = this.LoadBlock(key.PropertyType());
             if (!block.CanFit(key, value.Length))
             {
                 return false;
@@ -287,7 +287,7 @@ internal class NodeReader
             int group = (block.BlockNumber() - 8) / 0x80;
             mapBlock = (ushort) (8 + (0x80 * group));
         }
-        DataBlock owner = this.LoadBlock((int) mapBlock);
+        DataBlock owner = this.LoadBlock(mapBlock);
         if (mapBlock == 0)
         {
             Descriptor descriptor = (Descriptor) owner.Payload();
