@@ -283,7 +283,7 @@ internal class NodeRecord
         if (tag.PropertyId() != 0)
         {
             // Kind 0 reuses the cached first block; other kinds load their block on each call.
-            chunk = tag.PropertyType() == 0 ? Chunk : LoadChunk((int)tag.PropertyType());
+            chunk = tag.PropertyType() == 0 ? Chunk : LoadChunk(tag.PropertyType());
             var offsets = chunk.GetHeader().Offsets;
             // Entry index n spans offsets n-1 to n, so its length is the difference of
             // neighbouring offsets.
@@ -337,7 +337,7 @@ internal class NodeRecord
         var offsets = new OffsetTable(0, 1);
         offsets.Offsets[0] = (uint)header.Height();
         offsets.Offsets[1] = (uint)(header.Height() + entry.Length);
-        var tag = new PropertyTag((ushort)1, (ushort)blockId);
+        var tag = new PropertyTag(1, (ushort)blockId);
         var entries = new Dictionary<PropertyTag, byte[]>();
         entries.Add(tag, entry);
         _builder = new BlockBuilder(tag.PropertyType(), header, offsets, entries);
@@ -357,7 +357,7 @@ internal class NodeRecord
     {
         var data = _builder.Serialize(pad);
         var handle = _store.PstFile.WriteBlock(data, true);
-        var locator = new BlockLocator(handle, (ushort)data.Length, (ushort)2);
+        var locator = new BlockLocator(handle, (ushort)data.Length, 2);
         _store.PstFile.PersistItem(locator);
         _body = _store.GetFolderByKey(handle.Id());
         if (_builder.BlockId == 0)
@@ -380,7 +380,7 @@ internal class NodeRecord
         }
         else
         {
-            var address = GetBlockAddress((int)builder.BlockId);
+            var address = GetBlockAddress(builder.BlockId);
             handle = CreateNode(address, data);
         }
         // The body is reloaded after every write because the write returns a new handle; block 0
@@ -691,8 +691,8 @@ internal class NodeRecord
             _offsets.AddSlot();
             // The new end offset equals the previous end plus the entry length, and the page map
             // offset moves to that end.
-            _offsets.Offsets[(int)_offsets.Count] = (uint)(_offsets.Offsets[_offsets.Count - 1] + entry.Length);
-            _node.PageMapOffset((ushort)_offsets.Offsets[(int)_offsets.Count]);
+            _offsets.Offsets[_offsets.Count] = (uint)(_offsets.Offsets[_offsets.Count - 1] + entry.Length);
+            _node.PageMapOffset((ushort)_offsets.Offsets[_offsets.Count]);
             UpdateFreeSpace();
             return tag;
         }
@@ -707,7 +707,7 @@ internal class NodeRecord
             for (ushort i = 1; i <= _offsets.Count; i++)
             {
                 offset += (ushort)_entries[new PropertyTag(i, _blockId)].Length;
-                _offsets.Offsets[(int)i] = offset;
+                _offsets.Offsets[i] = offset;
             }
             _node.PageMapOffset(offset);
             UpdateFreeSpace();
