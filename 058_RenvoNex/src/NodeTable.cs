@@ -669,7 +669,7 @@ internal partial class NodeTable {
 	internal TextChunk GetChunk(uint position) {
 		// Positions are absolute; bufferOffset is the absolute position of bufferStart, and the
 		// long cast keeps the sum from overflowing int before the modulo.
-		return new TextChunk(buffer, (int)((bufferStart + (long)(position - bufferOffset)) % buffer.Length));
+		return new TextChunk(buffer, (int)((bufferStart + (position - bufferOffset)) % buffer.Length));
 	}
 
 	/// <summary>
