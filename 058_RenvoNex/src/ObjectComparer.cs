@@ -89,7 +89,7 @@ internal abstract class ObjectComparer
         // Any object that is not an ObjectComparer or a subclass compares unequal.
         ObjectComparer other = p_obj as ObjectComparer;
         if (
-             IsNotEqual(other, (ObjectComparer)null))
+             IsNotEqual(other, null))
         {
             return other.dateValue == this.dateValue;
         }
