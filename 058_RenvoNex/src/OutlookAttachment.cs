@@ -446,7 +446,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_ATTACH_DATA_BIN, buffer));
         // The size recorded is the buffer length, so a null buffer throws here after the earlier
         // entries have already been saved.
-        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_SIZE, (long)buffer.Length));
+        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_SIZE, buffer.Length));
     }
 
     private void SetAttachment(string longFileName, string contentId, byte[] buffer, int attachmentNumber, int stringFlags, Encoding charset, bool isInline)
@@ -455,7 +455,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_OBJECT_TYPE, 7L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_METHOD, 1L));
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_ATTACH_DATA_BIN, buffer));
-        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_SIZE, (long)buffer.Length));
+        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_SIZE, buffer.Length));
     }
 
     private void SetAttachment(string filename, OutlookMessage2 document, int attachmentNumber, int stringFlags, Encoding charset, bool isInline)
@@ -493,14 +493,14 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
 
     private void SetAttachment(string filename, string contentId, int attachmentNumber, int stringFlags, Encoding charset, bool isInline)
     {
-        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_NUM, (long)attachmentNumber));
+        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_NUM, attachmentNumber));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS, 2L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS_LEVEL, 0L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_RENDERING_POSITION, 4294967295L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(924057603L, 0L, 6L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(2147090435L, 0L, 0L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(2147287043L, 0L, 0L));
-        this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_RECORD_KEY, RtfCompression.ToLittleEndianBytes((long)attachmentNumber)));
+        this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_RECORD_KEY, RtfCompression.ToLittleEndianBytes(attachmentNumber)));
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_DISPLAY_NAME + stringFlags, charset.GetBytes(filename)));
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_ATTACH_ENCODING, new byte[0]));
 
@@ -535,14 +535,14 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
         // example, number 0 gives "ATT00001.bin".
         if (filename == null)
             filename = string.Format("ATT{0:D5}.bin", attachmentNumber + 1);
-        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_NUM, (long)attachmentNumber));
+        this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ATTACH_NUM, attachmentNumber));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS, 2L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_ACCESS_LEVEL, 0L));
         this.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PR_RENDERING_POSITION, 4294967295L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(924057603L, 0L, 6L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(2147090435L, 0L, 0L));
         this.SaveEntry(PropertyValue.CreateWithDataPair(2147287043L, 0L, 0L));
-        this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_RECORD_KEY, RtfCompression.ToLittleEndianBytes((long)attachmentNumber)));
+        this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_RECORD_KEY, RtfCompression.ToLittleEndianBytes(attachmentNumber)));
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_DISPLAY_NAME + stringFlags, charset.GetBytes(filename)));
         this.SaveEntry(PropertyValue.CreateWithBytes(ConstantTable.PR_ATTACH_ENCODING, new byte[0]));
 
@@ -613,7 +613,7 @@ internal partial class OutlookAttachment : CodePageStore, IOutlookAttachment
             property = new PropertyValue(streamProperty.Tag(), streamProperty.Values());
             // In the root storage, the data of a new entry is set to the byte length of the
             // incoming data rather than the bytes themselves.
-            property.SetDataFromInt64((long)streamProperty.Data().Length);
+            property.SetDataFromInt64(streamProperty.Data().Length);
             propertyType.GetEntries().Put(streamProperty.Tag(), property);
             return;
         }
