@@ -17,7 +17,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         PropertyValue headerItem2 = store.GetEntries().GetEntry(tag);
         if (headerItem == null)
         {
-            PropertyValue propertyRow = new PropertyValue(tag, (byte[])null);
+            PropertyValue propertyRow = new PropertyValue(tag, null);
             propertyRow.SetDataReference(data);
             table.Add(tag, propertyRow);
         }
@@ -29,7 +29,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         {
             // Type 6 marks the size entry as a 64-bit integer; its value is the byte count of the
             // data, e.g. 1200 for a 1200-byte stream.
-            PropertyValue headerItem3 = new PropertyValue(tag, 6L, (byte[])null);
+            PropertyValue headerItem3 = new PropertyValue(tag, 6L, null);
             headerItem3.SetDataFromInt64(data.Length);
             store.GetEntries().Add(tag, headerItem3);
             return;
@@ -93,7 +93,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         }
 
         // Add attachment to list
-        ((IOutlookMessageImpl)this).Attachments.Add((IOutlookAttachment)attachment);
+        ((IOutlookMessageImpl)this).Attachments.Add(attachment);
     }
 
     private void AddMessageAttachment(AttachmentPart part, ResultOrder order, bool inline)
@@ -219,7 +219,7 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
         }
 
         // Add attachment to list
-        ((IOutlookMessageImpl)this).Attachments.Add((IOutlookAttachment)attachment);
+        ((IOutlookMessageImpl)this).Attachments.Add(attachment);
     }
     #endregion
 
