@@ -143,24 +143,24 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
 			// an absent entry, no data, and data shorter than the 4 bytes needed for a UInt32.
 			if (cachedData == null)
 			{
-				return (Outlook.OutlookMessageFlags)0;
+				return 0;
 			}
 			if (cachedData.GetEntries() == null)
 			{
-				return (Outlook.OutlookMessageFlags)0;
+				return 0;
 			}
 			if (!cachedData.GetEntries().ContainsKey(ConstantTable.MessageFlags))
 			{
-				return (Outlook.OutlookMessageFlags)0;
+				return 0;
 			}
 			byte[] flagBuffer = cachedData.GetEntries().GetEntry(ConstantTable.MessageFlags).Data();
 			if (flagBuffer == null)
 			{
-				return (Outlook.OutlookMessageFlags)0;
+				return 0;
 			}
 			if (flagBuffer.Length < 4)
 			{
-				return (Outlook.OutlookMessageFlags)0;
+				return 0;
 			}
 			return (Outlook.OutlookMessageFlags)BitConverter.ToUInt32(flagBuffer, 0);
 		}
