@@ -193,12 +193,12 @@ internal sealed partial class OutlookMessage2 : CodePageStore, ILookupService, I
     internal override void WriteFolder(OutlookAttachment attachment, long position, long tag)
     {
         WriteMessage(this, attachment);
-        this.attachments.Add((IOutlookAttachment)attachment);
+        this.attachments.Add(attachment);
     }
 
     internal override void WritePage(OutlookRecipient recipient, long position, long tag)
     {
-        this.recipients.Add((IOutlookRecipient)recipient);
+        this.recipients.Add(recipient);
     }
 
     internal override void WriteValue(long number, long type, long tag)
