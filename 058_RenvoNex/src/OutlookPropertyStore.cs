@@ -73,10 +73,10 @@ internal class OutlookPropertyStore : VersionedPropertyStore
     {
         MemoryStream ms = new MemoryStream();
         ms.Write(new byte[8], 0, 8);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)nextRecipientId), 0, 4);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)nextAttachmentId), 0, 4);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)recipientCount), 0, 4);
-        ms.Write(RtfCompression.ToLittleEndianBytes((long)attachmentCount), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes(nextRecipientId), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes(nextAttachmentId), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes(recipientCount), 0, 4);
+        ms.Write(RtfCompression.ToLittleEndianBytes(attachmentCount), 0, 4);
         ms.Write(new byte[8], 0, 8);
 
         foreach (long tag in GetEntries().GetKeys())
