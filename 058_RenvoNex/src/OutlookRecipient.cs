@@ -313,7 +313,7 @@ internal partial class OutlookRecipient : CodePageStore, IOutlookRecipient
 
 			case 13:
 			case 0x102:
-				WriteBytes( m_Attributes, (VersionedPropertyStore) m_Properties, property.Tag( ), property.Data( ), 50391559L );
+				WriteBytes( m_Attributes, m_Properties, property.Tag( ), property.Data( ), 50391559L );
 				break;
 
 			case 30:
@@ -339,11 +339,11 @@ internal partial class OutlookRecipient : CodePageStore, IOutlookRecipient
 						encoding = System.Text.Encoding.GetEncoding( CodePageValue );
 					}
 				}
-				WriteText( m_Attributes, (VersionedPropertyStore) m_Properties, property.Tag( ), encoding.GetString( property.Data( ) ), encoding );
+				WriteText( m_Attributes, m_Properties, property.Tag( ), encoding.GetString( property.Data( ) ), encoding );
 				break;
 
 			case 31:
-				WriteText( m_Attributes, (VersionedPropertyStore) m_Properties, property.Tag( ), System.Text.Encoding.Unicode.GetString( property.Data( ) ), System.Text.Encoding.Unicode );
+				WriteText( m_Attributes, m_Properties, property.Tag( ), System.Text.Encoding.Unicode.GetString( property.Data( ) ), System.Text.Encoding.Unicode );
 				break;
 
 			default:
