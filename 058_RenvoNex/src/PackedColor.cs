@@ -63,19 +63,19 @@ internal struct PackedColor {
 
 	internal float GetRedFraction() {
 		// 0.3921569 is 100/255, turning a channel byte back into a percentage, e.g. 255 gives 100.
-		return (float)(this.value >> 16 & 255u) * 0.3921569f;
+		return (this.value >> 16 & 255u) * 0.3921569f;
 	}
 
 	internal float GetGreenFraction() {
-		return (float)(this.value >> 8 & 255u) * 0.3921569f;
+		return (this.value >> 8 & 255u) * 0.3921569f;
 	}
 
 	internal float GetBlueFraction() {
-		return (float)(this.value & 255u) * 0.3921569f;
+		return (this.value & 255u) * 0.3921569f;
 	}
 
 	internal float GetTypeFraction() {
-		return (float)(this.value >> 24 & 7u) * 14.28571f;
+		return (this.value >> 24 & 7u) * 14.28571f;
 	}
 
 	public override string ToString() {
