@@ -18,7 +18,7 @@ internal struct Packet
 	/// <summary>The property value that refers to this name.</summary>
 	internal Operand gbd()
 	{
-		return new Operand((byte)3, index);
+		return new Operand(3, index);
 	}
 
 	/// <summary>The entry index in NodeTable.Names.</summary>
