@@ -25,7 +25,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
             Source.HasHost();
         }
         EmitInstruction((CalendarType)6, false);
-        Top.WriteStream((ScanMode)9, (ushort)21, new Operand((ImportanceScore)2, 10));
+        Top.WriteStream((ScanMode)9, 21, new Operand((ImportanceScore)2, 10));
     }
     #endregion
     #region Methods and constructors
@@ -70,7 +70,7 @@ internal class PacketPump : BaseCodec, System.IDisposable {
             FlagMask payload = cursor.Payload();
             switch (payload) {
                 // Payloads 0 and 805306368 both copy the cursor's text span straight to output.
-                case (FlagMask)0u:
+                case 0u:
                 case (FlagMask)805306368u:
                     WriteSpan(cursor.Buffer(), cursor.Offset(), cursor.Length());
                     break;
