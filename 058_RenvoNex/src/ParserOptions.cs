@@ -149,7 +149,7 @@ internal class ParserOptions : StreamCopier
 		// With no encoding set, code page 1252 is used.
 		Encoding textEncoding = useDefaultEncoding ? System.Text.Encoding.GetEncoding(1252) : encoding;
 		MarkupWriterBase writer = new EncodingStreamWriter(output, false, false, textEncoding, useDefaultEncoding, this, null);
-		return Parse(input, false, writer, (IRefreshable)output);
+		return Parse(input, false, writer, output);
 	}
 
 	internal override ParseResult BeginTransformSource(BlockStream input, Stream output)
@@ -157,7 +157,7 @@ internal class ParserOptions : StreamCopier
 		Encoding textEncoding = useDefaultEncoding ? System.Text.Encoding.GetEncoding(1252) : encoding;
 		// The source variant passes the input to the writer and takes no refreshable.
 		MarkupWriterBase writer = new EncodingStreamWriter(output, true, false, textEncoding, useDefaultEncoding, this, input);
-		return Parse((Stream)input, true, writer, null);
+		return Parse(input, true, writer, null);
 	}
 
 	internal ParserOptions WithStrictMode(bool value)
