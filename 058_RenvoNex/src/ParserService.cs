@@ -10,7 +10,7 @@ internal class ParserService : CommandBase
 	{
 		string result = "AUTH";
 		session.GetWriteBuffer().Write(ProtocolRegistry.AuthCommand);
-		session.GetWriteBuffer().WriteByte((byte)32);
+		session.GetWriteBuffer().WriteByte(32);
 		session.GetWriteBuffer().WriteString(mechanism);
 		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
 		return result;
