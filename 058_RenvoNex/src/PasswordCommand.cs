@@ -16,7 +16,7 @@ internal class PasswordCommand : CommandBase
 		// Writes the command, a space (byte 32), the password and CRLF; the password is sent as
 		// given.
 		session.GetWriteBuffer().Write(ProtocolRegistry.PassCommand);
-		session.GetWriteBuffer().WriteByte((byte)32);
+		session.GetWriteBuffer().WriteByte(32);
 		session.GetWriteBuffer().WriteString(password);
 		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
 		return text;
