@@ -15,7 +15,7 @@ internal class Pop3CommandBuilder
         // reading.
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(command);
         // Every command ends with the same terminator bytes, so one request is one line.
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
@@ -26,9 +26,9 @@ internal class Pop3CommandBuilder
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes20);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(argument);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
         return GetLastResponse(ReservedWordTables.SharedInstance14.ReadResponses(connection, tag, timeout), tag);
@@ -38,15 +38,15 @@ internal class Pop3CommandBuilder
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes20);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(argument);
         // A null optional argument leaves out the separating space as well, so no trailing blank
         // is sent.
         if (optionalArgument != null)
         {
-            connection.GetWriteBuffer().Write((byte) 0x20);
+            connection.GetWriteBuffer().Write(0x20);
             connection.GetWriteBuffer().Write(optionalArgument);
         }
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
@@ -57,9 +57,9 @@ internal class Pop3CommandBuilder
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes01);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(argument);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
         return GetLastResponse(ReservedWordTables.SharedInstance14.ReadResponses(connection, tag, timeout), tag);
