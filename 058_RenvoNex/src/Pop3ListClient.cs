@@ -76,7 +76,7 @@ internal class Pop3ListClient
 		session.GetWriteBuffer().Write(ProtocolRegistry.ListCommand);
 		if (number != null)
 		{
-			session.GetWriteBuffer().WriteByte((byte)32);
+			session.GetWriteBuffer().WriteByte(32);
 			session.GetWriteBuffer().WriteString(number);
 		}
 		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
