@@ -28,15 +28,15 @@ internal class Pop3ResponseReader
     {
         string tag = connection.GetResponseBuffer().NextTag();
         connection.GetWriteBuffer().Write(tag);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         // When set, an extra keyword and a space go before the command keyword.
         if (useUid)
         {
             connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes12);
-            connection.GetWriteBuffer().Write((byte) 0x20);
+            connection.GetWriteBuffer().Write(0x20);
         }
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes13);
-        connection.GetWriteBuffer().Write((byte) 0x20);
+        connection.GetWriteBuffer().Write(0x20);
         connection.GetWriteBuffer().Write(argument);
         connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
         return tag;
