@@ -86,7 +86,7 @@ internal class Pop3UidlReader
         // The command is written to the buffer here; the returned name is only passed on to the
         // executor.
         stream.GetWriteBuffer().Write(ProtocolRegistry.UidlCommand);
-        stream.GetWriteBuffer().WriteByte((byte) 0x20);
+        stream.GetWriteBuffer().WriteByte(0x20);
         stream.GetWriteBuffer().WriteString(fUniqueIdToRanslate);
         stream.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
         return str;
