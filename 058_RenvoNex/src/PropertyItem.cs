@@ -94,7 +94,7 @@ internal class PropertyItem
 	internal static PropertyItem CreateFromLong(long rawId, long value)
 	{
 		PropertyItem result;
-		PropertyItem item = new PropertyItem(rawId, (byte[])null);
+		PropertyItem item = new PropertyItem(rawId, null);
 		item.SetLongData(value);
 		result = item;
 		return result;
@@ -103,7 +103,7 @@ internal class PropertyItem
 	internal static PropertyItem CreateFromLongPair(long rawId, long low, long high)
 	{
 		PropertyItem result;
-		PropertyItem item = new PropertyItem(rawId, (byte[])null);
+		PropertyItem item = new PropertyItem(rawId, null);
 		item.SetPairData(low, high);
 		result = item;
 		return result;
@@ -112,7 +112,7 @@ internal class PropertyItem
 	internal static PropertyItem CreateFromBytes(long rawId, byte[] value)
 	{
 		PropertyItem result;
-		PropertyItem item = new PropertyItem(rawId, (byte[])null);
+		PropertyItem item = new PropertyItem(rawId, null);
 		// The caller's array is kept by reference, not copied, so later changes to it show through
 		// this item.
 		item.data = value;
@@ -123,7 +123,7 @@ internal class PropertyItem
 	internal static PropertyItem CreateFromDate(long rawId, DateTime value)
 	{
 		PropertyItem result;
-		PropertyItem item = new PropertyItem(rawId, (byte[])null);
+		PropertyItem item = new PropertyItem(rawId, null);
 		item.SetDateData(value);
 		result = item;
 		return result;
