@@ -411,18 +411,18 @@ internal sealed class OutlookTimeZone2
             // Biases are in minutes and are added to local time to get UTC, so the offset is the
             // negated sum in milliseconds. For example, bias 300 and standardBias 0 give
             // -18,000,000 ms, which is UTC-5.
-            standardProperties.Add(new UtcOffsetFromProperty(new UtcOffset((long)((-60000) * (this.bias + this.daylightBias)))));
+            standardProperties.Add(new UtcOffsetFromProperty(new UtcOffset(((-60000) * (this.bias + this.daylightBias)))));
             // Standard time is entered from daylight time, so the "from" offset uses daylightBias
             // and the "to" offset uses standardBias.
-            standardProperties.Add(new TimeZoneOffsetToProperty(new UtcOffset((long)((-60000) * (this.bias + this.standardBias)))));
+            standardProperties.Add(new TimeZoneOffsetToProperty(new UtcOffset(((-60000) * (this.bias + this.standardBias)))));
             standardProperties.Add(this.standardDate.ToRecurrenceRule());
             StandardComponent standardComponent = new StandardComponent(standardProperties);
             AttendeeCollection daylightProperties = new AttendeeCollection();
             daylightProperties.Add(new DtStartProperty(this.daylightDate.TransitionDate.ToString("yyyyMMddTHHmmss")));
             daylightProperties.Add(new TimeZoneNameProperty("Daylight Saving Time"));
             // The daylight offsets mirror the standard ones: from standard to daylight.
-            daylightProperties.Add(new UtcOffsetFromProperty(new UtcOffset((long)((-60000) * (this.bias + this.standardBias)))));
-            daylightProperties.Add(new TimeZoneOffsetToProperty(new UtcOffset((long)((-60000) * (this.bias + this.daylightBias)))));
+            daylightProperties.Add(new UtcOffsetFromProperty(new UtcOffset(((-60000) * (this.bias + this.standardBias)))));
+            daylightProperties.Add(new TimeZoneOffsetToProperty(new UtcOffset(((-60000) * (this.bias + this.daylightBias)))));
             daylightProperties.Add(this.daylightDate.ToRecurrenceRule());
             DaylightComponent daylightComponent = new DaylightComponent(daylightProperties);
             CalendarComponentList components = new CalendarComponentList();
