@@ -112,21 +112,21 @@ internal partial class PropertyValue
     {
         // Passing null as a byte array picks the constructor with kind 6, the same value as
         // DefaultKind.
-        PropertyValue property = new PropertyValue(propertyTag, (byte[])null);
+        PropertyValue property = new PropertyValue(propertyTag, null);
         property.SetDataFromInt64(value);
         return property;
     }
 
     internal static PropertyValue CreateWithDataPair(long propertyTag, long first, long second)
     {
-        PropertyValue property = new PropertyValue(propertyTag, (byte[])null);
+        PropertyValue property = new PropertyValue(propertyTag, null);
         property.SetDataFromInt64Pair(first, second);
         return property;
     }
 
     internal static PropertyValue CreateWithBytes(long propertyTag, byte[] bytes)
     {
-        PropertyValue property = new PropertyValue(propertyTag, (byte[])null);
+        PropertyValue property = new PropertyValue(propertyTag, null);
         // The caller's array is kept as it is, without a copy, so changes to it show through
         // Data().
         property.data = bytes;
@@ -135,7 +135,7 @@ internal partial class PropertyValue
 
     internal static PropertyValue CreateWithFileTime(long propertyTag, System.DateTime time)
     {
-        PropertyValue property = new PropertyValue(propertyTag, (byte[])null);
+        PropertyValue property = new PropertyValue(propertyTag, null);
         property.SetDataFromFileTime(time);
         return property;
     }
