@@ -390,7 +390,7 @@ internal class PstFile : IDisposable
     // BitConverter throws ArgumentException.
     long sourceKey = BitConverter.ToInt64(entryId, 38);
     OutlookFolder parent = this.pstStore.ReadFolder(8514U);
-    foreach (OutlookFolder child in (IEnumerable<OutlookFolder>) parent.EnumerateFolders())
+    foreach (OutlookFolder child in parent.EnumerateFolders())
     {
       // Each child is read again by its node ID so that its full property set is available for the
       // ContainsKey check below.
