@@ -480,7 +480,7 @@ internal class PstStore : System.IDisposable {
 	/// The walk stops at a node that is its own parent, or at node 32802 when Root() is 0.
 	/// </summary>
 	internal string BuildFolderPath(NodeId nodeId, string path) {
-		if ((int)NodeStore().Root == 0 && nodeId.Id() == 32802u) {
+		if (NodeStore().Root == 0 && nodeId.Id() == 32802u) {
 			return path;
 		}
 		IndexEntry entry = NodeStore().PstFile.GetEntry(nodeId);
@@ -499,7 +499,7 @@ internal class PstStore : System.IDisposable {
 		PropertyValue name = ReadProperty(entry.ParentId.Id(), nameTag);
 		// A folder without a name still contributes a segment, built from a value with no data.
 		if (name == null) {
-			name = new PropertyValue(nameTag, (byte[])null);
+			name = new PropertyValue(nameTag, null);
 		}
 		return BuildFolderPath(entry.ParentId, string.Format("{0}\\{1}", name.ReadMultiValueText(), path));
 	}
