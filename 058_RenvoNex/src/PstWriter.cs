@@ -260,7 +260,7 @@ internal class PstWriter : IDisposable
             uint propertyValue = BitConverter.ToUInt32((byte[])value.GetTag(), 2);
 
             // The id and type are joined into the single 64-bit tag used as the collection key.
-            long tag = (long)ByteUtil.Combine(propertyId, propertyType);
+            long tag = ByteUtil.Combine(propertyId, propertyType);
 
             PropertyItem2 item = ReadPropertyItem(store, propertyType, propertyValue, tag, layout);
 
@@ -398,7 +398,7 @@ internal class PstWriter : IDisposable
             ushort propertyType = BitConverter.ToUInt16((byte[])value.GetTag(), 0);
             uint propertyValue = BitConverter.ToUInt32((byte[])value.GetTag(), 2);
 
-            if (tag == (long)ByteUtil.Combine(propertyId, propertyType))
+            if (tag == ByteUtil.Combine(propertyId, propertyType))
             {
                 return ReadPropertyBytes(store, propertyType, propertyValue, null);
             }
@@ -910,7 +910,7 @@ internal class PstWriter : IDisposable
 
         if (writer.Journal() != null && writer.Journal().GetEntries() != null && writer.Journal().GetEntries().Count > 0)
         {
-            handle = this.PstFile.SaveNode((IStorageRecord)writer.Journal());
+            handle = this.PstFile.SaveNode(writer.Journal());
 
             journalKey = handle.Id();
         }
@@ -997,7 +997,7 @@ internal class PstWriter : IDisposable
                 }
             }
 
-            copy.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagMessageSize, (long)messageSize));
+            copy.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagMessageSize, messageSize));
         }
 
         var writer = new TableWriter(copy.GetEntries(), this);
@@ -1018,7 +1018,7 @@ internal class PstWriter : IDisposable
             writer.Journal().AddEntry(attachments);
         }
 
-        BlockHandle journal = this.PstFile.SaveNode((IStorageRecord)writer.Journal());
+        BlockHandle journal = this.PstFile.SaveNode(writer.Journal());
         BlockHandle stream = writer.OpenStream();
         // A null journal handle is stored as subnode key 0.
         ulong journalKey = journal != null ? journal.Id().Value : 0ul;
@@ -1093,7 +1093,7 @@ internal class PstWriter : IDisposable
             writer.Journal().AddEntry(attachments);
         }
 
-        BlockHandle journal = PstFile.SaveNode((IStorageRecord)writer.Journal());
+        BlockHandle journal = PstFile.SaveNode(writer.Journal());
 
         return PstFile.CreateReferenceAt(writer.OpenStream(), journal.Id(), ErrorCode2.NormalMessage);
     }
@@ -1111,12 +1111,12 @@ internal class PstWriter : IDisposable
             {
                 if (attachment.GetData() != null)
                 {
-                    attachment.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagAttachSize, (long)attachment.GetData().Length));
+                    attachment.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagAttachSize, attachment.GetData().Length));
                 }
             }
             else if (attachment.GetEmbeddedMessage() != null && attachment.GetEmbeddedMessage().Data() != null)
             {
-                attachment.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagAttachSize, (long)attachment.GetEmbeddedMessage().Data().Length));
+                attachment.SaveEntry(PropertyValue.CreateWithTag(ConstantTable.PidTagAttachSize, attachment.GetEmbeddedMessage().Data().Length));
             }
         }
 
@@ -1127,7 +1127,7 @@ internal class PstWriter : IDisposable
 
         if (writer.Journal().GetEntries().Count != 0)
         {
-            journal = dataStore.SaveNode((IStorageRecord)writer.Journal());
+            journal = dataStore.SaveNode(writer.Journal());
         }
 
         var layout = PstFile.CreateReferenceAt(writer.OpenStream(), journal.Id(), ErrorCode2.Attachment);
@@ -1206,7 +1206,7 @@ internal class PstWriter : IDisposable
 
         if (writer.Journal() != null && writer.Journal().GetEntries() != null && writer.Journal().GetEntries().Count > 0)
         {
-            var journal = this.PstFile.SaveNode((IStorageRecord)writer.Journal());
+            var journal = this.PstFile.SaveNode(writer.Journal());
             journalKey = journal.Id();
         }
 
