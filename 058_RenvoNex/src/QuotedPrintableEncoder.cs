@@ -59,7 +59,7 @@ internal class QuotedPrintableEncoder : EncoderBase
 					inputIndex++;
 					break;
 				case ConversationAction.PendingEqualSign:
-					output[outputIndex++] = (byte) 61;
+					output[outputIndex++] = 61;
 					outputSpace--;
 					break;
 			}
@@ -71,7 +71,7 @@ internal class QuotedPrintableEncoder : EncoderBase
 			this.state = ConversationAction.Text;
 			while (inputIndex < end && inputIndex - runStart < outputSpace)
 			{
-				if (input[inputIndex] != (byte) 61)
+				if (input[inputIndex] != 61)
 				{
 					inputIndex++;
 					continue;
@@ -95,9 +95,9 @@ internal class QuotedPrintableEncoder : EncoderBase
 					else
 					{
 						this.high = input[inputIndex++];
-						if (this.high != 13 && EncoderBase.ap.fqx[(int) this.high] > 15)
+						if (this.high != 13 && EncoderBase.ap.fqx[this.high] > 15)
 						{
-							output[outputIndex++] = (byte) 61;
+							output[outputIndex++] = 61;
 							this.state = ConversationAction.SkipByte;
 						}
 						else
@@ -140,7 +140,7 @@ internal class QuotedPrintableEncoder : EncoderBase
 			}
 			else
 			{
-				output[outputIndex++] = (byte) 61;
+				output[outputIndex++] = 61;
 				this.state = ConversationAction.Text;
 			}
 		}
@@ -164,15 +164,15 @@ internal class QuotedPrintableEncoder : EncoderBase
 	{
 		if ((int) this.high == 13 && (int) this.low == 10)
 		{
-			value = (byte) 0;
+			value = 0;
 			return false;
 		}
 
-		this.high = EncoderBase.ap.fqx[(int) this.high];
-		this.low = EncoderBase.ap.fqx[(int) this.low];
+		this.high = EncoderBase.ap.fqx[this.high];
+		this.low = EncoderBase.ap.fqx[this.low];
 		if ((int) this.high > 15 || (int) this.low > 15)
 		{
-			value = (byte) 61;
+			value = 61;
 			return true;
 		}
 
