@@ -81,7 +81,7 @@ internal class ReaderBuilder2 : StreamCopier
         // choice.
         Encoding encoding = usesDefaultEncoding ? Encoding.GetEncoding(1252) : textEncoding;
         MarkupWriterBase writer = new EncodingStreamWriter(source, false, false, encoding, usesDefaultEncoding, this, null);
-        return CreateMimeCallback(stream, false, writer, (IRefreshable)source);
+        return CreateMimeCallback(stream, false, writer, source);
     }
 
     internal override ParseResult BeginTransformSource(BlockStream source, Stream stream)
@@ -90,7 +90,7 @@ internal class ReaderBuilder2 : StreamCopier
         MarkupWriterBase writer = new EncodingStreamWriter(stream, true, false, encoding, usesDefaultEncoding, this, source);
         // The source is both read from and disposed here, which is the reverse of BeginTransform,
         // where the caller keeps ownership of the stream.
-        return CreateMimeCallback((Stream)source, true, writer, null);
+        return CreateMimeCallback(source, true, writer, null);
     }
 
     internal ReaderBuilder2 WithSourceName(string name)
