@@ -40,7 +40,7 @@ internal class ReaderService : CommandBase
 
     internal ImapStatusResponse ExecuteStat(SaslSessionClient session, out long occupiedSize, out long messageCount)
     {
-        string verb = WriteCommand(session, (string)null);
+        string verb = WriteCommand(session, null);
         return ParseStatResponse(ProtocolRegistry.Mapper.tcq(session, verb), verb, out occupiedSize, out messageCount);
     }
 }
