@@ -11,7 +11,7 @@ internal static class RecipientCollectionReader
     internal static OutlookRecipientCollection ParseRecipients(byte[] recipients)
     {
         BinaryReader fileReader = new BinaryReader(new MemoryStream(recipients));
-        OutlookRecipientCollection collection = new OutlookRecipientCollection((OutlookMessage2)null);
+        OutlookRecipientCollection collection = new OutlookRecipientCollection(null);
 
         try
         {
@@ -32,23 +32,23 @@ internal static class RecipientCollectionReader
                     switch (kind)
                     {
                         case FolderKind3.String8:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
+                            re.WriteRecord(value, PropertyValue.DefaultKind, entry.GetTag());
                             // String8 size counts one terminator byte, so a 5-byte value is
                             // recorded as 6.
                             re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithTag((long)entry.GetTag(), value.Data().Length + 1));
                             break;
                         case FolderKind3.Unicode:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
+                            re.WriteRecord(value, PropertyValue.DefaultKind, entry.GetTag());
                             // Unicode size counts a two-byte terminator, so a 10-byte value is
                             // recorded as 12.
                             re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithTag((long)entry.GetTag(), value.Data().Length + 2));
                             break;
                         case FolderKind3.Binary:
-                            re.WriteRecord(value, PropertyValue.DefaultKind, (long)entry.GetTag());
+                            re.WriteRecord(value, PropertyValue.DefaultKind, entry.GetTag());
                             re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), PropertyValue.CreateWithDataPair((long)entry.GetTag(), value.Data().Length, 50391043L));
                             break;
                         default:
-                            re.GetNestedProperties().GetEntries().Set((long)entry.GetTag(), value);
+                            re.GetNestedProperties().GetEntries().Set(entry.GetTag(), value);
                             break;
                     }
                     // Written inside the property loop, so it is rewritten once per property with
