@@ -27,7 +27,7 @@ internal class RecordDecoder : NamedPropertyReader
 			// Rewinds so later readers of this stream start at the beginning.
 			stream.Position = 0L;
 		}
-		return new PropertyItem2((int)(offset >> 16), propertyType, NamedPropertyReader.ReadKindField(data), (object)values);
+		return new PropertyItem2((int)(offset >> 16), propertyType, NamedPropertyReader.ReadKindField(data), values);
 	}
 
 	public RecordDecoder()
