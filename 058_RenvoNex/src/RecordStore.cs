@@ -68,13 +68,13 @@ internal class RecordStore {
     if (dictionary.Count == 0) {
       Dictionary<decimal, object> fields = new Dictionary<decimal, object>();
       fields.Add(a, data);
-      dictionary.Add((byte)0, new PageEntry(header.TypeCode() + header.SubType(), fields));
+      dictionary.Add(0, new PageEntry(header.TypeCode() + header.SubType(), fields));
       return dictionary;
     }
     for (byte level = 0; level <= header.Counter(); level++) {
       PageEntry page = dictionary[level];
       int entrySize = level == 0 ? header.SubType() : 4;
-      object entryValue = level == 0 ? (object)data : new PropertyTag(0u);
+      object entryValue = level == 0 ? data : new PropertyTag(0u);
       // A page takes an entry only if its size plus one key plus one entry stays within 3580
       // bytes. A leaf entry is SubType bytes and a child entry is a 4-byte address. With 4-byte
       // keys and 12-byte data, a leaf of 3568 bytes still fits, because 3568 + 16 = 3584 is over,
@@ -88,7 +88,7 @@ internal class RecordStore {
       if (level == header.Counter()) {
         header.IncrementCounter();
         Dictionary<decimal, object> fields = new Dictionary<decimal, object>();
-        fields.Add(this.FindMinKey((IEnumerable<decimal>)page.GetEntries().Keys), page.GetAddress());
+        fields.Add(this.FindMinKey(page.GetEntries().Keys), page.GetAddress());
         fields.Add(a, new PropertyTag(0u));
         // The root's starting size counts two child entries of key plus 4-byte address. With
         // 4-byte keys that is 2 * (4 + 4) = 16.
@@ -202,13 +202,13 @@ internal class RecordStore {
         switch (keySize) {
           case 2:
             // Keys are widened to decimal so that every key width can share one dictionary type.
-            decKey = (decimal)binaryReader.ReadUInt16();
+            decKey = binaryReader.ReadUInt16();
             break;
           case 4:
-            decKey = (decimal)binaryReader.ReadUInt32();
+            decKey = binaryReader.ReadUInt32();
             break;
           case 8:
-            decKey = (decimal)binaryReader.ReadUInt64();
+            decKey = binaryReader.ReadUInt64();
             break;
           case 16:
             decKey = binaryReader.ReadDecimal();
@@ -235,19 +235,19 @@ internal class RecordStore {
       while (memoryStream.Position != memoryStream.Length) {
         switch (keySize) {
           case 2:
-            decKey = (decimal)binaryReader.ReadUInt16();
+            decKey = binaryReader.ReadUInt16();
             break;
           case 4:
-            decKey = (decimal)binaryReader.ReadUInt32();
+            decKey = binaryReader.ReadUInt32();
             break;
           case 8:
-            decKey = (decimal)binaryReader.ReadUInt64();
+            decKey = binaryReader.ReadUInt64();
             break;
           case 16:
             decKey = binaryReader.ReadDecimal();
             break;
         }
-        byte[] value = binaryReader.ReadBytes((int)dataSize);
+        byte[] value = binaryReader.ReadBytes(dataSize);
         dictionary.Add(decKey, value);
       }
       binaryReader.Close();
@@ -386,19 +386,19 @@ internal class RecordStore {
         byte size = parent.owner.header.TypeCode();
         switch (size) {
           case 2:
-            key = (decimal)reader.ReadUInt16();
+            key = reader.ReadUInt16();
             break;
           case 4:
-            key = (decimal)reader.ReadUInt32();
+            key = reader.ReadUInt32();
             break;
           case 8:
-            key = (decimal)reader.ReadUInt64();
+            key = reader.ReadUInt64();
             break;
           case 16:
             key = reader.ReadDecimal();
             break;
         }
-        byte[] value = reader.ReadBytes((int)parent.owner.header.SubType());
+        byte[] value = reader.ReadBytes(parent.owner.header.SubType());
         current = new AmountValue(key, value);
         return true;
       }
