@@ -442,8 +442,8 @@ internal static class RecurrenceRuleCodec
 
             // These trailing fields are written as empty, and the block ends here.
             writer.Write((ushort)0x0000);
-            writer.Write((int)0);
-            writer.Write((int)0);
+            writer.Write(0);
+            writer.Write(0);
             writer.Flush();
 
             return stream.ToArray();
