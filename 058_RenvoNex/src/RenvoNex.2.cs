@@ -81,7 +81,7 @@ internal static partial class CharClassifier
     /// </summary>
     public static int DecimalDigitValue(char A_0)
     {
-        return (int)(A_0 - '0');
+        return (A_0 - '0');
     }
     /// <summary>
     /// Indexes by the low 5 bits only, so '0'..'9' map to 16..25 and 'a'/'A'..'f'/'F' map to 1..6.
@@ -101,14 +101,14 @@ internal static partial class CharClassifier
     /// </summary>
     public static bool IsNonCjkWide(char A_0)
     {
-        return (int)A_0 >= 12288 && !CharClassifier.IsHangul(A_0);
+        return A_0 >= 12288 && !CharClassifier.IsHangul(A_0);
     }
     /// <summary>
     /// Every byte value is a valid index into the 256-entry CharFlags table.
     /// </summary>
     public static WindowStyle GetByteFlags(byte A_0)
     {
-        return CharClassifier.CharFlags[(int)A_0];
+        return CharClassifier.CharFlags[A_0];
     }
     public static WindowStyle GetCharFlags(char A_0)
     {
@@ -116,7 +116,7 @@ internal static partial class CharClassifier
         // CharFlags has 256 entries, so only chars up to U+00FF can index it directly.
         if (A_0 <= 'ÿ')
         {
-            result = CharClassifier.CharFlags[(int)A_0];
+            result = CharClassifier.CharFlags[A_0];
         }
         else
         {
@@ -168,13 +168,13 @@ internal static partial class CharClassifier
         }
         if (A_0 < '\ufdf0')
         {
-            return (WindowStyle)0u;
+            return 0u;
         }
         if (A_0 <= '\uffef')
         {
             return (WindowStyle)1u;
         }
-        return (WindowStyle)0u;
+        return 0u;
     }
     /// <summary>
     /// The three ranges tested are U+3130..U+318F, U+AC00..U+D7A3 and U+FFA1..U+FFDC.
@@ -309,7 +309,7 @@ internal static partial class CharClassifier
     /// </summary>
     public static int GetHexTableValue(int A_0)
     {
-        return (int)CharClassifier.Cp1252HighChars[A_0 - 128];
+        return CharClassifier.Cp1252HighChars[A_0 - 128];
     }
     /// <summary>
     /// Keeps the low 10 bits. Example: 0x1F600 &amp; 1023 = 0x200, giving U+DE00.
@@ -360,7 +360,7 @@ internal static partial class CharClassifier
         {
             return A_0;
         }
-        return (char)((int)A_0 + 32);
+        return (char)(A_0 + 32);
     }
     /// <summary>
     /// Null and empty input are returned unchanged. All-whitespace input gives string.Empty.
