@@ -69,7 +69,7 @@ internal abstract class Attachment4 : IDisposable
 
     protected Attachment4(Stream stream, string name)
     {
-        Body.SetContentWithHeaders(stream, (string) null, name);
+        Body.SetContentWithHeaders(stream, null, name);
     }
 
     protected Attachment4(Stream stream, ContentType contentType)
@@ -240,7 +240,7 @@ internal abstract class Attachment4 : IDisposable
                 string.Format("'{0}' can not be an empty string.", "fileName"), "fileName");
         }
         Stream s = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-        Body.SetContentWithHeaders(s, (string) null, name);
+        Body.SetContentWithHeaders(s, null, name);
     }
 
     internal virtual void WriteContentTo(Stream stream)
