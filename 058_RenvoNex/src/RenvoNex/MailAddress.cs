@@ -29,7 +29,7 @@ namespace RenvoNex
         /// </summary>
         /// <param name="address">The string representing the address of an e-mail sender or recipient.</param>
         public MailAddress(string address)
-            : this(address, null, (Encoding)null)
+            : this(address, null, null)
         {
         }
 
@@ -37,7 +37,7 @@ namespace RenvoNex
         /// Initializes a new instance of the MailAddress with the specified address and display name.
         /// </summary>
         public MailAddress(string address, string displayName)
-            : this(address, displayName, (Encoding)null)
+            : this(address, displayName, null)
         {
         }
 
@@ -334,20 +334,20 @@ namespace RenvoNex
 			{
 				try
 				{
-					mAddress.Parse(address, (Encoding)null);
+					mAddress.Parse(address, null);
 				}
 				catch
 				{
 					mAddress.address = address;
 					mAddress.SetUserAndHost(address);
-					mAddress.SetDefaultEncoding((Encoding)null);
+					mAddress.SetDefaultEncoding(null);
 				}
 			}
 			else
 			{
 				mAddress.address = address;
 				mAddress.SetUserAndHost(address);
-				mAddress.SetDefaultEncoding((Encoding)null);
+				mAddress.SetDefaultEncoding(null);
 			}
 
 			return mAddress;
