@@ -148,7 +148,7 @@ namespace RenvoNex
         {
             // Bytes 2-3 of an entry form the unsigned 16-bit index, so the result is 0 to 65535.
             int num = BitConverter.ToUInt16(A_0, 2);
-            return (int)num;
+            return num;
         }
         protected static SearchFlags ReadKindField(byte[] A_0)
         {
@@ -159,7 +159,7 @@ namespace RenvoNex
         protected static long
             ReadOffsetField(byte[] A_0)
         {
-            return (long)BitConverter.ToUInt32(A_0, 0);
+            return BitConverter.ToUInt32(A_0, 0);
         }
         /// <summary>
         /// A_1 is where the value starts in A_0; variable-size types take all the bytes from there
