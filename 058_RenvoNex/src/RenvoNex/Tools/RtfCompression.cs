@@ -200,7 +200,7 @@ namespace RenvoNex.Tools
 			{
 				throw new ArgumentOutOfRangeException("index");
 			}
-			return (uint)data[3 + index] << 24 | (uint)data[2 + index] << 16 | (uint)data[1 + index] << 8 | (uint)data[index];
+			return (uint)data[3 + index] << 24 | (uint)data[2 + index] << 16 | (uint)data[1 + index] << 8 | data[index];
 		}
 
 		internal static int IndexOfBytes(byte[] data, string text)
