@@ -36,7 +36,7 @@ internal class RequestSender
 	internal void EndReadResponse(IAsyncResult asyncResult)
 	{
 		string response;
-		ReplyCode replyCode = (ReplyCode)SmtpCommands.ReplyParser.uao(asyncResult, out response);
+		ReplyCode replyCode = SmtpCommands.ReplyParser.uao(asyncResult, out response);
 		CheckResponse(replyCode, response);
 	}
 
