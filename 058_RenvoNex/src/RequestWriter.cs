@@ -11,7 +11,7 @@ class RequestWriter
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().WriteByte(tag);
-		connection.GetWriteBuffer().WriteByte((byte)32);
+		connection.GetWriteBuffer().WriteByte(32);
 		return WriteRequest(connection, request, tag, timeout);
 	}
 
