@@ -20,8 +20,8 @@ internal class RtfCompression
 		{
 			// Header holds two size fields, a type tag marking the body as uncompressed, and a
 			// zero checksum, each four bytes little-endian.
-			memoryStream.Write(ToLittleEndianBytes((long)(data.Length + 12)), 0, 4);
-			memoryStream.Write(ToLittleEndianBytes((long)(data.Length + 12)), 0, 4);
+			memoryStream.Write(ToLittleEndianBytes((data.Length + 12)), 0, 4);
+			memoryStream.Write(ToLittleEndianBytes((data.Length + 12)), 0, 4);
 			memoryStream.Write(ToLittleEndianBytes(1095517517L), 0, 4);
 			memoryStream.Write(ToLittleEndianBytes(0L), 0, 4);
 			memoryStream.Write(data, 0, data.Length);
@@ -95,7 +95,7 @@ internal class RtfCompression
 					// The 12-bit offset is placed in the current 4096-byte block of output; if
 					// that lands ahead of the write position, it refers to the previous block.
 					offset = (uint)(outPos / 4096 * 4096) + offset;
-					if ((long)offset > outPos)
+					if (offset > outPos)
 					{
 						offset -= 4096U;
 					}
@@ -180,7 +180,7 @@ internal class RtfCompression
 
 	private static uint ReadByte(byte[] data, int index)
 	{
-		return (uint)data[index];
+		return data[index];
 	}
 
 	private static uint ReadUInt32(byte[] data, int index)
@@ -189,7 +189,7 @@ internal class RtfCompression
 		{
 			throw new ArgumentOutOfRangeException("index");
 		}
-		return (uint)data[3 + index] << 24 | (uint)data[2 + index] << 16 | (uint)data[1 + index] << 8 | (uint)data[index];
+		return (uint)data[3 + index] << 24 | (uint)data[2 + index] << 16 | (uint)data[1 + index] << 8 | data[index];
 	}
 
 	internal static int IndexOf(byte[] data, string pattern)
