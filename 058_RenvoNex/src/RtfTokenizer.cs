@@ -607,7 +607,7 @@ internal class RtfTokenizer
 		if (codePage != CurrentControlWord)
 		{
 			CurrentControlWord = codePage;
-			codePageCharSize = CharClassifier.GetCodePageCharSize((int)codePage);
+			codePageCharSize = CharClassifier.GetCodePageCharSize(codePage);
 		}
 		if (mode != CurrentMode)
 		{
