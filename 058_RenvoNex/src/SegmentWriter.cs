@@ -21,12 +21,12 @@ internal partial class SegmentWriter : PartReaderBase
 
 	internal override ErrorCode3 GetPartMeta(int index)
 	{
-		return NameTable.Entries[(int)(byte)yht[index].yia].Meta;
+		return NameTable.Entries[(byte)yht[index].yia].Meta;
 	}
 
 	internal override string GetPartText(int index)
 	{
-		return NameTable.Entries[(int)(byte)yht[index].yia].Name;
+		return NameTable.Entries[(byte)yht[index].yia].Name;
 	}
 
 	internal override AttributeInfo GetDefaultAttribute(int index)
@@ -41,7 +41,7 @@ internal partial class SegmentWriter : PartReaderBase
 
 	internal override string ReadName()
 	{
-		return NameTable.Entries[(int)(byte)hhh()].Name;
+		return NameTable.Entries[(byte)hhh()].Name;
 	}
 
 	internal void FlushPending(bool value)
@@ -102,7 +102,7 @@ internal partial class SegmentWriter : PartReaderBase
 	internal override void WriteAll(bool value)
 	{
 		// The tag is written first; its segments follow only when value is true.
-		yhy.Writer.__n5feceb66ffc86f38d952786c(hhh(), (string)null, hhe(), false, false);
+		yhy.Writer.__n5feceb66ffc86f38d952786c(hhh(), null, hhe(), false, false);
 		if (value)
 		{
 			for (int i = 0; i < yhx; i++)
