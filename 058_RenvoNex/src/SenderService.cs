@@ -12,7 +12,7 @@ internal class SenderService : CommandBase
 	{
 		string result = "USER";
 		session.GetWriteBuffer().Write(ProtocolRegistry.UserCommand);
-		session.GetWriteBuffer().WriteByte((byte)32);
+		session.GetWriteBuffer().WriteByte(32);
 		session.GetWriteBuffer().WriteString(userName);
 		session.GetWriteBuffer().Write(ProtocolRegistry.CrLfBytes);
 		return result;
