@@ -36,7 +36,7 @@ internal struct SlotFlags
 
     internal void SetState(ushort index, bool value)
     {
-        int num = (int)((index - 1) * 2);
+        int num = ((index - 1) * 2);
         if (value)
         {
             this.bits |= 3u << num;
@@ -49,7 +49,7 @@ internal struct SlotFlags
 
     internal void ClearState(ushort index)
     {
-        this.bits &= ~(3u << (int)((index - 1) * 2));
+        this.bits &= ~(3u << ((index - 1) * 2));
     }
 
     internal void Reset()
@@ -74,13 +74,13 @@ internal struct SlotFlags
 
     internal Operand GetState(ushort index)
     {
-        int num = (int)((index - 1) * 2);
+        int num = ((index - 1) * 2);
         // With the defined bit clear the state is Undefined, whatever the value bit holds.
-        if (((long)this.bits & (2 << num)) == 0L)
+        if ((this.bits & (2 << num)) == 0L)
         {
             return Operand.Undefined;
         }
-        return new Operand(0L != ((long)this.bits & (1 << num)));
+        return new Operand(0L != (this.bits & (1 << num)));
     }
 
     internal void SetStateValue(ushort index, Operand value)
