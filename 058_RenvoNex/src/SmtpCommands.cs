@@ -44,11 +44,11 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] AuthCommand = new byte[5]
   {
-    (byte) 65,
-    (byte) 85,
-    (byte) 84,
-    (byte) 72,
-    (byte) 32
+    65,
+    85,
+    84,
+    72,
+    32
   };
 
   /// <summary>
@@ -56,18 +56,18 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] CrLf = new byte[2]
   {
-    (byte) 13,
-    (byte) 10
+    13,
+    10
   };
 
   internal static byte[] DataCommand = new byte[6]
   {
-    (byte) 68,
-    (byte) 65,
-    (byte) 84,
-    (byte) 65,
-    (byte) 13,
-    (byte) 10
+    68,
+    65,
+    84,
+    65,
+    13,
+    10
   };
 
   /// <summary>
@@ -76,46 +76,46 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] EndOfDataMarker = new byte[5]
   {
-    (byte) 13,
-    (byte) 10,
-    (byte) 46,
-    (byte) 13,
-    (byte) 10
+    13,
+    10,
+    46,
+    13,
+    10
   };
 
   internal static byte[] EhloCommand = new byte[5]
   {
-    (byte) 69,
-    (byte) 72,
-    (byte) 76,
-    (byte) 79,
-    (byte) 32
+    69,
+    72,
+    76,
+    79,
+    32
   };
 
   internal static byte[] ExpnCommand = new byte[5]
   {
-    (byte) 69,
-    (byte) 88,
-    (byte) 80,
-    (byte) 78,
-    (byte) 32
+    69,
+    88,
+    80,
+    78,
+    32
   };
 
   internal static byte[] HeloCommand = new byte[5]
   {
-    (byte) 72,
-    (byte) 69,
-    (byte) 76,
-    (byte) 79,
-    (byte) 32
+    72,
+    69,
+    76,
+    79,
+    32
   };
 
   internal static byte[] HelpCommand = new byte[4]
   {
-    (byte) 72,
-    (byte) 69,
-    (byte) 76,
-    (byte) 80
+    72,
+    69,
+    76,
+    80
   };
 
   /// <summary>
@@ -123,100 +123,100 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] MailFromCommand = new byte[10]
   {
-    (byte) 77,
-    (byte) 65,
-    (byte) 73,
-    (byte) 76,
-    (byte) 32,
-    (byte) 70,
-    (byte) 82,
-    (byte) 79,
-    (byte) 77,
-    (byte) 58
+    77,
+    65,
+    73,
+    76,
+    32,
+    70,
+    82,
+    79,
+    77,
+    58
   };
 
   internal static byte[] NoopCommand = new byte[6]
   {
-    (byte) 78,
-    (byte) 79,
-    (byte) 79,
-    (byte) 80,
-    (byte) 13,
-    (byte) 10
+    78,
+    79,
+    79,
+    80,
+    13,
+    10
   };
 
   internal static byte[] QuitCommand = new byte[6]
   {
-    (byte) 81,
-    (byte) 85,
-    (byte) 73,
-    (byte) 84,
-    (byte) 13,
-    (byte) 10
+    81,
+    85,
+    73,
+    84,
+    13,
+    10
   };
 
   internal static byte[] RcptToCommand = new byte[8]
   {
-    (byte) 82,
-    (byte) 67,
-    (byte) 80,
-    (byte) 84,
-    (byte) 32,
-    (byte) 84,
-    (byte) 79,
-    (byte) 58
+    82,
+    67,
+    80,
+    84,
+    32,
+    84,
+    79,
+    58
   };
 
   internal static byte[] RsetCommand = new byte[6]
   {
-    (byte) 82,
-    (byte) 83,
-    (byte) 69,
-    (byte) 84,
-    (byte) 13,
-    (byte) 10
+    82,
+    83,
+    69,
+    84,
+    13,
+    10
   };
 
   internal static byte[] SendFromCommand = new byte[10]
   {
-    (byte) 83,
-    (byte) 69,
-    (byte) 78,
-    (byte) 68,
-    (byte) 32,
-    (byte) 70,
-    (byte) 82,
-    (byte) 79,
-    (byte) 77,
-    (byte) 58
+    83,
+    69,
+    78,
+    68,
+    32,
+    70,
+    82,
+    79,
+    77,
+    58
   };
 
   internal static byte[] SamlFromCommand = new byte[10]
   {
-    (byte) 83,
-    (byte) 65,
-    (byte) 77,
-    (byte) 76,
-    (byte) 32,
-    (byte) 70,
-    (byte) 82,
-    (byte) 79,
-    (byte) 77,
-    (byte) 58
+    83,
+    65,
+    77,
+    76,
+    32,
+    70,
+    82,
+    79,
+    77,
+    58
   };
 
   internal static byte[] SomlFromCommand = new byte[10]
   {
-    (byte) 83,
-    (byte) 79,
-    (byte) 77,
-    (byte) 76,
-    (byte) 32,
-    (byte) 70,
-    (byte) 82,
-    (byte) 79,
-    (byte) 77,
-    (byte) 58
+    83,
+    79,
+    77,
+    76,
+    32,
+    70,
+    82,
+    79,
+    77,
+    58
   };
 
   /// <summary>
@@ -224,21 +224,21 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] TurnCommand = new byte[6]
   {
-    (byte) 84,
-    (byte) 85,
-    (byte) 82,
-    (byte) 78,
-    (byte) 13,
-    (byte) 10
+    84,
+    85,
+    82,
+    78,
+    13,
+    10
   };
 
   internal static byte[] VrfyCommand = new byte[5]
   {
-    (byte) 86,
-    (byte) 82,
-    (byte) 70,
-    (byte) 89,
-    (byte) 32
+    86,
+    82,
+    70,
+    89,
+    32
   };
 
   /// <summary>
@@ -246,13 +246,13 @@ internal class SmtpCommands
   /// </summary>
   internal static byte[] StartTlsCommand = new byte[8]
   {
-    (byte) 83,
-    (byte) 84,
-    (byte) 65,
-    (byte) 82,
-    (byte) 84,
-    (byte) 84,
-    (byte) 76,
-    (byte) 83
+    83,
+    84,
+    65,
+    82,
+    84,
+    84,
+    76,
+    83
   };
 }
