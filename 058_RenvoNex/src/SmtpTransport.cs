@@ -24,7 +24,7 @@ internal class SmtpTransport : SecureTransport
     }
 
     internal SmtpTransport(MailTransport transport, AuthMethod[] authMethods)
-        : base((ICredentialProvider2[])authMethods)
+        : base(authMethods)
     {
         mailTransport = transport;
     }
@@ -32,11 +32,11 @@ internal class SmtpTransport : SecureTransport
     internal override void Connect(string host, int port)
     {
         dataStream = new DataStream(this, mailTransport, Transport, Sources);
-        ((ServerConnection)dataStream).SetTimeout(timeoutMilliseconds);
+        dataStream.SetTimeout(timeoutMilliseconds);
         if (GetAllowRenegotiation())
         {
-            ((ServerConnection)dataStream).SetIsSecure(true);
-            ((ServerConnection)dataStream).SetClientCertificates(GetClientCertificates());
+            dataStream.SetIsSecure(true);
+            dataStream.SetClientCertificates(GetClientCertificates());
         }
         dataStream.Connect(host, port);
     }
@@ -47,11 +47,11 @@ internal class SmtpTransport : SecureTransport
         try
         {
             dataStream = new DataStream(this, mailTransport, Transport, Sources);
-            ((ServerConnection)dataStream).SetTimeout(timeoutMilliseconds);
+            dataStream.SetTimeout(timeoutMilliseconds);
             if (GetAllowRenegotiation())
             {
-                ((ServerConnection)dataStream).SetIsSecure(true);
-                ((ServerConnection)dataStream).SetClientCertificates(GetClientCertificates());
+                dataStream.SetIsSecure(true);
+                dataStream.SetClientCertificates(GetClientCertificates());
             }
             result = dataStream.BeginConnect(host, port, state, callback, asyncState);
         }
