@@ -190,7 +190,7 @@ internal struct SortedSegmentTable {
                     this.Host.Release(current);
                 }
                 else if (current.IsRelative() && value.IsRelative()) {
-                    value = new Operand((byte)16, current.AsSigned() + value.AsSigned());
+                    value = new Operand(16, current.AsSigned() + value.AsSigned());
                 }
                 this.segments[segment].items[foundItem].SetValue(value);
                 return;
