@@ -83,7 +83,7 @@ internal sealed partial class StringBuffer : StreamCopier2
     {
         get
         {
-            return (long) this.m_Text.Length;
+            return this.m_Text.Length;
         }
     }
 
@@ -91,7 +91,7 @@ internal sealed partial class StringBuffer : StreamCopier2
     {
         get
         {
-            return (long) this.m_Position;
+            return this.m_Position;
         }
         set
         {
