@@ -62,7 +62,7 @@ internal sealed class SystemTimeRule
 
     public System.DateTime TransitionDate
     {
-        get { return this.GetDateForYear((int)this.year); }
+        get { return this.GetDateForYear(this.year); }
     }
 
     /// <summary>
