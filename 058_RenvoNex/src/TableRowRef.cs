@@ -19,7 +19,7 @@ internal struct TableRowRef
 	{
 		get
 		{
-			return new Operand((byte)4, this.index);
+			return new Operand(4, this.index);
 		}
 	}
 
