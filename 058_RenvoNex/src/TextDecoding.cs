@@ -324,7 +324,7 @@ internal static class TextDecoding
         if (!settings.Visible)
         {
             encoder.fqt();
-            encoder.fqt(bytes, 0, bytes.Length, (byte[])null, 0, 0, true, settings);
+            encoder.fqt(bytes, 0, bytes.Length, null, 0, 0, true, settings);
             output = new byte[settings.Height];
             encoder.fqt(bytes, 0, bytes.Length, output, 0, output.Length, true, settings);
         }
