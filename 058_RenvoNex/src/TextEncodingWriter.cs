@@ -176,8 +176,8 @@
               this.buffer[this.position++] = (byte) 'p';
               this.buffer[this.position++] = (byte) 'a';
               this.buffer[this.position++] = (byte) 'r';
-              this.buffer[this.position++] = (byte) 13;
-              this.buffer[this.position++] = (byte) 10;
+              this.buffer[this.position++] = 13;
+              this.buffer[this.position++] = 10;
               // A CR LF pair makes one \par, not two; the extra index++ skips the LF.
               if (ch == '\r' && index < end - 1 && chars[index + 1] == '\n')
                 index++;
@@ -365,7 +365,7 @@
         this.queue.GetReadSegment(out bytes, out offset, out count);
         return true;
       }
-      bytes = (byte[]) null;
+      bytes = null;
       offset = 0;
       count = 0;
       return false;
@@ -421,12 +421,12 @@
     {
       if (this.queue != null && this.queue is System.IDisposable)
         (this.queue as System.IDisposable).Dispose();
-      this.queue = (ByteQueue2) null;
-      this.stream = (System.IO.Stream) null;
-      this.sink = (ByteSink) null;
-      this.pendingChars = (char[]) null;
-      this.encodedBytes = (byte[]) null;
-      this.encoder = (System.Text.Encoder) null;
+      this.queue = null;
+      this.stream = null;
+      this.sink = null;
+      this.pendingChars = null;
+      this.encodedBytes = null;
+      this.encoder = null;
       System.GC.SuppressFinalize(this);
     }
 
@@ -489,8 +489,8 @@
       // already end with a newline.
       if (this.column > 128 && text[text.Length - 1] != '\n' && this.limit - this.position >= 2 && needsSeparator)
       {
-        this.buffer[this.position++] = (byte) 13;
-        this.buffer[this.position++] = (byte) 10;
+        this.buffer[this.position++] = 13;
+        this.buffer[this.position++] = 10;
         this.column = 0;
         needsSeparator = false;
       }
@@ -595,7 +595,7 @@
         this.buffer[this.position++] = (byte) keyword[index];
       if (value < 0)
       {
-        this.buffer[this.position++] = (byte) 45;
+        this.buffer[this.position++] = 45;
         value = -value;
       }
       // The digits are written from right to left ending at the new position; for "\fs" and 24 the
@@ -611,8 +611,8 @@
       this.column += keyword.Length + digits + 1;
       if (this.column > 128)
       {
-        this.buffer[this.position++] = (byte) 13;
-        this.buffer[this.position++] = (byte) 10;
+        this.buffer[this.position++] = 13;
+        this.buffer[this.position++] = 10;
         this.column = 0;
         this.needsSpace = false;
         return;
