@@ -57,7 +57,7 @@ internal class TextFormatWriter : ParseResult, IFlushable, IDisposable
 				if( !suppressSync )
 				{
 					TextNodeReader.TextCursorReader reader = codec.Reader;
-					reader.WriteWithState( ( CharSink )writer, ref mode );
+					reader.WriteWithState( writer, ref mode );
 				}
 				return;
 			}
