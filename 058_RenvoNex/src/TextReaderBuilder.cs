@@ -30,7 +30,7 @@ internal partial class TextReaderBuilder : StreamCopier
         // Reads from the plain stream A_0 and passes A_1 to the reader as its block stream. The
         // walker then treats A_1 as its stream.
         TokenReaderBase reader = new StreamTextReader(A_0, false, nap, naj, nau, nas, this.BufferSize(), this, A_1);
-        TreeWalker walker = new StreamSource((System.IO.Stream)A_1, false, true, this, null, nal, naq);
+        TreeWalker walker = new StreamSource(A_1, false, true, this, null, nal, naq);
 
         return this.CreateReader(reader, walker);
     }
