@@ -506,7 +506,7 @@ internal sealed class TnefMessage
                     {
                         PropertyValue data = new PropertyValue(ConstantTable.AttachDataBinary, PropertyValue.DefaultKind, item.GetAttributeData());
                         result.WriteRecord(data, PropertyValue.DefaultKind, ConstantTable.AttachDataBinary);
-                        result.GetRootStorage().GetEntries().Set(ConstantTable.AttachDataBinary, PropertyValue.CreateWithDataPair(ConstantTable.AttachDataBinary, (long)data.Data().Length, 50391043L));
+                        result.GetRootStorage().GetEntries().Set(ConstantTable.AttachDataBinary, PropertyValue.CreateWithDataPair(ConstantTable.AttachDataBinary, data.Data().Length, 50391043L));
                         break;
                     }
                 case Win32ErrorCode.Attachment:
@@ -535,7 +535,7 @@ internal sealed class TnefMessage
                                                     embedded.GetProperties().Set(entry.Tag(), entry);
                                                 }
                                                 embedded.SetFormat(DocumentFormat.Outlook);
-                                                result.WriteRecord(embedded, 6L, (long)property.GetTag());
+                                                result.WriteRecord(embedded, 6L, property.GetTag());
                                                 result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithDataPair((long)property.GetTag(), 4294967295L, 16777216L));
                                             }
                                             finally
@@ -562,25 +562,25 @@ internal sealed class TnefMessage
                                                 }
                                             }
                                             storage.SetFormat(new DocumentFormat(document.Root().ClassId));
-                                            result.WriteRecord(storage, 6L, (long)property.GetTag());
+                                            result.WriteRecord(storage, 6L, property.GetTag());
                                             result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithDataPair((long)property.GetTag(), 4294967295L, 67108864L));
                                         }
                                         break;
                                     }
                                 case FolderKind3.String8:
-                                    result.WriteRecord(value, PropertyValue.DefaultKind, (long)property.GetTag());
+                                    result.WriteRecord(value, PropertyValue.DefaultKind, property.GetTag());
                                     result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithTag((long)property.GetTag(), (long)(value.Data().Length + 1)));
                                     break;
                                 case FolderKind3.Unicode:
-                                    result.WriteRecord(value, PropertyValue.DefaultKind, (long)property.GetTag());
+                                    result.WriteRecord(value, PropertyValue.DefaultKind, property.GetTag());
                                     result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithTag((long)property.GetTag(), (long)(value.Data().Length + 2)));
                                     break;
                                 case FolderKind3.Binary:
-                                    result.WriteRecord(value, PropertyValue.DefaultKind, (long)property.GetTag());
+                                    result.WriteRecord(value, PropertyValue.DefaultKind, property.GetTag());
                                     result.GetRootStorage().GetEntries().Set((long)property.GetTag(), PropertyValue.CreateWithDataPair((long)property.GetTag(), (long)value.Data().Length, 50391043L));
                                     break;
                                 default:
-                                    result.GetRootStorage().GetEntries().Set((long)property.GetTag(), value);
+                                    result.GetRootStorage().GetEntries().Set(property.GetTag(), value);
                                     break;
                             }
                         }
@@ -606,7 +606,7 @@ internal sealed class TnefMessage
         }
         foreach (OutlookAttachment attachment in collection)
         {
-            attachment.GetRootStorage().GetEntries().Set(ConstantTable.AttachNumber, PropertyValue.CreateWithTag(ConstantTable.AttachNumber, (long)index));
+            attachment.GetRootStorage().GetEntries().Set(ConstantTable.AttachNumber, PropertyValue.CreateWithTag(ConstantTable.AttachNumber, index));
             message.GetAttachments().Add(attachment);
             index++;
         }
@@ -777,7 +777,7 @@ internal sealed class TnefMessage
                             PropertyValue value = property.GetValue();
                             if (value != null)
                             {
-                                properties.Set((long)property.GetTag(), value);
+                                properties.Set(property.GetTag(), value);
                             }
                             if (property.GetPropertyType() == FolderKind3.Unicode)
                             {
@@ -789,7 +789,7 @@ internal sealed class TnefMessage
                             }
                         }
                         int storeSupportMask = isUnicode ? 265849 : 134777;
-                        properties.Set(ConstantTable.StoreSupportMask, PropertyValue.CreateWithDataPair(ConstantTable.StoreSupportMask, (long)storeSupportMask, 0L));
+                        properties.Set(ConstantTable.StoreSupportMask, PropertyValue.CreateWithDataPair(ConstantTable.StoreSupportMask, storeSupportMask, 0L));
                         break;
                     }
                 case Win32ErrorCode.RecipTable:
