@@ -41,10 +41,10 @@ internal class TnefWriter
 			blockIndex = 0;
 			rowsRead = 0;
 			rowInBlock = 0;
-			buffer = new byte[(int)rowSize];
+			buffer = new byte[rowSize];
 			// A non-zero type here means the rows live in separate blocks reached through the
 			// node's subnode tree; zero means they sit in one heap entry of this node.
-			if ((int)writer.Header.Rows().NodeType() != 0)
+			if (writer.Header.Rows().NodeType() != 0)
 			{
 				// A layout passed to the three-argument constructor takes precedence over the
 				// index entry's own subnode address.
@@ -130,7 +130,7 @@ internal class TnefWriter
 			BorderStyle kind = node.Header;
 			switch (kind)
 			{
-			case (BorderStyle)0:
+			case 0:
 				blocks.Add(address);
 				return;
 			// For this kind the children are added without being loaded, so they are taken to be
@@ -329,7 +329,7 @@ internal class TnefWriter
 				}
 				uint value;
 				// Level 0 stores the row index as 4 bytes; other levels store it as 2 bytes.
-				if ((int)owner.level == 0)
+				if (owner.level == 0)
 				{
 					value = BitConverter.ToUInt32((byte[])source.Current.GetTag(), 0);
 				}
@@ -474,22 +474,22 @@ internal class TnefWriter
 		else if (type == (SocketOption)3)
 		{
 			// 4-byte integers are widened to an 8-byte little-endian value.
-			return BitConverter.GetBytes((long)BitConverter.ToUInt32(rowData, (int)column.nin()));
+			return BitConverter.GetBytes((long)BitConverter.ToUInt32(rowData, column.nin()));
 		}
 		else if (type == (SocketOption)11)
 		{
 			// Booleans occupy a single byte in the row and are widened the same way.
-			return BitConverter.GetBytes((long)rowData[(int)column.nin()]);
+			return BitConverter.GetBytes((long)rowData[column.nin()]);
 		}
 		else
 		{
 			return null;
 		}
 		// For the variable-length types the cell holds a 4-byte reference to the actual bytes.
-		KeyResult key = new KeyResult(BitConverter.ToUInt32(rowData, (int)column.nin()));
+		KeyResult key = new KeyResult(BitConverter.ToUInt32(rowData, column.nin()));
 		// Node type 0 means the reference points into this node's heap; otherwise it names a
 		// subnode.
-		if ((int)key.ToNodeId().NodeType() == 0)
+		if (key.ToNodeId().NodeType() == 0)
 		{
 			return recordStore.GetDataFile().ReadEntry(key.ToHeapId());
 		}
@@ -508,7 +508,7 @@ internal class TnefWriter
 	/// </summary>
 	public byte[] GetTableBytes(uint rowId)
 	{
-		if ((int)table.Rows().NodeType() == 0)
+		if (table.Rows().NodeType() == 0)
 		{
 			return FindRowInEntry(rowId, table.Rows().ToHeapId());
 		}
@@ -526,7 +526,7 @@ internal class TnefWriter
 		ChildNodeEntry[] columns = table.Columns();
 		for (int i = 0; i < columns.Length; i++)
 		{
-			if ((long)columns[i].nio() == tag)
+			if (columns[i].nio() == tag)
 			{
 				match = columns[i];
 				break;
@@ -556,7 +556,7 @@ internal class TnefWriter
 		Dictionary<decimal, object> rowIds = new Dictionary<decimal, object>();
 		foreach (LongKeyDictionary row in rows)
 		{
-			decimal rowId = (decimal)row.GetEntry(ConstantTable.ytn).ReadInt32();
+			decimal rowId = row.GetEntry(ConstantTable.ytn).ReadInt32();
 			// The row index value is the row's position, stored as 4 bytes.
 			rowIds.Add(rowId, BitConverter.GetBytes(index));
 			index++;
@@ -578,7 +578,7 @@ internal class TnefWriter
 				ChildNodeEntry column = columns[i];
 				foreach (PropertyValue value in row.__n4b227777d4dd1fc61c6f884f())
 				{
-					if (value.Tag() == (long)column.nio())
+					if (value.Tag() == column.nio())
 					{
 						attributes.Add(value.Tag(), new TnefAttribute(value.Tag(), value.Data()));
 						break;
@@ -649,7 +649,7 @@ internal class TnefWriter
 					ChildNodeEntry column = columns[i];
 					foreach (PropertyValue value in recipient.GetEntries().__n4b227777d4dd1fc61c6f884f())
 					{
-						if (value.Tag() == (long)column.nio())
+						if (value.Tag() == column.nio())
 						{
 							attributes.Add(value.Tag(), new TnefAttribute(value.Tag(), value.Data()));
 							break;
@@ -711,7 +711,7 @@ internal class TnefWriter
 		BlockHandle heapHandle = reader.Flush();
 		ulong heapId = heapHandle.Id().qzt();
 		long tableId = (tableHandle == null) ? 0L : (long)tableHandle.Id().qzs();
-		return new StreamLayout(1682u, heapId, (ulong)tableId, (VisibilityLevel)0);
+		return new StreamLayout(1682u, heapId, (ulong)tableId, 0);
 	}
 
 	/// <summary>
@@ -726,7 +726,7 @@ internal class TnefWriter
 		foreach (IOutlookAttachment item in attachments)
 		{
 			OutlookAttachment attachment = (OutlookAttachment)item;
-			decimal rowId = (decimal)attachment.GetEntries().GetEntry(ConstantTable.ytn).ReadInt32();
+			decimal rowId = attachment.GetEntries().GetEntry(ConstantTable.ytn).ReadInt32();
 			rowIds.Add(rowId, BitConverter.GetBytes(index));
 			index++;
 		}
@@ -746,7 +746,7 @@ internal class TnefWriter
 				ChildNodeEntry column = columns[i];
 				foreach (PropertyValue value in attachment.GetEntries().__n4b227777d4dd1fc61c6f884f())
 				{
-					if (value.Tag() == (long)column.nio())
+					if (value.Tag() == column.nio())
 					{
 						attributes.Add(value.Tag(), new TnefAttribute(value.Tag(), value.Data()));
 						break;
@@ -774,7 +774,7 @@ internal class TnefWriter
 		definition.Rows(key.ToNodeId().Id());
 		reader.TryUpdateValue(headerTag, definition.ToBytes());
 		BlockHandle heapHandle = reader.Flush();
-		return new StreamLayout(1649u, heapHandle.Id().qzt(), tableHandle.Id().qzt(), (VisibilityLevel)0);
+		return new StreamLayout(1649u, heapHandle.Id().qzt(), tableHandle.Id().qzt(), 0);
 	}
 
 	internal IEnumerable<UIntPair> EnumerateRecords()
@@ -798,7 +798,7 @@ internal class TnefWriter
 			}
 		}
 		RemoveRow(rowIndex);
-		IList<RecordStore.PageEntry> pages = recordStore.RemoveKey((decimal)rowId);
+		IList<RecordStore.PageEntry> pages = recordStore.RemoveKey(rowId);
 		for (int i = 0; i < pages.Count; i++)
 		{
 			PropertyTag address = pages[i].GetAddress();
@@ -833,7 +833,7 @@ internal class TnefWriter
 			for (int i = 0; i < columns.Length; i++)
 			{
 				ChildNodeEntry column = columns[i];
-				if ((long)column.nio() != attribute.Key)
+				if (column.nio() != attribute.Key)
 				{
 					continue;
 				}
@@ -841,13 +841,13 @@ internal class TnefWriter
 				{
 					// An out-of-row value is replaced in its existing heap entry; if it no longer
 					// fits, a new entry is appended and its reference written into the cell.
-					KeyResult key = new KeyResult(BitConverter.ToUInt32(row, (int)column.nin()));
-					if ((int)key.NodeType() == 0)
+					KeyResult key = new KeyResult(BitConverter.ToUInt32(row, column.nin()));
+					if (key.NodeType() == 0)
 					{
 						if (!nodeRecord.UpdateEntry(key.ToHeapId(), attribute.Data))
 						{
 							byte[] reference = BitConverter.GetBytes(nodeRecord.AppendEntry(attribute.Data).RawValue());
-							Buffer.BlockCopy(reference, 0, row, (int)column.nin(), reference.Length);
+							Buffer.BlockCopy(reference, 0, row, column.nin(), reference.Length);
 						}
 						nodeRecord.CommitBlock(false);
 					}
@@ -855,14 +855,14 @@ internal class TnefWriter
 				else
 				{
 					// In-row values are copied straight into the cell at the column's offset.
-					Buffer.BlockCopy(attribute.Data, 0, row, (int)column.nin(), attribute.Data.Length);
+					Buffer.BlockCopy(attribute.Data, 0, row, column.nin(), attribute.Data.Length);
 				}
 				break;
 			}
 		}
 		// Heap-held rows are patched inside the entry; the row index times the row width gives the
 		// byte offset.
-		if ((int)Header.Rows().NodeType() == 0)
+		if (Header.Rows().NodeType() == 0)
 		{
 			byte[] data = nodeRecord.ReadEntry(table.Rows().ToHeapId());
 			Buffer.BlockCopy(row, 0, data, (int)rowIndex * row.Length, row.Length);
@@ -897,7 +897,7 @@ internal class TnefWriter
 		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), handle.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
 		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);
-		BlockLocator newLocator = new BlockLocator(handle, (ushort)blockData.Length, (ushort)2);
+		BlockLocator newLocator = new BlockLocator(handle, (ushort)blockData.Length, 2);
 		store.MoveItem(dataLocator, newLocator, true);
 	}
 
@@ -915,7 +915,7 @@ internal class TnefWriter
 			foreach (PropertyValue value in message.__n4b227777d4dd1fc61c6f884f())
 			{
 				// Empty or null values are left out, so their presence bit stays clear.
-				if (value.Tag() != (long)column.nio() || value.Data() == null || value.Data().Length == 0)
+				if (value.Tag() != column.nio() || value.Data() == null || value.Data().Length == 0)
 				{
 					continue;
 				}
@@ -923,7 +923,7 @@ internal class TnefWriter
 				break;
 			}
 		}
-		decimal rowId = (decimal)message.GetEntry(ConstantTable.ytn).ReadInt32();
+		decimal rowId = message.GetEntry(ConstantTable.ytn).ReadInt32();
 		// The new row goes at the end, so its index is the current row count.
 		byte[] rowIndex = BitConverter.GetBytes((uint)rowCount);
 		Dictionary<byte, RecordStore.PageEntry> pages = recordStore.UpsertRecord(rowId, rowIndex);
@@ -1086,7 +1086,7 @@ internal class TnefWriter
 		int bitmapLength = rowLength - bitmapOffset;
 		byte[] bitmap = new byte[bitmapLength];
 		byte[] bits = new byte[bitmap.Length * 8];
-		byte[] row = new byte[(int)Header.GroupOffsets()[3]];
+		byte[] row = new byte[Header.GroupOffsets()[3]];
 		// Column offsets must be unique; SortedList.Add throws on duplicates.
 		SortedList<ushort, ChildNodeEntry> columnsByOffset = new SortedList<ushort, ChildNodeEntry>(UShortComparer.CreateComparer());
 		ChildNodeEntry[] columns = Header.Columns();
@@ -1100,7 +1100,7 @@ internal class TnefWriter
 			byte[] value = null;
 			foreach (TnefAttribute attribute in attributes.Values)
 			{
-				if (attribute.Key == (long)column.nio())
+				if (attribute.Key == column.nio())
 				{
 					value = attribute.Data;
 					break;
@@ -1108,7 +1108,7 @@ internal class TnefWriter
 			}
 			if (value != null)
 			{
-				bits[(int)column.nil()] = 1;
+				bits[column.nil()] = 1;
 				// Exactly the column's cell width is copied, so each value must be at least that
 				// long.
 				Buffer.BlockCopy(value, 0, row, (int)column.nin(), (int)column.nim());
@@ -1147,7 +1147,7 @@ internal class TnefWriter
 	/// </summary>
 	private void RemoveRow(int index)
 	{
-		if ((int)Header.Rows().NodeType() == 0)
+		if (Header.Rows().NodeType() == 0)
 		{
 			RemoveRowFromEntry(index);
 			return;
@@ -1191,7 +1191,7 @@ internal class TnefWriter
 	/// </summary>
 	private void AppendRow(byte[] row)
 	{
-		if ((int)Header.Rows().NodeType() == 0)
+		if (Header.Rows().NodeType() == 0)
 		{
 			if (table.Rows().ToHeapId().RawValue() != 0u)
 			{
@@ -1229,7 +1229,7 @@ internal class TnefWriter
 		AddressPair dataAddress = layoutEntry.FirstRegion;
 		BlockLocator dataLocator = store.GetItem(dataAddress);
 		IStorageRecord dataNode = store.LoadPageNode(dataLocator);
-		BlockHandle appended = dataNode.WriteData((NodeId)null, row, store);
+		BlockHandle appended = dataNode.WriteData(null, row, store);
 		StreamLayout updated = new StreamLayout(layoutEntry.Header.Id(), appended.Id().qzt(), layoutEntry.SecondRegion.qzt(), store.Version);
 		recordTable.ReplaceEntry(updated);
 		store.WriteData(recordTable.Serialize(store.Version), locator.Address, false);
@@ -1245,7 +1245,7 @@ internal class TnefWriter
 		byte[] bitmap = new byte[bitmapLength];
 		Buffer.BlockCopy(row, bitmapOffset, bitmap, 0, bitmapLength);
 		byte[] bits = ToBitArray(bitmap);
-		if (bits[(int)column.nil()] != 1)
+		if (bits[column.nil()] != 1)
 		{
 			return false;
 		}
@@ -1274,7 +1274,7 @@ internal class TnefWriter
 				BorderStyle kind = entryNode.Header;
 				switch (kind)
 				{
-				case (BorderStyle)0:
+				case 0:
 					return ((DataBlock)entryNode).Data;
 				case (BorderStyle)1:
 				case (BorderStyle)2:
@@ -1317,7 +1317,7 @@ internal class TnefWriter
 			{
 				BlockLocator locator = store.GetItem(child);
 				IStorageRecord childNode = store.LoadPageNode(locator);
-				if ((int)childNode.Header == 0)
+				if (childNode.Header == 0)
 				{
 					block = ((DataBlock)childNode).Data;
 				}
@@ -1384,7 +1384,7 @@ internal class TnefWriter
 		{
 			return null;
 		}
-		byte[] row = new byte[(int)rowSize];
+		byte[] row = new byte[rowSize];
 		byte[] data = block.Data;
 		uint offset = 0u;
 		if (rowSize > data.Length)
@@ -1393,7 +1393,7 @@ internal class TnefWriter
 		}
 		while (offset < data.Length)
 		{
-			if (data.Length - (long)offset < rowSize)
+			if (data.Length - offset < rowSize)
 			{
 				return null;
 			}
@@ -1416,7 +1416,7 @@ internal class TnefWriter
 		foreach (AddressPair child in builder.qza())
 		{
 			IStorageRecord node = store.LoadPageNode(store.GetItem(child));
-			if ((int)node.Header != 0)
+			if (node.Header != 0)
 			{
 				continue;
 			}
@@ -1482,7 +1482,7 @@ internal class TnefWriter
 			IStorageRecord entryNode = store.LoadPageNode(store.GetItem(entry.FirstRegion));
 			switch (entryNode.Header)
 			{
-			case (BorderStyle)0:
+			case 0:
 				row = FindRowInBlock(entryNode as DataBlock, rowId);
 				if (row != null)
 				{
@@ -1517,7 +1517,7 @@ internal class TnefWriter
 		NodeRecord.ByteRange range = nodeRecord.LocateEntry(tag);
 		ushort size = table.GroupOffsets()[3];
 		uint offset = range.Offset;
-		byte[] row = new byte[(int)size];
+		byte[] row = new byte[size];
 		while (offset < range.Offset + range.Length)
 		{
 			if (ReadUInt32(range.Chunk.GetBuffer(), (int)offset) == rowId)
