@@ -48,7 +48,7 @@ internal class TokenBuilder
 
 	public void WriteMarker(uint bits, int end, int extra)
 	{
-		WriteChunk((ProtectionMask)1073741824u, (FlagMask)0u, bits, Position, end, extra);
+		WriteChunk((ProtectionMask)1073741824u, 0u, bits, Position, end, extra);
 	}
 
 	public void WriteTag(FlagMask flags, int start, int end)
