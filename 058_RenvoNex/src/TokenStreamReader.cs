@@ -29,7 +29,7 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		this.source.SetListener(this);
 		this.walker = walker;
 		// The walker's source format: SearchScope3 has the value set of IO/Common DataFormat (Text 0, Html 1, Rtf 2, Enriched 3); the named twin HtmlDocumentReader passes DataFormat.Html here, PacketPump (text) passes 0.
-		this.walker.Initialize(Engine, SearchScope3.Value1, (string)null);
+		this.walker.Initialize(Engine, SearchScope3.Value1, null);
 		this.isFragment = isFragment;
 		EndBuild();
 	}
@@ -770,12 +770,12 @@ internal partial class TokenStreamReader : BaseCodec, IFlushable, IDisposable
 		int depth = Depth;
 		if (LexerTables.RuleEntries[node.TagId].Header() != 0)
 		{
-			base.EmitWithByte(LexerTables.RuleEntries[node.TagId].Header(), selfClosing, (SlotTable)null, GetLocation(LexerTables.RuleEntries[node.TagId].Length()), node.TagId);
+			base.EmitWithByte(LexerTables.RuleEntries[node.TagId].Header(), selfClosing, null, GetLocation(LexerTables.RuleEntries[node.TagId].Length()), node.TagId);
 			ApplyRule(new NodeKey(node.NameId, null, null));
 		}
 		else if (!selfClosing)
 		{
-			base.EmitWithByte(CalendarType.Inline, false, (SlotTable)null, SlotRef.Empty, node.TagId);
+			base.EmitWithByte(CalendarType.Inline, false, null, SlotRef.Empty, node.TagId);
 			ApplyRule(new NodeKey(node.NameId, null, null));
 		}
 		switch (node.TagId)
