@@ -41,7 +41,7 @@ internal class TopResponseReader
                 stringBuilder.AppendLine(A_0[i].Response());
             }
             stream = new StringBuilderStream(stringBuilder);
-            baseMessage = MailMessage2.DetectAndLoad((Stream)stream);
+            baseMessage = MailMessage2.DetectAndLoad(stream);
         }
         catch (Exception ex)
         {
