@@ -12,7 +12,7 @@ internal class TypeNameWriter : ImapCommandBase
 	{
 		string tag = connection.GetResponseBuffer().NextTag();
 		connection.GetWriteBuffer().Write(tag);
-		connection.GetWriteBuffer().Write((byte)32);
+		connection.GetWriteBuffer().Write(32);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes02);
 		connection.GetWriteBuffer().Write(ReservedWordTables.ReservedWordBytes21);
 		return tag;
