@@ -7,7 +7,7 @@ internal static class UnicodeResources
 
     public static System.IO.Stream OpenResourceStream(string A_0)
     {
-        StreamArchive.ArchiveEntry v7 = (StreamArchive.ArchiveEntry) null;
+        StreamArchive.ArchiveEntry v7 = null;
         using (System.IO.Stream inputStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("RenvoNex.Resources.unicode"))
         {
             // The archive is read and the entry found while the embedded resource is open; the
@@ -15,8 +15,8 @@ internal static class UnicodeResources
             v7 = StreamArchive.ReadArchive(inputStream, "unicode").FindEntry(A_0);
         }
         // A name with no matching entry yields null rather than throwing.
-        if (v7 == (StreamArchive.ArchiveEntry) null)
-            return (System.IO.Stream) null;
+        if (v7 == null)
+            return null;
         return v7.Stream;
     }
 
