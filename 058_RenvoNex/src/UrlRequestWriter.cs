@@ -56,7 +56,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 					Operand height = new Operand(ImportanceScore.Twips, pictureHeight);
 					if (picturePath != null && picturePath.Length != 0)
 					{
-						writer.WriteTagValue(picturePath, (string)null, height.Format(), width.Format());
+						writer.WriteTagValue(picturePath, null, height.Format(), width.Format());
 					}
 					pictureOpen = false;
 					picturePath = null;
@@ -150,7 +150,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				}
 				else if (CharCodes.TryParse(ref fieldText, out symbolFont, out symbolChar, out symbolSize))
 				{
-					writer.WriteCodePoint((int)symbolChar, symbolFont);
+					writer.WriteCodePoint(symbolChar, symbolFont);
 					symbolWritten = true;
 				}
 				fieldText.Clear();
@@ -431,7 +431,7 @@ internal class UrlRequestWriter : ParseResult, IDisposable
 				if (linkOpen && linkText.IsCapturing())
 				{
 					ChunkDecoder.CharReader reader = chunk.Reader();
-					reader.Flush((CharSink)linkText);
+					reader.Flush(linkText);
 					ChunkDecoder.CharReader rewind = chunk.Reader();
 					rewind.Reset();
 				}
