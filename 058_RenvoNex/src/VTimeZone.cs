@@ -171,12 +171,12 @@ internal sealed class VTimeZone {
         // The stored offsets are minutes with the opposite sign to the UTC offset. Multiplying by
         // -60000 turns minutes into milliseconds and flips the sign; for example, base 300 with
         // delta 0 gives -18,000,000, which is minus five hours.
-        vEvent1.AddProperty(new TimeZoneOffsetFromProperty(new UtcOffset((long)(
+        vEvent1.AddProperty(new TimeZoneOffsetFromProperty(new UtcOffset((
                                 (-60000 
                                 * (baseOffset + standardDelta))))));
         // The daylight component below uses the same two offset values with "from" and "to"
         // swapped.
-        vEvent1.AddProperty(new TimeZoneOffsetToProperty(new UtcOffset((long)(
+        vEvent1.AddProperty(new TimeZoneOffsetToProperty(new UtcOffset((
                                 (-60000 
                                 * (baseOffset + daylightDelta))))));
         vEvent1.AddProperty(standardRule.ToRecurrenceRule());
@@ -186,10 +186,10 @@ internal sealed class VTimeZone {
         vEvent2.AddProperty(new StartDateProperty(daylightRule.TransitionDate.ToString(
                             "yyyyMMddTHHmmss")));
         vEvent2.AddProperty(new TimeZoneName("Daylight Saving Time"));
-        vEvent2.AddProperty(new TimeZoneOffsetFromProperty(new UtcOffset((long)(
+        vEvent2.AddProperty(new TimeZoneOffsetFromProperty(new UtcOffset((
                                 (-60000 
                                 * (baseOffset + daylightDelta))))));
-        vEvent2.AddProperty(new TimeZoneOffsetToProperty(new UtcOffset((long)(
+        vEvent2.AddProperty(new TimeZoneOffsetToProperty(new UtcOffset((
                                 (-60000 
                                 * (baseOffset + standardDelta))))));
         vEvent2.AddProperty(daylightRule.ToRecurrenceRule());
