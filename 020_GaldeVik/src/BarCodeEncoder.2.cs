@@ -123,7 +123,7 @@ internal class BarCodeEncoder : EncoderBase
 		{
 			Layout.SetBarHeight((int)(GraphicsUnitConverter.ToPixels(unit, Source.Resolution.Height, height) + 0.5));
 		}
-		Layout.SetShortBarOffset(Layout.GetBarHeight() - (int)((float)Layout.GetBarHeight() * 3.15f / 5f + 0.5));
+		Layout.SetShortBarOffset(Layout.GetBarHeight() - (int)(Layout.GetBarHeight() * 3.15f / 5f + 0.5));
 	}
 
 	internal override string Decode(string text)
