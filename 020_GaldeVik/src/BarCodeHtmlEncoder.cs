@@ -7,7 +7,7 @@ internal class BarCodeHtmlEncoder
 
 	internal static int RenderAll(Document2 document)
 	{
-		PathBuilderList items = BarcodeEncoder5.CollectItems(document, false, (PatternBase)ServiceLocator.GetTokenReader());
+		PathBuilderList items = BarcodeEncoder5.CollectItems(document, false, ServiceLocator.GetTokenReader());
 		foreach (BarcodeItem item in items)
 		{
 			if (EncodeExtended(item, document))
