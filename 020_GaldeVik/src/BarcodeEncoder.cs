@@ -52,17 +52,17 @@ internal class BarcodeEncoder
 		PathList paths = new PathList();
 		paths.Add(row);
 		FloatList scales = new FloatList();
-		if (UseFallback && (object)document is BoundsShape && (41344L & (long)symbology.Orientation()) == (long)symbology.Orientation())
+		if (UseFallback && document is BoundsShape && (41344L & (long)symbology.Orientation()) == (long)symbology.Orientation())
 		{
 			ElementList candidates = new ElementList();
 			try
 			{
-				ElementList expanded = Encoder.Expand(new ScaledIntList(row), Encoder.EncodeMode.Normal, (Element)symbology);
+				ElementList expanded = Encoder.Expand(new ScaledIntList(row), Encoder.EncodeMode.Normal, symbology);
 				if (expanded != null)
 				{
 					candidates.AddRange(expanded);
 				}
-				expanded = Encoder.Expand(new ScaledIntList(row), Encoder.EncodeMode.Alternate, (Element)symbology);
+				expanded = Encoder.Expand(new ScaledIntList(row), Encoder.EncodeMode.Alternate, symbology);
 				if (expanded != null)
 				{
 					candidates.AddRange(expanded);
@@ -130,7 +130,7 @@ internal class BarcodeEncoder
 							BarcodeItem item = new BarcodeItem(chars.AsCharArray(), position, end + symbology.MeasureChar(current) - 1, startChar, current, symbology.Orientation());
 							float scale = pathIndex > 0 ? scales.Get(pathIndex - 1) : 100f;
 							item.Scale(scale);
-							if ((object)document is BoundsShape)
+							if (document is BoundsShape)
 							{
 								item.Rank(((object)document as BoundsShape).Scale);
 							}
