@@ -148,7 +148,7 @@ internal class BarcodeEncoder2 : EncoderBase
         rectangle = new RectangleF(bottomX - inflate, bottomY, bottomWidth + 2 * inflate, bottomHeight + inflate);
         graphics.FillRectangle(backBrush, rectangle);
         graphics.DrawString(text, this.Source.Font, textBrush, descriptor.ᜐ() * 3 + offset, height - textSize.Height + 2f);
-        graphics.DrawString(suffix, this.Source.Font, textBrush, (float)(descriptor.ᜐ() * 51 + 2), height - textSize.Height + 2f);
+        graphics.DrawString(suffix, this.Source.Font, textBrush, (descriptor.ᜐ() * 51 + 2), height - textSize.Height + 2f);
         return captionHeight;
     }
 
