@@ -54,7 +54,7 @@ internal class BarcodeEncoder5
         FloatList scales = new FloatList();
 
         if (UseFallbackMode
-            && (object)document is BoundsShape
+            && document is BoundsShape
             && ((long)DefaultModeMask & (long)settings.Orientation()) == (long)settings.Orientation())
         {
             ElementList candidates = new ElementList();
