@@ -403,7 +403,7 @@ internal class BarcodeEncoder6 : EncoderBase {
         string encoded = symbols;
         for (int i = 0; i < encoded.Length; i++) {
             char symbol = encoded[i];
-            result.Append(patterns[(int)symbol]);
+            result.Append(patterns[symbol]);
         }
         result.Append(BarCodeHtmlHelper.DecodeString("पीय", key));
         return result.ToString();
