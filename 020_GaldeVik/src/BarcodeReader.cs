@@ -246,7 +246,7 @@ internal class BarcodeReader : Component
         {
             if (graphics != null)
             {
-                ((IDisposable) graphics).Dispose();
+                graphics.Dispose();
             }
         }
         return result;
@@ -329,7 +329,7 @@ internal class BarcodeReader : Component
         {
             if (bitmap != null)
             {
-                ((IDisposable) bitmap).Dispose();
+                bitmap.Dispose();
             }
         }
         this.core.SelectSymbology(EncodingMode.All);
@@ -351,7 +351,7 @@ internal class BarcodeReader : Component
         {
             if (bitmap != null)
             {
-                ((IDisposable) bitmap).Dispose();
+                bitmap.Dispose();
             }
         }
         this.core.SelectSymbology(symbology);
@@ -857,7 +857,7 @@ internal class BarcodeReader : Component
             using (ImageBinarizer2 binarizer = new ImageBinarizer2(new ScannerSettingsWrapper(this), results))
             {
                 ActionList action = CreateAction(ReaderKind.Standard, binarizer);
-                action.Invoke((ScanRequest) binarizer);
+                action.Invoke(binarizer);
                 DetectedCodeList found = BuildCodeList(results);
                 this.detectedCodes = found;
                 return found;
@@ -931,7 +931,7 @@ internal class BarcodeReader : Component
             {
                 if ((value & 1L) == 1L)
                 {
-                    valid = Enum.IsDefined(enumType, (object) (1L << bit));
+                    valid = Enum.IsDefined(enumType, (1L << bit));
                 }
                 value >>= 1;
                 bit++;
