@@ -209,7 +209,7 @@ class BarcodeScanner
 				return;
 			}
 		}
-		items.Add((BarcodeItem)item);
+		items.Add(item);
 	}
 
 	private static UnboundedBarcodeItem FindItem(RegionScanner scanner, ScanImage image, EdgeSide side)
@@ -422,7 +422,7 @@ class BarcodeScanner
 		UnboundedBarcodeItem result = null;
 		UnboundedBarcodeItem found;
 
-		if (((long)image.SearchFlags() & (1L << 37)) > 0 && wideStart)
+		if ((image.SearchFlags() & (1L << 37)) > 0 && wideStart)
 		{
 			found = DecodeHeightCodeA(runStarts, runs, regularEnd, threshold, image, side, runEnds);
 			if (found != null)
@@ -430,7 +430,7 @@ class BarcodeScanner
 				result = found;
 			}
 		}
-		if (((long)image.SearchFlags() & (1L << 38)) > 0 && wideStart && result == null)
+		if ((image.SearchFlags() & (1L << 38)) > 0 && wideStart && result == null)
 		{
 			found = DecodeHeightCodeB(runStarts, runs, regularEnd, threshold, image, side, runEnds);
 			if (found != null)
@@ -438,7 +438,7 @@ class BarcodeScanner
 				result = found;
 			}
 		}
-		if (((long)image.SearchFlags() & (1L << 39)) > 0 && wideStart && result == null)
+		if ((image.SearchFlags() & (1L << 39)) > 0 && wideStart && result == null)
 		{
 			found = DecodeTableCode(runStarts, runs, regularEnd, threshold, image, side);
 			if (found != null)
@@ -446,7 +446,7 @@ class BarcodeScanner
 				result = found;
 			}
 		}
-		if (((long)image.SearchFlags() & (1L << 36)) > 0 && wideStart && result == null)
+		if ((image.SearchFlags() & (1L << 36)) > 0 && wideStart && result == null)
 		{
 			found = DecodeCodecCode(runStarts, runs, regularEnd, threshold, image, side);
 			if (found != null)
@@ -454,7 +454,7 @@ class BarcodeScanner
 				result = found;
 			}
 		}
-		if (((long)image.SearchFlags() & (1L << 40)) > 0 && wideStart && result == null)
+		if ((image.SearchFlags() & (1L << 40)) > 0 && wideStart && result == null)
 		{
 			found = DecodePatternCode(runStarts, runs, regularEnd, threshold, image, side);
 			if (found != null)
@@ -702,11 +702,11 @@ class BarcodeScanner
 				position++;
 			}
 			string pattern = group.ToString();
-			if (!StringHelper.SecondTable.Has((object)pattern))
+			if (!StringHelper.SecondTable.Has(pattern))
 			{
 				return null;
 			}
-			text.Append(StringHelper.SecondTable.Get((object)pattern));
+			text.Append(StringHelper.SecondTable.Get(pattern));
 			group.Length = 0;
 			groupStart += 5;
 		}
@@ -759,11 +759,11 @@ class BarcodeScanner
 				position++;
 			}
 			string pattern = group.ToString();
-			if (!StringHelper.FirstTable.Has((object)pattern))
+			if (!StringHelper.FirstTable.Has(pattern))
 			{
 				return null;
 			}
-			text.Append(StringHelper.FirstTable.Get((object)pattern));
+			text.Append(StringHelper.FirstTable.Get(pattern));
 			group.Length = 0;
 			groupStart += 5;
 		}
@@ -1008,11 +1008,11 @@ class BarcodeScanner
 		int index;
 		for (index = 0; index < values.Count; index++)
 		{
-			if (counts.Has((object)values.GetAt(index)))
+			if (counts.Has(values.GetAt(index)))
 			{
-				int count = (int)counts.Get((object)values.GetAt(index));
+				int count = (int)counts.Get(values.GetAt(index));
 				count++;
-				counts.Delete((object)values.GetAt(index));
+				counts.Delete(values.GetAt(index));
 				counts.Put((object)values.GetAt(index), (object)count);
 			}
 			else
@@ -1148,7 +1148,7 @@ class BarcodeScanner
 		int index = 1;
 		while (index < runs.Count - 2)
 		{
-			float tolerance = Math.Min((float)runs.GetAt(index), mean) / 2f;
+			float tolerance = Math.Min(runs.GetAt(index), mean) / 2f;
 			if (!(Math.Abs(runs.GetAt(index) - mean) <= tolerance))
 			{
 				break;
