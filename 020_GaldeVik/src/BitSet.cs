@@ -81,11 +81,11 @@ internal class BitSet
         }
         if (value)
         {
-            this.bits[index / 32] |= (int)(1 << index % 32);
+            this.bits[index / 32] |= (1 << index % 32);
         }
         else
         {
-            this.bits[index / 32] &= ~(int)(1 << index % 32);
+            this.bits[index / 32] &= ~(1 << index % 32);
         }
         this.version++;
     }
