@@ -138,7 +138,7 @@ internal class BitmapPixelReader : AsyncOperation
     private static void Store(byte[] gray, long[] histogram, int index, int value)
     {
         gray[index] = value > 255 ? (byte)255 : value > 0 ? (byte)value : (byte)0;
-        ++histogram[(int)gray[index]];
+        ++histogram[gray[index]];
     }
 
     private static void Convert1bppIndexed(byte[] gray, byte[] pixels, int stride, int width, int height, System.Drawing.Color[] palette, long[] histogram)
@@ -196,7 +196,7 @@ internal class BitmapPixelReader : AsyncOperation
         {
             for (int y = 0; y < height; y++)
             {
-                System.Drawing.Color color = palette[(int)pixels[y * stride + x]];
+                System.Drawing.Color color = palette[pixels[y * stride + x]];
                 int luminance = Lightness(color.R, color.G, color.B);
                 Store(gray, histogram, y * width + x, luminance);
             }
