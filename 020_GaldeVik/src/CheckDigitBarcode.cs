@@ -101,7 +101,7 @@ internal class CheckDigitBarcode : EncoderBase
       {
         char a_ = A_0[i];
         A_ += a_;
-        num2 = (int)a_ - 48;
+        num2 = a_ - 48;
         num += num2;
         text += DigitCodes[num2];
         i++;
