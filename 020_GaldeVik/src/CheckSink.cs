@@ -2,7 +2,7 @@ internal class CheckSink
 {
     internal static int CountSymbols(Document2 document)
     {
-        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetCharWidth());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetCharWidth());
         foreach (BarcodeItem item in items)
         {
             if (((object)document as ShapeElement).Projection.GetKind() == ProjectionKind.Vertical)
