@@ -10,6 +10,6 @@ internal class ChecksumHandler : HandlerBase, IHandler
 
   public void Register(ElementNode node)
   {
-    node.Dispatch((HandlerBase) new ChecksumHandler());
+    node.Dispatch(new ChecksumHandler());
   }
 }
