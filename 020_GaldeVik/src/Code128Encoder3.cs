@@ -235,7 +235,7 @@ internal class BarcodeDrawer : PatternEncoder
     internal override void Draw(Graphics A_0)
     {
         float num = Layout.Top();
-        if ((int)Source.Frame == 0)
+        if (Source.Frame == 0)
         {
             num += Layout.TotalSize().Height - Layout.BarHeight;
         }
