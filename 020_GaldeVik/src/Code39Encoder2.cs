@@ -40,7 +40,7 @@ internal class Code39Encoder2 : EncoderBase
             {
                 throw new BarcodeEncodingException(BarCodeHtmlHelper.DecodeString("", 17));
             }
-            text += CharacterSet[(int)((short)c)];
+            text += CharacterSet[((short)c)];
         }
         return text;
     }
