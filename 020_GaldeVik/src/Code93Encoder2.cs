@@ -8,7 +8,7 @@ internal class Code93Encoder2
 
 	internal static int CollectSegments(Document2 document)
 	{
-		PathBuilderList list = BarcodeEncoder5.SplitItems(document, false, (PatternBase)ServiceLocator.GetTokenReader());
+		PathBuilderList list = BarcodeEncoder5.SplitItems(document, false, ServiceLocator.GetTokenReader());
 		foreach (BarcodeItem item in list)
 		{
 			if (item.Text() == null || item.Text().Trim() == "")
