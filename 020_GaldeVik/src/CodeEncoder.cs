@@ -841,7 +841,7 @@ class CodeEncoder : BarcodeEncoderBase
             }
             set
             {
-                base[index] = this.Cast((object)value);
+                base[index] = this.Cast(value);
             }
         }
 
@@ -950,7 +950,7 @@ class CodeEncoder : BarcodeEncoderBase
             }
             set
             {
-                base[index] = this.Cast((object)value);
+                base[index] = this.Cast(value);
             }
         }
 
@@ -1434,7 +1434,7 @@ class CodeEncoder : BarcodeEncoderBase
             }
             set
             {
-                base[index] = this.Cast((object)value);
+                base[index] = this.Cast(value);
             }
         }
 
