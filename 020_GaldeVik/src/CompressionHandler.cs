@@ -10,6 +10,6 @@ internal class CompressionHandler : HandlerBase, IHandler
 
   public void Register(ElementNode node)
   {
-    node.Dispatch((HandlerBase) new CompressionHandler());
+    node.Dispatch(new CompressionHandler());
   }
 }
