@@ -153,11 +153,11 @@ internal class ConnectorRouter : AsyncOperation
 				{
 					// This pass only nulls slots. The nulls are compacted at the end of the merge
 					// pass that runs next.
-					items.SetItem(j, (BarcodeItem)null);
+					items.SetItem(j, null);
 				}
 				else
 				{
-					items.SetItem(i, (BarcodeItem)null);
+					items.SetItem(i, null);
 				}
 			}
 		}
@@ -235,7 +235,7 @@ internal class ConnectorRouter : AsyncOperation
 				// The merged item replaces slot i, so later j values are compared against the
 				// already enlarged region.
 				items.SetItem(i, merged);
-				items.SetItem(j, (BarcodeItem)null);
+				items.SetItem(j, null);
 			}
 		}
 
@@ -339,13 +339,13 @@ internal class ConnectorRouter : AsyncOperation
 				// marked as mutated.
 				if (currentLength >= otherLength)
 				{
-					items.SetItem(j, (BarcodeItem)null);
+					items.SetItem(j, null);
 					items.GetItem(i).MarkMutated();
 					items.GetItem(i).AccumulateSqrt(otherLength);
 				}
 				else
 				{
-					items.SetItem(i, (BarcodeItem)null);
+					items.SetItem(i, null);
 					items.GetItem(j).MarkMutated();
 					items.GetItem(j).AccumulateSqrt(currentLength);
 				}
