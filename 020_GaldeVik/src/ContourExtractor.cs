@@ -413,7 +413,7 @@ internal class ContourExtractor
 	private double ComputeScaleFactor(int rows, int columns)
 	{
 		int num = rows * columns;
-		double num2 = Math.Sqrt((double)num / 1500000.0);
+		double num2 = Math.Sqrt(num / 1500000.0);
 		return Math.Round(num2);
 	}
 
