@@ -10,6 +10,6 @@ internal class DiagnosticHandler : HandlerBase, IHandler
 
   public void Register(ElementNode node)
   {
-    node.Dispatch((HandlerBase) new DiagnosticHandler());
+    node.Dispatch(new DiagnosticHandler());
   }
 }
