@@ -8,7 +8,7 @@ internal class Dispatcher
 
 	internal static int ValidateAll(Document2 document)
 	{
-		PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetRangeTable());
+		PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetRangeTable());
 		if (items.Count > 0)
 		{
 			foreach (BarcodeItem item in items)
