@@ -5,7 +5,7 @@ internal class DocumentProcessor
 {
   internal static int ProcessDocument(Document2 document)
   {
-    List<BarcodeItem> itemList = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
+    List<BarcodeItem> itemList = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetPayloadParser());
     using (List<BarcodeItem>.Enumerator enumerator = itemList.GetEnumerator())
     {
       while (enumerator.MoveNext())
@@ -27,7 +27,7 @@ internal class DocumentProcessor
     string str1 = item.Text();
     // Treats the last character as the check digit; an empty text makes Substring throw.
     string str2 = str1.Substring(str1.Length - 1, 1);
-    string str3 = (string) null;
+    string str3 = null;
     string s = str1.Substring(0, str1.Length - 1);
     CheckDigitBase st = new EncoderFactory().CreateEncoder(item.Category, s);
     if (st != null)
@@ -54,7 +54,7 @@ internal class DocumentProcessor
     string str = text;
     for (int index = 0; index < str.Length; ++index)
     {
-      int num = (int) str[index];
+      int num = str[index];
       if (num < 10)
         stringBuilder.Append('0');
       stringBuilder.Append(num);
