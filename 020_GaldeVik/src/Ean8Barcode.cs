@@ -72,14 +72,14 @@ internal class Ean8Barcode : EncoderBase
 		{
 			overlap = 1;
 		}
-		RectangleF rect = new RectangleF(descriptor.ModuleWidth() * 3, (float)baseline - sizeF.Height + 2f, descriptor.ModuleWidth() * 28 + overlap, sizeF.Height - 2f);
+		RectangleF rect = new RectangleF(descriptor.ModuleWidth() * 3, baseline - sizeF.Height + 2f, descriptor.ModuleWidth() * 28 + overlap, sizeF.Height - 2f);
 		graphics.FillRectangle(backBrush, rect);
-		RectangleF rect2 = new RectangleF(descriptor.ModuleWidth() * 36 - overlap, (float)baseline - sizeF.Height + 2f, descriptor.ModuleWidth() * 28, sizeF.Height - 2f);
+		RectangleF rect2 = new RectangleF(descriptor.ModuleWidth() * 36 - overlap, baseline - sizeF.Height + 2f, descriptor.ModuleWidth() * 28, sizeF.Height - 2f);
 		graphics.FillRectangle(backBrush, rect2);
-		RectangleF rect3 = new RectangleF(0f - overlap, (float)baseline - sizeF.Height / 2f, descriptor.ModuleWidth() * 67 + 2 * overlap, sizeF.Height / 2f + overlap);
+		RectangleF rect3 = new RectangleF(0f - overlap, baseline - sizeF.Height / 2f, descriptor.ModuleWidth() * 67 + 2 * overlap, sizeF.Height / 2f + overlap);
 		graphics.FillRectangle(backBrush, rect3);
-		graphics.DrawString(text, Source.Font, textBrush, descriptor.ModuleWidth() * 3 + offset, (float)baseline - sizeF.Height + 2f);
-		graphics.DrawString(text2, Source.Font, textBrush, descriptor.ModuleWidth() * 36 + offset, (float)baseline - sizeF.Height + 2f);
+		graphics.DrawString(text, Source.Font, textBrush, descriptor.ModuleWidth() * 3 + offset, baseline - sizeF.Height + 2f);
+		graphics.DrawString(text2, Source.Font, textBrush, descriptor.ModuleWidth() * 36 + offset, baseline - sizeF.Height + 2f);
 		return height;
 	}
 }
