@@ -280,7 +280,7 @@ internal class Edge : IComparable
 		Point other = this.FindBoundary(A_0, A_1, A_2, A_3, A_4, A_5, 1);
 		float single = (point.Y + other.Y) / 2f;
 		int num = Math.Abs((point.Y - other.Y)) + 1;
-		return new PointF(single, (float)num);
+		return new PointF(single, num);
 	}
 
 	/// <summary>
@@ -298,7 +298,7 @@ internal class Edge : IComparable
 			y += A_6;
 			if (A_1 != A_4)
 			{
-				x = this.InterpolateX(A_1, A_2, A_4, A_5, (float)A_6, true);
+				x = this.InterpolateX(A_1, A_2, A_4, A_5, A_6, true);
 			}
 			if (x <= 0 || y <= 0 || x >= A_0.ᜋ().Width || y >= A_0.ᜋ().Height)
 			{
