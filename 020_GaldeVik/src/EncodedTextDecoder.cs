@@ -35,8 +35,8 @@ internal class EncodedTextDecoder : EncoderBase {
 			ch = text[index];
 			if (ch <= 127)
 			{
-				mapped = ExtendedCodes[(int)ch];
-				checksumText += ChecksumCodes[(int)ch];
+				mapped = ExtendedCodes[ch];
+				checksumText += ChecksumCodes[ch];
 				i = 0;
 				while (i < mapped.Length)
 				{
