@@ -38,7 +38,7 @@ internal class EscapeDecoder
     }
 
     internal static PathBuilderList ExtractEntries(Document2 document) {
-        PathBuilderList found = BarcodeEncoder5.Scan(document, false, (PatternBase)ServiceLocator.GetAaProvider());
+        PathBuilderList found = BarcodeEncoder5.Scan(document, false, ServiceLocator.GetAaProvider());
         PathBuilderList result = new PathBuilderList();
         foreach (BarcodeItem b in found) {
             if ((document as ShapeElement).Projection.GetValidationMode() != ValidationMode.Raw) {
