@@ -10,6 +10,6 @@ internal class ExpansionHandler : HandlerBase, IHandler
 
   public void Register(ElementNode node)
   {
-    node.Dispatch((HandlerBase) new ExpansionHandler());
+    node.Dispatch(new ExpansionHandler());
   }
 }
