@@ -49,8 +49,8 @@ internal partial class FrequencyEncoder : Border
         ++this.nonZeroCount;
         if (this.histogram[index] > this.maxCount)
           this.maxCount = this.histogram[index];
-        num1 += (long) (index * this.histogram[index]);
-        num2 += (long) this.histogram[index];
+        num1 += (index * this.histogram[index]);
+        num2 += this.histogram[index];
       }
     }
     // With an empty histogram the mean stays 0.
@@ -66,19 +66,19 @@ internal partial class FrequencyEncoder : Border
   private bool ExceedsInRange(int limit, int from, long threshold)
   {
     if (limit == from)
-      return (long) this.histogram[limit] > threshold;
+      return this.histogram[limit] > threshold;
     if (limit > from)
     {
       for (int index = from + 1; index <= limit; ++index)
       {
-        if ((long) this.histogram[index] > threshold)
+        if (this.histogram[index] > threshold)
           return true;
       }
       return false;
     }
     for (int index = from - 1; index >= limit; --index)
     {
-      if ((long) this.histogram[index] > threshold)
+      if (this.histogram[index] > threshold)
         return true;
     }
     return false;
@@ -90,7 +90,7 @@ internal partial class FrequencyEncoder : Border
       this.ComputeStatistics();
     // Integer division makes the threshold 0 whenever the peak count is below 1024, so any
     // non-empty bucket qualifies.
-    long threshold = (long) (this.maxCount / 1024);
+    long threshold = (this.maxCount / 1024);
     sprᤸ levels = new sprᤸ();
     if (this.ExceedsInRange(this.mean, 128, threshold))
       levels.Add(this.mean);
@@ -126,7 +126,7 @@ internal partial class FrequencyEncoder : Border
   internal virtual void Store(BarcodeItem item)
   {
     // Builders are grouped per item category and created on first use.
-    PathBuilderList builders = this.ObjectTable.ᜅ((object) item.Category) as PathBuilderList;
+    PathBuilderList builders = this.ObjectTable.ᜅ(item.Category) as PathBuilderList;
     if (builders == null)
     {
       builders = new PathBuilderList();
