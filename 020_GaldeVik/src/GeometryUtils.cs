@@ -51,7 +51,7 @@ internal class GeometryUtils
 		{
 			int dx = second.X - first.X;
 			int dy = second.Y - first.Y;
-			return Math.Sqrt((double)(dx * dx + dy * dy));
+			return Math.Sqrt((dx * dx + dy * dy));
 		}
 
 		public static double Distance(PointF first, PointF second)
