@@ -104,11 +104,11 @@ internal abstract class GraphNode : IComparable
 		{
 			return true;
 		}
-		if ((object)left == null)
+		if (left == null)
 		{
 			return false;
 		}
-		if ((object)right == null)
+		if (right == null)
 		{
 			return false;
 		}
