@@ -51,7 +51,7 @@ internal sealed class GrayscaleImage
 		{
 			for (int k = 0; k < 8; k++)
 			{
-				lookup[(value << 3) | k] = ((((value & (int)masks[k & 7]) == 0) ? levels[0] : levels[1]));
+				lookup[(value << 3) | k] = ((((value & masks[k & 7]) == 0) ? levels[0] : levels[1]));
 			}
 			value++;
 		}
@@ -60,7 +60,7 @@ internal sealed class GrayscaleImage
 			for (int m = 0; m < height; m++)
 			{
 				int offset = (m + offsetY) * stride + ((l + offsetX) >> 3);
-				int level = lookup[((int)data[offset] << 3) | (l & 7)];
+				int level = lookup[(data[offset] << 3) | (l & 7)];
 				gray[m * width + l] = ((level <= 255) ? ((level > 0) ? ((byte)level) : (byte)0) : byte.MaxValue);
 				histogram[gray[m * width + l]]++;
 			}
