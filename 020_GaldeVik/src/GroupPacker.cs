@@ -314,7 +314,7 @@ class GroupPacker
             density += node.Rank;
         }
         // Density is the summed Rank over the area MinValue times MaxValue of the level's bounds.
-        density /= (double)level.MinValue * level.MaxValue;
+        density /= level.MinValue * level.MaxValue;
         ArrayList sizes = new ArrayList();
         foreach (LayoutNode node in level.Items)
         {
@@ -349,7 +349,7 @@ class GroupPacker
         {
             candidateDensity += node.Rank;
         }
-        candidateDensity /= (double)candidate.MinValue * candidate.MaxValue;
+        candidateDensity /= candidate.MinValue * candidate.MaxValue;
         double ratio = candidateDensity / density;
         // The smaller set replaces the level only when its density is at least 25 percent higher.
         if (ratio < 1.25)
