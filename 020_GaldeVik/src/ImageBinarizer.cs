@@ -20,7 +20,7 @@ partial class ImageBinarizer
 		{
 			for (int lh = 0; lh < image.Columns(); lh++)
 			{
-				histogram[(int)image.GetValue(lhg, lh)]++;
+				histogram[image.GetValue(lhg, lh)]++;
 			}
 		}
 		return (byte)GetOtsuThreshold(histogram);
@@ -505,12 +505,12 @@ partial class ImageBinarizer
 			{
 				if (image.GetValue(i, j) > 190)
 				{
-					resultImg.SetValue(i, j, (byte)255);
+					resultImg.SetValue(i, j, 255);
 					continue;
 				}
 				if (image.GetValue(i, j) < 64)
 				{
-					resultImg.SetValue(i, j, (byte)0);
+					resultImg.SetValue(i, j, 0);
 					continue;
 				}
 
@@ -547,11 +547,11 @@ partial class ImageBinarizer
 
 				if (image.GetValue(i, j) >= ter)
 				{
-					resultImg.SetValue(i, j, (byte)255);
+					resultImg.SetValue(i, j, 255);
 				}
 				else
 				{
-					resultImg.SetValue(i, j, (byte)0);
+					resultImg.SetValue(i, j, 0);
 				}
 			}
 		}
@@ -574,8 +574,8 @@ partial class ImageBinarizer
 		{
 			for (int lJJ = 0; lJJ < image.Columns(); lJJ++)
 			{
-				lErode.SetValue(lhg, lJJ, (byte)255);
-				lDilate.SetValue(lhg, lJJ, (byte)0);
+				lErode.SetValue(lhg, lJJ, 255);
+				lDilate.SetValue(lhg, lJJ, 0);
 				for (int m = -radius; m <= radius; m++)
 				{
 					dis_x = lhg + m;
@@ -651,8 +651,8 @@ partial class ImageBinarizer
 
 			for (int lhg = 0; lhg < image.Rows(); lhg++)
 			{
-				lErode.SetValue(lhg, lJJ, (byte)255);
-				lDilate.SetValue(lhg, lJJ, (byte)0);
+				lErode.SetValue(lhg, lJJ, 255);
+				lDilate.SetValue(lhg, lJJ, 0);
 				lErode.SetValue(lhg, lJJ, lMinTree.GetMinValue());
 				lDilate.SetValue(lhg, lJJ, lMaxTree.GetMaxValue());
 
@@ -757,8 +757,8 @@ partial class ImageBinarizer
 					}
 				}
 
-				lErode.SetValue(lhg, lJJ, (byte)255);
-				lDilate.SetValue(lhg, lJJ, (byte)0);
+				lErode.SetValue(lhg, lJJ, 255);
+				lDilate.SetValue(lhg, lJJ, 0);
 				for (int m = -radius; m <= radius; m++)
 				{
 					if (lhg + m < 0 || lhg + m >= image.Rows())
@@ -817,20 +817,20 @@ partial class ImageBinarizer
 		{
 			for (int lJJ = 0; lJJ < image.Columns(); lJJ++)
 			{
-				resultImg.SetValue(lhg, lJJ, (byte)255);
+				resultImg.SetValue(lhg, lJJ, 255);
 				if (image.GetValue(lhg, lJJ) <= lLt_iDq_.GetValue(lhg, lJJ)
 					&& lLt_iCha.GetValue(lhg, lJJ) > lChaThreshold)
 				{
-					resultImg.SetValue(lhg, lJJ, (byte)0);
+					resultImg.SetValue(lhg, lJJ, 0);
 				}
 				else if (image.GetValue(lhg, lJJ) < lMeanThreshold
 					&& lLt_iCha.GetValue(lhg, lJJ) <= lChaThreshold)
 				{
-					resultImg.SetValue(lhg, lJJ, (byte)0);
+					resultImg.SetValue(lhg, lJJ, 0);
 				}
 				else if (image.GetValue(lhg, lJJ) == 0)
 				{
-					resultImg.SetValue(lhg, lJJ, (byte)0);
+					resultImg.SetValue(lhg, lJJ, 0);
 				}
 			}
 		}
@@ -995,21 +995,21 @@ partial class ImageBinarizer
 		{
 			for (int z = 0; z < image.Columns(); z++)
 			{
-				resultImg.SetValue(i, z, (byte)255);
+				resultImg.SetValue(i, z, 255);
 				if (image.GetValue(i, z) <= lMean.GetValue(i, z)
 					&& lDiff.GetValue(i, z) > lDiffThreshold)
 				{
-					resultImg.SetValue(i, z, (byte)0);
+					resultImg.SetValue(i, z, 0);
 				}
 				else if (lMean.GetValue(i, z) < lMeanThreshold
 					&& image.GetValue(i, z) < lMeanThreshold
 					&& lDiff.GetValue(i, z) <= lDiffThreshold)
 				{
-					resultImg.SetValue(i, z, (byte)0);
+					resultImg.SetValue(i, z, 0);
 				}
 				else if (image.GetValue(i, z) == 0)
 				{
-					resultImg.SetValue(i, z, (byte)0);
+					resultImg.SetValue(i, z, 0);
 				}
 			}
 		}
@@ -1043,11 +1043,11 @@ partial class ImageBinarizer
 			{
 				if (image.GetValue(i, z) >= lter)
 				{
-					resultImg.SetValue(i, z, (byte)255);
+					resultImg.SetValue(i, z, 255);
 				}
 				else
 				{
-					resultImg.SetValue(i, z, (byte)0);
+					resultImg.SetValue(i, z, 0);
 				}
 			}
 		}
