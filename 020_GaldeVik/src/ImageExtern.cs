@@ -53,7 +53,7 @@ internal class BitmapImage : Brush2
 
     public object Clone()
     {
-        return new BitmapImage(new System.Drawing.Bitmap((System.Drawing.Image)Frame));
+        return new BitmapImage(new System.Drawing.Bitmap(Frame));
     }
 
     #endregion
