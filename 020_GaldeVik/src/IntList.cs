@@ -23,7 +23,7 @@ internal partial class IntList : List<int>
         }
         set
         {
-            base[index] = ConvertToInt((object)value);
+            base[index] = ConvertToInt(value);
         }
     }
 
