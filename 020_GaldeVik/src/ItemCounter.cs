@@ -10,7 +10,7 @@ internal class ItemCounter
     /// </summary>
     internal static int CountSegments(Document2 document)
     {
-        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetPayloadParser());
         if (items.Count > 0)
         {
             foreach (BarcodeItem item in items)
@@ -80,7 +80,7 @@ internal class ItemCounter
         foreach (char c in text)
         {
             // Example: '5' is 53 and stays "53"; a control character with code 7 becomes "07".
-            int num = (int)c;
+            int num = c;
             if (num < 10)
             {
                 stringBuilder.Append('0');
