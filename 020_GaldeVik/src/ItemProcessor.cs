@@ -9,7 +9,7 @@ using System.Web;
 internal class ItemProcessor : DocumentProcessor {
     internal static int ProcessDocument(Document2 A_0) {
         BarcodeItem b = null;
-        PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, (BarcodeTableBase) ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, ServiceLocator.GetPayloadParser());
         foreach (BarcodeItem a in items) {
             b = a;
             b.Category = EncodingMode.Binary;
