@@ -2,7 +2,7 @@ internal class ItemProcessor2
 {
 	internal static int ProcessItems(Document2 A_0)
 	{
-		PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, (BarcodeTableBase)ServiceLocator.GetTextNormalizer());
+		PathBuilderList items = BarcodeEncoder.BuildSegments(A_0, false, ServiceLocator.GetTextNormalizer());
 		foreach (BarcodeItem item in items)
 		{
 			if ((A_0 as ShapeElement).Projection.GetCheckMode() != CheckMode.Strict || ValidateCheckDigit(item))
