@@ -2,7 +2,7 @@ internal class ItemResolver
 {
     internal static int ResolveItems(Document2 document)
     {
-        if (!((object)document is BoundsShape))
+        if (!(document is BoundsShape))
         {
             return 0;
         }
