@@ -108,7 +108,7 @@ internal class Margin
                 throw new Exception("value");
             }
             this.leftMargin = value;
-            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Left, (float)value);
+            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Left, value);
         }
     }
 
@@ -125,7 +125,7 @@ internal class Margin
                 throw new Exception("value");
             }
             this.topMargin = value;
-            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Top, (float)value);
+            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Top, value);
         }
     }
 
@@ -142,7 +142,7 @@ internal class Margin
                 throw new Exception("value");
             }
             this.rightMargin = value;
-            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Right, (float)value);
+            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Right, value);
         }
     }
 
@@ -159,7 +159,7 @@ internal class Margin
                 throw new Exception("value");
             }
             this.bottomMargin = value;
-            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Bottom, (float)value);
+            this.OnValueChanged(Margin.ValueChangedEventArgs.Edge2.Bottom, value);
         }
     }
 
