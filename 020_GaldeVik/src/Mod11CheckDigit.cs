@@ -62,7 +62,7 @@ internal class Mod11CheckDigit : CheckDigitBase
             int index = 0;
             while (index < array.Length)
             {
-                sum += (unchecked((int)text[index]) - 48) * array[index];
+                sum += (unchecked(text[index]) - 48) * array[index];
                 index++;
             }
 
