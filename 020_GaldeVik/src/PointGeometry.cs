@@ -7,7 +7,7 @@ internal class PointGeometry
   {
     int num1 = to.X - from.X;
     int num2 = to.Y - from.Y;
-    return Math.Sqrt((double) (num2 * num2 + num1 * num1));
+    return Math.Sqrt((num2 * num2 + num1 * num1));
   }
 
   internal static double Distance(Point2 from, Point2 to)
