@@ -85,7 +85,7 @@ internal class QrCodeLocator
 		double secondFirst = System.Math.Sqrt(secondFirstSquared);
 		double thirdFirst = System.Math.Sqrt(thirdFirstSquared);
 		// Tolerance is half a module but never below 1.5 pixels.
-		double tolerance = (double)ModuleSize / 2.0;
+		double tolerance = ModuleSize / 2.0;
 		if (tolerance < 1.5)
 		{
 			tolerance = 1.5;
@@ -108,7 +108,7 @@ internal class QrCodeLocator
 		RunList thirdRuns = thirdElement.ComputeRow(thirdElement.GetValue());
 		int total = firstRuns.GetItem(0) + firstRuns.GetItem(1) + firstRuns.GetItem(2) + secondRuns.GetItem(0) + secondRuns.GetItem(1) + secondRuns.GetItem(2) + thirdRuns.GetItem(0) + thirdRuns.GetItem(1) + thirdRuns.GetItem(2);
 		// Divides the nine summed runs by 10.5, rounding to the nearest integer.
-		return (int)((float)total / 10.5f + 0.5);
+		return (int)(total / 10.5f + 0.5);
 	}
 
 	internal PointF FindAlignment(LuminanceImage target)
@@ -125,7 +125,7 @@ internal class QrCodeLocator
 		float farRow = thirdFinder.RoundedX - secondFinder.RoundedX + firstFinder.RoundedX;
 		// The alignment marker sits three modules in from the far corner; with span 18 the ratio
 		// is 1 - 3/18 = 0.833.
-		float ratio = 1f - 3f / (float)span;
+		float ratio = 1f - 3f / span;
 		int column = (int)(secondFinder.RoundedY + ratio * (farColumn - secondFinder.RoundedY));
 		int row = (int)(secondFinder.RoundedX + ratio * (farRow - secondFinder.RoundedX));
 		// Tries search radii of 4, 8 and 16 modules; only the -2 result (area too narrow) moves on
@@ -149,7 +149,7 @@ internal class QrCodeLocator
 		int right = System.Math.Min(bounds.Width - 1, column + reach);
 		// Narrower than three modules cannot hold the marker; -2 is kept apart from the -1 'not
 		// found' result.
-		if ((float)(right - left) < size * 3f)
+		if ((right - left) < size * 3f)
 		{
 			return new PointF(-2f, -2f);
 		}
