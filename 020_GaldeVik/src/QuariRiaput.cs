@@ -3,7 +3,7 @@ using System.Text;
 
 internal class QuariRiaput {
     internal static int CollectCodes(Document2 document) {
-        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetPayloadParser());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetPayloadParser());
         if (items.Count > 0) {
             foreach (BarcodeItem item in items) {
                 System.Text.StringBuilder codes = ToCharCodes(item.Text());
