@@ -68,7 +68,7 @@ internal class RegionSearch
 				int end = start + runs.GetItem(i) + runs.GetItem(i + 1) + runs.GetItem(i + 2);
 				// Center column of the three runs, rounded to the nearest pixel; runs 10 to 22
 				// give 16.
-				int x = (int)((float)(end + start) / 2f + 0.5f);
+				int x = (int)((end + start) / 2f + 0.5f);
 				int[] above = Scan(x, y, threshold, -1);
 				int[] below = Scan(x, y, threshold, 1);
 				bool matches = System.Math.Abs(above[1] - moduleSize) < tolerance && System.Math.Abs(below[1] - moduleSize) < tolerance;
@@ -80,7 +80,7 @@ internal class RegionSearch
 				{
 					int upperEdge = y - above[0] - above[1];
 					int lowerEdge = y + below[0] + below[1];
-					int centerRow = (int)((float)(lowerEdge + upperEdge) / 2f + 0.5f);
+					int centerRow = (int)((lowerEdge + upperEdge) / 2f + 0.5f);
 					return new PointF(x, centerRow);
 				}
 			}
