@@ -33,7 +33,7 @@ internal class ShapeOutlines
         new LineVector(new Point(0, 0), new Point(0, i_height - 1));
         new LineVector(new Point(0, 0), new Point(i_width - 1, 0));
 
-        ShapeBase shape = (ShapeBase)node;
+        ShapeBase shape = node;
         // The threshold is pi/4. Past 45 degrees, top/right take the perpendicular line and
         // bottom/left the angled one, so the lengths below stay tied to the same physical sides.
         bool steep = Math.Abs(angle) > 0.7853981633974483;
@@ -83,13 +83,13 @@ internal class ShapeOutlines
         // edge meets x = 0 and the key is Y. With no intersection, Key keeps its old value.
         if (Math.Abs(angle) > 0.7853981633974483)
         {
-            if (GeometryUtils.TryIntersect(((ShapeBase)node).BottomEdge, line2, out point))
+            if (GeometryUtils.TryIntersect(node.BottomEdge, line2, out point))
             {
                 node.Key = point.X;
             }
             return;
         }
-        if (GeometryUtils.TryIntersect(((ShapeBase)node).TopEdge, line, out point))
+        if (GeometryUtils.TryIntersect(node.TopEdge, line, out point))
         {
             node.Key = point.Y;
         }
