@@ -25,13 +25,13 @@ internal class SimpleByteList : List<byte>
 		}
 		set
 		{
-			base[A_0] = this.ConvertToByte((object)value);
+			base[A_0] = this.ConvertToByte(value);
 		}
 	}
 
 	internal byte[] ToByteArray()
 	{
-        return (byte[])this.ToArray();
+        return this.ToArray();
 	}
 
 	private byte ConvertToByte(object A_0)
