@@ -21,7 +21,7 @@ internal class SpacedRowSweep : SegmentMerger, IEdgeEnumerator
         // Lines start at row one and stop before the image height.
         for (int i = 1; i < image.Bounds().Height; i += lineSpacing)
         {
-            shapes.Add(new ShapeElement(0, i, image.Bounds().Width, i, image, (ScanOptions2)new EntryMerger(ObjectTable), this));
+            shapes.Add(new ShapeElement(0, i, image.Bounds().Width, i, image, new EntryMerger(ObjectTable), this));
         }
         // The index starts before the first line, so the first MoveNext visits it.
         index = -1;
