@@ -20,7 +20,7 @@ internal class StringList2 : List<string>
         }
         set
         {
-            base[index] = this.ToText((object) value);
+            base[index] = this.ToText(value);
         }
     }
 
