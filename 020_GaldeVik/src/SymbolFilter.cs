@@ -2,7 +2,7 @@ internal class SymbolFilter
 {
     internal static int FilterSymbols(Document2 document)
     {
-        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, (BarcodeTableBase)ServiceLocator.GetBufferPool());
+        PathBuilderList items = BarcodeEncoder.BuildSegments(document, false, ServiceLocator.GetBufferPool());
         foreach (BarcodeItem item in items)
         {
             if (item.Text() == null || item.Text().Trim() == "")
