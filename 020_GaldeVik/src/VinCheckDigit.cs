@@ -96,7 +96,7 @@ internal class VinCheckDigit : CheckDigitBase
             int value = 0;
             if (char.IsDigit(text[i]))
             {
-                value = (int)(text[i] - '0');
+                value = (text[i] - '0');
             }
             else
             {
