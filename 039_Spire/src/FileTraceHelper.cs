@@ -205,7 +205,7 @@ internal sealed class FileTraceHelper
 		{
 			return;
 		}
-		if (type == (Type)null)
+		if (type == null)
 		{
 			return;
 		}
@@ -225,7 +225,7 @@ internal sealed class FileTraceHelper
 			argumentTypes[index] = argumentType;
 		}
 		System.Reflection.MethodInfo method = type.GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, (System.Reflection.Binder)null, argumentTypes, (System.Reflection.ParameterModifier[])null);
-		if (method != (System.Reflection.MethodInfo)null)
+		if (method != null)
 		{
 			TraceMethodCall(method, args);
 		}
