@@ -124,7 +124,7 @@ internal sealed class LocalizedStrings {
     /// </summary>
     static public string GetFormattedString(string name, params object[] args)
     {
-        return GetFormattedString((CultureInfo)null, name, args);
+        return GetFormattedString(null, name, args);
     }
 
     /// <summary>
