@@ -17,7 +17,7 @@ namespace Spire.Spreadsheet.Grid
 		
         public static readonly DependencyProperty ColumnNameProperty =
             DependencyProperty.Register("ColumnName", typeof(string), typeof(SpreadDataGroupColumn),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
 
         public string ColumnName
         {
@@ -40,7 +40,7 @@ namespace Spire.Spreadsheet.Grid
 
         public static readonly DependencyProperty ConjalleTroroperty =
             DependencyProperty.Register("Converter", typeof(IValueConverter), typeof(SpreadDataGroupColumn),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
         [XmlIgnore]
         public IValueConverter Converter
         {
