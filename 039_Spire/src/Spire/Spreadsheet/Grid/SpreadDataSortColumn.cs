@@ -27,7 +27,7 @@ namespace Spire.Spreadsheet.Grid
 
         public static readonly DependencyProperty ColumnNameProperty =
              DependencyProperty.Register("ColumnName", typeof(string), typeof(SpreadDataSortColumn),
-             new PropertyMetadata((PropertyChangedCallback)null));
+             new PropertyMetadata(null));
         public string ColumnName
         {
             get { return (string)GetValue(ColumnNameProperty); }
@@ -48,7 +48,7 @@ namespace Spire.Spreadsheet.Grid
 
         public static readonly DependencyProperty CustomComparerProperty =
             DependencyProperty.Register("CustomComparer", typeof(IComparer<object>), typeof(SpreadDataSortColumn),
-            new PropertyMetadata((PropertyChangedCallback)null));
+            new PropertyMetadata(null));
         [XmlIgnore]
         public IComparer<object> CustomComparer
         {
