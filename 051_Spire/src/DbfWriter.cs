@@ -167,7 +167,7 @@ internal class DbfWriter: TextExportWriter
 
 		byte[] bytesTmp = null;
 		ASCIIEncoding code = new ASCIIEncoding();
-		byte[] bytes = fillBytes((int)(this._rows[index] as TrailerRecord).Depth);
+		byte[] bytes = fillBytes((this._rows[index] as TrailerRecord).Depth);
 
 		// Проверка соблюдений требований стандарта dBASE, FOX при конвертировании типов.
 		if(value.Length > 0)
@@ -342,7 +342,7 @@ internal class DbfWriter: TextExportWriter
 			memoStream.Write ( bytes, 0, bytes.Length );
 
 			byte bb = 26;
-			byte[] tmpB = System.BitConverter.GetBytes ( (short)bb );
+			byte[] tmpB = System.BitConverter.GetBytes ( bb );
 			memoStream.Write ( tmpB, 0, 1 );
 			memoStream.Write ( tmpB, 0, 1 );
 
