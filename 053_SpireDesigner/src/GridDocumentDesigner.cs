@@ -86,14 +86,14 @@ namespace Spire.Designer
         public override void Initialize(IComponent component)
         {
             base.Initialize(component);
-            ((IServiceContainer)(IDesignerHost)GetService(typeof(IDesignerHost))).AddService(typeof(IDesignerOptionService), this);
+            ((IDesignerHost)GetService(typeof(IDesignerHost))).AddService(typeof(IDesignerOptionService), this);
         }
 
         protected override void Dispose(bool disposing)
         {
             IDesignerHost host = (IDesignerHost)GetService(typeof(IDesignerHost));
             if (host != null)
-                ((IServiceContainer)host).RemoveService(typeof(IDesignerOptionService));
+                host.RemoveService(typeof(IDesignerOptionService));
 
             if (_keyboardController != null)
             {
