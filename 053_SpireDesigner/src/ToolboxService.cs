@@ -60,11 +60,11 @@ namespace Spire.Designer
             }
             if (formDesigner != null)
             {
-                ((IServiceContainer)formDesigner.Host).AddService(typeof(IToolboxService), this);
+                formDesigner.Host.AddService(typeof(IToolboxService), this);
             }
             else if (this.designer != null)
             {
-                ((IServiceContainer)this.designer.Host).RemoveService(typeof(IToolboxService));
+                this.designer.Host.RemoveService(typeof(IToolboxService));
             }
             this.designer = formDesigner;
         }
