@@ -107,7 +107,7 @@ class AudioReader
         // Analyze seeks back to the file start, so the stream has to be positioned at dataStart
         // again afterwards for ReadFrame.
         this.Analyze();
-        this.stream.Seek((long) this.dataStart, SeekOrigin.Begin);
+        this.stream.Seek(this.dataStart, SeekOrigin.Begin);
         this.isOpen = 1;
         return true;
     }
@@ -154,7 +154,7 @@ class AudioReader
             {
                 break;
             }
-            this.stream.Seek((long) offset, SeekOrigin.Begin);
+            this.stream.Seek(offset, SeekOrigin.Begin);
             bytesRead = this.stream.Read(buffer, 0, bufferSize);
             if (bytesRead <= 5 || this.stream.Position > 500000L)
             {
@@ -174,7 +174,7 @@ class AudioReader
                     expectedMode = header.GetChannelMode();
                     // Rereads the buffer starting at the candidate, so later positions are offsets
                     // from the candidate itself.
-                    this.stream.Seek((long) (index + offset), SeekOrigin.Begin);
+                    this.stream.Seek((index + offset), SeekOrigin.Begin);
                     bytesRead = this.stream.Read(buffer, 0, bufferSize);
                     int required = 3;
                     int matched = 1;
@@ -211,7 +211,7 @@ class AudioReader
                         this.dataStart = index + offset;
                         break;
                     }
-                    this.stream.Seek((long) offset, SeekOrigin.Begin);
+                    this.stream.Seek(offset, SeekOrigin.Begin);
                     bytesRead = this.stream.Read(buffer, 0, bufferSize);
                 }
                 index++;
@@ -236,7 +236,7 @@ class AudioReader
         int count = 0;
         double average = 0.0;
         FrameHeader header = new FrameHeader();
-        this.stream.Seek((long) position, SeekOrigin.Begin);
+        this.stream.Seek(position, SeekOrigin.Begin);
         this.stream.Read(buffer, 0, 4);
         header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
         this.sampleRate = header.GetSampleRate();
@@ -264,7 +264,7 @@ class AudioReader
                 break;
             }
             position += frameSize;
-            this.stream.Seek((long) position, SeekOrigin.Begin);
+            this.stream.Seek(position, SeekOrigin.Begin);
             bytesRead = this.stream.Read(buffer, 0, 4);
             if (bytesRead <= 0)
             {
@@ -364,7 +364,7 @@ class AudioReader
         int bytesRead = 0;
         int frameSize = 0;
         FrameHeader header = new FrameHeader();
-        this.stream.Seek((long) position, SeekOrigin.Begin);
+        this.stream.Seek(position, SeekOrigin.Begin);
         this.stream.Read(buffer, 0, 4);
         header.Load(buffer[0], buffer[1], buffer[2], buffer[3]);
         this.bitrate = header.GetBitRate();
@@ -378,7 +378,7 @@ class AudioReader
             }
             frameSize += header.GetPadding();
             position += frameSize;
-            this.stream.Seek((long) position, SeekOrigin.Begin);
+            this.stream.Seek(position, SeekOrigin.Begin);
             bytesRead = this.stream.Read(buffer, 0, 4);
             if (bytesRead <= 0)
             {
