@@ -58,13 +58,13 @@ internal class BitWriter
 	public void WriteUInt32(uint value)
 	{
 		// The bytes go out least significant first, e.g. 0x12345678 is written as 78 56 34 12.
-		uint Temp = (uint)((value<<24)>>24);
+		uint Temp = ((value<<24)>>24);
 		WriteBits(Temp, 8);
-		Temp = (uint)((value<<16)>>24);
+		Temp = ((value<<16)>>24);
 		WriteBits(Temp, 8);
-		Temp = (uint)((value<< 8)>>24);
+		Temp = ((value<< 8)>>24);
 		WriteBits(Temp, 8);
-		Temp = (uint)((value>>24));
+		Temp = ((value>>24));
 		WriteBits(Temp, 8);
 	}
 
@@ -86,17 +86,17 @@ internal class BitWriter
 	/// <summary>U16</summary>
 	public void WriteUInt16(uint value)
 	{
-		uint Temp = (uint)((value<<24)>>24);
+		uint Temp = ((value<<24)>>24);
 		WriteBits(Temp, 8);
-		Temp = (uint)((value<<16)>>24);
+		Temp = ((value<<16)>>24);
 		WriteBits(Temp, 8);
 	}
 
 	/// <summary>U8</summary>
 	public void WriteByte(uint value)
 	{
-		uint Temp = (uint)0;
-		Temp = (uint)((value<<24)>>24);
+		uint Temp = 0;
+		Temp = ((value<<24)>>24);
 		WriteBits(Temp, 8);
 	}
 
