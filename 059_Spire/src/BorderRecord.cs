@@ -27,14 +27,14 @@ internal class BorderRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteBits(0u, (byte) 4);
-    writer.WriteBits((uint) this.TopStyle, (byte) 2);
-    writer.WriteBits((uint) this.TopWidth, (byte) 1);
-    writer.WriteBits((uint) this.TopColor, (byte) 1);
-    writer.WriteBits((uint) this.RightStyle, (byte) 4);
-    writer.WriteBits((uint) this.RightStyle2, (byte) 2);
-    writer.WriteBits((uint) this.RightWidth, (byte) 1);
-    writer.WriteBits((uint) this.RightColor, (byte) 1);
+    writer.WriteBits(0u, 4);
+    writer.WriteBits((uint) this.TopStyle, 2);
+    writer.WriteBits((uint) this.TopWidth, 1);
+    writer.WriteBits((uint) this.TopColor, 1);
+    writer.WriteBits((uint) this.RightStyle, 4);
+    writer.WriteBits((uint) this.RightStyle2, 2);
+    writer.WriteBits((uint) this.RightWidth, 1);
+    writer.WriteBits((uint) this.RightColor, 1);
     writer.WriteUInt32(this.Flags);
     return BitWriter.EncodeVariableLength(45u, writer.Buffer);
   }
