@@ -12,9 +12,9 @@ internal class ColorRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteByte((uint) this.Value.R);
-    writer.WriteByte((uint) this.Value.G);
-    writer.WriteByte((uint) this.Value.B);
+    writer.WriteByte(this.Value.R);
+    writer.WriteByte(this.Value.G);
+    writer.WriteByte(this.Value.B);
     return BitWriter.EncodeVariableLength(9u, writer.Buffer);
   }
 }
