@@ -57,7 +57,7 @@ internal class ContainerRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     // The count includes one extra for the trailing empty Rect.
     writer.WriteUInt16((uint) (this.Items.Count + 1));
     IEnumerator enumerator = this.Items.GetEnumerator();
