@@ -15,18 +15,18 @@ internal class FlagsRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
-    uint flags = (uint) 0;
+    writer.WriteUInt16(this.Id);
+    uint flags = 0;
     if (this.HasValue)
     {
-      flags |= (uint) 1;
+      flags |= 1;
     }
     if (this.HasExtra)
     {
-      flags |= (uint) 2;
+      flags |= 2;
     }
     // Only the low two of the four bits are used: 1 for HasValue and 2 for HasExtra.
-    writer.WriteBits(flags, (byte) 4);
+    writer.WriteBits(flags, 4);
     writer.WriteBit(false);
     // This flag must agree with the check below, because the 16-bit value is written only when it
     // is nonzero.
@@ -35,7 +35,7 @@ internal class FlagsRecord
     writer.WriteBit(false);
     if (this.Value > 0)
     {
-      writer.WriteUInt16((uint) this.Value);
+      writer.WriteUInt16(this.Value);
     }
     return BitWriter.EncodeVariableLength(15u, writer.Buffer);
   }
