@@ -36,11 +36,11 @@ internal class FrameRecord
     writer.WriteBit(this.Fill.IsActive());
     writer.WriteBit(this.IsEnabled);
     writer.WriteBit(this.IsHidden);
-    writer.WriteUInt16((uint) this.Size);
+    writer.WriteUInt16(this.Size);
     // The id is present only when IsEnabled is set.
     if (this.IsEnabled)
     {
-      writer.WriteUInt16((uint) this.Id);
+      writer.WriteUInt16(this.Id);
     }
     if (this.Fill.IsActive())
     {
@@ -52,7 +52,7 @@ internal class FrameRecord
     }
     if (this.Link >= 0)
     {
-      writer.WriteUInt16((uint) ((ushort) this.Link));
+      writer.WriteUInt16(((ushort) this.Link));
     }
     if (this.Caption.Length > 0)
     {
@@ -61,7 +61,7 @@ internal class FrameRecord
     }
     if (this.Padding > 0)
     {
-      writer.WriteUInt16((uint) this.Padding);
+      writer.WriteUInt16(this.Padding);
     }
     if (this.Children.Items.Count > 0)
     {
