@@ -12,7 +12,7 @@ internal class IdRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     return BitWriter.EncodeVariableLength(28u, writer.Buffer);
   }
 }
