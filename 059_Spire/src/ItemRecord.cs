@@ -14,7 +14,7 @@ internal class ItemRecord
   internal Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) (ushort) this.Index);
+    writer.WriteUInt16((ushort) this.Index);
     writer.WriteBytes(this.Target.Serialize());
     return BitWriter.EncodeVariableLength(59u, writer.Buffer);
   }
