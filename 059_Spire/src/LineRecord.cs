@@ -27,7 +27,7 @@ internal class LineRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     writer.WriteBytes(this.Bounds.Serialize());
     writer.WriteBytes(this.Fill.Serialize());
     writer.WriteBytes(this.Outline.Serialize());
