@@ -18,7 +18,7 @@ internal abstract class ScriptAction {
         // Each character is written as a single byte, so the length field matches the bytes
         // written only when every character fits in one byte.
         foreach (char current in text) {
-            writer.WriteByte((uint) current);
+            writer.WriteByte(current);
         }
         writer.WriteByte(0);
     }
@@ -681,7 +681,7 @@ internal class PushCharsAction : ScriptAction {
         writer.WriteUInt16((uint) (text.Length + 2));
         writer.WriteByte(0);
         foreach (char current in text) {
-            writer.WriteByte((uint) current);
+            writer.WriteByte(current);
         }
         writer.WriteByte(0);
         return writer.Buffer.ToArray();
