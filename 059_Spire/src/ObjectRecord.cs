@@ -22,12 +22,12 @@ internal class ObjectRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     // These four fields total eight bits (4+2+1+1), so Revision starts on a byte boundary.
-    writer.WriteBits((uint) this.Kind, (byte) 4);
-    writer.WriteBits((uint) this.Align, (byte) 2);
-    writer.WriteBits((uint) this.Valign, (byte) 1);
-    writer.WriteBits((uint) this.Border, (byte) 1);
+    writer.WriteBits((uint) this.Kind, 4);
+    writer.WriteBits((uint) this.Align, 2);
+    writer.WriteBits((uint) this.Valign, 1);
+    writer.WriteBits((uint) this.Border, 1);
     writer.WriteUInt32(this.Revision);
     writer.WriteBytes(this.Children.ToArray());
     return BitWriter.EncodeVariableLength(14u, writer.Buffer);
