@@ -14,7 +14,7 @@ internal class PackedPair {
 
     public void Write(BitWriter writer) {
         byte bitCount = this.GetBitCount();
-        writer.WriteBits(uint.MinValue, (byte) 1);
+        writer.WriteBits(uint.MinValue, 1);
         writer.WriteBit(false);
         writer.WriteBit(false);
         writer.WriteBit(false);
