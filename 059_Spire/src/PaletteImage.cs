@@ -25,10 +25,10 @@ internal class PaletteImage
   internal Array Encode()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     writer.WriteByte(3u);
-    writer.WriteUInt16((uint) this.Width);
-    writer.WriteUInt16((uint) this.Height);
+    writer.WriteUInt16(this.Width);
+    writer.WriteUInt16(this.Height);
     // Stored as count minus one, so the size must be 1..256 to fit the byte.
     writer.WriteByte((uint) (this.PaletteSize - 1));
     bool hasAlpha = false;
