@@ -26,8 +26,8 @@ internal class ResourceRecord
   internal Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Index);
-    writer.WriteByte((uint) this.Flag);
+    writer.WriteUInt16(this.Index);
+    writer.WriteByte(this.Flag);
     // The length field counts the header bytes plus 3.
     writer.WriteUInt16(3u + this.Header.Length());
     writer.WriteBytes(this.Header.ToArray());
