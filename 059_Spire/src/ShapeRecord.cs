@@ -39,7 +39,7 @@ internal class ShapeRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     writer.WriteBytes(this.Bounds.Serialize());
     writer.WriteBytes(this.Offset.Serialize());
     BitWriter styles = new BitWriter();
