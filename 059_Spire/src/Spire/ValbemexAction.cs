@@ -208,11 +208,11 @@ namespace Spire
 		public void WaitForFrame(int index)
 		{
 			// The second argument is always 0 from this wrapper.
-			actionWriter.waitForFrame(index, (byte)0);
+			actionWriter.waitForFrame(index, 0);
 		}
 		public void WaitForFrame(string variableName)
 		{
-			actionWriter.waitForFrame(variableName, (byte)0);
+			actionWriter.waitForFrame(variableName, 0);
 		}
 		public void JumptoURL(string url)
 		{
@@ -223,7 +223,7 @@ namespace Spire
 		{
 			// Passing 1 selects the overload that reads the URL from a variable rather than a
 			// literal.
-			actionWriter.getURL(variableName, (byte)1);
+			actionWriter.getURL(variableName, 1);
 		}
 		
 		/// <summary>
