@@ -19,13 +19,13 @@ internal class TextRecord
   public Array Serialize()
   {
     BitWriter writer = new BitWriter();
-    writer.WriteUInt16((uint) this.Id);
-    writer.WriteBits(0u, (byte) 1);
-    writer.WriteBits(0u, (byte) 1);
-    writer.WriteBits(0u, (byte) 1);
-    writer.WriteBits(1u, (byte) 1);
-    writer.WriteBits(0u, (byte) 1);
-    writer.WriteBits(0u, (byte) 1);
+    writer.WriteUInt16(this.Id);
+    writer.WriteBits(0u, 1);
+    writer.WriteBits(0u, 1);
+    writer.WriteBits(0u, 1);
+    writer.WriteBits(1u, 1);
+    writer.WriteBits(0u, 1);
+    writer.WriteBits(0u, 1);
     writer.WriteBit(this.IsVisible);
     writer.WriteBit(this.IsLocked);
     writer.WriteByte(0u);
@@ -34,7 +34,7 @@ internal class TextRecord
     writer.WriteByte((uint) this.Text.Length);
     foreach (char character in this.Text)
     {
-      writer.WriteByte((uint) character);
+      writer.WriteByte(character);
     }
     writer.WriteByte(0u);
     writer.WriteUInt16(0u);
