@@ -57,7 +57,7 @@ internal class TextStyleRecord
     {
       hasLayout = true;
     }
-    writer.WriteUInt16((uint) this.Id);
+    writer.WriteUInt16(this.Id);
     writer.WriteBytes(this.Margin.Serialize());
     writer.WriteBit(this.Text.Length != 0);
     writer.WriteBit(this.WordWrap);
@@ -68,20 +68,20 @@ internal class TextStyleRecord
     writer.WriteBit(true);
     writer.WriteBit(this.MaxLength != 0);
     writer.WriteBit(true);
-    writer.WriteBits(0u, (byte) 1);
-    writer.WriteBits(0u, (byte) 1);
+    writer.WriteBits(0u, 1);
+    writer.WriteBits(0u, 1);
     writer.WriteBit(hasLayout);
     writer.WriteBit(this.NoSelect);
     writer.WriteBit(this.HasBorder);
-    writer.WriteBits(0u, (byte) 1);
+    writer.WriteBits(0u, 1);
     writer.WriteBit(this.IsHtml);
     writer.WriteBit(this.UseOutlines);
-    writer.WriteUInt16((uint) this.Parent);
+    writer.WriteUInt16(this.Parent);
     writer.WriteUInt16((uint) BitWriter.ToTwipsInt(this.FontHeight));
-    writer.WriteByte((uint) this.Color.R);
-    writer.WriteByte((uint) this.Color.G);
-    writer.WriteByte((uint) this.Color.B);
-    writer.WriteByte((uint) this.Color.A);
+    writer.WriteByte(this.Color.R);
+    writer.WriteByte(this.Color.G);
+    writer.WriteByte(this.Color.B);
+    writer.WriteByte(this.Color.A);
     // Matches the flag written from the same MaxLength != 0 test.
     if (this.MaxLength != 0)
     {
