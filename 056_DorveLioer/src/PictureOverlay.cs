@@ -38,7 +38,7 @@ internal class PictureOverlay : Control
         get 
         {
             CreateParams x = base.CreateParams;
-            x.ExStyle |= (int)0x20;
+            x.ExStyle |= 0x20;
             return x;
         }
     }
