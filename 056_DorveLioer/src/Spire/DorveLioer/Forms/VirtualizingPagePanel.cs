@@ -170,7 +170,7 @@ namespace Spire.DorveLioer.Forms
             {
                 m_IsDrawing = true;
                 double scrollViewerActualHeight = Parent.Height;
-                int pageIndex = GetPageIndexAtPosition((float)m_vScrollPosition);
+                int pageIndex = GetPageIndexAtPosition(m_vScrollPosition);
                 Graphics g = e.Graphics;
                 // The parent must be a DocDocumentViewer, or this cast throws. That exception,
                 // like any other here, is swallowed by the catch below and only written to debug
@@ -272,7 +272,7 @@ namespace Spire.DorveLioer.Forms
             // Packs the cursor position, relative to the parent's client area, as y in the high
             // word and x in the low word. For example, x=30 and y=5 give (5 << 16) + 30 = 327710.
             // When the cursor is outside the parent, 0 is sent.
-            int param = (int)y << 16;
+            int param = y << 16;
             param += x;
             return param;
         }
