@@ -336,11 +336,11 @@ internal class DocumentPagePanel
         UpdateControlsVisible(visiblePages);
         foreach (int pagenumber in visiblePages)
         {
-            mPages[pagenumber].ViewWidth = (double)TotalWidth;
+            mPages[pagenumber].ViewWidth = TotalWidth;
             DrawText(mPages[pagenumber].PageRegions, pagenumber, horizontalOffset);
             DrawRectangle(mPages[pagenumber].PageLayers, pagenumber, horizontalOffset);
             // The last argument is true only for the first page in the document.
-            mPages[pagenumber].RenderPage(e.Graphics, scale, ischanged, (float)totalWidth, pagenumber == 0);
+            mPages[pagenumber].RenderPage(e.Graphics, scale, ischanged, totalWidth, pagenumber == 0);
         }
         g.Restore(graphicsState);
     }
