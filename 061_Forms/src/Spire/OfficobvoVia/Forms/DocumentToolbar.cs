@@ -145,8 +145,8 @@ namespace Spire.OfficobvoVia.Forms
         /// </summary>
         void GoToNextPage(object sender, EventArgs e)
         {
-            this.btnGoToNextPage.Image = this.btnGoToNextPage.Enabled ? (Image)ImageResources.GoToNextPageEnabled
-                : (Image)ImageResources.GoToNextPageDisabled;
+            this.btnGoToNextPage.Image = this.btnGoToNextPage.Enabled ? ImageResources.GoToNextPageEnabled
+                : ImageResources.GoToNextPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the document's previous page will be shown.
@@ -160,8 +160,8 @@ namespace Spire.OfficobvoVia.Forms
         /// </summary>
         void GoToPreviousPage(object sender, EventArgs e)
         {
-            this.btnGoToPreviousPage.Image = this.btnGoToPreviousPage.Enabled ? (Image)ImageResources.GoToPreviousPageEnabled
-                : (Image)ImageResources.GoToPreviousPageDisabled;
+            this.btnGoToPreviousPage.Image = this.btnGoToPreviousPage.Enabled ? ImageResources.GoToPreviousPageEnabled
+                : ImageResources.GoToPreviousPageDisabled;
         }
         /// <summary>
         /// On the specific Document toolbar button clicked, the Print form will be showed. And customers can print this document with customed printsetting and printdocument
@@ -787,7 +787,7 @@ namespace Spire.OfficobvoVia.Forms
                 return;
             ActiveView.EnableHandTools = !ActiveView.EnableHandTools;
             // The icon reflects the state just set: the enabled image while the hand tool is on.
-            this.btnHandTool.Image = (Image)(ActiveView.EnableHandTools ? ImageResources.HandCursorEnabled :
+            this.btnHandTool.Image = (ActiveView.EnableHandTools ? ImageResources.HandCursorEnabled :
                 ImageResources.HandCursorDisabled);
         }
 
