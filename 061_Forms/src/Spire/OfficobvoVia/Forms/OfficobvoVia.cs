@@ -65,9 +65,9 @@ namespace Spire.OfficobvoVia.Forms
             {
                 _isToolbarVisible = value;
                 if (!_isToolbarVisible)
-                    HideToolBar((Control)_documentToolbar);
+                    HideToolBar(_documentToolbar);
                 else
-                    ShowToolBar((Control)_documentToolbar, "");
+                    ShowToolBar(_documentToolbar, "");
             }
             get { return _isToolbarVisible; }
         }
@@ -193,7 +193,7 @@ namespace Spire.OfficobvoVia.Forms
             #region Toolbar
             this._documentToolbar = new DocumentToolbar();
             this._documentToolbar.Dock = DockStyle.Fill;
-            this.flow_panel.Controls.Add((Control)_documentToolbar, 0, 0);
+            this.flow_panel.Controls.Add(_documentToolbar, 0, 0);
             #endregion
 
             #region Document view
@@ -207,7 +207,7 @@ namespace Spire.OfficobvoVia.Forms
             // the viewer here. LoadFromFile sets it again if it has been cleared.
             this._documentToolbar.ActiveView = this._documentViewer;
             this._documentViewer.Focus();
-            this.flow_panel.Controls.Add((Control)_documentViewer, 0, 2);
+            this.flow_panel.Controls.Add(_documentViewer, 0, 2);
             #endregion
 
             #region PDF viewer
