@@ -72,7 +72,7 @@ namespace Spire.PdfViewer.Asp
       {
         if(this.widget != null)
         {
-          this.text = ((LanvoDex.Annotations.PdfStyledAnnotationWidget)this.widget).Text;
+          this.text = this.widget.Text;
         }
         
         return this.text;
@@ -101,7 +101,7 @@ namespace Spire.PdfViewer.Asp
           LanvoDex.Graphics.PdfUnitConvertor b = null;
           // The widget's location is in PDF points; it is converted to pixels for the viewer, so
           // callers never see point values.
-          this.location = ((LanvoDex.Annotations.PdfStyledAnnotationWidget)this.widget).Location;
+          this.location = this.widget.Location;
           b = new LanvoDex.Graphics.PdfUnitConvertor();
           this.location = b.ConvertToPixels(this.location, LanvoDex.Graphics.PdfGraphicsUnit.Point);
         }
@@ -117,7 +117,7 @@ namespace Spire.PdfViewer.Asp
         if(this.widget != null)
         {
           // The widget colour is cast directly to a System.Drawing colour on every read.
-          this.color = (System.Drawing.Color)(((LanvoDex.Annotations.PdfStyledAnnotationWidget)this.widget).Color);
+          this.color = (System.Drawing.Color)(this.widget.Color);
         }
         
         return this.color;
