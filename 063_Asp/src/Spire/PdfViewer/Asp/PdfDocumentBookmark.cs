@@ -226,11 +226,11 @@ namespace Spire.PdfViewer.Asp
         
         // A bookmark with no children yields null, not an empty list, and that null is cached, so
         // the source is checked again on the next read.
-        if(((PdfBookmarkCollection)(this.bookmark)).Count > 0)
+        if(this.bookmark.Count > 0)
         {
           a = new System.Collections.Generic.List<PdfDocumentBookmark>();
           
-          for(b = 0; b < ((PdfBookmarkCollection)(this.bookmark)).Count; b++)
+          for(b = 0; b < this.bookmark.Count; b++)
           {
             // Children keep the source order of the collection.
             c = ((PdfBookmarkCollection)(this.bookmark))[b];
