@@ -562,7 +562,7 @@ namespace Spire.PdfViewer.Forms
                     this.ApplyZoomPercent((int)(zoom * 100f));
                     // In single-page view the renderer is refreshed with the new factor and the
                     // control is repainted.
-                    this.currentPageView.SetZoom((double)this.zoomScale);
+                    this.currentPageView.SetZoom(this.zoomScale);
                     this.Invalidate();
                 }
             }
