@@ -326,7 +326,7 @@ namespace Spire.PdfViewer.Forms
                 this.currentPageView.Pages.Add(page);
                 this.currentPageView.SetZoom(zoomScale);
                 this.currentPageView.Viewer = this;
-                this.currentPageView.SetZoom((double)zoomScale);
+                this.currentPageView.SetZoom(zoomScale);
             }
             else
             {
@@ -334,7 +334,7 @@ namespace Spire.PdfViewer.Forms
                 this.currentPageView.Pages.Add(page);
                 this.currentPageView.SetZoom(zoomScale);
                 this.currentPageView.Viewer = this;
-                this.currentPageView.SetZoom((double)zoomScale);
+                this.currentPageView.SetZoom(zoomScale);
             }
 
             this.SetScrollBarValue(ScrollBarType.Vertical, 0f);
@@ -349,7 +349,7 @@ namespace Spire.PdfViewer.Forms
             this.currentPageView.Viewer = this;
             this.currentPageView.SetOffsetX((int)(this.currentPageView.ContentHeight * zoomScale));
             this.currentPageView.SetOffsetY((int)(this.currentPageView.ContentWidth * zoomScale));
-            this.currentPageView.SetZoom((double)zoomScale);
+            this.currentPageView.SetZoom(zoomScale);
 
             VerticalScroll.Value = 0;
             this.Invalidate();
@@ -501,7 +501,7 @@ namespace Spire.PdfViewer.Forms
 
         protected virtual void OnPrintPage(object sender, PrintPageEventArgs e)
         {
-            this.DrawPrintPage((object)e);
+            this.DrawPrintPage(e);
         }
         #endregion
     }
