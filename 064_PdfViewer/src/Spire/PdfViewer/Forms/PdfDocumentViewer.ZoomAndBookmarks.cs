@@ -25,7 +25,7 @@ namespace Spire.PdfViewer.Forms
             // The old zoom must be read before zoomScale is overwritten, because it is the
             // divisor for the rescaled scroll positions.
             float old_zoom = zoomScale;
-            float f = (float)percentage / 100.0f;
+            float f = percentage / 100.0f;
             zoomScale = f;
 
             if (!IsSwitchingView)
@@ -197,7 +197,7 @@ namespace Spire.PdfViewer.Forms
                 return;
 
             // GetPageIndexAt is zero-based, so adding 1 makes currentPage one-based.
-            currentPage = PageCache.GetPageIndexAt((double)offset, (double)zoomScale) + 1;
+            currentPage = PageCache.GetPageIndexAt((double)offset, zoomScale) + 1;
 
             bool twoPage = pageLayoutMode == PageLayoutMode.TwoPageDiscontinuous
                 ? true
