@@ -100,7 +100,7 @@ namespace Spire.PdfViewer.Wpf
                 {
                     // The widget is cast to its styled base type to reach Text, Location and
                     // Color.
-                    text = ((PdfStyledAnnotationWidget)widget).Text;
+                    text = widget.Text;
                 }
                 return text;
             }
@@ -124,7 +124,7 @@ namespace Spire.PdfViewer.Wpf
             {
                 if (widget != null)
                 {
-                    System.Drawing.PointF point = ((PdfStyledAnnotationWidget)widget).Location;
+                    System.Drawing.PointF point = widget.Location;
                     // Annotation positions are in PDF points, at 72 per inch; the convertor turns
                     // them into screen pixels, so at 96 DPI a point at (72, 144) becomes (96,
                     // 192).
@@ -144,7 +144,7 @@ namespace Spire.PdfViewer.Wpf
                 {
                     // The widget colour is converted to a drawing colour, then copied channel by
                     // channel into a WPF colour with alpha kept.
-                    System.Drawing.Color drawingColor = (System.Drawing.Color)((PdfStyledAnnotationWidget)widget).Color;
+                    System.Drawing.Color drawingColor = (System.Drawing.Color)widget.Color;
                     color = new Color()
                     {
                         A = drawingColor.A,
