@@ -144,7 +144,7 @@ namespace Spire.PdfViewer.Wpf
                     int i = 0;
                     while (i < viewer.LoadedDocument.Pages.Count)
                     {
-                        if ((PdfPageBase)viewer.LoadedDocument.Pages[i] == page)
+                        if (viewer.LoadedDocument.Pages[i] == page)
                         {
                             pageIndex = i;
                             break;
@@ -297,7 +297,7 @@ namespace Spire.PdfViewer.Wpf
                         int i = 0;
                         while (i < viewer.LoadedDocument.Pages.Count)
                         {
-                            if ((PdfPageBase)viewer.LoadedDocument.Pages[i] == page)
+                            if (viewer.LoadedDocument.Pages[i] == page)
                             {
                                 pageIndex = i;
                                 break;
