@@ -20,14 +20,13 @@ static class FontHelper
     /// </summary>
     public static FormattedText CreateFormattedText(string charcters, Typeface typeface, double fontsize, System.Windows.Media.Brush brush)
     {
-        FormattedText formattedText = new FormattedText(
+        return new FormattedText(
             charcters,
             Thread.CurrentThread.CurrentUICulture,
             System.Windows.FlowDirection.LeftToRight,
             typeface,
             fontsize,
             brush);
-        return formattedText;
     }
     /// <summary>
     /// Returns the FontStyle for the specified WpfFontStyle
