@@ -115,9 +115,7 @@ internal class PstWriter : IDisposable
 
     public PageSlot ReadShortHeader(DataBlock block)
     {
-        var slot = new PageSlot(BitConverter.ToUInt16(block.Data, 0));
-
-        return slot;
+        return new PageSlot(BitConverter.ToUInt16(block.Data, 0));
     }
 
     /// <summary>
@@ -289,9 +287,7 @@ internal class PstWriter : IDisposable
             {
                 if (layout.Header.Id() == nodeId.Id())
                 {
-                    var result = ReadPropertyList(0u, layout);
-
-                    return result;
+                    return ReadPropertyList(0u, layout);
                 }
             }
         }
