@@ -147,8 +147,7 @@ namespace RenvoNex
         protected static int ReadIndexField(byte[] A_0)
         {
             // Bytes 2-3 of an entry form the unsigned 16-bit index, so the result is 0 to 65535.
-            int num = BitConverter.ToUInt16(A_0, 2);
-            return num;
+            return BitConverter.ToUInt16(A_0, 2);
         }
         protected static SearchFlags ReadKindField(byte[] A_0)
         {
