@@ -20,9 +20,7 @@ internal partial class TextReaderBuilder : StreamCopier
         // nak is the LeaveOpen setting, nav the read-ahead size (512 by default) and nat the char
         // buffer size (64 by default).
         bufferedReader = new BufferedReader(A_0, nak, false, nav, nat);
-        TokenStreamReader result = new TokenStreamReader(new Tokenizer(bufferedReader, channel, false, nar), A_1, false);
-
-        return result;
+        return new TokenStreamReader(new Tokenizer(bufferedReader, channel, false, nar), A_1, false);
     }
 
     internal override ParseResult BeginTransform(System.IO.Stream A_0, BlockStream A_1)
