@@ -327,13 +327,11 @@ namespace Spire.PdfViewer.Wpf
         /// </summary>
         internal PdfDocumentBookmark CreateBookmark(PdfBookmark bookmark, PdfDocumentViewer viewer)
         {
-            PdfDocumentBookmark result = new PdfDocumentBookmark()
+            return new PdfDocumentBookmark()
             {
                 viewer = viewer,
                 bookmark = bookmark
             };
-
-            return result;
         }
         #endregion
 
