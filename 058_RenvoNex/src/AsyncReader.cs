@@ -116,7 +116,7 @@ internal struct Cursor {
         Cursor.Empty = new Cursor(null, -1);
     }
 }
-#if RENVONEX_CLIENT_COPIES // read result over the left-out ResponseReader2/Connection pool layer (see RenvoNex.R2.props)
+#if RENVONEX_CLIENT_COPIES // read result over the left-out ResponseReader2/Connection pool layer (see RenvoNex.Mime.props)
 internal class AsyncReader : AsyncOperationResult {
     private const ConflictResolution FinishedState = (ConflictResolution)8;
     private System.Text.StringBuilder lineBuilder;

@@ -2,7 +2,7 @@
 internal sealed partial class ConstantHolder
 {
 	// The tag -> text cache the static constructor allocates (ConstantHolder.2.cs, which declared it with GetText, is left
-	// out: R2.props).
+	// out: RenvoNex.Mime.props).
 	private static System.Collections.Hashtable cache;
 
     internal static long privirel, ten, teo, tep, teq, ter, tes, tet, teu, tev, tew, tex, tey, tez, tfa,

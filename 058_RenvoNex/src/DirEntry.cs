@@ -111,7 +111,7 @@ internal struct StorageEntryRef {
 }
 #endif
 
-#if RENVONEX_CLIENT_COPIES // TOP command of the internal Pop3Client copy, left out with it (see RenvoNex.R2.props)
+#if RENVONEX_CLIENT_COPIES // TOP command of the internal Pop3Client copy, left out with it (see RenvoNex.Mime.props)
 internal class Pop3TopCommand {
 	const string InvalidResponse = "The server returned an invalid response to the TOP command.";
 

@@ -1,5 +1,5 @@
 // EntryTable is a node chunk of the PageFile copy of the PST store (PstStore.2 / PageFile / BlockTreeReader, left out in
-// RenvoNex.R2.props); the compiled store is PstStore -> PstWriter -> DataStore.
+// RenvoNex.Mime.props); the compiled store is PstStore -> PstWriter -> DataStore.
 #if RENVONEX_PAGEFILE_COPY
 internal class EntryTable : Chunk {
     private byte formatVersion;

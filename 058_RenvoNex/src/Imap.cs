@@ -1,4 +1,4 @@
-// The slot view of the HtmlDocumentReader rendering's Book table (with MimeNode, left out by R1.props): named by nothing
+// The slot view of the HtmlDocumentReader rendering's Book table (with MimeNode, left out by RenvoNex.Outlook.props): named by nothing
 // compiled (HtmlDocumentReader only).
 #if RENVONEX_HTMLDOM
 internal struct StoreSlot
@@ -341,7 +341,7 @@ internal class ListTokenizer : System.Collections.Generic.IEnumerator<string>
     }
 }
 
-#if RENVONEX_CLIENT_COPIES // CLOSE/LIST commands of the ImapSession2 copy, left out with it (see RenvoNex.R2.props)
+#if RENVONEX_CLIENT_COPIES // CLOSE/LIST commands of the ImapSession2 copy, left out with it (see RenvoNex.Mime.props)
 internal class CloseCommandHandler
 {
     internal ImapResponseLine ExecuteClose(ImapSession2 session, int timeout)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-// RecordReader reads through the PageFile copy of the PST store (NodeResolver/PageFile, left out in RenvoNex.R2.props);
+// RecordReader reads through the PageFile copy of the PST store (NodeResolver/PageFile, left out in RenvoNex.Mime.props);
 // OutlookTaskRecord below is the task data TaskItem uses.
 #if RENVONEX_PAGEFILE_COPY
 internal class RecordReader : NodeResolver

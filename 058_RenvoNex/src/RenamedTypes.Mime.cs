@@ -12,7 +12,7 @@ global using ContainmentModeType = RenvoNex.Implementation.Webservice.Reference.
 global using BinaryPayload = RenvoNex.BinaryPayload;
 global using IndexedRecord = RenvoNex.Outlook.IndexedRecord;
 // The connect context passed through the transports' BeginConnect (SecureTransport, ServerConnection, MailConnection, SmtpTransport):
-// NetworkRequest (ServerConnection's twin, out: RenvoNex.R2.props) takes AuthContext at that place and keeps it in its connect result
+// NetworkRequest (ServerConnection's twin, out: RenvoNex.Mime.props) takes AuthContext at that place and keeps it in its connect result
 // (SendResult = PendingRequest) where ServerConnection keeps its ConnectState. NetworkRequest's own nested ConnectState (owner,
 // mechanism, credential) is ServerConnection.AuthenticationContext, not this.
 global using ConnectState = AuthContext;
@@ -79,7 +79,7 @@ global using ByDayValue = RecurrenceDay;
 // all of those are out, and the name is the web-service MeetingResponse element's class in ItemBag.)
 // The escaping text writer base: the kept converter rendering (ParserOptions, ReaderBuilder(2), TextFormatWriter,
 // ExtractionOptions.cs) names HtmlEscapingWriter (base of the compiled EncodingStreamWriter.2 and CharStreamWriter)
-// MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.R2.props).
+// MarkupWriterBase; MarkupWriterBase.cs is the same class in the other rendering and stays out (RenvoNex.Mime.props).
 global using MarkupWriterBase = HtmlEscapingWriter;
 // The character sink HtmlEscapingWriter, CharBuffer2 and TextBufferBase implement: ContainerReference is ITextSink (CharSink):
 // Write(int), Write(char[], int, int) and the full flag (MarkupWriterBase, the twin, implements CharSink with IsFull() false
@@ -96,7 +96,7 @@ global using CharsetKind = RenvoNex.Implementation.IO.Plain.TextMapping;
 // The iCalendar parameter list and parameter: NamedNodeList (with its TextProperty2 entries) is ParameterList (with
 // ParameterBase entries) in another rendering: same constructors and members in the same order (IsEmpty, FindByName = Get,
 // FilterByName, Add, AddTree = AddWithDescendants, GetEnumerator, Remove, TakeByName, ClearChildren = RemoveByName, Count,
-// Parse); the property classes of both renderings take either under its name (NamedNodeList.cs stays out, RenvoNex.R2.props).
+// Parse); the property classes of both renderings take either under its name (NamedNodeList.cs stays out, RenvoNex.Mime.props).
 global using NamedNodeList = ParameterList;
 global using TextProperty2 = ParameterBase;
 // The third rendering of the same list (OptionList.cs, left out: GetName() entries) and its property base: the property
@@ -133,7 +133,7 @@ global using CalendarDocument = TimeZoneComponent;
 // (PropertyParserBase.cs's name, beside DaylightComponent) StandardTime.
 global using StandardTime = StandardComponent;
 // The calendar property list in the CalendarProperty2 rendering: AttendeeCollection is PropertyList (AttendeeCollection.cs
-// stays out, RenvoNex.R2.props).
+// stays out, RenvoNex.Mime.props).
 global using AttendeeCollection = PropertyList;
 // The TEXT-value mark of the calendar properties (IPostalCode) under the name of the CalendarProperty2 rendering.
 global using IValueProperty = IPostalCode;
@@ -143,7 +143,7 @@ global using StartDateProperty = DtStartProperty;
 // The iCalendar DURATION value: MeetingInvitation and the TRIGGER/DURATION properties of another rendering name TimeSpanValue DurationValue.
 global using DurationValue = TimeSpanValue;
 // The message class under another rendering's name: EmailMessage (MailTemplate.2.cs, Imap.cs, DirEntry.cs, EntryCollection.2) is
-// MailMessage2 (the same class header; EmailMessage_.cs stays out, RenvoNex.R2.props).
+// MailMessage2 (the same class header; EmailMessage_.cs stays out, RenvoNex.Mime.props).
 global using EmailMessage = MailMessage2;
 // The iCalendar value helper (quote/unquote, escape/unescape, text of a value): ActionDisplayValue, Essentials and the
 // other calendar classes of that rendering name ValueEscaper FieldCodec (Unquote/Escape/Unescape, the same members).
@@ -195,10 +195,10 @@ global using IFlushListener = IRefreshable;
 global using ContentHolder = IRefreshable;
 // The iCalendar VALUE parameter: ValueDataType.2.cs is IcalValueType (same fourteen shared instances in the same order, X for
 // XValue, same unquoting constructor and GetValue); IcalValueType is kept (TriggerProperty.2, DateTimeProperty.2, TimeZoneProperty
-// and AttachmentProperty call it; Attachment2's one call mended to IcalValueType.BinaryValue), ValueDataType.2.cs out (RenvoNex.R2.props).
+// and AttachmentProperty call it; Attachment2's one call mended to IcalValueType.BinaryValue), ValueDataType.2.cs out (RenvoNex.Mime.props).
 global using ValueDataType = IcalValueType;
 // The iCalendar CN and CUTYPE parameters: CommonNameParameter (CommonNameParameter.cs) is CommonNameProperty (RenvoNex.cs) and
-// CustomerType (CustomerType.cs) is CalendarUserType, member for member; the called ones are kept, the others out (RenvoNex.R2.props).
+// CustomerType (CustomerType.cs) is CalendarUserType, member for member; the called ones are kept, the others out (RenvoNex.Mime.props).
 global using CommonNameParameter = CommonNameProperty;
 global using CustomerType = CalendarUserType;
 // SENT-BY / FMTTYPE / DELEGATED-FROM parameters: NetSpell.cs's copies (under #if RENVONEX_PARAM_COPY) are Essentials.cs's.
@@ -243,7 +243,7 @@ global using EncodingProvider = Charset;
 // members, HasPendingOutput = CanReset, the name StreamTextReader calls).
 global using CharBufferSink = IFlushable;
 // The charset record and the culture record of the other rendering (CodePageInfo.cs, Charset2.2.cs, out): CodePageLookup and Charset,
-// member for member (names in RenvoNex.R2.props).
+// member for member (names in RenvoNex.Mime.props).
 global using CodePageInfo = CodePageLookup;
 global using Charset2 = Charset;
 // The converter property value under its other rendering's name (CodeEmitter, Entry, BitPairSet, EntryHandle: same
@@ -287,7 +287,7 @@ global using CharTable2 = CharCodes;
 global using RecurrenceFrequency = RenvoNex.Implementation.Parsing.Frequency;
 global using RecurrenceEndType = RenvoNex.Implementation.Parsing.EndType;
 global using WeekdayOccurrence = NthWeekday;
-// The NetworkRequest rendering's connection-pool names (lined up with ServerConnection in RenvoNex.R2.props): CachedEntry = CacheEntry,
+// The NetworkRequest rendering's connection-pool names (lined up with ServerConnection in RenvoNex.Mime.props): CachedEntry = CacheEntry,
 // ConnectionHandle = Channel2 (its ConnectCallback delegate in CompletedEventHandlers.cs is ResolverDelegate's shape).
 global using CachedEntry = CacheEntry;
 global using ConnectionHandle = Channel2;

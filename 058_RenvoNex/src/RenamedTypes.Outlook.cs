@@ -27,7 +27,7 @@ global using CharSink = ITextSink;
 global using EscapeOptions = ICharEscaper;
 // The .msg time zone record (APPT_TIMEZONEDEF_RECUR): RecurrencePattern2 and AppointmentItem name TimeZoneDefinition
 // VTimeZoneRecord (same members: Read = Parse, FromBytes = FromRuleBytes, ZoneName = Get/SetZoneName, WriteTo = WriteComponent,
-// ConvertToLocal = ToLocalTime, LoadFrom = CopyFrom; VTimeZoneRecord.cs left out, see RenvoNex.R1.props).
+// ConvertToLocal = ToLocalTime, LoadFrom = CopyFrom; VTimeZoneRecord.cs left out, see RenvoNex.Outlook.props).
 global using VTimeZoneRecord = TimeZoneDefinition;
 // The iCalendar VTIMEZONE wrapper: TimeOfDayValue (Essentials.cs), RenvoNex.3.cs and TimeZoneCache name TimeZoneComponent2
 // TimeZoneDefinition2 (TimeZoneDefinition2.cs, left out in RenvoNex.csproj, is its copy: ctor from the VTIMEZONE component

@@ -292,7 +292,7 @@ internal sealed class GeoProperty
         return prop;
     }
 }
-#if RENVONEX_RECURRENCESET_COPY // RecurrencePattern3 is this class in the kept rendering (FilterItem rules, RecurrenceRuleCodec); see RenvoNex.R2.props
+#if RENVONEX_RECURRENCESET_COPY // RecurrencePattern3 is this class in the kept rendering (FilterItem rules, RecurrenceRuleCodec); see RenvoNex.Mime.props
 internal class RecurrenceSet
 {
     // Fields

@@ -2,7 +2,7 @@
 // EncodeBinaryRtf) and TextCodec (Decode*/ToRtfDocument/IsJpegData/EncodeRtfBinary): the same twelve static helpers in the
 // same order (HTML/RTF/text conversions over one converter pipeline each, RTF wrapping of HTML, JPEG header check,
 // \uN escaping of high bytes). Those two classes stay out of the build with their converter pipelines
-// (RenvoNex.R2.props); their callers reach these members through the aliases in RenamedTypes.Mime.cs.
+// (RenvoNex.Mime.props); their callers reach these members through the aliases in RenamedTypes.Mime.cs.
 internal sealed partial class RtfTextConverter
 {
 	// TextTransforms names

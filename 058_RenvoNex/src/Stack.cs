@@ -1,4 +1,4 @@
-// The tag-entry enumerator of the HtmlDocumentReader rendering's node (MimeNode, left out by R1.props with that rendering):
+// The tag-entry enumerator of the HtmlDocumentReader rendering's node (MimeNode, left out by RenvoNex.Outlook.props with that rendering):
 // made only from MimeNode, named by nothing compiled.
 #if RENVONEX_HTMLDOM
 internal struct TagEntryEnumerator : System.Collections.Generic.IEnumerable<TagEntry>, System.Collections.Generic.IEnumerator<TagEntry>
@@ -411,7 +411,7 @@ internal class SegmentedBuffer2
         }
     }
 }
-#if RENVONEX_CLIENT_COPIES // CAPA command of the internal Pop3Client copy, left out with it (see RenvoNex.R2.props)
+#if RENVONEX_CLIENT_COPIES // CAPA command of the internal Pop3Client copy, left out with it (see RenvoNex.Mime.props)
 internal class CapaCommand
 {
     internal CapaCommand()
