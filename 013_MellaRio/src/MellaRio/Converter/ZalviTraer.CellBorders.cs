@@ -166,7 +166,7 @@ namespace MellaRio.Converter
             if (cell.HasRichText && str.Trim().Length > 0)
             {
                 PdfMetafile image = null;
-                long key = ((long)cell.Row << 32) + (long)cell.Column;
+                long key = ((long)cell.Row << 32) + cell.Column;
                 if (!metafileCache.ContainsKey(key))
                 {
                     image = new PdfMetafile(RtfMetafileRenderer.RenderRtfToMetafile(cell.RichText.RtfText));
