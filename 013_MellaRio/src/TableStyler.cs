@@ -41,16 +41,16 @@ internal class TableStyler
         {
             return styler;
         }
-        if (((XlsWorksheet)sheet).ListObjects == null)
+        if (sheet.ListObjects == null)
         {
             return styler;
         }
-        bool empty = ((XlsWorksheet)sheet).ListObjects.Count == 0;
+        bool empty = sheet.ListObjects.Count == 0;
         if (empty)
         {
             return styler;
         }
-        styler.tables = new System.Collections.Generic.List<MellaRio.Core.IListObject>(((XlsWorksheet)sheet).ListObjects);
+        styler.tables = new System.Collections.Generic.List<MellaRio.Core.IListObject>(sheet.ListObjects);
         if (rowComparison == null)
         {
             rowComparison = new System.Comparison<IListObject>(CompareByRow);
