@@ -7,7 +7,7 @@ internal class AddressPacket : PacketBase
 	internal AddressPacket(SheetCursor A_0)
 	{
 		cursor = A_0;
-		Tag((short)251);
+		Tag(251);
 		InitializeHeader();
 	}
 
