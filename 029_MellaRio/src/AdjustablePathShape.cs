@@ -129,7 +129,7 @@ class AdjustablePathShape : ShapeRenderer4
 			base.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.BorderCallout2, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().OutlineColor, geometry);
-		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Rotation = base.Shape.getAngle();
 		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
 		base.Canvas.SetSmoothingMode(smoothingMode);
