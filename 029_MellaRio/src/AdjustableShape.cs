@@ -112,7 +112,7 @@ internal class AdjustableShape : ShapeRenderer4
             this.Shape.getSelectionHandler().OutlineColor = Color.White;
         }
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout1, left, top, width, height, this.Shape.getHandleStyle().BorderColor(), this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)this.Shape.getAngle();
+        renderer.Rotation = this.Shape.getAngle();
         renderer.Draw(this.Canvas, this.Shape, bounds);
         // Runs after the outline is rendered, so the content is painted over the shape.
         base.RenderContent();
