@@ -86,7 +86,7 @@ internal partial class Allocator : IEnumerable
                             if (numeric)
                             {
                                 double num10 = source.ToDouble();
-                                if ((num10 <= 32767.0) && (num10 >= -32768.0) && (((double)((short)num10)) == num10))
+                                if ((num10 <= 32767.0) && (num10 >= -32768.0) && ((((short)num10)) == num10))
                                 {
                                     row[j] = (short)num10;
                                 }
@@ -105,7 +105,7 @@ internal partial class Allocator : IEnumerable
                             if (numeric)
                             {
                                 double numberValue = source.ToDouble();
-                                if ((numberValue <= 2147483647.0) && (numberValue >= -2147483648.0) && (((double)((int)numberValue)) == numberValue))
+                                if ((numberValue <= 2147483647.0) && (numberValue >= -2147483648.0) && ((((int)numberValue)) == numberValue))
                                 {
                                     row[j] = (int)numberValue;
                                 }
