@@ -184,7 +184,7 @@ internal partial class Allocator
         for (int currBlock = aeca.Count - 1; currBlock >= 0; currBlock--)
         {
             Track block = aeca.BlockAt(currBlock);
-            Cell cell = block.FindEventAtOrAfter((int)column);
+            Cell cell = block.FindEventAtOrAfter(column);
             if (cell == null)
                 continue;
             if (cell.ValueKind2() != FillMode3.Blank)
