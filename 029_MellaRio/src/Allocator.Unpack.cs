@@ -100,7 +100,7 @@ internal partial class Allocator : IEnumerable
             if (index != -1)
             {
                 AttributeValue entry = this.aech.ReadEntry(index);
-                entry.SetFlagNibble((byte)0);
+                entry.SetFlagNibble(0);
             }
         }
         // After clearing, the maximum is found again from scratch, because any entry outside the
@@ -138,7 +138,7 @@ internal partial class Allocator : IEnumerable
                 entry = this.aech.GetOrAddEntry(i);
                 // A new entry gets handle 15 before its level is set.
                 entry.SetHandle(15);
-                entry.SetFlagNibble((byte)1);
+                entry.SetFlagNibble(1);
             }
             if (entry.GetFlagNibble() > this.ScrollRowIndex)
             {
@@ -166,7 +166,7 @@ internal partial class Allocator : IEnumerable
             {
                 entry = this.aech.GetOrAddEntry(i);
                 entry.SetHandle(15);
-                entry.SetFlagNibble((byte)1);
+                entry.SetFlagNibble(1);
                 entry.SetEnabled(A_2);
             }
             if (entry.GetFlagNibble() > this.ScrollRowIndex)
@@ -235,7 +235,7 @@ internal partial class Allocator : IEnumerable
                 if (index != -1)
                 {
                     Track track = this.aeca.BlockAt(index);
-                    track.SetPitch((byte)0);
+                    track.SetPitch(0);
                     track.SetHighlighted(false);
                 }
             }
