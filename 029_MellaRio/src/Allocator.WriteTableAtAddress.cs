@@ -17,7 +17,7 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, bool preserveFormat, bool replaceStrings)
 	{
 		return WriteTableFormattedFull(dataTable, insertHeaders, firstRow, firstColumn, 
-			dataTable.Rows.Count, dataTable.Columns.Count, preserveFormat, (string)null,
+			dataTable.Rows.Count, dataTable.Columns.Count, preserveFormat, null,
 			replaceStrings);
 	}
 
@@ -64,7 +64,7 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, bool preserveFormat)
 	{
 		return WriteSqlReaderFull(sqlDataReader, insertHeaders, firstRow, firstColumn,
-			preserveFormat, (string)null, false);
+			preserveFormat, null, false);
 	}
 
 	public int WriteSqlReaderFormatted(SqlDataReader sqlDataReader,  bool insertHeaders, 
@@ -110,7 +110,7 @@ internal partial class Allocator : IEnumerable
 		int firstColumn, bool preserveFormat)
 	{
 		return WriteDataReader(oleDbDataReader, insertHeaders, firstRow, firstColumn,
-			preserveFormat, (string)null, false);
+			preserveFormat, null, false);
 	}
 
 	public int WriteOleDbReader(OleDbDataReader oleDbDataReader, int firstRow, int firstColumn, bool insertHeaders)
@@ -450,7 +450,7 @@ internal partial class Allocator : IEnumerable
 		int firstRow, int firstColumn, int maxRows, int maxCols, bool preserveFormat)
 	{
 		return WriteTableFormatted(dataTable, insertHeaders, firstRow, firstColumn, 
-			maxRows, maxCols, preserveFormat, (string)null);
+			maxRows, maxCols, preserveFormat, null);
 	}
 
 	/// <summary>
