@@ -15,10 +15,10 @@ internal partial class AnimationPresetFactory
     format.SetRangeValue(2, (FormulaErrorKind)((int)4), (int)8, 0.5999938962981048);
     formats[index++] = format = new CellFormat7(workbook);
     format.Rules().vjc(true);
-    format.SetRangeValue(0, (FormulaErrorKind)4, (int)0, 0.0);
+    format.SetRangeValue(0, (FormulaErrorKind)4, 0, 0.0);
     format.PatternKind((FillPattern3)1);
-    format.SetRangeValue(1, (FormulaErrorKind)4, (int)8, 0.0);
-    format.SetRangeValue(2, (FormulaErrorKind)4, (int)8, 0.0);
+    format.SetRangeValue(1, (FormulaErrorKind)4, 8, 0.0);
+    format.SetRangeValue(2, (FormulaErrorKind)4, 8, 0.0);
     formats[index++] = format = new CellFormat7(workbook);
     format.Rules().vjc(true);
     format.SetRangeValue(0, (FormulaErrorKind)4, 0, 0.0);
@@ -47,7 +47,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(8, spr482.spr1019(spr481.spr1018(19)), (FormulaErrorKind)4, 0, 0.0);
     format.SetCustomValue(7, spr482.spr1019(spr481.spr1018(19)), (FormulaErrorKind)4, 0, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(19)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -104,7 +104,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(8, spr482.spr1019(spr481.spr1018(0)), (FormulaErrorKind)4, 0, 0.0);
     format.SetCustomValue(7, spr482.spr1019(spr481.spr1018(0)), (FormulaErrorKind)4, 0, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(0)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -157,7 +157,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(8, spr482.spr1019(spr481.spr1018(5)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(7, spr482.spr1019(spr481.spr1018(5)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(5)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -206,7 +206,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(1)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(0, spr482.spr1019(spr481.spr1018(1)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(1)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -255,7 +255,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(19)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(0, spr482.spr1019(spr481.spr1018(19)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(19)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -304,7 +304,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(2)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(0, spr482.spr1019(spr481.spr1018(2)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(2)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -353,7 +353,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(18)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(0, spr482.spr1019(spr481.spr1018(18)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(18)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -402,7 +402,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(1)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(0, spr482.spr1019(spr481.spr1018(1)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(1)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -433,7 +433,7 @@ internal partial class AnimationPresetFactory
     format.SetRangeValue(0, (FormulaErrorKind)4, 1, 0.0);
     formats[index++] = format = new CellFormat7(workbook);
     format.Rules().vjc(true);
-    format.SetRangeValue(0, (FormulaErrorKind)4, (int)1, 0.0);
+    format.SetRangeValue(0, (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(5, spr482.spr1019(spr481.spr1018(9)), (FormulaErrorKind)4, 1, 0.0);
     formats[index++] = format = new CellFormat7(workbook);
     format.Rules().vjc(true);
@@ -450,7 +450,7 @@ internal partial class AnimationPresetFactory
     format.SetCustomValue(8, spr482.spr1019(spr481.spr1018(9)), (FormulaErrorKind)4, 1, 0.0);
     format.SetCustomValue(7, spr482.spr1019(spr481.spr1018(9)), (FormulaErrorKind)4, 1, 0.0);
     NamedStyle style = new NamedStyle(workbook.rix(), spr482.spr1019(spr481.spr1018(9)));
-    style.AddEntry((CommentKind)0, 1, formats[6]);
+    style.AddEntry(0, 1, formats[6]);
     style.AddEntry((CommentKind)9, 1, formats[5]);
     style.AddEntry((CommentKind)10, 1, formats[4]);
     style.AddEntry((CommentKind)8, 1, formats[3]);
