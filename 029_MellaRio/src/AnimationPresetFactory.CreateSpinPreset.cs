@@ -47,7 +47,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 7, 0.3999755851924192);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 7, 0.3999755851924192);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -102,7 +102,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 8, 0.3999755851924192);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 8, 0.3999755851924192);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -157,7 +157,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(0, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 9, 0.3999755851924192);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 9, 0.3999755851924192);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -222,7 +222,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -287,7 +287,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -352,7 +352,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -417,7 +417,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
@@ -482,7 +482,7 @@ internal partial class AnimationPresetFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		format.SetCustomValue(7, RecordTableEnumerator.b("", stringKey), (FormulaErrorKind)4, 0, 0.0);
 		NamedStyle style = new NamedStyle(workbook.rix(), RecordTableEnumerator.b("", stringKey));
-		style.AddEntry((CommentKind)0, 1, formats[6]);
+		style.AddEntry(0, 1, formats[6]);
 		style.AddEntry((CommentKind)9, 1, formats[5]);
 		style.AddEntry((CommentKind)10, 1, formats[4]);
 		style.AddEntry((CommentKind)8, 1, formats[3]);
