@@ -87,7 +87,7 @@ internal class ApproximateMath
 			return 1.0 / Power(value, 0.0 - exponent);
 		}
 		int num = (int)exponent;
-		if (exponent == (double)num)
+		if (exponent == num)
 		{
 			return IntegerPower(value, num);
 		}
@@ -146,7 +146,7 @@ internal class ApproximateMath
 		}
 		// Zero, one and negative digits use scaled half-away-from-zero rounding. For value 1234
 		// and digits -2, num = 0.01 and the result is Floor(12.84) / 0.01 = 1200.
-		double num = Math.Pow(10.0, (double)digits);
+		double num = Math.Pow(10.0, digits);
 		if (value > 0.0)
 		{
 			return Math.Floor(value * num + 0.5) / num;
@@ -266,7 +266,7 @@ internal class ApproximateMath
 			{
 				return true;
 			}
-			return second is ErrorValue2 ? second : (object)false;
+			return second is ErrorValue2 ? second : false;
 		}
 		if (first is ErrorValue2)
 		{
@@ -473,7 +473,7 @@ internal class ApproximateMath
 		{
 			return ErrorValue2.Num;
 		}
-		double num3 = Math.Pow(10.0, (double)num2);
+		double num3 = Math.Pow(10.0, num2);
 		num *= num3;
 		// Values that fit in an int are first rounded to 15 significant digits, so binary residue
 		// such as 2.9999999999999996 does not floor down to 2.
@@ -528,7 +528,7 @@ internal class ApproximateMath
 		{
 			return ErrorValue2.Num;
 		}
-		double num3 = Math.Pow(10.0, (double)num2);
+		double num3 = Math.Pow(10.0, num2);
 		num *= num3;
 		if (num < 2147483647.0 && num > -2147483648.0)
 		{
