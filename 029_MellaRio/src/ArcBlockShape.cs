@@ -33,14 +33,14 @@ internal class ArcBlockShape : ShapeRenderer7 {
 
         for (int i = 0; i < 8; i++) {
             points[0] = new PointF(
-                (float)(int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians(i * 45)) * width / 2d),
-                (float)(int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians(i * 45)) * height / 2d));
+                (int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians(i * 45)) * width / 2d),
+                (int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians(i * 45)) * height / 2d));
             points[2] = new PointF(
-                (float)(int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians((i + 1) * 45)) * width / 2d),
-                (float)(int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians((i + 1) * 45)) * height / 2d));
+                (int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians((i + 1) * 45)) * width / 2d),
+                (int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians((i + 1) * 45)) * height / 2d));
             points[1] = new PointF(
-                (float)(int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians(22.5 + i * 45)) * innerWidth / 2d),
-                (float)(int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians(22.5 + i * 45)) * innerHeight / 2d));
+                (int)(x + width / 2f + Math.Cos(AngleConverter3.ToRadians(22.5 + i * 45)) * innerWidth / 2d),
+                (int)(y + height / 2f - Math.Sin(AngleConverter3.ToRadians(22.5 + i * 45)) * innerHeight / 2d));
             path.AddLine(points[0], points[1]);
             path.AddLine(points[1], points[2]);
         }
