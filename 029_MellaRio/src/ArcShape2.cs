@@ -71,7 +71,7 @@ internal class ArcShape2 : ShapeRenderer4
 		// The 21600 x 21600 coordinate space is scaled to the shape bounds when rendered.
 		PathGeometry2 geometry = new PathGeometry2(Vertices, ArcShape2.SegmentInfo, ArcShape2.Guides, this.adjustValues, null, 21600, 21600, UnsetValue, UnsetValue, ArcShape2.Handles);
 		ShapeRenderer9 autoshape = new ShapeRenderer9(ShapeKind3.BentConnector3, num, num2, num3, num4, this.Shape.getHandleStyle().BorderColor(), this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, geometry);
-		autoshape.Rotation = (float)this.Shape.getAngle();
+		autoshape.Rotation = this.Shape.getAngle();
 		autoshape.FlipHorizontal = this.Shape.getIsHidden();
 		autoshape.FlipVertical = this.Shape.getIsLocked();
 		autoshape.Draw(this.Canvas, this.Shape, bounds);
@@ -109,7 +109,7 @@ internal class RightTriangleShape : ShapeRenderer4
         RectangleF bounds = new RectangleF((float)num, (float)num2, (float)w, (float)h);
         PathGeometry2 geometry = new PathGeometry2(RightTriangleShape.Vertices, RightTriangleShape.SegmentInfo, null, null, null, 21600, 21600, RightTriangleShape.UnsetValue, RightTriangleShape.UnsetValue, RightTriangleShape.Handles);
         ShapeRenderer9 autoshape = new ShapeRenderer9(ShapeKind3.BentConnector2, num, num2, w, h, this.Shape.getHandleStyle().BorderColor(), this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, geometry);
-        autoshape.Rotation = (float)this.Shape.getAngle();
+        autoshape.Rotation = this.Shape.getAngle();
         autoshape.FlipHorizontal = this.Shape.getIsHidden();
         autoshape.FlipVertical = this.Shape.getIsLocked();
         autoshape.Draw(this.Canvas, this.Shape, bounds);
