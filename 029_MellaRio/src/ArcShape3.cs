@@ -144,8 +144,8 @@ internal class ArcShape3 : ShapeRenderer4
 		}
 		// Adjustments are in 1/21600 units of the bounds; Math.Abs keeps the fit test meaningful
 		// for negative values.
-		float width = Math.Abs((float)rect.Width * ((float)num5 / 21600f));
-		float height = Math.Abs((float)rect.Height * ((float)num6 / 21600f));
+		float width = Math.Abs((float)rect.Width * (num5 / 21600f));
+		float height = Math.Abs((float)rect.Height * (num6 / 21600f));
 		Pen myPen = GraphicsHelper.CreatePen(Shape.arxi());
 		// The plain rectangle is used only when both adjustments are positive and their scaled
 		// sizes fit the bounds; for example, 1350 on a 216-wide shape gives 13.5, which fits. Zero
@@ -203,7 +203,7 @@ internal class ArcShape3 : ShapeRenderer4
 		{
 			rect.X += num;
 		}
-		else if (Shape.getStartCap() == (ShapeStyleKind)0 || Shape.getStartCap() == (ShapeStyleKind)8)
+		else if (Shape.getStartCap() == 0 || Shape.getStartCap() == (ShapeStyleKind)8)
 		{
 			rect.Width -= num;
 		}
