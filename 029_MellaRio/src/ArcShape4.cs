@@ -136,7 +136,7 @@ internal class ArcShape4 : ShapeRenderer4
 			base.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.Arc, num, num2, w, h, base.Shape.getHandleStyle().BorderColor(), base.Shape.getHandleStyle().BorderWidth(), base.Shape.getSelectionHandler().OutlineColor, shapePath);
-		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Rotation = base.Shape.getAngle();
 		shapeRenderer.Draw(base.Canvas, base.Shape, bounds);
 		// Content is drawn after the shape so it sits on top.
 		base.RenderContent();
