@@ -42,7 +42,7 @@ internal class Area3DPtg : AreaPtg, IFormulaRenderer, IRangeResolver
     }
 
     public Area3DPtg(Area3DPtg token)
-        : base((AreaPtg)token)
+        : base(token)
     {
         this.m_sheetIndex = token.m_sheetIndex;
     }
