@@ -265,7 +265,7 @@ internal sealed class ArrayCloner
 		ColumnInfoRecord[] array = new ColumnInfoRecord[num];
 		for (int i = 0; i < num; i++)
 		{
-			array[i] = (ColumnInfoRecord)CloneObject((System.ICloneable)source[i]);
+			array[i] = (ColumnInfoRecord)CloneObject(source[i]);
 		}
 		return array;
 	}
