@@ -698,7 +698,7 @@ internal partial struct ArrayConstantReader
         }
 
         if (primaryFramed && topPrintGridlines)
-            LayoutTicks(A_0.RulerTopHost(), extentHigh, extentLow, A_0.ViewModeValue(), (float)bounds.Width, primaryFramed, segments.SegmentAt(0), topCenterVertically, topPrintComments, topPrintGridlines);
+            LayoutTicks(A_0.RulerTopHost(), extentHigh, extentLow, A_0.ViewModeValue(), bounds.Width, primaryFramed, segments.SegmentAt(0), topCenterVertically, topPrintComments, topPrintGridlines);
         if (IsLineBreak(A_0.ViewModeValue()))
             ChartPainter.RenderSeriesLayout(canvas, segments, bounds, segments.MaxSegmentCount(), primaryGridlines, primaryDraft, primaryCenter, primaryComments, topPrintGridlines, topDraftQuality, topCenterVertically, topPrintComments);
 
