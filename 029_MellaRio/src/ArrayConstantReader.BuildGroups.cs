@@ -11,7 +11,7 @@ internal partial struct ArrayConstantReader
 		PagePreview xlctexdat = axis.Owner2();
 		ArrayList keys = axis.values;
 		ArrayList arraylist;
-		if ((int)axis.Mode2() != 0)
+		if (axis.Mode2() != 0)
 		{
 			arraylist = xlctexdat.PageListHost().SecondaryList;
 		}
@@ -89,7 +89,7 @@ internal partial struct ArrayConstantReader
 				{
 					ModelNode cachevalue = (ModelNode)arraylist[num8];
 					int num10 = ToNumericValue(cachevalue.GetValue(), axis.Owner2().IsDirty());
-					node.SetScaleFactor((double)num10);
+					node.SetScaleFactor(num10);
 				}
 			}
 		}
@@ -98,11 +98,11 @@ internal partial struct ArrayConstantReader
 		sorted.Sort();
 		if (axis.CenterVertically())
 		{
-			axis.Offset((double)LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[sorted.Count - 1], xlctexdat.IsDirty()));
+			axis.Offset(LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[sorted.Count - 1], xlctexdat.IsDirty()));
 		}
 		if (axis.PrintComments())
 		{
-			axis.BottomMargin((double)LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
+			axis.BottomMargin(LabelRenderer.TruncateToUnit(axis.Kind(), (int)sorted[0], xlctexdat.IsDirty()));
 		}
 		if (axis.ShowGridLines())
 		{
@@ -129,9 +129,9 @@ internal partial struct ArrayConstantReader
 		int num = 28;
 		for (int num2 = 0; num2 < values.Count - 1; num2++)
 		{
-			DateTime now = LabelRenderer.SerialToDate((double)(int)values[num2], isDirty);
-			DateTime maxDate = LabelRenderer.SerialToDate((double)(int)values[num2 + 1], isDirty);
-			if (now.AddDays((double)num) > maxDate)
+			DateTime now = LabelRenderer.SerialToDate((int)values[num2], isDirty);
+			DateTime maxDate = LabelRenderer.SerialToDate((int)values[num2 + 1], isDirty);
+			if (now.AddDays(num) > maxDate)
 			{
 				result = ValueRange.Days;
 			}
