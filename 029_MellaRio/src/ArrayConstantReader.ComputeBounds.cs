@@ -11,7 +11,7 @@ internal partial struct ArrayConstantReader
         // The inner loops stop at the first series whose kind differs from A_0[0], so this sort
         // must bring series of the first series' kind to the front. A_0 must hold at least one
         // series, because element 0 is read without a check.
-        A_0.Sort((IComparer)comparer);
+        A_0.Sort(comparer);
         A_1 = 0d;
         A_2 = 0d;
         ChartSeries2 first = (ChartSeries2)A_0[0];
@@ -22,7 +22,7 @@ internal partial struct ArrayConstantReader
             {
                 // Bounds follow the running total down the series at each index. For example,
                 // values 3, -5 and 4 give running totals 3, -2 and 2, so the range is -2 to 3.
-                int groupCount = MaxGroupWidth((IList)A_0);
+                int groupCount = MaxGroupWidth(A_0);
                 bool isFirst = true;
                 for (int index = 0; index < groupCount; index++)
                 {
@@ -67,7 +67,7 @@ internal partial struct ArrayConstantReader
                 // values or no nonzero values. Only a one-signed set lets a bound move off its
                 // starting 0.
                 int sign = ClassifyCollection(A_0);
-                int groupCount = MaxGroupWidth((IList)A_0);
+                int groupCount = MaxGroupWidth(A_0);
                 bool isFirst = true;
                 for (int index = 0; index < groupCount; index++)
                 {
@@ -154,7 +154,7 @@ internal partial struct ArrayConstantReader
             found = true;
             if (first.IsStringOperator())
             {
-                int groupCount = MaxGroupWidth((IList)A_0);
+                int groupCount = MaxGroupWidth(A_0);
                 for (int index = 0; index < groupCount; index++)
                 {
                     // lowest and highest start at 0, so the range always includes 0. Null points
@@ -209,7 +209,7 @@ internal partial struct ArrayConstantReader
             }
             else
             {
-                int groupCount = MaxGroupWidth((IList)A_0);
+                int groupCount = MaxGroupWidth(A_0);
                 for (int index = 0; index < groupCount; index++)
                 {
                     double absoluteTotal = 0d;
