@@ -112,7 +112,7 @@ internal partial struct ArrayConstantReader
 			return;
 		}
 
-		System.Drawing.SizeF maxLabelSize = new System.Drawing.SizeF(preview.Width() * 0.2f, (float)preview.Height());
+		System.Drawing.SizeF maxLabelSize = new System.Drawing.SizeF(preview.Width() * 0.2f, preview.Height());
 		bool showHorizontal = preview.HorizontalBar().Scaling() != Alignment6.None;
 		bool showVertical = preview.VerticalBar().Scaling() != Alignment6.None;
 
