@@ -60,7 +60,7 @@ internal partial struct ArrayConstantReader
                 crossing = lower;
             }
 
-            axis.Minimum((double)crossing);
+            axis.Minimum(crossing);
             if (invert)
             {
                 // Counts steps from lower to crossing. For example, with 4 of 8 steps, start 10
