@@ -14,7 +14,7 @@ internal partial struct ArrayConstantReader
     {
         PagePreview chartAxis = axis.Owner2();
         float height = 0.0f;
-        string formatText = LabelRenderer.FormatAxisValue(axis, (object)axis.LeftMargin());
+        string formatText = LabelRenderer.FormatAxisValue(axis, axis.LeftMargin());
         SizeF size = new SizeF(rect.Width, rect.Height);
         bool vert = axis.Painter().IsFocused();
         Size sz =
