@@ -152,11 +152,11 @@ internal partial struct ArrayConstantReader
 			string text;
 			if (useNumberFormat)
 			{
-				text = CellTextRenderer.FormatValue(owner.RendererHost(), (object)value, numberFormat, linkedToSource);
+				text = CellTextRenderer.FormatValue(owner.RendererHost(), value, numberFormat, linkedToSource);
 			}
 			else
 			{
-				text = LabelRenderer.FormatAxisValue(axis, (object)value);
+				text = LabelRenderer.FormatAxisValue(axis, value);
 			}
 
 			Size available = new Size(axis.Owner2().Width(), axis.Owner2().Height());
