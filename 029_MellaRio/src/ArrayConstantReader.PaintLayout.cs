@@ -42,7 +42,7 @@ internal partial struct ArrayConstantReader
         ChartSeries2 secondaryFirst = new ChartSeries2(preview, null, PatternKind2.Kind14);
         if (secondary.Count > 0)
         {
-            secondaryFirst = (ChartSeries2)secondary.SegmentAt(0);
+            secondaryFirst = secondary.SegmentAt(0);
         }
 
         bool primaryFramed = IsFrameKind(primaryFirst.LastToken());
