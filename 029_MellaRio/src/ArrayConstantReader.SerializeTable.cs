@@ -204,6 +204,6 @@ internal partial struct ArrayConstantReader {
             return;
         }
         LayoutSettings settings = line.Ends();
-        settings.Width((double)value);
+        settings.Width(value);
     }
 }
