@@ -613,10 +613,10 @@ internal partial class ArrayNode : ScaledNumberWriter
 			{
 				text.Append('-');
 			}
-			written = AppendNumberText(output, ((ValueWriterBase)igr).Format(settings, TypeCode.Double, whole), text, 0);
+			written = AppendNumberText(output, igr.Format(settings, TypeCode.Double, whole), text, 0);
 			negative = false;
 		}
-		written = AppendNumberText(output, ((ValueWriterBase)igt).Format(settings, TypeCode.Double, negative ? -numerator : numerator), text, written);
+		written = AppendNumberText(output, igt.Format(settings, TypeCode.Double, negative ? -numerator : numerator), text, written);
 		text.Append('/');
 		if (igu != null)
 		{
@@ -627,7 +627,7 @@ internal partial class ArrayNode : ScaledNumberWriter
 	private void WriteWhole(ParseSettings settings, double value, StyledText output, StringBuilder text)
 	{
 		output.SetAttributes(igw);
-		AppendNumberText(output, ((ValueWriterBase)igs).Format(settings, TypeCode.Double, value), text, 0);
+		AppendNumberText(output, igs.Format(settings, TypeCode.Double, value), text, 0);
 		output.SetText(ProtectionLevel.Content, text.ToString().ToCharArray());
 	}
 	private int FindDenominator(double fraction)
