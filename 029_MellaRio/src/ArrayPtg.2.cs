@@ -306,8 +306,8 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
     public ByteBuffer Serialize()
     {
         ByteBuffer arrayData = new ByteBuffer(false);
-        arrayData.WriteByte((byte)MaxColIndex);
-        arrayData.WriteBytes(BitConverter.GetBytes((ushort)MaxRowIndex));
+        arrayData.WriteByte(MaxColIndex);
+        arrayData.WriteBytes(BitConverter.GetBytes(MaxRowIndex));
 
         for (int i = Data.GetLowerBound(0); i <= Data.GetUpperBound(0); i++)
         {
@@ -454,7 +454,7 @@ class ArrayPtg : Ptg, AttributeToken, ICloneable
                 cons = cons + ((Data[i, j] is string) ? '"' + Data[i, j].ToString() + '"' : Data[i, j]);
                 cons += operandsSeparator;
             }
-            cons = cons + ((Data[i, j] is string) ? '"' + Data[i, j].ToString() + '"' : Data[i, (int)MaxColIndex]);
+            cons = cons + ((Data[i, j] is string) ? '"' + Data[i, j].ToString() + '"' : Data[i, MaxColIndex]);
             if (i != MaxRowIndex)
             {
                 cons += arrayRowSeparator;
