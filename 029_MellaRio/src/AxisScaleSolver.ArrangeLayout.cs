@@ -818,7 +818,7 @@ internal partial class AxisScaleSolver
 
         if (!DrawingUtils.IsDegenerate(rect) && primaryRotated && titleGridlines)
         {
-            SolveTicks(view.GetTitleBox(), maximum, minimum, view.GetChartType(), (float)rect.Width, primaryRotated,
+            SolveTicks(view.GetTitleBox(), maximum, minimum, view.GetChartType(), rect.Width, primaryRotated,
                 series.ElementAt(0), titleCentered, titleComments, titleGridlines);
         }
 
