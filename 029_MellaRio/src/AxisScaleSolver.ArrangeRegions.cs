@@ -103,7 +103,7 @@ internal partial class AxisScaleSolver {
         if (!firstGroup.IsLogicalType() && !secondGroup.IsLogicalType()) {
             return;
         }
-        labelLimit = new System.Drawing.SizeF(chart.Width * 0.3f, (float)(chart.get_Height()));
+        labelLimit = new System.Drawing.SizeF(chart.Width * 0.3f, (chart.get_Height()));
         showXLabels = chart.GetXAxis().Scaling() != Alignment6.None;
         showYLabels = chart.GetYAxis().Scaling() != Alignment6.None;
         if (chart.GetPlotArea().IsVisible()) {
