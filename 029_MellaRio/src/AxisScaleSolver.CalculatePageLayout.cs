@@ -20,7 +20,7 @@ internal partial class AxisScaleSolver
 
 		view = layout.Model();
 		spacing = 0f;
-		text = CellRenderer3.FormatAxisLabel(layout, (object)layout.LeftMargin());
+		text = CellRenderer3.FormatAxisLabel(layout, layout.LeftMargin());
 		area = new System.Drawing.SizeF((float)bounds.Width, (float)bounds.Height);
 		rotatable = layout.Renderer().IsFocused();
 		textSize = TextMeasure.MeasureRotatedText(view.GetRenderContext(), text, 0, layout.Renderer().TextFont(), area, (PatternKind)1, (PatternKind)1);
