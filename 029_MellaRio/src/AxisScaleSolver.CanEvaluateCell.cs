@@ -218,7 +218,7 @@ internal partial class AxisScaleSolver {
             }
             for (int index = 1; index <= maxCount; index++)
             {
-                TreeNode3 range = new TreeNode3(null, (object)index);
+                TreeNode3 range = new TreeNode3(null, index);
                 range.IsLocked(false);
                 range.Value = text;
                 columnRanges.Add(range);
