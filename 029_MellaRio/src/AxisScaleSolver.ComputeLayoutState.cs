@@ -94,7 +94,7 @@ internal partial class AxisScaleSolver {
             return;
         }
 
-        int count = GetLargestCount((IList)elements.InnerElements());
+        int count = GetLargestCount(elements.InnerElements());
         // A crossing between categories, or printing, adds one slot to the category count.
         if (source.IsBetweenCategories() || view.IsPrinting())
         {
