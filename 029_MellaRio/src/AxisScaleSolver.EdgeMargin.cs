@@ -269,7 +269,7 @@ internal partial class AxisScaleSolver
 
     // Category axes size themselves from the largest element count; one slot is added when the
     // view has a width or is printing.
-    int count = AxisScaleSolver.GetLargestCount((IList) elements.InnerElements());
+    int count = AxisScaleSolver.GetLargestCount(elements.InnerElements());
     if (view.GetWidth() != 0 || view.IsPrinting())
       ++count;
     int first = 1;
