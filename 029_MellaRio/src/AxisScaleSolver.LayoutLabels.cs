@@ -201,7 +201,7 @@ internal partial class AxisScaleSolver
     {
         labels.Clear();
         ChartView view = layout.Model();
-        int count = GetLargestCount((IList)series.InnerElements());
+        int count = GetLargestCount(series.InnerElements());
         // This branch hands the work to LayoutColumn and returns, so the category numbering below
         // is skipped.
         if (IsDigitOrNewlineCode(kind) && !layout.isPrinting)
@@ -210,7 +210,7 @@ internal partial class AxisScaleSolver
             layout.PrintComments();
             double minimum;
             double maximum;
-            bool hasValues = ComputeExtremes((IList)series.InnerElements(), out minimum, out maximum, layout);
+            bool hasValues = ComputeExtremes(series.InnerElements(), out minimum, out maximum, layout);
             LayoutColumn(canvas, layout, maximum, minimum, hasValues, labels, kind, bounds, true, series.ElementAt(0));
             return;
         }
@@ -235,7 +235,7 @@ internal partial class AxisScaleSolver
             layout.CenterVertically();
             layout.PrintComments();
             double lower;
-            ComputeExtremes((IList)secondary.InnerElements(), out lower, out limit, layout);
+            ComputeExtremes(secondary.InnerElements(), out lower, out limit, layout);
             limit = Math.Ceiling(limit);
         }
         else
@@ -249,7 +249,7 @@ internal partial class AxisScaleSolver
             return;
         }
         ArrayList groups;
-        if ((int)layout.Connection() != 0)
+        if (layout.Connection() != 0)
         {
             groups = view.GetDataSeries().SecondGroups();
         }
@@ -273,7 +273,7 @@ internal partial class AxisScaleSolver
                 {
                     // Points are given x positions from 1 in order, matching category labels
                     // numbered from 1.
-                    group.lcu().ncx(pointIndex).Weight((double)(pointIndex + 1));
+                    group.lcu().ncx(pointIndex).Weight((pointIndex + 1));
                 }
             }
         }
@@ -299,7 +299,7 @@ internal partial class AxisScaleSolver
                 ChartSeriesGroup group = primary.ElementAt(seriesIndex);
                 for (int pointIndex = 0; pointIndex < group.lcu().Count; pointIndex++)
                 {
-                    group.lcu().ncx(pointIndex).Weight((double)(pointIndex + 1));
+                    group.lcu().ncx(pointIndex).Weight((pointIndex + 1));
                 }
             }
         }
@@ -307,7 +307,7 @@ internal partial class AxisScaleSolver
         {
             // Kind 44 is numbered by the point count of the first series tagged 0, not by the
             // largest series.
-            for (int value = 1; value <= primary.FindFirstByTag((PatternKind2)0).PointsRef().Count; value++)
+            for (int value = 1; value <= primary.FindFirstByTag(0).PointsRef().Count; value++)
             {
                 labels.Add(value);
                 groups.Add(new TreeNode3(null, value));
@@ -322,7 +322,7 @@ internal partial class AxisScaleSolver
         }
         else
         {
-            layout.LowerLimit((double)count);
+            layout.LowerLimit(count);
         }
         layout.LowerBound(1.0);
         layout.UpperBound(layout.TopMargin() / 2.0);
@@ -334,14 +334,14 @@ internal partial class AxisScaleSolver
     /// </summary>
     private static void CollectLabelValues(ChartLayout layout)
     {
-        if ((int)layout.PrimaryScale() != 0)
+        if (layout.PrimaryScale() != 0)
         {
             return;
         }
         ChartView view = layout.Model();
         ArrayList groups;
         ArrayList[] buckets;
-        if ((int)layout.Connection() != 0)
+        if (layout.Connection() != 0)
         {
             groups = view.GetDataSeries().SecondGroups();
             buckets = view.GetDataSeries().SecondBuckets();
