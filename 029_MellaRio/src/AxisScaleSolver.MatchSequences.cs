@@ -91,16 +91,16 @@ internal partial class AxisScaleSolver
             maximum = layout.IsUpdating() ? DrawingUtils.Log10Value(layout.LeftMargin()) : layout.LeftMargin();
         }
 
-        if (!AllItemsMatch((IList)firstRows))
+        if (!AllItemsMatch(firstRows))
         {
             return false;
         }
-        return AllItemsMatch((IList)secondRows);
+        return AllItemsMatch(secondRows);
     }
 
     internal static void GetExtents(ArrayList rows, out double minimum, out double maximum, ChartLayout layout)
     {
-        ArrayList groups = PartitionGroups((IList)rows);
+        ArrayList groups = PartitionGroups(rows);
         minimum = 0d;
         maximum = 0d;
         for (int index = 0; index < groups.Count; index++)
