@@ -45,7 +45,7 @@ internal partial class AxisScaleSolver
 			PatternKind2 value = item.NextToken();
 			switch (value)
 			{
-			case (PatternKind2)0:
+			case 0:
 			case (PatternKind2)14:
 			case (PatternKind2)37:
 			case (PatternKind2)40:
@@ -140,10 +140,10 @@ internal partial class AxisScaleSolver
 					A_0.GetYAxis().Scroller().SetLabel("");
 					A_0.GetLegend().IsVisible(false);
 					A_0.GetLegend().Scroller().SetLabel("");
-					A_0.GetYAxis().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetYAxis().TertiaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetLegend().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetLegend().TertiaryAxis().SetAlignment((TextAlign)0);
+					A_0.GetYAxis().SecondaryAxis().SetAlignment(0);
+					A_0.GetYAxis().TertiaryAxis().SetAlignment(0);
+					A_0.GetLegend().SecondaryAxis().SetAlignment(0);
+					A_0.GetLegend().TertiaryAxis().SetAlignment(0);
 				}
 				else
 				{
@@ -151,10 +151,10 @@ internal partial class AxisScaleSolver
 					A_0.GetXAxis().Scroller().SetLabel("");
 					A_0.GetTitleBox().IsVisible(false);
 					A_0.GetTitleBox().Scroller().SetLabel("");
-					A_0.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetTitleBox().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetTitleBox().TertiaryAxis().SetAlignment((TextAlign)0);
+					A_0.GetXAxis().SecondaryAxis().SetAlignment(0);
+					A_0.GetXAxis().TertiaryAxis().SetAlignment(0);
+					A_0.GetTitleBox().SecondaryAxis().SetAlignment(0);
+					A_0.GetTitleBox().TertiaryAxis().SetAlignment(0);
 				}
 			}
 			else if (kind == (PatternKind2)57 || kind == (PatternKind2)59)
@@ -165,16 +165,16 @@ internal partial class AxisScaleSolver
 					A_0.GetYAxis().PrimaryScale((Orientation2)1);
 					A_0.GetYAxis().Scroller().SetLabel("");
 					A_0.GetLegend().Scroller().SetLabel("");
-					A_0.GetYAxis().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetYAxis().TertiaryAxis().SetAlignment((TextAlign)0);
+					A_0.GetYAxis().SecondaryAxis().SetAlignment(0);
+					A_0.GetYAxis().TertiaryAxis().SetAlignment(0);
 				}
 				else
 				{
 					A_0.GetXAxis().PrimaryScale((Orientation2)1);
 					A_0.GetXAxis().Scroller().SetLabel("");
 					A_0.GetTitleBox().Scroller().SetLabel("");
-					A_0.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
-					A_0.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
+					A_0.GetXAxis().SecondaryAxis().SetAlignment(0);
+					A_0.GetXAxis().TertiaryAxis().SetAlignment(0);
 				}
 			}
 			else if (kind == (PatternKind2)12)
