@@ -265,7 +265,7 @@ internal partial struct BarChartLayout
 				if (bar.Y < plotArea.Y)
 				{
 					bar.Height -= plotArea.Y - bar.Y;
-					bar.Y = (float)plotArea.Y;
+					bar.Y = plotArea.Y;
 				}
 				// One pixel of overshoot below the plot is tolerated before clipping.
 				if (bar.Bottom > plotArea.Bottom + 1)
@@ -278,7 +278,7 @@ internal partial struct BarChartLayout
 					if (bar.X < plotArea.X)
 					{
 						bar.Width -= plotArea.X - bar.X;
-						bar.X = (float)plotArea.X;
+						bar.X = plotArea.X;
 					}
 					else if (bar.Right > plotArea.Right)
 					{
