@@ -234,7 +234,7 @@ internal partial struct BarChartLayout
 		int magnitude = magnitudeX > magnitudeY ? magnitudeX : magnitudeY;
 
 		if (magnitude > 4)
-			tension *= (float)Math.Pow(10.0, (double)(4 - magnitude));
+			tension *= (float)Math.Pow(10.0, (4 - magnitude));
 
 		canvas.DrawCurve(pen, points, tension);
 	}
