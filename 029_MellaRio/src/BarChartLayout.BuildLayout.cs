@@ -275,7 +275,7 @@ internal partial struct BarChartLayout
                 if (barRect.Y < bounds.Y)
                 {
                     barRect.Height -= bounds.Y - barRect.Y;
-                    barRect.Y = (float)bounds.Y;
+                    barRect.Y = bounds.Y;
                 }
 
                 // A one-pixel tolerance below the plot bottom is allowed before clipping.
@@ -291,7 +291,7 @@ internal partial struct BarChartLayout
                     if (barRect.X < bounds.X)
                     {
                         barRect.Width -= bounds.X - barRect.X;
-                        barRect.X = (float)bounds.X;
+                        barRect.X = bounds.X;
                     }
                     else if (barRect.Right > bounds.Right)
                     {
