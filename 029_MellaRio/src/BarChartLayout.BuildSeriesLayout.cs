@@ -337,7 +337,7 @@ internal partial struct BarChartLayout
                     // the first's, so the down-bar format is used; otherwise the up-bar format.
                     if (first <= last)
                     {
-                        bar.Width = (float)barWidth;
+                        bar.Width = barWidth;
                         bar.Height = last - first;
                         bar.X = center - bar.Width / 2f;
                         bar.Y = first;
@@ -345,7 +345,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        bar.Width = (float)barWidth;
+                        bar.Width = barWidth;
                         bar.Height = first - last;
                         bar.X = center - bar.Width / 2f;
                         bar.Y = last;
