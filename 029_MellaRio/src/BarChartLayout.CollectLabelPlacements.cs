@@ -21,8 +21,8 @@ internal partial struct BarChartLayout
         ChartSeries2 firstSeries = preview.PageListHost().FindFirst(axisKind);
         if (firstSeries != null)
         {
-            overlap = (float) firstSeries.Overlap() / 100f;
-            gapWidth = (float) firstSeries.GapWidth() / 100f;
+            overlap = firstSeries.Overlap() / 100f;
+            gapWidth = firstSeries.GapWidth() / 100f;
         }
         LogarithmicAxis categoryAxis = preview.HorizontalBar();
         LogarithmicAxis valueAxis = preview.RulerTopHost();
@@ -154,7 +154,7 @@ internal partial struct BarChartLayout
             if (bar.Y < A_2.Y)
             {
                 bar.Height -= A_2.Y - bar.Y;
-                bar.Y = (float) A_2.Y;
+                bar.Y = A_2.Y;
             }
             // One pixel of slack below the plot is allowed before trimming, matching the +1 added
             // to the height.
@@ -166,7 +166,7 @@ internal partial struct BarChartLayout
             if (bar.X < A_2.X)
             {
                 bar.Width -= A_2.X - bar.X;
-                bar.X = (float) A_2.X;
+                bar.X = A_2.X;
             }
             else if (bar.Right > A_2.Right)
             {
@@ -188,12 +188,12 @@ internal partial struct BarChartLayout
                 isAbove = !valueAxis.FitToPage();
             else
                 isAbove = false;
-            placement[0] = (object) seriesIndex;
-            placement[1] = (object) index;
-            placement[2] = (object) fullBar;
+            placement[0] = seriesIndex;
+            placement[1] = index;
+            placement[2] = fullBar;
             placement[3] = categoryAxis;
-            placement[4] = (object) isAbove;
-            placements.Add((object) placement);
+            placement[4] = isAbove;
+            placements.Add(placement);
         }
         return placements;
     }
@@ -201,10 +201,10 @@ internal partial struct BarChartLayout
     private static void FitCellContent(Canvas A_0, LayoutNode A_1, RectangleF A_2, float A_3, LogarithmicAxis A_4, Rectangle A_5)
     {
         // Bounds are recorded only when there is a fill or a border to draw.
-        if ((int) A_1.GetChildLayoutField().FillType != 0 || A_1.GetMainController().HasKind())
+        if (A_1.GetChildLayoutField().FillType != 0 || A_1.GetMainController().HasKind())
             A_1.SetBounds(new RectangleF(A_2.X, A_2.Y, A_2.Width, A_2.Height));
         ApplyDefaultStyle(A_1);
-        if ((int) A_1.GetChildLayoutField().FillType != 0)
+        if (A_1.GetChildLayoutField().FillType != 0)
         {
             // With no visible outline, the fill is trimmed to the plot bottom. With an outline it
             // is left at full height.
@@ -224,7 +224,7 @@ internal partial struct BarChartLayout
         LineFormat line = A_0.GetMainController();
         bool flag = fill.IsAutomatic();
         // Defaults apply only to automatic fills with no explicit colour and a non-zero fill type.
-        if (!flag || fill.IsTransparent || (int) fill.FillType == 0)
+        if (!flag || fill.IsTransparent || fill.FillType == 0)
             return;
         // At colour depths above 16 the automatic palette colour is used. Otherwise the fill falls
         // back to white with a black outline.
