@@ -313,7 +313,7 @@ internal partial struct BarChartLayout
                     // its top edge; the height is always positive.
                     if (firstY <= lastY)
                     {
-                        bar.Width = (float)width;
+                        bar.Width = width;
                         bar.Height = lastY - firstY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = firstY;
@@ -321,7 +321,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        bar.Width = (float)width;
+                        bar.Width = width;
                         bar.Height = firstY - lastY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = lastY;
