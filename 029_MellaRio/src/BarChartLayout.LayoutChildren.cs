@@ -125,7 +125,7 @@ internal partial struct BarChartLayout
 			}
 			// Connectors and labels are flushed after each series, so labels of a nearer series
 			// are drawn over those of a farther one.
-			RenderConnectors(A_0, A_1, (IList)connectors);
+			RenderConnectors(A_0, A_1, connectors);
 			connectors.Clear();
 			DrawNodes(A_0, A_1, arrayList);
 			arrayList.Clear();
