@@ -89,21 +89,21 @@ internal partial struct BarChartLayout
         }
         object[] plot = new object[5]
         {
-          (object) node,
-          (object) x,
-          (object) y,
-          (object) height,
-          (object) start
+          node,
+          x,
+          y,
+          height,
+          start
         };
         // Plots are inserted in sorted order rather than appended. The drawing loop below
         // therefore renders them in that order, not in series order.
         InsertSorted(value, plot, plots, valueAxis);
         PointF position = ComputeNodePosition(preview, x, barWidth, top, y, height);
-        labels.Add((object) new object[3]
+        labels.Add(new object[3]
         {
-          (object) seriesIndex,
-          (object) pointIndex,
-          (object) position
+          seriesIndex,
+          pointIndex,
+          position
         });
       }
       // The scale is shared by reference across every plot of one category, so RenderPlot can
@@ -191,19 +191,19 @@ internal partial struct BarChartLayout
         }
         object[] plot = new object[5]
         {
-          (object) node,
-          (object) x,
-          (object) y,
-          (object) height,
-          (object) start
+          node,
+          x,
+          y,
+          height,
+          start
         };
         InsertSorted(value, plot, plots, valueAxis);
         PointF position = ComputeNodePosition(preview, x, barWidth, top, y, height);
-        labels.Add((object) new object[3]
+        labels.Add(new object[3]
         {
-          (object) seriesIndex,
-          (object) pointIndex,
-          (object) position
+          seriesIndex,
+          pointIndex,
+          position
         });
       }
       double scale = 1d;
@@ -295,12 +295,12 @@ internal partial struct BarChartLayout
           // The list holds one entry per draw. It is cleared before each add, so DrawNodes never
           // redraws an earlier label.
           labels.Clear();
-          labels.Add((object) new object[4]
+          labels.Add(new object[4]
           {
-            (object) seriesIndex,
-            (object) pointIndex,
-            (object) position,
-            (object) isNegative
+            seriesIndex,
+            pointIndex,
+            position,
+            isNegative
           });
           DrawNodes(canvas, preview, labels);
         }
@@ -341,12 +341,12 @@ internal partial struct BarChartLayout
           bool isNegative = RenderHelpers.SubtractWithPrecision((double) height, 0d) < 0d;
           PointF position = ComputeShadowPoint(preview, baseline, height, x, barWidth, depth, seriesIndex + 1, seriesList.Count, isNegative);
           labels.Clear();
-          labels.Add((object) new object[4]
+          labels.Add(new object[4]
           {
-            (object) seriesIndex,
-            (object) pointIndex,
-            (object) position,
-            (object) isNegative
+            seriesIndex,
+            pointIndex,
+            position,
+            isNegative
           });
           DrawNodes(canvas, preview, labels);
         }
