@@ -336,7 +336,7 @@ internal partial struct BarChartLayout
                     // and a down bar is drawn.
                     if (firstY <= lastY)
                     {
-                        bar.Width = (float)wid;
+                        bar.Width = wid;
                         bar.Height = lastY - firstY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = firstY;
@@ -344,7 +344,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        bar.Width = (float)wid;
+                        bar.Width = wid;
                         bar.Height = firstY - lastY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = lastY;
@@ -353,7 +353,7 @@ internal partial struct BarChartLayout
                 }
             }
 
-            PolylineBuilder.ClipPointsToRect(canvas, series, (IList)allPoints, plotArea);
+            PolylineBuilder.ClipPointsToRect(canvas, series, allPoints, plotArea);
         }
 
         return data;
