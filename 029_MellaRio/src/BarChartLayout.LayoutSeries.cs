@@ -381,7 +381,7 @@ internal partial struct BarChartLayout
                     // uses categoryLabels.
                     if (first <= last)
                     {
-                        bar.Width = (float)barWidth;
+                        bar.Width = barWidth;
                         bar.Height = last - first;
                         bar.X = lineX - bar.Width / 2f;
                         bar.Y = first;
@@ -389,7 +389,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        bar.Width = (float)barWidth;
+                        bar.Width = barWidth;
                         bar.Height = first - last;
                         bar.X = lineX - bar.Width / 2f;
                         bar.Y = last;
