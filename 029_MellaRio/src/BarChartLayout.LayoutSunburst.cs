@@ -100,11 +100,11 @@ internal partial struct BarChartLayout {
                     labels.Clear();
                     // Entry layout: plot index, sample index, label anchor, negative flag.
                     object[] entry = new object[4];
-                    entry[0] = (object)plotIndex;
-                    entry[1] = (object)sampleIndex;
-                    entry[2] = (object)anchor;
-                    entry[3] = (object)isNegative;
-                    labels.Add((object)entry);
+                    entry[0] = plotIndex;
+                    entry[1] = sampleIndex;
+                    entry[2] = anchor;
+                    entry[3] = isNegative;
+                    labels.Add(entry);
                     DrawNodes(canvas, preview, labels);
                 }
             }
@@ -156,11 +156,11 @@ internal partial struct BarChartLayout {
                     PointF anchor = ComputeShadowPoint(preview, depth, length, position, barWidth, barDepth, plotIndex + 1, sortedSeries.Count, isNegative);
                     labels.Clear();
                     object[] entry = new object[4];
-                    entry[0] = (object)plotIndex;
-                    entry[1] = (object)sampleIndex;
-                    entry[2] = (object)anchor;
-                    entry[3] = (object)isNegative;
-                    labels.Add((object)entry);
+                    entry[0] = plotIndex;
+                    entry[1] = sampleIndex;
+                    entry[2] = anchor;
+                    entry[3] = isNegative;
+                    labels.Add(entry);
                     DrawNodes(canvas, preview, labels);
                 }
             }
