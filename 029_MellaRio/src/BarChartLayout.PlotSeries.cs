@@ -387,7 +387,7 @@ internal partial struct BarChartLayout
                     // up-bar format is used.
                     if (firstY <= lastY)
                     {
-                        bar.Width = (float)width;
+                        bar.Width = width;
                         bar.Height = lastY - firstY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = firstY;
@@ -395,7 +395,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        bar.Width = (float)width;
+                        bar.Width = width;
                         bar.Height = firstY - lastY;
                         bar.X = x - bar.Width / 2f;
                         bar.Y = lastY;
@@ -407,7 +407,7 @@ internal partial struct BarChartLayout
 
         if (!preview.IsRenderPending())
         {
-            PolylineBuilder.ClipPointsToRect(canvas, series, (IList)plottedPoints, bounds);
+            PolylineBuilder.ClipPointsToRect(canvas, series, plottedPoints, bounds);
         }
         return result;
     }
