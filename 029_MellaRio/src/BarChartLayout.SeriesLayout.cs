@@ -461,7 +461,7 @@ internal partial struct BarChartLayout
                 if (barBounds.Y < bounds.Y)
                 {
                     barBounds.Height -= bounds.Y - barBounds.Y;
-                    barBounds.Y = (float)bounds.Y;
+                    barBounds.Y = bounds.Y;
                 }
 
                 // A one-unit overhang past the bottom is tolerated before clipping.
@@ -477,7 +477,7 @@ internal partial struct BarChartLayout
                     if (barBounds.X < bounds.X)
                     {
                         barBounds.Width -= bounds.X - barBounds.X;
-                        barBounds.X = (float)bounds.X;
+                        barBounds.X = bounds.X;
                     }
                     else if (barBounds.Right > bounds.Right)
                     {
