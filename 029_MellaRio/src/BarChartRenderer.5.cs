@@ -284,7 +284,7 @@ internal partial struct BarChartRenderer
                 if (bar.X < plotArea.X)
                 {
                     bar.Width -= plotArea.X - bar.X;
-                    bar.X = (float)plotArea.X;
+                    bar.X = plotArea.X;
                 }
 
                 // The one-pixel allowance keeps rounding from trimming bars that only just reach
@@ -301,7 +301,7 @@ internal partial struct BarChartRenderer
                     if (bar.Y < plotArea.Y)
                     {
                         bar.Height -= plotArea.Y - bar.Y;
-                        bar.Y = (float)plotArea.Y;
+                        bar.Y = plotArea.Y;
                     }
                     else if (bar.Bottom > plotArea.Bottom)
                     {
