@@ -18,14 +18,14 @@ internal partial struct BarChartRenderer
 			categoryAxis = view.GetXAxis();
 			valueAxis = view.GetTitleBox();
 			barCount = series.CountByKindAndTag(AxisKind.Primary, PatternKind2.Bar);
-			categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+			categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
 		}
 		else
 		{
 			categoryAxis = view.GetYAxis();
 			valueAxis = view.GetLegend();
 			barCount = series.CountByKindAndTag(AxisKind.Secondary, PatternKind2.Bar);
-			categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().SecondGroups(), view.IsDirty());
+			categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), view.IsDirty());
 		}
 		// On a log value axis the min, max and cross values are compared as base-10 logarithms, so
 		// all three are converted together.
