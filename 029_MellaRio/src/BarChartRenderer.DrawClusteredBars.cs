@@ -268,7 +268,7 @@ internal partial struct BarChartRenderer
             System.Collections.ArrayList
                   categories =             AxisScaleSolver . CollectChildLayouts
                                                              (
-                                                               ( System . Collections . IList ) view . GetDataSeries ( ) . FirstGroups ( ) ,
+                                                               view . GetDataSeries ( ) . FirstGroups ( ) ,
                                                                view . IsDirty ( )
                                                              ) ;
             int
@@ -676,7 +676,7 @@ internal partial struct BarChartRenderer
             System.Collections.ArrayList
                   categories =             AxisScaleSolver . CollectChildLayouts
                                                              (
-                                                               ( System . Collections . IList ) view . GetDataSeries ( ) . FirstGroups ( ) ,
+                                                               view . GetDataSeries ( ) . FirstGroups ( ) ,
                                                                view . IsDirty ( )
                                                              ) ;
             int
