@@ -246,7 +246,7 @@ internal partial struct BarChartRenderer
                 if (bounds.X < plotArea.X)
                 {
                     bounds.Width -= plotArea.X - bounds.X;
-                    bounds.X = (float)plotArea.X;
+                    bounds.X = plotArea.X;
                 }
                 if (bounds.Right > plotArea.Right + 1)
                 {
@@ -260,7 +260,7 @@ internal partial struct BarChartRenderer
                     if (bounds.Y < plotArea.Y)
                     {
                         bounds.Height -= plotArea.Y - bounds.Y;
-                        bounds.Y = (float)plotArea.Y;
+                        bounds.Y = plotArea.Y;
                     }
                     else if (bounds.Bottom > plotArea.Bottom)
                     {
