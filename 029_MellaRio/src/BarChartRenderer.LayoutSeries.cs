@@ -235,7 +235,7 @@ internal partial struct BarChartRenderer
                 if (barRect.Y < bounds.Y)
                 {
                     barRect.Height -= bounds.Y - barRect.Y;
-                    barRect.Y = (float) bounds.Y;
+                    barRect.Y = bounds.Y;
                 }
                 if (barRect.Bottom > bounds.Bottom + 1)
                 {
@@ -248,7 +248,7 @@ internal partial struct BarChartRenderer
                     if (barRect.X < bounds.X)
                     {
                         barRect.Width -= bounds.X - barRect.X;
-                        barRect.X = (float) bounds.X;
+                        barRect.X = bounds.X;
                     }
                     if (barRect.Right > bounds.Right)
                     {
