@@ -71,7 +71,7 @@ internal class BarChartRenderer2 : IDisposable
 		for (int j = 1; j <= count; j++)
 		{
 			Rank item = new Rank();
-			item.Position = margin + (gap + barWidth) * (float)(j - 1);
+			item.Position = margin + (gap + barWidth) * (j - 1);
 			if (SortHelpers.IsKnownToken(records[j - 1]))
 			{
 				item.Score = Convert.ToSingle(records[j - 1].Tag);
@@ -97,13 +97,13 @@ internal class BarChartRenderer2 : IDisposable
 			canvas.RotateTransform(180f);
 			canvas.TranslateTransform(0f, 0f);
 			canvas.ScaleTransform(-1f, 1f);
-			canvas.TranslateTransform(0f, (float)(-height));
+			canvas.TranslateTransform(0f, (-height));
 			break;
 		}
 		foreach (Rank item in ranks)
 		{
 			float x = item.Position;
-			half = (float)(barHeight / 2);
+			half = (barHeight / 2);
 			switch (mode)
 			{
 			case CalcMode3.Undefined:
