@@ -79,7 +79,7 @@ internal class BiffRecordCodec
           if (length != 9)
             return null;
           int[] result = new int[5];
-          result[0] = (int) BitConverter.ToUInt16(data, offset + 1);
+          result[0] = BitConverter.ToUInt16(data, offset + 1);
           if (relative)
           {
             result[1] = ReferenceCodec.DecodeRow20(data, offset + 3, baseRow, data[offset + 8]);
@@ -101,7 +101,7 @@ internal class BiffRecordCodec
           if (length != 15)
             return null;
           int[] result = new int[5];
-          result[0] = (int) BitConverter.ToUInt16(data, offset + 1);
+          result[0] = BitConverter.ToUInt16(data, offset + 1);
           result[1] = BitConverter.ToInt32(data, offset + 3);
           result[3] = BitConverter.ToInt32(data, offset + 7);
           result[2] = ReferenceCodec.ReadUInt14(data, offset + 11);
@@ -402,16 +402,16 @@ internal class BiffRecordCodec
     if (bounds.FirstX == bounds.LastX && bounds.FirstY == bounds.LastY)
     {
       record = new byte[17];
-      record[0] = (byte) 9;
-      record[4] = (byte) 58;
+      record[0] = 9;
+      record[4] = 58;
       ReferenceCodec.WriteInt32Offset(record, 7, bounds.FirstX, 0, true, false);
       ReferenceCodec.WriteShortOffsetAlt(record, 11, bounds.FirstY, 0, true, false);
     }
     else
     {
       record = new byte[23];
-      record[0] = (byte) 15;
-      record[4] = (byte) 59;
+      record[0] = 15;
+      record[4] = 59;
       ReferenceCodec.WriteInt32Offset(record, 7, bounds.FirstX, 0, true, false);
       ReferenceCodec.WriteInt32Offset(record, 11, bounds.LastX, 0, true, false);
       ReferenceCodec.WriteShortOffsetAlt(record, 15, bounds.FirstY, 0, true, false);
