@@ -8,7 +8,7 @@ internal class BinaryCodec
   /// </summary>
   internal static void ResolveEntries(WorkbookContext A_0, System.Collections.Hashtable A_1, RangeSegmenter A_2, byte[] A_3, int A_4)
   {
-    bool flag = ((int) A_3[A_4] & 1) != 0;
+    bool flag = (A_3[A_4] & 1) != 0;
     int start = A_4 + 1;
     A_2.Text(BinaryCodec.ReadString(A_3, ref start));
     if (!flag)
@@ -17,20 +17,20 @@ internal class BinaryCodec
     int offset = start + 4;
     for (int index = 0; index < count; ++index)
     {
-      int segmentStart = (int) System.BitConverter.ToUInt16(A_3, offset);
+      int segmentStart = System.BitConverter.ToUInt16(A_3, offset);
       int segmentEnd;
       // The last entry in the buffer ends at the text length; every other entry ends where the
       // next entry starts.
       if (offset + 4 == A_3.Length)
         segmentEnd = A_2.Text().Length;
       else
-        segmentEnd = (int) System.BitConverter.ToUInt16(A_3, offset + 4);
+        segmentEnd = System.BitConverter.ToUInt16(A_3, offset + 4);
       CellReference reference = A_2.FindOrAddSegment(segmentStart, segmentEnd - segmentStart);
-      int key = (int) System.BitConverter.ToUInt16(A_3, offset + 2);
+      int key = System.BitConverter.ToUInt16(A_3, offset + 2);
       // Keys not below the table count are skipped, but the segment is still created.
       if (key < A_1.Count)
       {
-        int entry = (int) A_1[(object) key];
+        int entry = (int) A_1[key];
         reference.Target().CopyFrom(A_0.GetEntry(entry));
       }
       offset += 4;
@@ -66,7 +66,7 @@ internal class BinaryCodec
       bounds.LastX = System.BitConverter.ToInt32(A_0, 4 + start);
       bounds.FirstY = System.BitConverter.ToInt32(A_0, 8 + start);
       bounds.LastY = System.BitConverter.ToInt32(A_0, 12 + start);
-      arrayList.Add((object) bounds);
+      arrayList.Add(bounds);
       start += 16;
     }
     return arrayList;
@@ -105,12 +105,12 @@ internal class BinaryCodec
   internal static string ReadString(byte[] A_0, ref int A_1)
   {
     if (A_1 >= A_0.Length)
-      return (string) null;
+      return null;
     int int32 = BitConverter.ToInt32(A_0, A_1);
     // The offset moves past the prefix even when null or empty is returned.
     A_1 += 4;
     if (int32 < 0)
-      return (string) null;
+      return null;
     if (int32 == 0)
       return "";
     string str = System.Text.Encoding.Unicode.GetString(A_0, A_1, int32 * 2);
@@ -120,11 +120,11 @@ internal class BinaryCodec
 
   internal static System.DateTime ReadDate(byte[] A_0, int A_1)
   {
-    int year = (int) BitConverter.ToUInt16(A_0, A_1);
-    int month = (int) BitConverter.ToUInt16(A_0, 2 + A_1);
+    int year = BitConverter.ToUInt16(A_0, A_1);
+    int month = BitConverter.ToUInt16(A_0, 2 + A_1);
     System.DateTime dateTime;
     // A zero day byte means only year and month are stored, and the day defaults to 1.
-    if ((int) A_0[4 + A_1] != 0)
+    if (A_0[4 + A_1] != 0)
       dateTime = new System.DateTime(year, month, (int) A_0[4 + A_1], (int) A_0[5 + A_1], (int) A_0[6 + A_1], (int) A_0[7 + A_1]);
     else
       dateTime = new System.DateTime(year, month, 1);
@@ -145,7 +145,7 @@ internal class BinaryCodec
     if (A_2.Length == 0)
     {
       for (int index = 0; index < 4; ++index)
-        A_0[A_1++] = (byte) 0;
+        A_0[A_1++] = 0;
       return;
     }
     System.Array.Copy((System.Array) BitConverter.GetBytes(A_2.Length), 0, (System.Array) A_0, A_1, 4);
@@ -163,7 +163,7 @@ internal class BinaryCodec
     int int32 = BitConverter.ToInt32(A_0, A_1);
     A_1 += 4;
     if (int32 < 0)
-      return (string) null;
+      return null;
     if (int32 == 0)
       return "";
     return System.Text.Encoding.Unicode.GetString(A_0, A_1, int32 * 2);
@@ -174,11 +174,11 @@ internal class BinaryCodec
   /// </summary>
   internal static string ReadShortString(byte[] A_0, int A_1)
   {
-    int int16 = (int) BitConverter.ToInt16(A_0, A_1);
+    int int16 = BitConverter.ToInt16(A_0, A_1);
     int start = A_1 + 2;
     string str;
     if (int16 < 0)
-      str = (string) null;
+      str = null;
     else if (int16 == 0)
       str = "";
     else
@@ -195,23 +195,23 @@ internal class BinaryCodec
     int num1 = 0;
     // A first byte of exactly 128 starts a two-byte value, as WriteVarInt writes it for multiples
     // of 128.
-    if (A_0[A_1] < (byte) 128)
+    if (A_0[A_1] < 128)
     {
-      num1 = (int) A_0[A_1++];
+      num1 = A_0[A_1++];
       return num1;
     }
     num1 += (int) A_0[A_1++] & (int) sbyte.MaxValue;
-    num1 += (int) A_0[A_1++] * 128;
+    num1 += A_0[A_1++] * 128;
     return num1;
   }
 
   internal static int ReadVarIntStream(System.IO.BinaryReader A_0)
   {
-    int num1 = (int) A_0.ReadByte();
+    int num1 = A_0.ReadByte();
     if (num1 < 128)
       return num1;
-    num1 &= (int) sbyte.MaxValue;
-    num1 += (int) A_0.ReadByte() << 7;
+    num1 &= sbyte.MaxValue;
+    num1 += A_0.ReadByte() << 7;
     return num1;
   }
 
@@ -221,11 +221,11 @@ internal class BinaryCodec
   /// </summary>
   internal static void WriteVarInt(byte[] A_0, ref int A_1, int A_2)
   {
-    A_0[A_1++] = (byte) (A_2 & (int) sbyte.MaxValue);
+    A_0[A_1++] = (byte) (A_2 & sbyte.MaxValue);
     A_2 >>= 7;
     if (A_2 > 0)
     {
-      A_0[A_1 - 1] |= (byte) 128;
+      A_0[A_1 - 1] |= 128;
       A_0[A_1++] = (byte) A_2;
     }
   }
@@ -239,13 +239,13 @@ internal class BinaryCodec
     int num1 = 0;
     for (int index = 0; index < 4; ++index)
     {
-      if (A_0[A_1] >= (byte) 128)
+      if (A_0[A_1] >= 128)
       {
         num1 += ((int) A_0[A_1++] & (int) sbyte.MaxValue) << index * 7;
       }
       else
       {
-        num1 += (int) A_0[A_1++] << index * 7;
+        num1 += A_0[A_1++] << index * 7;
         return num1;
       }
     }
@@ -257,10 +257,10 @@ internal class BinaryCodec
     int num1 = 0;
     for (int num2 = 0; num2 < 4; ++num2)
     {
-      int num3 = (int) A_0.ReadByte();
+      int num3 = A_0.ReadByte();
       if (num3 >= 128)
       {
-        num1 += (num3 & (int) sbyte.MaxValue) << num2 * 7;
+        num1 += (num3 & sbyte.MaxValue) << num2 * 7;
       }
       else
       {
@@ -279,14 +279,14 @@ internal class BinaryCodec
   {
     for (int index = 0; index < 4; ++index)
     {
-      A_0[A_1] = (byte) (A_2 & (int) sbyte.MaxValue);
+      A_0[A_1] = (byte) (A_2 & sbyte.MaxValue);
       A_2 >>= 7;
       if (A_2 <= 0)
       {
         ++A_1;
         return;
       }
-      A_0[A_1++] |= (byte) 128;
+      A_0[A_1++] |= 128;
     }
   }
 
