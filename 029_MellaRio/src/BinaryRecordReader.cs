@@ -7,7 +7,7 @@ internal class RecordHeaderWriter : PacketBase
 {
     internal RecordHeaderWriter()
 	{
-		this.Tag((short)0x856);
+		this.Tag(0x856);
 		this.Size(12);
 		this.data = new byte[12];
 	}
@@ -136,12 +136,12 @@ internal class BinaryRecordReader
 
 	internal void SeekTo(int offset)
 	{
-		this.stream.Seek((long)offset, SeekOrigin.Begin);
+		this.stream.Seek(offset, SeekOrigin.Begin);
 	}
 
 	internal void SkipBytes(int count)
 	{
-		this.stream.Seek((long)count, SeekOrigin.Current);
+		this.stream.Seek(count, SeekOrigin.Current);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
