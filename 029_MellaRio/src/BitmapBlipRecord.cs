@@ -192,7 +192,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         int iFileSize = iLength + ( bIsDib ? 14 : 0 );
 
         long lAvailable = Math.Max ( 0L, streamSource.Length - streamSource.Position );
-        int iCapacity = (int)Math.Min ( (long)iLength, lAvailable ) + 14;
+        int iCapacity = (int)Math.Min ( iLength, lAvailable ) + 14;
         m_objImageData = new MemoryStream ( iCapacity );
         int iLeft = iLength;
 
@@ -240,7 +240,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         stream.Write ( arrSize, 0, arrSize.Length );
         stream.Write ( m_arrFooterOfHeader, 0, m_arrFooterOfHeader.Length );
 
-        uint iUncompressedData = (UInt32)( m_iVerInstance + 14 +
+        uint iUncompressedData = ( m_iVerInstance + 14 +
             ( iSizeOfImage ) * 4 );
 
         arrSize = BitConverter.GetBytes ( iUncompressedData );
