@@ -181,7 +181,7 @@ internal class BitmapImage : IDisposable
 				writer.WriteBytes(new byte[] { 0x70, 0x48, 0x59, 0x73 }, 0, 4);	//pHYs
 				writer.WriteUInt(Convert.ToUInt32(Math.Round(resolutionX / 0.0254)));
 				writer.WriteUInt(Convert.ToUInt32(Math.Round(resolutionY / 0.0254)));
-				writer.WriteByte((byte)1);
+				writer.WriteByte(1);
 				writer.WriteUInt(0u);
 				wroteDpi = true;
 			}
