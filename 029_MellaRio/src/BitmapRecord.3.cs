@@ -160,7 +160,7 @@ internal class BitmapRecord : RecordTable3
         m_height = BiffRecordRaw.GetUInt16(Data, 14);
         m_planes = BiffRecordRaw.GetUInt16(Data, 16);
         m_bitCount = BiffRecordRaw.GetUInt16(Data, 18);
-        int staride = 3 * (int)m_width;
+        int staride = 3 * m_width;
         int aligne=staride%4;
         if (aligne!=0)
         {
@@ -170,7 +170,7 @@ internal class BitmapRecord : RecordTable3
         int _iStartPos = 8 + GetHeaderSize();
         if (GetHeaderSize() < 0 || imageSize < 0 || Data == null
             || (long)_iStartPos + imageSize > Data.Length
-            || (long)staride * ((int)m_height - 1) > imageSize)
+            || (long)staride * (m_height - 1) > imageSize)
         {
             throw new RecordFormatException();
         }
