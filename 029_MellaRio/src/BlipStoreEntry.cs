@@ -147,7 +147,7 @@ internal class BlipStoreEntry : EscherRecord
     // The file size and name length are reset on every write, so the name is never written and the
     // size field holds 0 until a picture is written.
     this.m_fileSize = 0U;
-    this.m_nameLength = (byte) 0;
+    this.m_nameLength = 0;
     this.m_iLength = 36;
     stream.WriteByte(this.m_win32BlipType);
     stream.WriteByte(this.m_macBlipType);
@@ -163,7 +163,7 @@ internal class BlipStoreEntry : EscherRecord
     stream.WriteByte(this.m_nameLength);
     stream.WriteByte(this.m_reserved1);
     stream.WriteByte(this.m_reserved2);
-    if (this.m_nameLength > (byte) 0)
+    if (this.m_nameLength > 0)
     {
       byte[] bytes = Encoding.Unicode.GetBytes(this.m_name);
       int length = bytes.Length;
@@ -183,7 +183,7 @@ internal class BlipStoreEntry : EscherRecord
       // follow the picture.
       stream.Position = position;
       EscherRecord.WriteUInt32(stream, this.m_fileSize);
-      stream.Position = (long) position2;
+      stream.Position = position2;
     }
   }
 
@@ -202,18 +202,18 @@ internal class BlipStoreEntry : EscherRecord
     // Bytes consumed so far; equal to the record length only when no picture follows the header
     // and name.
     long position = 36;
-    if (this.m_nameLength > (byte) 0)
+    if (this.m_nameLength > 0)
     {
       // The name length is used as a byte count here, while the name setter stores a character
       // count.
-      byte[] buffer = new byte[(int) this.m_nameLength];
-      stream.Read(buffer, 0, (int) this.m_nameLength);
+      byte[] buffer = new byte[this.m_nameLength];
+      stream.Read(buffer, 0, this.m_nameLength);
       this.m_name = Encoding.Unicode.GetString(buffer, 0, buffer.Length);
-      position += (long) this.m_nameLength;
+      position += this.m_nameLength;
     }
     // A record that ends after the header carries no picture, so the picture is cleared.
-    if (position == (long) this.m_iLength)
-      this.m_blip = (EscherRecord) null;
+    if (position == this.m_iLength)
+      this.m_blip = null;
     else if (Array.IndexOf<MsoBlipType>(BlipStoreEntry.m_bitmapBlipTypes, this.BlipType()) != -1)
       this.m_blip = (EscherRecord) new BitmapBlipRecord((EscherRecord) this, stream);
     else if (Array.IndexOf<MsoBlipType>(BlipStoreEntry.m_metafileBlipTypes, this.BlipType()) != -1)
@@ -229,7 +229,7 @@ internal class BlipStoreEntry : EscherRecord
     // record.
     if (this.m_blip != null)
       clone.m_blip = (EscherRecord) this.m_blip.CloneWithParent((EscherRecord) clone);
-    return (object) clone;
+    return clone;
   }
 
   public static ImageFormat GetImageFormat(MsoBlipType blipType)
