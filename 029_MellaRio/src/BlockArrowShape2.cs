@@ -73,7 +73,7 @@ internal class BlockArrowShape2 : ShapeRenderer4
         // width and height.
         PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout1, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         // Label text is drawn after the outline so it sits on top.
         base.RenderContent();
