@@ -64,7 +64,7 @@ internal class BlockArrowVariantShape : ShapeRenderer4
         // Coordinates are in a 21600 unit square scaled to the shape's bounds.
         PathGeometry2 geometry = new PathGeometry2(vertices, segments, guides, adjustValues, textRectangles, 21600, 21600, int.MinValue, int.MinValue, connectionSites);
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout90, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
         Canvas.SetSmoothingMode(smoothingMode);
@@ -75,12 +75,12 @@ internal class BlockArrowVariantShape : ShapeRenderer4
     /// </summary>
     private static readonly ushort[] segments = new ushort[6]
     {
-    (ushort) 4,
-    (ushort) 24576,
-    (ushort) 32784,
-    (ushort) 1,
-    (ushort) 43520,
-    (ushort) 32768
+    4,
+    24576,
+    32784,
+    1,
+    43520,
+    32768
     };
 
     /// <summary>
