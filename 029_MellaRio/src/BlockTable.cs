@@ -106,7 +106,7 @@ internal class BlockTable
 		State2.SheetIndex = end;
 		State2.LastRow = 1;
 		State2.FirstRow = 1;
-		return new ChartWriter(shapes, chunkSet, (int)lastId, State2.SheetIndex - 1);
+		return new ChartWriter(shapes, chunkSet, lastId, State2.SheetIndex - 1);
 	}
 
 
