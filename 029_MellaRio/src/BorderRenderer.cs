@@ -60,7 +60,7 @@ internal struct BorderRenderer
                 PointF point = new PointF((float)pr_x, (float)pr_y);
                 alPoints.Add(point);
                 alPolygon.Add(point);
-                serie.ShapeProperties().DrawShape((float)pr_x, (float)pr_y, (float)serie.ShapeProperties().Scale());
+                serie.ShapeProperties().DrawShape((float)pr_x, (float)pr_y, serie.ShapeProperties().Scale());
 
                 // Labels sit 20% beyond the point along the same spoke; each entry holds series
                 // index, point index, location, axis and r, in the order DrawSegments reads them.
