@@ -2,7 +2,7 @@ internal class BorderStyleRecord : PacketBase
 {
 	internal BorderStyleRecord()
 	{
-		Tag((short)4122);
+		Tag(4122);
 		Size(2);
 		data = new byte[2];
 	}
