@@ -8,12 +8,12 @@ internal class BoundsTracker
 	internal BoundsTracker(DrawingObject drawing)
 	{
 		owner = drawing;
-		PropertyRecord3 bottom = owner.Context.aubf().GetEntry((ushort)323);
+		PropertyRecord3 bottom = owner.Context.aubf().GetEntry(323);
 		if (bottom != null)
 		{
 			MaxY = (int)bottom.GetValue();
 		}
-		PropertyRecord3 right = owner.Context.aubf().GetEntry((ushort)322);
+		PropertyRecord3 right = owner.Context.aubf().GetEntry(322);
 		if (right != null)
 		{
 			MaxX = (int)right.GetValue();
