@@ -366,7 +366,7 @@ internal class BrushBuilder2
                     color = hatchBrush.ForegroundColor;
                     int green = (int)(color.G * scale);
                     color = hatchBrush.ForegroundColor;
-                    Color foregroundColor = Color.FromArgb((int)alpha, red, green, (int)(color.B * scale));
+                    Color foregroundColor = Color.FromArgb(alpha, red, green, (int)(color.B * scale));
                     color = hatchBrush.BackgroundColor;
                     byte backAlpha = color.A;
                     color = hatchBrush.BackgroundColor;
@@ -374,7 +374,7 @@ internal class BrushBuilder2
                     color = hatchBrush.BackgroundColor;
                     int backGreen = (int)(color.G * scale);
                     color = hatchBrush.BackgroundColor;
-                    Color backgroundColor = Color.FromArgb((int)backAlpha, backRed, backGreen, (int)(color.B * scale));
+                    Color backgroundColor = Color.FromArgb(backAlpha, backRed, backGreen, (int)(color.B * scale));
                     return new HatchBrush(hatchBrush.HatchStyle, foregroundColor, backgroundColor);
                 }
 
