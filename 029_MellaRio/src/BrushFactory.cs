@@ -145,11 +145,11 @@ internal partial class BrushFactory : BrushHost {
             return false;
         }
         Color ownBackColor = BackColor;
-        if (!ownBackColor.Equals((object)other.BackColor)) {
+        if (!ownBackColor.Equals(other.BackColor)) {
             return false;
         }
         Color ownForeColor = ForeColor;
-        return ownForeColor.Equals((object)other.ForeColor);
+        return ownForeColor.Equals(other.ForeColor);
     }
 
     internal void SetSolidColor(Color color) {
@@ -378,7 +378,7 @@ internal partial class BrushFactory : BrushHost {
         if (invert) {
             color = backColor;
         }
-        brush = new SolidBrush(Color.FromArgb((int)color.A, (int)(color.R * brightness), (int)(color.G * brightness), (int)(color.B * brightness)));
+        brush = new SolidBrush(Color.FromArgb(color.A, (int)(color.R * brightness), (int)(color.G * brightness), (int)(color.B * brightness)));
         return brush;
     }
 
