@@ -96,7 +96,7 @@ internal class BufferedStream : Stream
 			{
 				this.FlushWrite();
 			}
-			if (this.streamPos + (long)this.readLen > value && value >= this.streamPos)
+			if (this.streamPos + this.readLen > value && value >= this.streamPos)
 			{
 				this.readPos = (int)(value - this.streamPos);
 				return;
@@ -340,9 +340,9 @@ internal class BufferedStream : Stream
 		}
 		else if (origin == SeekOrigin.Current)
 		{
-			offset -= (long)(this.readLen - this.readPos);
+			offset -= (this.readLen - this.readPos);
 		}
-		long oldPos = this.baseStream.Position + (long)(this.readPos - this.readLen);
+		long oldPos = this.baseStream.Position + (this.readPos - this.readLen);
 		long newPos = this.baseStream.Seek(offset, origin);
 		if (this.readLen > 0)
 		{
@@ -356,7 +356,7 @@ internal class BufferedStream : Stream
 				}
 				if (this.readLen > 0)
 				{
-					this.baseStream.Seek((long)this.readLen, SeekOrigin.Current);
+					this.baseStream.Seek(this.readLen, SeekOrigin.Current);
 				}
 			}
 			else if (oldPos - (long)this.readPos < newPos && newPos < oldPos + (long)this.readLen - (long)this.readPos)
@@ -367,7 +367,7 @@ internal class BufferedStream : Stream
 				this.readPos = 0;
 				if (this.readLen > 0)
 				{
-					this.baseStream.Seek((long)this.readLen, SeekOrigin.Current);
+					this.baseStream.Seek(this.readLen, SeekOrigin.Current);
 				}
 			}
 			else
@@ -412,7 +412,7 @@ internal class BufferedStream : Stream
 	{
 		if (this.readPos - this.readLen != 0)
 		{
-			this.baseStream.Seek((long)(this.readPos - this.readLen), SeekOrigin.Current);
+			this.baseStream.Seek((this.readPos - this.readLen), SeekOrigin.Current);
 		}
 		this.readPos = 0;
 		this.readLen = 0;
