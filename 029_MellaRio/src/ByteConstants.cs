@@ -35,83 +35,83 @@ internal class ByteConstants
         // one leaves the others intact.
         ByteConstants.Tag18 = new byte[1]
         {
-            (byte) 18
+            18
         };
         ByteConstants.Tag19 = new byte[1]
         {
-            (byte) 19
+            19
         };
         ByteConstants.Tag20 = new byte[1]
         {
-            (byte) 20
+            20
         };
         ByteConstants.Tag21 = new byte[1]
         {
-            (byte) 21
+            21
         };
         ByteConstants.Tag22 = new byte[1]
         {
-            (byte) 22
+            22
         };
         ByteConstants.Tag3 = new byte[1]
         {
-            (byte) 3
+            3
         };
         ByteConstants.Tag4 = new byte[1]
         {
-            (byte) 4
+            4
         };
         ByteConstants.Tag5 = new byte[1]
         {
-            (byte) 5
+            5
         };
         ByteConstants.Tag6 = new byte[1]
         {
-            (byte) 6
+            6
         };
         ByteConstants.Tag7 = new byte[1]
         {
-            (byte) 7
+            7
         };
         ByteConstants.Tag8 = new byte[1]
         {
-            (byte) 8
+            8
         };
         ByteConstants.Tag9 = new byte[1]
         {
-            (byte) 9
+            9
         };
         ByteConstants.Tag10 = new byte[1]
         {
-            (byte) 10
+            10
         };
         ByteConstants.Tag11 = new byte[1]
         {
-            (byte) 11
+            11
         };
         ByteConstants.Tag12 = new byte[1]
         {
-            (byte) 12
+            12
         };
         ByteConstants.Tag13 = new byte[1]
         {
-            (byte) 13
+            13
         };
         ByteConstants.Tag14 = new byte[1]
         {
-            (byte) 14
+            14
         };
         ByteConstants.Tag15 = new byte[1]
         {
-            (byte) 15
+            15
         };
         ByteConstants.Tag16 = new byte[1]
         {
-            (byte) 16
+            16
         };
         ByteConstants.Tag17 = new byte[1]
         {
-            (byte) 17
+            17
         };
     }
 }
