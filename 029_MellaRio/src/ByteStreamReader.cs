@@ -109,12 +109,12 @@ internal class ByteStreamReader
 
 	internal void SeekAbsolute(int offset)
 	{
-		this.Stream.Seek((long)offset, SeekOrigin.Begin);
+		this.Stream.Seek(offset, SeekOrigin.Begin);
 	}
 
 	internal void SeekRelative(int offset)
 	{
-		this.Stream.Seek((long)offset, SeekOrigin.Current);
+		this.Stream.Seek(offset, SeekOrigin.Current);
 	}
 
 	internal long Position
