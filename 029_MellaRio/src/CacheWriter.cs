@@ -502,7 +502,7 @@ internal class CacheWriter
 	private void PatchOffset(BinaryStreamWriter writer, uint offset)
 	{
 		long position = writer.GetPosition();
-		writer.SetPosition((long)(offset + 16u));
+		writer.SetPosition((offset + 16u));
 		writer.Write((uint)position);
 		writer.SetPosition(position);
 		WordPacket wordPacket = new WordPacket((ushort)allocator.FormatTable().Scale);
@@ -556,7 +556,7 @@ internal class CacheWriter
 		// The record written just before indexPosition has a 4-byte header and a 10-byte body: two
 		// ints and two shorts fill those 14 bytes, so indexPosition - 14 lands on its first body
 		// byte.
-		writer.SetPosition((long)(indexPosition - 14));
+		writer.SetPosition((indexPosition - 14));
 		writer.Write(sheet.rowStart);
 		writer.Write(sheet.rowOffset);
 		writer.Write((short)sheetWriter.lastColumn);
@@ -575,7 +575,7 @@ internal class CacheWriter
 			// example, a relative offset of 40 with indexPosition 300 is stored as 340.
 			writer.Write(sheet.rowOffsets[i] + indexPosition);
 		}
-		writer.SetPosition((long)position);
+		writer.SetPosition(position);
 	}
 
 	private void WriteRowBitmap(BinaryStreamWriter writer)
@@ -664,7 +664,7 @@ internal class CacheWriter
 					length = maxRanges;
 				}
 				RecordTable part = new RecordTable(rows);
-				part.CopyWithStyle(table, (PropertyBag)null);
+				part.CopyWithStyle(table, null);
 				if (start + length < rangeCount)
 				{
 					// The tail is removed before the head because removing the head first would
