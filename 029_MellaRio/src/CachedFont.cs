@@ -170,14 +170,14 @@ internal class CachedFont
 	public static SizeF MeasureText(string text, Font font)
 	{
 		TextMetrics format = FontRegistry.GetFontOrDefault(font.Name, font.Style, false);
-		float height = format.ConvertUnits((float)format.LineHeight, font.SizeInPoints);
+		float height = format.ConvertUnits(format.LineHeight, font.SizeInPoints);
 		float width = format.ScaleStringWidth(text, font.SizeInPoints);
 		return new SizeF(width, height);
 	}
 
 	public static SizeF MeasureText(string text, CachedFont font)
 	{
-		float height = font.Metrics.ToPixels((float)font.Metrics.GetHeight(), font.EmSize);
+		float height = font.Metrics.ToPixels(font.Metrics.GetHeight(), font.EmSize);
 		float width = font.Metrics.ToPixels(text, font.EmSize);
 		return new SizeF(width, height);
 	}
@@ -196,7 +196,7 @@ internal class CachedFont
 			}
 			else
 			{
-				FontFactory provider = (FontFactory)ServiceLocator.GetFontFactory();
+				FontFactory provider = ServiceLocator.GetFontFactory();
 				DocumentSource source = provider.GetFontFamily(fontName, fontStyle, fontName);
 				nameCache[fontName + fontStyle] = source.Name;
 				fontName = source.Name;
@@ -276,9 +276,9 @@ internal class CachedFont
 		name = "";
 		style = fontStyle;
 		EmSize = emSize;
-		metrics = ((FontFactory)ServiceLocator.GetFontFactory()).GetFontFamily(fontName, fontStyle, fontName);
+		metrics = ServiceLocator.GetFontFactory().GetFontFamily(fontName, fontStyle, fontName);
 		name = fontName;
-		float num = metrics.ToPixels((float)metrics.GetHeight(), emSize);
+		float num = metrics.ToPixels(metrics.GetHeight(), emSize);
 		if (num < float.Epsilon)
 		{
 			height = metrics.GetLineSpacing(emSize);
@@ -288,8 +288,8 @@ internal class CachedFont
 		else
 		{
 			height = metrics.GetLineSpacing(emSize);
-			majorHeight = metrics.ToPixels((float)metrics.GetAscent(), emSize);
-			minorHeight = metrics.ToPixels((float)metrics.GetInternalLeading(), emSize);
+			majorHeight = metrics.ToPixels(metrics.GetAscent(), emSize);
+			minorHeight = metrics.ToPixels(metrics.GetInternalLeading(), emSize);
 		}
 	}
 }
