@@ -89,7 +89,7 @@ internal class CalloutLayout : ShapeRenderer4
 		// The int.MinValue arguments share the same reference marker as the vertex table.
 		PathGeometry2 arg = new PathGeometry2(Vertices, Segments, Guides, Adjustments, null, 21600, 21600, int.MinValue, int.MinValue, Handles);
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Type39, num, num2, num3, num4, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, arg);
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.FlipHorizontal = Shape.getIsHidden();
 		renderer.FlipVertical = Shape.getIsLocked();
 		renderer.Draw(Canvas, Shape, rectangleF);
