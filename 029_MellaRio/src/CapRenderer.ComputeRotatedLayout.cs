@@ -287,7 +287,7 @@ internal partial struct CapRenderer
         if (vRotationAngle == 90)
         {
             A_0.TranslateTransform(A_2.Left + A_2.Width / 2, A_2.Top + A_2.Height / 2);
-            A_0.RotateTransform((float)-A_4);
+            A_0.RotateTransform(-A_4);
             // After a quarter turn the box's width and height are swapped and centred on the
             // origin, so the rotated text still fills the original cell.
             A_2 = new RectangleF(-A_2.Height / 2, -A_2.Width / 2, A_2.Height, A_2.Width);
@@ -308,7 +308,7 @@ internal partial struct CapRenderer
         vStringFormat.FormatFlags = StringFormatFlags.NoWrap;
         SizeF vRotatedStringSize = A_0.MeasureString(A_3, A_5, vLongestLen, vStringFormat);
         A_0.TranslateTransform(A_2.Left + A_2.Width / 2, A_2.Top + A_2.Height / 2);
-        A_0.RotateTransform((float)-A_4);
+        A_0.RotateTransform(-A_4);
         // The measured text box is centred on the cell centre, which is now the origin, so
         // rotation turns it about its own middle.
         RectangleF vRect = new RectangleF(-vRotatedStringSize.Width / 2, -vRotatedStringSize.Height / 2, vRotatedStringSize.Width, vRotatedStringSize.Height);
