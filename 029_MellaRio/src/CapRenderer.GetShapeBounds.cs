@@ -39,7 +39,7 @@ internal partial struct CapRenderer {
                 PathPointType.LineTo
             }, new long[10]{ -27273042329608L, -27273042329609L, -27273042329612L, -27273042329609L, -27273042329612L, -27273042329614L, -27273042329610L, -27273042329614L, -27273042329610L, -27273042329611L }, 0L, 0L, FillMode2.Normal, true, true)
         };
-        PresetGeometry geometry = new PresetGeometry(adjustValues, guides, (ArchiveEntry2[])null, handles, paths, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
+        PresetGeometry geometry = new PresetGeometry(adjustValues, guides, null, handles, paths, new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
         geometry.Kind(RenderFlags.None);
         RectangleF rec = new RectangleF(shape.GetLeft(), shape.GetTop(), shape.GetBounds().Width, shape.GetBounds().Height);
         var calcpath = geometry.BuildPaths(rec.X, rec.Y, rec.Width, rec.Height)[0];
@@ -86,7 +86,7 @@ internal partial struct CapRenderer {
         x = shape.GetLeft() + shape.GetBounds().Width / 2;
         y = shape.GetTop() + shape.GetBounds().Height / 2;
         matrix = new Matrix(shape.IsFlipHorizontal() ? -1 : 1, 0, 0, shape.IsFlipVertical() ? -1 : 1, shape.IsFlipHorizontal() ? x * 2 : 0, shape.IsFlipVertical() ? y * 2 : 0);
-        matrix.RotateAt((float)(shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -shape.Rotation() : shape.Rotation()), new PointF(x, y));
+        matrix.RotateAt((shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -shape.Rotation() : shape.Rotation()), new PointF(x, y));
         return matrix;
     }
 }
