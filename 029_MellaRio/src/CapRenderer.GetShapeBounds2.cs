@@ -369,7 +369,7 @@ internal partial struct CapRenderer
         if (style.HasCustomStyle())
             return new SolidBrush(Color.Empty);
         else if (style.HasBorder())
-            brush = style.GetBorder().CreatePathBrush(path, (Pen)null, false, 1f);
+            brush = style.GetBorder().CreatePathBrush(path, null, false, 1f);
         else
             brush = new SolidBrush(style.GetTint());
         return brush;
