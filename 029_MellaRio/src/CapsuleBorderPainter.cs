@@ -249,7 +249,7 @@ internal class CapsuleBorderPainter : ShapeRenderer4
         if (rectangle.Height < Shape.getFont().Height)
         {
             float offsetY = (Shape.getFont().Height - rectangle.Height) / 2f;
-            rectangle = new System.Drawing.RectangleF(rectangle.X, rectangle.Y - offsetY, rectangle.Width, (float)Shape.getFont().Height);
+            rectangle = new System.Drawing.RectangleF(rectangle.X, rectangle.Y - offsetY, rectangle.Width, Shape.getFont().Height);
         }
 
         GraphicsHelper.DrawTextInBounds(Canvas, Shape, rectangle, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
