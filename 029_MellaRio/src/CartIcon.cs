@@ -175,7 +175,7 @@ internal class CartIcon : ShapeRenderer7
 		if (rectangleF.Height < Shape.GetFont().Height)
 		{
 			float num2 = (Shape.GetFont().Height - rectangleF.Height) / 2f;
-			rectangleF = new RectangleF(rectangleF.X, rectangleF.Y - num2, rectangleF.Width, (float)Shape.GetFont().Height);
+			rectangleF = new RectangleF(rectangleF.X, rectangleF.Y - num2, rectangleF.Width, Shape.GetFont().Height);
 		}
 		CapRenderer.DrawRotatedText(Canvas, Shape, rectangleF, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetTextColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
 	}
