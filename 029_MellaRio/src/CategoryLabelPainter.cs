@@ -189,7 +189,7 @@ internal struct CategoryLabelPainter
             {
                 ModelNode item = (ModelNode)bucket[i];
                 string text = CellTextRenderer.FormatValue(sheet.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
-                int span = LabelRenderer.CountLeaves((IValueHolder)item);
+                int span = LabelRenderer.CountLeaves(item);
                 float spanWidth = (float)(span * unitWidth);
 
                 float textLeft;
@@ -267,7 +267,7 @@ internal struct CategoryLabelPainter
         for (int i = 0; i < children.Count; i++)
         {
             ModelNode child = (ModelNode)(object)children[i];
-            int span = LabelRenderer.CountLeaves((IValueHolder)child);
+            int span = LabelRenderer.CountLeaves(child);
             float spanWidth = (float)(span * unitWidth);
 
             if (axis.FitToPage())
