@@ -45,12 +45,12 @@ internal partial class Cell
 
 	internal void ShiftColumns(int start, int count, Worksheet2 sheet, bool moveSelf)
 	{
-		int oldColumn = (int)this.columnIndex;
+		int oldColumn = this.columnIndex;
 		if (moveSelf && this.columnIndex >= start)
 		{
-			this.columnIndex = (short)((int)this.columnIndex + count);
+			this.columnIndex = (short)(this.columnIndex + count);
 		}
-		int newColumn = (int)this.columnIndex;
+		int newColumn = this.columnIndex;
 		if (!this.IsRecord())
 		{
 			return;
@@ -88,7 +88,7 @@ internal partial class Cell
 	internal void InsertRows(RangeBounds bounds, int count, Worksheet2 sheet, bool option)
 	{
 		int oldRow = this.rowIndex;
-		int oldColumn = (int)this.columnIndex;
+		int oldColumn = this.columnIndex;
 		if (this.columnIndex >= bounds.FirstY && this.columnIndex <= bounds.LastY && this.rowIndex >= bounds.FirstX)
 		{
 			this.rowIndex += count;
@@ -100,7 +100,7 @@ internal partial class Cell
 	{
 		int result = 0;
 		int oldRow = this.rowIndex;
-		int oldColumn = (int)this.columnIndex;
+		int oldColumn = this.columnIndex;
 		if (this.columnIndex >= bounds.FirstY && this.columnIndex <= bounds.LastY && this.rowIndex >= bounds.FirstX)
 		{
 			if (this.rowIndex <= bounds.LastX)
@@ -118,9 +118,9 @@ internal partial class Cell
 	{
 		if (this.rowIndex >= bounds.FirstX && this.rowIndex <= bounds.LastX && this.columnIndex >= bounds.FirstY)
 		{
-			this.columnIndex = (short)((int)this.columnIndex + count);
+			this.columnIndex = (short)(this.columnIndex + count);
 		}
-		this.RaiseChange(ChangeKind.InsertColumns, bounds, count, sheet, option, this.rowIndex, (int)this.columnIndex);
+		this.RaiseChange(ChangeKind.InsertColumns, bounds, count, sheet, option, this.rowIndex, this.columnIndex);
 	}
 
 	internal bool DeleteColumns(RangeBounds bounds, int count, Worksheet2 sheet, bool option)
@@ -129,14 +129,14 @@ internal partial class Cell
 		{
 			if (this.columnIndex > bounds.LastY)
 			{
-				this.columnIndex = (short)((int)this.columnIndex - count);
+				this.columnIndex = (short)(this.columnIndex - count);
 			}
 			else if (this.columnIndex >= bounds.FirstY)
 			{
 				return true;
 			}
 		}
-		this.RaiseChange(ChangeKind.DeleteColumns, bounds, count, sheet, option, this.rowIndex, (int)this.columnIndex);
+		this.RaiseChange(ChangeKind.DeleteColumns, bounds, count, sheet, option, this.rowIndex, this.columnIndex);
 		return false;
 	}
 
@@ -155,7 +155,7 @@ internal partial class Cell
 			entry.Name = null;
 			if (entry.Handle != null)
 			{
-				entry.Handle.ApplyChange(sheet, option, bounds, count, ChangeKind.InsertRows, oldRow, oldColumn, this.rowIndex, (int)this.columnIndex);
+				entry.Handle.ApplyChange(sheet, option, bounds, count, ChangeKind.InsertRows, oldRow, oldColumn, this.rowIndex, this.columnIndex);
 			}
 			return;
 		case ChangeKind.DeleteColumns:
@@ -190,7 +190,7 @@ internal partial class Cell
 			entry.Name = null;
 			if (entry.Handle != null)
 			{
-				entry.Handle.ApplyChange(sheet, option, bounds, count, ChangeKind.DeleteRows, oldRow, oldColumn, this.rowIndex, (int)this.columnIndex);
+				entry.Handle.ApplyChange(sheet, option, bounds, count, ChangeKind.DeleteRows, oldRow, oldColumn, this.rowIndex, this.columnIndex);
 			}
 			return;
 		}
