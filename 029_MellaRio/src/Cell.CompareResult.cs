@@ -30,9 +30,9 @@ internal partial class Cell
 		else
 		{
 			double number = BitConverter.ToDouble(record, 6);
-			Value = ((number == 0.0) ? ExcelConstants.ZeroValue : ((object)number));
+			Value = ((number == 0.0) ? ExcelConstants.ZeroValue : (number));
 		}
-		Value = new Entry2((string)null, data, Value);
+		Value = new Entry2(null, data, Value);
 		if (data[0] == 5 && data[1] == 0 && data[2] == 1)
 		{
 			int row = 0;
@@ -78,7 +78,7 @@ internal partial class Cell
 	public void SetInteger(int value)
 	{
 		DetachFromSheet();
-		Value = ((value != 0) ? ((object)value) : ExcelConstants.ZeroValue);
+		Value = ((value != 0) ? (value) : ExcelConstants.ZeroValue);
 	}
 
 	public void SetNumber(double value)
@@ -90,13 +90,13 @@ internal partial class Cell
 		}
 		else
 		{
-			Value = ((value != 0.0) ? ((object)value) : ExcelConstants.ZeroDoubleValue);
+			Value = ((value != 0.0) ? (value) : ExcelConstants.ZeroDoubleValue);
 		}
 	}
 
 	internal void SetDoubleValue(double value)
 	{
-		Value = ((value != 0.0) ? ((object)value) : ExcelConstants.ZeroDoubleValue);
+		Value = ((value != 0.0) ? (value) : ExcelConstants.ZeroDoubleValue);
 	}
 
 	internal bool IsEmptyString()
@@ -327,16 +327,16 @@ internal partial class Cell
 			ParseAndSetText(((char)value).ToString());
 			return;
 		case TypeCode.SByte:
-			SetInteger((int)(sbyte)value);
+			SetInteger((sbyte)value);
 			return;
 		case TypeCode.Byte:
-			SetInteger((int)(byte)value);
+			SetInteger((byte)value);
 			return;
 		case TypeCode.Int16:
-			SetInteger((int)(short)value);
+			SetInteger((short)value);
 			return;
 		case TypeCode.UInt16:
-			SetInteger((int)(ushort)value);
+			SetInteger((ushort)value);
 			return;
 		case TypeCode.Int32:
 			SetInteger(ValueConverter.ToInt32(value));
@@ -348,7 +348,7 @@ internal partial class Cell
 			}
 			else
 			{
-				SetNumber((double)(uint)value);
+				SetNumber((uint)value);
 			}
 			return;
 		case TypeCode.Int64:
@@ -356,7 +356,7 @@ internal partial class Cell
 			long number = (long)value;
 			if (number > 536870911 || number < -536870911)
 			{
-				SetNumber((double)number);
+				SetNumber(number);
 			}
 			else
 			{
@@ -371,7 +371,7 @@ internal partial class Cell
 			}
 			else
 			{
-				SetNumber((double)(ulong)value);
+				SetNumber((ulong)value);
 			}
 			return;
 		case TypeCode.Single:
