@@ -132,7 +132,7 @@ internal partial class Cell {
         DetachFromSheet();
         if (A_0 != null && A_0 != "")
         {
-            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, true);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), 0, true);
         }
         if (!context.Context().rgl().adaa)
         {
@@ -161,7 +161,7 @@ internal partial class Cell {
     {
         if (context.Context().rgl().adat().AutoRecalc())
         {
-            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, false);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), 0, false);
         }
         else
         {
@@ -187,7 +187,7 @@ internal partial class Cell {
     public void Address(string A_0)
     {
         string num;
-        num = StringSplitter.ConvertR1C1ToA1(A_0, rowIndex, (int)columnIndex);
+        num = StringSplitter.ConvertR1C1ToA1(A_0, rowIndex, columnIndex);
         Text(num);
     }
 
@@ -195,7 +195,7 @@ internal partial class Cell {
     {
         if (A_0 != null && A_0 != "")
         {
-            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), (byte)0, true);
+            context.Context().rhn().WriteFormulaToCell(this, A_0.Trim(), 0, true);
         }
     }
 
@@ -210,7 +210,7 @@ internal partial class Cell {
             int x = 0;
             int y = 0;
 
-            if (context.Context().rhn().CheckRecordMarker((byte)1, rpos))
+            if (context.Context().rhn().CheckRecordMarker(1, rpos))
             {
                 context.Context().rhn().ReadRowAndColumn(rpos, out x, out y);
                 referencedCell = context.GetCellOrCreate(x, y);
@@ -232,14 +232,14 @@ internal partial class Cell {
             context.Context().rgl().WriteCells();
             byte[] rpos = RawData();
             RecordList6 cloner = new RecordList6();
-            SerializerDispatch.ReadRecord(rpos, -1, -1, rowIndex, (int)columnIndex, context.Context(), context, cloner, false, null, (context.Document()).Name());
+            SerializerDispatch.ReadRecord(rpos, -1, -1, rowIndex, columnIndex, context.Context(), context, cloner, false, null, (context.Document()).Name());
             return cloner;
         }
         return null;
     }
     public Cell[] GetNeighbours(bool A_0)
     {
-        return context.CollectCells(A_0, rowIndex, (int)columnIndex);
+        return context.CollectCells(A_0, rowIndex, columnIndex);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal byte[] RawData()
@@ -276,7 +276,7 @@ internal partial class Cell {
             return;
         }
         rpos = new byte[15];
-        rpos[0] = (byte)7;
+        rpos[0] = 7;
         rpos[4] = A_0[4];
         Array.Copy(A_0, 5, rpos, 5, 4);
         Array.Copy(A_0, 13, rpos, 9, 2);
@@ -294,13 +294,13 @@ internal partial class Cell {
         {
             return null;
         }
-        if (context.Context().rhn().CheckRecordMarker((byte)1, rpos))
+        if (context.Context().rhn().CheckRecordMarker(1, rpos))
         {
             byte[] record = new byte[17];
-            record[0] = (byte)5;
-            record[4] = (byte)1;
+            record[0] = 5;
+            record[4] = 1;
             Array.Copy(rpos, 5, record, 5, 4);
-            record[9] = (byte)4;
+            record[9] = 4;
             Array.Copy(rpos, 9, record, 13, 2);
             return record;
         }
@@ -398,7 +398,7 @@ internal partial class Cell {
         sf = (Entry2)Value;
         content = sf.Content;
 
-        if (!context.Context().rhn().CheckRecordMarker((byte)1, content))
+        if (!context.Context().rhn().CheckRecordMarker(1, content))
         {
             return;
         }
