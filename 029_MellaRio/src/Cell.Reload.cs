@@ -275,7 +275,7 @@ partial class Cell {
       Value = resource;
       return;
     }
-    PayloadResource copy = new PayloadResource(resource.Name, (byte[])null);
+    PayloadResource copy = new PayloadResource(resource.Name, null);
     copy.CloneFrom(source, resource, this);
     context.Host.Attach(copy);
     Value = copy;
