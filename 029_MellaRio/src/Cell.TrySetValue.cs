@@ -109,7 +109,7 @@ internal partial class Cell
 			if (typeCode == TypeCode.Int32)
 			{
 				if (GetRecord2().IsAutoWrap())
-					return FormatDetector.ToDateTimeValue((double)(int)value, context.Context().rgl().adat().IsReadOnly());
+					return FormatDetector.ToDateTimeValue((int)value, context.Context().rgl().adat().IsReadOnly());
 				return value;
 			}
 			if (typeCode == TypeCode.Double && GetRecord2().IsAutoWrap())
@@ -331,13 +331,13 @@ internal partial class Cell
 	{
 		get
 		{
-			return context.Notifier().ContainsCell(rowIndex, (int)columnIndex);
+			return context.Notifier().ContainsCell(rowIndex, columnIndex);
 		}
 	}
 
 	internal CellRange6 GetCellStyle()
 	{
-		return context.Notifier().GetIntersection(context, rowIndex, (int)columnIndex);
+		return context.Notifier().GetIntersection(context, rowIndex, columnIndex);
 	}
 
 	internal CellEntry2 Cell2
@@ -405,7 +405,7 @@ internal partial class Cell
 
 				byte[] content = new byte[data.Length];
 				Array.Copy(data, content, data.Length);
-				SerializerDispatch.WriteSpan(content, -1, -1, cell.rowIndex, (int)cell.columnIndex, context.Context());
+				SerializerDispatch.WriteSpan(content, -1, -1, cell.rowIndex, cell.columnIndex, context.Context());
 				entry.Content = content;
 			}
 		}
