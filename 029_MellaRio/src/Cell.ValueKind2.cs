@@ -180,7 +180,7 @@ internal partial class Cell
 		TypeCode typeCode = Type.GetTypeCode(actual.GetType());
 		if (typeCode == TypeCode.Int32)
 		{
-			return ApplyScaling((double)(int)actual);
+			return ApplyScaling((int)actual);
 		}
 		switch (typeCode)
 		{
@@ -315,7 +315,7 @@ internal partial class Cell
 			{
 				return FormatValue();
 			}
-			int count = measurer.GetAvailableCharCount((string)null, '#');
+			int count = measurer.GetAvailableCharCount(null, '#');
 			if (count >= 1)
 			{
 				return new string('#', count);
@@ -375,7 +375,7 @@ internal partial class Cell
 				{
 					return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 				}
-				actual = FormatDetector.ToDateTimeValue((double)(int)actual, context.Context().Book().Options().IsReadOnly());
+				actual = FormatDetector.ToDateTimeValue((int)actual, context.Context().Book().Options().IsReadOnly());
 				text = FormatValue(format, actual);
 				if (text != null)
 				{
