@@ -245,7 +245,7 @@ internal partial class CellBlock
 					position += SheetRecord.WriteBool(buffer, position, (bool)value);
 					break;
 				case TypeCode.Int32:
-					position += SheetRecord.WriteDouble(buffer, position, (double)(int)value);
+					position += SheetRecord.WriteDouble(buffer, position, (int)value);
 					break;
 				case TypeCode.Double:
 					position += SheetRecord.WriteDouble(buffer, position, (double)value);
