@@ -1032,7 +1032,7 @@ internal class CellBlock2 : ICloneable, IDisposable
         if (length <= 0)
             return result;
 
-        RecordTableWriter record = GetOrCreate((int)row.GetRowIndex(), 0, true, ExcelVersion.Version97to2003);
+        RecordTableWriter record = GetOrCreate(row.GetRowIndex(), 0, true, ExcelVersion.Version97to2003);
         record.LoadRowInfo(row, GetApplication().IsDirty());
         int bufferLength = buffer.Length;
         while (length > 0)
