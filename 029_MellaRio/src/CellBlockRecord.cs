@@ -4,7 +4,7 @@ internal class CellBlockRecord : PacketBase
 {
 	internal CellBlockRecord()
 	{
-		Tag((short)432);
+		Tag(432);
 	}
 
 	internal void WriteCellBlock(RecordTable table, int recordCount, int id)
@@ -16,7 +16,7 @@ internal class CellBlockRecord : PacketBase
 			throw new CriteriaException(StatusCode.DataTooLarge, "");
 		}
 		this.Size((short)num);
-		this.data = new byte[(int)this.Size()];
+		this.data = new byte[this.Size()];
 		int offset = 0;
 		Array.Copy(BitConverter.GetBytes((short)recordCount), 0, this.data, offset, 2);
 		int num2 = id * 2;
