@@ -153,7 +153,7 @@ internal class CellFormat10
 	{
 		get
 		{
-			return (double)length / ExcelConstants.EmusPerPoint;
+			return length / ExcelConstants.EmusPerPoint;
 		}
 		set
 		{
@@ -191,7 +191,7 @@ internal class CellFormat10
 	{
 		get
 		{
-			return (double)offset / ExcelConstants.EmusPerPoint;
+			return offset / ExcelConstants.EmusPerPoint;
 		}
 		set
 		{
