@@ -123,11 +123,11 @@ internal partial class CellFormat4
 		{
 			if (value)
 			{
-				grbit = (ushort)(grbit | (ushort)0x800);
+				grbit = (ushort)(grbit | 0x800);
 			}
 			else
 			{
-				grbit = (ushort)((int)grbit & -2049);
+				grbit = (ushort)(grbit & -2049);
 			}
 		}
 	}
@@ -142,11 +142,11 @@ internal partial class CellFormat4
 		{
 			if (value)
 			{
-				grbit = (ushort)(grbit | (ushort)0x400);
+				grbit = (ushort)(grbit | 0x400);
 			}
 			else
 			{
-				grbit = (ushort)((int)grbit & -0x401);
+				grbit = (ushort)(grbit & -0x401);
 			}
 		}
 	}
@@ -161,11 +161,11 @@ internal partial class CellFormat4
 		{
 			if (value)
 			{
-				grbit = (ushort)(grbit | (ushort)0x200);
+				grbit = (ushort)(grbit | 0x200);
 			}
 			else
 			{
-				grbit = (ushort)((int)grbit & -513);
+				grbit = (ushort)(grbit & -513);
 			}
 		}
 	}
