@@ -205,7 +205,7 @@ internal partial class CellFormat7
 
   internal string apbw() => this.NameRaw();
 
-  internal Alignment2 apbq() => (Alignment2) ((int) this.alignment & 7);
+  internal Alignment2 apbq() => (Alignment2) (this.alignment & 7);
 
   // The pattern's second colour under the callers' other names: ForeProps (bits 7-13 of the XF pattern colours, which
   // RecordWriter5 writes from BackFillProps; made as a system colour like ForeColorProps; CellRangeScanner copies
