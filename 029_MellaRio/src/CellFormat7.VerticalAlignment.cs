@@ -2,5 +2,5 @@
 // name the alignment record reader (PageRecord.ReadFrom in Spire.cs) gives it beside apbq(), the horizontal code.
 internal partial class CellFormat7
 {
-  internal Alignment2 VerticalAlignmentCode() => (Alignment2) (((int) this.alignment & 56) >> 3);
+  internal Alignment2 VerticalAlignmentCode() => (Alignment2) ((this.alignment & 56) >> 3);
 }
