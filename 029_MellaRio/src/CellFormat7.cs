@@ -29,13 +29,13 @@ internal partial class CellFormat7
 
   public CellFormat7()
   {
-    this.workbook = (WorkbookContext) null;
+    this.workbook = null;
     this.pattern = FillPattern3.None;
     this.FillProps = new ColorValue2(false);
     this.ForeProps = new ColorValue2(false);
     this.ForeProps.IsSystem(true);
     this.FillProps.IsSystem(true);
-    this.alignment = (byte) 8;
+    this.alignment = 8;
   }
 
   internal CellFormat7(WorkbookContext context)
@@ -46,7 +46,7 @@ internal partial class CellFormat7
     this.ForeProps = new ColorValue2(false);
     this.ForeProps.IsSystem(true);
     this.FillProps.IsSystem(true);
-    this.alignment = (byte) 8;
+    this.alignment = 8;
   }
 
   // The table-style builders pass the Workbook2 itself; its format tables are those of its WorkbookContext.
@@ -58,7 +58,7 @@ internal partial class CellFormat7
   public WeightedBinding FontColorInfo()
   {
     if (this.ForeProps.Kind() != FormulaErrorKind.Theme)
-      return (WeightedBinding) null;
+      return null;
     ResultKind binding = CodeConverter.IntToHandle(this.ForeProps.Rgb());
     return new WeightedBinding(binding, this.ForeProps.Tint());
   }
@@ -86,7 +86,7 @@ internal partial class CellFormat7
   public WeightedBinding BackColorInfo()
   {
     if (this.FillProps.Kind() != FormulaErrorKind.Theme)
-      return (WeightedBinding) null;
+      return null;
     ResultKind binding = CodeConverter.IntToHandle(this.FillProps.Rgb());
     return new WeightedBinding(binding, this.FillProps.Tint());
   }
@@ -217,7 +217,7 @@ internal partial class CellFormat7
     if (source.font != null)
     {
       if (this.font == null)
-        this.font = new FontInfo2(this.workbook, (object) this, false);
+        this.font = new FontInfo2(this.workbook, this, false);
       this.font.CopyFrom(source.font);
     }
     this.options = source.options;
@@ -248,17 +248,17 @@ internal partial class CellFormat7
 
   internal bool HasAnnotation() => this.borders != null && this.borders.HasBorders;
 
-  internal bool IsMerged() => ((int) this.options & 16 /*0x10*/) != 0;
+  internal bool IsMerged() => (this.options & 16 /*0x10*/) != 0;
 
   internal void SetMerged(bool value)
   {
     if (value)
     {
-      this.options |= (ushort) 16 /*0x10*/;
+      this.options |= 16 /*0x10*/;
       this.parentIndex = 0;
     }
     else
-      this.options &= (ushort) 65519;
+      this.options &= 65519;
   }
 
   internal int SheetIndex() => this.parentIndex;
@@ -268,7 +268,7 @@ internal partial class CellFormat7
   public CellFormat7 SheetEntry()
   {
     if (this.parentIndex <= 0 || this.parentIndex >= this.workbook.rhv().Count)
-      return (CellFormat7) null;
+      return null;
     return this.Workbook().rhv().yqz(this.parentIndex);
   }
 
@@ -288,7 +288,7 @@ internal partial class CellFormat7
       return;
     if (this.text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13))
     {
-      this.workbook.rht()[0] = (object) this.Rules();
+      this.workbook.rht()[0] = this.Rules();
       this.workbook.rih();
     }
     CellFormatRecords records = this.workbook.rhv();
@@ -328,10 +328,10 @@ internal partial class CellFormat7
     {
       this.formatIndex = source.formatIndex;
       this.formatString = source.formatString;
-      if (((int) source.options & 128 /*0x80*/) == 0)
-        this.options &= (ushort) 65407;
+      if ((source.options & 128 /*0x80*/) == 0)
+        this.options &= 65407;
       else
-        this.options |= (ushort) 128 /*0x80*/;
+        this.options |= 128 /*0x80*/;
       this.MarkChanged(RecordKind4.NumberFormat);
       this.HasTopBorder(false);
     }
@@ -345,8 +345,8 @@ internal partial class CellFormat7
       this.alignment = source.alignment;
       this.rotation = source.rotation;
       this.indent = source.indent;
-      this.options &= (ushort) 65523;
-      this.options |= (ushort) ((int) source.options & 12);
+      this.options &= 65523;
+      this.options |= (ushort) (source.options & 12);
       this.HasLeftBorder(false);
     }
     if (source.HasRightBorder())
@@ -363,8 +363,8 @@ internal partial class CellFormat7
     }
     if (!source.HasPattern())
       return;
-    this.options &= (ushort) 65532;
-    this.options |= (ushort) ((int) source.options & 3);
+    this.options &= 65532;
+    this.options |= (ushort) (source.options & 3);
     this.HasPattern(false);
   }
 
@@ -374,10 +374,10 @@ internal partial class CellFormat7
     {
       target.formatIndex = this.formatIndex;
       target.formatString = this.formatString;
-      if (((int) this.options & 128 /*0x80*/) == 0)
-        target.options &= (ushort) 65407;
+      if ((this.options & 128 /*0x80*/) == 0)
+        target.options &= 65407;
       else
-        target.options |= (ushort) 128 /*0x80*/;
+        target.options |= 128 /*0x80*/;
     }
     if (this.HasBottomBorder() && !target.HasBottomBorder())
       target.Rules().CopyFrom(this.Rules());
@@ -386,8 +386,8 @@ internal partial class CellFormat7
       target.alignment = this.alignment;
       target.rotation = this.rotation;
       target.indent = this.indent;
-      target.options &= (ushort) 65523;
-      target.options |= (ushort) ((int) this.options & 12);
+      target.options &= 65523;
+      target.options |= (ushort) (this.options & 12);
     }
     if (this.HasRightBorder() && !target.HasRightBorder())
       target.Annotation2().CopyFrom(this.Annotation2());
@@ -399,82 +399,82 @@ internal partial class CellFormat7
     }
     if (!this.HasPattern() || target.HasPattern())
       return;
-    target.options &= (ushort) 65532;
-    target.options |= (ushort) ((int) this.options & 3);
+    target.options &= 65532;
+    target.options |= (ushort) (this.options & 3);
   }
 
   internal byte Flags() => this.flags;
 
   internal void Flags(byte value) => this.flags = value;
 
-  internal bool HasTopBorder() => ((int) this.flags & 4) != 0;
+  internal bool HasTopBorder() => (this.flags & 4) != 0;
 
   internal void HasTopBorder(bool value)
   {
     if (value)
-      this.flags |= (byte) 4;
+      this.flags |= 4;
     else
-      this.flags &= (byte) 251;
+      this.flags &= 251;
   }
 
-  internal bool HasBottomBorder() => ((int) this.flags & 8) != 0;
+  internal bool HasBottomBorder() => (this.flags & 8) != 0;
 
   internal void HasBottomBorder(bool value)
   {
     if (value)
-      this.flags |= (byte) 8;
+      this.flags |= 8;
     else
-      this.flags &= (byte) 247;
+      this.flags &= 247;
   }
 
-  internal bool HasLeftBorder() => ((int) this.flags & 16 /*0x10*/) != 0;
+  internal bool HasLeftBorder() => (this.flags & 16 /*0x10*/) != 0;
 
   internal void HasLeftBorder(bool value)
   {
     if (value)
-      this.flags |= (byte) 16 /*0x10*/;
+      this.flags |= 16 /*0x10*/;
     else
-      this.flags &= (byte) 239;
+      this.flags &= 239;
   }
 
-  internal bool HasRightBorder() => ((int) this.flags & 32 /*0x20*/) != 0;
+  internal bool HasRightBorder() => (this.flags & 32 /*0x20*/) != 0;
 
   internal void HasRightBorder(bool value)
   {
     if (value)
-      this.flags |= (byte) 32 /*0x20*/;
+      this.flags |= 32 /*0x20*/;
     else
-      this.flags &= (byte) 223;
+      this.flags &= 223;
   }
 
-  internal bool HasDiagonal() => ((int) this.flags & 64 /*0x40*/) != 0;
+  internal bool HasDiagonal() => (this.flags & 64 /*0x40*/) != 0;
 
   internal void HasDiagonal(bool value)
   {
     if (value)
-      this.flags |= (byte) 64 /*0x40*/;
+      this.flags |= 64 /*0x40*/;
     else
-      this.flags &= (byte) 191;
+      this.flags &= 191;
   }
 
-  internal bool HasPattern() => ((int) this.flags & 128 /*0x80*/) != 0;
+  internal bool HasPattern() => (this.flags & 128 /*0x80*/) != 0;
 
   internal void HasPattern(bool value)
   {
     if (value)
-      this.flags |= (byte) 128 /*0x80*/;
+      this.flags |= 128 /*0x80*/;
     else
-      this.flags &= (byte) 127;
+      this.flags &= 127;
   }
 
   internal void ParseRecord(byte[] data)
   {
     ushort fontIndex = BitConverter.ToUInt16(data, 0);
-    if (fontIndex > (ushort) 4)
+    if (fontIndex > 4)
       --fontIndex;
-    if ((int) fontIndex >= this.workbook.rht().Count)
-      fontIndex = (ushort) 0;
-    this.Rules().CopyFrom((FontInfo2) this.workbook.rht()[(int) fontIndex]);
+    if (fontIndex >= this.workbook.rht().Count)
+      fontIndex = 0;
+    this.Rules().CopyFrom((FontInfo2) this.workbook.rht()[fontIndex]);
     ushort formatId = BitConverter.ToUInt16(data, 2);
     for (int index = 0; index < this.workbook.rhu().Count; ++index)
     {
@@ -484,25 +484,25 @@ internal partial class CellFormat7
       if (record.Name() == null || record.Name() == "")
       {
         this.formatString = "";
-        this.options &= (ushort) 65407;
+        this.options &= 65407;
       }
       else
       {
         this.formatString = record.Name();
         string normalized = FormatHelper.UnquoteString(this.formatString);
         if (Regex.IsMatch(normalized, FormatHelper.DateTokenPattern, RegexOptions.IgnoreCase))
-          this.options |= (ushort) 128 /*0x80*/;
+          this.options |= 128 /*0x80*/;
         else
-          this.options &= (ushort) 65407;
+          this.options &= 65407;
       }
     }
-    this.formatIndex = (int) formatId;
+    this.formatIndex = formatId;
     this.IsItalic((data[4] & 1) != 0);
     this.IsLocked((data[4] & 2) != 0);
     if ((data[4] & 8) != 0)
       this.IsVisible(true);
     bool changed = false;
-    this.alignment = (byte) 0;
+    this.alignment = 0;
     this.alignment |= (byte) (data[6] & 7);
     if (this.VerticalAlignment() != ItemKind.General)
     {
@@ -532,7 +532,7 @@ internal partial class CellFormat7
       if (data[5] == byte.MaxValue && (data[4] & 240) == 240)
         this.parentIndex = 0;
       else
-        this.parentIndex = ((data[4] & 240) >> 4) + ((int) data[5] << 4);
+        this.parentIndex = ((data[4] & 240) >> 4) + (data[5] << 4);
     }
     else
       this.parentIndex = 4095;
@@ -1148,7 +1148,7 @@ internal partial class CellFormat7
   {
     if (this.font != null)
       return this.font;
-    this.font = new FontInfo2(this.workbook, (object) this, false);
+    this.font = new FontInfo2(this.workbook, this, false);
     if (this.workbook != null && this.workbook.rhv().Count > 15)
     {
       this.font.CopyFrom(this.workbook.rid());
@@ -1163,7 +1163,7 @@ internal partial class CellFormat7
 
   public void Rotation(int value)
   {
-    if ((value < -90 || value > 90) && value != (int) byte.MaxValue)
+    if ((value < -90 || value > 90) && value != byte.MaxValue)
       return;
     this.rotation = value;
     if (!this.HasLeftBorder())
@@ -1177,7 +1177,7 @@ internal partial class CellFormat7
 
   public ItemKind Alignment()
   {
-    switch (((int) this.alignment & 56) >> 3)
+    switch ((this.alignment & 56) >> 3)
     {
       case 0:
         return ItemKind.Top;
@@ -1200,25 +1200,25 @@ internal partial class CellFormat7
     switch (value)
     {
       case ItemKind.Bottom:
-        code = (byte) 2;
+        code = 2;
         break;
       case ItemKind.Center:
-        code = (byte) 1;
+        code = 1;
         break;
       case ItemKind.Distributed:
-        code = (byte) 4;
+        code = 4;
         break;
       case ItemKind.Justify:
-        code = (byte) 3;
+        code = 3;
         break;
       case ItemKind.Left:
       case ItemKind.Right:
         return;
       case ItemKind.Top:
-        code = (byte) 0;
+        code = 0;
         break;
     }
-    this.alignment &= (byte) 199;
+    this.alignment &= 199;
     this.alignment |= (byte) ((uint) code << 3);
     if (!this.HasLeftBorder())
       this.HasLeftBorder(true);
@@ -1227,7 +1227,7 @@ internal partial class CellFormat7
 
   public ItemKind VerticalAlignment()
   {
-    switch ((int) this.alignment & 7)
+    switch (this.alignment & 7)
     {
       case 0:
         return ItemKind.General;
@@ -1259,49 +1259,49 @@ internal partial class CellFormat7
       case ItemKind.Top:
         return;
       case ItemKind.Center:
-        this.indent = (byte) 0;
-        code = (byte) 2;
+        this.indent = 0;
+        code = 2;
         break;
       case ItemKind.CenterAcrossSelection:
-        this.indent = (byte) 0;
-        code = (byte) 6;
+        this.indent = 0;
+        code = 6;
         break;
       case ItemKind.Distributed:
-        code = (byte) 7;
+        code = 7;
         break;
       case ItemKind.Fill:
-        this.indent = (byte) 0;
-        code = (byte) 4;
+        this.indent = 0;
+        code = 4;
         break;
       case ItemKind.General:
-        this.indent = (byte) 0;
+        this.indent = 0;
         break;
       case ItemKind.Justify:
-        this.indent = (byte) 0;
-        code = (byte) 5;
+        this.indent = 0;
+        code = 5;
         break;
       case ItemKind.Left:
-        code = (byte) 1;
+        code = 1;
         break;
       case ItemKind.Right:
-        code = (byte) 3;
+        code = 3;
         break;
     }
-    this.alignment &= (byte) 248;
+    this.alignment &= 248;
     this.alignment |= code;
     if (!this.HasLeftBorder())
       this.HasLeftBorder(true);
     this.changeFlags |= 16384U /*0x4000*/;
   }
 
-  public bool IsShrunk() => ((int) this.options & 4) != 0;
+  public bool IsShrunk() => (this.options & 4) != 0;
 
   public void IsShrunk(bool value)
   {
     if (value)
-      this.options |= (ushort) 4;
+      this.options |= 4;
     else
-      this.options &= (ushort) 65531;
+      this.options &= 65531;
     if (!this.HasLeftBorder())
       this.HasLeftBorder(true);
     this.changeFlags |= 262144U /*0x040000*/;
@@ -1310,7 +1310,7 @@ internal partial class CellFormat7
   public int OutlineLevel()
   {
     if (this.formatIndex >= 0 && this.formatIndex < 59)
-      return (int) (byte) this.formatIndex;
+      return (byte) this.formatIndex;
     return 0;
   }
 
@@ -1340,17 +1340,17 @@ internal partial class CellFormat7
     if (format == null || format == "")
     {
       this.formatString = "";
-      this.options &= (ushort) 65407;
+      this.options &= 65407;
     }
     else
     {
-      if (format.Length > (int) byte.MaxValue)
+      if (format.Length > byte.MaxValue)
         throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
       this.formatString = format;
       if (isDate)
-        this.options |= (ushort) 128 /*0x80*/;
+        this.options |= 128 /*0x80*/;
       else
-        this.options &= (ushort) 65407;
+        this.options &= 65407;
     }
     this.formatIndex = index;
     this.HasTopBorder(true);
@@ -1378,14 +1378,14 @@ internal partial class CellFormat7
     return true;
   }
 
-  public bool IsItalic() => ((int) this.options & 2) != 0;
+  public bool IsItalic() => (this.options & 2) != 0;
 
   public void IsItalic(bool value)
   {
     if (value)
-      this.options |= (ushort) 2;
+      this.options |= 2;
     else
-      this.options &= (ushort) 65533;
+      this.options &= 65533;
     this.HasPattern(true);
     this.changeFlags |= 131072U /*0x020000*/;
   }
@@ -1397,18 +1397,18 @@ internal partial class CellFormat7
     if (value == null || value == "")
     {
       this.formatString = "";
-      this.options &= (ushort) 65407;
+      this.options &= 65407;
     }
     else
     {
-      if (value.Length > (int) byte.MaxValue)
+      if (value.Length > byte.MaxValue)
         throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
       this.formatString = value;
       string normalized = FormatHelper.UnquoteString(this.formatString);
       if (Regex.IsMatch(normalized, FormatHelper.DateTokenPattern, RegexOptions.IgnoreCase))
-        this.options |= (ushort) 128 /*0x80*/;
+        this.options |= 128 /*0x80*/;
       else
-        this.options &= (ushort) 65407;
+        this.options &= 65407;
     }
     this.formatIndex = -1;
     this.HasTopBorder(true);
@@ -1417,7 +1417,7 @@ internal partial class CellFormat7
 
   public string FormattedName()
   {
-    return this.formatString == null ? (string) null : RecordParser3.NormalizeSemicolons(this.formatString, this.workbook.rgl().Document());
+    return this.formatString == null ? null : RecordParser3.NormalizeSemicolons(this.formatString, this.workbook.rgl().Document());
   }
 
   public void Name(string value)
@@ -1429,26 +1429,26 @@ internal partial class CellFormat7
 
   internal string NameRaw() => this.formatString;
 
-  public bool IsLocked() => ((int) this.options & 1) != 0;
+  public bool IsLocked() => (this.options & 1) != 0;
 
   public void IsLocked(bool value)
   {
     if (value)
-      this.options |= (ushort) 1;
+      this.options |= 1;
     else
-      this.options &= (ushort) 65534;
+      this.options &= 65534;
     this.HasPattern(true);
     this.changeFlags |= 65536U /*0x010000*/;
   }
 
-  public bool IsUnderlined() => ((int) this.options & 8) != 0;
+  public bool IsUnderlined() => (this.options & 8) != 0;
 
   public void IsUnderlined(bool value)
   {
     if (value)
-      this.options |= (ushort) 8;
+      this.options |= 8;
     else
-      this.options &= (ushort) 65527;
+      this.options &= 65527;
     if (!this.HasLeftBorder())
       this.HasLeftBorder(true);
     this.changeFlags |= 2097152U /*0x200000*/;
@@ -1456,7 +1456,7 @@ internal partial class CellFormat7
 
   public LockMode ReadingOrder()
   {
-    switch ((int) this.alignment & 192 /*0xC0*/)
+    switch (this.alignment & 192 /*0xC0*/)
     {
       case 64 /*0x40*/:
         return LockMode.LeftToRight;
@@ -1469,14 +1469,14 @@ internal partial class CellFormat7
 
   public void ReadingOrder(LockMode value)
   {
-    this.alignment &= (byte) 63;
+    this.alignment &= 63;
     switch (value)
     {
       case LockMode.LeftToRight:
-        this.alignment |= (byte) 64 /*0x40*/;
+        this.alignment |= 64 /*0x40*/;
         break;
       case LockMode.RightToLeft:
-        this.alignment |= (byte) 128 /*0x80*/;
+        this.alignment |= 128 /*0x80*/;
         break;
     }
     this.changeFlags |= 4194304U /*0x400000*/;
@@ -1485,39 +1485,39 @@ internal partial class CellFormat7
     this.HasLeftBorder(true);
   }
 
-  internal bool IsVisible() => ((int) this.options & 256) != 0;
+  internal bool IsVisible() => (this.options & 256) != 0;
 
   internal void IsVisible(bool value)
   {
     if (value)
-      this.options |= (ushort) 256;
+      this.options |= 256;
     else
-      this.options &= (ushort) 65279;
+      this.options &= 65279;
   }
 
-  internal bool IsStrikethrough() => ((int) this.options & 64 /*0x40*/) != 0;
+  internal bool IsStrikethrough() => (this.options & 64 /*0x40*/) != 0;
 
   internal void IsStrikethrough(bool value)
   {
     if (value)
-      this.options |= (ushort) 64 /*0x40*/;
+      this.options |= 64 /*0x40*/;
     else
-      this.options &= (ushort) 65471;
+      this.options &= 65471;
   }
 
-  public bool IsSuperscript() => ((int) this.fillFlags & 128 /*0x80*/) != 0;
+  public bool IsSuperscript() => (this.fillFlags & 128 /*0x80*/) != 0;
 
   public void IsSuperscript(bool value)
   {
     if (value)
-      this.fillFlags |= (byte) 128 /*0x80*/;
+      this.fillFlags |= 128 /*0x80*/;
     else
-      this.fillFlags &= (byte) 127;
+      this.fillFlags &= 127;
   }
 
   internal Orientation3 FillStyle()
   {
-    switch ((int) this.fillFlags & 15)
+    switch (this.fillFlags & 15)
     {
       case 1:
         return Orientation3.FromCorner;
@@ -1538,42 +1538,42 @@ internal partial class CellFormat7
 
   internal void FillStyle(Orientation3 value)
   {
-    this.fillFlags &= (byte) 240 /*0xF0*/;
+    this.fillFlags &= 240 /*0xF0*/;
     byte code;
     switch (value)
     {
       case Orientation3.Horizontal:
-        code = (byte) 4;
+        code = 4;
         break;
       case Orientation3.Vertical:
-        code = (byte) 3;
+        code = 3;
         break;
       case Orientation3.DiagonalUp:
-        code = (byte) 5;
+        code = 5;
         break;
       case Orientation3.DiagonalDown:
-        code = (byte) 6;
+        code = 6;
         break;
       case Orientation3.FromCorner:
-        code = (byte) 1;
+        code = 1;
         break;
       case Orientation3.FromCenter:
-        code = (byte) 2;
+        code = 2;
         break;
       default:
-        code = (byte) 0;
+        code = 0;
         break;
     }
     this.fillFlags |= code;
   }
 
-  internal int FillIndex() => ((int) this.fillFlags & 112) >> 4;
+  internal int FillIndex() => (this.fillFlags & 112) >> 4;
 
   internal void FillIndex(int value)
   {
     if (value < 0 || value > 4)
       throw new CriteriaException(StatusCode.InvalidArgument, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
-    this.fillFlags &= (byte) 143;
+    this.fillFlags &= 143;
     this.fillFlags |= (byte) (value << 4);
   }
 
@@ -1641,13 +1641,13 @@ internal partial class CellFormat7
   {
     if (!value)
       return;
-    this.options |= (ushort) 128 /*0x80*/;
+    this.options |= 128 /*0x80*/;
   }
 
   public bool IsAutoWrap()
   {
     if (this.formatString != "")
-      return ((int) this.options & 128 /*0x80*/) != 0;
+      return (this.options & 128 /*0x80*/) != 0;
     switch (this.formatIndex)
     {
       case 14:
