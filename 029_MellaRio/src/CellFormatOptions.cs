@@ -3,7 +3,7 @@ using System;
 internal partial class CellFormatOptions : DrawingObject
 {
 	internal CellFormatOptions(ShapeCollection shapes)
-		: base(shapes, (ShapeKind)1, (object)shapes)
+		: base(shapes, (ShapeKind)1, shapes)
 	{
 	}
 
@@ -14,7 +14,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public Alignment9 Flags()
 	{
-		return (Alignment9)Context.aubf().axqh((ushort)464, 0);
+		return (Alignment9)Context.aubf().axqh(464, 0);
 	}
 
 	public void Flags(Alignment9 value)
@@ -24,7 +24,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public ZoomLevel2 Alignment()
 	{
-		return (ZoomLevel2)Context.aubf().axqh((ushort)466, 1);
+		return (ZoomLevel2)Context.aubf().axqh(466, 1);
 	}
 
 	public void Alignment(ZoomLevel2 value)
@@ -34,7 +34,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public SummaryType Weight()
 	{
-		return (SummaryType)Context.aubf().axqh((ushort)467, 1);
+		return (SummaryType)Context.aubf().axqh(467, 1);
 	}
 
 	public void Weight(SummaryType value)
@@ -44,7 +44,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public Alignment9 Mode9()
 	{
-		return (Alignment9)Context.aubf().axqh((ushort)465, 0);
+		return (Alignment9)Context.aubf().axqh(465, 0);
 	}
 
 	public void Mode(Alignment9 value)
@@ -54,7 +54,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public ZoomLevel2 Style26()
 	{
-		return (ZoomLevel2)Context.aubf().axqh((ushort)468, 1);
+		return (ZoomLevel2)Context.aubf().axqh(468, 1);
 	}
 
 	public void Style26(ZoomLevel2 value)
@@ -64,7 +64,7 @@ internal partial class CellFormatOptions : DrawingObject
 
 	public SummaryType Level()
 	{
-		return (SummaryType)Context.aubf().axqh((ushort)469, 1);
+		return (SummaryType)Context.aubf().axqh(469, 1);
 	}
 
 	public void Level(SummaryType value)
