@@ -4,12 +4,12 @@ internal class CellFormatRecord2 : PacketBase
 {
 	internal CellFormatRecord2(ChartElementFormat format)
 	{
-		this.Tag((short) 4194);
+		this.Tag(4194);
 		this.Size(18);
 		this.data = new byte[18];
 		this.data[4] = 1;
 		this.data[8] = 1;
-		this.data[16] = (byte) 239;
+		this.data[16] = 239;
 		bool date1904 = format.Workbook().Workbook.rgl().adat().xip();
 		bool useUnit = false;
 		if (format.Marker() == Precision2.Time)
@@ -116,10 +116,10 @@ internal class CellFormatRecord2 : PacketBase
 		switch (unit)
 		{
 			case AlignmentMode3.Year:
-				return (double) (value.Year - (!date1904 ? 0x76c : 0x770));
+				return (value.Year - (!date1904 ? 0x76c : 0x770));
 
 			case AlignmentMode3.Month:
-				return (double) ((((value.Year - (!date1904 ? 0x76c : 0x770)) * 12) + value.Month) - 1);
+				return ((((value.Year - (!date1904 ? 0x76c : 0x770)) * 12) + value.Month) - 1);
 		}
 		return FormatDetector.ToSerialDate(value, date1904);
 	}
@@ -131,12 +131,12 @@ internal class CellFormatRecord2 : PacketBase
 			case AlignmentMode3.Year:
 			{
 				DateTime dateTime = FormatDetector.ToDateTimeValue(value, date1904);
-				return (double) (dateTime.Year - (!date1904 ? 0x76c : 0x770));
+				return (dateTime.Year - (!date1904 ? 0x76c : 0x770));
 			}
 			case AlignmentMode3.Month:
 			{
 				DateTime time2 = FormatDetector.ToDateTimeValue(value, date1904);
-				return (double) ((((time2.Year - (!date1904 ? 0x76c : 0x770)) * 12) + time2.Month) - 1);
+				return ((((time2.Year - (!date1904 ? 0x76c : 0x770)) * 12) + time2.Month) - 1);
 			}
 		}
 		return value;
