@@ -117,7 +117,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
             FormatText(settings, value.ToString().ToUpper(), result, omitValue);
             break;
         case TypeCode.Int32:
-            FormatNumber(settings, (double)(int)value, result, omitValue);
+            FormatNumber(settings, (int)value, result, omitValue);
             break;
         case TypeCode.Double:
             FormatNumber(settings, (double)value, result, omitValue);
@@ -147,7 +147,7 @@ internal partial class CellFormatWriter : ValueWriterBase {
         if (omitValue) {
             text = "";
         } else {
-            text = ((ValueWriterBase)context.Source.Proxy()).Format(settings, TypeCode.Double, number).Text();
+            text = context.Source.Proxy().Format(settings, TypeCode.Double, number).Text();
         }
         WriteText(result, text);
     }
