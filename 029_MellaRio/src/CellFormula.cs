@@ -116,14 +116,14 @@ internal class CellFormula
         offset += 6;
         if (Sheet != null)
         {
-            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, 2 );
         }
         else
         {
             string name = Name;
             name = ExternalReference2.EscapeName( name, EncodingKind.Default );
             name = name.Substring( 1 );
-            offset += StringCodec.WriteRecord( buffer, offset, name, 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, name, 2, 2 );
         }
         Array.Copy( BitConverter.GetBytes( (short) (offset - start - 4) ), 0, buffer, start + 2, 2 );
         return offset - start;
@@ -155,7 +155,7 @@ internal class CellFormula
         }
         else
         {
-            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, (byte) 2 );
+            offset += StringCodec.WriteRecord( buffer, offset, Sheet.jsx(), 2, 2 );
         }
         Array.Copy( BitConverter.GetBytes( (short) (offset - start - 4) ), 0, buffer, start + 2, 2 );
         return offset - start;
