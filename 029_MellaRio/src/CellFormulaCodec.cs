@@ -193,7 +193,7 @@ internal partial class CellFormulaCodec
 		}
 		catch (Exception ex)
 		{
-			Entry2 failed = new Entry2(A_1, (byte[])null, null);
+			Entry2 failed = new Entry2(A_1, null, null);
 			A_0.Bind(failed);
 			throw new CriteriaException(StatusCode.InvalidFormula, ExceptionMessages.UnSupportCFForumla + A_0.Address() + ": " + ex.Message + ExceptionMessages.ParseCF + " " + A_0.Text() + ExceptionMessages.RemovedCF);
 		}
