@@ -141,7 +141,7 @@ internal partial class CellFormulaEncoder
                 for (int index2 = 0; index2 < strArray1.Length; ++index2)
                 {
                     A_0.Name(strArray1[index2]);
-                    A_0.Payload((byte[])null);
+                    A_0.Payload(null);
                     flag2 = this.IsSheetQualified(A_0.Name());
                     if (flag2)
                     {
@@ -153,7 +153,7 @@ internal partial class CellFormulaEncoder
                     }
                     if (A_0.Payload() != null)
                     {
-                        list1.Add((object)A_0.Payload());
+                        list1.Add(A_0.Payload());
                         length2 += A_0.Payload().Length + 1;
                     }
                 }
