@@ -9,7 +9,7 @@ internal partial struct CellPainter {
       float fontScale = GraphicsHelper.GetFontScale(shape.getFont());
       if (shape.getStartCap() == (ShapeStyleKind)7 || shape.getStartCap() == (ShapeStyleKind)9) {
          bounds.X += fontScale;
-      } else if (shape.getStartCap() == (ShapeStyleKind)0 || shape.getStartCap() == (ShapeStyleKind)8) {
+      } else if (shape.getStartCap() == 0 || shape.getStartCap() == (ShapeStyleKind)8) {
          bounds.Width -= fontScale;
       }
 
@@ -123,7 +123,7 @@ internal partial struct CellPainter {
       float fontScale = GraphicsHelper.GetFontScale(shape.getFont());
       if (shape.getStartCap() == (ShapeStyleKind)7 || shape.getStartCap() == (ShapeStyleKind)9) {
          bounds.X += fontScale;
-      } else if (shape.getStartCap() == (ShapeStyleKind)0 || shape.getStartCap() == (ShapeStyleKind)8) {
+      } else if (shape.getStartCap() == 0 || shape.getStartCap() == (ShapeStyleKind)8) {
          bounds.Width -= fontScale + 5f;
       }
 
@@ -144,8 +144,8 @@ internal partial struct CellPainter {
       }
 
       if (!shape.arxi().avic()) {
-         shape.arxi().avid((ArrowHead)0);
-         shape.arxi().avig((ArrowHead)0);
+         shape.arxi().avid(0);
+         shape.arxi().avig(0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          canvas.DrawEllipse(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
       }
@@ -159,7 +159,7 @@ internal partial struct CellPainter {
       float fontScale = GraphicsHelper.GetFontScale(shape.getFont());
       if (shape.getStartCap() == (ShapeStyleKind)7 || shape.getStartCap() == (ShapeStyleKind)9) {
          textBounds.X += fontScale;
-      } else if (shape.getStartCap() == (ShapeStyleKind)0 || shape.getStartCap() == (ShapeStyleKind)8) {
+      } else if (shape.getStartCap() == 0 || shape.getStartCap() == (ShapeStyleKind)8) {
          textBounds.Width -= fontScale;
       }
 
@@ -429,8 +429,8 @@ internal partial struct CellPainter {
       if (!shape.arxi().avic()) {
          ArrowHead startArrow = shape.arxi().avik();
          ArrowHead endArrow = shape.arxi().avin();
-         shape.arxi().avid((ArrowHead)0);
-         shape.arxi().avig((ArrowHead)0);
+         shape.arxi().avid(0);
+         shape.arxi().avig(0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
          canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -481,8 +481,8 @@ internal partial struct CellPainter {
       if (!shape.arxi().avic()) {
          ArrowHead startArrow = shape.arxi().avik();
          ArrowHead endArrow = shape.arxi().avin();
-         shape.arxi().avid((ArrowHead)0);
-         shape.arxi().avig((ArrowHead)0);
+         shape.arxi().avid(0);
+         shape.arxi().avig(0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          bounds.Inflate(shape.arxi().avij() / 2f, shape.arxi().avij() / 2f);
          canvas.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
@@ -577,8 +577,8 @@ internal partial struct CellPainter {
       if (!shape.arxi().avic()) {
          ArrowHead startArrow = shape.arxi().avik();
          ArrowHead endArrow = shape.arxi().avin();
-         shape.arxi().avid((ArrowHead)0);
-         shape.arxi().avig((ArrowHead)0);
+         shape.arxi().avid(0);
+         shape.arxi().avig(0);
          System.Drawing.Pen pen = GraphicsHelper.CreatePen(shape.arxi());
          canvas.DrawRectangle(pen, shape.arxk(), shape.getY(), shape.getWidth(), shape.getHeight());
          pen.Dispose();
