@@ -264,7 +264,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 throw new CriteriaException(StatusCode.IndexOutOfRange, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 7));
             }
             cell.Span = cell.Span + count;
-            if ((int)cell.Body.State() != 0)
+            if (cell.Body.State() != 0)
             {
                 continue;
             }
@@ -307,7 +307,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 throw new CriteriaException(StatusCode.IndexOutOfRange, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.GetString("", 11));
             }
             cell.Width = cell.Width + count;
-            if ((int)cell.Body.State() != 0)
+            if (cell.Body.State() != 0)
             {
                 continue;
             }
@@ -411,7 +411,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 continue;
             }
             cell.Width = cell.Width + count;
-            if ((int)cell.Body.State() != 0)
+            if (cell.Body.State() != 0)
             {
                 continue;
             }
@@ -431,7 +431,7 @@ internal partial class CellRangeCollection2 : System.Collections.CollectionBase
                 continue;
             }
             cell.Span = cell.Span + count;
-            if ((int)cell.Body.State() != 0)
+            if (cell.Body.State() != 0)
             {
                 continue;
             }
