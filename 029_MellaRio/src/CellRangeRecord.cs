@@ -4,9 +4,9 @@ internal class CellRangeRecord : PacketBase
 {
   internal CellRangeRecord()
   {
-    this.Tag((short) 520);
-    this.Size((short) 16);
-    this.data = new byte[(int) this.Size()];
+    this.Tag(520);
+    this.Size(16);
+    this.data = new byte[this.Size()];
   }
 
   internal void WriteRange(Track track)
