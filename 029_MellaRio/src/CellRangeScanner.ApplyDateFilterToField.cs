@@ -57,7 +57,7 @@ internal partial class CellRangeScanner
             range.groupLevel = DataValidationType.Days;
             range.groupItems = new ArrayList();
             field.items = new EntryList5(field);
-            foreach (object value in cacheField.BuildTable(startText, endText, groupBy, (double)interval, DataValidationType.Days))
+            foreach (object value in cacheField.BuildTable(startText, endText, groupBy, interval, DataValidationType.Days))
             {
                 SharedState groupItem = new SharedState();
                 groupItem.Payload = value;
