@@ -650,7 +650,7 @@ internal partial class CellRecord
             }
             else
             {
-                this.title = Encoding.ASCII.GetString(A_0, offset + 1, (int)A_0[10]);
+                this.title = Encoding.ASCII.GetString(A_0, offset + 1, A_0[10]);
                 offset += 1 + A_0[10];
             }
         }
@@ -664,7 +664,7 @@ internal partial class CellRecord
             }
             else
             {
-                this.comment = Encoding.ASCII.GetString(A_0, offset + 1, (int)A_0[11]);
+                this.comment = Encoding.ASCII.GetString(A_0, offset + 1, A_0[11]);
                 offset += 1 + A_0[11];
             }
         }
@@ -678,7 +678,7 @@ internal partial class CellRecord
             }
             else
             {
-                this.description = Encoding.ASCII.GetString(A_0, offset + 1, (int)A_0[12]);
+                this.description = Encoding.ASCII.GetString(A_0, offset + 1, A_0[12]);
                 offset += 1 + A_0[12];
             }
         }
@@ -692,7 +692,7 @@ internal partial class CellRecord
             }
             else
             {
-                this.hint = Encoding.ASCII.GetString(A_0, offset + 1, (int)A_0[13]);
+                this.hint = Encoding.ASCII.GetString(A_0, offset + 1, A_0[13]);
                 offset += 1 + A_0[13];
             }
         }
@@ -720,7 +720,7 @@ internal partial class CellRecord
     internal void SetText(string A_0)
     {
         this.text = A_0;
-        this.flags = (ushort)14;
+        this.flags = 14;
     }
 
     internal void CopyFrom(CellRecord A_0)
@@ -807,7 +807,7 @@ internal partial class CellRecord
         }
 
         StorageProxy2 storage = new StorageProxy2(this.book.rgl());
-        DocumentNode node = this.book.rhn().ParseFormulaFromReference(this, (Cell)null);
+        DocumentNode node = this.book.rhn().ParseFormulaFromReference(this, null);
         if (node == null)
         {
             return result;
@@ -826,7 +826,7 @@ internal partial class CellRecord
             return result;
         }
 
-        object entry = storage.ReadEntry(node, (Cell)null);
+        object entry = storage.ReadEntry(node, null);
         if (entry == null || !(entry is CellAnchor))
         {
             return result;
@@ -913,7 +913,7 @@ internal partial class CellRecord
                 return null;
             }
 
-            ArrayList arrayList = SerializerDispatch.ReadItems(this.data, -1, -1, this.book, (Allocator)null);
+            ArrayList arrayList = SerializerDispatch.ReadItems(this.data, -1, -1, this.book, null);
             if (arrayList == null || arrayList.Count == 0)
             {
                 return null;
@@ -951,8 +951,8 @@ internal partial class CellRecord
             }
 
             StorageProxy2 storage = new StorageProxy2(this.book.rgl());
-            DocumentNode node = this.book.rhn().ParseFormulaFromReference(this, (Cell)null);
-            object entry = storage.ReadEntry(node, (Cell)null);
+            DocumentNode node = this.book.rhn().ParseFormulaFromReference(this, null);
+            object entry = storage.ReadEntry(node, null);
             if (!(entry is CellAnchor))
             {
                 return range;
