@@ -243,7 +243,7 @@ internal partial class CellRecordEncoder {
             node.Bytes[1] = (byte)node.Arguments().Count;
         }
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 2, 2);
-        return CellValueHelpers.GetErrorValues((int)functionId, options);
+        return CellValueHelpers.GetErrorValues(functionId, options);
     }
     private OperandKind[] EncodeFixedFunction(FormulaNode2 node, ushort functionId, OperandKind kind, ParseOptions options) {
         node.Bytes = new byte[3];
@@ -255,7 +255,7 @@ internal partial class CellRecordEncoder {
                 node.Bytes[0] = 33;
                 break;
             case OperandKind.Value:
-                if (CellValueHelpers.ToErrorCode((int)functionId, options) == OperandKind.Array && node.Parent() != null) {
+                if (CellValueHelpers.ToErrorCode(functionId, options) == OperandKind.Array && node.Parent() != null) {
                     node.Bytes[0] = 97;
                 } else {
                     node.Bytes[0] = 65;
@@ -267,7 +267,7 @@ internal partial class CellRecordEncoder {
             }
         }
         Array.Copy(BitConverter.GetBytes(functionId), 0, node.Bytes, 1, 2);
-        return CellValueHelpers.GetErrorValues((int)functionId, options);
+        return CellValueHelpers.GetErrorValues(functionId, options);
     }
     private void EncodeAddInName(FormulaNode2 node, string name, OperandKind kind) {
         int referenceIndex = -1;
