@@ -48,7 +48,7 @@ class CellRefCodec
         if (extSheetNumber == 1)
         {
             sheetRec.Append('[');
-            sheetRec.Append(sheetHashTable[(object)first]);
+            sheetRec.Append(sheetHashTable[first]);
         }
         else
         {
@@ -131,7 +131,7 @@ class CellRefCodec
         if (delta < 0)
         {
             bytes[3] = 0;
-            bytes[2] &= (byte)0xf;
+            bytes[2] &= 0xf;
         }
         System.Array.Copy(bytes, 0, Data, Offset, 4);
     }
