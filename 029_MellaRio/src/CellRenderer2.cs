@@ -124,7 +124,7 @@ internal partial struct CellRenderer2
                 serial = (double)value;
             }
             DateTime date = SerialToDate(serial);
-            return NumberFormatter.FormatWithContext(context, (object)date, format);
+            return NumberFormatter.FormatWithContext(context, date, format);
         }
 
         result = NumberFormatter.FormatWithContext(context, value, format);
@@ -361,7 +361,7 @@ internal partial struct CellRenderer2
         else if (absoluteAngle == 90)
         {
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             using (SolidBrush textBrush = new SolidBrush(color))
             {
@@ -375,7 +375,7 @@ internal partial struct CellRenderer2
             format.FormatFlags = StringFormatFlags.NoWrap;
             SizeF textSize = canvas.MeasureString(text, font, (int)diagonal, format);
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             RectangleF textBounds = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
             using (SolidBrush textBrush = new SolidBrush(color))
             {
@@ -484,19 +484,19 @@ internal partial struct CellRenderer2
         value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
         if (!styleSource.IsUpdating())
         {
-            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().Status());
+            value = value * Math.Pow(10d, (int)styleSource.LegendPanel().Status());
         }
 
-        string valueText = FormatValue(styleSource.Model().RendererHost(), (object)value, format, flag);
+        string valueText = FormatValue(styleSource.Model().RendererHost(), value, format, flag);
         if (useSourceFormat)
         {
-            valueText = FormatValue(styleSource.Model().RendererHost(), (object)value, point.GetSubtitleText(), point.GetIsEnabled());
+            valueText = FormatValue(styleSource.Model().RendererHost(), value, point.GetSubtitleText(), point.GetIsEnabled());
         }
 
-        string extraText = FormatValue(chart.RendererHost(), (object)point.GetMinimumValue(), format, flag);
+        string extraText = FormatValue(chart.RendererHost(), point.GetMinimumValue(), format, flag);
         if (useSourceFormat)
         {
-            extraText = FormatValue(point.Workbook().RendererHost(), (object)point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
+            extraText = FormatValue(point.Workbook().RendererHost(), point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
         }
 
         if (point.HasContent())
@@ -552,7 +552,7 @@ internal partial struct CellRenderer2
             }
         }
 
-        SizeF available = new SizeF((float)maxWidth, chart.get_Height() * 0.5f);
+        SizeF available = new SizeF(maxWidth, chart.get_Height() * 0.5f);
         Size size = TextMeasure.MeasureRotatedSize(canvas, text, angle, font, available, horizontal, vertical);
 
         if (text == "")
@@ -561,7 +561,7 @@ internal partial struct CellRenderer2
         }
         if (label.GetIsCollapsed())
         {
-            return new SizeF(size.Width + keySize.Width, (float)size.Height);
+            return new SizeF(size.Width + keySize.Width, size.Height);
         }
         return new SizeF((float)size.Width, (float)size.Height);
     }
@@ -676,15 +676,15 @@ internal partial struct CellRenderer2
         value = styleSource.IsUpdating() ? DrawingUtils.PowerOfTen(value) : value;
         if (!styleSource.IsUpdating())
         {
-            value = value * Math.Pow(10d, (double)(int)styleSource.LegendPanel().Status());
+            value = value * Math.Pow(10d, (int)styleSource.LegendPanel().Status());
         }
 
-        string valueText = FormatValue(chart.RendererHost(), (object)value, format, flag);
+        string valueText = FormatValue(chart.RendererHost(), value, format, flag);
         bool valueNegative = false;
         if (useSourceFormat)
         {
-            valueText = FormatValue(chart.RendererHost(), (object)value, point.GetSubtitleText(), point.GetIsEnabled());
-            valueNegative = IsNonNegativeNumber((object)value, point.GetSubtitleText());
+            valueText = FormatValue(chart.RendererHost(), value, point.GetSubtitleText(), point.GetIsEnabled());
+            valueNegative = IsNonNegativeNumber(value, point.GetSubtitleText());
         }
 
         if (point.HasContent())
@@ -692,10 +692,10 @@ internal partial struct CellRenderer2
             valueText = point.GetTagObject().ToString();
         }
 
-        string extraText = FormatValue(chart.RendererHost(), (object)point.GetMinimumValue(), format, flag);
+        string extraText = FormatValue(chart.RendererHost(), point.GetMinimumValue(), format, flag);
         if (useSourceFormat)
         {
-            extraText = FormatValue(chart.RendererHost(), (object)point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
+            extraText = FormatValue(chart.RendererHost(), point.GetMinimumValue(), point.GetLabelText(), point.GetIsSelected());
         }
 
         string separator = ToDisplayText(label.GetFillStyle());
@@ -775,11 +775,11 @@ internal partial struct CellRenderer2
     {
         if (bounds.X < AxisScaleSolver.LargeGap)
         {
-            bounds.X = (float)AxisScaleSolver.LargeGap;
+            bounds.X = AxisScaleSolver.LargeGap;
         }
         if (bounds.Y < AxisScaleSolver.LargeGap)
         {
-            bounds.Y = (float)AxisScaleSolver.LargeGap;
+            bounds.Y = AxisScaleSolver.LargeGap;
         }
         if (bounds.Right > chart.Width - AxisScaleSolver.LargeGap)
         {
