@@ -48,7 +48,7 @@ internal partial struct CellRenderer3 {
         System.Collections.ArrayList[] groups;
         // The category list and its grouping come from one of two pairs of series lists, chosen by
         // Connection.
-        if ((int)layout.Connection() != 0) {
+        if (layout.Connection() != 0) {
             categories = view.GetDataSeries().SecondGroups();
             groups = view.GetDataSeries().SecondBuckets();
         } else {
