@@ -410,7 +410,7 @@ internal partial struct CellRenderer3
                 string text = CellRenderer2.FormatValue(layout.Model().RendererHost(), node.Value, node.GetName(), node.HasValue());
                 // textSize is overwritten per node; the level advance below uses the size of the
                 // last node measured at this level.
-                textSize = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, 90, style.TextFont(), new SizeF(bounds.Size.Width, (float)bounds.Size.Height), PatternKind.Center, PatternKind.Center);
+                textSize = TextMeasure.MeasureRotatedSize(layout.Model().GetCanvas(), text, 90, style.TextFont(), new SizeF(bounds.Size.Width, bounds.Size.Height), PatternKind.Center, PatternKind.Center);
 
                 float textX;
                 // Unflipped levels grow leftward, so the text is shifted left by its own width.
