@@ -200,7 +200,7 @@ internal partial struct CellRenderer3
 			}
 			if (!layout.IsUpdating())
 			{
-				displayValue = displayValue * Math.Pow(10d, (double)(int)layout.LegendPanel().Status());
+				displayValue = displayValue * Math.Pow(10d, (int)layout.LegendPanel().Status());
 			}
 			string text;
 			if (useSourceFormat)
