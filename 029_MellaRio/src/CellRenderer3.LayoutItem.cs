@@ -229,7 +229,7 @@ internal partial struct CellRenderer3
                     view.GetDataSeries().SecondBuckets();
                 }
                 offset = A_2.Renderer().MeasuredWidth();
-                count = AxisScaleSolver.GetLargestCount((IList)A_1.InnerElements());
+                count = AxisScaleSolver.GetLargestCount(A_1.InnerElements());
                 // The rim is divided evenly by the largest element count; a count of 6 gives
                 // 60-degree steps. A count of zero would make the step infinite.
                 stepAngle = 6.2831853071795862 / count;
