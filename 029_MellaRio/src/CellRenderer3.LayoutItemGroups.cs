@@ -16,12 +16,12 @@ internal partial struct CellRenderer3
             {
                 // Each label gets an equal share of the bounds along the category direction, and
                 // half of the bounds across it.
-                size.Height = (float)(bounds.Height / array.Count);
+                size.Height = (bounds.Height / array.Count);
                 size.Width = bounds.Width * 0.5f;
             }
             else
             {
-                size.Width = (float)(bounds.Width / array.Count);
+                size.Width = (bounds.Width / array.Count);
                 size.Height = bounds.Height * 0.5f;
             }
             // One measured size is used for every label in this level, so labels in the same row
@@ -147,7 +147,7 @@ internal partial struct CellRenderer3
             if (num == 90)
             {
                 canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-                canvas.RotateTransform((float)(-angle));
+                canvas.RotateTransform((-angle));
                 // After a 90° rotation, the width and height swap. The box is re-centred on the
                 // translated origin.
                 bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
@@ -161,7 +161,7 @@ internal partial struct CellRenderer3
             format.FormatFlags = StringFormatFlags.NoWrap;
             SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
             canvas.DrawString(text, font, brush, layoutRectangle, format);
             canvas.ResetTransform();
@@ -197,7 +197,7 @@ internal partial struct CellRenderer3
             // this amount toward or away from the origin, depending on the alignment chosen below.
             float x = (float)(size.Height * Math.Sin(num)) / 2f;
             canvas.TranslateTransform(origin.X, origin.Y);
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             bool alignFar;
             // The anchor and the sign of the angle decide whether the text ends at the origin
             // (Far) or starts at it (Near).
@@ -255,7 +255,7 @@ internal partial struct CellRenderer3
             if (num == 90)
             {
                 canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-                canvas.RotateTransform((float)(-angle));
+                canvas.RotateTransform((-angle));
                 bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
                 canvas.DrawString(text, font, brush, bounds, format);
                 canvas.ResetTransform();
@@ -267,7 +267,7 @@ internal partial struct CellRenderer3
             format.FormatFlags = StringFormatFlags.NoWrap;
             SizeF sizeF = canvas.MeasureString(text, font, (int)diagonal, format);
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             RectangleF layoutRectangle = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
             canvas.DrawString(text, font, brush, layoutRectangle, format);
             canvas.ResetTransform();
