@@ -23,7 +23,7 @@ internal partial struct CellRenderer3 {
         float maxWidth = 0f;
         for (int index = 0; index < values.Count; index++) {
             string text = "";
-            if ((int)A_1.Connection() != 0) {
+            if (A_1.Connection() != 0) {
                 text = FormatAxisLabel(A_1, values[index]);
             } else if (!useSeriesFormat) {
                 text = FormatAxisLabel(A_1, values[index]);
@@ -57,7 +57,7 @@ internal partial struct CellRenderer3 {
         ChartView view = A_1.Model();
         bool rotated = true;
         PointF[] corners;
-        if ((int)A_1.Connection() != 0) {
+        if (A_1.Connection() != 0) {
             corners = ChartLabelLayout.GetEdgeCorners(view);
             rotated = false;
         } else {
