@@ -37,7 +37,7 @@ internal partial struct CellRenderer3
 		ArrayList categories;
 		ArrayList[] levels;
 		bool lookupByValue;
-		if ((int)layout.Connection() != 0)
+		if (layout.Connection() != 0)
 		{
 			categories = view.GetDataSeries().SecondGroups();
 			levels = view.GetDataSeries().SecondBuckets();
@@ -95,9 +95,9 @@ internal partial struct CellRenderer3
 		if (!group.IsPercentType())
 		{
 			float extent = vertical ? bounds.Height : bounds.Width;
-			if (extent / (float)labelCount < 1f)
+			if (extent / labelCount < 1f)
 			{
-				float density = extent / (float)labelCount * 10f;
+				float density = extent / labelCount * 10f;
 				stepIncrement *= 10;
 				if (density < 1f)
 				{
@@ -701,12 +701,12 @@ internal partial struct CellRenderer3
 				IList labels = levels[level];
 				if (vertical)
 				{
-					cellSize.Height = (float)(bounds.Height / labels.Count);
+					cellSize.Height = (bounds.Height / labels.Count);
 					cellSize.Width = bounds.Width * 0.5f;
 				}
 				else
 				{
-					cellSize.Width = (float)(bounds.Width / labels.Count);
+					cellSize.Width = (bounds.Width / labels.Count);
 					cellSize.Height = bounds.Height * 0.5f;
 				}
 				Size levelSize = MeasureLargestLabel(canvas, labels, levelRotation, style, cellSize);
