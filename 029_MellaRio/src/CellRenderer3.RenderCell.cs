@@ -74,7 +74,7 @@ internal partial struct CellRenderer3
                 }
 
                 if (!renderer.IsUpdating())
-                    tempValue = tempValue * Math.Pow(10d, (double)(int)renderer.LegendPanel().Status());
+                    tempValue = tempValue * Math.Pow(10d, (int)renderer.LegendPanel().Status());
 
                 Color bkColor = majorTick.ForeColor();
                 string label;
