@@ -114,7 +114,7 @@ internal class CellShading
 	{
 		get
 		{
-			return Math.Round((double)(100 - this.TintLevel) / 100.0, 2);
+			return Math.Round((100 - this.TintLevel) / 100.0, 2);
 		}
 		set
 		{
@@ -145,7 +145,7 @@ internal class CellShading
 	{
 		get
 		{
-			return Math.Round((double)(100 - this.ShadeLevel) / 100.0, 2);
+			return Math.Round((100 - this.ShadeLevel) / 100.0, 2);
 		}
 		set
 		{
