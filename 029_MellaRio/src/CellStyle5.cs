@@ -84,7 +84,7 @@ internal class CellStyle5
 	internal void SetMarginLeft(double value)
 	{
 		// The cast truncates toward zero, so fractional EMUs are lost.
-		this.marginLeft = (int)(value * (double)ExcelConstants.EmusPerPoint);
+		this.marginLeft = (int)(value * ExcelConstants.EmusPerPoint);
 	}
 
 	internal double GetMarginTop()
@@ -96,7 +96,7 @@ internal class CellStyle5
 
 	internal void SetMarginTop(double value)
 	{
-		this.marginTop = (int)(value * (double)ExcelConstants.MsPerMinute);
+		this.marginTop = (int)(value * ExcelConstants.MsPerMinute);
 	}
 
 	internal double GetMarginRight()
@@ -106,7 +106,7 @@ internal class CellStyle5
 
 	internal void SetMarginRight(double value)
 	{
-		this.marginRight = (int)(value * (double)ExcelConstants.EmusPerPoint);
+		this.marginRight = (int)(value * ExcelConstants.EmusPerPoint);
 	}
 
 	internal void CopyFrom(CellStyle5 source)
