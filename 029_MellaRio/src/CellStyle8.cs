@@ -92,7 +92,7 @@ internal class CellStyle8
             {
                 return -1.0;
             }
-            return (((float) this.widthUnits) / 20f);
+            return ((this.widthUnits) / 20f);
         }
         set
         {
