@@ -15,7 +15,7 @@ internal partial class CellStyleReader
 			case (ShapeKind)8:
 				return true;
 		}
-		if ((int)shape.Align() == 0)
+		if (shape.Align() == 0)
 		{
 			return true;
 		}
@@ -31,7 +31,7 @@ internal partial class CellStyleReader
 				return true;
 			}
 		}
-		return (int)shape.Mode() == 0;
+		return shape.Mode() == 0;
 	}
 
 	private void ReadDimensions(XmlElement element, ShapeLayout2 shape)
@@ -84,7 +84,7 @@ internal partial class CellStyleReader
 		}
 		else if (localName == "prstShdw")
 		{
-			shape.Mode((ShapeKind)0);
+			shape.Mode(0);
 		}
 		else if (localName == "reflection")
 		{
@@ -134,7 +134,7 @@ internal partial class CellStyleReader
 		XmlElement xmlElement5 = EnumTextConverter2.FindChildElement(xmlElement3, "sp:duotone");
 		if (xmlElement5 != null)
 		{
-			shape.Align((CellErrorValue)0);
+			shape.Align(0);
 		}
 	}
 
