@@ -141,7 +141,7 @@ internal partial class CellStyleReader
         {
             ver=EnumTextConverter2.ResolveRecordType(l);
             wb.Target.Mode();
-            wb.Target.Context.aubl().SetInstance((int)(short)EnumTextConverter2.ToStatusCode(ver));
+            wb.Target.Context.aubl().SetInstance((short)EnumTextConverter2.ToStatusCode(ver));
         }
         z=EnumTextConverter2.FindChildElement(e,spr5433.b(0, 26));
         if(z!=null)
@@ -228,7 +228,7 @@ internal partial class CellStyleReader
         shape=null;
         if(wb.Kind==spr5433.b(0, 31))
         {
-            shape=shapes.AddShape(ShapeKind.Picture, 0, 0, 0, 0, (byte[])null, false);
+            shape=shapes.AddShape(ShapeKind.Picture, 0, 0, 0, 0, null, false);
             wb.Target=shape;
             wb.ApplyLayout();
         }
@@ -239,7 +239,7 @@ internal partial class CellStyleReader
         }
         else
         {
-            shape=shapes.AddShape(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, (byte[])null);
+            shape=shapes.AddShape(ShapeKind.Picture, t, wb.FromColumn, wb.FromRow, wb.LeftOffset, wb.TopOffset, wb.RightOffset, wb.BottomOffset, wb.ToColumn, wb.ToRow, null);
             wb.Target=shape;
             if(wb.Kind==spr5433.b(0, 32))
             {
