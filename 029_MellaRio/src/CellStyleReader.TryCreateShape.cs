@@ -39,7 +39,7 @@ internal partial class CellStyleReader
             }
             else
             {
-                shape = shapes.AddShape(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, (byte[])null);
+                shape = shapes.AddShape(layout.Mode(), scaleMode, layout.FromColumn, layout.FromRow, layout.LeftOffset, layout.TopOffset, layout.RightOffset, layout.BottomOffset, layout.ToColumn, layout.ToRow, null);
             }
         }
         else
@@ -199,7 +199,7 @@ internal partial class CellStyleReader
         }
         if (!hasLabel)
         {
-            layout.Target.Layout((BorderSet)null);
+            layout.Target.Layout(null);
         }
     }
 
@@ -283,7 +283,7 @@ internal partial class CellStyleReader
                 }
                 if (!reader.IsEmptyElement)
                 {
-                    ColorValue2 color = ColorParser.Read(reader, (BindingCollection)null);
+                    ColorValue2 color = ColorParser.Read(reader, null);
                     borders.Bottom.Data = color;
                     if (!segmenter.Range().ShouldNotify(RecordKind4.Color))
                     {
@@ -297,7 +297,7 @@ internal partial class CellStyleReader
                 borders.Right.Name = reader.GetAttribute(RecordTableEnumerator.b("", 6));
                 if (!reader.IsEmptyElement)
                 {
-                    borders.Right.Data = ColorParser.Read(reader, (BindingCollection)null);
+                    borders.Right.Data = ColorParser.Read(reader, null);
                 }
             }
         }
