@@ -185,7 +185,7 @@ internal struct CellTextRenderer
 		}
 		if (label.GetIsExpanded())
 		{
-			return new SizeF(textSize.Width + keySize.Width, (float)textSize.Height);
+			return new SizeF(textSize.Width + keySize.Width, textSize.Height);
 		}
 		return new SizeF((float)textSize.Width, (float)textSize.Height);
 	}
@@ -681,7 +681,7 @@ internal struct CellTextRenderer
 		else if (rotationAngle == 90)
 		{
 			canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-			canvas.RotateTransform((float)(-angle));
+			canvas.RotateTransform((-angle));
 			bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
 			using (SolidBrush textBrush = new SolidBrush(color))
 			{
@@ -695,7 +695,7 @@ internal struct CellTextRenderer
 			strFormat.FormatFlags = StringFormatFlags.NoWrap;
 			SizeF actualDrawingSize = canvas.MeasureString(text, font, (int)sqrt, strFormat);
 			canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-			canvas.RotateTransform((float)(-angle));
+			canvas.RotateTransform((-angle));
 			RectangleF rectF = new RectangleF(-actualDrawingSize.Width / 2, -actualDrawingSize.Height / 2, actualDrawingSize.Width, actualDrawingSize.Height);
 			using (SolidBrush textBrush = new SolidBrush(color))
 			{
