@@ -90,7 +90,7 @@ internal partial class CellTokenMapper {
             return "";
         case (ErrorCode2)10:
             return "";
-        case (ErrorCode2)0:
+        case 0:
         default:
             return "";
         }
@@ -127,13 +127,13 @@ internal partial class CellTokenMapper {
             return (ErrorCode2)10;
         }
         if (text == "") {
-            return (ErrorCode2)0;
+            return 0;
         }
         throw new RecordException((ErrorCode)6, "");
     }
     internal static string ChartTypeToString(ChartType type) {
         switch (type) {
-        case (ChartType)0:
+        case 0:
             return "";
         case (ChartType)1:
             return "";
@@ -175,7 +175,7 @@ internal partial class CellTokenMapper {
             return (ChartType)8;
         }
         if (text == "") {
-            return (ChartType)0;
+            return 0;
         }
         if (text == "") {
             return (ChartType)3;
@@ -217,7 +217,7 @@ internal partial class CellTokenMapper {
     }
     internal static string PatternTypeToString(Alignment7 pattern) {
         switch (pattern) {
-        case (Alignment7)0:
+        case 0:
             return "";
         case (Alignment7)1:
             return "";
