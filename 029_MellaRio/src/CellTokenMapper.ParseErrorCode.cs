@@ -173,7 +173,7 @@ internal partial class CellTokenMapper
     {
         switch (A_0)
         {
-            case (Cell5)0:
+            case 0:
                 return "wordgames";
             case (Cell5)1:
                 return "football";
@@ -256,7 +256,7 @@ internal partial class CellTokenMapper
                 switch (result)
                 {
                     case 0:
-                        return (Cell5)0;
+                        return 0;
                     case 1:
                         return (Cell5)8;
                     case 2:
@@ -307,7 +307,7 @@ internal partial class CellTokenMapper
     {
         switch (A_0)
         {
-            case (ValueKind3)0:
+            case 0:
                 return RecordTableEnumerator.b("", 14);
             case (ValueKind3)1:
                 return RecordTableEnumerator.b("", 14);
@@ -337,7 +337,7 @@ internal partial class CellTokenMapper
         {
             return (BorderStyle6)2;
         }
-        return (BorderStyle6)0;
+        return 0;
     }
 
     internal static string FormatFlagText(BorderStyle6 A_0)
