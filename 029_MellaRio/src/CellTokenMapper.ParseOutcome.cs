@@ -56,7 +56,7 @@ internal partial class CellTokenMapper
 
 	internal static void WriteUInt16(byte[] buffer, int offset, short value)
 	{
-		WriteLittleEndian(buffer, offset, 2, (long)value);
+		WriteLittleEndian(buffer, offset, 2, value);
 	}
 
 	internal static void WriteLittleEndian(byte[] buffer, int offset, int length, long value)
