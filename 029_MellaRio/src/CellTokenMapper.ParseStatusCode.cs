@@ -73,7 +73,7 @@ internal partial class CellTokenMapper
 					case 24: return (CellKey)17;
 					case 25: return (CellKey)21;
 					case 26: return (CellKey)10;
-					case 27: return (CellKey)0;
+					case 27: return 0;
 				}
 			}
 		}
