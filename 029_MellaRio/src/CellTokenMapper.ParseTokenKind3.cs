@@ -61,7 +61,7 @@ internal partial class CellTokenMapper
                     case 5:
                         return (Alignment7)9;
                     case 6:
-                        return (Alignment7)0;
+                        return 0;
                 }
             }
         }
@@ -208,7 +208,7 @@ internal partial class CellTokenMapper
                 {
                     if (text == RecordTableEnumerator.b("Ń", 0))
                     {
-                        return (ModeKind)0;
+                        return 0;
                     }
                 }
                 else
@@ -230,7 +230,7 @@ internal partial class CellTokenMapper
         {
             case (ModeKind)1:
                 return RecordTableEnumerator.b("", 8);
-            case (ModeKind)0:
+            case 0:
                 return RecordTableEnumerator.b("", 8);
             case (ModeKind)2:
                 return RecordTableEnumerator.b("", 8);
@@ -256,7 +256,7 @@ internal partial class CellTokenMapper
                         }
                         if (text == RecordTableEnumerator.b("", 6))
                         {
-                            return (FlagKind)0;
+                            return 0;
                         }
                     }
                     else
@@ -274,7 +274,7 @@ internal partial class CellTokenMapper
                 return (FlagKind)3;
             }
         }
-        return (FlagKind)0;
+        return 0;
     }
 
     internal static string DescribeFlag(FlagKind A_0)
@@ -285,7 +285,7 @@ internal partial class CellTokenMapper
                 return RecordTableEnumerator.b("", 9);
             case (FlagKind)1:
                 return RecordTableEnumerator.b("", 9);
-            case (FlagKind)0:
+            case 0:
                 return RecordTableEnumerator.b("", 9);
             case (FlagKind)3:
                 return RecordTableEnumerator.b("", 9);
@@ -307,7 +307,7 @@ internal partial class CellTokenMapper
                 {
                     if (text == RecordTableEnumerator.b("糡踣糡", 16))
                     {
-                        return (SummaryType)0;
+                        return 0;
                     }
                 }
                 else
@@ -327,7 +327,7 @@ internal partial class CellTokenMapper
     {
         switch (A_0)
         {
-            case (SummaryType)0:
+            case 0:
                 return RecordTableEnumerator.b("", 6);
             case (SummaryType)1:
                 return RecordTableEnumerator.b("", 6);
@@ -383,7 +383,7 @@ internal partial class CellTokenMapper
                     case 1:
                         return (Alignment9)3;
                     case 2:
-                        return (Alignment9)0;
+                        return 0;
                     case 3:
                         return (Alignment9)4;
                     case 4:
@@ -393,7 +393,7 @@ internal partial class CellTokenMapper
                 }
             }
         }
-        return (Alignment9)0;
+        return 0;
     }
 
     internal static string DescribeAlignment(Alignment9 A_0)
@@ -402,7 +402,7 @@ internal partial class CellTokenMapper
         {
             case (Alignment9)1:
                 return RecordTableEnumerator.b("", 0);
-            case (Alignment9)0:
+            case 0:
                 return RecordTableEnumerator.b("", 0);
             case (Alignment9)5:
                 return RecordTableEnumerator.b("", 0);
@@ -428,7 +428,7 @@ internal partial class CellTokenMapper
                 {
                     if (text == RecordTableEnumerator.b("䷸䵺", 14))
                     {
-                        return (ZoomLevel2)0;
+                        return 0;
                     }
                 }
                 else
