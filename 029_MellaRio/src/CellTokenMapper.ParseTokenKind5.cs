@@ -178,7 +178,7 @@ internal partial class CellTokenMapper
 	{
 		string text = A_0;
 		if (text == null) {
-			return (ArrowStyle)0;
+			return 0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
 			return (ArrowStyle)1;
@@ -190,9 +190,9 @@ internal partial class CellTokenMapper
 			return (ArrowStyle)3;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) {
-			return (ArrowStyle)0;
+			return 0;
 		}
-		return (ArrowStyle)0;
+		return 0;
 	}
 
 	internal static string ToDisplayString(DashKind A_0)
@@ -269,7 +269,7 @@ internal partial class CellTokenMapper
 	internal static string ToDisplayString(CalcMode A_0)
 	{
 		switch (A_0) {
-		case (CalcMode)0:
+		case 0:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
 		case (CalcMode)1:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
@@ -284,10 +284,10 @@ internal partial class CellTokenMapper
 	{
 		string text = A_0;
 		if (text == null) {
-			return (CalcMode)0;
+			return 0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
-			return (CalcMode)0;
+			return 0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
 			return (CalcMode)1;
@@ -295,13 +295,13 @@ internal partial class CellTokenMapper
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3)) {
 			return (CalcMode)2;
 		}
-		return (CalcMode)0;
+		return 0;
 	}
 
 	internal static string ToDisplayString(BlendMode A_0)
 	{
 		switch (A_0) {
-		case (BlendMode)0:
+		case 0:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
 		case (BlendMode)1:
 			return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6);
@@ -319,7 +319,7 @@ internal partial class CellTokenMapper
 			return (BlendMode)2;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)) {
-			return (BlendMode)0;
+			return 0;
 		}
 		if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0)) {
 			return (BlendMode)1;
