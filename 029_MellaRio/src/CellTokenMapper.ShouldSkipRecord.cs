@@ -121,7 +121,7 @@ internal partial class CellTokenMapper
                 return (SheetState)2;
             }
         }
-        return (SheetState)0;
+        return 0;
     }
 
     internal static string ToDisplayName(SheetState kind)
@@ -143,7 +143,7 @@ internal partial class CellTokenMapper
         {
             if (text == akti.apnm.azag(141143493, 0))
             {
-                return (CalcMode)0;
+                return 0;
             }
             if (text == akti.apnm.azag(141144752, 0))
             {
@@ -157,7 +157,7 @@ internal partial class CellTokenMapper
     {
         switch (mode)
         {
-            case (CalcMode)0:
+            case 0:
                 return akti.apnm.azag(141143485, 10);
             case (CalcMode)1:
                 return akti.apnm.azag(141142268, 10);
@@ -197,14 +197,14 @@ internal partial class CellTokenMapper
                     return (CellKind4)8;
             }
         }
-        return (CellKind4)0;
+        return 0;
     }
 
     internal static string ToDisplayName(CellKind4 kind)
     {
         switch (kind)
         {
-            case (CellKind4)0:
+            case 0:
                 return akti.apnm.azag(110855551, 12);
             case (CellKind4)1:
                 return akti.apnm.azag(110859322, 12);
@@ -242,7 +242,7 @@ internal partial class CellTokenMapper
                 return (DataKind)2;
             }
         }
-        return (DataKind)0;
+        return 0;
     }
 
     internal static string ToDisplayName(DataKind kind)
@@ -250,7 +250,7 @@ internal partial class CellTokenMapper
         switch (kind)
         {
             case (DataKind)1:
-            case (DataKind)0:
+            case 0:
                 return ".";
             case (DataKind)2:
                 return akti.apnm.azag(110852129, 12);
