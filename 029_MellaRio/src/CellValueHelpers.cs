@@ -226,7 +226,7 @@ internal class CellValueHelpers
 		bool c = false;
 		if (A_3 == null || A_3 == "")
 		{
-			int d = A_0.rdz().kjg((int)(ushort)A_4, 65534);
+			int d = A_0.rdz().kjg((ushort)A_4, 65534);
 			if (d == -1)
 			{
 				A_0.rdz().kjg((ushort)A_4, (ushort)65534, (ushort)65534);
@@ -343,7 +343,7 @@ internal class CellValueHelpers
 		int b = 0;
 		while (b < a.pdj().Count)
 		{
-			if (a.pdj()[b] == (object)A_0)
+			if (a.pdj()[b] == A_0)
 			{
 				break;
 			}
