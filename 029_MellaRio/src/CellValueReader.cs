@@ -88,7 +88,7 @@ internal class CellValueReader
                 {
                     CriteriaCollection criteria = (CriteriaCollection)entry.Value();
                     Binding first = criteria.GetCriteria(0);
-                    first.Value = (object)value;
+                    first.Value = value;
                 }
                 else if (kind == ChartType2.TopBottom)
                 {
@@ -142,7 +142,7 @@ internal class CellValueReader
                     if (criteria.Count > 1)
                     {
                         Binding second = criteria.GetCriteria(1);
-                        second.Value = (object)value;
+                        second.Value = value;
                     }
                 }
                 else if (kind == ChartType2.TopBottom)
