@@ -4,7 +4,7 @@ internal class CellValueRecord2 : PacketBase
 {
 	internal CellValueRecord2()
 	{
-		Tag((short)4177);
+		Tag(4177);
 	}
 
 	internal void WriteDefault()
@@ -41,7 +41,7 @@ internal class CellValueRecord2 : PacketBase
 		else
 		{
 			Size((short)(bytes.Length + 6));
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			data[1] = 2;
 			Array.Copy(bytes, 0, data, 6, bytes.Length);
 		}
@@ -58,7 +58,7 @@ internal class CellValueRecord2 : PacketBase
 		{
 			Size((short)(Size() + formula.Length));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[1] = 1;
 		if (!format.AutoSize() || format.ReadOnlyEffective())
 		{
@@ -170,15 +170,15 @@ internal class CellValueRecord2 : PacketBase
 	internal void WriteOperands(SheetContext context, CellEntry entry, WorkbookContext workbook, int sheetIndex, BinaryStreamWriter writer)
 	{
 		WriteCellRecord(context, entry, workbook, sheetIndex, writer);
-		WriteOperand((byte)1, entry.Formula(), sheetIndex, writer, entry.indexHint);
-		WriteOperand((byte)2, entry.LowerBoundFormula(), sheetIndex, writer, 0);
+		WriteOperand(1, entry.Formula(), sheetIndex, writer, entry.indexHint);
+		WriteOperand(2, entry.LowerBoundFormula(), sheetIndex, writer, 0);
 		if (ShapeCollection2.IsAutoShapeType(entry.ValueKind()))
 		{
-			WriteOperand((byte)3, entry.UpperBoundFormula(), sheetIndex, writer, 0);
+			WriteOperand(3, entry.UpperBoundFormula(), sheetIndex, writer, 0);
 		}
 		else
 		{
-			WriteOperand((byte)3, null, sheetIndex, writer, 0);
+			WriteOperand(3, null, sheetIndex, writer, 0);
 		}
 	}
 
@@ -213,7 +213,7 @@ internal class CellValueRecord2 : PacketBase
 		{
 			byte[] array = (byte[])obj;
 			Size((short)(6 + array.Length));
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			data[1] = 2;
 			Array.Copy(array, 0, data, 6, array.Length);
 			WriteTo(writer);
@@ -226,7 +226,7 @@ internal class CellValueRecord2 : PacketBase
 				Allocator allocator = sheet.Context();
 				int rowInd = BitConverter.ToUInt16(array, num + 3);
 				byte column = array[num + 5];
-				Cell cell = allocator.GetCellFlagged(rowInd, (int)column, false);
+				Cell cell = allocator.GetCellFlagged(rowInd, column, false);
 				string text = cell.DisplayText();
 				WriteUnicodeString(workbook.GetSession(), text, writer);
 			}
