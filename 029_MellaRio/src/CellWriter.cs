@@ -16,7 +16,7 @@ internal partial class CellWriter : PacketBase
 
   internal CellWriter()
   {
-    this.Tag((short) 158);
+    this.Tag(158);
     this.Size(24);
   }
 
@@ -57,12 +57,12 @@ internal partial class CellWriter : PacketBase
         this.children.WriteChildren(entry);
         break;
     }
-    this.data = new byte[(int) this.Size()];
+    this.data = new byte[this.Size()];
     this.data[0] = (byte) entry.Key();
-    this.data[2] = (byte) 1;
-    this.data[5] = (byte) 2;
-    this.data[12] = (byte) 40;
-    this.data[13] = (byte) 64;
+    this.data[2] = 1;
+    this.data[5] = 2;
+    this.data[12] = 40;
+    this.data[13] = 64;
   }
 
   private void Write(ObjectFormat format)
@@ -70,8 +70,8 @@ internal partial class CellWriter : PacketBase
     int stringKey = 3;
     int num1 = -1;
     int num2 = -1;
-    string str1 = (string) null;
-    string str2 = (string) null;
+    string str1 = null;
+    string str2 = null;
     int index;
     if (!format.IsFlagged())
     {
@@ -212,24 +212,24 @@ internal partial class CellWriter : PacketBase
           this.Size((short) (this.Size() + (short) (2 * str2.Length + 1)));
       }
     }
-    this.data = new byte[(int) this.Size()];
+    this.data = new byte[this.Size()];
     this.data[0] = (byte) format.ObjectId;
     Array.Copy((Array) BitConverter.GetBytes(format.Flags), 0, (Array) this.data, 2, 2);
     if (format.IsFlagged() && format.Text == null)
       return;
     if (format.Text == null)
     {
-      this.data[2] = (byte) 4;
+      this.data[2] = 4;
       switch (format.PrimaryType)
       {
         case AnchorType.Equal:
-          this.data[4] = (byte) 12;
+          this.data[4] = 12;
           break;
         case AnchorType.NotEqual:
-          this.data[4] = (byte) 14;
+          this.data[4] = 14;
           break;
       }
-      this.data[5] = (byte) 2;
+      this.data[5] = 2;
       return;
     }
     if (format.PrimaryType != AnchorType.None)
@@ -239,13 +239,13 @@ internal partial class CellWriter : PacketBase
     int offset = 24;
     if (num1 == -1 && str1 != null)
     {
-      this.data[offset] = (byte) 1;
+      this.data[offset] = 1;
       Array.Copy((Array) Encoding.Unicode.GetBytes(str1), 0, (Array) this.data, offset + 1, str1.Length * 2);
       offset += 1 + str1.Length * 2;
     }
     if (num2 == -1 && str2 != null)
     {
-      this.data[offset] = (byte) 1;
+      this.data[offset] = 1;
       Array.Copy((Array) Encoding.Unicode.GetBytes(str2), 0, (Array) this.data, offset + 1, str2.Length * 2);
     }
   }
@@ -255,47 +255,47 @@ internal partial class CellWriter : PacketBase
     switch (type)
     {
       case AnchorType.LessOrEqual:
-        this.data[offset + 1] = (byte) 3;
+        this.data[offset + 1] = 3;
         break;
       case AnchorType.Less:
-        this.data[offset + 1] = (byte) 1;
+        this.data[offset + 1] = 1;
         break;
       case AnchorType.Equal:
-        this.data[offset + 1] = (byte) 2;
+        this.data[offset + 1] = 2;
         break;
       case AnchorType.Greater:
-        this.data[offset + 1] = (byte) 4;
+        this.data[offset + 1] = 4;
         break;
       case AnchorType.NotEqual:
-        this.data[offset + 1] = (byte) 5;
+        this.data[offset + 1] = 5;
         break;
       case AnchorType.GreaterOrEqual:
-        this.data[offset + 1] = (byte) 6;
+        this.data[offset + 1] = 6;
         break;
     }
     if (errorCode != -1)
     {
-      this.data[offset] = (byte) 8;
+      this.data[offset] = 8;
       this.data[offset + 2] = (byte) errorCode;
-      this.data[offset + 3] = (byte) 1;
+      this.data[offset + 3] = 1;
       return;
     }
     switch (Type.GetTypeCode(value.GetType()))
     {
       case TypeCode.Boolean:
-        this.data[offset] = (byte) 8;
+        this.data[offset] = 8;
         this.data[offset + 2] = !(bool) value ? (byte) 0 : (byte) 1;
         break;
       case TypeCode.Int32:
-        this.data[offset] = (byte) 4;
+        this.data[offset] = 4;
         Array.Copy((Array) BitConverter.GetBytes((double) (int) value), 0, (Array) this.data, offset + 2, 8);
         break;
       case TypeCode.Double:
-        this.data[offset] = (byte) 4;
+        this.data[offset] = 4;
         Array.Copy((Array) BitConverter.GetBytes((double) value), 0, (Array) this.data, offset + 2, 8);
         break;
       case TypeCode.String:
-        this.data[offset] = (byte) 6;
+        this.data[offset] = 6;
         this.data[offset + 6] = (byte) ((string) value).Length;
         break;
     }
