@@ -39,7 +39,7 @@ internal class ChannelBinder
         default:
           // Unhandled records are skipped by their length prefix so the stream stays aligned.
           this.recordLength = this.reader.ReadVarUInt();
-          this.reader.Skip((long) this.recordLength);
+          this.reader.Skip(this.recordLength);
           break;
       }
     }
