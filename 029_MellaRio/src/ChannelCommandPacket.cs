@@ -4,7 +4,7 @@ internal class ChannelCommandPacket : PacketBase
 {
     internal ChannelCommandPacket()
     {
-        this.Tag((Int16)0x225);
+        this.Tag(0x225);
         this.Size(4);
         this.Data = new Byte[4] { 0, 0, 255, 0 };
     }
