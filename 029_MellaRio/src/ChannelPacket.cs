@@ -9,10 +9,10 @@ internal class ChannelPacket : PacketBase
     /// </summary>
     internal ChannelPacket(Session session)
     {
-        Tag((short)4133);
+        Tag(4133);
         kind = session;
         Size(32);
-        data = new byte[(int)Size()];
+        data = new byte[Size()];
         data[0] = 2;
         data[1] = 2;
         data[2] = 1;
@@ -452,7 +452,7 @@ internal class ChannelPacket : PacketBase
             data[24] &= 239;
         }
 
-        SetNaming((ViewNode)label);
+        SetNaming(label);
 
         if (label.Rotation() < 0)
         {
