@@ -104,7 +104,7 @@ internal class ChartAlrunsRecord : BiffRecordRaw, IRecordStorage, ICloneable
 			count = m_formattingRuns.Length;
 			retVal.m_formattingRuns = new LabelRun[count];
 			for( int i = 0 ; i < count ; ++i)
-				retVal.m_formattingRuns[i] = (LabelRun)ArrayCloner.CloneObject( (ICloneable)m_formattingRuns[i] );
+				retVal.m_formattingRuns[i] = (LabelRun)ArrayCloner.CloneObject( m_formattingRuns[i] );
 		}
 		return retVal;
 	}
