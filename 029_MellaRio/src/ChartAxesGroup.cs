@@ -51,7 +51,7 @@ internal class ChartAxesGroup : XlsObject
 			m_valueAxis = new ChartValueAxis((ExcelObjectFactory)application, this, AxisType.Value, IsPrimaryAxisGroup());
 		}
 		if (!IsPrimaryAxisGroup())
-			m_axisParent.Index = (ushort)1;
+			m_axisParent.Index = 1;
 		SetParents();
 	}
 
@@ -224,7 +224,7 @@ internal class ChartAxesGroup : XlsObject
 
 		bool supportsSeriesAxis = Array.IndexOf<ExcelChartType>(XlsChart.DEF_SUPPORT_SERIES_AXIS, Chart.ChartType) != -1;
 		records.AddRecord((IRecordStorage)m_axisParent.Clone());
-		records.AddRecord((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+		records.AddRecord(RecordFactory.CreateRecord(TBIFFRecord.Begin));
 
 		if (m_chartPos != null && IsPrimaryAxisGroup())
 			records.AddRecord((IRecordStorage)m_chartPos.Clone());
@@ -253,7 +253,7 @@ internal class ChartAxesGroup : XlsObject
 			m_defaultFormats.SecondaryFormats.SerializeDataToList(records);
 		}
 
-		records.AddRecord((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+		records.AddRecord(RecordFactory.CreateRecord(TBIFFRecord.End));
 	}
 
 	internal AxisParentRecord GetChartAxisParent()
@@ -340,7 +340,7 @@ internal class ChartAxesGroup : XlsObject
 	public void InitializeAxes(bool createAxes)
 	{
 		m_axisParent = (AxisParentRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartAxisParent);
-		m_axisParent.Index = (ushort)1;
+		m_axisParent.Index = 1;
 		m_chartPos = (ChartPosRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartPos);
 		if (createAxes)
 		{
@@ -356,8 +356,8 @@ internal class ChartAxesGroup : XlsObject
 		ChartAxesGroup clone = (ChartAxesGroup)MemberwiseClone();
 		clone.SetParent(parent);
 		clone.SetParents();
-		clone.m_axisParent = (AxisParentRecord)ArrayCloner.CloneObject((ICloneable)m_axisParent);
-		clone.m_chartPos = (ChartPosRecord)ArrayCloner.CloneObject((ICloneable)m_chartPos);
+		clone.m_axisParent = (AxisParentRecord)ArrayCloner.CloneObject(m_axisParent);
+		clone.m_chartPos = (ChartPosRecord)ArrayCloner.CloneObject(m_chartPos);
 
 		if (IsPrimaryAxisGroup())
 		{
