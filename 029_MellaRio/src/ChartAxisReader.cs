@@ -212,7 +212,7 @@ internal class ChartAxisReader
         axis.Visible = true;
 
         axis.Font.FontName = DefaultFont;
-        axis.Font.Size = (double)DefaultFontSize;
+        axis.Font.Size = DefaultFontSize;
 
         while (reader.NodeType != XmlNodeType.EndElement)
         {
@@ -327,7 +327,7 @@ internal class ChartAxisReader
         if (reader.LocalName != Excel97To2007Mapping.Element.TextProperties)
             throw new XmlException();
 
-        axis.Font.Size = (double)DefaultFontSize;
+        axis.Font.Size = DefaultFontSize;
 
         if (reader.IsEmptyElement)
         {
