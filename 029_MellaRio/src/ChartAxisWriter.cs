@@ -232,7 +232,7 @@ internal class ChartAxisWriter
 
             for (int i = 0, n = series.Count; i < n; i++)
             {
-                XlsChartSerie serie = (XlsChartSerie)series[i];
+                XlsChartSerie serie = series[i];
                 if (serie.UsePrimaryAxis != axis.IsPrimary)
                     continue;
                 type = serie.SerieType;
@@ -465,12 +465,12 @@ internal class ChartAxisWriter
     {
         if (axis.FrameFormat.HasInterior && axis.FrameFormat.Interior.Pattern != ExcelPatternType.None)
         {
-            ChartTextAreaWriter.WriteChartFillBorder(writer, (IChartFillBorder)axis.FrameFormat, axis.ParentXlsChart, false);
+            ChartTextAreaWriter.WriteChartFillBorder(writer, axis.FrameFormat, axis.ParentXlsChart, false);
         }
         else if (axis.FrameFormat.HasLineProperties)
         {
             writer.WriteStartElement("c", "spPr");
-            ChartTextAreaWriter.WriteBorderElement(writer, axis.FrameFormat.Border, (IWorkbook)holder.GetWorkbook());
+            ChartTextAreaWriter.WriteBorderElement(writer, axis.FrameFormat.Border, holder.GetWorkbook());
             writer.WriteEndElement();
         }
 
@@ -717,7 +717,7 @@ internal class ChartAxisWriter
             XlsChartTextArea textArea = axis.DisplayUnitLabel as XlsChartTextArea;
 
             writer.WriteStartElement("", "");
-            ChartTextAreaWriter.WriteChartFillBorder(writer, (IChartFillBorder)textArea.FrameFormat, chart, false);
+            ChartTextAreaWriter.WriteChartFillBorder(writer, textArea.FrameFormat, chart, false);
 
             if (textArea.ParagraphType == ChartParagraphType.Default)
                 SerializeBodyPr(writer, (IWorkbook)book, (IFont)textArea, false, 0);
@@ -733,7 +733,7 @@ internal class ChartAxisWriter
         if (axis == null)
             throw new ArgumentNullException("axis");
 
-        this.SerializeBodyPr(writer, (IWorkbook)axis.ParentXlsChart.ParentWorkbook, axis.Font,
+        this.SerializeBodyPr(writer, axis.ParentXlsChart.ParentWorkbook, axis.Font,
             axis.IsAutoTextRotation, axis.TextRotationAngle, axis.Vert);
     }
 
