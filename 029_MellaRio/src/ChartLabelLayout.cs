@@ -22,7 +22,7 @@ internal struct ChartLabelLayout
 		{
 			return;
 		}
-		if (AxisScaleSolver.GetLargestCount((IList)view.GetDataSeries().InnerElements()) == 0)
+		if (AxisScaleSolver.GetLargestCount(view.GetDataSeries().InnerElements()) == 0)
 		{
 			return;
 		}
@@ -174,7 +174,7 @@ internal struct ChartLabelLayout
 		double minValue;
 		// TryGetExtent fills the max and min values. hasExtent records whether the series gave a
 		// usable range, and the first label layout uses it.
-		bool hasExtent = AxisScaleSolver.TryGetExtent((IList)series.InnerElements(), out maxValue, out minValue, view.GetTitleBox());
+		bool hasExtent = AxisScaleSolver.TryGetExtent(series.InnerElements(), out maxValue, out minValue, view.GetTitleBox());
 		bool fitToPage = view.GetTitleBox().PrintGridlines();
 		bool showGrid = view.GetTitleBox().DraftQuality();
 		bool zoom = view.GetTitleBox().CenterVertically();
@@ -558,7 +558,7 @@ internal struct ChartLabelLayout
 		{
 			return;
 		}
-		if (AxisScaleSolver.GetLargestCount((IList)view.GetDataSeries().InnerElements()) == 0)
+		if (AxisScaleSolver.GetLargestCount(view.GetDataSeries().InnerElements()) == 0)
 		{
 			return;
 		}
@@ -767,10 +767,10 @@ internal struct ChartLabelLayout
 			view.GetXAxis().Scroller().SetLabel("");
 			view.GetTitleBox().IsVisible(false);
 			view.GetTitleBox().Scroller().SetLabel("");
-			view.GetXAxis().SecondaryAxis().SetAlignment((TextAlign)0);
-			view.GetXAxis().TertiaryAxis().SetAlignment((TextAlign)0);
-			view.GetTitleBox().SecondaryAxis().SetAlignment((TextAlign)0);
-			view.GetTitleBox().TertiaryAxis().SetAlignment((TextAlign)0);
+			view.GetXAxis().SecondaryAxis().SetAlignment(0);
+			view.GetXAxis().TertiaryAxis().SetAlignment(0);
+			view.GetTitleBox().SecondaryAxis().SetAlignment(0);
+			view.GetTitleBox().TertiaryAxis().SetAlignment(0);
 		}
 		if (view.GetLegendWidth() < 1)
 		{
@@ -1330,8 +1330,8 @@ internal struct ChartLabelLayout
 			names.Add(group.BuildDisplayName());
 		}
 		labels.UpperLimit(0d);
-		labels.LowerLimit((double)groups.Count);
-		labels.LowerBound((double)labels.FirstPageNumber());
+		labels.LowerLimit(groups.Count);
+		labels.LowerBound(labels.FirstPageNumber());
 		labels.UpperBound(labels.TopMargin() / 2d);
 	}
 
