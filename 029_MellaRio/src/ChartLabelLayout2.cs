@@ -25,7 +25,7 @@ internal struct ChartLabelLayout2
 			return;
 		}
 		int num2 = 6;
-		num2 += DrawingUtils.RoundUp((float)(num - 70) * 14f / 230f);
+		num2 += DrawingUtils.RoundUp((num - 70) * 14f / 230f);
 		if (A_0.GetPlotArea().GetFormatSettings().HasMode())
 		{
 			A_1.X += num2;
@@ -68,7 +68,7 @@ internal struct ChartLabelLayout2
 	//饼图的坐标处理
 	internal static void BuildChartSeries(Canvas A_0, ChartView A_1)
 	{
-		ChartSeriesGroup series = (ChartSeriesGroup)A_1.GetDataSeries().ElementAt(0);
+		ChartSeriesGroup series = A_1.GetDataSeries().ElementAt(0);
 		SampleCollection points = series.GetPoints();
 		Color[] array = new Color[points.Count];
 		int num = 0;
@@ -92,7 +92,7 @@ internal struct ChartLabelLayout2
 		for (int j = 0; j < points.Count; j++)
 		{
 			point = points.GetItem(j);
-			array2[j] = (double)point.GetWidthValue();
+			array2[j] = point.GetWidthValue();
 		}
 		
 		string[] array3 = new string[points.Count];
@@ -188,12 +188,12 @@ internal struct ChartLabelLayout2
 				categoryText = "";
 			}
 		}
-		valueText = CellRenderer2.FormatValue(chart.RendererHost(), (object)point.GetWidthValue(), numberFormat, formatFlag);
+		valueText = CellRenderer2.FormatValue(chart.RendererHost(), point.GetWidthValue(), numberFormat, formatFlag);
 		if (linkedToSource)
 		{
-			valueText = CellRenderer2.FormatValue(chart.RendererHost(), (object)point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
+			valueText = CellRenderer2.FormatValue(chart.RendererHost(), point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
 		}
-		percentText = CellRenderer2.FormatValue(chart.RendererHost(), (object)A_2, percentFormat, formatFlag);
+		percentText = CellRenderer2.FormatValue(chart.RendererHost(), A_2, percentFormat, formatFlag);
 		separator = CellRenderer2.ToDisplayText(labels.GetFillStyle());
 		string text = "";
 		if (labels.GetIsBusy())
