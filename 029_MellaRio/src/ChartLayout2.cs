@@ -95,7 +95,7 @@ internal partial struct ChartLayout2
         double[] values = new double[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            values[i] = (double)list.GetSample(i).GetWidthValue();
+            values[i] = list.GetSample(i).GetWidthValue();
         }
 
         string[] labels = new string[list.Count];
@@ -170,13 +170,13 @@ internal partial struct ChartLayout2
             }
         }
 
-        string valueText = CellTextRenderer.FormatValue(style.RendererHost(), (object)point.GetWidthValue(), valueFormat, isLinked);
+        string valueText = CellTextRenderer.FormatValue(style.RendererHost(), point.GetWidthValue(), valueFormat, isLinked);
         if (useCategoryFormat)
         {
-            valueText = CellTextRenderer.FormatValue(style.RendererHost(), (object)point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
+            valueText = CellTextRenderer.FormatValue(style.RendererHost(), point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
         }
 
-        string percentText = CellTextRenderer.FormatValue(style.RendererHost(), (object)percentage, percentFormat, isLinked);
+        string percentText = CellTextRenderer.FormatValue(style.RendererHost(), percentage, percentFormat, isLinked);
         string separator = CellTextRenderer.AlignmentToText(dataLabel.GetMode());
         dataLabel.Source().Font();
         dataLabel.GetIndex();
