@@ -201,7 +201,7 @@ internal partial struct ChartLayout3
                 }
                 // Segments and labels are flushed per series, and both lists are cleared so the
                 // next series starts empty.
-                PaintSeriesSegments(sheet, chart, axisUnit, (System.Collections.IList)arrayList);
+                PaintSeriesSegments(sheet, chart, axisUnit, arrayList);
                 arrayList.Clear();
                 LabelLayout.ApplyLabelPositions(sheet, chart, labelInfos);
                 labelInfos.Clear();
@@ -326,7 +326,7 @@ internal partial struct ChartLayout3
                 }
                 // Same per-series flush as above: draw this series' segments, apply its labels,
                 // then clear both lists.
-                PaintSeriesSegments(sheet, chart, axisUnit, (System.Collections.IList)arrayList);
+                PaintSeriesSegments(sheet, chart, axisUnit, arrayList);
                 arrayList.Clear();
                 LabelLayout.ApplyLabelPositions(sheet, chart, labelInfos);
                 labelInfos.Clear();
