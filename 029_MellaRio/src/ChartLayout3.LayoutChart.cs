@@ -205,11 +205,11 @@ internal partial struct ChartLayout3
 				}
 				index++;
 			}
-			list.Add((object)point);
+			list.Add(point);
 		}
 		else
 		{
-			list.Add((object)point);
+			list.Add(point);
 		}
 	}
 
