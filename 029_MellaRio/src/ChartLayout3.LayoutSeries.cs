@@ -212,7 +212,7 @@ internal partial struct ChartLayout3
 
                 // Error bars are recorded only for the requested series, not for the series below
                 // it that is laid out alongside it.
-                if (current.Equals((object)group))
+                if (current.Equals(group))
                 {
                     ChartSeries3 errorBar = group.GetFillSeries();
                     double upper = 0d;
