@@ -61,7 +61,7 @@ internal partial struct ChartLayout3
         // The spacing ratio shares the slot with the gap: with widthRatio 1 and spacingRatio 0.5 a
         // 30-pixel slot gives a 20-pixel bar.
         float barWidth = slotSize * widthRatio / (1f + spacingRatio);
-        ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+        ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
         int categoryCount = categories.Count;
         ArrayList segments = new ArrayList();
         ArrayList basePoints = new ArrayList();
@@ -249,7 +249,7 @@ internal partial struct ChartLayout3
             segments.Add(current);
         }
 
-        PaintSegments(canvas, view, shapes, (IList)segments);
+        PaintSegments(canvas, view, shapes, segments);
         LabelLayout.ApplyLabelPositions(canvas, view, labels);
     }
 
