@@ -42,7 +42,7 @@ internal partial struct ChartLayout3
 		float segmentDepth = categoryWidth * depthRatio / (1f + heightRatio);
 		ArrayList faces = new ArrayList();
 		IList orderedGroups = seriesList.SortedCopy();
-		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+		ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryTotal = categories.Count;
 
 		// Rotation is expected in degrees within 0 to 359; any other value draws nothing.
