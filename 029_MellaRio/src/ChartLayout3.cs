@@ -263,13 +263,13 @@ internal partial struct ChartLayout3
         {
             categoryAxis = view.GetYAxis();
             valueAxis = view.GetLegend();
-            categoryValues = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().SecondGroups(), view.IsDirty());
+            categoryValues = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), view.IsDirty());
         }
         else
         {
             categoryAxis = view.GetXAxis();
             valueAxis = view.GetTitleBox();
-            categoryValues = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+            categoryValues = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
         }
 
         float origin;
