@@ -249,7 +249,7 @@ internal partial struct ChartLayoutHelper
                 if (bounds.Y < plotArea.Y)
                 {
                     bounds.Height -= plotArea.Y - bounds.Y;
-                    bounds.Y = (float)plotArea.Y;
+                    bounds.Y = plotArea.Y;
                 }
                 // The one-pixel tolerance keeps rounding from trimming bars that end just at the
                 // plot bottom.
@@ -265,7 +265,7 @@ internal partial struct ChartLayoutHelper
                     if (bounds.X < plotArea.X)
                     {
                         bounds.Width -= plotArea.X - bounds.X;
-                        bounds.X = (float)plotArea.X;
+                        bounds.X = plotArea.X;
                     }
                     if (bounds.Right > plotArea.Right)
                     {
