@@ -265,7 +265,7 @@ internal partial struct ChartLayoutHelper
 				if (barRect.X < bounds.X)
 				{
 					barRect.Width -= bounds.X - barRect.X;
-					barRect.X = (float)bounds.X;
+					barRect.X = bounds.X;
 				}
 				if (barRect.Right > bounds.Right + 1)
 				{
@@ -279,7 +279,7 @@ internal partial struct ChartLayoutHelper
 					if (barRect.Y < bounds.Y)
 					{
 						barRect.Height -= bounds.Y - barRect.Y;
-						barRect.Y = (float)bounds.Y;
+						barRect.Y = bounds.Y;
 					}
 					else if (barRect.Bottom > bounds.Bottom)
 					{
