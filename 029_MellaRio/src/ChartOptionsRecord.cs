@@ -5,7 +5,7 @@ internal class ChartOptionsRecord : PacketBase
 {
     internal ChartOptionsRecord(ChartOptions options)
     {
-        Tag((short)4158);
+        Tag(4158);
         Size(4);
         data = new byte[4];
         if (options.Shadow())
