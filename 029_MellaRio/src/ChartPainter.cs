@@ -206,8 +206,8 @@ internal struct ChartPainter
         // larger than 2*radius.
         RectangleF ellipse = new RectangleF(center.X - (float)radius,
             center.Y - (float)radius,
-            (float)RenderHelpers.CeilingToInt(2f * (float)radius),
-            (float)RenderHelpers.CeilingToInt(2f * (float)radius));
+            RenderHelpers.CeilingToInt(2f * (float)radius),
+            RenderHelpers.CeilingToInt(2f * (float)radius));
         GraphicsPath path = new GraphicsPath();
         path.AddEllipse(ellipse);
         if (point.GetChildLayoutField().FillType != 0)
