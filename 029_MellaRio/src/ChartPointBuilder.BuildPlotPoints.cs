@@ -270,14 +270,14 @@ internal partial struct ChartPointBuilder
 				maxY = pointF.Y;
 			}
 		}
-		float left = (float)((int)minX);
-		float top = (float)((int)minY);
-		float width = (float)((int)Math.Ceiling((double)(maxX - left)));
+		float left = ((int)minX);
+		float top = ((int)minY);
+		float width = ((int)Math.Ceiling((double)(maxX - left)));
 		if (width == 0f)
 		{
 			width = 1f;
 		}
-		float height = (float)((int)Math.Ceiling((double)(maxY - top)));
+		float height = ((int)Math.Ceiling((double)(maxY - top)));
 		if (height == 0f)
 		{
 			height = 1f;
