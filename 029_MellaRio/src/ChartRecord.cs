@@ -8,7 +8,7 @@ internal class ChartRecord : PacketBase
 {
 	internal ChartRecord(RangeBounds bounds)
 	{
-		Tag((short)222);
+		Tag(222);
 		Size(8);
 		data = new byte[8];
 		Array.Copy(BitConverter.GetBytes((ushort)bounds.FirstX), 0, data, 2, 2);
