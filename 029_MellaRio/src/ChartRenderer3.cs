@@ -108,7 +108,7 @@ internal class ChartRenderer3 : IDisposable
 			this.canvas.RotateTransform(180f);
 			this.canvas.TranslateTransform(0f, 0f);
 			this.canvas.ScaleTransform(-1f, 1f);
-			this.canvas.TranslateTransform(0f, (float)(-this.height));
+			this.canvas.TranslateTransform(0f, (-this.height));
 			d = Math.Abs(this.scaleHeight * this.values[this.values.Length - 1] / this.range) + 4f;
 			break;
 		case CalcMode3.Positive:
@@ -218,7 +218,7 @@ internal class ChartRenderer3 : IDisposable
 		if (this.context.GetHasLine() && this.mode == CalcMode3.Mixed)
 		{
 			Pen zeroPen = new Pen(Color.FromArgb(255, this.context.GetLineColor().Color), 0.5f);
-			this.canvas.DrawLine(zeroPen, 0f, d, (float)this.width, d);
+			this.canvas.DrawLine(zeroPen, 0f, d, this.width, d);
 			zeroPen.Dispose();
 		}
 		this.context.GetHasShadow();
