@@ -660,7 +660,7 @@ internal partial struct ChartRenderer4
 		}
 		if (period != skipped)
 		{
-			average = sum / (double)(period - skipped);
+			average = sum / (period - skipped);
 			return false;
 		}
 		average = 0.0;
@@ -682,7 +682,7 @@ internal partial struct ChartRenderer4
 				double sum = 0.0;
 				for (int i = 0; i < coefficients.Length; i++)
 				{
-					sum += coefficients[i] * Math.Pow(x, (double)(coefficients.Length - 1 - i));
+					sum += coefficients[i] * Math.Pow(x, (coefficients.Length - 1 - i));
 				}
 				return sum;
 			case TrendType.Power:
@@ -1158,7 +1158,7 @@ internal partial struct ChartRenderer4
 					}
 				}
 				text = RecordTableEnumerator.DecodeString("", 3);
-				string value = NumberFormatter.FormatWithContext(group.GetChart().RendererHost(), (object)trendline.GetRatio(), format);
+				string value = NumberFormatter.FormatWithContext(group.GetChart().RendererHost(), trendline.GetRatio(), format);
 				if (useGeneral)
 				{
 					if (double.Parse(value) != 0.0)
@@ -1271,26 +1271,26 @@ internal partial struct ChartRenderer4
 			{
 				if (equationParts.Count == 1)
 				{
-					canvas.DrawString(equation, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+					canvas.DrawString(equation, overlay.GetDocument().CellFont(), new SolidBrush(overlay.GetDocument().FontColor()), position);
 				}
 				else
 				{
 					position.X += equationIndent;
 					position.Y += equationShift;
 					string basePart = (string)equationParts[0];
-					canvas.DrawString(basePart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+					canvas.DrawString(basePart, overlay.GetDocument().CellFont(), new SolidBrush(overlay.GetDocument().FontColor()), position);
 					SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().CellFont());
 					position.X += baseSize.Width;
 					position.Y -= equationShift;
 					string exponentPart = (string)equationParts[1];
-					canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+					canvas.DrawString(exponentPart, smallFont, new SolidBrush(overlay.GetDocument().FontColor()), position);
 					if (equationParts.Count > 2)
 					{
 						SizeF exponentSize = TextMeasure.MeasureUnwrappedText(canvas, exponentPart, smallFont);
 						position.X += exponentSize.Width;
 						position.Y += equationShift;
 						string restPart = (string)equationParts[2];
-						canvas.DrawString(restPart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+						canvas.DrawString(restPart, overlay.GetDocument().CellFont(), new SolidBrush(overlay.GetDocument().FontColor()), position);
 					}
 				}
 			}
@@ -1301,19 +1301,19 @@ internal partial struct ChartRenderer4
 				position.X += rSquaredIndent;
 				position.Y += rSquaredShift;
 				string basePart = (string)rSquaredParts[0];
-				canvas.DrawString(basePart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+				canvas.DrawString(basePart, overlay.GetDocument().CellFont(), new SolidBrush(overlay.GetDocument().FontColor()), position);
 				SizeF baseSize = TextMeasure.MeasureUnwrappedText(canvas, basePart, overlay.GetDocument().CellFont());
 				position.X += baseSize.Width;
 				position.Y -= rSquaredShift;
 				string exponentPart = (string)rSquaredParts[1];
-				canvas.DrawString(exponentPart, smallFont, (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+				canvas.DrawString(exponentPart, smallFont, new SolidBrush(overlay.GetDocument().FontColor()), position);
 				if (rSquaredParts.Count > 2)
 				{
 					SizeF exponentSize = TextMeasure.MeasureUnwrappedText(canvas, exponentPart, smallFont);
 					position.X += exponentSize.Width;
 					position.Y += rSquaredShift;
 					string restPart = (string)rSquaredParts[2];
-					canvas.DrawString(restPart, overlay.GetDocument().CellFont(), (Brush)new SolidBrush(overlay.GetDocument().FontColor()), position);
+					canvas.DrawString(restPart, overlay.GetDocument().CellFont(), new SolidBrush(overlay.GetDocument().FontColor()), position);
 				}
 			}
 		}
