@@ -203,7 +203,7 @@ internal partial class ChartSeries2 : CellItem
             return false;
         }
 
-        if ((object)this != A_0)
+        if (this != A_0)
         {
             return false;
         }
