@@ -178,7 +178,7 @@ internal partial class ChartSeries4 : SeriesBase
 		switch (System.Type.GetTypeCode((value != null) ? value.GetType() : null))
 		{
 		case System.TypeCode.Int32:
-			return (double)System.Convert.ToInt32(value);
+			return System.Convert.ToInt32(value);
 		// True becomes 1.0 and false becomes 0.0.
 		case System.TypeCode.Boolean:
 			return System.Convert.ToDouble(value);
