@@ -223,7 +223,7 @@ internal partial class ChartSeriesGroup : CellItem
 			return false;
 		}
 		ChartSeriesGroup other = (ChartSeriesGroup)obj;
-		if ((object)this != other)
+		if (this != other)
 		{
 			return false;
 		}
