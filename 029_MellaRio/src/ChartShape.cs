@@ -32,7 +32,7 @@ internal class ChartShape : ShapeRenderer7
             new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("');:(:*#';:", index), SegmentKind.MultiplyDivide, -27273042329603L, 3L, 4L, false),
             new FormulaToken5(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.DecodeString("');:(:*$';:", index), SegmentKind.MultiplyDivide, -27273042329603L, 1L, 4L, true)
         };
-        PresetGeometry geometry = new PresetGeometry(adjustValues, guides, (ArchiveEntry2[])null, new FontMetricsData[1]
+        PresetGeometry geometry = new PresetGeometry(adjustValues, guides, null, new FontMetricsData[1]
         {
             new FontMetricsData(false, 27273042316901L, -2147483647L, 2147483647L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329612L, -27273042329607L)
         }, new PathGeometry[1]
