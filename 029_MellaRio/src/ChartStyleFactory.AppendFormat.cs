@@ -76,7 +76,7 @@ internal partial class ChartStyleFactory
 		format.SetRangeValue(2, (FormulaErrorKind)4, 9, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[10]);
+		style.AddEntry(0, 1, formats[10]);
 		style.AddEntry((CommentKind)9, 1, formats[9]);
 		style.AddEntry((CommentKind)29, 1, formats[8]);
 		style.AddEntry((CommentKind)5, 1, formats[7]);
@@ -156,7 +156,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
@@ -237,7 +237,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
@@ -318,7 +318,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
@@ -399,7 +399,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
@@ -480,7 +480,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
@@ -561,7 +561,7 @@ internal partial class ChartStyleFactory
 		format.SetCustomValue(8, RecordTableEnumerator.b("", key), (FormulaErrorKind)4, 0, 0d);
 
 		NamedStyle style = new NamedStyle(context.rix(), RecordTableEnumerator.b("", key));
-		style.AddEntry((CommentKind)0, 1, formats[11]);
+		style.AddEntry(0, 1, formats[11]);
 		style.AddEntry((CommentKind)9, 1, formats[10]);
 		style.AddEntry((CommentKind)29, 1, formats[9]);
 		style.AddEntry((CommentKind)8, 1, formats[8]);
