@@ -76,7 +76,7 @@ internal partial class ChartStyleFactory
 		style.SetRangeValue(0, (FormulaErrorKind)4, 4, -0.249977111117893);
 		style.SetCustomValue(7, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0), (FormulaErrorKind)4, 4, 0.7999816888943144);
 		NamedStyle namedStyle = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0));
-		namedStyle.AddEntry((CommentKind)0, 1, styles[11]);
+		namedStyle.AddEntry(0, 1, styles[11]);
 		namedStyle.AddEntry((CommentKind)9, 1, styles[10]);
 		namedStyle.AddEntry((CommentKind)29, 1, styles[9]);
 		namedStyle.AddEntry((CommentKind)8, 1, styles[8]);
@@ -168,7 +168,7 @@ internal partial class ChartStyleFactory
 		style.SetRangeValue(0, (FormulaErrorKind)4, 1, 0.0);
 		style.SetCustomValue(7, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10), (FormulaErrorKind)4, 0, -0.1499984740745262);
 		NamedStyle namedStyle = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 10));
-		namedStyle.AddEntry((CommentKind)0, 1, styles[12]);
+		namedStyle.AddEntry(0, 1, styles[12]);
 		namedStyle.AddEntry((CommentKind)9, 1, styles[11]);
 		namedStyle.AddEntry((CommentKind)29, 1, styles[10]);
 		namedStyle.AddEntry((CommentKind)5, 1, styles[9]);
@@ -259,7 +259,7 @@ internal partial class ChartStyleFactory
 		styles[count++] = style;
 		style.SetRangeValue(0, (FormulaErrorKind)4, 1, 0.0);
 		NamedStyle namedStyle = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17));
-		namedStyle.AddEntry((CommentKind)0, 1, styles[11]);
+		namedStyle.AddEntry(0, 1, styles[11]);
 		namedStyle.AddEntry((CommentKind)9, 1, styles[10]);
 		namedStyle.AddEntry((CommentKind)29, 1, styles[9]);
 		namedStyle.AddEntry((CommentKind)5, 1, styles[8]);
@@ -349,7 +349,7 @@ internal partial class ChartStyleFactory
 		styles[count++] = style;
 		style.SetRangeValue(0, (FormulaErrorKind)4, 1, 0.0);
 		NamedStyle namedStyle = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19));
-		namedStyle.AddEntry((CommentKind)0, 1, styles[11]);
+		namedStyle.AddEntry(0, 1, styles[11]);
 		namedStyle.AddEntry((CommentKind)9, 1, styles[10]);
 		namedStyle.AddEntry((CommentKind)29, 1, styles[9]);
 		namedStyle.AddEntry((CommentKind)5, 1, styles[8]);
