@@ -21,7 +21,7 @@ internal partial class ChartStyleFactory {
         format.SetCustomValue(0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 2, Color.Black.ToArgb(), 0d);
         format.SetCustomValue(7, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 2, Color.Black.ToArgb(), 0d);
         style = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        style.AddEntry((CommentKind) 0, 1, formats[0]);
+        style.AddEntry(0, 1, formats[0]);
         style.AddEntry((CommentKind) 1, 1, formats[1]);
         style.AddEntry((CommentKind) 2, 1, formats[1]);
         style.AddEntry((CommentKind) 8, 1, formats[0]);
@@ -114,7 +114,7 @@ internal partial class ChartStyleFactory {
         format.SetRangeValue(2, (FormulaErrorKind) 4, 0, -0.249977111117893);
         format.SetCustomValue(7, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 4, 0, -0.1499984740745262);
         style = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        style.AddEntry((CommentKind) 0, 1, formats[9]);
+        style.AddEntry(0, 1, formats[9]);
         style.AddEntry((CommentKind) 9, 1, formats[8]);
         style.AddEntry((CommentKind) 0x1d, 1, formats[7]);
         style.AddEntry((CommentKind) 6, 1, formats[6]);
@@ -206,7 +206,7 @@ internal partial class ChartStyleFactory {
         format.SetCustomValue(5, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 4, 1, 0.499984740745262);
         format.SetCustomValue(0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 4, 1, 0.499984740745262);
         style = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        style.AddEntry((CommentKind) 0, 1, formats[12]);
+        style.AddEntry(0, 1, formats[12]);
         style.AddEntry((CommentKind) 9, 1, formats[11]);
         style.AddEntry((CommentKind) 0x1d, 1, formats[10]);
         style.AddEntry((CommentKind) 6, 1, formats[9]);
@@ -301,7 +301,7 @@ internal partial class ChartStyleFactory {
         format.SetCustomValue(5, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 4, 1, 0.499984740745262);
         format.SetCustomValue(0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num), (FormulaErrorKind) 4, 1, 0.499984740745262);
         style = new NamedStyle(context.rix(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num));
-        style.AddEntry((CommentKind) 0, 1, formats[12]);
+        style.AddEntry(0, 1, formats[12]);
         style.AddEntry((CommentKind) 9, 1, formats[11]);
         style.AddEntry((CommentKind) 0x1d, 1, formats[10]);
         style.AddEntry((CommentKind) 6, 1, formats[9]);
