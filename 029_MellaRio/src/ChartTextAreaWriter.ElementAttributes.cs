@@ -62,19 +62,19 @@ internal partial class ChartTextAreaWriter
 		switch (fillType)
 		{
 		case ShapeFillType.SolidColor:
-			WriteOpacityColorElement(writer, fill.GetForeColorObject(), false, (IWorkbook)holder.GetWorkbook(), 1.0 - fill.Transparency);
+			WriteOpacityColorElement(writer, fill.GetForeColorObject(), false, holder.GetWorkbook(), 1.0 - fill.Transparency);
 			break;
 		case ShapeFillType.Picture:
 			WriteBlipFill(writer, fill.Picture, holder, relations, fill);
 			break;
 		case ShapeFillType.Gradient:
-			WriteGradientFill(writer, fill, (IWorkbook)holder.GetWorkbook());
+			WriteGradientFill(writer, fill, holder.GetWorkbook());
 			break;
 		case ShapeFillType.Texture:
 			WriteFillPicture(writer, fill, holder, relations);
 			break;
 		case ShapeFillType.Pattern:
-			WriteGradientPatternElement(writer, fill.GetForeColorObject(), false, fill.GetBackColorObject(), false, fill.Pattern, (IWorkbook)holder.GetWorkbook());
+			WriteGradientPatternElement(writer, fill.GetForeColorObject(), false, fill.GetBackColorObject(), false, fill.Pattern, holder.GetWorkbook());
 			break;
 		default:
 			throw new NotImplementedException();
@@ -96,14 +96,14 @@ internal partial class ChartTextAreaWriter
 		writer.WriteStartElement(RecordTableEnumerator.b("", 9), RecordTableEnumerator.b("", 9));
 		if (chartTextArea.HasText)
 		{
-			WriteDataLabels(writer, textArea, (IWorkbook)workbook, scale);
+			WriteDataLabels(writer, textArea, workbook, scale);
 		}
 		WriteChartLayout(writer, textArea);
 		WriteOverlayStream(writer, textArea);
-		WriteFillBorderForSheet(writer, (IChartFillBorder)textArea.FrameFormat, holder, relations, false, false);
+		WriteFillBorderForSheet(writer, textArea.FrameFormat, holder, relations, false, false);
 		if (chartTextArea.ParagraphType == ChartParagraphType.Default)
 		{
-			WriteTextArea(writer, textArea, (IWorkbook)workbook, scale);
+			WriteTextArea(writer, textArea, workbook, scale);
 		}
 		writer.WriteEndElement();
 	}
