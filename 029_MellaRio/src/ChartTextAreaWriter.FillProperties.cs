@@ -105,7 +105,7 @@ internal partial class ChartTextAreaWriter
             ChartLinePatternType pattern = border.Pattern;
             if (border.HasGradientFill)
             {
-                WriteGradientFill(writer, (IShapeFill)border.Fill, workbook);
+                WriteGradientFill(writer, border.Fill, workbook);
                 if (pattern != ChartLinePatternType.None && pattern != ChartLinePatternType.Solid)
                 {
                     KeyValuePair<string, string> dash = LinePatterns[pattern];
