@@ -54,7 +54,7 @@ internal partial class ChartTextAreaWriter
         if (pic == null || baseStreamFlag == null || relsFlag == null)
             throw new ArgumentNullException(OfficeKeyWord.ARG_WRITER);
 
-        string imgPath = baseStreamFlag.AddImage(pic, (string)null);
+        string imgPath = baseStreamFlag.AddImage(pic, null);
         string relID = relsFlag.GenerateRelationId();
 
         relsFlag[relID] = new NamedFlag(Path.AltDirectorySeparatorChar + imgPath, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15));
