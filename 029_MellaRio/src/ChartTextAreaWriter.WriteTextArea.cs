@@ -26,7 +26,7 @@ internal partial class ChartTextAreaWriter
                 writer.WriteEndElement();
                 writer.WriteStartElement( RecordTableEnumerator.fTo(4, 101), RecordTableEnumerator.fTo(4, 101));
                 writer.WriteStartElement( RecordTableEnumerator.fTo(4, 112), RecordTableEnumerator.fTo(4, 112));
-                WriteFontElement(writer, (IFont)textArea, RecordTableEnumerator.fTo(4, 159), workbook, scale);
+                WriteFontElement(writer, textArea, RecordTableEnumerator.fTo(4, 159), workbook, scale);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.WriteEndElement();
@@ -180,8 +180,8 @@ internal partial class ChartTextAreaWriter
                         length = textArea.Text.Length - chartTextArea.ChartAlRuns.Entries[i].FirstCharIndex;
                     }
                     string value = textArea.Text.Substring(start, length);
-                    chartTextArea.SetFontIndex((int)chartTextArea.ChartAlRuns.Entries[i].FontIndex);
-                    WriteFontElement(writer, (IFont)textArea, RecordTableEnumerator.fTo(4, 20), workbook, scale);
+                    chartTextArea.SetFontIndex(chartTextArea.ChartAlRuns.Entries[i].FontIndex);
+                    WriteFontElement(writer, textArea, RecordTableEnumerator.fTo(4, 20), workbook, scale);
                     writer.WriteStartElement( RecordTableEnumerator.fTo(4, 173), RecordTableEnumerator.fTo(4, 173));
                     writer.WriteString(value);
                     writer.WriteEndElement();
@@ -199,7 +199,7 @@ internal partial class ChartTextAreaWriter
                 writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.WriteStartElement( RecordTableEnumerator.fTo(4, 173), RecordTableEnumerator.fTo(4, 173));
-                WriteFontElement(writer, (IFont)textArea, RecordTableEnumerator.fTo(4, 124), workbook, scale);
+                WriteFontElement(writer, textArea, RecordTableEnumerator.fTo(4, 124), workbook, scale);
                 writer.WriteStartElement( RecordTableEnumerator.fTo(4, 33), RecordTableEnumerator.fTo(4, 33));
                 writer.WriteString(text);
                 writer.WriteEndElement();
