@@ -88,7 +88,7 @@ internal partial class ChartView : IRecordReader
 
         this.palette = new ColorPalette4(null, false);
         this.invertedPalette = new ColorPalette4(null, true);
-        this.chartArea = new TextBoxLayout(this, this, ((AreaKind)0));
+        this.chartArea = new TextBoxLayout(this, this, (0));
         this.chartArea.BoundsWidth(533);
         this.chartArea.BoundsHeight(400);
         this.chartArea.ApplyFont(font);
@@ -97,7 +97,7 @@ internal partial class ChartView : IRecordReader
             this.chartArea.FontColor(color);
         }
 
-        this.xAxis = new ChartLayout(this, (ElementKind)(0));
+        this.xAxis = new ChartLayout(this, (0));
 
         this.yAxis = new ChartLayout(this, (ElementKind)(2));
         this.yAxis.IsVisible(false);
