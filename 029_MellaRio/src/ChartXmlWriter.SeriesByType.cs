@@ -181,7 +181,7 @@ internal partial class ChartXmlWriter
         int count = series.Count;
         while (num < count)
         {
-            xlsChartSerie = (MellaRio.Core.Spreadsheet.Charts.XlsChartSerie)series[num];
+            xlsChartSerie = series[num];
             if (xlsChartSerie.ChartGroup == groupIndex)
             {
                 result = xlsChartSerie;
