@@ -27,7 +27,7 @@ internal partial class ChartXmlWriter
         isDefaultChart = (dataLabels.Parent as IChartDataPoint).IsDefault;
         if (isDefaultChart || (dataLabels as XlsChartDataLabels).ParagraphType == ChartParagraphType.Default)
         {
-            this.WriteTextArea(writer, (IChartTextArea)dataLabels, chart.Workbook, 10.0);
+            this.WriteTextArea(writer, dataLabels, chart.Workbook, 10.0);
         }
 
         labelPosition = dataLabels.Position;
@@ -152,7 +152,7 @@ internal partial class ChartXmlWriter
         writer.WriteEndElement();
         writer.WriteStartElement("lstStyle", "http://schemas.openxmlformats.org/drawingml/2006/main");
         writer.WriteStartElement("p", "http://schemas.openxmlformats.org/drawingml/2006/main");
-        ChartTextAreaWriter.WriteFontElement(writer, (IFont)textArea, "a", book, fontSize);
+        ChartTextAreaWriter.WriteFontElement(writer, textArea, "a", book, fontSize);
         writer.WriteEndElement();
         writer.WriteEndElement();
         writer.WriteEndElement();
