@@ -71,7 +71,7 @@ internal partial class ChartXmlWriter {
             int i = 0, count = series.Count;
             while (i < count)
             {
-                XlsChartSerie serie = (XlsChartSerie)series[i];
+                XlsChartSerie serie = series[i];
                 WriteLineSeries(writer, serie);
                 ++i;
 
