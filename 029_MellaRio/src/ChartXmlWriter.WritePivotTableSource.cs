@@ -92,7 +92,7 @@ internal partial class ChartXmlWriter
         IChartPageSetup pageSetup = chart.PageSetup;
         writer.WriteStartElement(RecordTableEnumerator.b("pageSetup", 4), RecordTableEnumerator.b("id", 4));
         IPageSetupTarget target = new NullWriteContext();
-        WorksheetXmlWriter5.WritePrintSetup(writer, (IPageSetupBase)pageSetup, target);
+        WorksheetXmlWriter5.WritePrintSetup(writer, pageSetup, target);
         WorksheetXmlWriter5.WriteHeaderFooterDrawing(writer, chart, target, relations);
         chart.DataHolder.WriteShapeRelations(chart, relations);
         writer.WriteEndElement();
@@ -189,7 +189,7 @@ internal partial class ChartXmlWriter
         else
             ChartTextAreaWriter.WriteNamedElement(writer, RecordTableEnumerator.b("overlay", 11), RecordTableEnumerator.b("excluded", 11));
 
-        ChartTextAreaWriter.WriteChartFillBorder(writer, (IChartFillBorder)legendImpl.FrameFormat, chart, false);
+        ChartTextAreaWriter.WriteChartFillBorder(writer, legendImpl.FrameFormat, chart, false);
         bool isDefaultParagraph = ((IChartTextAreaExtended)legend.TextArea).ParagraphType == ChartParagraphType.Default;
         if (isDefaultParagraph)
             this.WriteTextArea(writer, legend.TextArea, workbook, 10.0);
