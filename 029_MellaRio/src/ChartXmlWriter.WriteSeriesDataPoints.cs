@@ -102,11 +102,11 @@ internal partial class ChartXmlWriter
         }
 
         textArea = dataLabels as IChartTextAreaExtended;
-        ChartTextAreaWriter.WriteChartLayout(writer, (IChartTextArea)textArea);
+        ChartTextAreaWriter.WriteChartLayout(writer, textArea);
         if (string.IsNullOrEmpty(textArea.Text) == false)
         {
             XlsWorkbook workbook = chart.ParentWorkbook;
-            ChartTextAreaWriter.WriteDataLabels(writer, (IChartTextArea)textArea, workbook, 10d);
+            ChartTextAreaWriter.WriteDataLabels(writer, textArea, workbook, 10d);
         }
         WriteDataLabels(writer, dataLabels, chart);
         writer.WriteEndElement();
