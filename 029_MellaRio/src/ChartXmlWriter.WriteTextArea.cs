@@ -70,7 +70,7 @@ internal partial class ChartXmlWriter
 
         for (int i = 0; i < series.Count; i++)
         {
-            XlsChartSerie serie = (XlsChartSerie)series[i];
+            XlsChartSerie serie = series[i];
             if (serie.SerieType == ExcelChartType.Pie && !serie.UsePrimaryAxis)
             {
                 secondaryPieGroup = serie.ChartGroup;
