@@ -19,8 +19,8 @@ internal partial class ChartXmlWriter
         if (chart != null)
         {
             writer.WriteStartElement("c", "chartSpace", "http://schemas.openxmlformats.org/drawingml/2006/chart");
-            writer.WriteAttributeString("xmlns", "a", (string) null, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            writer.WriteAttributeString("xmlns", "r", (string) null, "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            writer.WriteAttributeString("xmlns", "a", null, "http://schemas.openxmlformats.org/drawingml/2006/main");
+            writer.WriteAttributeString("xmlns", "r", null, "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
             bool roundedCorners = chart.HasPlotArea && chart.PlotArea.IsBorderCornersRound;
             ChartTextAreaWriter.WriteBooleanElement(writer, "roundedCorners", roundedCorners);
             if (chart.AlternateContent != null)
