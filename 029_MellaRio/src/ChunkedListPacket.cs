@@ -12,7 +12,7 @@ internal class ChunkedListPacket : PacketBase
 
 	internal ChunkedListPacket(Session session)
 	{
-		Tag((short)23);
+		Tag(23);
 		kind = session;
 	}
 
