@@ -1,6 +1,6 @@
 internal class ObjectPacket : PacketBase {
     internal ObjectPacket() {
-        Tag((short)2212);
+        Tag(2212);
     }
     internal void BuildDataPacket(int id, uint flags, byte[] payload) {
         // The 24-byte header is followed by the payload, and the total must fit in a short. Bytes
@@ -38,7 +38,7 @@ internal class ObjectPacket : PacketBase {
 /// </summary>
 internal class ClientSession : PacketBase {
     internal ClientSession() {
-        Tag((short)2129);
+        Tag(2129);
     }
     internal void SendRoutedMessage(FontInfo2 font, Session session) {
         StringRecordSerializer record = new StringRecordSerializer();
@@ -122,7 +122,7 @@ internal class ClientSession : PacketBase {
         if (!format.IsResolved()) {
             return;
         }
-        if ((int)format.ColorInfo().GetMode() == 0) {
+        if (format.ColorInfo().GetMode() == 0) {
             return;
         }
         NotifyPacket packet = new NotifyPacket();
@@ -132,7 +132,7 @@ internal class ClientSession : PacketBase {
     }
     internal void SendKeepAlive() {
         StatusPacket3 packet = new StatusPacket3();
-        packet.SetFlags((byte)12, 0, 0);
+        packet.SetFlags(12, 0, 0);
         AddRecord(packet);
     }
     internal void SendFlush() {
