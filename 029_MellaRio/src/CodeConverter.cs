@@ -117,7 +117,7 @@ internal partial class CodeConverter
 		switch (index)
 		{
 		case 0:
-			return (ErrorValue2)0;
+			return 0;
 		case 1:
 			return (ErrorValue2)2;
 		case 2:
@@ -142,7 +142,7 @@ internal partial class CodeConverter
 	{
 		switch (value)
 		{
-		case (ErrorValue2)0:
+		case 0:
 			return RecordTableEnumerator.b("", 6);
 		case (ErrorValue2)1:
 			return null;
@@ -172,7 +172,7 @@ internal partial class CodeConverter
 		case 0:
 			return (ErrorValue2)4;
 		case 7:
-			return (ErrorValue2)0;
+			return 0;
 		case 15:
 			return (ErrorValue2)8;
 		case 23:
@@ -277,7 +277,7 @@ internal partial class CodeConverter
 		switch (index)
 		{
 		case 0:
-			return (ErrorValue2)0;
+			return 0;
 		case 1:
 			return (ErrorValue2)2;
 		case 2:
@@ -352,7 +352,7 @@ internal partial class CodeConverter
 			case 1:
 				return (ItemKind)1;
 			case 2:
-				return (ItemKind)0;
+				return 0;
 			case 3:
 				return (ItemKind)6;
 			case 4:
@@ -390,7 +390,7 @@ internal partial class CodeConverter
 		{
 			switch (value)
 			{
-			case (ItemKind)0:
+			case 0:
 				return 2;
 			case (ItemKind)1:
 				return 1;
@@ -430,7 +430,7 @@ internal partial class CodeConverter
 		switch (value)
 		{
 		case 1:
-			return (PhaseKind)0;
+			return 0;
 		case 2:
 			return (PhaseKind)7;
 		case 3:
@@ -454,7 +454,7 @@ internal partial class CodeConverter
 	{
 		switch (value)
 		{
-		case (PhaseKind)0:
+		case 0:
 			return 1;
 		case (PhaseKind)1:
 			return 3;
@@ -482,7 +482,7 @@ internal partial class CodeConverter
 		switch (value)
 		{
 		case 0:
-			return (BorderKind)0;
+			return 0;
 		case 1:
 			return (BorderKind)1;
 		case 2:
@@ -516,7 +516,7 @@ internal partial class CodeConverter
 		case 16:
 			return (BorderKind)15;
 		default:
-			return (BorderKind)0;
+			return 0;
 		}
 	}
 
@@ -524,7 +524,7 @@ internal partial class CodeConverter
 	{
 		switch (value)
 		{
-		case (BorderKind)0:
+		case 0:
 			return 0;
 		case (BorderKind)1:
 			return 1;
@@ -568,7 +568,7 @@ internal partial class CodeConverter
 		switch (value)
 		{
 		case 0:
-			return (CategoryKind)0;
+			return 0;
 		case 1:
 			return (CategoryKind)1;
 		case 2:
@@ -588,7 +588,7 @@ internal partial class CodeConverter
 	{
 		switch (value)
 		{
-		case (CategoryKind)0:
+		case 0:
 			return 0;
 		case (CategoryKind)1:
 			return 1;
@@ -613,7 +613,7 @@ internal partial class CodeConverter
 		}
 		if (value == RecordTableEnumerator.b("", 10))
 		{
-			return (AlignmentKind2)0;
+			return 0;
 		}
 		if (value == RecordTableEnumerator.b("", 10))
 		{
@@ -639,7 +639,7 @@ internal partial class CodeConverter
 		string text = RecordTableEnumerator.b("", 14);
 		switch (value)
 		{
-		case (AlignmentKind2)0:
+		case 0:
 			text = RecordTableEnumerator.b("", 14);
 			break;
 		case (AlignmentKind2)1:
