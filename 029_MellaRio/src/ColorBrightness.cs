@@ -30,7 +30,7 @@ internal struct ColorBrightness {
             num3 = (255f - num3) * factor + num3;
         }
         // Casting truncates the fraction. Alpha is passed through unchanged.
-        return System.Drawing.Color.FromArgb((int)color.A, (int)num, (int)num2, (int)num3);
+        return System.Drawing.Color.FromArgb(color.A, (int)num, (int)num2, (int)num3);
     }
 
     static ColorBrightness()
