@@ -416,7 +416,7 @@ internal class ColorConverter2
         TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(font.FontName(), font.ToFontStyle(), false);
         for (int digit = 0; digit < 10; digit++)
         {
-            digitWidths[digit] = (int)measurer.GlyphAdvance(digit.ToString()[0], (float)font.IntegerSize());
+            digitWidths[digit] = (int)measurer.GlyphAdvance(digit.ToString()[0], font.IntegerSize());
         }
         int total = 0;
         int maxWidth = digitWidths[0];
@@ -1262,7 +1262,7 @@ internal class ColorConverter2
         {
             style |= FontStyle.Underline;
         }
-        FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), (float)size, style);
+        FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), size, style);
         TextElement2 element = new TextElement2(cachedFont.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
         if (Math.Abs(rotation) == 90)
         {
@@ -1292,7 +1292,7 @@ internal class ColorConverter2
         {
             style |= FontStyle.Underline;
         }
-        FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), (float)size, style);
+        FontCache cachedFont = FontCache.GetCached(segment.Token.FontName(), size, style);
         TextElement2 element = new TextElement2(cachedFont.ToDescriptor(), Color.Black, new PointF(0f, 0f), segment.Text, segment.Token.IsSuperscript(), segment.Token.IsSubscript());
         SizeF measured = element.MeasureSize();
         return (int)(measured.Width / 72f * 96f * scale + 0.999f);
@@ -1303,7 +1303,7 @@ internal class ColorConverter2
         Segment2 segment = new Segment2();
         segment.Text = text;
         segment.Token = font;
-        float size = Math.Max(1f, (float)segment.Token.IntegerSize());
+        float size = Math.Max(1f, segment.Token.IntegerSize());
         FontStyle style = segment.Token.IsBold() ? FontStyle.Bold : FontStyle.Regular;
         if (segment.Token.IsItalic())
         {
@@ -1679,16 +1679,16 @@ internal class ColorConverter2
         TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(font.FontName(), font.ToFontStyle(), false);
         if (Thread.CurrentThread.CurrentCulture == CultureInfo.GetCultureInfo(RecordTableEnumerator.b("", 0)))
         {
-            return measurer.GlyphWidth(' ', (float)font.IntegerSize()) * 2f * level * (float)scale;
+            return measurer.GlyphWidth(' ', font.IntegerSize()) * 2f * level * (float)scale;
         }
-        return measurer.GlyphWidth(' ', (float)font.IntegerSize()) * 3f * level * (float)scale;
+        return measurer.GlyphWidth(' ', font.IntegerSize()) * 3f * level * (float)scale;
     }
 
     internal static SizeF MeasureNumber(int number, FontInfo2 font, double[] scale)
     {
         TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(font.FontName(), font.ToFontStyle(), false);
         float width = measurer.TextWidthUnits(number.ToString() + RecordTableEnumerator.b("", 16), (float)font.IntegerSize()) * (float)scale[0];
-        float height = measurer.ScaledBaseline((float)font.IntegerSize()) * (float)scale[1];
+        float height = measurer.ScaledBaseline(font.IntegerSize()) * (float)scale[1];
         return new SizeF(width, height);
     }
 
