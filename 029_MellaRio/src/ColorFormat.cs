@@ -236,7 +236,7 @@ internal partial class ShapeColorFormat
 
    public double Brightness()
    {
-      return Math.Round((double)(100 - this.ColorCode()) / 100.0, 2);
+      return Math.Round((100 - this.ColorCode()) / 100.0, 2);
    }
 
    public void Brightness(double value)
