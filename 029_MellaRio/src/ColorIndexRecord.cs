@@ -6,7 +6,7 @@ internal class ColorIndexRecord : PacketBase
 {
 	internal ColorIndexRecord()
 	{
-		Tag((short)659);
+		Tag(659);
 		Size(4);
 	}
 
