@@ -130,7 +130,7 @@ internal partial class ColorPalette3
             return null;
         Color[] colorArray1 = new Color[6];
         for (int i = 1; i <= 6; i++)
-            colorArray1[i - 1] = this.GetColorByName("Accent " + (object)i);
+            colorArray1[i - 1] = this.GetColorByName("Accent " + i);
         int num = A_0 % 8;
         Color[] result;
         switch (num)
@@ -259,15 +259,15 @@ internal partial class ColorPalette3
     {
         int[] numArray = new int[3]
         {
-    (int) A_0.R,
-    (int) A_0.G,
-    (int) A_0.B
+    A_0.R,
+    A_0.G,
+    A_0.B
         };
         if (A_1 > 0.0)
         {
             for (int index = 0; index < 3; ++index)
             {
-                double num = this.ToLinear((int)numArray[index]);
+                double num = this.ToLinear(numArray[index]);
                 double d = num * (1.0 - (1.0 - A_1)) + (1.0 - A_1);
                 numArray[index] = this.ToSrgb(d);
             }
@@ -276,7 +276,7 @@ internal partial class ColorPalette3
         {
             for (int index = 0; index < 3; ++index)
             {
-                double num = this.ToLinear((int)numArray[index]);
+                double num = this.ToLinear(numArray[index]);
                 double d = num * (1.0 + A_1);
                 numArray[index] = this.ToSrgb(d);
             }
@@ -287,13 +287,13 @@ internal partial class ColorPalette3
     {
         int[] numArray = new int[3]
         {
-    (int) A_0.R,
-    (int) A_0.G,
-    (int) A_0.B
+    A_0.R,
+    A_0.G,
+    A_0.B
         };
         for (int index = 0; index < 3; ++index)
         {
-            double num = this.ToLinear((int)numArray[index]) * A_1;
+            double num = this.ToLinear(numArray[index]) * A_1;
             double d;
             if (num < 0.0)
             {
@@ -349,7 +349,7 @@ internal partial class ColorPalette3
                     num = 1.0;
             }
         }
-        return (int)Math.Round(num * (double)byte.MaxValue, 0, MidpointRounding.AwayFromZero);
+        return (int)Math.Round(num * byte.MaxValue, 0, MidpointRounding.AwayFromZero);
     }
     private void MakeOpaque(Color[] A_0)
     {
@@ -358,7 +358,7 @@ internal partial class ColorPalette3
         for (int index = 0; index < A_0.Length; ++index)
         {
             Color color = A_0[index];
-            A_0[index] = Color.FromArgb((int)byte.MaxValue, color);
+            A_0[index] = Color.FromArgb(byte.MaxValue, color);
         }
     }
     internal Color PrimaryPaletteColor() => this.colors[0];
