@@ -209,7 +209,7 @@ internal partial class ColorPalette5 {
         else{
             steps = count;
         }
-        int half = (int)((double)steps / 2.0 + 0.5);
+        int half = (int)(steps / 2.0 + 0.5);
         int step = 1;
         for(; step <= half && num < count; step++){
             double num4 = System.Math.Floor(30.0 + 140.0 * (double)step / ((double)steps + 1.0)) / 100.0;
@@ -279,7 +279,7 @@ internal partial class ColorPalette5 {
     }
     private double ToLinear(int value) {
         double result;
-        double num = (double)value / 255.0;
+        double num = value / 255.0;
         if(num < 0.0){
             result = 0.0;
         }
