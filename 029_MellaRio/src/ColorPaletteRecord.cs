@@ -7,7 +7,7 @@ internal class ColorPaletteRecord : PacketBase
 {
 	internal ColorPaletteRecord(int zoom)
 	{
-		Tag((short)160);
+		Tag(160);
 		Size(4);
 		data = new byte[4];
 		Array.Copy(BitConverter.GetBytes((ushort)zoom), 0, data, 0, 2);
