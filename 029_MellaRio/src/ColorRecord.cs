@@ -7,29 +7,29 @@ internal class ColorRecord : PacketBase
 
   internal ColorRecord(Session session, ColorPalette2 colorPalette)
   {
-    this.Tag((short) 4105);
+    this.Tag(4105);
     this.kind = session;
     this.palette = colorPalette;
-    this.Size((short) 20);
+    this.Size(20);
     this.data = new byte[20];
-    this.data[10] = (byte) 1;
-    this.data[12] = (byte) 77;
-    this.data[14] = (byte) 77;
-    this.data[16] = (byte) 60;
+    this.data[10] = 1;
+    this.data[12] = 77;
+    this.data[14] = 77;
+    this.data[16] = 60;
   }
 
   internal void WriteFillColor(ShapeStyle7 style, int colorOffset)
   {
     if (style.Kind == FontWeight.None)
       return;
-    this.data[10] &= (byte) 254;
+    this.data[10] &= 254;
     switch (style.FillKind)
     {
       case ColorKind.Automatic:
         this.data[12] = (byte) ((32 + colorOffset) % 56);
         break;
       case ColorKind.None:
-        this.data[10] |= (byte) 32;
+        this.data[10] |= 32;
         break;
       case ColorKind.Custom:
         if (!ColorHelper.IsEmptyColor(style.FillColor))
@@ -45,7 +45,7 @@ internal class ColorRecord : PacketBase
         this.data[14] = (byte) ((32 + colorOffset) % 56);
         break;
       case ColorKind.None:
-        this.data[10] |= (byte) 16;
+        this.data[10] |= 16;
         break;
       case ColorKind.Custom:
         if (!ColorHelper.IsEmptyColor(style.LineColor))
@@ -90,34 +90,34 @@ internal class ColorRecord : PacketBase
     {
       case FontWeight.None:
       case FontWeight.Normal:
-        this.data[8] = (byte) 2;
+        this.data[8] = 2;
         return;
       case FontWeight.Thin:
-        this.data[8] = (byte) 8;
+        this.data[8] = 8;
         return;
       case FontWeight.Light:
-        this.data[8] = (byte) 7;
+        this.data[8] = 7;
         return;
       case FontWeight.Medium:
-        this.data[8] = (byte) 6;
+        this.data[8] = 6;
         return;
       case FontWeight.SemiBold:
-        this.data[8] = (byte) 0;
+        this.data[8] = 0;
         return;
       case FontWeight.Bold:
-        this.data[8] = (byte) 9;
+        this.data[8] = 9;
         return;
       case FontWeight.ExtraBold:
-        this.data[8] = (byte) 1;
+        this.data[8] = 1;
         return;
       case FontWeight.Black:
-        this.data[8] = (byte) 5;
+        this.data[8] = 5;
         return;
       case FontWeight.ExtraBlack:
-        this.data[8] = (byte) 3;
+        this.data[8] = 3;
         return;
       case FontWeight.Heavy:
-        this.data[8] = (byte) 4;
+        this.data[8] = 4;
         return;
       default:
         return;
