@@ -47,7 +47,7 @@ internal class ColorScaleRenderer : CellContent
 			ShapeGroup group = new ShapeGroup();
 			ClipPath path = ClipPath.CreateRectangle(rect);
 			path.SetBrush(new ColorBrush(ColorConverter.FromColor(fill)));
-			((PaintTarget)group).Add(path);
+			group.Add(path);
 			return group;
 		}
 		catch
@@ -104,7 +104,7 @@ internal class ColorScaleRenderer : CellContent
 			ShapeGroup group = new ShapeGroup();
 			ClipPath path = ClipPath.CreateRectangle(rect);
 			path.SetBrush(new ColorBrush(ColorConverter.FromColor(fill)));
-			((PaintTarget)group).Add(path);
+			group.Add(path);
 			return group;
 		}
 		catch
