@@ -35,6 +35,6 @@ internal struct ColorShade
 
         // Casts truncate toward zero: 100 lightened by 0.3 gives 146.5, stored as 146; amounts
         // outside -1..1 push channels outside 0..255, which FromArgb rejects.
-        return Color.FromArgb((System.Int32) color.A, (System.Int32) red, (System.Int32) green, (System.Int32) blue);
+        return Color.FromArgb(color.A, (System.Int32) red, (System.Int32) green, (System.Int32) blue);
     }
 }
