@@ -279,12 +279,12 @@ internal partial class ColorValue2
 	{
 		if (tint > 0.0)
 		{
-			double shaded = (double)channel * (1.0 - tint) + (255.0 - 255.0 * (1.0 - tint));
+			double shaded = channel * (1.0 - tint) + (255.0 - 255.0 * (1.0 - tint));
 			return (int)shaded;
 		}
 		if (tint < 0.0)
 		{
-			double shaded = (double)channel * (1.0 + tint);
+			double shaded = channel * (1.0 + tint);
 			return (int)shaded;
 		}
 		return channel;
