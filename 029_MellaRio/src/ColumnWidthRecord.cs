@@ -9,7 +9,7 @@ internal class ColumnWidthRecord : PacketBase
 		this.data = new byte[2];
 		if (width > 0.0)
 		{
-			ushort value = (ushort)Math.Floor(width * 256.0 + (double)padding + 0.5);
+			ushort value = (ushort)Math.Floor(width * 256.0 + padding + 0.5);
 			Array.Copy(BitConverter.GetBytes(value), this.data, 2);
 		}
 	}
