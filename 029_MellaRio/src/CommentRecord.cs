@@ -9,7 +9,7 @@ internal class CommentRecord : PacketBase
 {
     internal CommentRecord(CellRecord name)
     {
-        Tag((short)24);
+        Tag(24);
         byte[] formula = name.Data();
         byte[] nameBytes;
         if (name.Alignment == TextDirection.BuiltIn)
