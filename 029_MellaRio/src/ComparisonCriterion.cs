@@ -40,7 +40,7 @@ internal class ComparisonCriterion
         {
             case TypeCode.Boolean: return true;
             case TypeCode.String: return true;
-            case TypeCode.Int32: return this.MatchesThreshold((double)((int)value));
+            case TypeCode.Int32: return this.MatchesThreshold(((int)value));
             case TypeCode.Double: return this.MatchesThreshold((double)value);
             case TypeCode.DateTime: return this.MatchesThreshold(DateConversion.DateTimeToOaDate((DateTime)value, isDate1904));
             default: return false;
