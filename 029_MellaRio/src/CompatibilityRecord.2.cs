@@ -10,7 +10,7 @@ class CompatibilityRecord : BiffRecordRaw, IRecordStorage
 	public CompatibilityRecord()
 	{
 		recordType = new IndexRangeRecord();
-		recordType.FirstIndex = (UInt16)2188;
+		recordType.FirstIndex = 2188;
 
 	}
 
