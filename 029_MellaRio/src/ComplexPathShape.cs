@@ -112,7 +112,7 @@ internal class ComplexPathShape : ShapeRenderer4
 			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Callout90, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
