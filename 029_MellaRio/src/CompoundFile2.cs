@@ -340,7 +340,7 @@ internal class CompoundFile2 : IStreamContainer
 			throw new ArgumentNullException("entry");
 		}
 
-		if (fileStream.Length < (long)_header.MiniStreamCutoffSize)
+		if (fileStream.Length < _header.MiniStreamCutoffSize)
 		{
 			WriteSmallStreamData(entry, fileStream);
 		}
@@ -632,7 +632,7 @@ internal class CompoundFile2 : IStreamContainer
 			sector = _sectors.GetFatEntry(sector);
 		}
 
-		entry.StreamSize = (uint)Math.Max((long)entry.StreamSize, newLength);
+		entry.StreamSize = (uint)Math.Max(entry.StreamSize, newLength);
 	}
 
 	/// <summary>
