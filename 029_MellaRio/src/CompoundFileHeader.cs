@@ -255,7 +255,7 @@ internal class CompoundFileHeader
 
     public int SectorSize
     {
-        get { return 1 << (int)m_sectorShift; }
+        get { return 1 << m_sectorShift; }
     }
 
     public ushort MinorVersion
@@ -412,12 +412,12 @@ internal class CompoundFileHeader
 
     internal long GetSectorOffset(int sectorId)
     {
-        return (sectorId << (int)m_sectorShift) + 512;
+        return (sectorId << m_sectorShift) + 512;
     }
 
     internal long GetSectorOffset(int sectorId, int offset)
     {
-        return (sectorId << (int)m_sectorShift) + offset;
+        return (sectorId << m_sectorShift) + offset;
     }
 
     static CompoundFileHeader()
