@@ -4,7 +4,7 @@ internal class ConfigPacket : PacketBase
 {
     internal ConfigPacket()
     {
-        Tag((short)2130);
+        Tag(2130);
     }
 
     internal void WriteQuad(int A_0, int A_1, int A_2, int A_3)
