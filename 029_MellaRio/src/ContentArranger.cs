@@ -57,7 +57,7 @@ internal class ContentArranger : ShapeRenderer7
     if (rect.Height < this.Shape.GetFont().Height)
     {
       float offset = (this.Shape.GetFont().Height - rect.Height) / 2f;
-      rect = new RectangleF(rect.X, rect.Y - offset, rect.Width, (float) this.Shape.GetFont().Height);
+      rect = new RectangleF(rect.X, rect.Y - offset, rect.Width, this.Shape.GetFont().Height);
     }
     CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rect, this.Shape.GetText(), this.Shape.GetTextFormat(), this.Shape.GetFont(), this.Shape.GetFontColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
   }
