@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet;
 // ContinueRecord2 stays with ContinueRecord2.2.cs, the CONTINUE record that the drawing text records read.
 internal class ContinuePacket : PacketBase {
 	internal ContinuePacket() {
-		Tag((short)77);
+		Tag(77);
 	}
 	internal void SetData(byte[] value) {
 		data = value;
