@@ -29,15 +29,15 @@ internal class ContinueRecordReader
           offset = 0;
           record = (byte[]) records[recordIndex];
         }
-        int charCount = (int) BitConverter.ToUInt16(record, offset);
-        int flags = (int) record[offset + 2] & 13;
+        int charCount = BitConverter.ToUInt16(record, offset);
+        int flags = record[offset + 2] & 13;
         offset += 3;
         bool compressed = (flags & 1) == 0;
         int extSize = 0;
         int runSize = 0;
         if ((flags & 8) != 0)
         {
-          runSize = (int) BitConverter.ToUInt16(record, offset) * 4;
+          runSize = BitConverter.ToUInt16(record, offset) * 4;
           offset += 2;
         }
         if ((flags & 4) != 0)
@@ -67,7 +67,7 @@ internal class ContinueRecordReader
               destIndex += available * 2;
               ++recordIndex;
               record = (byte[]) records[recordIndex];
-              compressed = ((int) record[0] & 1) == 0;
+              compressed = (record[0] & 1) == 0;
               offset = 1;
             }
             else
@@ -88,7 +88,7 @@ internal class ContinueRecordReader
               destIndex += available;
               ++recordIndex;
               record = (byte[]) records[recordIndex];
-              compressed = ((int) record[0] & 1) == 0;
+              compressed = (record[0] & 1) == 0;
               offset = 1;
             }
             else
