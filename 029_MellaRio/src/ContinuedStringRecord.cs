@@ -9,7 +9,7 @@ internal class ContinuedStringRecord : PacketBase
 
 	internal ContinuedStringRecord(LabeledValue value)
 	{
-		Tag((short)1048);
+		Tag(1048);
 		string text = value.Label();
 		string s = value.Text();
 		totalLength = 7 + text.Length + s.Length * 2;
