@@ -13,7 +13,7 @@ internal class CellAddress
         SheetIndex = sheetIndex;
     }
     public bool IsSameLocation(CellAddress other) {
-        if ((object)other == this) {
+        if (other == this) {
             return true;
         }
         if (ColumnIndex != other.ColumnIndex) {
