@@ -43,7 +43,7 @@ internal class Crc32Calculator2
          byte index = data[i];
          uint y = this.crc;
          y >>= 24;
-         y ^= (uint)index;
+         y ^= index;
          this.crc <<= 8;
          this.crc ^= this.table[y];
       }
