@@ -5,7 +5,7 @@ internal class CreateFileCommand : PacketBase
 {
 	internal CreateFileCommand(NamedStyle style)
 	{
-		Tag((short)2191);
+		Tag(2191);
 		Size(20);
 		// The size grows by two bytes per name character because the name is written as UTF-16,
 		// e.g. a 5-character name gives 20 + 10 = 30 bytes.
