@@ -14,7 +14,7 @@ class DataPacket : PacketBase
 		if (A_0.CompiledFormula != null)
 		{
 			Size((short)(A_0.CompiledFormula.Length + 4));
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			if (A_0.CompiledFormula != null)
 			{
 				Array.Copy(BitConverter.GetBytes((ushort)A_0.CompiledFormula.Length), 0, data, 0, 2);
@@ -33,7 +33,7 @@ class DataPacket : PacketBase
 		else
 		{
 			Size(4);
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			if (A_0.CompiledFormula != null)
 			{
 				Array.Copy(BitConverter.GetBytes((ushort)A_0.CompiledFormula.Length), 0, data, 0, 2);
@@ -54,7 +54,7 @@ class DataPacket : PacketBase
 		if (A_0.Tokens != null)
 		{
 			Size((short)(A_0.Tokens.Length + 4));
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			if (A_0.Tokens != null)
 			{
 				Array.Copy(BitConverter.GetBytes((ushort)A_0.Tokens.Length), 0, data, 0, 2);
@@ -72,7 +72,7 @@ class DataPacket : PacketBase
 		else
 		{
 			Size(4);
-			data = new byte[(int)Size()];
+			data = new byte[Size()];
 			if (A_0.Tokens != null)
 			{
 				Array.Copy(BitConverter.GetBytes((ushort)A_0.Tokens.Length), 0, data, 0, 2);
