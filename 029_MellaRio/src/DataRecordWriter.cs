@@ -4,7 +4,7 @@ internal class DataRecordWriter : PacketBase
 {
 internal DataRecordWriter()
 {
-	this.Tag((Int16)35);
+	this.Tag(35);
 }
 
 internal void WriteRecord(CellRecord3 record)
