@@ -2,7 +2,7 @@ using System;
 
 internal class DataRecordWriter2 : PacketBase {
     internal DataRecordWriter2() {
-        Tag((short)545);
+        Tag(545);
     }
 
     internal void WriteDataRecord(ShapeRecord A_0) {
