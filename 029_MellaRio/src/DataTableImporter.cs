@@ -85,10 +85,10 @@ internal class DataTableImporter
                     case TypeCode.DBNull:
                         break;
                     case TypeCode.Byte:
-                        cell.SetInt((int)(byte)value);
+                        cell.SetInt((byte)value);
                         break;
                     case TypeCode.Char:
-                        cell.SetInt((int)(char)value);
+                        cell.SetInt((char)value);
                         break;
                     case TypeCode.DateTime:
                         cell.SetDateTime((DateTime)value);
@@ -105,7 +105,7 @@ internal class DataTableImporter
                         cell.SetNumber((double)value);
                         break;
                     case TypeCode.Int16:
-                        cell.SetInt((int)(short)value);
+                        cell.SetInt((short)value);
                         break;
                     case TypeCode.Int32:
                         cell.SetInt((int)value);
@@ -116,16 +116,16 @@ internal class DataTableImporter
                         if ((long)value >= int.MinValue && (long)value <= 536870911L)
                             cell.SetInt((int)(long)value);
                         else
-                            cell.SetNumber((double)(long)value);
+                            cell.SetNumber((long)value);
                         break;
                     case TypeCode.SByte:
-                        cell.SetInt((int)(sbyte)value);
+                        cell.SetInt((sbyte)value);
                         break;
                     case TypeCode.Single:
                         cell.SetNumber((double)(float)value);
                         break;
                     case TypeCode.UInt16:
-                        cell.SetInt((int)(ushort)value);
+                        cell.SetInt((ushort)value);
                         break;
                     case TypeCode.UInt32:
                         // This uses the same 536870911 limit as Int64. Larger unsigned values are
@@ -133,7 +133,7 @@ internal class DataTableImporter
                         if ((uint)value <= 536870911u)
                             cell.SetInt((int)(uint)value);
                         else
-                            cell.SetNumber((double)(uint)value);
+                            cell.SetNumber((uint)value);
                         break;
                     case TypeCode.UInt64:
                         // This uses the same 536870911 limit. A ulong above it, such as 2^40, is
@@ -141,7 +141,7 @@ internal class DataTableImporter
                         if ((ulong)value <= 536870911ul)
                             cell.SetInt((int)(ulong)value);
                         else
-                            cell.SetNumber((double)(ulong)value);
+                            cell.SetNumber((ulong)value);
                         break;
                     case TypeCode.String:
                         cell.ParseAndSetText((string)value);
