@@ -262,7 +262,7 @@ internal partial class DataValidationRecord : RawDataRecord, ICloneable
 
         WriteUInt16(iPosition, uiTotal1Size);
         iPosition += 2;
-        WriteUInt16(iPosition, (ushort)0);
+        WriteUInt16(iPosition, 0);
         iPosition += 2;
 
         if (uiTotal1Size > 0)
@@ -276,7 +276,7 @@ internal partial class DataValidationRecord : RawDataRecord, ICloneable
 
         WriteUInt16(iPosition, uiTotal2Size);
         iPosition += 2;
-        WriteUInt16(iPosition, (ushort)0);
+        WriteUInt16(iPosition, 0);
         iPosition += 2;
 
         if (uiTotal2Size > 0)
