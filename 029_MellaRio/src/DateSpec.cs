@@ -54,77 +54,77 @@ internal class DateSpec
             // The comparison order differs between kinds, but each kind checks the same set of
             // fields, so only the result matters.
             case TableStyleKind.Day:
-                if (dateTime.Day != (int)this.day)
+                if (dateTime.Day != this.day)
                 {
                     return false;
                 }
-                if (dateTime.Month != (int)this.month)
+                if (dateTime.Month != this.month)
                 {
                     return false;
                 }
-                return dateTime.Year == (int)this.year;
+                return dateTime.Year == this.year;
             case TableStyleKind.Hour:
-                if (dateTime.Year != (int)this.year)
+                if (dateTime.Year != this.year)
                 {
                     return false;
                 }
-                if (dateTime.Month != (int)this.month)
+                if (dateTime.Month != this.month)
                 {
                     return false;
                 }
-                if (dateTime.Day != (int)this.day)
+                if (dateTime.Day != this.day)
                 {
                     return false;
                 }
-                return dateTime.Hour == (int)this.hour;
+                return dateTime.Hour == this.hour;
             case TableStyleKind.Minute:
-                if (dateTime.Day != (int)this.day)
+                if (dateTime.Day != this.day)
                 {
                     return false;
                 }
-                if (dateTime.Month != (int)this.month)
+                if (dateTime.Month != this.month)
                 {
                     return false;
                 }
-                if (dateTime.Year != (int)this.year)
+                if (dateTime.Year != this.year)
                 {
                     return false;
                 }
-                if (dateTime.Hour != (int)this.hour)
+                if (dateTime.Hour != this.hour)
                 {
                     return false;
                 }
-                return dateTime.Minute == (int)this.minute;
+                return dateTime.Minute == this.minute;
             case TableStyleKind.Month:
-                if (dateTime.Year != (int)this.year)
+                if (dateTime.Year != this.year)
                 {
                     return false;
                 }
-                return dateTime.Month == (int)this.month;
+                return dateTime.Month == this.month;
             case TableStyleKind.Second:
-                if (dateTime.Day != (int)this.day)
+                if (dateTime.Day != this.day)
                 {
                     return false;
                 }
-                if (dateTime.Month != (int)this.month)
+                if (dateTime.Month != this.month)
                 {
                     return false;
                 }
-                if (dateTime.Year != (int)this.year)
+                if (dateTime.Year != this.year)
                 {
                     return false;
                 }
-                if (dateTime.Hour != (int)this.hour)
+                if (dateTime.Hour != this.hour)
                 {
                     return false;
                 }
-                if (dateTime.Minute != (int)this.minute)
+                if (dateTime.Minute != this.minute)
                 {
                     return false;
                 }
-                return dateTime.Second == (int)this.second;
+                return dateTime.Second == this.second;
             case TableStyleKind.Year:
-                return dateTime.Year == (int)this.year;
+                return dateTime.Year == this.year;
             // An unrecognised kind matches nothing.
             default:
                 return false;
@@ -150,7 +150,7 @@ internal class DateSpec
             case TableStyleKind.Second:
                 return new DateTime((int)this.year, (int)this.month, (int)this.day, (int)this.hour, (int)this.minute, (int)this.second);
             case TableStyleKind.Year:
-                return new DateTime((int)this.year, 1, 1);
+                return new DateTime(this.year, 1, 1);
             default:
                 // An unknown kind gives the current local time, so the result is not repeatable.
                 result = DateTime.Now;
@@ -185,7 +185,7 @@ internal class DateSpec
     [SpecialName]
     public int Year()
     {
-        return (int)this.year;
+        return this.year;
     }
 
     [SpecialName]
@@ -197,7 +197,7 @@ internal class DateSpec
     [SpecialName]
     public int Month()
     {
-        return (int)this.month;
+        return this.month;
     }
 
     [SpecialName]
@@ -209,7 +209,7 @@ internal class DateSpec
     [SpecialName]
     public int Day()
     {
-        return (int)this.day;
+        return this.day;
     }
 
     [SpecialName]
@@ -221,7 +221,7 @@ internal class DateSpec
     [SpecialName]
     public int Hour()
     {
-        return (int)this.hour;
+        return this.hour;
     }
 
     [SpecialName]
@@ -233,7 +233,7 @@ internal class DateSpec
     [SpecialName]
     public int Minute()
     {
-        return (int)this.minute;
+        return this.minute;
     }
 
     [SpecialName]
@@ -245,7 +245,7 @@ internal class DateSpec
     [SpecialName]
     public int Second()
     {
-        return (int)this.second;
+        return this.second;
     }
 
     [SpecialName]
