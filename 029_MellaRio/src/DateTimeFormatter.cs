@@ -30,7 +30,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
             case System.TypeCode.Double:
                 return this.FormatNumber(formatProvider, (double)value);
             case System.TypeCode.Int32:
-                return this.FormatNumber(formatProvider, (double)((int)value));
+                return this.FormatNumber(formatProvider, ((int)value));
             case System.TypeCode.DateTime:
                 return this.FormatDateTime(formatProvider, (System.DateTime)value);
             default:
@@ -140,7 +140,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'B':
                 case 'b':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(30, this.context.Source.Lcid()))
                     {
                         sb.Append('y');
                         this.SetFlag(FlagYear, true);
@@ -173,7 +173,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'G':
                 case 'g':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)16, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(16, this.context.Source.Lcid()))
                     {
                         sb.Append('d');
                         this.SetFlag(FlagDay, true);
@@ -195,7 +195,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case 'J':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(7, this.context.Source.Lcid()))
                     {
                         sb.Append('y');
                         this.SetFlag(FlagYear, true);
@@ -208,7 +208,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case 'T':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)7, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(7, this.context.Source.Lcid()))
                     {
                         sb.Append('d');
                         this.SetFlag(FlagDay, true);
@@ -280,8 +280,8 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     break;
                 case 'R':
                 case 'r':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)17, this.context.Source.Lcid())
-                        || LocaleIdentifiers.HasSamePrimaryLanguage((short)2052, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(17, this.context.Source.Lcid())
+                        || LocaleIdentifiers.HasSamePrimaryLanguage(2052, this.context.Source.Lcid()))
                     {
                         sb.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey));
                         this.SetFlag(FlagYear, true);
@@ -328,7 +328,7 @@ internal abstract class DateTimeFormatter : ValueWriterBase
                     startIndex++;
                     break;
                 case '\u0E14':
-                    if (LocaleIdentifiers.HasSamePrimaryLanguage((short)30, this.context.Source.Lcid()))
+                    if (LocaleIdentifiers.HasSamePrimaryLanguage(30, this.context.Source.Lcid()))
                     {
                         sb.Append('M');
                         this.SetFlag(FlagMonth, true);
