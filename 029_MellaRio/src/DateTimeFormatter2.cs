@@ -40,7 +40,7 @@ internal class DateTimeFormatter2 : DateTimeFormatter
 
 
         this.rry = LocaleIdentifiers.ToCultureInfo(context.Index);
-        if (this.HasFlag((short)256))
+        if (this.HasFlag(256))
         {
             if (LocaleIdentifiers.HasSamePrimaryLanguage(17, context.Index))
                 this.rry.DateTimeFormat.Calendar = new JapaneseCalendar();
