@@ -337,12 +337,12 @@ internal class DefinedNameRecord2 : BiffRecordRaw, IRecordStorage, ICloneable
 		else
 			m_strName = iterator.ReadStringUpdateOffset(ref iBaseOffset, cch);
 
-		if (GetFlagSix() && m_strName.Length == 1 && (int)m_strName[0] < BuiltinNames.Length)
-			m_strName = BuiltinNames[(int)m_strName[0]];
+		if (GetFlagSix() && m_strName.Length == 1 && m_strName[0] < BuiltinNames.Length)
+			m_strName = BuiltinNames[m_strName[0]];
 
 		try
 		{
-			SetFormulaTokens(FormulaUtil.baxs(iterator, iBaseOffset, (int)cce, out iBaseOffset, version));
+			SetFormulaTokens(FormulaUtil.baxs(iterator, iBaseOffset, cce, out iBaseOffset, version));
 		}
 		catch (Exception)
 		{
