@@ -18,13 +18,13 @@ internal class DefinedNameRecord3 : PacketBase
 	internal void SetName(string text, ushort newIndex)
 	{
 		this.name = this.EscapeFormat(text);
-		this.index = (int)newIndex;
+		this.index = newIndex;
 		base.Size((short)(this.name.Length * 2 + 5));
-		this.data = new byte[(int)base.Size()];
+		this.data = new byte[base.Size()];
 		Array.Copy(BitConverter.GetBytes(newIndex), this.data, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)this.name.Length), 0, this.data, 2, 2);
 		this.data[4] = 1;
-		Array.Copy(Encoding.Unicode.GetBytes(this.name), 0, this.data, 5, (int)(base.Size() - 5));
+		Array.Copy(Encoding.Unicode.GetBytes(this.name), 0, this.data, 5, (base.Size() - 5));
 	}
 
 	private string EscapeFormat(string format)
@@ -123,7 +123,7 @@ internal class DefinedNameRecord3 : PacketBase
 			{
 				return 0;
 			}
-			this.index = (int)BitConverter.ToUInt16(this.data, 0);
+			this.index = BitConverter.ToUInt16(this.data, 0);
 			return this.index;
 		}
 		set
