@@ -5,7 +5,7 @@ internal class DescriptorWriter : PacketBase
 {
 	internal DescriptorWriter()
 	{
-		Tag((short)2204);
+		Tag(2204);
 	}
 
 	internal void WriteDescriptor(PageSetup2 setup)
@@ -35,7 +35,7 @@ internal class DescriptorWriter : PacketBase
 		{
 			Size((short)(Size() + (short)(3 + firstHeader.Length * 2)));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 156;
 		data[1] = 8;
 		// Bytes 0 to 27 stay zero apart from the two tag bytes at the start.
