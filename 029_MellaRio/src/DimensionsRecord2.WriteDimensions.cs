@@ -13,7 +13,7 @@ internal partial class DimensionsRecord2 : PacketBase
 
     internal DimensionsRecord2()
     {
-        this.Tag((short)0x1060);
+        this.Tag(0x1060);
         this.Size(10);
         data = new byte[10];
     }
