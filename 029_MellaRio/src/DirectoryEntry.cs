@@ -189,8 +189,8 @@ internal class DirectoryEntry {
         }
         byte[] buffer = System.Text.Encoding.Unicode.GetBytes(name);
         stream.Write(buffer, 0, buffer.Length);
-        stream.WriteByte((byte)0);
-        stream.WriteByte((byte)0);
+        stream.WriteByte(0);
+        stream.WriteByte(0);
         stream.Position = start + 64L;
         buffer = System.BitConverter.GetBytes((short)(buffer.Length + 2));
         stream.Write(buffer, 0, 2);
