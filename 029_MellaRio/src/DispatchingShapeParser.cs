@@ -39,7 +39,7 @@ internal class DispatchingShapeParser : ShapeParser
 
         _shapeTypes[shapeType] = data;
 
-        XlsShape shapeType2 = new XlsShape((IApplicationContext)parentShapes.AppImplementation, parentShapes);
+        XlsShape shapeType2 = new XlsShape(parentShapes.AppImplementation, parentShapes);
 
         shapeType2.XmlTypeStream = data;
         return shapeType2;
