@@ -85,7 +85,7 @@ internal partial class DrawingObject
     public void Options(CellErrorValue value)
     {
         // The value is cast through short, so only its low 16 bits reach the store.
-        Context.aubl().SetInstance((int)(short)value);
+        Context.aubl().SetInstance((short)value);
     }
 
     public ScaleMode State()
