@@ -16,11 +16,11 @@ internal partial class DrawingObject
 			{
 				defaultLocked = true;
 			}
-			return get_Context().Primary().axqi((ushort)127, 7, defaultLocked);
+			return get_Context().Primary().axqi(127, 7, defaultLocked);
 		}
 		set
 		{
-			get_Context().Primary().axqh((ushort)127, 7, value);
+			get_Context().Primary().axqh(127, 7, value);
 		}
 	}
 
@@ -40,7 +40,7 @@ internal partial class DrawingObject
 	{
 		get
 		{
-			double angle = get_Context().Primary().axqi((ushort)4, 0f);
+			double angle = get_Context().Primary().axqi(4, 0f);
 			return angle;
 		}
 	}
@@ -72,7 +72,7 @@ internal partial class DrawingObject
 
 	internal void SetRawHeight(double angle)
 	{
-		get_Context().Primary().axqh((ushort)4, (float)angle);
+		get_Context().Primary().axqh(4, (float)angle);
 	}
 
 	internal Hyperlink AddImage(string value)
@@ -81,14 +81,14 @@ internal partial class DrawingObject
 		sh.AddOrFindRange(0, 0, 1, 1, value);
 
 		get_Context().Primary().axqi((ushort)50050, PropertyKind.ole_obj, (object)sh.aqyr(0));
-		get_Context().Primary().axqh((ushort)959, 3, true);
+		get_Context().Primary().axqh(959, 3, true);
 		return sh.aqyr(0);
 	}
 
 	public void ClearImage()
 	{
-		get_Context().Primary().axqg((ushort)50050);
-		get_Context().Primary().axqh((ushort)959, 3, false);
+		get_Context().Primary().axqg(50050);
+		get_Context().Primary().axqh(959, 3, false);
 	}
 
 	internal Hyperlink GetImageData()
@@ -544,7 +544,7 @@ internal partial class DrawingObject
 
 	public bool HasName()
 	{
-		string hyLink = get_Context().Primary().axqi((ushort)49344);
+		string hyLink = get_Context().Primary().axqi(49344);
 
 		return hyLink != null && hyLink != "";
 	}
