@@ -224,7 +224,7 @@ internal partial class DrawingObject
 
 	public double GetWidthUnits()
 	{
-		return FromDeviceUnits((double)GetWidthPixels());
+		return FromDeviceUnits(GetWidthPixels());
 	}
 
 	public void SetWidthUnits(double value)
@@ -320,7 +320,7 @@ internal partial class DrawingObject
 
 	public double GetHeightUnits()
 	{
-		return FromDeviceUnits((double)GetHeightPixels());
+		return FromDeviceUnits(GetHeightPixels());
 	}
 
 	public void SetHeightUnits(double value)
@@ -388,7 +388,7 @@ internal partial class DrawingObject
 
 	public double GetColumnOffsetUnits()
 	{
-		return FromDeviceUnits((double)GetColumnOffset());
+		return FromDeviceUnits(GetColumnOffset());
 	}
 
 	public void SetColumnOffsetUnits(double value)
@@ -450,7 +450,7 @@ internal partial class DrawingObject
 
 	public double GetRowOffsetUnits()
 	{
-		return FromDeviceUnits((double)GetRowOffset());
+		return FromDeviceUnits(GetRowOffset());
 	}
 
 	public void SetRowOffsetUnits(double value)
