@@ -440,7 +440,7 @@ internal partial class DrawingObject {
     {
         int number;
         string key;
-        key = get_Context().Primary().axqi((ushort)50048);
+        key = get_Context().Primary().axqi(50048);
         if (key != null && key != "")
         {
             return key;
@@ -468,7 +468,7 @@ internal partial class DrawingObject {
     [System.Runtime.CompilerServices.SpecialName]
     public string Expression()
     {
-        return get_Context().Primary().axqi((ushort)50049);
+        return get_Context().Primary().axqi(50049);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -516,7 +516,7 @@ internal partial class DrawingObject {
     {
         if (bindings == null)
         {
-            bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), (object)this, GetColumnInfo().rgl(), true);
+            bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), this, GetColumnInfo().rgl(), true);
             if (bindings.GetMode() == FillKind.const_4)
             {
                 bindings.GetBorderHandler().SetAgileEncryption(IsUpdating);
@@ -529,7 +529,7 @@ internal partial class DrawingObject {
     {
         if (bindings == null)
         {
-            bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), (object)this, GetColumnInfo().rgl(), false);
+            bindings = new CellFormat2(new ColorCodes(this, get_Context().Primary(), GetColumnInfo().rgl()), this, GetColumnInfo().rgl(), false);
             if (bindings.GetMode() == FillKind.const_4)
             {
                 bindings.GetBorderHandler().SetAgileEncryption(IsUpdating);
@@ -607,13 +607,13 @@ internal partial class DrawingObject {
     [System.Runtime.CompilerServices.SpecialName]
     public bool IsHidden()
     {
-        return get_Context().Primary().axqi((ushort)959, 1, false);
+        return get_Context().Primary().axqi(959, 1, false);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public void IsHidden(bool value)
     {
         Bind(CellFlags.Wrapped);
-        get_Context().Primary().axqh((ushort)959, 1, value);
+        get_Context().Primary().axqh(959, 1, value);
     }
 }
