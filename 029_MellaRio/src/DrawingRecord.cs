@@ -21,8 +21,8 @@ internal class DrawingRecord : PacketBase
 	{
 		base.Size(6);
 		data = new byte[Size()];
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)XorObfuscator.ComputeCheckHash(value)), 0, data, 2, 2);
-		System.Array.Copy(System.BitConverter.GetBytes((ushort)XorObfuscator.ComputeXorHash(value)), 0, data, 4, 2);
+		System.Array.Copy(System.BitConverter.GetBytes(XorObfuscator.ComputeCheckHash(value)), 0, data, 2, 2);
+		System.Array.Copy(System.BitConverter.GetBytes(XorObfuscator.ComputeXorHash(value)), 0, data, 4, 2);
 	}
 
 	internal void WriteObject(PasswordCipher state)
@@ -36,7 +36,7 @@ internal class DrawingRecord : PacketBase
 		data[4] = 2;
 		data[6] = 4;
 		int offset = 10;
-		System.Array.Copy(System.BitConverter.GetBytes((int)(headerLength - 4)), 0, data, offset, 4);
+		System.Array.Copy(System.BitConverter.GetBytes((headerLength - 4)), 0, data, offset, 4);
 		offset += 4;
 		data[offset] = 4;
 		offset += 8;
