@@ -106,7 +106,7 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook().GetOwner();
-        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        columnPixels = sheet.Context().GetColumnWidth2(left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
         return ImageExporter2.CreateBitmap(settings, this.owner.Owner, this, columnPixels, rowPixels);
     }
@@ -123,7 +123,7 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook().GetOwner();
-        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        columnPixels = sheet.Context().GetColumnWidth2(left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
 
         ImageExporter2.SaveImageFile(fileName, settings, owner.Owner, this, columnPixels, rowPixels);
@@ -141,7 +141,7 @@ internal class DrawingShape
         }
 
         sheet = owner.Owner.Workbook().GetOwner();
-        columnPixels = sheet.Context().GetColumnWidth2((int)left);
+        columnPixels = sheet.Context().GetColumnWidth2(left);
         rowPixels = sheet.Context().GetWidthInPixels(top);
 
         ImageExporter2.SaveImageToStream(stream, settings, owner.Owner, this, columnPixels, rowPixels);
