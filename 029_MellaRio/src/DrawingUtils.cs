@@ -268,7 +268,7 @@ internal struct DrawingUtils
 					label = RecordTableEnumerator.b("", key);
 				}
 				value = position + 1;
-				node = new TreeNode3(null, (object)value);
+				node = new TreeNode3(null, value);
 				node.SetName(label);
 				entries.Add(node);
 			}
@@ -302,7 +302,7 @@ internal struct DrawingUtils
 				label = RecordTableEnumerator.b("", key);
 			}
 			value = position + 1;
-			node = new TreeNode3(null, (object)value);
+			node = new TreeNode3(null, value);
 			node.SetName(label);
 			entries.Add(node);
 		}
@@ -364,7 +364,7 @@ internal struct DrawingUtils
 					if (element.GetScaleFactor() > 0d)
 					{
 						element.Margin(element.GetScaleFactor());
-						element.Height(Math.Log(element.GetScaleFactor(), (double)logBase));
+						element.Height(Math.Log(element.GetScaleFactor(), logBase));
 					}
 					else
 					{
@@ -389,7 +389,7 @@ internal struct DrawingUtils
 				if (element.GetWidthValue() > 0d)
 				{
 					element.Padding(element.GetWidthValue());
-					element.Width(Math.Log(element.GetWidthValue(), (double)logBase));
+					element.Width(Math.Log(element.GetWidthValue(), logBase));
 				}
 				else
 				{
@@ -518,9 +518,9 @@ internal struct DrawingUtils
 	{
 		if (digits > 15)
 		{
-			double scaled = value * Math.Pow(10d, (double)(digits - 15 - 1));
+			double scaled = value * Math.Pow(10d, (digits - 15 - 1));
 			double rounded = Math.Round(scaled, 15);
-			return rounded * Math.Pow(10d, (double)(16 - digits));
+			return rounded * Math.Pow(10d, (16 - digits));
 		}
 		return Math.Round(value, digits);
 	}
