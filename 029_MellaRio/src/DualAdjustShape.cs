@@ -34,10 +34,10 @@ internal class DualAdjustShape : ShapeRenderer4
         int d = (int) Shape.getHeight();
         RectangleF e =
             new RectangleF(
-                (float) a,
-                (float) b,
-                (float) c,
-                (float) d);
+                a,
+                b,
+                c,
+                d);
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(
             SmoothingMode.AntiAlias);
