@@ -137,7 +137,7 @@ internal struct ElementRenderer
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
             // GDI+ rotates clockwise for positive degrees, so the angle is negated to turn
             // positive angles counter-clockwise.
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             // After a quarter turn the box's width and height swap, so the layout rectangle is
             // rebuilt centred on the new origin with the sides exchanged; e.g. a 40x100 box
             // becomes 100x40 at (-50,-20).
@@ -166,7 +166,7 @@ internal struct ElementRenderer
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF textSize = canvas.MeasureString(text, font, (int)diagonal, format);
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
+        canvas.RotateTransform((-angle));
         RectangleF textRect = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
         using (SolidBrush textBrush = new SolidBrush(color))
         {
