@@ -102,7 +102,7 @@ internal class EmbeddedChartLoader
 	private void SkipRecord()
 	{
 		this.recordLength = this.reader.ReadVarUInt();
-		this.reader.Skip((long)this.recordLength);
+		this.reader.Skip(this.recordLength);
 	}
 
 	private void MarkUnsupported()
@@ -110,7 +110,7 @@ internal class EmbeddedChartLoader
 		LookupEntry entry = new LookupEntry();
 		entry.Value = this.partName;
 		entry.Name = this.cacheId;
-		this.workbook.adae.glu.CellLinks.Add((object)entry);
+		this.workbook.adae.glu.CellLinks.Add(entry);
 		this.cache.Copied = true;
 	}
 
@@ -294,7 +294,7 @@ internal class EmbeddedChartLoader
 			ReferenceToken2 token = new ReferenceToken2(this.cache, this.sheet, reference);
 			token.Area = range;
 			token.SecondArea = range;
-			areas.Add((object)token);
+			areas.Add(token);
 			token.Name.SetSheetName(sheetName);
 			int height = range.Height();
 			this.cache.FieldCount = height;
@@ -340,7 +340,7 @@ internal class EmbeddedChartLoader
 		ReferenceToken2 namedToken = new ReferenceToken2(this.cache, this.sheet, rangeName);
 		namedToken.Area = namedRange;
 		namedToken.SecondArea = namedRange;
-		areas.Add((object)namedToken);
+		areas.Add(namedToken);
 		int namedHeight = namedRange.Height();
 		this.cache.FieldCount = namedHeight;
 		this.cache.RecordCount = namedHeight;
@@ -405,7 +405,7 @@ internal class EmbeddedChartLoader
 			{
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				int offset = 0;
-				names.Add((object)BinaryCodec.ReadString(this.buffer, ref offset));
+				names.Add(BinaryCodec.ReadString(this.buffer, ref offset));
 				break;
 			}
 			default:
@@ -472,7 +472,7 @@ internal class EmbeddedChartLoader
 			ReferenceToken2 token = new ReferenceToken2(this.cache, this.sheet, reference);
 			token.Area = range;
 			token.SecondArea = range;
-			areas.Add((object)token);
+			areas.Add(token);
 			int height = range.Height();
 			this.cache.FieldCount = height;
 			this.cache.RecordCount = height;
@@ -502,7 +502,7 @@ internal class EmbeddedChartLoader
 			ReferenceToken2 token = new ReferenceToken2(this.cache, source, reference);
 			token.Area = range;
 			token.SecondArea = range;
-			areas.Add((object)token);
+			areas.Add(token);
 			token.Name.SetSheetName(sheetName);
 			int height = range.Height();
 			this.cache.FieldCount = height;
@@ -537,7 +537,7 @@ internal class EmbeddedChartLoader
 		{
 			this.cache.ajng = new ArrayList();
 		}
-		this.cache.ajng.Add((object)field);
+		this.cache.ajng.Add(field);
 		int offset = 20;
 		field.antd = BinaryCodec.ReadString(this.buffer, ref offset);
 		if (hasSecondName)
@@ -618,7 +618,7 @@ internal class EmbeddedChartLoader
 	private void ReadGroupRange(PivotRange range)
 	{
 		this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
-		range.groupLevel = ContentTypeCatalog.DataValidationTypeFromCode((int)this.buffer[0]);
+		range.groupLevel = ContentTypeCatalog.DataValidationTypeFromCode(this.buffer[0]);
 		range.autoStart = (this.buffer[1] & 1) != 0;
 		range.autoEnd = (this.buffer[1] & 2) != 0;
 		bool isDate = (this.buffer[1] & 4) != 0;
@@ -647,7 +647,7 @@ internal class EmbeddedChartLoader
 			if (this.recordType == 26)
 			{
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
-				range.groupTypeItems.Add((object)BitConverter.ToInt32(this.buffer, 0));
+				range.groupTypeItems.Add(BitConverter.ToInt32(this.buffer, 0));
 			}
 			else if (this.recordType != 226)
 			{
@@ -676,19 +676,19 @@ internal class EmbeddedChartLoader
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = null;
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			case 21:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = BitConverter.ToDouble(this.buffer, 0);
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			case 22:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = this.buffer[0] != 0;
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			case 23:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
@@ -697,7 +697,7 @@ internal class EmbeddedChartLoader
 				{
 					item.Payload = RecordTableEnumerator.b("", key);
 				}
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			case 24:
 			{
@@ -705,14 +705,14 @@ internal class EmbeddedChartLoader
 				item = new SharedState();
 				int offset = 0;
 				item.Payload = BinaryCodec.ReadString(this.buffer, ref offset);
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			}
 			case 25:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = this.ReadDate(this.buffer, 0);
-				range.groupItems.Add((object)item);
+				range.groupItems.Add(item);
 				break;
 			case 191:
 			{
@@ -727,7 +727,7 @@ internal class EmbeddedChartLoader
 					{
 						item = new SharedState();
 						item.Payload = BitConverter.ToDouble(this.buffer, offset);
-						range.groupItems.Add((object)item);
+						range.groupItems.Add(item);
 						offset += 8;
 					}
 					break;
@@ -736,7 +736,7 @@ internal class EmbeddedChartLoader
 					{
 						item = new SharedState();
 						item.Payload = BinaryCodec.ReadString(this.buffer, ref offset);
-						range.groupItems.Add((object)item);
+						range.groupItems.Add(item);
 					}
 					break;
 				case 3:
@@ -746,7 +746,7 @@ internal class EmbeddedChartLoader
 					{
 						item = new SharedState();
 						item.Payload = this.buffer[offset] != 0;
-						range.groupItems.Add((object)item);
+						range.groupItems.Add(item);
 						offset++;
 					}
 					break;
@@ -755,7 +755,7 @@ internal class EmbeddedChartLoader
 					{
 						item = new SharedState();
 						item.Payload = this.ReadDate(this.buffer, offset);
-						range.groupItems.Add((object)item);
+						range.groupItems.Add(item);
 						offset += 8;
 					}
 					break;
@@ -794,21 +794,21 @@ internal class EmbeddedChartLoader
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = null;
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 21:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = BitConverter.ToDouble(this.buffer, 0);
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 22:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = this.buffer[0] != 0;
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 23:
@@ -818,7 +818,7 @@ internal class EmbeddedChartLoader
 				{
 					item.Payload = RecordTableEnumerator.b("", key);
 				}
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 24:
@@ -826,14 +826,14 @@ internal class EmbeddedChartLoader
 				item = new SharedState();
 				offset = 0;
 				item.Payload = BinaryCodec.ReadString(this.buffer, ref offset);
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 25:
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				item = new SharedState();
 				item.Payload = this.ReadDate(this.buffer, 0);
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			case 31:
@@ -844,7 +844,7 @@ internal class EmbeddedChartLoader
 				item.Payload = BinaryCodec.ReadString(this.buffer, ref offset);
 				int state = BitConverter.ToInt16(this.buffer, 0);
 				item.IsActive = (state & 2) != 0;
-				field.antf.Add((object)item);
+				field.antf.Add(item);
 				field.SetSelected(true);
 				break;
 			}
@@ -888,7 +888,7 @@ internal class EmbeddedChartLoader
 						item.Payload = null;
 						break;
 					}
-					field.antf.Add((object)item);
+					field.antf.Add(item);
 				}
 				field.SetSelected(true);
 				break;
@@ -958,7 +958,7 @@ internal class EmbeddedChartLoader
 			{
 				this.buffer = this.packageReader.ReadPrefixedBytes(this.reader);
 				format = new CellFormat6();
-				flags.aluz.Add((object)format);
+				flags.aluz.Add(format);
 				format.Span((ushort)BitConverter.ToInt32(this.buffer, 0));
 				short style = BitConverter.ToInt16(this.buffer, 8);
 				format.Italic = (style & 1) != 0;
@@ -982,7 +982,7 @@ internal class EmbeddedChartLoader
 				{
 					format.Items = new ArrayList();
 				}
-				format.Items.Add((object)BitConverter.ToInt32(this.buffer, 0));
+				format.Items.Add(BitConverter.ToInt32(this.buffer, 0));
 				break;
 			default:
 				this.SkipRecord();
@@ -999,11 +999,11 @@ internal class EmbeddedChartLoader
 		{
 			return;
 		}
-		if (!aliases.ContainsKey((object)this.externalLinkId))
+		if (!aliases.ContainsKey(this.externalLinkId))
 		{
 			throw new CriteriaException(StatusCode.ReferenceNotFound, string.Concat((object)RecordTableEnumerator.b("", key), (object)this.recordType, (object)RecordTableEnumerator.b("", key)));
 		}
-		FilePathInfo info = (FilePathInfo)aliases[(object)this.externalLinkId];
+		FilePathInfo info = (FilePathInfo)aliases[this.externalLinkId];
 		TableLoader loader = new TableLoader(this.packageReader, this.recordIndex, this.cache, info.Path, this.recordTable);
 		string partPath = RecordTableEnumerator.b("", key) + Path.GetFileName(info.Path);
 		loader.ReadRecords(WorkbookPackageReader.ReadPartBytes(this.recordTable, partPath));
@@ -1011,8 +1011,8 @@ internal class EmbeddedChartLoader
 
 	private DateTime ReadDate(byte[] data, int offset)
 	{
-		int year = (int)BitConverter.ToUInt16(this.buffer, offset);
-		int month = (int)BitConverter.ToUInt16(this.buffer, 2 + offset);
+		int year = BitConverter.ToUInt16(this.buffer, offset);
+		int month = BitConverter.ToUInt16(this.buffer, 2 + offset);
 		byte day = this.buffer[4 + offset];
 		DateTime result = new DateTime(1900, 1, 1);
 		if (day == 0)
