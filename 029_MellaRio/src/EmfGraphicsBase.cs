@@ -106,7 +106,7 @@ internal abstract class EmfGraphicsBase : Canvas
         matrix.Scale((float)(1d / resolutionScale), (float)(1d / resolutionScale));
         this.pathRoot.SetTransform(ToTransformMatrix(matrix));
         this.recordedContent = new ShapeGroup();
-        ((PaintTarget)this.pathRoot).Add(this.recordedContent);
+        this.pathRoot.Add(this.recordedContent);
     }
 
     public static TransformMatrix ToTransformMatrix(System.Drawing.Drawing2D.Matrix m)
@@ -256,8 +256,8 @@ internal abstract class EmfGraphicsBase : Canvas
         for (int i = 0; i < points.Length; i++)
         {
             pointsF[i] = new System.Drawing.PointF();
-            pointsF[i].X = (float)points[i].X;
-            pointsF[i].Y = (float)points[i].Y;
+            pointsF[i].X = points[i].X;
+            pointsF[i].Y = points[i].Y;
         }
         this.DrawCurve(pen, pointsF, offset, numberOfSegments, tension);
     }
@@ -1050,8 +1050,8 @@ internal abstract class EmfGraphicsBase : Canvas
         arc.SetStartAngle(startAngle);
         arc.SetSweepAngle(sweepAngle);
         figure.SetStartPoint(arc.GetArcStart());
-        ((PaintTarget)figure).Add(arc);
-        ((PaintTarget)shape).Add(figure);
+        figure.Add(arc);
+        shape.Add(figure);
         if (pen != null)
         {
             shape.SetPen(CreatePen(pen));
@@ -1060,7 +1060,7 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetBrush(new ColorBrush(ColorConverter.FromColor(((System.Drawing.SolidBrush)brush.Clone()).Color)));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddPie(System.Drawing.Pen pen, System.Drawing.Brush brush, float x, float y, float width, float height, float startAngle, float sweepAngle)
@@ -1073,16 +1073,16 @@ internal abstract class EmfGraphicsBase : Canvas
         arc.SetSize(new System.Drawing.SizeF(this.ConvertUnit(width), this.ConvertUnit(height)));
         arc.SetStartAngle(startAngle);
         arc.SetSweepAngle(sweepAngle);
-        ((PaintTarget)figure).Add(arc);
+        figure.Add(arc);
         float[] chord = new float[4];
         chord[0] = arc.GetStartPoint().X;
         chord[1] = arc.GetStartPoint().Y;
         chord[2] = arc.GetEndPoint().X;
         chord[3] = arc.GetEndPoint().Y;
         LineSegment line = new LineSegment(chord);
-        ((PaintTarget)figure).Add(line);
+        figure.Add(line);
         figure.SetStartPoint(arc.GetArcStart());
-        ((PaintTarget)shape).Add(figure);
+        shape.Add(figure);
         if (pen != null)
         {
             shape.SetPen(CreatePen(pen));
@@ -1091,7 +1091,7 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetBrush(new ColorBrush(ColorConverter.FromColor(((System.Drawing.SolidBrush)brush.Clone()).Color)));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddLine(System.Drawing.Pen pen, float x1, float y1, float x2, float y2)
@@ -1099,7 +1099,7 @@ internal abstract class EmfGraphicsBase : Canvas
         ClipPath shape = ClipPath.CreateLine(new System.Drawing.PointF(this.ConvertUnit(x1), this.ConvertUnit(y1)), new System.Drawing.PointF(this.ConvertUnit(x2), this.ConvertUnit(y2)));
         shape.SetTransform(ToTransformMatrix(this.transformState.Transform().Clone()));
         shape.SetPen(CreatePen(pen));
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddEllipse(System.Drawing.Pen pen, System.Drawing.Brush brush, float x, float y, float width, float height)
@@ -1114,7 +1114,7 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetBrush(new ColorBrush(ColorConverter.FromColor(((System.Drawing.SolidBrush)brush.Clone()).Color)));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddPath(System.Drawing.Pen pen, System.Drawing.Brush brush, System.Drawing.Drawing2D.GraphicsPath path)
@@ -1129,7 +1129,7 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetBrush(new ColorBrush(ColorConverter.FromColor(((System.Drawing.SolidBrush)brush.Clone()).Color)));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddPolygon(System.Drawing.Pen pen, System.Drawing.Brush brush, float[] points, System.Drawing.Drawing2D.FillMode fillMode)
@@ -1157,9 +1157,9 @@ internal abstract class EmfGraphicsBase : Canvas
         figure.SetStartPoint(new System.Drawing.PointF(points[0], points[1]));
         figure.SetFilled(true);
         LineSegment lines = new LineSegment(points);
-        ((PaintTarget)figure).Add(lines);
-        ((PaintTarget)shape).Add(figure);
-        ((PaintTarget)this.recordedContent).Add(shape);
+        figure.Add(lines);
+        shape.Add(figure);
+        this.recordedContent.Add(shape);
     }
 
     private void AddRectangle(System.Drawing.Pen pen, System.Drawing.Brush brush, float x, float y, float width, float height)
@@ -1174,7 +1174,7 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetBrush(new ColorBrush(ColorConverter.FromColor(((System.Drawing.SolidBrush)brush.Clone()).Color)));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
     }
 
     private void AddCurvePoints(System.Drawing.Pen pen, System.Drawing.PointF[] points, int offset, int numberOfSegments, float tension, bool filled)
@@ -1211,14 +1211,14 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetPen(CreatePen(pen));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
 
         PathSegmentGroup figure = new PathSegmentGroup();
         figure.SetFilled(filled);
         figure.SetStartPoint(new System.Drawing.PointF(this.ConvertUnit(coords[2]), this.ConvertUnit(coords[3])));
-        ((PaintTarget)shape).Add(figure);
+        shape.Add(figure);
         CurveGroup curves = new CurveGroup();
-        ((PaintTarget)figure).Add(curves);
+        figure.Add(curves);
 
         float startX = coords[2];
         float startY = coords[3];
@@ -1296,14 +1296,14 @@ internal abstract class EmfGraphicsBase : Canvas
         {
             shape.SetPen(CreatePen(pen));
         }
-        ((PaintTarget)this.recordedContent).Add(shape);
+        this.recordedContent.Add(shape);
 
         PathSegmentGroup figure = new PathSegmentGroup();
         figure.SetFilled(false);
         figure.SetStartPoint(new System.Drawing.PointF(this.ConvertUnit(x1), this.ConvertUnit(y1)));
-        ((PaintTarget)shape).Add(figure);
+        shape.Add(figure);
         CurveGroup curves = new CurveGroup();
-        ((PaintTarget)figure).Add(curves);
+        figure.Add(curves);
 
         BezierCurve curve = default(BezierCurve);
         curve.SetStart(new System.Drawing.PointF(this.ConvertUnit(x1), this.ConvertUnit(y1)));
