@@ -190,7 +190,7 @@ internal partial class EmfImageExporter : GraphicsWrapper
         if (setting.JPEGQuality < 0 || setting.JPEGQuality > 100)
             throw new ArgumentOutOfRangeException(RecordTableEnumerator.b("", 18));
 
-        EncoderParameter quality = new EncoderParameter(Encoder.Quality, (long)setting.JPEGQuality);
+        EncoderParameter quality = new EncoderParameter(Encoder.Quality, setting.JPEGQuality);
         ImageCodecInfo codec = GetEncoder(RecordTableEnumerator.b("", 18));
         EncoderParameters parameters = new EncoderParameters(1);
         parameters.Param[0] = quality;
