@@ -113,7 +113,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		TextElement2 element = new TextElement2();
 		element.Set(EmfGraphicsBase.ToTransformMatrix(transformState.Transform().Clone()));
 		element.Set(text);
-		element.Set(((FontFactory)ServiceLocator.GetFontFactory()).CreateFont(font.Name, this.GetFontSizeInPoints(font), font.Style));
+		element.Set(ServiceLocator.GetFontFactory().CreateFont(font.Name, this.GetFontSizeInPoints(font), font.Style));
 		if (brush is SolidBrush)
 		{
 			element.Set(ColorConverter.FromColor(((SolidBrush)brush).Color));
@@ -123,7 +123,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 			element.Set(ColorConverter.FromColor(Color.Black));
 		}
 		element.Set(new PointF(this.ConvertUnit(x), this.ConvertUnit(y + element.GetFont().GetAscent())));
-		((PaintTarget)recordedContent).Add(element);
+		recordedContent.Add(element);
 	}
 
 	internal override float ConvertUnit(float value, float resolution)
@@ -158,7 +158,7 @@ internal class EmfPageConverter : EmfGraphicsBase
 		float num = (float)UnitConverter2.PixelsToPoints(pixelWidth, this.PageScale());
 		float y = (float)UnitConverter2.PixelsToPoints(pixelHeight, this.DpiX());
 		CanvasTarget canvas = new CanvasTarget(new SizeF(num, y), 0);
-		((PaintTarget)canvas).Add(pathRoot);
+		canvas.Add(pathRoot);
 		GraphicsUnit pageUnit = GraphicsUnit.Pixel;
 		if (imageFormat.Equals(ImageFormat.Emf))
 		{
