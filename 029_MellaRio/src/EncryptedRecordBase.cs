@@ -180,7 +180,7 @@ internal abstract class ContinuedRecordBase : RawRecordBase
                 {
                     int nNextIndex = SegmentOffsets[i];
                     int nSizeOfDataToEncrypt = nNextIndex - encryptOffset;
-                    encryptor.Encrypt(DataStore, encryptOffset, nSizeOfDataToEncrypt, (long)pos);
+                    encryptor.Encrypt(DataStore, encryptOffset, nSizeOfDataToEncrypt, pos);
 
                     pos += nSizeOfDataToEncrypt + 4;
                     encryptOffset = nNextIndex + 4;
@@ -189,7 +189,7 @@ internal abstract class ContinuedRecordBase : RawRecordBase
             }
             else
             {
-                encryptor.Encrypt(DataStore, encryptOffset, m_iLength - encryptOffset, (long)(pos + encryptOffset));
+                encryptor.Encrypt(DataStore, encryptOffset, m_iLength - encryptOffset, (pos + encryptOffset));
             }
             #endregion
         }
