@@ -146,7 +146,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context().rhn().CheckRecordMarker((byte)2, content))
+		if (!allocator.Context().rhn().CheckRecordMarker(2, content))
 		{
 			return false;
 		}
@@ -174,7 +174,7 @@ class Entry2
 		{
 			return false;
 		}
-		if (!allocator.Context().rhn().CheckRecordMarker((byte)1, content))
+		if (!allocator.Context().rhn().CheckRecordMarker(1, content))
 		{
 			return false;
 		}
@@ -200,7 +200,7 @@ class Entry2
 		}
 		int row;
 		int column;
-		if (context.rhn().CheckRecordMarker((byte)1, Content))
+		if (context.rhn().CheckRecordMarker(1, Content))
 		{
 			context.rhn().ReadRowAndColumn(Content, out row, out column);
 			// A cell without a Handle falls through to the raw content. When the cell has a
@@ -271,7 +271,7 @@ class Entry2
 			{
 				// Across contexts the formula is re-encoded from the trimmed source text, so it is
 				// built for the target cell.
-				Content = target.Context().Context().rhn().EncodeFormulaForCell(target, source.Text().Trim(), (byte)0);
+				Content = target.Context().Context().rhn().EncodeFormulaForCell(target, source.Text().Trim(), 0);
 				Value = source.ComputedValue;
 			}
 			else
