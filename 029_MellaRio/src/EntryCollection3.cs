@@ -62,9 +62,9 @@ internal class EntryCollection3 : CollectionBase, IItemCollection
 	public ArrayList GetSortedEntries()
 	{
 		ArrayList arrayList = new ArrayList();
-		arrayList.AddRange((ICollection)InnerList);
+		arrayList.AddRange(InnerList);
 		LayoutComparer comparer = new LayoutComparer();
-		arrayList.Sort((IComparer)comparer);
+		arrayList.Sort(comparer);
 		return arrayList;
 	}
 }
