@@ -186,7 +186,7 @@ internal partial class EntryCollection5 : CollectionBase
                 case ChartType3.Indent:
                     // The value is unboxed as short first because Capture stores the indent as the
                     // type returned by Indent(); unboxing to any other type throws.
-                    format.Indent((int)(short)entry.Value);
+                    format.Indent((short)entry.Value);
                     break;
             }
         }
