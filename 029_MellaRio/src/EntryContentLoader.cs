@@ -41,7 +41,7 @@ internal class EntryContentLoader
 	private byte[] ReadAll(Stream stream)
 	{
 		byte[] numArray = new byte[(int)stream.Length];
-		stream.Read(numArray, 0, (int)numArray.Length);
+		stream.Read(numArray, 0, numArray.Length);
 		return numArray;
 	}
 }
