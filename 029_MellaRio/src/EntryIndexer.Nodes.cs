@@ -55,7 +55,7 @@ internal partial class EntryIndexer : IDisposable
             // keeps its current count.
             if (!state.IsReady())
             {
-                target.SetCachedHeight((float)state.ItemCount());
+                target.SetCachedHeight(state.ItemCount());
             }
 
             // The border resolves in three steps: the level's bounds, then the entry's range, then
@@ -148,7 +148,7 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteRootInfo()
     {
-        WriteStyleProperties((ViewNode)Sheet.RootNode(), Output.HeaderBandView());
+        WriteStyleProperties(Sheet.RootNode(), Output.HeaderBandView());
         // Only the bottom and right edges come from the sheet extent; the other edges are left as
         // WriteStyleProperties set them.
         Output.HeaderBandView().SetBottom(Sheet.StyledCell.GetWidthPixels());
@@ -157,7 +157,7 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteItemProperties()
     {
-        WriteStyleProperties((ViewNode)Sheet.OverlayNode(), Output.OverlayView());
+        WriteStyleProperties(Sheet.OverlayNode(), Output.OverlayView());
         // Both bits of the mask 24 must be set for the stored raw position to be copied; one bit
         // alone is not enough.
         if ((Sheet.Flags & 24) == 24)
@@ -394,7 +394,7 @@ internal partial class EntryIndexer : IDisposable
         BinaryPart table = Sheet.DataTable();
         IPropertyHolder holder = Output.DataTableView();
         holder.SetVisible(table.IsLocked);
-        WriteStyleProperties((ViewNode)table, holder.Layout());
+        WriteStyleProperties(table, holder.Layout());
         holder.SetMode(Formatter.ToSideKind(table.Mode));
         holder.Layout().SetFixed(table.GetIsFixedCore());
         holder.Layout().SetHorizontalAuto(table.GetIsHorizontalAuto());
