@@ -45,7 +45,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 text = null;
             }
-            StyledText styledText = RenderSettings.Document().Settings().ResolveByName(text, (object)value, false);
+            StyledText styledText = RenderSettings.Document().Settings().ResolveByName(text, value, false);
             return styledText.Text();
         }
         if (cellValue.Value == null || cellValue.GetText() == "")
@@ -231,9 +231,9 @@ internal partial class EntryIndexer : IDisposable
         series.Kind(Formatter.ToAlignKind(settings.Alignment));
         // Argument lists are written only when Kind is 0 and the alignment is 0 or 1. In that case
         // the array formula is written before the main formula.
-        if ((int)settings.Kind == 0)
+        if (settings.Kind == 0)
         {
-            if (settings.Alignment == (ValueKind9)0 || settings.Alignment == (ValueKind9)1)
+            if (settings.Alignment == 0 || settings.Alignment == (ValueKind9)1)
             {
                 FormulaBase arrayFormula = settings.ArrayFormula;
                 // This check writes step kind 1 instead of the argument values.
@@ -250,7 +250,7 @@ internal partial class EntryIndexer : IDisposable
                     }
                 }
             }
-            if (settings.Alignment == (ValueKind9)0 || settings.Alignment == (ValueKind9)1)
+            if (settings.Alignment == 0 || settings.Alignment == (ValueKind9)1)
             {
                 FormulaBase formula = settings.Formula;
                 if (formula.HasExternalLinks)
@@ -268,7 +268,7 @@ internal partial class EntryIndexer : IDisposable
             }
         }
         series.IsEmpty(settings.Enabled);
-        WriteBorder((ElementRecord)settings, series.Border());
+        WriteBorder(settings, series.Border());
     }
 
     private void WriteDrawingObject(CellFormat3 cell, IWorkbookStream stream, FunctionId function)
