@@ -138,7 +138,7 @@ internal partial class EntryIndexer : IDisposable
         {
             style |= FontStyle.Strikeout;
         }
-        if ((int)fontInfo.UnderlineKind() != 0)
+        if (fontInfo.UnderlineKind() != 0)
         {
             style |= FontStyle.Underline;
         }
@@ -222,7 +222,7 @@ internal partial class EntryIndexer : IDisposable
         if (!CanRender)
         {
             writer.LineEndsView().Theme(Formatter.ToTrimKind(line.GetLineStyle()));
-            writer.LineEndsView().Offset((double)Formatter.ToSpanValue(line.GetWeight()));
+            writer.LineEndsView().Offset(Formatter.ToSpanValue(line.GetWeight()));
             return;
         }
 
@@ -313,7 +313,7 @@ internal partial class EntryIndexer : IDisposable
     /// <param name="builder">Brush builder</param>
     private void WriteColorStops(GradientFill fill, BrushBuilderBase builder)
     {
-        builder.SetAngle((float)fill.Angle());
+        builder.SetAngle(fill.Angle());
         builder.Side = Formatter.ToScaleKind(fill.Placement());
         builder.Angle = Formatter.ToRotateKind(fill.Pick());
         for (int i = 0; i < fill.Stops().Count; i++)
