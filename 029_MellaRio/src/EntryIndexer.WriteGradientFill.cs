@@ -130,7 +130,7 @@ internal partial class EntryIndexer : IDisposable
         }
         else
         {
-            builder.SetAngle((float)angle);
+            builder.SetAngle(angle);
         }
         if ((builder.GetAngle() == 90f) || (builder.GetAngle() == 0f) || (angle == 270))
         {
@@ -285,7 +285,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 l_trendline.SetText(l_shape.Caption());
             }
-            WriteBorder((ElementRecord)l_shape, l_trendline.GetBorder());
+            WriteBorder(l_shape, l_trendline.GetBorder());
             if (l_type == TrendType.Polynomial)
             {
                 l_trendline.SetRow(l_shape.Level());
@@ -309,13 +309,13 @@ internal partial class EntryIndexer : IDisposable
 
     private void WriteContainerStyle(ControlHost host, IWorkbookPart part)
     {
-        WriteTextRun((ShapeColorFormat)host, part.GetSecondaryPenView());
+        WriteTextRun(host, part.GetSecondaryPenView());
         WriteBorder(host.GetSurface(), part.GetPrimaryPenView());
     }
 
     private void WriteGroupStyle(ThemedPanel panel, ISessionHost session)
     {
-        WriteTextRun((ShapeColorFormat)panel, session.Context);
+        WriteTextRun(panel, session.Context);
         WriteBorder(panel.GetSurface(), session.Border);
     }
 
