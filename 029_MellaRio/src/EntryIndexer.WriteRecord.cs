@@ -192,7 +192,7 @@ internal partial class EntryIndexer : IDisposable {
                     IWorkbookObject numbered = item.PointsRef().GetPoint(index);
                     numbered.SetIsDirty(false);
                     numbered.SetIsCategoryText(false);
-                    numbered.SetScaleFactor((double)(index + 1));
+                    numbered.SetScaleFactor((index + 1));
                 }
                 if (ShapeCollection2.IsAutoShapeType(entry.ValueKind())) {
                     Output.HorizontalBarView().SetWidth(1d);
@@ -321,13 +321,13 @@ internal partial class EntryIndexer : IDisposable {
             WriteNodeChildren(entry.Border, item.CategoryLabelsRef());
             WriteNodeChildren(entry.BottomBorder, item.ValueLabelsRef());
         }
-        item.GapWidth((int)entry.FontIndex);
-        item.Overlap((int)entry.XfIndex);
-        item.Rotation((int)entry.NumberFormatIndex);
+        item.GapWidth(entry.FontIndex);
+        item.Overlap(entry.XfIndex);
+        item.Rotation(entry.NumberFormatIndex);
         item.HoleSize(entry.AutoSizeWidth);
-        item.SecondPlotSize((int)entry.PrefixIndex);
+        item.SecondPlotSize(entry.PrefixIndex);
         if (!entry.HasMergedRange) {
-            item.Transparency((float)entry.IndentLevel);
+            item.Transparency(entry.IndentLevel);
         }
         if (entry.IsNumeric) {
             item.MarkerShape(ErrorCode7.None);
