@@ -117,9 +117,9 @@ internal partial class EntryIndexer : IDisposable
         }
         else
         {
-            double num2 = value * Math.Pow(10.0, (double)(num - 15 - 1));
+            double num2 = value * Math.Pow(10.0, (num - 15 - 1));
             double num3 = Math.Round(num2, 15);
-            result = num3 * Math.Pow(10.0, (double)(16 - num));
+            result = num3 * Math.Pow(10.0, (16 - num));
         }
         return result;
     }
