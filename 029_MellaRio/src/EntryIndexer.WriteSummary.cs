@@ -242,7 +242,7 @@ internal partial class EntryIndexer
             hasEntries = !(entries.Count == 0);
             if (!hasEntries)
             {
-                entry = entries.Find((object)"");
+                entry = entries.Find("");
                 entry.IsEmpty(true);
             }
 
