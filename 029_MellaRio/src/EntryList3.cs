@@ -134,7 +134,7 @@ internal class EntryList3 : global::System.Collections.CollectionBase
             total += SpreadsheetUtilities.ComputeColumnWidthPixels(width, worksheet.Records());
             column++;
         }
-        return (int)((double)total * factor + 0.5);
+        return (int)(total * factor + 0.5);
     }
 
     public AttributeValue GetEntry(int index)
