@@ -85,74 +85,74 @@ internal class EntryList4 : CollectionBase
 				{
 				case OptionKind2.Tint:
 					// Stored values are in 1/100000 units, so 50000 becomes 0.5.
-					color = ColorAdjuster.ScaleLinearChannels(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.ScaleLinearChannels(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Shade:
-					color = ColorAdjuster.ClampLinearChannels(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.ClampLinearChannels(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Alpha:
-					color = ColorAdjuster.SetTransparency(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetTransparency(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.AlphaModulation:
-					color = ColorAdjuster.BlendAlpha(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.BlendAlpha(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.AlphaOffset:
-					color = ColorAdjuster.SubtractAlpha(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SubtractAlpha(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Red:
-					color = ColorAdjuster.SetRed(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetRed(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.RedModulation:
-					color = ColorAdjuster.MultiplyRed(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplyRed(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.RedOffset:
-					color = ColorAdjuster.OffsetRed(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.OffsetRed(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Green:
-					color = ColorAdjuster.SetGreen(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetGreen(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.GreenModulation:
-					color = ColorAdjuster.MultiplyGreen(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplyGreen(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.GreenOffset:
-					color = ColorAdjuster.OffsetGreen(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.OffsetGreen(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Blue:
-					color = ColorAdjuster.SetBlue(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetBlue(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.BlueModulation:
-					color = ColorAdjuster.MultiplyBlue(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplyBlue(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.BlueOffset:
-					color = ColorAdjuster.OffsetBlue(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.OffsetBlue(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Hue:
 					// Hue values use 60000 per unit, so 5400000 becomes 90.
-					color = ColorAdjuster.SetHue(color, (double)entry.Index / 60000.0);
+					color = ColorAdjuster.SetHue(color, entry.Index / 60000.0);
 					break;
 				case OptionKind2.HueModulation:
-					color = ColorAdjuster.MultiplyHue(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplyHue(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.HueOffset:
-					color = ColorAdjuster.OffsetHue(color, (double)entry.Index / 60000.0);
+					color = ColorAdjuster.OffsetHue(color, entry.Index / 60000.0);
 					break;
 				case OptionKind2.Saturation:
-					color = ColorAdjuster.SetSaturation(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetSaturation(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.SaturationModulation:
-					color = ColorAdjuster.MultiplySaturation(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplySaturation(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.SaturationOffset:
-					color = ColorAdjuster.OffsetSaturation(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.OffsetSaturation(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Luminance:
-					color = ColorAdjuster.SetLightness(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.SetLightness(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.LuminanceModulation:
-					color = ColorAdjuster.MultiplyLightness(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.MultiplyLightness(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.LuminanceOffset:
-					color = ColorAdjuster.OffsetLightness(color, (double)entry.Index / 100000.0);
+					color = ColorAdjuster.OffsetLightness(color, entry.Index / 100000.0);
 					break;
 				case OptionKind2.Gamma:
 					// Gamma, inverse gamma, complement, grayscale and inverse take no value and
@@ -177,7 +177,7 @@ internal class EntryList4 : CollectionBase
 			}
 		}
 		int num3 = GetValue(OptionKind2.Tint);
-		return ColorAdjuster.AdjustHslLightness(color, (double)num3 / 100000.0);
+		return ColorAdjuster.AdjustHslLightness(color, num3 / 100000.0);
 	}
 
 	internal void CopyEntriesFrom(EntryList4 other)
