@@ -112,7 +112,7 @@ internal partial class EntryList5
 		// bits.
 		if (owner.IsVisible() && (owner.flagSet.Flags & 1) != 0)
 		{
-			packet.WriteRequestBody((short)1, 0, ushort.MaxValue, null);
+			packet.WriteRequestBody(1, 0, ushort.MaxValue, null);
 			packet.WriteTo(writer);
 			return;
 		}
