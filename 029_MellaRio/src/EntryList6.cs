@@ -50,7 +50,7 @@ internal class EntryList6 : System.Collections.CollectionBase
 
     internal int AddEntry(CellReference2 entry)
     {
-        InnerList.Add((object)entry);
+        InnerList.Add(entry);
         return Count - 1;
     }
 
@@ -61,7 +61,7 @@ internal class EntryList6 : System.Collections.CollectionBase
             CellReference2 original = source[i];
             CellReference2 copy = new CellReference2(this, original.Owner);
             copy.CopyFrom(original);
-            InnerList.Add((object)copy);
+            InnerList.Add(copy);
         }
     }
 }
