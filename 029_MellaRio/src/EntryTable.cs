@@ -16,7 +16,7 @@ internal class EntryTable
 			Version = reader.ReadUShort();
 			Count = reader.ReadShort();
 			entrySize = reader.ReadInt();
-			Entries = new ByteRun[(int)Count];
+			Entries = new ByteRun[Count];
 			int num = 0;
 			while (num < Count)
 			{
