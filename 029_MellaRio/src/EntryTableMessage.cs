@@ -2,24 +2,24 @@ internal class EntryTableMessage : PacketBase
 {
   internal EntryTableMessage(Session A_0)
   {
-    this.Tag((short) 26);
+    this.Tag(26);
     this.kind = A_0;
   }
 
   internal void WriteEntries(RangeCollection2 A_0)
   {
-    System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator) null;
+    System.Collections.IEnumerator enumerator = null;
     try
     {
       int count = A_0.Count;
       // Layout is a 2-byte count followed by one 6-byte entry per range, so 3 ranges take 2 + 18 =
       // 20 bytes.
       this.Size((short) (2 + 6 * count));
-      this.data = new byte[(int) this.Size()];
+      this.data = new byte[this.Size()];
       System.Array.Copy((System.Array) System.BitConverter.GetBytes(count), 0, (System.Array) this.data, 0, 2);
       // Entries are written in comparer order, not collection order; SortedList throws if two
       // ranges compare equal.
-      System.Collections.SortedList sortedList = new System.Collections.SortedList((System.Collections.IComparer) new SortableItemComparer());
+      System.Collections.SortedList sortedList = new System.Collections.SortedList(new SortableItemComparer());
       for (int index = 0; index < count; ++index)
       {
         ColumnRange range = A_0[index];
