@@ -6,7 +6,7 @@ internal partial class EnumTextConverter
     {
         switch (value)
         {
-            case (CellFormat9)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5);
 
             case (CellFormat9)1:
@@ -25,7 +25,7 @@ internal partial class EnumTextConverter
         {
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
             {
-                return (CellFormat9)0;
+                return 0;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0))
             {
@@ -36,7 +36,7 @@ internal partial class EnumTextConverter
                 return (CellFormat9)2;
             }
         }
-        return (CellFormat9)0;
+        return 0;
     }
 
     internal static FormatKind ParseColorIndex(string text)
@@ -45,7 +45,7 @@ internal partial class EnumTextConverter
         int num;
         if ((str = text.ToLower()) == null)
         {
-            return (FormatKind)0;
+            return 0;
         }
         if (FunctionTable.azsr == null)
         {
@@ -62,7 +62,7 @@ internal partial class EnumTextConverter
         }
         if (!FunctionTable.azsr.TryGetValue(str, out num))
         {
-            return (FormatKind)0;
+            return 0;
         }
         switch (num)
         {
@@ -85,19 +85,19 @@ internal partial class EnumTextConverter
                 return (FormatKind)7;
 
             case 6:
-                return (FormatKind)0;
+                return 0;
 
             case 7:
                 return (FormatKind)4;
         }
-        return (FormatKind)0;
+        return 0;
     }
 
     internal static string Format(FormatKind value)
     {
         switch (value)
         {
-            case (FormatKind)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18);
 
             case (FormatKind)1:
@@ -180,7 +180,7 @@ internal partial class EnumTextConverter
         {
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
             {
-                return (BorderStyle3)0;
+                return 0;
             }
             if (str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5))
             {
@@ -198,7 +198,7 @@ internal partial class EnumTextConverter
     {
         switch (value)
         {
-            case (BorderStyle3)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11);
 
             case (BorderStyle3)1:
@@ -220,12 +220,12 @@ internal partial class EnumTextConverter
         {
             if (strA != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18))
             {
-                return (FillPattern3)0;
+                return 0;
             }
         }
         else
         {
-            return (FillPattern3)0;
+            return 0;
         }
         return (FillPattern3)1;
     }
