@@ -38,7 +38,7 @@ internal partial class EnumTextConverter2
 				switch (num)
 				{
 					case 0:
-						return (LineStyle5)0;
+						return 0;
 					case 1:
 						return (LineStyle5)2;
 					case 2:
