@@ -103,7 +103,7 @@ internal partial class EnumTextConverter2
                 case 26:
                     return (CommentKind)10;
                 case 27:
-                    return (CommentKind)0;
+                    return 0;
             }
         }
         throw new CriteriaException((StatusCode)6, RecordTableEnumerator.getString(1223, 6));
