@@ -37,7 +37,7 @@ internal partial class EnumTextConverter2 {
         int index;
         if (value != null && LookupTables.LookupTable166.TryGetValue(value, out index)) {
             switch (index) {
-                case 0: return (ValueKind3)0;
+                case 0: return 0;
                 case 1: return (ValueKind3)1;
                 case 2: return (ValueKind3)2;
                 case 3: return (ValueKind3)3;
@@ -52,7 +52,7 @@ internal partial class EnumTextConverter2 {
 
     internal static string FormatNumberFormatKind(ValueKind2 kind) {
         switch (kind) {
-            case (ValueKind2)0: return "0";
+            case 0: return "0";
             case (ValueKind2)1: return "1";
             case (ValueKind2)2: return "2";
             case (ValueKind2)3: return "3";
@@ -86,7 +86,7 @@ internal partial class EnumTextConverter2 {
             switch (index) {
                 case 0: return (ValueKind2)4;
                 case 1: return (ValueKind2)6;
-                case 2: return (ValueKind2)0;
+                case 2: return 0;
                 case 3: return (ValueKind2)5;
                 case 4: return (ValueKind2)1;
                 case 5: return (ValueKind2)7;
@@ -102,7 +102,7 @@ internal partial class EnumTextConverter2 {
     internal static int GetFillPatternIndex(BorderKind kind) {
         int result = 0;
         switch (kind) {
-            case (BorderKind)0:
+            case 0:
             case (BorderKind)1:
             case (BorderKind)2:
             case (BorderKind)3:
@@ -205,7 +205,7 @@ internal partial class EnumTextConverter2 {
             case (NumberFormatId)3: return 4097;
             case (NumberFormatId)11: return 4105;
             case (NumberFormatId)16: return 4110;
-            case (NumberFormatId)0: return 4117;
+            case 0: return 4117;
             case (NumberFormatId)19: return 4113;
             case (NumberFormatId)8: return 4102;
             case (NumberFormatId)1: return 4117;
@@ -235,10 +235,10 @@ internal partial class EnumTextConverter2 {
             case 4113: return (NumberFormatId)19;
             case 4114: return (NumberFormatId)20;
             case 4115: return (NumberFormatId)21;
-            case 4116: return (NumberFormatId)0;
-            case 4117: return (NumberFormatId)0;
+            case 4116: return 0;
+            case 4117: return 0;
         }
-        return (NumberFormatId)0;
+        return 0;
     }
 
     internal static string FormatTickMarkType(MellaRio.AxisTypes type) {
