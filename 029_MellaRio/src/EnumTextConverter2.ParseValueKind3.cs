@@ -29,7 +29,7 @@ internal partial class EnumTextConverter2
                 return (LegendPosition)9;
             }
         }
-        return (LegendPosition)0;
+        return 0;
     }
 
     internal static string ToText(LegendPosition A_0)
@@ -57,7 +57,7 @@ internal partial class EnumTextConverter2
         int num = 14;
         switch (A_0)
         {
-            case (BorderStyle6)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (BorderStyle6)2:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -72,7 +72,7 @@ internal partial class EnumTextConverter2
         int num = 19;
         switch (A_0)
         {
-            case (AnchorType)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (AnchorType)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -144,7 +144,7 @@ internal partial class EnumTextConverter2
             case 2:
                 return (AnchorType)1;
             case 3:
-                return (AnchorType)0;
+                return 0;
             case 4:
                 return (AnchorType)4;
             case 5:
@@ -163,7 +163,7 @@ internal partial class EnumTextConverter2
         {
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
-                return (BorderStyle6)0;
+                return 0;
             }
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
@@ -182,7 +182,7 @@ internal partial class EnumTextConverter2
         int num = 19;
         switch (A_0)
         {
-            case (AlignmentMode2)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (AlignmentMode2)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -205,14 +205,14 @@ internal partial class EnumTextConverter2
             }
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
-                return (AlignmentMode2)0;
+                return 0;
             }
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
                 return (AlignmentMode2)2;
             }
         }
-        return (AlignmentMode2)0;
+        return 0;
     }
 
     internal static string ToText(ArrowStyle A_0)
@@ -226,7 +226,7 @@ internal partial class EnumTextConverter2
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (ArrowStyle)3:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
-            case (ArrowStyle)0:
+            case 0:
             default:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
         }
@@ -252,10 +252,10 @@ internal partial class EnumTextConverter2
             }
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
-                return (ArrowStyle)0;
+                return 0;
             }
         }
-        return (ArrowStyle)0;
+        return 0;
     }
 
     internal static string ToText(RangeFlags A_0)
@@ -263,7 +263,7 @@ internal partial class EnumTextConverter2
         int num = 14;
         switch (A_0)
         {
-            case (RangeFlags)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (RangeFlags)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -345,7 +345,7 @@ internal partial class EnumTextConverter2
         switch (value)
         {
             case 0:
-                return (RangeFlags)0;
+                return 0;
             case 1:
                 return (RangeFlags)1;
             case 2:
@@ -371,7 +371,7 @@ internal partial class EnumTextConverter2
         int num = 18;
         switch (A_0)
         {
-            case (CalcMode)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (CalcMode)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -390,7 +390,7 @@ internal partial class EnumTextConverter2
         {
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
-                return (CalcMode)0;
+                return 0;
             }
             if (text == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num))
             {
@@ -401,7 +401,7 @@ internal partial class EnumTextConverter2
                 return (CalcMode)2;
             }
         }
-        return (CalcMode)0;
+        return 0;
     }
 
     internal static string ToText(BlendMode A_0)
@@ -409,7 +409,7 @@ internal partial class EnumTextConverter2
         int num = 14;
         switch (A_0)
         {
-            case (BlendMode)0:
+            case 0:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
             case (BlendMode)1:
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", num);
@@ -428,7 +428,7 @@ internal partial class EnumTextConverter2
         {
             if (step2 == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", step1))
             {
-                return (BlendMode)0;
+                return 0;
             }
             if (step2 == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", step1))
             {
