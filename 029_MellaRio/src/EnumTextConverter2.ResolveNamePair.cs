@@ -281,7 +281,7 @@ internal partial class EnumTextConverter2
         const int key = 4;
         switch (id)
         {
-            case (FunctionId)0:
+            case 0:
             case (FunctionId)3:
                 return RecordTableEnumerator.b("", key);
 
@@ -307,7 +307,7 @@ internal partial class EnumTextConverter2
         }
         if (text == RecordTableEnumerator.b("", key))
         {
-            return alternate ? (FunctionId)3 : (FunctionId)0;
+            return alternate ? (FunctionId)3 : 0;
         }
         if (text == RecordTableEnumerator.b("", key))
         {
