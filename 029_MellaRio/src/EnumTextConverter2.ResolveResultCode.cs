@@ -122,7 +122,7 @@ internal partial class EnumTextConverter2
                 case 9:
                     return (FontWeight)5;
                 case 10:
-                    return (FontWeight)0;
+                    return 0;
                 case 11:
                     return (FontWeight)11;
                 }
@@ -166,7 +166,7 @@ internal partial class EnumTextConverter2
         int num = 1;
         switch (value)
         {
-        case (ViewMode4)0:
+        case 0:
             return RecordTableEnumerator.DecodeString("", num);
         case (ViewMode4)1:
             return RecordTableEnumerator.DecodeString("", num);
@@ -186,7 +186,7 @@ internal partial class EnumTextConverter2
         {
             if (text == RecordTableEnumerator.DecodeString("", num))
             {
-                return (ViewMode4)0;
+                return 0;
             }
             if (text == RecordTableEnumerator.DecodeString("", num))
             {
@@ -198,7 +198,7 @@ internal partial class EnumTextConverter2
             }
             if (text == RecordTableEnumerator.DecodeString("", num))
             {
-                return (ViewMode4)0;
+                return 0;
             }
             if (text == RecordTableEnumerator.DecodeString("", num))
             {
