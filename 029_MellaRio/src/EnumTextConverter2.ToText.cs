@@ -9,7 +9,7 @@ internal partial class EnumTextConverter2
     {
       case Flag.Value1: return RecordTableEnumerator.b("", 8);
       case Flag.Value2: return RecordTableEnumerator.b("", 8);
-      case Flag.Value3: return (string) null;
+      case Flag.Value3: return null;
       case Flag.Value4: return RecordTableEnumerator.b("", 8);
       case Flag.Value8: return RecordTableEnumerator.b("", 8);
       case Flag.Value16: return RecordTableEnumerator.b("", 8);
@@ -20,7 +20,7 @@ internal partial class EnumTextConverter2
       case Flag.Value512: return RecordTableEnumerator.b("", 8);
       case Flag.Value1024: return RecordTableEnumerator.b("", 8);
       case Flag.Value2048: return RecordTableEnumerator.b("", 8);
-      default: return (string) null;
+      default: return null;
     }
   }
 
@@ -372,15 +372,15 @@ internal partial class EnumTextConverter2
     {
       case ItemKind.Value0: return RecordTableEnumerator.b("", 19);
       case ItemKind.Value1: return RecordTableEnumerator.b("", 19);
-      case ItemKind.Value2: return (string) null;
+      case ItemKind.Value2: return null;
       case ItemKind.Value3: return RecordTableEnumerator.b("", 19);
-      case ItemKind.Value4: return (string) null;
-      case ItemKind.Value5: return (string) null;
+      case ItemKind.Value4: return null;
+      case ItemKind.Value5: return null;
       case ItemKind.Value6: return RecordTableEnumerator.b("", 19);
       case ItemKind.Value7: return RecordTableEnumerator.b("", 19);
       case ItemKind.Value8: return RecordTableEnumerator.b("", 19);
       case ItemKind.Value9: return RecordTableEnumerator.b("", 19);
-      default: return (string) null;
+      default: return null;
     }
   }
 }
