@@ -41,7 +41,7 @@ internal partial class EnumTextConverter2
         {
             return num & 0xFFFF;
         }
-        return (int)num;
+        return num;
     }
 
     internal static long ReadLittleEndian(byte[] buffer, int offset, int length)
@@ -51,7 +51,7 @@ internal partial class EnumTextConverter2
         while (num2 >= offset)
         {
             num <<= 8;
-            num |= (long)((int)(buffer[num2] & byte.MaxValue));
+            num |= (long)((buffer[num2] & byte.MaxValue));
             num2--;
         }
         return num;
@@ -59,7 +59,7 @@ internal partial class EnumTextConverter2
 
     internal static void WriteInt16(byte[] buffer, int offset, short value)
     {
-        EnumTextConverter2.WriteLittleEndian(buffer, offset, 2, (long)value);
+        EnumTextConverter2.WriteLittleEndian(buffer, offset, 2, value);
     }
 
     internal static void WriteLittleEndian(byte[] buffer, int offset, int length, long value)
