@@ -2,7 +2,7 @@ internal class EofRecord2 : PacketBase
 {
 	internal EofRecord2()
 	{
-		Tag((short)10);
+		Tag(10);
 		SetSize(0);
 	}
 }
