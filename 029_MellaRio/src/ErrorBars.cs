@@ -80,7 +80,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 
 		dataFmt = (ChartDataFormatRecord2)RecordFactory.CreateRecord(
 			TBIFFRecord.ChartDataFormat );
-		dataFmt.SetPointIndex( (ushort)65535 );
+		dataFmt.SetPointIndex( 65535 );
 		dataFmt.SetSeriesIndex( (ushort)errorBarIndex );
 		dataFmt.SetSeriesNumber( (ushort)seriesIndex );
 		seriesRecords.Add( dataFmt );
@@ -428,7 +428,7 @@ internal partial class ErrorBars : XlsObject, IChartErrorBars
 			throw new ArgumentNullException( "seriesRecords" );
 
 		if ( m_errorBarRecord.GetValuesCount() == 0 )
-			m_errorBarRecord.SetValuesCount( (ushort)1 );
+			m_errorBarRecord.SetValuesCount( 1 );
 
 		seriesIndex = m_parentSerie.Index;
 
