@@ -102,7 +102,7 @@ internal class ErrorValuePtg : Ptg
     public override string ToString(FormulaUtil parsedClass, int rowIndex, int columnIndex, bool bWithoutSlash, NumberFormatInfo numberFormatInfo, bool bAddEqualSign)
     {
         string errorText;
-        if (!dicErrorString.TryGetValue((int)_errorCode, out errorText))
+        if (!dicErrorString.TryGetValue(_errorCode, out errorText))
             return ERR_NA;
         else
             return errorText;
