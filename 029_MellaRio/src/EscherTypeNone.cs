@@ -315,7 +315,7 @@ internal partial class EscherTypeNone : EscherRecord, IDisposable, IBlipData
 		defInflater.Close();
 
 		compressed.Position = 0;
-		m_iLength  = (int)iStartLen;
+		m_iLength  = iStartLen;
 		m_SizeOfImage = (int)compressed.Length; //length 
 
 		byte[] data = new byte[compressed.Length];
