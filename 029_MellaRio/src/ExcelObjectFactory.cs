@@ -76,7 +76,7 @@ internal class ExcelObjectFactory : AppHost
     }
     public override MellaRio.Core.Spreadsheet.XlsStyle CreateStyle(MellaRio.Core.Spreadsheet.XlsWorkbook workbook, string name, bool isDefault)
     {
-        return new ExtendedStyle(workbook, name, (ExtendedStyle)null, isDefault);
+        return new ExtendedStyle(workbook, name, null, isDefault);
     }
     public override MellaRio.Core.Spreadsheet.XlsStyle CreateStyle(MellaRio.Core.Spreadsheet.XlsWorkbook workbook, string name, MellaRio.Core.Spreadsheet.XlsStyle style)
     {
