@@ -1232,12 +1232,12 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
 
     internal ExtendedFormat2(IApplicationContext application, object parent, BiffRecordRaw[] records, int index) : this(application, parent)
     {
-        Parse((IList<BiffRecordRaw>)records, index);
+        Parse(records, index);
     }
 
     internal ExtendedFormat2(IApplicationContext application, object parent, List<BiffRecordRaw> records, int index) : this(application, parent)
     {
-        Parse((IList<BiffRecordRaw>)records, index);
+        Parse(records, index);
     }
 
     internal ExtendedFormat2(IApplicationContext application, object parent, ExtendedFormatRecord record) : this(application, parent, record, true)
@@ -1375,7 +1375,7 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
         record.ForegroundColorIndex = (ushort)((IExtendedFormat)this).KnownColor;
         record.BackgroundColorIndex = (ushort)((IExtendedFormat)this).PatternKnownColor;
         WriteRecordFields(record);
-        records.Add((IRecordStorage)record);
+        records.Add(record);
     }
 
     protected void WriteRecordFields(ExtendedFormatRecord record)
@@ -1585,7 +1585,7 @@ internal partial class ExtendedFormat2 : XlsObject, IInternalAddtionalFormat, IC
 
     public object CloneSelf()
     {
-        return CloneWithParent((object)this);
+        return CloneWithParent(this);
     }
 
     public ExtendedFormat2 CloneWithParent(object parent)
