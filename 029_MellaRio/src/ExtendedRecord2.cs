@@ -9,7 +9,7 @@ internal class ExtendedRecord2 : PacketBase
 {
     internal ExtendedRecord2()
     {
-        Tag((short)2196);
+        Tag(2196);
     }
 
     internal void SetSource(CellRecord name)
