@@ -4,7 +4,7 @@ internal class ExternBookCollectionView : BuiltInStylesSettings
   #region Constructors
 
   internal ExternBookCollectionView( ExcelObjectFactory book, object app )
-    : base( (IApplicationContext)book, app )
+    : base( book, app )
   {
   }
 
