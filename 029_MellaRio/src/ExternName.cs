@@ -100,7 +100,7 @@ internal class ExternName : XlsObject, INamedEntry, ICloneParent
         {
             throw new ArgumentNullException(RecordTableEnumerator.b("", 18));
         }
-        records.AddRecord((IRecordStorage)this.record);
+        records.AddRecord(this.record);
     }
 
     public object Clone(object parent)
