@@ -91,7 +91,7 @@ internal class ExternSheetRecord : RawDataRecord,  System.ICloneable {
         if (this.m_iLength != this.m_entryCount * 6 + 2) {
             throw new TableLoadException();
         }
-        this.m_entries = new System.Collections.Generic.List<ExternSheetRecord.ExternSheetEntry>((int)this.m_entryCount);
+        this.m_entries = new System.Collections.Generic.List<ExternSheetRecord.ExternSheetEntry>(this.m_entryCount);
         for (int index = 0, offset = 2; index < this.m_entryCount; index++, offset += 6) {
             ExternSheetRecord.ExternSheetEntry entry = new ExternSheetRecord.ExternSheetEntry(this.ReadUInt16(offset), this.ReadUInt16(offset + 2), this.ReadUInt16(offset + 4));
             this.m_entries.Add(entry);
