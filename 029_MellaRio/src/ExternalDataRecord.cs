@@ -8,7 +8,7 @@ internal class ExternalDataRecord : PacketBase
 {
 	internal ExternalDataRecord()
 	{
-		Tag( (Int16)2212 );
+		Tag( 2212 );
 	}
 
 	internal void WriteDataBlock( int id, uint flags, byte[] data )
