@@ -68,13 +68,13 @@ internal class FatTable
       {
         file.ReadSectorBytes(buffer, 0, sector, header);
         Buffer.BlockCopy((Array) buffer, 0, (Array) sectorEntries, 0, bytesPerExtent);
-        this.entries.AddRange((IEnumerable<int>) sectorEntries);
+        this.entries.AddRange(sectorEntries);
       }
       ++index;
     }
   }
 
-  public int SectorSize() => 1 << (int) this.sectorShift;
+  public int SectorSize() => 1 << this.sectorShift;
 
   public byte[] ReadChain(Stream source, int startSector, CompoundFile2 file)
   {
@@ -83,7 +83,7 @@ internal class FatTable
     if (file == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 4));
     if (startSector < 0)
-      return (byte[]) null;
+      return null;
     List<int> startBlocks = new List<int>();
     CompoundFileHeader header = file.Header;
     int sector = startSector;
@@ -95,8 +95,8 @@ internal class FatTable
       sector = this.entries[sector];
     }
     int count = startBlocks.Count;
-    byte[] data = new byte[count << (int) this.sectorShift];
-    int sectorSize = 1 << (int) this.sectorShift;
+    byte[] data = new byte[count << this.sectorShift];
+    int sectorSize = 1 << this.sectorShift;
     int offset = 0;
     int index = 0;
     while (index < count)
@@ -155,7 +155,7 @@ internal class FatTable
 
   private void TrimLastSector()
   {
-    long length = Math.Max(0L, this.stream.Length - (long) this.SectorSize());
+    long length = Math.Max(0L, this.stream.Length - this.SectorSize());
     this.stream.SetLength(length);
   }
 
@@ -297,7 +297,7 @@ internal class FatTable
   {
     long length = this.stream.Length;
     int sectorSize = this.SectorSize();
-    this.stream.SetLength(length + (long) sectorSize);
+    this.stream.SetLength(length + sectorSize);
     return (int) (length - (long) this.headerSize >> (int) this.sectorShift);
   }
 
