@@ -5,8 +5,8 @@ internal class FieldMessage : PacketBase
   /// </summary>
   internal FieldMessage()
   {
-    this.Tag((short) 128);
-    this.Size((short) 8);
+    this.Tag(128);
+    this.Size(8);
     this.data = new byte[8];
   }
 
