@@ -109,6 +109,6 @@ internal class FileHeader
 
 	internal bool IsMiniStream(long length)
 	{
-		return length >= (long)this.MiniStreamCutoff;
+		return length >= this.MiniStreamCutoff;
 	}
 }
