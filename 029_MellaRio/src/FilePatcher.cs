@@ -28,7 +28,7 @@ internal class FilePatcher
             // Read marker of the block
             byte[] block = new byte[2];
             stream.Read(block, 0, 2);
-            UInt16 recordType = (UInt16)BitConverter.ToUInt16(block, 0);
+            UInt16 recordType = BitConverter.ToUInt16(block, 0);
 
             // These records are skipped whole, without reading their length, so the walk keeps
             // record boundaries.
@@ -70,15 +70,15 @@ internal class FilePatcher
                         else
                             if (len != 0)
                             {
-                                block = new byte[(int)len];
-                                stream.Read(block, 0, (int)len);
+                                block = new byte[len];
+                                stream.Read(block, 0, len);
 
                                 // The position is now the end of the payload, so subtracting the
                                 // length gives the payload start used as the cipher offset.
                                 block = DecryptSection(stream, block);
 
                                 stream.Seek(-len, SeekOrigin.Current);
-                                stream.Write(block, 0, (int)len);
+                                stream.Write(block, 0, len);
                             }
                     }
         }
@@ -101,7 +101,7 @@ internal class FilePatcher
             // Read marker of the block
             block = new byte[2];
             stream.Read(block, 0, 2);
-            UInt16 recordType = (UInt16)BitConverter.ToUInt16(block, 0);
+            UInt16 recordType = BitConverter.ToUInt16(block, 0);
 
             if (recordType == 0x00E1)
                 stream.Seek(4, SeekOrigin.Current);
@@ -135,14 +135,14 @@ internal class FilePatcher
                         // payload's start offset.
                         if (recordType == 0x005c)
                         {
-                            block = new byte[(int)len];
-                            stream.Read(block, 0, (int)len);
+                            block = new byte[len];
+                            stream.Read(block, 0, len);
 
 
                             block = DecryptChunk(stream, block, passwordCipher);
                             stream.Seek(-len, SeekOrigin.Current);
-                            stream.Write(block, 0, (int)len);
-                            passwordCipher.PrepareBlock((uint)0);
+                            stream.Write(block, 0, len);
+                            passwordCipher.PrepareBlock(0);
                             // Position is the end of the payload just written, so this is its
                             // start offset.
                             offset = (uint)(stream.Position - len);
@@ -156,12 +156,12 @@ internal class FilePatcher
                             else
                                 if (len != 0)
                                 {
-                                    block = new byte[(int)len];
-                                    stream.Read(block, 0, (int)len);
+                                    block = new byte[len];
+                                    stream.Read(block, 0, len);
 
                                     block = DecryptChunk(stream, block, passwordCipher);
                                     stream.Seek(-len, SeekOrigin.Current);
-                                    stream.Write(block, 0, (int)len);
+                                    stream.Write(block, 0, len);
                                 }
 
                         }
@@ -204,7 +204,7 @@ internal class FilePatcher
     {
         if (stream.Read(buffer, 0, 2) != 2)
             throw new InvalidDataException("Unexpected end of record header.");
-        Int16 len = (Int16)BitConverter.ToInt16(buffer, 0);
+        Int16 len = BitConverter.ToInt16(buffer, 0);
         if (len < minLength || len > stream.Length - stream.Position)
             throw new InvalidDataException("Invalid record length.");
         return len;
@@ -234,7 +234,7 @@ internal class FilePatcher
             // Read marker of the block
             byte[] block = new byte[2];
             stream.Read(block, 0, 2);
-            UInt16 recordType = (UInt16)BitConverter.ToUInt16(block, 0);
+            UInt16 recordType = BitConverter.ToUInt16(block, 0);
 
             if (recordType == 0x00E1)
                 stream.Seek(4, SeekOrigin.Current);
@@ -259,8 +259,8 @@ internal class FilePatcher
                             // The full payload, including its first 4 bytes, is decoded so that
                             // each byte lines up with its own stream offset. Only bytes from index
                             // 4 on are written back.
-                            block = new byte[(int)len];
-                            stream.Read(block, 0, (int)len);
+                            block = new byte[len];
+                            stream.Read(block, 0, len);
                             block = DecodeBlock(stream, block, obfuscator);
                             // Moves back to payload start plus 4, where the first written byte
                             // belongs.
@@ -274,12 +274,12 @@ internal class FilePatcher
 
                             if (len != 0)
                             {
-                                block = new byte[(int)len];
-                                stream.Read(block, 0, (int)len);
+                                block = new byte[len];
+                                stream.Read(block, 0, len);
 
                                 block = DecodeBlock(stream, block, obfuscator);
                                 stream.Seek(-len, SeekOrigin.Current);
-                                stream.Write(block, 0, (int)len);
+                                stream.Write(block, 0, len);
                             }
                         }
         }
@@ -297,7 +297,7 @@ internal class FilePatcher
             // Read marker of the block
             byte[] block = new byte[2];
             stream.Read(block, 0, 2);
-            UInt16 recordType = (UInt16)BitConverter.ToUInt16(block, 0);
+            UInt16 recordType = BitConverter.ToUInt16(block, 0);
 
             if (recordType == 0x00E1)
                 stream.Seek(4, SeekOrigin.Current);
@@ -318,8 +318,8 @@ internal class FilePatcher
                             Int16 len;
                             // Block with data
                             len = ReadRecordLength(stream, block, 4);
-                            block = new byte[(int)len];
-                            stream.Read(block, 0, (int)len);
+                            block = new byte[len];
+                            stream.Read(block, 0, len);
                             // Encoded at the payload start offset. The first 4 bytes are encoded
                             // too so later bytes keep their offsets, but they are not written
                             // back.
@@ -333,11 +333,11 @@ internal class FilePatcher
                             len = ReadRecordLength(stream, block, 0);
                             if (len != 0)
                             {
-                                block = new byte[(int)len];
-                                stream.Read(block, 0, (int)len);
+                                block = new byte[len];
+                                stream.Read(block, 0, len);
                                 block = EncodeBlock(stream, block, obfuscator);
                                 stream.Seek(-len, SeekOrigin.Current);
-                                stream.Write(block, 0, (int)len);
+                                stream.Write(block, 0, len);
                             }
                         }
         }
