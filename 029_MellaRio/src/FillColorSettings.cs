@@ -83,7 +83,7 @@ internal class FillColorSettings
 
     public double Opacity()
     {
-        return System.Math.Round((double)(100 - Transparency()) / 100.0, 2);
+        return System.Math.Round((100 - Transparency()) / 100.0, 2);
     }
 
     public void SetOpacity(double value)
