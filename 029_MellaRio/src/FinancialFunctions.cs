@@ -1783,7 +1783,7 @@ internal class FinancialFunctions
 		{
 			return ErrorValue2.Num;
 		}
-		double result = Math.Pow(1.0 + nominalRate / periods, (double)periods) - 1.0;
+		double result = Math.Pow(1.0 + nominalRate / periods, periods) - 1.0;
 		return result;
 	}
 
@@ -1949,7 +1949,7 @@ internal class FinancialFunctions
 			}
 		}
 		// Each value keeps its own period; the slots of the other sign stay zero.
-		double futurePositive = -NetPresentValue(reinvestRate, positives) * Math.Pow(1.0 + reinvestRate, (double)positives.Length);
+		double futurePositive = -NetPresentValue(reinvestRate, positives) * Math.Pow(1.0 + reinvestRate, positives.Length);
 		double presentNegative = NetPresentValue(financeRate, negatives) * (1.0 + financeRate);
 		// values.Length - 1 is the number of periods between the first cash flow and the last.
 		return Math.Pow(futurePositive / presentNegative, 1.0 / (values.Length - 1)) - 1.0;
