@@ -49,16 +49,16 @@ internal override System.Drawing.Drawing2D.GraphicsPath
     for (loopVariable = 0; loopVariable <= 23; loopVariable++)
     {
         // Two outer points and the inner point between them
-        points[0] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(loopVariable * 15)) *
-            cw / 2d), (float)(int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians(loopVariable * 15)) *
+        points[0] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(loopVariable * 15)) *
+            cw / 2d), (int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians(loopVariable * 15)) *
                 ch / 2d));
-        points[2] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians((loopVariable + 1) * 15)) *
-            cw / 2d), (float)(int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians((loopVariable + 1) * 15)) *
+        points[2] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians((loopVariable + 1) * 15)) *
+            cw / 2d), (int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians((loopVariable + 1) * 15)) *
                 ch / 2d));
         // The inner point sits at the mid-angle 7.5 + 15k degrees. Coordinates are truncated to
         // whole pixels, like the outer points.
-        points[1] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(7.5 + loopVariable * 15)) *
-            widthOfWedge / 2d), (float)(int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians(7.5 + loopVariable *
+        points[1] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(7.5 + loopVariable * 15)) *
+            widthOfWedge / 2d), (int)(cy + ch / 2f + -System.Math.Sin(AngleConverter4.DegreesToRadians(7.5 + loopVariable *
                 15)) * heightOfWedge / 2d));
 
         // Add ray
@@ -104,7 +104,7 @@ internal override void RenderContent()
         // Pads the text area to one line height, moving it up by half the difference so it stays
         // centred.
         var shift = (Shape.getFont().Height - textBounds.Height) / 2f;
-        textBounds = new System.Drawing.RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, (float)Shape.getFont().Height);
+        textBounds = new System.Drawing.RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, Shape.getFont().Height);
     }
 
     GraphicsHelper.DrawTextInBounds(Canvas, Shape, textBounds, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
