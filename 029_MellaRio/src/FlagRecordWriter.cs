@@ -120,7 +120,7 @@ internal class FlagRecordWriter : PacketBase
 
 	private void BuildData()
 	{
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes(m_flags), 0, data, 0, 4);
 		Array.Copy(BitConverter.GetBytes(m_options), 0, data, 4, 2);
 		// Must match InitializeFlags: blocks are written only when flags were kept, in the same
