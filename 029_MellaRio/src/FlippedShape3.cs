@@ -53,8 +53,8 @@ internal class FlippedShape3 : ShapeRenderer7 {
 				adjustX = -20833L;
 				adjustY = 62500L;
 			}
-			float tailX = Shape.Width() / 2f + Shape.Width() * Math.Abs((float)adjustX / 100000f);
-			float tailY = Shape.Height() / 2f + Shape.Height() * Math.Abs((float)adjustY / 100000f);
+			float tailX = Shape.Width() / 2f + Shape.Width() * Math.Abs(adjustX / 100000f);
+			float tailY = Shape.Height() / 2f + Shape.Height() * Math.Abs(adjustY / 100000f);
 			if (tailX <= Shape.Width() && tailY <= Shape.Height())
 			{
 				if (!Shape.GetFill().IsNone())
