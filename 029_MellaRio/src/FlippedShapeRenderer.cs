@@ -286,7 +286,7 @@ internal class FlippedShapeRenderer : ShapeRenderer7
 			float insetX = 0f;
 			float insetY = 0f;
 			// Text insets are applied only when that mode value is 0.
-			if (Shape.aorc != null && (int)Shape.aorc.aorz() == 0)
+			if (Shape.aorc != null && Shape.aorc.aorz() == 0)
 			{
 				ShapeRenderer7.GetTextInset(Shape, out insetX, out insetY);
 			}
