@@ -7,7 +7,7 @@ internal class Flusher : PacketBase
 {
     internal Flusher()
     {
-        Tag((short)4107);
+        Tag(4107);
         Size(2);
         data = new byte[2];
     }
