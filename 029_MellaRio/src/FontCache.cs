@@ -32,10 +32,10 @@ internal partial class FontCache
         this.name = "";
         this.style = style;
         this.FontSize = sizeInPoints;
-        this.family = ((FontFactory)ServiceLocator.GetFontFactory()).GetFontFamily(name, style, name);
+        this.family = ServiceLocator.GetFontFactory().GetFontFamily(name, style, name);
         this.name = name;
 
-        float ascentFromFont = family.ToPixels((float)family.GetHeight(), sizeInPoints);
+        float ascentFromFont = family.ToPixels(family.GetHeight(), sizeInPoints);
 
         if (ascentFromFont < float.Epsilon)
         {
@@ -46,8 +46,8 @@ internal partial class FontCache
         else
         {
             m_lineSpacingPixel = family.GetLineSpacing(sizeInPoints);
-            m_ascentPixel = family.ToPixels((float)family.GetAscent(), sizeInPoints);
-            m_internalLeadingPixel = family.ToPixels((float)family.GetInternalLeading(), sizeInPoints);
+            m_ascentPixel = family.ToPixels(family.GetAscent(), sizeInPoints);
+            m_internalLeadingPixel = family.ToPixels(family.GetInternalLeading(), sizeInPoints);
         }
     }
 
@@ -247,7 +247,7 @@ internal partial class FontCache
 
     public static SizeF MeasureString(string s, FontCache fw)
     {
-        float heightPixels = fw.Metrics.ToPixels((float)fw.Metrics.GetHeight(), fw.FontSize);
+        float heightPixels = fw.Metrics.ToPixels(fw.Metrics.GetHeight(), fw.FontSize);
         float widthPixels = fw.Metrics.ToPixels(s, fw.FontSize);
         return new SizeF(widthPixels, heightPixels);
     }
@@ -274,7 +274,7 @@ internal partial class FontCache
             }
             else
             {
-                DocumentSource fontFamily = ((FontFactory)ServiceLocator.GetFontFactory()).GetFontFamily(name, style, name);
+                DocumentSource fontFamily = ServiceLocator.GetFontFactory().GetFontFamily(name, style, name);
 
                 fontNames[name + style] = fontFamily.Name;
                 name = fontFamily.Name;
