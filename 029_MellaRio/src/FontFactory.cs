@@ -94,7 +94,7 @@ internal class DocumentSource
 
 	public float GetLineSpacing(float size)
 	{
-		return ToPixels((float)family.GetLineSpacing(style), size);
+		return ToPixels(family.GetLineSpacing(style), size);
 	}
 
 	// Design units at a size.
@@ -151,12 +151,12 @@ internal class FontDescriptor
 
 	public float GetAscent()
 	{
-		return metrics.ToPixels((float)metrics.GetAscent(), size);
+		return metrics.ToPixels(metrics.GetAscent(), size);
 	}
 
 	public float GetHeight()
 	{
-		return metrics.ToPixels((float)metrics.GetHeight(), size);
+		return metrics.ToPixels(metrics.GetHeight(), size);
 	}
 
 	public float MeasureWidth(string text)
@@ -348,11 +348,11 @@ internal partial class TextMeasurer
 {
 	public float GetAscent(float pointSize)
 	{
-		return ToUnits((float)Ascent, pointSize);
+		return ToUnits(Ascent, pointSize);
 	}
 
 	public float GetLineHeight(float pointSize)
 	{
-		return ToUnits((float)LineHeight, pointSize);
+		return ToUnits(LineHeight, pointSize);
 	}
 }
