@@ -891,7 +891,7 @@ internal partial class FontRegistry
 
             int position = (int)reader.Source().Position;
             reader.Source().Position = tableStart + stringOffset + offset;
-            byte[] data = reader.ReadBytes((int)length);
+            byte[] data = reader.ReadBytes(length);
             if (!entries.Contains((int)nameId))
             {
                 entries[(int)nameId] = Encoding.BigEndianUnicode.GetString(data);
@@ -941,7 +941,7 @@ internal partial class FontRegistry
 
             int position = (int)reader.Source().Position;
             reader.Source().Position = tableStart + stringOffset + offset;
-            byte[] data = reader.ReadBytes((int)length);
+            byte[] data = reader.ReadBytes(length);
             if (!names.Contains((int)nameId))
             {
                 names[(int)nameId] = Encoding.BigEndianUnicode.GetString(data);
@@ -1023,29 +1023,29 @@ internal partial class FontRegistry
     internal TextMetrics CreateMetrics()
     {
         TextMetrics metrics = new TextMetrics();
-        metrics.EmSize2((int)summary.Revision);
-        metrics.PaddingLeft((int)summary.MinX);
-        metrics.PaddingTop((int)summary.MinY);
-        metrics.PaddingRight((int)summary.MaxX);
-        metrics.PaddingBottom((int)summary.MaxY);
+        metrics.EmSize2(summary.Revision);
+        metrics.PaddingLeft(summary.MinX);
+        metrics.PaddingTop(summary.MinY);
+        metrics.PaddingRight(summary.MaxX);
+        metrics.PaddingBottom(summary.MaxY);
         metrics.FontName(this.GetRequiredName(ExportFormat2.FamilyName));
         metrics.StyleName(this.GetRequiredName(ExportFormat2.SubfamilyName));
         metrics.FamilyName(this.GetRequiredName(ExportFormat2.FullName));
         metrics.FullName(this.GetName(ExportFormat2.PostScriptName));
-        metrics.Ascent((int)header.Value1);
-        metrics.Descent((int)Math.Abs(header.Value2));
+        metrics.Ascent(header.Value1);
+        metrics.Descent(Math.Abs(header.Value2));
         metrics.CellSize(metrics.Ascent() + metrics.Descent() + header.Value3);
         metrics.ScaleFactor((float)(-Math.Atan2(header.Value9, header.Value8) * 180d / Math.PI));
-        metrics.CacheVersion((int)header.Value4);
+        metrics.CacheVersion(header.Value4);
         metrics.GlyphCount(summary.Version);
-        metrics.OriginX((int)fontFile.TopMargin);
-        metrics.OriginY((int)fontFile.BottomMargin);
-        metrics.ClipRight((int)fontFile.Top);
-        metrics.ClipBottom((int)fontFile.Bottom);
-        metrics.ClipLeft((int)fontFile.Indent);
-        metrics.ClipTop((int)fontFile.RightMargin);
+        metrics.OriginX(fontFile.TopMargin);
+        metrics.OriginY(fontFile.BottomMargin);
+        metrics.ClipRight(fontFile.Top);
+        metrics.ClipBottom(fontFile.Bottom);
+        metrics.ClipLeft(fontFile.Indent);
+        metrics.ClipTop(fontFile.RightMargin);
         metrics.Style(fontFile.ComputeStyle);
-        metrics.Weight((int)fontFile.Descender);
+        metrics.Weight(fontFile.Descender);
         metrics.CmapTable(this.GetTable(RecordTableEnumerator.b("", 1)));
         metrics.KernTable(this.GetTable(RecordTableEnumerator.b("", 1)));
         metrics.IsVertical(summary.Descent == 0);
