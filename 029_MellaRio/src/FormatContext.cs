@@ -17,7 +17,7 @@ internal class FormatContext
 
     public FormatContext()
     {
-        Culture((System.Globalization.CultureInfo)null);
+        Culture(null);
     }
 
     public FormatContext(System.Globalization.CultureInfo value)
@@ -29,7 +29,7 @@ internal class FormatContext
     {
         if (value == default(CellKind))
         {
-            Culture((System.Globalization.CultureInfo)null);
+            Culture(null);
         }
         else
         {
@@ -159,7 +159,7 @@ internal class FormatContext
         if (rule == null)
         {
             ExportSettings2 obj = new ExportSettings2();
-            obj.Host = (ITextMeasurer)Parser();
+            obj.Host = Parser();
             obj.Culture = culture;
             rule = new NumberParser(obj.Culture, Symbols(), obj);
         }
@@ -171,7 +171,7 @@ internal class FormatContext
         if (ruleSet == null)
         {
             ExportSettings2 obj = new ExportSettings2();
-            obj.Host = (ITextMeasurer)Parser();
+            obj.Host = Parser();
             obj.Culture = culture;
             ruleSet = new FormatRuleSet(obj.Culture, Symbols(), obj);
         }
