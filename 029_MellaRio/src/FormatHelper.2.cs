@@ -528,7 +528,7 @@ internal class FormatHelper
                             return number.ToString();
                         else if (showThousandSeparator && System.Math.Abs(number)>1d)
                         {
-                            int digits=(int)System.Math.Log10((double)(int)System.Math.Abs(number));
+                            int digits=(int)System.Math.Log10((int)System.Math.Abs(number));
                             if (number<0d)
                                 digits++;
                             int decimals=10-digits;
@@ -818,7 +818,7 @@ internal class FormatHelper
         int denominator=2;
         if (parts[1].IndexOf('?')!=-1){
             //Pick the denominator that brings the fraction closest to a whole numerator
-            int limit=(int)System.Math.Pow(10d,(double)parts[1].Length);
+            int limit=(int)System.Math.Pow(10d,parts[1].Length);
             double bestError=1d;
             for (int candidate=2;candidate<limit;candidate++){
                 double error=fraction*candidate;
@@ -856,7 +856,7 @@ internal class FormatHelper
         if (format!=null && format!=""){
             switch (typeCode){
                 case System.TypeCode.Int32:
-                    return FormatNumberSections(format,(double)(int)value,isDate1904,showThousandSeparator);
+                    return FormatNumberSections(format,(int)value,isDate1904,showThousandSeparator);
                 case System.TypeCode.Double:
                     return FormatNumberSections(format,(double)value,isDate1904,showThousandSeparator);
                 case System.TypeCode.DateTime:
