@@ -63,7 +63,7 @@ internal class FormatRecord : BiffRecordRaw, IRecordStorage
 		int num;
 		m_code = A_0.ReadUInt16(A_1);
 		m_textLength = A_0.ReadUInt16(A_1 + 2);
-		Text(A_0.ReadString(A_1 + 4, (int)m_textLength, out num, false));
+		Text(A_0.ReadString(A_1 + 4, m_textLength, out num, false));
 		if (m_iLength != 5 + num)
 		{
 			throw new RecordFormatException(CellsColor.b("", 10));
