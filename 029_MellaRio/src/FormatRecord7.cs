@@ -4,14 +4,14 @@ internal class FormatRecord7 : PacketBase
 {
   internal FormatRecord7()
   {
-    this.Tag((short) 4116);
+    this.Tag(4116);
     this.Size(20);
     this.data = new byte[20];
   }
 
   internal void SetFlagAt16()
   {
-    this.data[16] = (byte) 1;
+    this.data[16] = 1;
   }
 
   internal void WriteValueAt18(int value)
