@@ -7,7 +7,7 @@ internal partial class FormatResolver
   {
     switch (kind)
     {
-      case (BuiltinFormat) 0:
+      case 0:
         return (Session) 6;
       case (BuiltinFormat) 1:
         return (Session) 1;
@@ -41,32 +41,32 @@ internal partial class FormatResolver
   internal static ConfigBase CreateHandler(string fileName, BuiltinFormat format, ConfigBase settings)
   {
     string extension;
-    if ((int) format == 0 && fileName != null && (extension = Path.GetExtension(fileName)) != null)
+    if (format == 0 && fileName != null && (extension = Path.GetExtension(fileName)) != null)
       format = FormatResolver.GetExtensionKind(extension);
-    if ((int) format == 0 || (int) format == 255)
-      return (ConfigBase) new ExportSettingsWrapper(settings);
+    if (format == 0 || (int) format == 255)
+      return new ExportSettingsWrapper(settings);
     switch (format)
     {
       case (BuiltinFormat) 1:
       case (BuiltinFormat) 11:
-        return (ConfigBase) new CsvOptions(format, settings);
+        return new CsvOptions(format, settings);
       case (BuiltinFormat) 5:
-        return (ConfigBase) new ConfigurableRecord(settings);
+        return new ConfigurableRecord(settings);
       case (BuiltinFormat) 6:
       case (BuiltinFormat) 7:
       case (BuiltinFormat) 8:
       case (BuiltinFormat) 9:
-        return (ConfigBase) new ExportSettingsWrapper(format, settings);
+        return new ExportSettingsWrapper(format, settings);
       case (BuiltinFormat) 14:
-        return (ConfigBase) new ExtendedRecord(settings);
+        return new ExtendedRecord(settings);
       case (BuiltinFormat) 15:
-        return (ConfigBase) new ToggleOptions(settings);
+        return new ToggleOptions(settings);
       case (BuiltinFormat) 16:
-        return (ConfigBase) new EmptyRecord(settings);
+        return new EmptyRecord(settings);
       case (BuiltinFormat) 30:
-        return (ConfigBase) new DefaultConfig();
+        return new DefaultConfig();
       default:
-        return (ConfigBase) new ExportSettingsWrapper(settings);
+        return new ExportSettingsWrapper(settings);
     }
   }
 
@@ -218,7 +218,7 @@ internal partial class FormatResolver
         return ".jpeg";
       case (FileFormat2) 13:
       case (FileFormat2) 12:
-        return (string) null;
+        return null;
       case (FileFormat2) 14:
         return ".jpeg";
       case (FileFormat2) 15:
@@ -226,7 +226,7 @@ internal partial class FormatResolver
       case (FileFormat2) 16:
         return ".wmf";
       default:
-        return (string) null;
+        return null;
     }
   }
 
@@ -234,8 +234,8 @@ internal partial class FormatResolver
   {
     switch (format)
     {
-      case (FileFormat2) 0:
-        return (BuiltinFormat) 0;
+      case 0:
+        return 0;
       case (FileFormat2) 1:
         return (BuiltinFormat) 1;
       case (FileFormat2) 5:
@@ -287,7 +287,7 @@ internal partial class FormatResolver
       case (BuiltinFormat) 16:
         return ".utif";
       default:
-        return (string) null;
+        return null;
     }
   }
 
@@ -295,8 +295,8 @@ internal partial class FormatResolver
   {
     switch (kind)
     {
-      case (BuiltinFormat) 0:
-        return (FileFormat2) 0;
+      case 0:
+        return 0;
       case (BuiltinFormat) 1:
         return (FileFormat2) 1;
       case (BuiltinFormat) 5:
@@ -327,31 +327,31 @@ internal partial class FormatResolver
     switch (format)
     {
       case (Session) 1:
-        return (ConfigBase) new CsvOptions((BuiltinFormat) 1, settings);
+        return new CsvOptions((BuiltinFormat) 1, settings);
       case (Session) 2:
       case (Session) 3:
       case (Session) 4:
       case (Session) 5:
-        return (ConfigBase) new ConfigurableRecord(settings);
+        return new ConfigurableRecord(settings);
       case (Session) 6:
-        return (ConfigBase) new ExportSettingsWrapper((BuiltinFormat) 6, settings);
+        return new ExportSettingsWrapper((BuiltinFormat) 6, settings);
       case (Session) 7:
-        return (ConfigBase) new ExportSettingsWrapper((BuiltinFormat) 7, settings);
+        return new ExportSettingsWrapper((BuiltinFormat) 7, settings);
       case (Session) 8:
-        return (ConfigBase) new ExportSettingsWrapper((BuiltinFormat) 8, settings);
+        return new ExportSettingsWrapper((BuiltinFormat) 8, settings);
       case (Session) 9:
-        return (ConfigBase) new ExportSettingsWrapper((BuiltinFormat) 9, settings);
+        return new ExportSettingsWrapper((BuiltinFormat) 9, settings);
       case (Session) 10:
       case (Session) 15:
-        return (ConfigBase) new ToggleOptions(settings);
+        return new ToggleOptions(settings);
       case (Session) 11:
-        return (ConfigBase) new CsvOptions((BuiltinFormat) 11, settings);
+        return new CsvOptions((BuiltinFormat) 11, settings);
       case (Session) 16:
-        return (ConfigBase) new EmptyRecord(settings);
+        return new EmptyRecord(settings);
       case (Session) 30:
-        return (ConfigBase) new DefaultConfig(settings);
+        return new DefaultConfig(settings);
       default:
-        return (ConfigBase) new ExportSettingsWrapper((BuiltinFormat) 6, settings);
+        return new ExportSettingsWrapper((BuiltinFormat) 6, settings);
     }
   }
 }
