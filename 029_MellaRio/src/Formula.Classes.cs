@@ -332,7 +332,7 @@ internal partial class FormulaRecord : ChartCoordinateRecordBase, BiffRecord3, S
 		{
 			// Assigning through the Tokens property re-serializes the parsed tokens, which
 			// replaces tokenBytes and tokensLength.
-			Tokens(MellaRio.Core.Spreadsheet.FormulaUtil.ReadTokensWithOffset(provider, offset, (int)tokensLength, out tokensEnd, version));
+			Tokens(MellaRio.Core.Spreadsheet.FormulaUtil.ReadTokensWithOffset(provider, offset, tokensLength, out tokensEnd, version));
 		}
 		catch (System.Exception)
 		{
@@ -544,7 +544,7 @@ internal class AxisScale : DimensionCalculatorBase
 	internal AxisScale(Workbook2 workbook, bool useAbsoluteWidths)
 	{
 		FontInfo2 defaultFont = workbook.PageLayout.amjm();
-		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, (FontCacheKey)null);
+		FontCacheKey defaultKey = new FontCacheKey(defaultFont.FontName(), defaultFont.IntegerSize(), defaultFont.ToFontStyle(), true, null);
 		double defaultWidth = MeasureCharWidth(defaultKey);
 		CellFormatRecords records = workbook.Sheets().rhv();
 		fontKeys = new FontCacheKey[records.Count];
