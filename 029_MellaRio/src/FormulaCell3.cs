@@ -6,8 +6,8 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal class FormulaCell3
 {
     internal RecordTable Host;
-    internal PhaseKind kind = (PhaseKind)0;
-    internal RecordKind valueType = (RecordKind)0;
+    internal PhaseKind kind = 0;
+    internal RecordKind valueType = 0;
     private byte[] formulaBytes;
     private byte[] valueBytes;
     private string uniqueKey = "spr" + Guid.NewGuid().ToString() + "spr";
@@ -379,7 +379,7 @@ internal class FormulaCell3
             if (this.encoder == null)
             {
                 this.encoder = new CellFormat7(this.GetContext());
-                this.encoder.Flags((byte)0);
+                this.encoder.Flags(0);
             }
             return this.encoder;
         }
@@ -417,7 +417,7 @@ internal class FormulaCell3
         }
         if (data[0] == 1)
         {
-            this.ValueType = (RecordKind)0;
+            this.ValueType = 0;
         }
         else if (data[0] == 2)
         {
@@ -429,7 +429,7 @@ internal class FormulaCell3
                 this.kind = (PhaseKind)6;
                 break;
             case 1:
-                this.kind = (PhaseKind)0;
+                this.kind = 0;
                 break;
             case 2:
                 this.kind = (PhaseKind)7;
@@ -460,7 +460,7 @@ internal class FormulaCell3
         Array.Copy(BitConverter.GetBytes(length), 0, buffer, 0, 2);
         Array.Copy(data, start, buffer, 2, length);
         this.formulaBytes = buffer;
-        if (this.kind == (PhaseKind)0 || this.kind == (PhaseKind)7)
+        if (this.kind == 0 || this.kind == (PhaseKind)7)
         {
             start += length;
             length = BitConverter.ToInt16(data, 4);
@@ -539,7 +539,7 @@ internal class FormulaCell3
         int[] topLeft = this.Host.GetTopLeft();
         int row = topLeft[0];
         int column = topLeft[1];
-        return this.GetContext().rhn().EncodeFormulaText(text, row, column, (GridlineMode)0, (OperandKind)1, true, true);
+        return this.GetContext().rhn().EncodeFormulaText(text, row, column, 0, (OperandKind)1, true, true);
     }
 
     internal string DecodeText(byte[] data, int offset, int row, int column)
@@ -726,7 +726,7 @@ internal class FormulaCell3
             case (RecordKind)16:
                 switch (this.Comparison)
                 {
-                    case (ValueKind2)0:
+                    case 0:
                     case (ValueKind2)1:
                     case (ValueKind2)2:
                         stringBuilder.Append(RecordTableEnumerator.b("", 15));
