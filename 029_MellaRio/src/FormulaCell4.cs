@@ -48,7 +48,7 @@ internal class FormulaCell4
 		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
-		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates()[0].EndValue];
+		SharedState state = (SharedState)record.Entries[reference.EnsureCoordinates()[0].EndValue];
 		object payload = state.Payload;
 		string text = "";
 		if (payload != null)
@@ -77,7 +77,7 @@ internal class FormulaCell4
 		SheetRecord record = (SheetRecord)book.Fields[SheetIndex];
 		ItemCollection6 areas = Areas;
 		CellReference3 reference = areas.GetItem(index);
-		SharedState state = (SharedState)record.Entries[(int)reference.EnsureCoordinates()[0].EndValue];
+		SharedState state = (SharedState)record.Entries[reference.EnsureCoordinates()[0].EndValue];
 		if (includeBook)
 		{
 			string bookName = record.Name;
