@@ -306,7 +306,7 @@ internal partial class FormulaDecoder
         else
         {
             text.Append('$');
-            text.Append(DateConverter.asib((int)column));
+            text.Append(DateConverter.asib(column));
         }
         if ((flags & 0x80) != 0)
         {
@@ -315,7 +315,7 @@ internal partial class FormulaDecoder
         else
         {
             text.Append('$');
-            text.Append(DateConverter.asia((int)row));
+            text.Append(DateConverter.asia(row));
         }
         return text.ToString();
     }
@@ -483,7 +483,7 @@ internal partial class FormulaDecoder
             case 366: name = "(deleted_ref_err)"; break;
             case 367: name = "(deleted_name_err_err)"; break;
             default:
-                BinaryConstants info = BinaryConstants.ahwr((int)function);
+                BinaryConstants info = BinaryConstants.ahwr(function);
                 if (info == null)
                     return;
                 name = info.ahvw + "!";
@@ -676,7 +676,7 @@ internal partial class FormulaDecoder
             case 346: if (!FormatArguments(positions, "COUNTIFS", 2)) return; break;
             case 347: InsertFunctionName(positions, "OFFSET_INT"); break;
             default:
-                BinaryConstants info = BinaryConstants.ahwr((int)function);
+                BinaryConstants info = BinaryConstants.ahwr(function);
                 if (info == null)
                     return;
                 if (!FormatArguments(positions, info.ahvw + "!", info.ahvy))
