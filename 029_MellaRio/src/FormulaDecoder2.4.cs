@@ -490,7 +490,7 @@ internal partial class FormulaDecoder2
 
 	private bool AppendFunction(ushort code, ArrayList positions, int key)
 	{
-		RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+		RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
 		if (definition == null)
 		{
 			return false;
