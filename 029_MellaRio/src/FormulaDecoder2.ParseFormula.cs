@@ -102,7 +102,7 @@ internal partial class FormulaDecoder2 {
 		case 366: aybr.Insert(a, RecordTableEnumerator.b("", l)); break;
 		case 367: aybr.Insert(a, RecordTableEnumerator.b("", l)); break;
 		default:
-			RecordDefinition e = RecordDefinition.FindRecordByCode((int)code);
+			RecordDefinition e = RecordDefinition.FindRecordByCode(code);
 			if (e == null) {
 				return;
 			}
