@@ -222,7 +222,7 @@ internal partial class FormulaDecoder3
                 {
                     ushort value = BitConverter.ToUInt16(data, position + 1);
                     positions.Add(formulaText.Length);
-                    formulaText.Append(value.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+                    formulaText.Append(value.ToString(CultureInfo.InvariantCulture));
                     position += 3;
                     break;
                 }
@@ -399,7 +399,7 @@ internal partial class FormulaDecoder3
                                 formulaText.Append('\'');
                             }
                             formulaText.Append('[');
-                            formulaText.Append(externalNames[(object)bookIndex]);
+                            formulaText.Append(externalNames[bookIndex]);
                             formulaText.Append(']');
                             if (sheetName != null)
                             {
@@ -438,7 +438,7 @@ internal partial class FormulaDecoder3
                         if (formulaVersion == 1)
                         {
                             formulaText.Append('[');
-                            formulaText.Append(externalNames[(object)bookIndex]);
+                            formulaText.Append(externalNames[bookIndex]);
                             formulaText.Append(']');
                         }
                         else
