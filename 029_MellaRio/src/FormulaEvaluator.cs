@@ -109,7 +109,7 @@ internal partial class VLookupFunction
         {
             if (firstRow == 0 && lastRow == 65535 && approximate)
             {
-                double bound = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d)));
+                double bound = Math.Pow(2d, Math.Ceiling(Math.Log(usedLastRow + 1d, 2d)));
                 usedLastRow = (int)bound - 1;
             }
             lastRow = usedLastRow;
