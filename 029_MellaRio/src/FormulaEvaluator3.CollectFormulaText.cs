@@ -12,13 +12,13 @@ internal partial class FormulaEvaluator3 {
 				for (int row = 0; row < rows.Length; row++) {
 					object item = rows.GetValue(row);
 					if (item is ErrorValue2) {
-						rows.SetValue((object)CodeConverter.FormatToken((ErrorValue2)item), row);
+						rows.SetValue(CodeConverter.FormatToken((ErrorValue2)item), row);
 					} else if (item is System.Array) {
 						System.Array columns = (System.Array)item;
 						for (int column = 0; column < columns.Length; column++) {
 							object entry = columns.GetValue(column);
 							if (entry is ErrorValue2) {
-								columns.SetValue((object)CodeConverter.FormatToken((ErrorValue2)entry), column);
+								columns.SetValue(CodeConverter.FormatToken((ErrorValue2)entry), column);
 							}
 						}
 					}
@@ -28,18 +28,18 @@ internal partial class FormulaEvaluator3 {
 			values.Add(value);
 			System.Text.StringBuilder text = new System.Text.StringBuilder();
 			Context.Sheets().rfp().AppendTo(text, child, cell.Row(), cell.Column(), false);
-			texts.Add((object)text.ToString());
+			texts.Add(text.ToString());
 			if (child.Payload() == null) {
-				references.Add((ReferenceKey)null);
+				references.Add(null);
 				continue;
 			}
 
 			RecordList6 parsed = new RecordList6();
-			SerializerDispatch.ReadRecord(child.Payload(), 0, child.Payload().Length - 1, cell.Row(), cell.Column(), Context.Sheets(), cell.Context(), parsed, false, (string)null, cell.Context().aect().jvp());
+			SerializerDispatch.ReadRecord(child.Payload(), 0, child.Payload().Length - 1, cell.Row(), cell.Column(), Context.Sheets(), cell.Context(), parsed, false, null, cell.Context().aect().jvp());
 			if (parsed.Count == 1)
 				references.Add(parsed[0]);
 			else
-				references.Add((ReferenceKey)null);
+				references.Add(null);
 		}
 	}
 
@@ -251,7 +251,7 @@ internal partial class FormulaEvaluator3 {
 					date = FormulaHelper.ParseNumericText(date, Context.Document().xip());
 					if (!(date is double))
 						return date;
-					dates.Add((object)System.Math.Floor((double)date));
+					dates.Add(System.Math.Floor((double)date));
 				}
 			}
 		} else {
