@@ -129,7 +129,7 @@ internal partial class FormulaEvaluator3
 
         if (a is object[][])
         {
-            return (object)JaggedArrayMath.ApplyOperatorJagged((object[][])a, b, Context, type);
+            return JaggedArrayMath.ApplyOperatorJagged((object[][])a, b, Context, type);
         }
         if (type == -1)
         {
