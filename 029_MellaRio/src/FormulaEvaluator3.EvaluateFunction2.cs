@@ -76,17 +76,17 @@ internal partial class FormulaEvaluator3 {
             if (((double[])args[0]).Length != ((double[])args[1]).Length) {
                 return ErrorValue2.NotAvailable;
             }
-            return (object)MathFunctions2.SumOfSquareDifferences((double[])args[0], (double[])args[1]);
+            return MathFunctions2.SumOfSquareDifferences((double[])args[0], (double[])args[1]);
         case 7:
             if (((double[])args[0]).Length != ((double[])args[1]).Length) {
                 return ErrorValue2.NotAvailable;
             }
-            return (object)MathFunctions2.SumOfSquaredMagnitudes((double[])args[0], (double[])args[1]);
+            return MathFunctions2.SumOfSquaredMagnitudes((double[])args[0], (double[])args[1]);
         case 8:
             if (((double[])args[0]).Length != ((double[])args[1]).Length) {
                 return ErrorValue2.NotAvailable;
             }
-            return (object)MathFunctions2.SumSquaredDistance((double[])args[0], (double[])args[1]);
+            return MathFunctions2.SumSquaredDistance((double[])args[0], (double[])args[1]);
         case 9: {
             object percent = EvaluateStartDate((DocumentNode)node.Children()[1], cell);
             if (percent is ErrorValue2) {
