@@ -7,7 +7,7 @@ internal partial class FormulaEvaluator3
 	internal void ReconcileRecords(Cell cell, Cell stopCell)
 	{
 		RangeBounds bounds = cell.Handle().abqw();
-		cell.Handle().Category = (byte)1;
+		cell.Handle().Category = 1;
 		bool reversed = RecordPatcher.ValidateEntries(cell.Handle().abqy(), -1, -1, cell.Row(), cell.Column(), bounds);
 		if (!reversed)
 		{
@@ -29,20 +29,20 @@ internal partial class FormulaEvaluator3
 					{
 						break;
 					}
-					current.SetMode((byte)1);
+					current.SetMode(1);
 					DocumentNode node = Context.Sheets().rhn().ParseCellFormula(current);
 					if (node == null)
 					{
-						current.SetMode((byte)2);
+						current.SetMode(2);
 					}
 					else
 					{
 						object value = EvaluateToken(node, current);
-						current.ApplyValue(value, (byte)2);
+						current.ApplyValue(value, 2);
 					}
 					if ((object)current == (object)stopCell)
 					{
-						cell.Handle().Category = (byte)0;
+						cell.Handle().Category = 0;
 						return;
 					}
 				}
@@ -68,26 +68,26 @@ internal partial class FormulaEvaluator3
 					{
 						break;
 					}
-					current.SetMode((byte)1);
+					current.SetMode(1);
 					DocumentNode node = Context.Sheets().rhn().ParseCellFormula(current);
 					if (node == null)
 					{
-						current.SetMode((byte)2);
+						current.SetMode(2);
 					}
 					else
 					{
 						object value = EvaluateToken(node, current);
-						current.ApplyValue(value, (byte)2);
+						current.ApplyValue(value, 2);
 					}
 					if ((object)current == (object)stopCell)
 					{
-						cell.Handle().Category = (byte)0;
+						cell.Handle().Category = 0;
 						return;
 					}
 				}
 			}
 		}
-		cell.Handle().Category = (byte)2;
+		cell.Handle().Category = 2;
 	}
 
 	private void WriteEntries()
@@ -99,7 +99,7 @@ internal partial class FormulaEvaluator3
 		{
 			CacheEntry entry = (CacheEntry)enumerator.Current;
 			entries[entry.version] = entry;
-			entry.cell.SetMode((byte)2);
+			entry.cell.SetMode(2);
 		}
 		for (int pass = 0; pass < Context.Document().xje(); pass++)
 		{
@@ -114,7 +114,7 @@ internal partial class FormulaEvaluator3
 					stable = false;
 				}
 				entry.value = value;
-				entry.cell.ApplyValue(value, (byte)2);
+				entry.cell.ApplyValue(value, 2);
 			}
 			if (stable)
 			{
@@ -138,7 +138,7 @@ internal partial class FormulaEvaluator3
 		byte mode = cell.Mode();
 		if (mode == 0)
 		{
-			if (cell.RawData() != null && Context.Sheets().rhn().CheckRecordMarker((byte)1, cell.RawData()))
+			if (cell.RawData() != null && Context.Sheets().rhn().CheckRecordMarker(1, cell.RawData()))
 			{
 				Cell owner = cell.ResolveCell();
 				if (owner != null && owner.Mode() == 0 && owner.Handle() != null && !owner.Handle().abqx() && owner.Handle().Category == 0)
@@ -150,18 +150,18 @@ internal partial class FormulaEvaluator3
 			{
 				return cell.ConvertValue();
 			}
-			cell.SetMode((byte)1);
+			cell.SetMode(1);
 			DocumentNode node = Context.Sheets().rhn().ParseCellFormula(cell);
 			if (node == null)
 			{
-				cell.SetMode((byte)2);
+				cell.SetMode(2);
 				return cell.ComputedValue();
 			}
 			object value = EvaluateToken(node, cell);
 			if (cell.Locked)
 			{
 				cell.Locked = false;
-				cell.SetMode((byte)2);
+				cell.SetMode(2);
 				return cell.ConvertValue();
 			}
 			if (cell.HasData())
@@ -170,7 +170,7 @@ internal partial class FormulaEvaluator3
 			}
 			else
 			{
-				cell.ApplyValue(value, (byte)2);
+				cell.ApplyValue(value, 2);
 			}
 			if (value == null || value is Array)
 			{
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator3
 		{
 			if (!Context.Document().xjc())
 			{
-				cell.SetMode((byte)2);
+				cell.SetMode(2);
 				return ErrorValue2.Div0;
 			}
 			string key = cell.Context().aect().jvp() + RecordTableEnumerator.b("", 18) + cell.Address();
@@ -235,7 +235,7 @@ internal partial class FormulaEvaluator3
 					Cell cell = (Cell)PendingItems[i];
 					if (cell.Mode() != 2)
 					{
-						cell.SetMode((byte)0);
+						cell.SetMode(0);
 					}
 					else
 					{
