@@ -192,7 +192,7 @@ internal partial class FormulaEvaluator3
                 }
                 if (bookIndex != this.Context.Sheets().rgu())
                 {
-                    return RangeEvaluator.EvaluateReference(node, bookIndex, this.Context.Sheets(), targetSheet, firstRow, firstColumn, lastRow, lastColumn, this.valueCache, (string)null);
+                    return RangeEvaluator.EvaluateReference(node, bookIndex, this.Context.Sheets(), targetSheet, firstRow, firstColumn, lastRow, lastColumn, this.valueCache, null);
                 }
                 return this.EvaluateNode(node, this.Context.Sheets().rgm(targetSheet), cell, (int)(ushort)firstRow, (int)(ushort)lastRow, (int)(byte)firstColumn, (int)(byte)lastColumn, isArray, true);
             }
@@ -333,7 +333,7 @@ internal partial class FormulaEvaluator3
                         case 5:
                             return new CellAnchor { Range = range.Bounds, SheetIndex = range.SheetData().RowCount() };
                         case 6:
-                            if (node.Parent().Children()[0] != (object)node)
+                            if (node.Parent().Children()[0] != node)
                             {
                                 useFirstCell = true;
                                 break;
