@@ -121,7 +121,7 @@ internal partial class FormulaEvaluator5
         {
             if (firstRow == 0 && lastRow == 1048575 && approximate)
             {
-                double rounded = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedRows + 1d, 2d)));
+                double rounded = Math.Pow(2d, Math.Ceiling(Math.Log(usedRows + 1d, 2d)));
                 usedRows = (int)rounded - 1;
             }
             lastRow = usedRows;
