@@ -135,7 +135,7 @@ internal class FormulaEvaluator6
 
     internal static CellAnchor TrimRangeToArray(CellAnchor anchor, Object[] criteriaRanges)
     {
-        int[] size = GetDimensions((Object)anchor);
+        int[] size = GetDimensions(anchor);
         // Only a single-cell value range is resized; any larger range is used as given.
         if (size[0] != 1 || size[1] != 1)
         {
@@ -274,7 +274,7 @@ internal class FormulaEvaluator6
             if (count != 0)
             {
                 // E.g. matches 2, 4 and 9 give total 15 and count 3, so 5.
-                return (double)(total / count);
+                return (total / count);
             }
             // No numeric match at all gives a division-by-zero error rather than 0.
             return ErrorValue2.DivisionByZero;
@@ -347,7 +347,7 @@ internal class FormulaEvaluator6
                 {
                     if (count != 0)
                     {
-                        results[outer][inner] = (double)(total / count);
+                        results[outer][inner] = (total / count);
                     }
                     else
                     {
