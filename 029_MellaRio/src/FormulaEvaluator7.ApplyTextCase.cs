@@ -232,7 +232,7 @@ internal partial class FormulaEvaluator7
 					{
 					case 0:
 					{
-						if (node.Parent().Children()[1] == (object)node)
+						if (node.Parent().Children()[1] == node)
 						{
 							CellAnchor anchor = default(CellAnchor);
 							anchor.Range.FirstX = row;
@@ -326,7 +326,7 @@ internal partial class FormulaEvaluator7
 					}
 					case 12:
 					{
-						if (node.Parent().Children()[1] == (object)node)
+						if (node.Parent().Children()[1] == node)
 						{
 							CellAnchor anchor = default(CellAnchor);
 							anchor.Range.FirstX = row;
