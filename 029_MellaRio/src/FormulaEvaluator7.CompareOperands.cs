@@ -279,11 +279,11 @@ internal partial class FormulaEvaluator7
 		}
 		if (left == null)
 		{
-			return right is ErrorValue2 ? right : (object)false;
+			return right is ErrorValue2 ? right : false;
 		}
 		if (right == null)
 		{
-			return left is ErrorValue2 ? left : (object)false;
+			return left is ErrorValue2 ? left : false;
 		}
 		if (cell.IsArray() || node.Payload()[0] == 97)
 		{
