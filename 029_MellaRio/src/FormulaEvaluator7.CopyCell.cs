@@ -126,7 +126,7 @@ internal partial class FormulaEvaluator7
             return cell.ComputedValue;
           }
           string key = cell.Context().aect().jvp() + "!" + cell.Address();
-          if (this.EntryMap[(object) key] == null)
+          if (this.EntryMap[key] == null)
           {
             CacheEntry created = new CacheEntry();
             DocumentNode owner = this.Context.Sheets().rhn().ParseCellFormula(cell);
@@ -138,11 +138,11 @@ internal partial class FormulaEvaluator7
             created.cell = cell;
             cell.Locked = true;
             this.EntryMap[(object) key] = (object) created;
-            this.EntryList.Add((object) created);
+            this.EntryList.Add(created);
             this.ResolveValue(owner, cell);
             return cell.ConvertValue();
           }
-          CacheEntry entry = (CacheEntry) this.EntryMap[(object) key];
+          CacheEntry entry = (CacheEntry) this.EntryMap[key];
           if (!this.IsRecalculating)
             this.ResetEntries();
           return entry.value;
