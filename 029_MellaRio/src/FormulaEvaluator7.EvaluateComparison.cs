@@ -154,7 +154,7 @@ internal partial class FormulaEvaluator7
                 }
                 else
                 {
-                    object value = EvaluateOperand((object)null, right, node.Payload()[0]);
+                    object value = EvaluateOperand(null, right, node.Payload()[0]);
                     for (int column = 0; column < columnCount; column++)
                     {
                         result[row][column] = value;
