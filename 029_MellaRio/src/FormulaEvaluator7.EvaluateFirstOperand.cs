@@ -256,7 +256,7 @@ internal partial class FormulaEvaluator7
                 }
                 if (bookIndex != this.Context.Sheets().rgu())
                 {
-                    return RangeEvaluator.EvaluateReference(node, bookIndex, this.Context.Sheets(), targetSheet, firstRow, firstColumn, lastRow, lastColumn, this.cachedResults, (string)null);
+                    return RangeEvaluator.EvaluateReference(node, bookIndex, this.Context.Sheets(), targetSheet, firstRow, firstColumn, lastRow, lastColumn, this.cachedResults, null);
                 }
                 return this.EvaluateExpression(node, this.Context.Sheets().rgm(targetSheet), cell, (int)(ushort)firstRow, (int)(ushort)lastRow, (int)(byte)firstColumn, (int)(byte)lastColumn, isArray, true);
             }
@@ -397,7 +397,7 @@ internal partial class FormulaEvaluator7
                         case 5:
                             return new CellAnchor { Range = range.Bounds, SheetIndex = range.SheetData().RowCount() };
                         case 6:
-                            if (node.Parent().Children()[0] != (object)node)
+                            if (node.Parent().Children()[0] != node)
                             {
                                 useFirstCell = true;
                                 break;
