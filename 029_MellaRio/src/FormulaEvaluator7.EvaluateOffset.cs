@@ -215,7 +215,7 @@ internal partial class FormulaEvaluator7
                 }
                 if (parentName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11)
                     && node.Parent().Children().Count == 3
-                    && node.Parent().Children()[2] == (object)node)
+                    && node.Parent().Children()[2] == node)
                 {
                     anchor.Range = refPtg;
                     return anchor;
