@@ -266,13 +266,13 @@ internal partial class FormulaEvaluator7
 		{
 			if (count < 0)
 			{
-				return (ErrorValue2)ErrorValue2.Value;
+				return ErrorValue2.Value;
 			}
 		}
 
 		if ((long)((string)zz2).Length * count > 32767)
 		{
-			return (ErrorValue2)ErrorValue2.Value;
+			return ErrorValue2.Value;
 		}
 
 		System.Text.StringBuilder sb = new System.Text.StringBuilder();
