@@ -224,8 +224,8 @@ internal partial class FormulaEvaluator7 {
     if ((lastRow > this.GetCachedSpan(sheetIndex))) {
       lastRow = this.GetCachedSpan(sheetIndex);
     }
-    if ((lastColumn > sheet.Context().ResolveWidth((short)0))) {
-      lastColumn = sheet.Context().ResolveWidth((short)0);
+    if ((lastColumn > sheet.Context().ResolveWidth(0))) {
+      lastColumn = sheet.Context().ResolveWidth(0);
     }
     blockIndex = runs.FindRowIndex(firstRow, lastRow);
     if ((blockIndex != -1)) {
