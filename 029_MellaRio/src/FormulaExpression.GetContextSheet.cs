@@ -260,7 +260,7 @@ internal partial class FormulaExpression : IRecordProperties
 					}
 					else if (array[i][j] is double)
 					{
-						list.Add(new Fragment(array[i][j], 0, (string)null));
+						list.Add(new Fragment(array[i][j], 0, null));
 					}
 					else
 					{
