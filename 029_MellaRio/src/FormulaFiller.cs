@@ -106,7 +106,7 @@ internal class FormulaFiller
                 {
                     if (block.Pitch() != 0)
                     {
-                        block.SetPitch((byte)0);
+                        block.SetPitch(0);
                         levelsCleared = true;
                     }
                     for (int i = 0; i < totalColumns.Length; i++)
