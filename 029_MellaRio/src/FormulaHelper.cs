@@ -163,7 +163,7 @@ internal class FormulaHelper
                         || reference[separatorIndex + 1] == '\\'
                         || reference[separatorIndex + 1] == '/')
                     {
-                        int[] external = ResolveExternalReference(context, reference, (string)null, false);
+                        int[] external = ResolveExternalReference(context, reference, null, false);
                         bookIndex = external[0];
                         refIndex = external[1];
                     }
@@ -369,7 +369,7 @@ internal class FormulaHelper
             return false;
 
         int index = 0;
-        while (index < parent.Children().Count && parent.Children()[index] != (object)node)
+        while (index < parent.Children().Count && parent.Children()[index] != node)
             index++;
 
         int functionIndex;
