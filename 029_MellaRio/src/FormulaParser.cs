@@ -609,7 +609,7 @@ internal partial class FormulaParser
         }
 
         ExternName externName = externNames.GetEntryAt(nameIndex);
-        externName.Record.SetOptions((ushort)DdeNameOptions);
+        externName.Record.SetOptions(DdeNameOptions);
 
         int tokenIndex = FormulaUtil.ResolveArgumentCount(typeof(ArrayPtg), 1, depths, argumentIndex, options);
         FormulaToken code = NameReferencePtg.GetTokenCode(tokenIndex);
@@ -929,7 +929,7 @@ internal partial class FormulaParser
         }
 
         XLSXFunction function = (XLSXFunction)Enum.Parse(typeof(XLSXFunction), name, false);
-        ptg = ParseBuiltInFunction((ExcelFunction)function, depths, argumentIndex, options, parameters);
+        ptg = ParseBuiltInFunction(function, depths, argumentIndex, options, parameters);
         return true;
     }
 
