@@ -96,7 +96,7 @@ internal partial class FormulaEvaluator3
                             values.Add(element);
                             break;
                         case TypeCode.DateTime:
-                            values.Add((object)FormatDetector.ToSerialDate((DateTime)element, Context.Document().IsDate1904()));
+                            values.Add(FormatDetector.ToSerialDate((DateTime)element, Context.Document().IsDate1904()));
                             break;
                     }
                 }
