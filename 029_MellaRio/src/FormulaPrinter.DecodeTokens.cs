@@ -14,7 +14,7 @@ internal partial class FormulaPrinter {
 		int firstArgument = positions.Count - data[offset];
 		if (firstArgument >= positions.Count) {
 			insertPos = buffer.Length;
-			positions.Add((object)insertPos);
+			positions.Add(insertPos);
 		}
 		else {
 			insertPos = (int)positions[firstArgument];
@@ -256,7 +256,7 @@ internal partial class FormulaPrinter {
 			name = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
 			break;
 		default:
-			RecordDefinition record = RecordDefinition.FindRecordByCode((int)code);
+			RecordDefinition record = RecordDefinition.FindRecordByCode(code);
 			if (record == null) {
 				return;
 			}
