@@ -160,7 +160,7 @@ internal partial class FormulaPrinter
 			case 352: this.InsertSeparators(RecordTableEnumerator.decrypt("", key), 1, A_2); break;
 			default:
 			{
-				RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+				RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
 				if (definition == null)
 				{
 					return;
