@@ -156,7 +156,7 @@ internal partial class FormulaPrinter2
 			return RecordTableEnumerator.b("", 13);
 		}
 
-		return ReferenceCodec.FormatReference(index, kiv, 0, (Hashtable)null);
+		return ReferenceCodec.FormatReference(index, kiv, 0, null);
 	}
 
 	private string FormatShiftedArea(byte[] bRecord, int pRefIndex, int rowOffset, int columnOffset)
