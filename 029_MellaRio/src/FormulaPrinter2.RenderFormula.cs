@@ -111,7 +111,7 @@ internal partial class FormulaPrinter2
             case 366: formulaBuilder.Insert(position, RecordTableEnumerator.b("", key)); break;
             case 367: formulaBuilder.Insert(position, RecordTableEnumerator.b("", key)); break;
             default:
-                RecordDefinition definition = RecordDefinition.FindRecordByCode((int)functionIndex);
+                RecordDefinition definition = RecordDefinition.FindRecordByCode(functionIndex);
                 if (definition == null)
                 {
                     return;
