@@ -63,7 +63,7 @@ internal partial class FormulaPrinter2
 
             default:
                 {
-                    RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+                    RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
                     if (definition == null)
                         return;
                     functionName = definition.Name;
