@@ -19,7 +19,7 @@ internal partial class FormulaPrinter2
 
   private void AppendExternName(byte[] data, int position)
   {
-    int index = (int)(BitConverter.ToUInt16(data, position) - 1);
+    int index = (BitConverter.ToUInt16(data, position) - 1);
     StringBuilder stringBuilder = this.formulaBuilder;
     WorkbookContext context = this.formulaContext;
     CellRecord record = context.rft().ouq(index);
