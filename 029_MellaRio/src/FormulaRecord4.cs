@@ -4,7 +4,7 @@ internal class FormulaRecord4 : PacketBase
 {
 	internal FormulaRecord4()
 	{
-		Tag((short)2171);
+		Tag(2171);
 	}
 
 	internal void WriteFormula(ContainerState state)
@@ -58,7 +58,7 @@ internal class FormulaRecord4 : PacketBase
 	internal void WriteSheetIndex(int sheetIndex)
 	{
 		Size(18);
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 123;
 		data[1] = 8;
 		data[12] = 1;
