@@ -9,9 +9,9 @@ using MellaRio.Core.Spreadsheet;
 
 internal class FormulaResultRecord : PacketBase {
 	internal FormulaResultRecord(byte[] formula) {
-		Tag((short)6);
+		Tag(6);
 		Size((short)(20 + formula.Length));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[19] = 255;
 		System.Array.Copy((System.Array)formula, 0, (System.Array)data, 20, formula.Length);
 	}
