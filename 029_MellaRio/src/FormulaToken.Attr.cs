@@ -22,7 +22,7 @@ internal partial class AttrToken : FunctionVarToken
     {
         flags = 0x0;
         m_wAttr = 0x0;
-        SetParamCount((byte)0x1);
+        SetParamCount(0x1);
         TokenCode = FormulaToken.tAttr;
     }
     public AttrToken(DataProvider dp, int offset, ExcelVersion version)
