@@ -114,8 +114,8 @@ internal sealed class FormulaToken5
 	internal string ToFormulaString(FormulaToken5[] A_0, NamedValue[] A_1)
 	{
 		StringBuilder stringBuilder = new StringBuilder(32);
-		stringBuilder.Append(FormulaToken5.Names.NameAt((int)((byte)this.Kind)));
-		int num = FormulaToken5.ArgumentCounts[(int)((byte)this.Kind)];
+		stringBuilder.Append(FormulaToken5.Names.NameAt(((byte)this.Kind)));
+		int num = FormulaToken5.ArgumentCounts[((byte)this.Kind)];
 		stringBuilder.AppendFormat("", PresetGeometry.FormatValue(this.FirstValue, A_0, A_1));
 		if (num > 1)
 		{
