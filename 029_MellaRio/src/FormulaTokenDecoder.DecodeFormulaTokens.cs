@@ -518,7 +518,7 @@ internal partial class FormulaTokenDecoder
                 break;
             default:
                 {
-                    RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+                    RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
                     if (definition == null)
                         return;
                     if (!JoinArguments(operandStarts, definition.MaxArgs, definition.Name + RecordTableEnumerator.b("", key), false))
