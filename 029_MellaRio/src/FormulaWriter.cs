@@ -552,7 +552,7 @@ internal partial class FormulaWriter
 					Workbook2 workbook = A_1.GetWorkbook();
 					if (string.IsNullOrEmpty(spr.Value) && (!string.IsNullOrEmpty(spr.Title) || !string.IsNullOrEmpty(spr.Notes) || !string.IsNullOrEmpty(spr.Subtitle)))
 					{
-						if ((int)workbook.Document().ActiveFormat() == 0)
+						if (workbook.Document().ActiveFormat() == 0)
 						{
 							string text = workbook.Locale.FontNames.GetLocaleNameWithSpec(token.Rule.Comment, token.Rule.Tag, spr);
 							if (text != null)
@@ -571,7 +571,7 @@ internal partial class FormulaWriter
 					}
 					else if (token.Rule.Value == null && A_0.Range().StyleName != null)
 					{
-						if ((int)workbook.Document().ActiveFormat() == 0)
+						if (workbook.Document().ActiveFormat() == 0)
 						{
 							bool flag = true;
 							if (A_0.Range().StyleName.ToLower() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
@@ -626,7 +626,7 @@ internal partial class FormulaWriter
 		}
 		if (this.Prefix != null)
 		{
-			A_0.EnsureStyles().SetValue(ContentKind.Prefix, (object)this.Prefix);
+			A_0.EnsureStyles().SetValue(ContentKind.Prefix, this.Prefix);
 		}
 	}
 
