@@ -123,7 +123,7 @@ internal class FormulaWriter2
         if (str == null || str == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("栆", 14))
         {
             byte[] missing = new byte[9];
-            missing[0] = (byte)43;
+            missing[0] = 43;
             return missing;
         }
         if (str == "")
@@ -144,7 +144,7 @@ internal class FormulaWriter2
             case HorizontalAlign.Time:
                 return EncodeDate(str, true);
             default:
-                return (byte[])null;
+                return null;
         }
     }
 
@@ -160,9 +160,9 @@ internal class FormulaWriter2
             text = text.Replace(',', char.MinValue);
             byte[] numArray = System.Text.Encoding.Unicode.GetBytes(text);
             bytes = new byte[3 + numArray.Length];
-            bytes[0] = (byte)23;
+            bytes[0] = 23;
             bytes[1] = (byte)text.Length;
-            bytes[2] = (byte)1;
+            bytes[2] = 1;
             Array.Copy(numArray, 0, bytes, 3, numArray.Length);
         }
         return bytes;
@@ -184,25 +184,25 @@ internal class FormulaWriter2
                 else
                     d = FormatDetector.ToSerialDate(dateTime, sheet.Records().rgl().adat().xip());
                 int num = (int)d;
-                if (Math.Abs(d - (double)num) < double.Epsilon)
+                if (Math.Abs(d - num) < double.Epsilon)
                 {
                     if (num <= ushort.MaxValue && num >= 0)
                     {
                         numArray = new byte[3];
-                        numArray[0] = (byte)30;
+                        numArray[0] = 30;
                         Array.Copy(BitConverter.GetBytes((ushort)num), 0, numArray, 1, 2);
                     }
                     else
                     {
                         numArray = new byte[9];
-                        numArray[0] = (byte)31;
+                        numArray[0] = 31;
                         Array.Copy(BitConverter.GetBytes(d), 0, numArray, 1, 8);
                     }
                 }
                 else
                 {
                     numArray = new byte[9];
-                    numArray[0] = (byte)31;
+                    numArray[0] = 31;
                     Array.Copy(BitConverter.GetBytes(d), 0, numArray, 1, 8);
                 }
             }
@@ -212,7 +212,7 @@ internal class FormulaWriter2
             }
         }
         else
-            numArray = (byte[])null;
+            numArray = null;
         return numArray;
     }
 
@@ -236,16 +236,16 @@ internal class FormulaWriter2
         {
             double num1 = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
             int num2 = (int)num1;
-            if (Math.Abs(num1 - (double)num2) < double.Epsilon && num2 <= ushort.MaxValue && num2 >= 0)
+            if (Math.Abs(num1 - num2) < double.Epsilon && num2 <= ushort.MaxValue && num2 >= 0)
             {
                 numArray = new byte[3];
-                numArray[0] = (byte)30;
+                numArray[0] = 30;
                 Array.Copy(BitConverter.GetBytes((ushort)num2), 0, numArray, 1, 2);
             }
             else
             {
                 numArray = new byte[9];
-                numArray[0] = (byte)31;
+                numArray[0] = 31;
                 Array.Copy(BitConverter.GetBytes(num1), 0, numArray, 1, 8);
             }
         }
