@@ -90,7 +90,7 @@ internal class FrameShape : ShapeRenderer4 {
             Shape.getSelectionHandler().OutlineColor = System.Drawing.Color.White;
         }
         renderer = new ShapeRenderer9(ShapeKind3.Callout3, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         base.RenderContent();
         Canvas.SetSmoothingMode(smoothingMode);
