@@ -243,7 +243,7 @@ internal class FunctionInvoker
 					case 1:
 						if (count != 0)
 						{
-							result[highI][wideI] = (double)(sum / count);
+							result[highI][wideI] = (sum / count);
 						}
 						else
 						{
@@ -326,7 +326,7 @@ internal class FunctionInvoker
 			case 1:
 				if (count != 0)
 				{
-					return (double)(sum / count);
+					return (sum / count);
 				}
 				return ErrorValue2.DivideByZero;
 			case 2:
