@@ -117,7 +117,7 @@ internal partial class FunctionToken : FormulaTokenBase
 		string name;
 		if (!FormulaUtil.FunctionIdToAlias.TryGetValue(m_function, out name))
 		{
-			name = ((XLSXFunction)m_function).ToString();
+			name = m_function.ToString();
 		}
 		if (isForSerialization && FormulaUtil.IsReferenceFunction(m_function))
 		{
