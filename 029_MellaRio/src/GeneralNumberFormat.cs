@@ -83,7 +83,7 @@ internal class GeneralNumberFormat : ValueWriterBase
 			case global::System.TypeCode.Int32:
 			{
 				int number = (int)value;
-				FormatNumber(settings, (double)number, result);
+				FormatNumber(settings, number, result);
 				return result;
 			}
 			case global::System.TypeCode.Double:
