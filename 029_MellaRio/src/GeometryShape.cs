@@ -130,7 +130,7 @@ internal class GeometryShape : ShapeRenderer4
             Shape.getSelectionHandler().OutlineColor = Color.White;
         }
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.EllipseRibbon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, shadowData);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, imgRect);
         // Text is drawn after the outline so the label sits on top of it.
         base.RenderContent();
