@@ -125,7 +125,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 		{
 			sortedStops.Add(stops[index]);
 		}
-		sortedStops.Sort((IComparer)new ItemComparer2());
+		sortedStops.Sort(new ItemComparer2());
 		int count = sortedStops.Count;
 		ArrayList colors = new ArrayList();
 		ArrayList positions = new ArrayList();
@@ -134,7 +134,7 @@ internal partial class GradientBrushBuilder2 : BrushBuilderBase
 			IColorStyle stop = (IColorStyle)sortedStops[i];
 			Color stopColor = stop.GetColor();
 			// Brightness scales RGB but keeps alpha; a value above 1 is capped at 255 per channel.
-			Color color = Color.FromArgb((int)stopColor.A, Math.Min(255, (int)(stopColor.R * brightness)), Math.Min(255, (int)(stopColor.G * brightness)), Math.Min(255, (int)(stopColor.B * brightness)));
+			Color color = Color.FromArgb(stopColor.A, Math.Min(255, (int)(stopColor.R * brightness)), Math.Min(255, (int)(stopColor.G * brightness)), Math.Min(255, (int)(stopColor.B * brightness)));
 			float position = (float)(stop.GetWidth() / 100f);
 			colors.Add(color);
 			positions.Add(position);
