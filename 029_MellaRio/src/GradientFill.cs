@@ -148,7 +148,7 @@ internal partial class GradientFill
             BorderStyle linear = new BorderStyle();
             // The angle is stored scaled by ExcelConstants.MsPerMinute and truncated toward zero.
             // Angle() divides by the same constant, so a fractional angle does not round-trip.
-            linear.Offset = (int)(angle * (double)ExcelConstants.MsPerMinute);
+            linear.Offset = (int)(angle * ExcelConstants.MsPerMinute);
             this.brush = linear;
             return;
         }
@@ -1153,9 +1153,9 @@ internal partial class GradientFill
     /// </summary>
     internal static Color AdjustLightness(Color color, double lightness)
     {
-        int r = (int)color.R;
-        int g = (int)color.G;
-        int b = (int)color.B;
+        int r = color.R;
+        int g = color.G;
+        int b = color.B;
         if (lightness < 0.5)
         {
             // Inputs below 0 would make the channels negative, and Color.FromArgb throws for
