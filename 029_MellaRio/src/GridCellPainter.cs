@@ -83,8 +83,8 @@ internal class GridCellPainter : ShapeRenderer4
 		// a height of 10 with a font height of 16 moves Y up by 3.
 		if (orgBounds.Height < Shape.getFont().Height)
 		{
-			float num3 = ((float)Shape.getFont().Height - orgBounds.Height) / 2f;
-			orgBounds = new RectangleF(orgBounds.X, orgBounds.Y - num3, orgBounds.Width, (float)Shape.getFont().Height);
+			float num3 = (Shape.getFont().Height - orgBounds.Height) / 2f;
+			orgBounds = new RectangleF(orgBounds.X, orgBounds.Y - num3, orgBounds.Width, Shape.getFont().Height);
 		}
 		GraphicsHelper.DrawTextInBounds(Canvas, Shape, orgBounds, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
 	}
