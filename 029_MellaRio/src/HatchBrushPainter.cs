@@ -112,7 +112,7 @@ internal partial class HatchBrushPainter : GradientBuilder
 		switch (this.FillType)
 		{
 		case TextAlign.Gradient:
-			return this.Paths.CreateBrush(path, (Pen)null, flag, brightness);
+			return this.Paths.CreateBrush(path, null, flag, brightness);
 		case TextAlign.Texture:
 			return this.textureStyle.CreateBrush(path, brightness);
 		case TextAlign.Pattern:
