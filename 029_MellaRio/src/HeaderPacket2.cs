@@ -8,7 +8,7 @@ internal class HeaderPacket2 : PacketBase
 {
     internal HeaderPacket2(Session session, ChartOptions options)
     {
-        Tag((short)4123);
+        Tag(4123);
         kind = session;
         Size(6);
         data = new byte[6];
