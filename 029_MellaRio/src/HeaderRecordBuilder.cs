@@ -4,7 +4,7 @@ internal class HeaderRecordBuilder : BiffRecord
 {
   internal HeaderRecordBuilder(ShapeRecord shape)
   {
-    this.recordId = (short) 426;
+    this.recordId = 426;
     int length = shape.Data.Length;
     this.data = new byte[17 + length];
     BinaryCodec.WriteRegion(shape.Range, this.data, 0);
