@@ -3,7 +3,7 @@ internal class HelloPacket : PacketBase
     internal HelloPacket()
     {
         // The first two data bytes repeat the tag 0x856 in little-endian order.
-        Tag((short)0x856);
+        Tag(0x856);
         Size(10);
         data = new byte[10];
         data[0] = 0x56;
