@@ -112,7 +112,7 @@ internal class HorizontalPageBreaksRecord : RawDataRecord
     public override void AfterDataLoaded()
     {
         m_count = ReadUInt16(0);
-        m_breaks = new PageBreak[(int)m_count];
+        m_breaks = new PageBreak[m_count];
         int pos = 2;
         int index = 0;
         while (index < m_count)
