@@ -54,7 +54,7 @@ internal partial class Hyperlink3
 			return num;
 		}
 		CellRecord3 created = new CellRecord3(this);
-		this.Entries().Add((object)created);
+		this.Entries().Add(created);
 		return this.Entries().Count;
 	}
 
@@ -122,11 +122,11 @@ internal partial class Hyperlink3
 		if (this.details == null) this.details = new ArrayList();
 		for (int i = this.details.Count; i < index + 1; i++)
 		{
-			this.details.Add((object)null);
+			this.details.Add(null);
 		}
 		if (this.details[index] != null) return (SortedRecordList2)this.details[index];
 		SortedRecordList2 detail = new SortedRecordList2();
-		this.details[index] = (object)detail;
+		this.details[index] = detail;
 		return detail;
 	}
 
@@ -212,13 +212,13 @@ internal partial class Hyperlink3
 				SortedRecordList2 detail = (SortedRecordList2)source.details[num2];
 				if (detail == null)
 				{
-					this.details.Add((object)null);
+					this.details.Add(null);
 				}
 				else
 				{
 					SortedRecordList2 copy = new SortedRecordList2();
 					copy.CopyFrom(detail);
-					this.details.Add((object)copy);
+					this.details.Add(copy);
 				}
 			}
 		}
@@ -229,7 +229,7 @@ internal partial class Hyperlink3
 				CellRecord3 entry = (CellRecord3)source.entries[num3];
 				CellRecord3 copy = new CellRecord3(this);
 				copy.CopyFrom(entry);
-				this.entries.Add((object)copy);
+				this.entries.Add(copy);
 			}
 		}
 	}
