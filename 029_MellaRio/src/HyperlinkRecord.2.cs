@@ -10,7 +10,7 @@ class HyperlinkRecord : PacketBase
 
 	internal HyperlinkRecord(RangeBounds range, string description, string address, Hyperlink cellData)
 	{
-		Tag((short)440);
+		Tag(440);
 		Initialize(range, description, address, cellData);
 	}
 
@@ -47,7 +47,7 @@ class HyperlinkRecord : PacketBase
 				count++;
 			}
 		}
-		Tag((short)440);
+		Tag(440);
 		Size(32);
 		if (hasDescription)
 		{
@@ -64,7 +64,7 @@ class HyperlinkRecord : PacketBase
 		{
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		cellRange = cellData.Position();
 		Array.Copy(BitConverter.GetBytes((ushort)cellRange.FirstX), 0, data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)cellRange.LastX), 0, data, 2, 2);
@@ -140,7 +140,7 @@ class HyperlinkRecord : PacketBase
 		{
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
 		data[4] = (byte)range.FirstY;
@@ -210,7 +210,7 @@ class HyperlinkRecord : PacketBase
 		{
 			Size((short)(Size() + (short)(4 + location.Length * 2 + 2)));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
 		data[4] = (byte)range.FirstY;
@@ -327,7 +327,7 @@ class HyperlinkRecord : PacketBase
 		{
 			Size((short)(60 + 2 * (description.Length + address.Length)));
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes((ushort)range.FirstX), 0, data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)range.LastX), 0, data, 2, 2);
 		data[4] = (byte)range.FirstY;
@@ -363,6 +363,6 @@ class HyperlinkRecord : PacketBase
 
 	internal HyperlinkRecord()
 	{
-		Tag((short)440);
+		Tag(440);
 	}
 }
