@@ -4,7 +4,7 @@ internal class ImageBlobRecord : PacketBase
 
 	internal ImageBlobRecord()
 	{
-		Tag((short)144);
+		Tag(144);
 	}
 
 	internal byte[] ImageData()
