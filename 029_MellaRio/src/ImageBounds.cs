@@ -124,33 +124,33 @@ internal class ImageBounds
 
 	public double PhysicalWidth()
 	{
-		return UnitConverter2.PixelsToPoints((double)width, dpiX);
+		return UnitConverter2.PixelsToPoints(width, dpiX);
 	}
 
 	public double PhysicalHeight()
 	{
-		return UnitConverter2.PixelsToPoints((double)height, dpiY);
+		return UnitConverter2.PixelsToPoints(height, dpiY);
 	}
 
 	public int RoundedWidth()
 	{
-		double num2 = UnitConverter2.PixelsToPoints((double)Width(), DpiX());
+		double num2 = UnitConverter2.PixelsToPoints(Width(), DpiX());
 		return UnitConverter2.PointsToEmu(num2);
 	}
 
 	public int RoundedHeight()
 	{
-		double num2 = UnitConverter2.PixelsToPoints((double)Height(), DpiY());
+		double num2 = UnitConverter2.PixelsToPoints(Height(), DpiY());
 		return UnitConverter2.PointsToEmu(num2);
 	}
 
 	public int TruncatedWidth()
 	{
-		return UnitConverter2.PixelsToTwips((double)Width(), DpiX());
+		return UnitConverter2.PixelsToTwips(Width(), DpiX());
 	}
 
 	public int TruncatedHeight()
 	{
-		return UnitConverter2.PixelsToTwips((double)Height(), DpiY());
+		return UnitConverter2.PixelsToTwips(Height(), DpiY());
 	}
 }
