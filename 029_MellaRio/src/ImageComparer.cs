@@ -202,7 +202,7 @@ class ImageComparer
                 float emSize = 15f;
                 Font font = RenderHelpers.CreateFontSafe("Courier New", emSize, FontStyle.Regular);
                 SolidBrush brush = new SolidBrush(Color.Red);
-                SizeF sizeF = graphics.MeasureString(text, font, (int)((float)layoutRectangle.Width * 0.8f));
+                SizeF sizeF = graphics.MeasureString(text, font, (int)(layoutRectangle.Width * 0.8f));
                 float x = (float)layoutRectangle.Left + ((float)layoutRectangle.Width - sizeF.Width) / 2f;
                 float y = (float)layoutRectangle.Top + ((float)layoutRectangle.Height - sizeF.Height) / 2f;
                 RectangleF layoutRectangle2 = new RectangleF(x, y, sizeF.Width, sizeF.Height);
