@@ -14,13 +14,13 @@ internal partial class ImageExporter2
 
         format = System.Drawing.Imaging.ImageFormat.Bmp;
         format = ImageFormatHelper.GetImageFormat(System.IO.Path.GetExtension(fileName), format);
-        job = new ExportJob(fileName, (MellaRio.Core.Converter.Exporting.EMF.ConverterSetting)null, context, shape,
+        job = new ExportJob(fileName, null, context, shape,
                             columnPixels, rowPixels);
 
         using (System.IO.FileStream stream = new System.IO.FileStream(fileName,
                System.IO.FileMode.Create))
         {
-            canvas = CreateCanvas(columnPixels, rowPixels, (System.IO.Stream)stream, format, null, job);
+            canvas = CreateCanvas(columnPixels, rowPixels, stream, format, null, job);
 
             if (canvas != null)
             {
@@ -37,7 +37,7 @@ internal partial class ImageExporter2
         Canvas                                canvas;
         format = settings.ImageFormat;
         job = new ExportJob(settings, context, shape, columnPixels, rowPixels);
-        canvas = ImageExporter2.CreateCanvas(columnPixels, rowPixels, (System.IO.Stream)null, format, settings, job);
+        canvas = ImageExporter2.CreateCanvas(columnPixels, rowPixels, null, format, settings, job);
 
         if (canvas != null)
         {
@@ -69,7 +69,7 @@ internal partial class ImageExporter2
         {
             try
             {
-                canvas = CreateCanvas(columnPixels, rowPixels, (System.IO.Stream)stream, format, settings, job);
+                canvas = CreateCanvas(columnPixels, rowPixels, stream, format, settings, job);
             }
             finally
             {
