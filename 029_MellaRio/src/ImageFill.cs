@@ -401,7 +401,7 @@ internal class ImageFill
             matrix1 = new Matrix();
             // Shifting up by tile height minus remainder makes the bottom edge of the bounds fall
             // on a tile boundary: 60 - (25 - 10) = 45, a whole number of tiles.
-            matrix1.Translate(rectangleF4.X, rectangleF4.Y - (float)(bitmap1.Height - width));
+            matrix1.Translate(rectangleF4.X, rectangleF4.Y - (bitmap1.Height - width));
             textureBrush2.Transform = matrix1;
             matrix1.Dispose();
             bitmap1.Dispose();
@@ -421,7 +421,7 @@ internal class ImageFill
             height = (int)rectangleF7.Height % bitmap2.Height;
             textureBrush3 = new TextureBrush(bitmap2);
             matrix2 = new Matrix();
-            matrix2.Translate(rectangleF7.X, rectangleF7.Y - (float)(bitmap2.Height - height));
+            matrix2.Translate(rectangleF7.X, rectangleF7.Y - (bitmap2.Height - height));
             textureBrush3.Transform = matrix2;
             matrix2.Dispose();
             bitmap2.Dispose();
