@@ -252,7 +252,7 @@ internal class ImageHelper
 		using (MemoryStream memoryStream = new MemoryStream(data))
 		{
 			BinaryReader binaryReader = new BinaryReader(memoryStream);
-			int num = (int)binaryReader.ReadInt16();
+			int num = binaryReader.ReadInt16();
 			return num == 18761 || num == 19789;
 		}
 	}
@@ -343,7 +343,7 @@ internal class ImageHelper
 			binaryReader.ReadUInt16();
 			binaryReader.ReadUInt16();
 			binaryReader.ReadUInt16();
-			int num = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
 			if (num == 273)
 			{
 				return true;
@@ -352,7 +352,7 @@ internal class ImageHelper
 			{
 				return false;
 			}
-			int num2 = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num2 = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
 			return num2 == 767;
 		}
 	}
@@ -372,12 +372,12 @@ internal class ImageHelper
 		using (MemoryStream memoryStream = new MemoryStream(data))
 		{
 			BinaryReader binaryReader = new BinaryReader(memoryStream);
-			int num = (int)binaryReader.ReadInt16();
+			int num = binaryReader.ReadInt16();
 			if (num != 0 && num != 1)
 			{
 				return false;
 			}
-			int headerSize = (int)binaryReader.ReadInt16();
+			int headerSize = binaryReader.ReadInt16();
 			if (headerSize != 9)
 			{
 				return false;
@@ -386,7 +386,7 @@ internal class ImageHelper
 			binaryReader.ReadInt32();
 			binaryReader.ReadInt16();
 			binaryReader.ReadInt32();
-			int num2 = (int)binaryReader.ReadInt16();
+			int num2 = binaryReader.ReadInt16();
 			return num2 == 0;
 		}
 	}
@@ -401,7 +401,7 @@ internal class ImageHelper
 			{
 				return false;
 			}
-			int handle = (int)binaryReader.ReadInt16();
+			int handle = binaryReader.ReadInt16();
 			return handle == 0;
 		}
 	}
@@ -445,7 +445,7 @@ internal class ImageHelper
 		int num = (int)reader.BaseStream.Position;
 		WmfHeader header = new WmfHeader();
 		header.Read(reader);
-		reader.BaseStream.Position = (long)num;
+		reader.BaseStream.Position = num;
 		byte[] array = new byte[14 + length];
 		using (MemoryStream memoryStream = new MemoryStream(array))
 		{
@@ -473,7 +473,7 @@ internal class ImageHelper
 		}
 		int num2 = 40 + paletteSize;
 		byte[] palette = reader.ReadBytes(paletteSize);
-		reader.BaseStream.Position = (long)(num + headerLength);
+		reader.BaseStream.Position = (num + headerLength);
 		byte[] array = new byte[14 + num2 + dataLength];
 		using (MemoryStream memoryStream = new MemoryStream(array))
 		{
@@ -578,11 +578,11 @@ internal class ImageHelper
 			ImageBounds result = ImageBounds.Create(header.Version, header.Flags, header.Width / InchesPerMeter, header.Height / InchesPerMeter);
 			if (result.DpiX() == 0.0)
 			{
-				result.SetDpiX((double)ImageHelper.DefaultDpi);
+				result.SetDpiX(ImageHelper.DefaultDpi);
 			}
 			if (result.DpiY() == 0.0)
 			{
-				result.SetDpiY((double)ImageHelper.DefaultDpi);
+				result.SetDpiY(ImageHelper.DefaultDpi);
 			}
 			return result;
 		}
@@ -634,7 +634,7 @@ internal class ImageHelper
 				{
 					finished = true;
 				}
-				memoryStream.Seek((long)(length + 4u), SeekOrigin.Current);
+				memoryStream.Seek((length + 4u), SeekOrigin.Current);
 			}
 		}
 		return bounds;
@@ -653,7 +653,7 @@ internal class ImageHelper
 				if (!ImageHelper.ReadApplicationSegment(marker, reader, bounds))
 				{
 					ushort length = reader.ReadUShort();
-					memoryStream.Seek((long)(length - 2), SeekOrigin.Current);
+					memoryStream.Seek((length - 2), SeekOrigin.Current);
 				}
 				marker = reader.ReadUShort();
 			}
@@ -666,8 +666,8 @@ internal class ImageHelper
 				bounds.SetDpiY(96.0);
 			}
 			memoryStream.Seek(3L, SeekOrigin.Current);
-			bounds.SetHeight((int)reader.ReadUShort());
-			bounds.SetWidth((int)reader.ReadUShort());
+			bounds.SetHeight(reader.ReadUShort());
+			bounds.SetWidth(reader.ReadUShort());
 			return bounds;
 		}
 	}
@@ -696,8 +696,8 @@ internal class ImageHelper
 		ushort densityY = reader.ReadUShort();
 		if (units == 1)
 		{
-			bounds.SetDpiX((double)densityX);
-			bounds.SetDpiY((double)densityY);
+			bounds.SetDpiX(densityX);
+			bounds.SetDpiY(densityY);
 		}
 		else if (units == 2)
 		{
@@ -712,7 +712,7 @@ internal class ImageHelper
 		{
 			bounds.SetDpiY(96.0);
 		}
-		reader.BaseStream().Seek((long)(length - 14), SeekOrigin.Current);
+		reader.BaseStream().Seek((length - 14), SeekOrigin.Current);
 	}
 
 	private static void ReadExifSegment(EndianReader reader, ImageBounds bounds)
@@ -726,7 +726,7 @@ internal class ImageHelper
 			bool bigEndian = reader.ReadShort() == 19789;
 			ImageHelper.ReadUInt16Ordered(reader, bigEndian);
 			uint ifdOffset = ImageHelper.ReadUInt32Ordered(reader, bigEndian);
-			reader.BaseStream().Seek((long)(ifdOffset - 8u), SeekOrigin.Current);
+			reader.BaseStream().Seek((ifdOffset - 8u), SeekOrigin.Current);
 			ushort entryCount = ImageHelper.ReadUInt16Ordered(reader, bigEndian);
 			for (int i = 0; i < entryCount; i++)
 			{
@@ -787,10 +787,10 @@ internal class ImageHelper
 		{
 			BinaryReader binaryReader = new BinaryReader(memoryStream);
 			binaryReader.ReadUInt16();
-			int num2 = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
-			int num3 = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
-			int num4 = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
-			int num5 = (int)ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num2 = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num3 = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num4 = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
+			int num5 = ByteUtil.ReverseUInt16Bytes(binaryReader.ReadUInt16());
 			int num6 = (int)UnitConverter2.PointsToEmu((double)(num5 - num3));
 			int num7 = (int)UnitConverter2.PointsToEmu((double)(num4 - num2));
 			return ImageBounds.Create(num3, num2, num5, num4, num6, num7);
@@ -886,7 +886,7 @@ internal class ImageHelper
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write(array);
-		if (ByteUtil.IsOdd((long)array.Length))
+		if (ByteUtil.IsOdd(array.Length))
 		{
 			binaryWriter.Write((byte)0);
 		}
