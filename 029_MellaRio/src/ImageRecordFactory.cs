@@ -175,7 +175,7 @@ internal partial class ImageRecordFactory
         GraphicsPath path = new GraphicsPath();
         path.AddRectangle(new RectangleF(0f, 0f, (float)width, (float)height));
         Matrix matrix = new Matrix();
-        matrix.Rotate((float)angle);
+        matrix.Rotate(angle);
         RectangleF bounds = path.GetBounds(matrix);
         rotatedWidth = (int)bounds.Width;
         rotatedHeight = (int)bounds.Height;
@@ -228,7 +228,7 @@ internal partial class ImageRecordFactory
     {
         int mode = EmfExportFactory.ExportModeFlag;
         Canvas canvas = EmfExportFactory.CreateExport(mode, (int)Math.Ceiling((double)style.ComputeLayoutBounds.Width),
-            (int)Math.Ceiling((double)style.ComputeLayoutBounds.Height), imageFormat, converterSetting, stream, (IObjectReference)style);
+            (int)Math.Ceiling((double)style.ComputeLayoutBounds.Height), imageFormat, converterSetting, stream, style);
         return canvas;
     }
 
@@ -260,7 +260,7 @@ internal partial class ImageRecordFactory
             return;
         if (shape.IsHidden())
             return;
-        int[] bounds = shape.GetAngleBounds((double)shape.Height);
+        int[] bounds = shape.GetAngleBounds(shape.Height);
         if (!IsValidSize(shape))
             return;
 
@@ -272,19 +272,19 @@ internal partial class ImageRecordFactory
         }
         else
         {
-            style.X((float)shape.GetColumnOffset());
-            style.Y((float)shape.GetRowOffset());
+            style.X(shape.GetColumnOffset());
+            style.Y(shape.GetRowOffset());
         }
 
         if (shape.IsNestedShape() || shape.Options() == CellErrorValue.StraightConnector1 || shape.Options() == CellErrorValue.BentConnector)
         {
-            style.Width((float)shape.GetWidthPixels());
-            style.Height((float)shape.GetHeightPixels());
+            style.Width(shape.GetWidthPixels());
+            style.Height(shape.GetHeightPixels());
         }
         else
         {
-            style.Width((float)bounds[2]);
-            style.Height((float)bounds[3]);
+            style.Width(bounds[2]);
+            style.Height(bounds[3]);
         }
 
         style.isRotatable = shape.IsGrouped2();
@@ -649,7 +649,7 @@ internal partial class ImageRecordFactory
         if (shape.Drawing().GetFillHandler() == null)
             return;
         GradientFill fill = shape.Drawing().GetFillHandler();
-        brush.SetAngle((float)fill.Angle());
+        brush.SetAngle(fill.Angle());
         brush.SetFillMode(Formatter.ToScaleKind(fill.Placement()));
         brush.SetShape(MapFocus(fill.Pick()));
         for (int i = 0; i < fill.Stops().Count; i++)
@@ -693,7 +693,7 @@ internal partial class ImageRecordFactory
         ShapeFormat2 border = shape.Borders();
         style.Line().Mode = Map(border.LineStyle());
         style.Line().Outline = Map(border.FillMode());
-        style.Line().Scale((float)(int)(border.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
+        style.Line().Scale((int)(border.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
         if (style.Line().Scale() < 1.01f)
             style.Line().Scale(1.01f);
         style.Line().ForeColor = BlendColor(border.Transparency(), border.FillColor());
@@ -828,7 +828,7 @@ internal partial class ImageRecordFactory
             fontStyle |= FontStyle.Italic;
         if (fontInfo.IsStrikeout())
             fontStyle |= FontStyle.Strikeout;
-        if ((int)fontInfo.UnderlineKind() != 0)
+        if (fontInfo.UnderlineKind() != 0)
             fontStyle |= FontStyle.Underline;
         if (fontInfo.FontName().ToUpper().Contains(RecordTableEnumerator.b("", 8).ToUpper()))
             fontStyle = FontStyle.Italic;
