@@ -339,11 +339,11 @@ internal partial class ImageRenderer : CanvasTarget
 
 					if (shape.Kind() == ShapeKind.AutoShape)
 					{
-						group = this.BuildRotatedPicture(shape, (System.IO.Stream)imageStream, rect);
+						group = this.BuildRotatedPicture(shape, imageStream, rect);
 					}
 					else
 					{
-						group = this.CreatePicture(shape, (System.IO.Stream)imageStream, rect);
+						group = this.CreatePicture(shape, imageStream, rect);
 					}
 
 					if (Margins.IsPrinting || parseBackgroud)
