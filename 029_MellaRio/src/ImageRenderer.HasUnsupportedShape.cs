@@ -118,8 +118,8 @@ internal partial class ImageRenderer : CanvasTarget
                 // It draws the page group translated to the margin origin and scaled by pageScale;
                 // any other case places the exported image with rotation applied.
                 if (layout.Sheet().Options() == CellErrorValue.Default &&
-                    (int)layout.Sheet().Borders().TextWrap() == 0 &&
-                    (int)layout.Sheet().Borders().HorizontalAlign() == 0)
+                    layout.Sheet().Borders().TextWrap() == 0 &&
+                    layout.Sheet().Borders().HorizontalAlign() == 0)
                 {
                     maf = new ShapeGroup();
                     ShapeGroup page = PageImageExporter2.RenderPageImage(layout.Sheet());
