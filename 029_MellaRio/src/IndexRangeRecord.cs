@@ -5,7 +5,7 @@ internal partial class IndexRangeRecord : PacketBase
 {
 	internal IndexRangeRecord()
 	{
-		this.Tag((short) 4176);
+		this.Tag(4176);
 	}
 
 	internal int ResolveRangeIndex(int count, int defaultValue, ArrayList items)
