@@ -4,7 +4,7 @@ internal class IndexRecordWriter : BiffRecord
 {
   internal IndexRecordWriter()
   {
-    this.recordId = (short) 637;
+    this.recordId = 637;
   }
 
   internal void WriteSheetRecords(RangeSegmenter segmenter, Workbook2 workbook)
@@ -16,7 +16,7 @@ internal class IndexRecordWriter : BiffRecord
       count = 1;
     if (segmenter.Text() != null)
       this.data = new byte[5 + segmenter.Text().Length * 2 + 4 + count * 4];
-    this.data[0] = (byte) 1;
+    this.data[0] = 1;
     int offset = 1;
     BinaryCodec.WriteString(this.data, ref offset, segmenter.Text());
     Array.Copy((Array) BitConverter.GetBytes(count), 0, (Array) this.data, offset, 4);
