@@ -2,7 +2,7 @@ internal class IndexedPacket : PacketBase
 {
     internal IndexedPacket()
     {
-        Tag((short)4118);
+        Tag(4118);
         Size(10);
     }
 
