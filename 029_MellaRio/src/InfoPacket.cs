@@ -4,7 +4,7 @@ internal class InfoPacket : PacketBase
 {
     internal InfoPacket(CellReference2 A_0)
     {
-        Tag((short)0x890);
+        Tag(0x890);
         Size(0x18);
         data = new byte[Size()];
         data[0] = 0x90;
