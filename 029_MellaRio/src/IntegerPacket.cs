@@ -2,7 +2,7 @@ internal class IntegerPacket : PacketBase
 {
 	internal IntegerPacket()
 	{
-		Tag((short)2133);
+		Tag(2133);
 	}
 
 	internal void WriteInt(int value)
