@@ -5,7 +5,7 @@ internal class StatusPacket : PacketBase
 {
 	internal StatusPacket()
 	{
-		Tag((short)0x87c);
+		Tag(0x87c);
 		Size(20);
 
 		data = new byte[Size()];
@@ -30,7 +30,7 @@ internal class TextPacket : PacketBase
 
 	internal TextPacket(String s)
 	{
-		Tag((short)0x207);
+		Tag(0x207);
 		data = SpreadsheetUtilities.EncodeAsSingleByteChars(s);
 
 		length = s.Length;
@@ -45,19 +45,19 @@ internal class TextPacket : PacketBase
 		if (data == null)
 		{
 			data = new byte[7];
-			data[0] = (byte)0x07;
-			data[1] = (byte)0x02;
-			data[2] = (byte)0x03;
+			data[0] = 0x07;
+			data[1] = 0x02;
+			data[2] = 0x03;
 			writer.Write(data);
 			return;
 		}
 
 		int size = 3 + data.Length;
 		byte[] header = new byte[7];
-		header[0] = (byte)0x07;
-		header[1] = (byte)0x02;
+		header[0] = 0x07;
+		header[1] = 0x02;
 		Array.Copy(BitConverter.GetBytes(length), 0, header, 4, 2);
-		if (!singleByte) header[6] = (byte)0x01;
+		if (!singleByte) header[6] = 0x01;
 
 		// Text that fits in one record is written whole, with no continuation records.
 		if (size < 8224)
@@ -80,8 +80,8 @@ internal class TextPacket : PacketBase
 		// bytes; e.g. 10000 single-byte chars give 8221 then 1779.
 		count = singleByte ? 8223 : 8222;
 		header = new byte[5];
-		header[0] = (byte)0x3c;
-		if (!singleByte) header[4] = (byte)0x01;
+		header[0] = 0x3c;
+		if (!singleByte) header[4] = 0x01;
 
 	    while (offset < data.Length)
 	    {
@@ -103,7 +103,7 @@ internal partial class RangeRecord : PacketBase
 {
 	internal RangeRecord()
 	{
-		Tag((short)0x4bc);
+		Tag(0x4bc);
 	}
 
 	internal void WriteRange(ShapeRecord shape)
@@ -129,7 +129,7 @@ internal class WordRecord : PacketBase
 {
 	internal WordRecord()
 	{
-		Tag((short)0x104a);
+		Tag(0x104a);
 		Size(2);
 		data = new byte[2];
 	}
@@ -145,7 +145,7 @@ internal class SheetRecord4 : PacketBase
 {
 	internal SheetRecord4()
 	{
-		Tag((short)0x1d);
+		Tag(0x1d);
 	}
 
 	internal void WriteCells(CellSelection selection)
@@ -184,13 +184,13 @@ internal class SheetRecord4 : PacketBase
 
 	internal void WriteCellRange(byte id, int num, int pos)
 	{
-		Size((short)15);
+		Size(15);
 		data = new byte[Size()];
 		data[0] = id;
 		Array.Copy(BitConverter.GetBytes((UInt16)(num)), 0, this.data, 1, 2);
 		data[3] = (byte)(pos);
 
-		data[7] = (byte)(0x01);
+		data[7] = (0x01);
 		Array.Copy(BitConverter.GetBytes((UInt16)(num)), 0, this.data, 9, 2);
 		Array.Copy(BitConverter.GetBytes((UInt16)(num)), 0, this.data, 11, 2);
 		data[13] = (byte)(pos);
@@ -202,22 +202,22 @@ internal class ScaleRecord : PacketBase
 {
 	internal ScaleRecord()
 	{
-		Tag((short)0x854);
+		Tag(0x854);
 	}
 
 	internal void SetScale(int value)
 	{
-		Size((short)12);
+		Size(12);
 
 		data = new byte[12];
-		data[0] = (byte)0x54;
-		data[1] = (byte)0x08;
+		data[0] = 0x54;
+		data[1] = 0x08;
 		data[4] = (byte)value;
 
 		// Only the value 0x11 sets the extra byte at offset 8.
 		if (value == 0x11)
 		{
-			data[8] = (byte)0x09;
+			data[8] = 0x09;
 		}
 	}
 }
@@ -226,7 +226,7 @@ internal class RowListRecord : PacketBase
 {
 	internal RowListRecord(UInt16 column, Int16 col1, Int16 col2, ArrayList Data)
 	{
-		Tag((short)0xbe);
+		Tag(0xbe);
 
 		// One 16-bit value per column from col1 to col2 inclusive; Data must hold at least that
 		// many entries.
@@ -258,8 +258,8 @@ internal class IndexRecord3 : PacketBase
 {
 	internal IndexRecord3(UInt16 cmcs, UInt16 irwFirst, UInt16 irwLast, UInt32 iColFirst)
 	{
-		Tag((short)0xfd);
-		Size((short)10);
+		Tag(0xfd);
+		Size(10);
 		data = new byte[10];
 		Array.Copy(BitConverter.GetBytes(cmcs), 0, this.data, 0, 2);
 
@@ -273,7 +273,7 @@ internal class SortedEntriesRecord : PacketBase
 {
 	internal SortedEntriesRecord(Session session)
 	{
-		Tag((short)0x1b);
+		Tag(0x1b);
 		kind = session;
 	}
 
