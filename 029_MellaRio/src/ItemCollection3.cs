@@ -23,7 +23,7 @@ internal partial class ItemCollection3 : CollectionBase
 	}
 	public void RemoveEntryAt(int index)
 	{
-		shapes.Remove((DrawingObject)this[index]);
+		shapes.Remove(this[index]);
 	}
 	internal int AddItem(SheetRecord3 item)
 	{
