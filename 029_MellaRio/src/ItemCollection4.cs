@@ -8,7 +8,7 @@ internal class ItemCollection4 : CollectionBase
 
 	internal int AddItem(PrintOptions item)
 	{
-		InnerList.Add((object)item);
+		InnerList.Add(item);
 		return InnerList.Count - 1;
 	}
 
