@@ -103,12 +103,12 @@ internal class ItemList4
 
             if (current.Version == state.Version)
             {
-                this.Items[index] = (object)state;
+                this.Items[index] = state;
                 return;
             }
       }
 
-      this.Items.Add((object) state);
+      this.Items.Add(state);
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ internal class ItemList4
       if (this.Items.Count == 0)
       {
             TabState state = new TabState(this.owner, key);
-            this.Items.Add((object)state);
+            this.Items.Add(state);
             return state;
       }
 
@@ -168,9 +168,9 @@ internal class ItemList4
                     // Add is used when the range ends at the list's tail, because Insert at Count
                     // would be equivalent but this keeps the append explicit.
                     if (high == this.Items.Count - 1)
-                        this.Items.Add((object)state);
+                        this.Items.Add(state);
                     else
-                        this.Items.Insert(high + 1, (object)state);
+                        this.Items.Insert(high + 1, state);
                     return state;
                 }
 
@@ -180,7 +180,7 @@ internal class ItemList4
                     return only;
                 }
                 state = new TabState(this.owner, key);
-                this.Items.Insert(low, (object)state);
+                this.Items.Insert(low, state);
                 return state;
             case 1:
                 TabState first = (TabState)this.Items[low];
@@ -189,9 +189,9 @@ internal class ItemList4
                 {
                     state = new TabState(this.owner, key);
                     if (high == this.Items.Count - 1)
-                        this.Items.Add((object)state);
+                        this.Items.Add(state);
                     else
-                        this.Items.Insert(high + 1, (object)state);
+                        this.Items.Insert(high + 1, state);
                     return state;
                 }
 
@@ -206,7 +206,7 @@ internal class ItemList4
                     state = new TabState(this.owner, key);
                     // The key falls strictly between first and last, so inserting at high places
                     // it between them.
-                    this.Items.Insert(high, (object)state);
+                    this.Items.Insert(high, state);
                     return state;
                 }
 
@@ -216,7 +216,7 @@ internal class ItemList4
                     return first;
                 }
                 state = new TabState(this.owner, key);
-                this.Items.Insert(low, (object)state);
+                this.Items.Insert(low, state);
                 return state;
             default:
                 TabState lowest = (TabState)this.Items[low];
@@ -225,9 +225,9 @@ internal class ItemList4
                 {
                     state = new TabState(this.owner, key);
                     if (high == this.Items.Count - 1)
-                        this.Items.Add((object)state);
+                        this.Items.Add(state);
                     else
-                        this.Items.Insert(high + 1, (object)state);
+                        this.Items.Insert(high + 1, state);
                     return state;
                 }
 
@@ -245,7 +245,7 @@ internal class ItemList4
                         return lowest;
                     }
                     state = new TabState(this.owner, key);
-                    this.Items.Insert(low, (object)state);
+                    this.Items.Insert(low, state);
                     return state;
                 }
 
@@ -266,7 +266,7 @@ internal class ItemList4
                     if (middle - low == 1)
                     {
                         state = new TabState(this.owner, key);
-                        this.Items.Insert(middle, (object)state);
+                        this.Items.Insert(middle, state);
                         return state;
                     }
                     return this.GetOrCreateInRange(key, low + 1, middle - 1, out created);
@@ -277,7 +277,7 @@ internal class ItemList4
                 if (high - middle == 1)
                 {
                     state = new TabState(this.owner, key);
-                    this.Items.Insert(high, (object)state);
+                    this.Items.Insert(high, state);
                     return state;
                 }
                 return this.GetOrCreateInRange(key, middle + 1, high - 1, out created);
@@ -386,7 +386,7 @@ internal class ItemList4
       {
             TabState original = (TabState)source.Items[index];
             TabState copy = new TabState(this.owner, original.Version);
-            this.Items.Add((object) copy);
+            this.Items.Add(copy);
             copy.CopyFrom(original);
       }
     }
