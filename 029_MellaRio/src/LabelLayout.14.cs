@@ -25,13 +25,13 @@ internal partial struct LabelLayout
         {
             categoryAxis = view.GetXAxis();
             valueAxis = view.GetTitleBox();
-            categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), group.GetChartView().IsDirty());
+            categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), group.GetChartView().IsDirty());
         }
         else
         {
             categoryAxis = view.GetYAxis();
             valueAxis = view.GetLegend();
-            categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().SecondGroups(), group.GetChartView().IsDirty());
+            categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), group.GetChartView().IsDirty());
         }
 
         float origin;
@@ -317,7 +317,7 @@ internal partial struct LabelLayout
                 {
                     pen = LineStyleRenderer.CreateDashedPen(current.GetLineStyle());
                 }
-                DrawSmoothedPath(canvas, current, (IList)path, pen, plotArea);
+                DrawSmoothedPath(canvas, current, path, pen, plotArea);
             }
             if (pen != null)
             {
@@ -411,7 +411,7 @@ internal partial struct LabelLayout
                 // the first, which is drawn with the down-bar style.
                 if (firstY <= lastY)
                 {
-                    bar.Width = (float)barSize;
+                    bar.Width = barSize;
                     bar.Height = lastY - firstY;
                     bar.X = lineX - bar.Width / 2f;
                     bar.Y = firstY;
@@ -419,7 +419,7 @@ internal partial struct LabelLayout
                 }
                 else
                 {
-                    bar.Width = (float)barSize;
+                    bar.Width = barSize;
                     bar.Height = firstY - lastY;
                     bar.X = lineX - bar.Width / 2f;
                     bar.Y = lastY;
@@ -428,7 +428,7 @@ internal partial struct LabelLayout
             }
         }
 
-        DrawClippedPoints(canvas, group, (IList)drawnPoints, plotArea);
+        DrawClippedPoints(canvas, group, drawnPoints, plotArea);
         return labels;
     }
 }
