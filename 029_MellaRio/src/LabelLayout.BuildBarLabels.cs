@@ -96,7 +96,7 @@ internal partial struct LabelLayout {
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, seriesCount);
 		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetSeriesDepth() / 100f;
-		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
+		ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
 		for (int category = 0; category < categoryCount; category++) {
 			int position = category;
@@ -250,7 +250,7 @@ internal partial struct LabelLayout {
 		float barWidth = view.GetGridStyle().ComputeScale(false, slotCount, 1);
 		float depth = view.GetGridStyle().PageWidth();
 		float gap = barWidth * view.GetSeriesDepth() / 100f;
-		ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList) view.GetDataSeries().FirstGroups(), view.IsDirty());
+		ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
 		int categoryCount = categories.Count;
 		for (int category = 0; category < categoryCount; category++) {
 			int position = category;
