@@ -40,14 +40,14 @@ internal partial struct LabelLayout
             axis = view.GetYAxis();
             valueAxis = view.GetLegend();
             groupCount = series.CountOfKind(AxisKind.Secondary);
-            categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
+            categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
         }
         else
         {
             axis = view.GetXAxis();
             valueAxis = view.GetTitleBox();
             groupCount = series.CountOfKind(AxisKind.Primary);
-            categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
+            categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
         }
 
         double max;
@@ -318,7 +318,7 @@ internal partial struct LabelLayout
     {
         // The unclipped bar rectangle is stored on the shape before it is rounded and shrunk
         // below.
-        if ((int)shape.PageSetup().Mode != 0 || shape.CommandQueue().HasMode())
+        if (shape.PageSetup().Mode != 0 || shape.CommandQueue().HasMode())
         {
             shape.SetBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
         }
@@ -347,7 +347,7 @@ internal partial struct LabelLayout
             flag2 = true;
         }
 
-        if ((int)shape.PageSetup().Mode != 0)
+        if (shape.PageSetup().Mode != 0)
         {
             Brush brush = BrushFactory3.CreateBrush(shape.PageSetup(), bounds, flag2);
             try
@@ -413,14 +413,14 @@ internal partial struct LabelLayout
         {
             if (pen != null)
             {
-                ((IDisposable)pen).Dispose();
+                pen.Dispose();
             }
         }
     }
 
     private static void DrawAxisFrame(Canvas canvas, TextBoxLayout format, RectangleF bounds)
     {
-        if ((int)format.GetTextFlow().Mode != 0)
+        if (format.GetTextFlow().Mode != 0)
         {
             Brush brush = BrushFactory3.CreateBrush(format.GetTextFlow(), bounds);
             try
