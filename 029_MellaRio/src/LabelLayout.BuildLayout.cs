@@ -344,7 +344,7 @@ internal partial struct LabelLayout
 				// falling series and a down bar.
 				if (firstY <= lastY)
 				{
-					bar.Width = (float)barWidth;
+					bar.Width = barWidth;
 					bar.Height = lastY - firstY;
 					bar.X = pointX - bar.Width / 2f;
 					bar.Y = firstY;
@@ -352,7 +352,7 @@ internal partial struct LabelLayout
 				}
 				else
 				{
-					bar.Width = (float)barWidth;
+					bar.Width = barWidth;
 					bar.Height = firstY - lastY;
 					bar.X = pointX - bar.Width / 2f;
 					bar.Y = lastY;
