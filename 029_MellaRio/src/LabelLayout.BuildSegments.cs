@@ -27,14 +27,14 @@ internal partial struct LabelLayout
             valueAxis = view.GetXAxis();
             scale = view.GetTitleBox();
             groupCount = elements.CountByKindAndTag(AxisKind.Primary, tag);
-            categoryLayouts = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
+            categoryLayouts = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
         }
         else
         {
             valueAxis = view.GetYAxis();
             scale = view.GetLegend();
             groupCount = elements.CountByKindAndTag(AxisKind.Secondary, tag);
-            categoryLayouts = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
+            categoryLayouts = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
         }
 
         float baseline;
