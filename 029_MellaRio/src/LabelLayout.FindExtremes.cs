@@ -68,7 +68,7 @@ internal partial struct LabelLayout
         {
             // Keys are angles 0..359, so num2 % 360 wraps past a full turn; a missing key yields
             // null and the unbox throws.
-            tfArray[num] = (PointF)arcDataPoints[(object)(num2 % 360)];
+            tfArray[num] = (PointF)arcDataPoints[(num2 % 360)];
             num++;
             num2++;
         }
