@@ -208,7 +208,7 @@ internal partial struct LabelLayout
 				double lower = 0d;
 				switch (series.Bounds())
 				{
-				case (StepKind2)0:
+				case 0:
 					upper = series.Items().Count > pointIndex ? series.ToDouble(series.Items()[pointIndex]) : 0d;
 					lower = series.Values().Count > pointIndex ? series.ToDouble(series.Values()[pointIndex]) : 0d;
 					break;
