@@ -28,13 +28,13 @@ internal partial struct LabelLayout
 		{
 			axis = chartView.GetYAxis();
 			layout = chartView.GetLegend();
-			columns = AxisScaleSolver.CollectChildLayouts((IList)chartView.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
+			columns = AxisScaleSolver.CollectChildLayouts(chartView.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
 		}
 		else
 		{
 			axis = chartView.GetXAxis();
 			layout = chartView.GetTitleBox();
-			columns = AxisScaleSolver.CollectChildLayouts((IList)chartView.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
+			columns = AxisScaleSolver.CollectChildLayouts(chartView.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
 		}
 
 		float origin;
@@ -202,7 +202,7 @@ internal partial struct LabelLayout
 						StepKind2 errorKind = trend.Bounds();
 						switch (errorKind)
 						{
-						case (StepKind2)0:
+						case 0:
 							// For a custom error kind, a point beyond the supplied list gets zero
 							// error. The percentage kind scales with the absolute value, so 10% of
 							// -50 gives 5 each way.
@@ -301,7 +301,7 @@ internal partial struct LabelLayout
 				{
 					pen = LineStyleRenderer.CreateDashedPen(current.GetMarkerFormat());
 				}
-				DrawSmoothedPath(canvas, current, (IList)points, pen, bounds);
+				DrawSmoothedPath(canvas, current, points, pen, bounds);
 			}
 			if (pen != null)
 			{
@@ -392,7 +392,7 @@ internal partial struct LabelLayout
 				// case draws the up frame. Both use the absolute height.
 				if (startY <= endY)
 				{
-					frame.Width = (float)frameWidth;
+					frame.Width = frameWidth;
 					frame.Height = endY - startY;
 					frame.X = pointX - frame.Width / 2f;
 					frame.Y = startY;
@@ -400,7 +400,7 @@ internal partial struct LabelLayout
 				}
 				else
 				{
-					frame.Width = (float)frameWidth;
+					frame.Width = frameWidth;
 					frame.Height = startY - endY;
 					frame.X = pointX - frame.Width / 2f;
 					frame.Y = endY;
@@ -409,7 +409,7 @@ internal partial struct LabelLayout
 			}
 		}
 
-		DrawClippedPoints(canvas, group, (IList)connectorPoints, bounds);
+		DrawClippedPoints(canvas, group, connectorPoints, bounds);
 		return result;
 	}
 }
