@@ -206,7 +206,7 @@ internal partial struct LabelLayout
       if (rect.Y < bounds.Y)
       {
         rect.Height -= bounds.Y - rect.Y;
-        rect.Y = (float) bounds.Y;
+        rect.Y = bounds.Y;
       }
       if (rect.Bottom > bounds.Bottom + 1)
         rect.Height -= rect.Bottom - bounds.Bottom;
@@ -215,7 +215,7 @@ internal partial struct LabelLayout
         if (rect.X < bounds.X)
         {
           rect.Width -= bounds.X - rect.X;
-          rect.X = (float) bounds.X;
+          rect.X = bounds.X;
         }
         else if (rect.Right > bounds.Right)
         {
@@ -236,18 +236,18 @@ internal partial struct LabelLayout
             below = false;
           else
             below = !valueAxis.FitToPage();
-          entry[0] = (object) seriesIndex;
-          entry[1] = (object) index;
-          entry[2] = (object) rect;
+          entry[0] = seriesIndex;
+          entry[1] = index;
+          entry[2] = rect;
           entry[3] = categoryAxis;
-          entry[4] = (object) below;
+          entry[4] = below;
           // Samples for which this check is true are still drawn but get no label entry.
           if (!sample.GetIsPinned())
-            result.Add((object) entry);
+            result.Add(entry);
           if (group.ShowLeaderLines())
           {
-            leaderRects.Add((object) rect);
-            leaderRects.Add((object) below);
+            leaderRects.Add(rect);
+            leaderRects.Add(below);
           }
         }
       }
