@@ -131,9 +131,9 @@ internal partial struct LabelLayout
         distance = 2f * (position - center);
         side = farSide;
       }
-      if (!outerPoints.ContainsKey((object) (360 - angle)))
+      if (!outerPoints.ContainsKey((360 - angle)))
         outerPoints.Add((object) (360 - angle), (object) GetVertexPoint(view, originX, distance, ApplySideOffset(360 - angle, mirrored, offset, shift), side));
-      if (!outerPoints.ContainsKey((object) angle))
+      if (!outerPoints.ContainsKey(angle))
         outerPoints.Add((object) angle, (object) GetVertexPoint(view, originX, distance, ApplySideOffset(angle, mirrored, offset, shift), side));
       // The inner ellipse is the outer one scaled by ratio in both axes and shifted down by
       // offsetY.
@@ -149,13 +149,13 @@ internal partial struct LabelLayout
         distance = 2f * (position - center);
         side = farSide;
       }
-      if (!innerPoints.ContainsKey((object) (360 - angle)))
+      if (!innerPoints.ContainsKey((360 - angle)))
       {
         System.Drawing.PointF point = GetVertexPoint(view, originX, distance, ApplySideOffset(360 - angle, mirrored, offset, shift), side);
         point.Y += offsetY;
         innerPoints.Add((object) (360 - angle), (object) point);
       }
-      if (!innerPoints.ContainsKey((object) angle))
+      if (!innerPoints.ContainsKey(angle))
       {
         System.Drawing.PointF point = GetVertexPoint(view, originX, distance, ApplySideOffset(angle, mirrored, offset, shift), side);
         point.Y += offsetY;
@@ -238,7 +238,7 @@ internal partial struct LabelLayout
       previous[1]
     });
     path.CloseAllFigures();
-    System.Drawing.Brush brush = (System.Drawing.Brush) null;
+    System.Drawing.Brush brush = null;
     using (System.Drawing.Pen pen = LineStyleRenderer.CreateDashedPen(shape.CommandQueue()))
     {
       // The view angle picks which side of the band is lit; 0.6666667 darkens the faces turned
