@@ -144,7 +144,7 @@ internal partial struct LabelLayout
 					double minus = 0d;
 					switch (errorBars.Bounds())
 					{
-						case (StepKind2)0:
+						case 0:
 							// Custom error amounts missing for this index count as 0.
 							plus = errorBars.Items().Count > pointIndex ? errorBars.ToDouble(errorBars.Items()[pointIndex]) : 0d;
 							minus = errorBars.Values().Count > pointIndex ? errorBars.ToDouble(errorBars.Values()[pointIndex]) : 0d;
@@ -292,7 +292,7 @@ internal partial struct LabelLayout
 				// drawn with the up bars, else down bars.
 				if (firstY <= lastY)
 				{
-					barRect.Width = (float)barWidth;
+					barRect.Width = barWidth;
 					barRect.Height = lastY - firstY;
 					barRect.X = lineX - barRect.Width / 2f;
 					barRect.Y = firstY;
@@ -300,7 +300,7 @@ internal partial struct LabelLayout
 				}
 				else
 				{
-					barRect.Width = (float)barWidth;
+					barRect.Width = barWidth;
 					barRect.Height = firstY - lastY;
 					barRect.X = lineX - barRect.Width / 2f;
 					barRect.Y = lastY;
