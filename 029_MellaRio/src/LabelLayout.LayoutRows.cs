@@ -196,7 +196,7 @@ internal partial struct LabelLayout
 					double minusValue = 0d;
 					switch (errorBars.Bounds())
 					{
-					case (StepKind2)0:
+					case 0:
 						plusValue = errorBars.Items().Count > index ? errorBars.ToDouble(errorBars.Items()[index]) : 0d;
 						minusValue = errorBars.Values().Count > index ? errorBars.ToDouble(errorBars.Values()[index]) : 0d;
 						break;
