@@ -29,7 +29,7 @@ internal partial struct LabelLayout
         // 0.5, the bar depth is 150 / 1.5 = 100.
         float barDepth = categoryWidth * widthPercent / (1f + depthRatio);
         IList series = seriesList.SortedCopy();
-        ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+        ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
         int count = categories.Count;
         int rotation = view.ShadowSize();
 
@@ -243,7 +243,7 @@ internal partial struct LabelLayout
                 }
                 // Each series is drawn as a whole, with its labels placed after its segments. Both
                 // lists are then cleared so the next series starts empty.
-                DrawSegmentList(canvas, view, (IList)segments);
+                DrawSegmentList(canvas, view, segments);
                 segments.Clear();
                 ApplyLabelPositions(canvas, view, labelPositions);
                 labelPositions.Clear();
@@ -294,7 +294,7 @@ internal partial struct LabelLayout
                         edge[rotation < 270 ? 1 : 0]
                     });
                 }
-                DrawSegmentList(canvas, view, (IList)segments);
+                DrawSegmentList(canvas, view, segments);
                 segments.Clear();
                 ApplyLabelPositions(canvas, view, labelPositions);
                 labelPositions.Clear();
