@@ -47,7 +47,7 @@ internal partial struct LabelLayout
         float width = step * zoomX / (1f + zoomY);
         ArrayList segments = new ArrayList();
         IList groups = series.SortedCopy();
-        ArrayList categories = AxisScaleSolver.CollectChildLayouts((IList)view.GetDataSeries().FirstGroups(), view.IsDirty());
+        ArrayList categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), view.IsDirty());
         int categoryCount = categories.Count;
 
         // Angles in [0,90) and [180,270) walk the sorted series from last to first; the other two
@@ -140,7 +140,7 @@ internal partial struct LabelLayout
                     labelPoints.Add(label);
                 }
 
-                DrawSegmentList(canvas, view, (IList)segments);
+                DrawSegmentList(canvas, view, segments);
                 segments.Clear();
                 ApplyLabelPositions(canvas, view, labelPoints);
                 labelPoints.Clear();
@@ -219,7 +219,7 @@ internal partial struct LabelLayout
                     labelPoints.Add(label);
                 }
 
-                DrawSegmentList(canvas, view, (IList)segments);
+                DrawSegmentList(canvas, view, segments);
                 segments.Clear();
                 ApplyLabelPositions(canvas, view, labelPoints);
                 labelPoints.Clear();
