@@ -100,13 +100,13 @@ internal partial struct LabelLayout
 		{
 			categoryAxis = view.GetXAxis();
 			valueAxis = view.GetTitleBox();
-			categories = AxisScaleSolver.CollectChildLayouts((System.Collections.IList)view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
+			categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().FirstGroups(), group.lcm().IsDirty());
 		}
 		else
 		{
 			categoryAxis = view.GetYAxis();
 			valueAxis = view.GetLegend();
-			categories = AxisScaleSolver.CollectChildLayouts((System.Collections.IList)view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
+			categories = AxisScaleSolver.CollectChildLayouts(view.GetDataSeries().SecondGroups(), group.lcm().IsDirty());
 		}
 		// On a logarithmic value axis, the axis limits and the base value are all moved to log10
 		// so that heights stay linear in pixels.
@@ -282,7 +282,7 @@ internal partial struct LabelLayout
 					// the path.
 					pen = LineStyleRenderer.CreateDashedPen(current.GetMarkerFormat());
 				}
-				DrawSmoothedPath(canvas, group, (System.Collections.IList)points, pen, plotArea);
+				DrawSmoothedPath(canvas, group, points, pen, plotArea);
 			}
 			if (pen != null)
 			{
@@ -370,7 +370,7 @@ internal partial struct LabelLayout
 				// style.
 				if (firstY <= lastY)
 				{
-					bar.Width = (float)barSize;
+					bar.Width = barSize;
 					bar.Height = lastY - firstY;
 					bar.X = lineX - bar.Width / 2f;
 					bar.Y = firstY;
@@ -378,7 +378,7 @@ internal partial struct LabelLayout
 				}
 				else
 				{
-					bar.Width = (float)barSize;
+					bar.Width = barSize;
 					bar.Height = firstY - lastY;
 					bar.X = lineX - bar.Width / 2f;
 					bar.Y = lastY;
@@ -386,7 +386,7 @@ internal partial struct LabelLayout
 				}
 			}
 		}
-		DrawClippedPoints(canvas, group, (System.Collections.IList)visiblePoints, plotArea);
+		DrawClippedPoints(canvas, group, visiblePoints, plotArea);
 		return result;
 	}
 }
