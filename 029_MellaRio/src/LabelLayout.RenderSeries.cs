@@ -327,7 +327,7 @@ internal partial struct LabelLayout
                 // larger Y.
                 if (first <= last)
                 {
-                    bar.Width = (float)barWidth;
+                    bar.Width = barWidth;
                     bar.Height = last - first;
                     bar.X = x - bar.Width / 2f;
                     bar.Y = first;
@@ -335,7 +335,7 @@ internal partial struct LabelLayout
                 }
                 else
                 {
-                    bar.Width = (float)barWidth;
+                    bar.Width = barWidth;
                     bar.Height = first - last;
                     bar.X = x - bar.Width / 2f;
                     bar.Y = last;
