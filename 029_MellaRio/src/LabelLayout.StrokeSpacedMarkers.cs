@@ -49,7 +49,7 @@ internal partial struct LabelLayout
             // Tension shrinks tenfold for each digit beyond four in the larger span, so a 5-digit
             // range uses a tenth of the tension and a 6-digit range a hundredth.
             if (digits > 4)
-                tension *= (float) Math.Pow(10.0, (double) (4 - digits));
+                tension *= (float) Math.Pow(10.0, (4 - digits));
 
             if (seriesGroup.IsInvertedFlag())
             {
@@ -303,7 +303,7 @@ internal partial struct LabelLayout
                 if (!element.FormatCache().IsVisible())
                     continue;
 
-                SheetLayout2.DrawMarkerShape(canvas, point.X, point.Y, element.FormatCache(), (float) element.FormatCache().GetSize(), false);
+                SheetLayout2.DrawMarkerShape(canvas, point.X, point.Y, element.FormatCache(), element.FormatCache().GetSize(), false);
             }
         }
 }
