@@ -167,12 +167,12 @@ internal partial struct LabelLayout
 			}
 			// One extra pixel of height leaves no gap between the bar and the baseline.
 			RectangleF rectangleF = new RectangleF(left, top, barWidth, height + 1f);
-			if (rectangleF.Y < (float)plotArea.Y)
+			if (rectangleF.Y < plotArea.Y)
 			{
 				rectangleF.Height -= plotArea.Y - rectangleF.Y;
 				rectangleF.Y = plotArea.Y;
 			}
-			if (rectangleF.Bottom > (float)(plotArea.Bottom + 1))
+			if (rectangleF.Bottom > (plotArea.Bottom + 1))
 			{
 				rectangleF.Height -= rectangleF.Bottom - plotArea.Bottom;
 			}
@@ -182,14 +182,14 @@ internal partial struct LabelLayout
 			{
 				continue;
 			}
-			if (rectangleF.X < (float)plotArea.X)
+			if (rectangleF.X < plotArea.X)
 			{
 				rectangleF.Width -= plotArea.X - rectangleF.X;
 				rectangleF.X = plotArea.X;
 			}
-			else if (rectangleF.Right > (float)plotArea.Right)
+			else if (rectangleF.Right > plotArea.Right)
 			{
-				rectangleF.Width -= rectangleF.Right - (float)plotArea.Right;
+				rectangleF.Width -= rectangleF.Right - plotArea.Right;
 			}
 			// Skip bars clipped to under roughly a third of their width.
 			if (!(rectangleF.Width + 1f >= (barWidth - 1f) / 3f))
