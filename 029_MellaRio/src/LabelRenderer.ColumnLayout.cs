@@ -16,12 +16,12 @@ internal partial struct LabelRenderer
             SizeF cellSize = new SizeF(0f, 0f);
             if (!vertical)
             {
-                cellSize.Width = (float)(bounds.Width / items.Count);
+                cellSize.Width = (bounds.Width / items.Count);
                 cellSize.Height = bounds.Height * 0.5f;
             }
             else
             {
-                cellSize.Height = (float)(bounds.Height / items.Count);
+                cellSize.Height = (bounds.Height / items.Count);
                 cellSize.Width = bounds.Width * 0.5f;
             }
             Size labelSize = MeasureMaxLabelSize(canvas, items, rotation, format, cellSize);
@@ -30,7 +30,7 @@ internal partial struct LabelRenderer
             {
                 ModelNode node = (ModelNode)items[index];
                 string text = CellTextRenderer.FormatValue(preview.RendererHost(), node.GetValue(), node.GetName(), node.HasValue());
-                int span = CountLeaves((IValueHolder)node);
+                int span = CountLeaves(node);
                 float width = (float)(span * unitWidth);
                 float labelLeft;
                 if (axis.FitToPage())
@@ -77,7 +77,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < items.Count; index++)
         {
             ModelNode node = (ModelNode)(object)items[index];
-            int span = CountLeaves((IValueHolder)node);
+            int span = CountLeaves(node);
             float width = (float)(span * unitWidth);
             if (axis.FitToPage())
             {
@@ -126,7 +126,7 @@ internal partial struct LabelRenderer
         if (absoluteAngle == 90)
         {
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             using (SolidBrush textBrush = new SolidBrush(color))
             {
@@ -140,7 +140,7 @@ internal partial struct LabelRenderer
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF textSize = canvas.MeasureString(text, font, (int)diagonal, format);
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
+        canvas.RotateTransform((-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
         using (SolidBrush textBrush = new SolidBrush(color))
         {
@@ -168,7 +168,7 @@ internal partial struct LabelRenderer
         if (absoluteAngle == 90)
         {
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             format.Trimming = StringTrimming.EllipsisCharacter;
             using (SolidBrush textBrush = new SolidBrush(color))
@@ -183,7 +183,7 @@ internal partial struct LabelRenderer
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF textSize = canvas.MeasureString(text, font, (int)diagonal, format);
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
+        canvas.RotateTransform((-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
         using (SolidBrush textBrush = new SolidBrush(color))
         {
@@ -216,7 +216,7 @@ internal partial struct LabelRenderer
         }
         float shift = (float)(textSize.Height * Math.Sin(radians)) / 2f;
         canvas.TranslateTransform(origin.X, origin.Y);
-        canvas.RotateTransform((float)(-angle));
+        canvas.RotateTransform((-angle));
         RectangleF layout;
         if (anchor == AnchorKind2.Top)
         {
@@ -287,7 +287,7 @@ internal partial struct LabelRenderer
         if (absoluteAngle == 90)
         {
             canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             bounds = new Rectangle(-bounds.Height / 2, -bounds.Width / 2, bounds.Height, bounds.Width);
             using (SolidBrush textBrush = new SolidBrush(color))
             {
@@ -301,7 +301,7 @@ internal partial struct LabelRenderer
         format.FormatFlags = StringFormatFlags.NoWrap;
         SizeF textSize = canvas.MeasureString(text, font, (int)diagonal, format);
         canvas.TranslateTransform((float)(bounds.Left + bounds.Width / 2), (float)(bounds.Top + bounds.Height / 2));
-        canvas.RotateTransform((float)(-angle));
+        canvas.RotateTransform((-angle));
         RectangleF layout = new RectangleF(-textSize.Width / 2f, -textSize.Height / 2f, textSize.Width, textSize.Height);
         using (SolidBrush textBrush = new SolidBrush(color))
         {
@@ -356,7 +356,7 @@ internal partial struct LabelRenderer
         SizeF cellSize = new SizeF(0f, 0f);
         axis.Owner2();
         int count = labels.Count;
-        cellSize.Width = (float)(bounds.Width / count * axis.Copies());
+        cellSize.Width = (bounds.Width / count * axis.Copies());
         cellSize.Height = bounds.Height * 0.5f;
         int maxWidth = 0;
         int maxHeight = 0;
