@@ -87,7 +87,7 @@ internal partial struct LabelRenderer
 		ItemTextFormat format = axis.Painter();
 		ArrayList items;
 		ArrayList[] levels;
-		if ((int)axis.Mode2() == 0)
+		if (axis.Mode2() == 0)
 		{
 			items = preview.PageListHost().PrimaryList;
 			levels = preview.PageListHost().PrimaryBuckets;
@@ -270,7 +270,7 @@ internal partial struct LabelRenderer
 			for (int j = 0; j < level.Count; j++)
 			{
 				ModelNode item = (ModelNode)level[j];
-				int leaves = CountLeaves((IValueHolder)item);
+				int leaves = CountLeaves(item);
 				float span = (float)(leaves * step);
 				string text = CellTextRenderer.FormatValue(preview.RendererHost(), item.GetValue(), item.GetName(), item.HasValue());
 				Canvas measureCanvas = axis.Owner2().Canvas;
@@ -344,7 +344,7 @@ internal partial struct LabelRenderer
 		for (int i = 0; i < items.Count; i++)
 		{
 			ModelNode item = (ModelNode)(object)items[i];
-			int leaves = CountLeaves((IValueHolder)item);
+			int leaves = CountLeaves(item);
 			// A group's height is its leaf count times the step, so a group with 3 leaves and a
 			// step of 40 spans 120.
 			float span = (float)(leaves * step);
