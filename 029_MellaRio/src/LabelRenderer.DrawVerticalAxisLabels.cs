@@ -247,11 +247,11 @@ internal partial struct LabelRenderer {
                         displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     if (useSeriesFormat) {
-                        text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)displayValue, numberFormat, linked);
-                        color = CellTextRenderer.PickHighlightColor((object)displayValue, numberFormat, color);
+                        text = CellTextRenderer.FormatValue(preview.RendererHost(), displayValue, numberFormat, linked);
+                        color = CellTextRenderer.PickHighlightColor(displayValue, numberFormat, color);
                     } else {
-                        text = FormatAxisValue(axis, (object)displayValue);
-                        color = CellTextRenderer.PickHighlightColor((object)displayValue, format.Caption(), color);
+                        text = FormatAxisValue(axis, displayValue);
+                        color = CellTextRenderer.PickHighlightColor(displayValue, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(labelX - axis.leftMargin / 2f, labelY, axis.leftMargin, axis.topMargin);
                     DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
@@ -284,11 +284,11 @@ internal partial struct LabelRenderer {
                         displayValue = displayValue * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     if (useSeriesFormat) {
-                        text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)displayValue, numberFormat, linked);
-                        color = CellTextRenderer.PickHighlightColor((object)displayValue, numberFormat, color);
+                        text = CellTextRenderer.FormatValue(preview.RendererHost(), displayValue, numberFormat, linked);
+                        color = CellTextRenderer.PickHighlightColor(displayValue, numberFormat, color);
                     } else {
-                        text = FormatAxisValue(axis, (object)displayValue);
-                        color = CellTextRenderer.PickHighlightColor((object)displayValue, format.Caption(), color);
+                        text = FormatAxisValue(axis, displayValue);
+                        color = CellTextRenderer.PickHighlightColor(displayValue, format.Caption(), color);
                     }
                     RectangleF labelBounds = new RectangleF(labelX - axis.leftMargin / 2f, labelY, axis.leftMargin, axis.topMargin);
                     DrawRotatedText(canvas, Rectangle.Round(labelBounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Center);
