@@ -7,7 +7,7 @@ internal partial struct LabelRenderer
         System.Collections.ArrayList items;
         PagePreview preview = axis.Owner2();
         bool hasItems = false;
-        if (axis.Mode2() == (ElementKind)0)
+        if (axis.Mode2() == 0)
         {
             items = preview.PageListHost().PrimaryList;
             _ = preview.PageListHost().PrimaryBuckets;
@@ -34,7 +34,7 @@ internal partial struct LabelRenderer
         for (int index = 0; index < items.Count; index++)
         {
             ModelNode node = (ModelNode)items[index];
-            if (node.GetValue() == null || node.GetValue().Equals((object)""))
+            if (node.GetValue() == null || node.GetValue().Equals(""))
             {
                 if (isFirst)
                 {
@@ -121,7 +121,7 @@ internal partial struct LabelRenderer
         {
             return false;
         }
-        if (axis.Mode2() != (ElementKind)0 && axis.Mode2() != (ElementKind)2)
+        if (axis.Mode2() != 0 && axis.Mode2() != (ElementKind)2)
         {
             return false;
         }
@@ -193,10 +193,10 @@ internal partial struct LabelRenderer
                 continue;
             }
             string text = "";
-            double value = (double)axis.values[index] * System.Math.Pow(10d, (double)(int)axis.Cursor().Status);
+            double value = (double)axis.values[index] * System.Math.Pow(10d, (int)axis.Cursor().Status);
             if (isDate)
             {
-                text = FormatAxisValue(axis, (object)value);
+                text = FormatAxisValue(axis, value);
             }
             else
             {
@@ -204,7 +204,7 @@ internal partial struct LabelRenderer
                 {
                     numberFormat = RecordTableEnumerator.b("", 4);
                 }
-                text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)value, numberFormat, linked);
+                text = CellTextRenderer.FormatValue(preview.RendererHost(), value, numberFormat, linked);
             }
             System.Drawing.Size size = RotatedTextHelper.MeasureRotatedText(axis.Owner2().Canvas, text, format.Depth(), format.Font(), axis.Owner2().OverlayHost().OriginalBounds.Size, (PatternKind)1, (PatternKind)1);
             if (index == 0)
@@ -242,9 +242,9 @@ internal partial struct LabelRenderer
         string format = axis.Painter().Caption();
         bool linked = axis.Painter().IsEnabled();
         string text = "";
-        if ((axis.Mode2() == (ElementKind)0 || axis.Mode2() == (ElementKind)2) && axis.Orientation() == (Orientation2)2)
+        if ((axis.Mode2() == 0 || axis.Mode2() == (ElementKind)2) && axis.Orientation() == (Orientation2)2)
         {
-            date = SerialToDate((double)System.Convert.ToInt32(value), axis.Owner2().IsDirty());
+            date = SerialToDate(System.Convert.ToInt32(value), axis.Owner2().IsDirty());
             if (format != "")
             {
                 try
@@ -279,7 +279,7 @@ internal partial struct LabelRenderer
             {
                 format = RecordTableEnumerator.b("韃", 6);
             }
-            text = NumberFormatter.FormatWithContext(axis.Owner2().RendererHost(), (object)date, format);
+            text = NumberFormatter.FormatWithContext(axis.Owner2().RendererHost(), date, format);
         }
         else
         {
@@ -340,7 +340,7 @@ internal partial struct LabelRenderer
     internal static int AddInterval(ValueRange baseUnit, ValueRange unit, int amount, int serial, bool use1904)
     {
         System.DateTime result = default;
-        System.DateTime start = SerialToDate((double)serial, use1904);
+        System.DateTime start = SerialToDate(serial, use1904);
         if (baseUnit == (ValueRange)1)
         {
             if (unit == (ValueRange)1)
@@ -382,11 +382,11 @@ internal partial struct LabelRenderer
         }
         if (unit == (ValueRange)2)
         {
-            System.DateTime date = SerialToDate((double)serial, use1904);
+            System.DateTime date = SerialToDate(serial, use1904);
             System.DateTime monthStart = new System.DateTime(date.Year, date.Month, 1);
             return DateToSerial(monthStart, use1904);
         }
-        System.DateTime yearDate = SerialToDate((double)serial, use1904);
+        System.DateTime yearDate = SerialToDate(serial, use1904);
         System.DateTime yearStart = new System.DateTime(yearDate.Year, 1, 1);
         return DateToSerial(yearStart, use1904);
     }
