@@ -60,7 +60,7 @@ internal partial struct LabelRenderer
         ArrayList labelItems;
         ArrayList[] textBlocks;
         bool measureWrapped;
-        if (axis.Mode2() != (ElementKind)0)
+        if (axis.Mode2() != 0)
         {
             labelItems = preview.PageListHost().SecondaryList;
             textBlocks = preview.PageListHost().SecondaryBuckets;
