@@ -234,7 +234,7 @@ internal partial struct LabelRenderer
                     }
                     if (!axis.IsAutoScaled())
                     {
-                        value = value * Math.Pow(10d, (double)(int)axis.Cursor().Status);
+                        value = value * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     string text;
                     Color color = format.ForeColor();
@@ -286,7 +286,7 @@ internal partial struct LabelRenderer
                     }
                     if (!axis.IsAutoScaled())
                     {
-                        value = value * Math.Pow(10d, (double)(int)axis.Cursor().Status);
+                        value = value * Math.Pow(10d, (int)axis.Cursor().Status);
                     }
                     string text;
                     Color color = format.ForeColor();
