@@ -55,15 +55,15 @@ internal partial struct LabelRenderer {
             }
             string text = "";
             if (!axis.IsAutoScaled()) {
-                value = value * Math.Pow(10d, (double)(int)axis.Cursor().Status);
+                value = value * Math.Pow(10d, (int)axis.Cursor().Status);
             }
             Color color = format.ForeColor();
             if (!useSourceFormat) {
-                text = FormatAxisValue(axis, (object)value);
-                color = CellTextRenderer.PickHighlightColor((object)value, format.Caption(), color);
+                text = FormatAxisValue(axis, value);
+                color = CellTextRenderer.PickHighlightColor(value, format.Caption(), color);
             } else {
-                text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)value, numberFormat, sourceLinked);
-                color = CellTextRenderer.PickHighlightColor((object)value, numberFormat, color);
+                text = CellTextRenderer.FormatValue(preview.RendererHost(), value, numberFormat, sourceLinked);
+                color = CellTextRenderer.PickHighlightColor(value, numberFormat, color);
             }
             RectangleF bounds = new RectangleF(position - axis.leftMargin / 2f, top, axis.leftMargin, axis.topMargin);
             DrawRotatedText(chart, Rectangle.Round(bounds), text, format.Depth(), format.Font(), color, PatternKind.Center, PatternKind.Top);
