@@ -91,18 +91,18 @@ internal partial struct LabelRenderer
 
                 double displayValue = axis.IsAutoScaled()
                     ? labelValue
-                    : labelValue * Math.Pow(10d, (double)(int)axis.Cursor().Status);
+                    : labelValue * Math.Pow(10d, (int)axis.Cursor().Status);
                 Color color = textFormat.ForeColor();
                 string text;
                 if (useSourceFormat)
                 {
-                    text = CellTextRenderer.FormatValue(preview.RendererHost(), (object)displayValue, numberFormat, isEnabled);
-                    color = CellTextRenderer.PickHighlightColor((object)displayValue, numberFormat, color);
+                    text = CellTextRenderer.FormatValue(preview.RendererHost(), displayValue, numberFormat, isEnabled);
+                    color = CellTextRenderer.PickHighlightColor(displayValue, numberFormat, color);
                 }
                 else
                 {
-                    text = FormatAxisValue(axis, (object)displayValue);
-                    color = CellTextRenderer.PickHighlightColor((object)displayValue, textFormat.Caption(), color);
+                    text = FormatAxisValue(axis, displayValue);
+                    color = CellTextRenderer.PickHighlightColor(displayValue, textFormat.Caption(), color);
                 }
 
                 RectangleF bounds = new RectangleF(labelLeft, labelY - axis.topMargin / 2f, axis.leftMargin, axis.topMargin);
