@@ -148,7 +148,7 @@ internal partial class LayoutElement : IPropertyHolder
 
 	internal System.Drawing.SizeF GetPreferredSize()
 	{
-			return new System.Drawing.SizeF((float)this.GetWidth, this.metrics.GetFontHeight());
+			return new System.Drawing.SizeF(this.GetWidth, this.metrics.GetFontHeight());
 		}
 
 	internal float GetOffsetX()
@@ -183,7 +183,7 @@ internal partial class LayoutElement : IPropertyHolder
 			{
 				return 3f;
 			}
-			return (float)num2;
+			return num2;
 		}
 
 	private bool HasStyledItems()
