@@ -738,7 +738,7 @@ internal partial struct LayoutHelper
 	/// </summary>
 	private static bool UsesCategoryScale(LogarithmicAxis axis)
 	{
-		return (int)axis.Mode2() == 0 && axis.Orientation() == (Orientation2)2;
+		return axis.Mode2() == 0 && axis.Orientation() == (Orientation2)2;
 	}
 
 	/// <summary>
