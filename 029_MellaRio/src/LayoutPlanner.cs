@@ -1495,8 +1495,8 @@ internal struct LayoutPlanner
 			values.Add(item.DisplayName());
 		}
 		axis.BottomMargin(0d);
-		axis.Offset((double)series.Count);
-		axis.Interval((double)axis.FirstPageNumber());
+		axis.Offset(series.Count);
+		axis.Interval(axis.FirstPageNumber());
 		axis.Step(axis.TopMargin() / 2d);
 	}
 
