@@ -6,8 +6,8 @@ internal class LcidRecord : PacketBase
 {
 public LcidRecord(CellKind defaultCountry, CellKind windowsCountry)
 {
-	this.Tag((Int16)140);
-	this.Size((Int16)4);
+	this.Tag(140);
+	this.Size(4);
 	this.data = new Byte[4];
 	UInt16 countryCode;
 	CultureInfo culture = null;
