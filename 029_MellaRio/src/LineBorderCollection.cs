@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 	internal class LineBorderCollection:XlsBordersCollection
 	{
 		internal LineBorderCollection( ExcelObjectFactory book, object worksheet, MellaRio.Core.Interfaces.IInternalAddtionalFormat baseFormat):
-			base( (IApplicationContext) book, worksheet, baseFormat ) 
+			base( book, worksheet, baseFormat ) 
 		{
 		}
 
