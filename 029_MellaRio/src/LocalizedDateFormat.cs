@@ -13,7 +13,7 @@ internal class LocalizedDateFormat : AffixedFormulaPart
 		formatter = new DateTimeFormatter2(parser, useSixteenPattern ? DateTimeHelper.GetDefaultSixteenPattern() : DateTimeHelper.GetTenPattern(), false);
 		if (!useSixteenPattern)
 		{
-			if (LocaleIdentifiers.HasSamePrimaryLanguage((short)2052, (parser.Index == 0) ? parser.Source.Lcid() : parser.Index))
+			if (LocaleIdentifiers.HasSamePrimaryLanguage(2052, (parser.Index == 0) ? parser.Source.Lcid() : parser.Index))
 			{
 				lastCharOnly = true;
 				return;
