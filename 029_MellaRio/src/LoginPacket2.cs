@@ -4,7 +4,7 @@ internal class LoginPacket2 : PacketBase
 {
 	internal LoginPacket2()
 	{
-		Tag((short)178);
+		Tag(178);
 	}
 
 	internal void WriteRequest(CellRecord4 A_0)
