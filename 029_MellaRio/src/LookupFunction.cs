@@ -291,7 +291,7 @@ internal class LookupFunction {
                     // In descending data the first value below the lookup ends the scan, and the
                     // previous candidate is the answer.
                     if (lookupNumber > number) {
-                        return found != -1 ? (object) (double) found : ErrorValue2.NotAvailable;
+                        return found != -1 ? (double) found : ErrorValue2.NotAvailable;
                     }
                     found = index;
                     break;
@@ -299,7 +299,7 @@ internal class LookupFunction {
                     // In ascending data the first value above the lookup ends the scan, and the
                     // previous candidate is the answer; e.g. 5 in {1,3,7} returns index 1.
                     if (lookupNumber < number) {
-                        return found != -1 ? (object) (double) found : ErrorValue2.NotAvailable;
+                        return found != -1 ? (double) found : ErrorValue2.NotAvailable;
                     }
                     found = index;
                     break;
