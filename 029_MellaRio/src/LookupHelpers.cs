@@ -8,7 +8,7 @@ internal class LookupHelpers
 	{
 		switch (value)
 		{
-		case (CellFormat9)0:
+		case 0:
 			return RecordTableEnumerator.b("", 15);
 		case (CellFormat9)1:
 			return RecordTableEnumerator.b("", 15);
@@ -24,7 +24,7 @@ internal class LookupHelpers
 		string lower = text.ToLower();
 		if (lower == RecordTableEnumerator.b("", 10))
 		{
-			return (CellFormat9)0;
+			return 0;
 		}
 		if (lower == RecordTableEnumerator.b("", 10))
 		{
@@ -34,7 +34,7 @@ internal class LookupHelpers
 		{
 			return (CellFormat9)2;
 		}
-		return (CellFormat9)0;
+		return 0;
 	}
 
 	internal static FormatKind ParseNumberFormat(string text)
@@ -96,19 +96,19 @@ internal class LookupHelpers
 			case 5:
 				return (FormatKind)7;
 			case 6:
-				return (FormatKind)0;
+				return 0;
 			case 7:
 				return (FormatKind)4;
 			}
 		}
-		return (FormatKind)0;
+		return 0;
 	}
 
 	internal static string ToText(FormatKind value)
 	{
 		switch (value)
 		{
-		case (FormatKind)0:
+		case 0:
 			return RecordTableEnumerator.b("", 19);
 		case (FormatKind)1:
 			return RecordTableEnumerator.b("", 19);
@@ -134,7 +134,7 @@ internal class LookupHelpers
 		string lower = text.ToLower();
 		if (lower == RecordTableEnumerator.b("", 8))
 		{
-			return (DataLabelPosition)0;
+			return 0;
 		}
 		if (lower == RecordTableEnumerator.b("", 8))
 		{
@@ -155,7 +155,7 @@ internal class LookupHelpers
 	{
 		switch (value)
 		{
-		case (DataLabelPosition)0:
+		case 0:
 			return RecordTableEnumerator.b("", 8);
 		case (DataLabelPosition)1:
 			return RecordTableEnumerator.b("", 8);
@@ -174,7 +174,7 @@ internal class LookupHelpers
 		string lower = text.ToLower();
 		if (lower == RecordTableEnumerator.b("", 18))
 		{
-			return (BorderStyle3)0;
+			return 0;
 		}
 		if (lower == RecordTableEnumerator.b("", 18))
 		{
@@ -191,7 +191,7 @@ internal class LookupHelpers
 	{
 		switch (value)
 		{
-		case (BorderStyle3)0:
+		case 0:
 			return RecordTableEnumerator.b("", 14);
 		case (BorderStyle3)1:
 			return RecordTableEnumerator.b("", 14);
@@ -209,7 +209,7 @@ internal class LookupHelpers
 		{
 			return (FillPattern3)1;
 		}
-		return (FillPattern3)0;
+		return 0;
 	}
 
 	internal static string ToText(FillPattern3 value)
@@ -275,7 +275,7 @@ internal class LookupHelpers
 			return RecordTableEnumerator.b("", 1);
 		case (FillKind)5:
 			return RecordTableEnumerator.b("", 1);
-		case (FillKind)0:
+		case 0:
 		default:
 			return RecordTableEnumerator.b("", 1);
 		}
