@@ -319,7 +319,7 @@ internal class RecordHeader
 		this.length = BinaryIo.ReadInt32(stream, buffer);
 		this.marker = BinaryIo.ReadInt32(stream, buffer);
 		this.label = BinaryIo.ReadString(stream);
-		stream.Position = position + (long)size + 4L;
+		stream.Position = position + size + 4L;
 	}
 
 	public void Write(System.IO.Stream stream)
