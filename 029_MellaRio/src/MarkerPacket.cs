@@ -6,7 +6,7 @@ internal class MarkerPacket : PacketBase
     /// </summary>
     internal MarkerPacket()
     {
-        Tag((short)161);
+        Tag(161);
     }
     #endregion
 }
