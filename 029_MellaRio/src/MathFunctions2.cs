@@ -9,7 +9,7 @@ internal class MathFunctions2
         {
             for (int i = 0; i < coefficients.Length; i++)
             {
-                term = System.Math.Pow(x, startPower + (double)i * step);
+                term = System.Math.Pow(x, startPower + i * step);
                 sum += coefficients[i] * term;
             }
             return sum;
@@ -196,18 +196,18 @@ internal class MathFunctions2
                 gcd = (int)GreatestCommonDivisor(gcd, (int)values[i]);
             }
         }
-        return (double)gcd;
+        return gcd;
     }
 
     internal static double GreatestCommonDivisor(int first, int second)
     {
         if (first == 0)
         {
-            return (double)second;
+            return second;
         }
         if (second == 0)
         {
-            return (double)first;
+            return first;
         }
         if (first < second)
         {
