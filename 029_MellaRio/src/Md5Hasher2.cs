@@ -232,34 +232,34 @@ internal class Md5Hasher2
     private static uint RotateLeft(uint value, int shift)
     {
         // Callers pass shifts from 4 to 23 only, so both shift counts stay inside 1 to 31.
-        return (uint)((value << shift) | (value >> (32 - shift)));
+        return ((value << shift) | (value >> (32 - shift)));
     }
 
     private static void FF(ref uint a, ref uint b, ref uint c, ref uint d, ref uint x, int s, long ac)
     {
         // ac is a long only to hold literals above int range; the cast keeps its low 32 bits.
-        a += (uint)x + (uint)ac + F(b, c, d);
+        a += x + (uint)ac + F(b, c, d);
         a = RotateLeft(a, s);
         a += b;
     }
 
     private static void GG(ref uint a, ref uint b, ref uint c, ref uint d, ref uint x, int s, long ac)
     {
-        a += (uint)x + (uint)ac + G(b, c, d);
+        a += x + (uint)ac + G(b, c, d);
         a = RotateLeft(a, s);
         a += b;
     }
 
     private static void HH(ref uint a, ref uint b, ref uint c, ref uint d, ref uint x, int s, long ac)
     {
-        a += (uint)x + (uint)ac + H(b, c, d);
+        a += x + (uint)ac + H(b, c, d);
         a = RotateLeft(a, s);
         a += b;
     }
 
     private static void II(ref uint a, ref uint b, ref uint c, ref uint d, ref uint x, int s, long ac)
     {
-        a += (uint)x + (uint)ac + I(b, c, d);
+        a += x + (uint)ac + I(b, c, d);
         a = RotateLeft(a, s);
         a += b;
     }
