@@ -27,7 +27,7 @@ internal class BitmapPixelCodec
 		binaryReader.ReadInt32();
 		binaryReader.ReadInt32();
 		binaryReader.ReadInt32();
-		memoryStream.Position = (long)pixelOffset;
+		memoryStream.Position = pixelOffset;
 		pixels = new byte[fileSize - pixelOffset];
 		stride = pixels.Length / bitmap.Height;
 		int i = bitmap.Height - 1;
@@ -51,7 +51,7 @@ internal class BitmapPixelCodec
 		binaryReader.ReadBytes(4);
 		int pixelOffset = binaryReader.ReadInt32();
 		int stride = pixels.Length / bitmap.Height;
-		memoryStream.Position = (long)pixelOffset;
+		memoryStream.Position = pixelOffset;
 		for (int i = bitmap.Height - 1; i >= 0; i--)
 		{
 			memoryStream.Write(pixels, i * stride, stride);
