@@ -23,7 +23,7 @@ internal partial class FormulaRecord2 : DrawingObject
 	private int bufferCapacity = 8;
 
 	internal FormulaRecord2(ShapeCollection shapes)
-		: base(shapes, (ShapeKind)18, (object)shapes)
+		: base(shapes, (ShapeKind)18, shapes)
 	{
 	}
 
@@ -154,7 +154,7 @@ internal partial class FormulaRecord2 : DrawingObject
 				}
 				else if (index < 0)
 				{
-					cell.ParseAndSetText((string)null);
+					cell.ParseAndSetText(null);
 				}
 				else
 				{
@@ -202,7 +202,7 @@ internal partial class FormulaRecord2 : DrawingObject
 		{
 			throw new ArgumentException(RecordTableEnumerator.b("╴⏶╸►╸⏼╾■⍀▼⎾▿⍀⏶┺▴⌀┾▿╺⍀▼⎾▿⍀⎼╷▿╸╿▷▻╸⏾▾⏾╷", 16));
 		}
-		if ((int)GetReferenceStyle() != 0 && columnIndexes != null && columnIndexes.Count != 0)
+		if (GetReferenceStyle() != 0 && columnIndexes != null && columnIndexes.Count != 0)
 		{
 			bool found = false;
 			for (int i = 0; i < columnIndexes.Count; i++)
