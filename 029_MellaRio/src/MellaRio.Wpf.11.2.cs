@@ -250,7 +250,7 @@ class StringCellRecord2 : PacketBase
     {
 		internal StringCellRecord2()
 		{
-			Tag((short)2175);
+			Tag(2175);
 		}
 
 
@@ -314,7 +314,7 @@ class PrefixRecord : PacketBase
 	{
 		internal PrefixRecord(RecordContext A_0)
 		{
-			Tag((short)449);
+			Tag(449);
 			Size(8);
 			data = new byte[8];
 			data[0] = 0xc1;
@@ -345,7 +345,7 @@ class OptionRecord : PacketBase
 	{
 		internal OptionRecord()
 		{
-			Tag((short)4107);
+			Tag(4107);
 			Size(2);
 			data = new byte[2];
 		}
@@ -468,7 +468,7 @@ class OptionRecord : PacketBase
     {
 		internal UnicodeStringRecord4()
 		{
-			Tag((short)442);
+			Tag(442);
 		}
 
 		internal void WriteText(string A_0)
