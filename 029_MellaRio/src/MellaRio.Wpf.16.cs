@@ -65,20 +65,20 @@ internal partial struct RangeBounds : System.IComparable
     {
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         int num = 15;
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 108f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 108f) * -1f, num));
         stringBuilder.Append(FormatDetector.FormatCellAddress(FirstX, FirstY));
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 64f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 64f) * -1f, num));
         stringBuilder.Append(FormatDetector.FormatCellAddress(LastX, LastY));
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 9f) * -1f, num));
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((float)num * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 9f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(num * -1f, num));
         stringBuilder.Append(FirstX);
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 125f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 125f) * -1f, num));
         stringBuilder.Append(FirstY);
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 208f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 208f) * -1f, num));
         stringBuilder.Append(LastX);
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 147f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 147f) * -1f, num));
         stringBuilder.Append(LastY);
-        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b(((float)num + 278f) * -1f, num));
+        stringBuilder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b((num + 278f) * -1f, num));
         return stringBuilder.ToString();
     }
 
@@ -290,14 +290,14 @@ internal class SpokeStarShape : ShapeRenderer7
         for (int i = 0; i < 16; i++)
         {
             points[0] = new System.Drawing.PointF(
-                (float)(int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(i * 22.5)) * width / 2d),
-                (float)(int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(i * 22.5)) * height / 2d));
+                (int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(i * 22.5)) * width / 2d),
+                (int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(i * 22.5)) * height / 2d));
             points[2] = new System.Drawing.PointF(
-                (float)(int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians((i + 1) * 22.5)) * width / 2d),
-                (float)(int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians((i + 1) * 22.5)) * height / 2d));
+                (int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians((i + 1) * 22.5)) * width / 2d),
+                (int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians((i + 1) * 22.5)) * height / 2d));
             points[1] = new System.Drawing.PointF(
-                (float)(int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(11.25 + i * 22.5)) * innerWidth / 2d),
-                (float)(int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(11.25 + i * 22.5)) * innerHeight / 2d));
+                (int)(left + width / 2f + System.Math.Cos(AngleConverter3.ToRadians(11.25 + i * 22.5)) * innerWidth / 2d),
+                (int)(top + height / 2f + -System.Math.Sin(AngleConverter3.ToRadians(11.25 + i * 22.5)) * innerHeight / 2d));
             graphicsPath.AddLine(points[0], points[1]);
             graphicsPath.AddLine(points[1], points[2]);
         }
