@@ -256,7 +256,7 @@ internal partial class StyleRecord : PacketBase
 	/// <param name="context">The sheet context.</param>
 	internal StyleRecord(SheetContext context)
 	{
-		Tag((short)4164);
+		Tag(4164);
 		Size(4);
 		ReadFrom(context);
 	}
