@@ -408,7 +408,7 @@ internal class GuidedShape : ShapeRenderer4
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector2, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation, hidden and locked state are copied onto the renderer before Render, which
 		// draws using them.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.FlipHorizontal = Shape.getIsHidden();
 		renderer.FlipVertical = Shape.getIsLocked();
 		renderer.Draw(Canvas, Shape, coordinates);
