@@ -169,7 +169,7 @@ internal class FilterRecord : PacketBase
 {
 	internal FilterRecord()
 	{
-		Tag((short)2173);
+		Tag(2173);
 	}
 
 	internal void BuildPacket(int formatIndex, EntryCollection5 items)
@@ -178,7 +178,7 @@ internal class FilterRecord : PacketBase
 		// Total length is the 20-byte fixed header plus every entry's size from ComputeSize, so
 		// the buffer is allocated once before WriteItems fills it.
 		Size((short)(Size() + (short)ComputeSize(items)));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 125;
 		data[1] = 8;
 		Array.Copy(BitConverter.GetBytes((ushort)formatIndex), 0, data, 14, 2);
@@ -371,7 +371,7 @@ internal class ExtraFields : PacketBase
 {
 	internal ExtraFields()
 	{
-		Tag((short)65);
+		Tag(65);
 	}
 
 	/// <summary>
@@ -454,9 +454,9 @@ internal class BlockWriter : PacketBase
 	/// </summary>
 	internal BlockWriter(CellRangeCollection ranges)
 	{
-		Tag((short)229);
+		Tag(229);
 		Size((short)(ranges.Count * 8 + 2));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes((short)ranges.Count), data, 2);
 		int num = 0;
 		while (true)
@@ -480,9 +480,9 @@ internal class BlockWriter : PacketBase
 	/// </summary>
 	internal BlockWriter(CellRangeCollection ranges, int start, int end)
 	{
-		Tag((short)229);
+		Tag(229);
 		Size((short)((end - start) * 8 + 2));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes((short)(end - start)), data, 2);
 		int num = start;
 		while (true)
