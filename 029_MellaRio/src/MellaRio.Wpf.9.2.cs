@@ -49,8 +49,8 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 	private ushort m_patternColors;
 	private MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] m_formula1Tokens;
 	private MellaRio.Core.Parser.Biff_Records.Formula.Ptg[] m_formula2Tokens;
-	[FieldLayout(0, 1)]private byte m_formatType = (byte)0x01;
-	[FieldLayout(1, 1)]private byte m_comparisonOperator = (byte)0x01;
+	[FieldLayout(0, 1)]private byte m_formatType = 0x01;
+	[FieldLayout(1, 1)]private byte m_comparisonOperator = 0x01;
 	[FieldLayout(7, 2, MellaRio.Core.Parser.Biff_Records.TFieldType.Bit)]private bool m_noLeftBorder = true;
 	[FieldLayout(7, 3, MellaRio.Core.Parser.Biff_Records.TFieldType.Bit)]private bool m_noRightBorder = true;
 	[FieldLayout(7, 4, MellaRio.Core.Parser.Biff_Records.TFieldType.Bit)]private bool m_noTopBorder = true;
@@ -384,7 +384,7 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 
 	public ConditionalFormatRecord() : base()
 	{
-		m_options |= (uint)3720191;
+		m_options |= 3720191;
 	}
 
 	public ConditionalFormatRecord(System.IO.Stream stream, out int itemSize) : base(stream, out itemSize)
@@ -425,10 +425,10 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		ParseFontBlock(provider, ref offset);
 		ParseBorderBlock(provider, ref offset);
 		ParsePatternBlock(provider, ref offset);
-		m_formula1Data = new byte[(int)m_formula1Length];
+		m_formula1Data = new byte[m_formula1Length];
 		provider.ReadArray(offset, m_formula1Data);
 		offset += m_formula1Length;
-		m_formula2Data = new byte[(int)m_formula2Length];
+		m_formula2Data = new byte[m_formula2Length];
 		provider.ReadArray(offset, m_formula2Data);
 		m_formula1Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new MellaRio.Core.Parser.Biff_Records.ByteArrayDataProvider(m_formula1Data), (int)m_formula1Length, version);
 		m_formula2Tokens = MellaRio.Core.Spreadsheet.FormulaUtil.DecodeFormula((MellaRio.Core.Parser.Biff_Records.DataProvider)new MellaRio.Core.Parser.Biff_Records.ByteArrayDataProvider(m_formula2Data), (int)m_formula2Length, version);
@@ -497,9 +497,9 @@ internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffR
 		InfillFontBlock(provider, ref offset);
 		InfillBorderBlock(provider, ref offset);
 		InfillPatternBlock(provider, ref offset);
-		provider.WriteBytes(offset, m_formula1Data, 0, (int)m_formula1Length);
+		provider.WriteBytes(offset, m_formula1Data, 0, m_formula1Length);
 		offset += m_formula1Length;
-		provider.WriteBytes(offset, m_formula2Data, 0, (int)m_formula2Length);
+		provider.WriteBytes(offset, m_formula2Data, 0, m_formula2Length);
 		offset += m_formula2Length;
 	}
 
