@@ -19,7 +19,7 @@ internal class FileHeaderRecord : BiffRecord
 	{
 		this.data = new byte[25];
 		System.Array.Copy(System.BitConverter.GetBytes(track.channel), 0, this.data, 0, 4);
-		int velocity = (int)velocityMap[(object)track.Velocity()];
+		int velocity = (int)velocityMap[track.Velocity()];
 		System.Array.Copy(System.BitConverter.GetBytes(velocity), 0, this.data, 4, 4);
 		System.Array.Copy(System.BitConverter.GetBytes(track.Length()), 0, this.data, 8, 2);
 		byte flags = 0;
@@ -268,7 +268,7 @@ internal class ValueRecord : BiffRecord
 		}
 		switch (anchor)
 		{
-		case (AnchorType)0:
+		case 0:
 			this.data[1] = 3;
 			break;
 		case (AnchorType)1:
@@ -428,7 +428,7 @@ internal class Segment2
 		Segment2 segment = new Segment2();
 		segment.Text = text.Substring(start, end - start);
 		segment.Token = font;
-		segments.Add((object)segment);
+		segments.Add(segment);
 	}
 
 	private static void AddSegment(System.Collections.ArrayList segments, string text, int start, int end, int fontIndex, Workbook2 workbook)
@@ -462,6 +462,6 @@ internal class Segment2
 		{
 			segment.Token = null;
 		}
-		segments.Add((object)segment);
+		segments.Add(segment);
 	}
 }
