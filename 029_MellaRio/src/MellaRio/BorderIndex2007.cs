@@ -6,12 +6,12 @@ namespace MellaRio
     /// </summary>
     public enum BorderIndex2007
     {
-        left         =   (int)BordersLineType.EdgeLeft,
-        right        =   (int)BordersLineType.EdgeRight,
-        top          =   (int)BordersLineType.EdgeTop,
-        bottom       =   (int)BordersLineType.EdgeBottom,
-        diagonal     =   (int)BordersLineType.DiagonalUp,
-        none         =   (int)BordersLineType.DiagonalDown,
+        left         =   BordersLineType.EdgeLeft,
+        right        =   BordersLineType.EdgeRight,
+        top          =   BordersLineType.EdgeTop,
+        bottom       =   BordersLineType.EdgeBottom,
+        diagonal     =   BordersLineType.DiagonalUp,
+        none         =   BordersLineType.DiagonalDown,
         vertical     =   254,
         horizontal   =   255
     }
