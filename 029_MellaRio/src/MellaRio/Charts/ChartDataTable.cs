@@ -6,7 +6,7 @@ namespace MellaRio.Charts
     {
         #region Constructor
         internal ChartDataTable(ExcelObjectFactory parent, object found)
-              : base((IApplicationContext)parent, found)
+              : base(parent, found)
         {
 
         }
