@@ -7,8 +7,8 @@ namespace MellaRio.Charts
     public class ChartLegendEntry : XlsChartLegendEntry
     {
         #region Constructors
-        internal ChartLegendEntry(ExcelObjectFactory e, Object parent, int iIndex) : base((IApplicationContext)e, parent, iIndex) { }
-        internal ChartLegendEntry(ExcelObjectFactory e, Object parent, int iIndex, IList<Core.Parser.Biff_Records.BiffRecordRaw> arrRecords, ref int iCurrent) : base((IApplicationContext)e, parent, iIndex, arrRecords, ref iCurrent) { }
+        internal ChartLegendEntry(ExcelObjectFactory e, Object parent, int iIndex) : base(e, parent, iIndex) { }
+        internal ChartLegendEntry(ExcelObjectFactory e, Object parent, int iIndex, IList<Core.Parser.Biff_Records.BiffRecordRaw> arrRecords, ref int iCurrent) : base(e, parent, iIndex, arrRecords, ref iCurrent) { }
         #endregion
 
         #region Properties
