@@ -10,9 +10,9 @@ namespace MellaRio.Charts
     public partial class ChartPlotArea : XlsChartPlotArea
     {
         #region Constructors Internal
-        internal ChartPlotArea(ExcelObjectFactory e, Object parent) : base((IApplicationContext)e, parent) { }
-        internal ChartPlotArea(ExcelObjectFactory e, Object parent, ExcelChartType type) : base((IApplicationContext)e, parent, type) { }
-        internal ChartPlotArea(ExcelObjectFactory e, Object parent, IList<Core.Parser.Biff_Records.BiffRecordRaw> arrRecords, ref int iCurrent) : base((IApplicationContext)e, parent, arrRecords, ref iCurrent) { }
+        internal ChartPlotArea(ExcelObjectFactory e, Object parent) : base(e, parent) { }
+        internal ChartPlotArea(ExcelObjectFactory e, Object parent, ExcelChartType type) : base(e, parent, type) { }
+        internal ChartPlotArea(ExcelObjectFactory e, Object parent, IList<Core.Parser.Biff_Records.BiffRecordRaw> arrRecords, ref int iCurrent) : base(e, parent, arrRecords, ref iCurrent) { }
         #endregion
 
         #region Properties Public
