@@ -11,16 +11,16 @@ namespace MellaRio.Collections
     public class DataValidationCollection :XlsDataValidationCollection
     {
         internal DataValidationCollection(ExcelObjectFactory sheet, object owner)
-            : base((IApplicationContext)sheet, owner)
+            : base(sheet, owner)
         { }
 
         internal DataValidationCollection(ExcelObjectFactory sheet, object owner, ValueFlagsRecord records)
-            : base((IApplicationContext)sheet, owner, records)
+            : base(sheet, owner, records)
         { }
 
         internal DataValidationCollection(
             ExcelObjectFactory sheet, object owner, List<BiffRecordRaw> tempRecord, ref int n)
-            : base((IApplicationContext)sheet, owner, tempRecord, ref n)
+            : base(sheet, owner, tempRecord, ref n)
         { }
 
         /// <summary>
