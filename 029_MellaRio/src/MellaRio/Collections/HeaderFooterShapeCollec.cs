@@ -11,7 +11,7 @@ namespace MellaRio.Collections
     public class HeaderFooterShapeCollec : XlsHeaderFooterShapeCollection
     {
         internal HeaderFooterShapeCollec(ExcelObjectFactory application, object parent)
-            : base((IApplicationContext)application, parent)
+            : base(application, parent)
         {
 
         }
