@@ -41,7 +41,7 @@ namespace MellaRio.Collections
 
         IWorksheet IWorksheets.this[int index]
         {
-            get { return (IWorksheet)sheets[index]; }
+            get { return sheets[index]; }
         }
 
         IWorksheet IWorksheets.this[string name]
