@@ -231,7 +231,7 @@ namespace MellaRio.Charts
     public class ChartDataPointsCollection : XlsChartDataPointsCollection
     {
         internal ChartDataPointsCollection(ExcelObjectFactory application, object parent)
-            : base((IApplicationContext)application, parent)
+            : base(application, parent)
         {
         }
     }
