@@ -139,23 +139,23 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 throw new ArgumentNullException("records");
 
             records.Add((IRecordStorage)m_text.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             records.Add((IRecordStorage)(m_pos != null ? m_pos.Clone() : new ChartPosRecord()));
             if (m_fontx != null || m_font != null)
             {
                 ChartFontxRecord fontx = (ChartFontxRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartFontx);
                 fontx.FontIndex = (ushort)FontIndex;
-                records.Add((IRecordStorage)fontx);
+                records.Add(fontx);
             }
             if (m_alruns != null)
                 records.Add((IRecordStorage)m_alruns.Clone());
             ChartAIRecord ai = m_ai != null ? (ChartAIRecord)m_ai.Clone() : (ChartAIRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartAI);
-            records.Add((IRecordStorage)ai);
+            records.Add(ai);
             if (m_strText != null)
             {
                 ChartSeriesTextRecord seriesText = (ChartSeriesTextRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartSeriesText);
                 seriesText.SetText(m_strText);
-                records.Add((IRecordStorage)seriesText);
+                records.Add(seriesText);
             }
             foreach (BiffRecordRaw record in m_frameRecords)
                 records.Add((IRecordStorage)record.Clone());
@@ -163,7 +163,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 records.Add((IRecordStorage)m_link.Clone());
             foreach (BiffRecordRaw record in m_trailingRecords)
                 records.Add((IRecordStorage)record.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
         }
 
         internal void SetFont(IFont font)
