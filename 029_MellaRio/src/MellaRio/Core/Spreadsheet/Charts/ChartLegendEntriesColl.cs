@@ -42,7 +42,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
                 if ( !bValid )
                 {
-                    XlsChartSerie serie = (XlsChartSerie)series[0];
+                    XlsChartSerie serie = series[0];
                     return serie.PointNumber;
                 }
 
