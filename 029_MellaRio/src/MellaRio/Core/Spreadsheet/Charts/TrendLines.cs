@@ -370,7 +370,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             series.TrendErrorBarIndex++;
 
             ErrorBars.AddSeriesRecord(records, 0);
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
 
             ChartAIRecord ai = (ChartAIRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartAI);
             ai.SetLinkIndex(ChartAIRecord.LinkIndex.LinkToTitleOrText);
@@ -400,8 +400,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             byte[] data = GetTrendRecordData();
             trend.SetRawData(data);
             trend.Length = data.Length;
-            records.Add((IRecordStorage)trend);
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(trend);
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
 
             if (m_label != null && (m_displayEquation || m_displayRSquared))
             {
