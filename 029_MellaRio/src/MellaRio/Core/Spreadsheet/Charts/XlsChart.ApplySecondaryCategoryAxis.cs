@@ -40,13 +40,13 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
 
             XlsChartDataPoint defaultDataPoint = (XlsChartDataPoint)serie.DataPoints.DefaultDataPoint;
-            XlsChartSerieDataFormat dataFormat = (XlsChartSerieDataFormat)defaultDataPoint.DataFormat;
+            XlsChartSerieDataFormat dataFormat = defaultDataPoint.DataFormat;
 
             IChartBorder border = dataFormat.LineProperties;
             border.Pattern = ChartLinePatternType.None;
             border.Weight = ChartLineWeightType.Hairline;
 
-            dataFormat.PieFormat.SetFormatIndex((ushort)0);
+            dataFormat.PieFormat.SetFormatIndex(0);
 
             ChartMarkerFormat2 formatProperties = dataFormat.MarkerFormat;
             formatProperties.SetMarkerType(ChartMarkerType.DowJones);
@@ -68,8 +68,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
             int count = oldSeries.Count;
             for (int i = 0; i < count; i++)
             {
-                XlsChartSerie newSerie = (XlsChartSerie)chartSeries.Add();
-                XlsChartSerie oldSerie = (XlsChartSerie)oldSeries[i];
+                XlsChartSerie newSerie = chartSeries.Add();
+                XlsChartSerie oldSerie = oldSeries[i];
                 newSerie.Values = oldSerie.Values;
                 IXLSRange bubbles = oldSerie.Bubbles;
                 if (bubbles != null)
@@ -241,15 +241,15 @@ namespace MellaRio.Core.Spreadsheet.Charts
             ExcelChartType chartType = ChartType;
             if (chartType == ExcelChartType.Pie3D || chartType == ExcelChartType.Pie3DExploded)
             {
-                chart3D.Rotation = (ushort)0;
+                chart3D.Rotation = 0;
                 chart3D.ClusterLayout = false;
                 chart3D.HasFloor = false;
             }
             else if (chartType == ExcelChartType.SurfaceContour || chartType == ExcelChartType.SurfaceContourNoColor)
             {
-                chart3D.Rotation = (ushort)0;
-                chart3D.Elevation = (short)90;
-                chart3D.Perspective = (ushort)0;
+                chart3D.Rotation = 0;
+                chart3D.Elevation = 90;
+                chart3D.Perspective = 0;
             }
             return chart3D;
         }
@@ -294,7 +294,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return null;
             }
 
-            XlsChartSerie serie = (XlsChartSerie)Series[0];
+            XlsChartSerie serie = Series[0];
             IXLSRange valRange = serie.Values;
             IXLSRange titleRange = serie.GetSerieNameRange();
             IXLSRange bubbleRange = serie.Bubbles;
@@ -384,7 +384,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return;
             }
 
-            XlsChartSerie serie = (XlsChartSerie)Series[0];
+            XlsChartSerie serie = Series[0];
             if (serie.IsDefaultName)
             {
                 return;
