@@ -378,8 +378,8 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 if (chartAreaProps == null)
                 {
                     chartAreaProps = (ChartPosRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartPos);
-                    chartAreaProps.Options = (ushort)2;
-                    chartAreaProps.PosType = (ushort)2;
+                    chartAreaProps.Options = 2;
+                    chartAreaProps.PosType = 2;
                 }
 
                 return chartAreaProps;
@@ -434,7 +434,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             {
                 if (chartSeries.Count == 0)
                     throw new ApplicationException("There is no valid format");
-                XlsChartSerie serie = (XlsChartSerie)chartSeries[0];
+                XlsChartSerie serie = chartSeries[0];
                 return serie.GetCommonSerieFormat();
             }
         }
