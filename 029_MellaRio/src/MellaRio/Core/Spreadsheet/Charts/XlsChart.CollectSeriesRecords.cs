@@ -159,9 +159,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
             for (int i = 0, len = this.chartRecords.Count; i < len; i++)
             {
                 int seriesIndex = this.FindSeriesParentIndex(this.chartRecords, i);
-                XlsChartSerie item = (XlsChartSerie)chartSeries[seriesIndex];
+                XlsChartSerie item = chartSeries[seriesIndex];
                 ChartSerieFontSettings trendLines = (ChartSerieFontSettings)item.TrendLines;
-                TrendLineWriter parser = new TrendLineWriter((IApplicationContext)this.ReservedHandle, trendLines, this.chartRecords, ref i, out XlsChartLegendEntry entry);
+                TrendLineWriter parser = new TrendLineWriter(this.ReservedHandle, trendLines, this.chartRecords, ref i, out XlsChartLegendEntry entry);
                 trendLines.SetLegendEntryWriter(parser);
                 if (entries != null && entry != null)
                 {
@@ -366,20 +366,20 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             SiIndexRecord index = (SiIndexRecord)RecordFactory.CreateRecord(TBIFFRecord.ChartSiIndex);
 
-            index.Count = (ushort)2;
+            index.Count = 2;
             records.Add(index);
 
             SerializeSeriesRange(records, 2);
             SerializeReservedRecords(records);
 
             index = (SiIndexRecord)index.Clone();
-            index.Count = (ushort)1;
+            index.Count = 1;
             records.Add(index);
 
             SerializeSeriesRange(records, 1);
 
             index = (SiIndexRecord)index.Clone();
-            index.Count = (ushort)3;
+            index.Count = 3;
             records.Add(index);
             SerializeSeriesRange(records, 3);
         }
@@ -396,7 +396,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             for (int i = 0; i < Series.Count; i++)
             {
-                serie = (XlsChartSerie)Series[i];
+                serie = Series[i];
 
                 int index = 0;
                 CellRange[] cells = serie.Values.Cells;
