@@ -230,7 +230,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             records.Add((BiffRecordRaw)pos.Clone());
             fontRecord = (ChartFontxRecord)fontRecord.Clone();
-            records.Add((BiffRecordRaw)fontRecord);
+            records.Add(fontRecord);
             records.Add((BiffRecordRaw)linkRecord.Clone());
             records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
 
@@ -411,7 +411,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 ((XlsChartSerie)serie).ValueRangeChanged += new XlsEventHandler(this.OnRangeChanged);
             }
 
-            ApplyDefaultDataPointFormat((XlsChartSerie)Series[cnt - 1]);
+            ApplyDefaultDataPointFormat(Series[cnt - 1]);
         }
 
         /// <summary>
@@ -437,7 +437,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 ((XlsChartSerie)serie).ValueRangeChanged += new XlsEventHandler(this.OnRangeChanged);
             }
 
-            ApplyDefaultDataPointFormat((XlsChartSerie)Series[cnt - 1]);
+            ApplyDefaultDataPointFormat(Series[cnt - 1]);
         }
 
         /// <summary>
@@ -458,13 +458,13 @@ namespace MellaRio.Core.Spreadsheet.Charts
             int i;
             XlsChartSerie serie;
 
-            serie = (XlsChartSerie)chartSeries.Add();
+            serie = chartSeries.Add();
             serie.Values = dataRange[startRow, startColumn, lastRow, startColumn];
             serie.Number = cnt -1;
             serie.ValueRangeChanged += new XlsEventHandler(this.OnRangeChanged);
             for(i = 1; i < cnt; i++)
             {
-                serie = (XlsChartSerie)chartSeries.Add();
+                serie = chartSeries.Add();
                 serie.Values = dataRange[startRow + i, startColumn, lastRow + i, startColumn];
                 serie.Number = i - 1;
                 serie.ChartGroup = 1;
@@ -472,7 +472,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
             if (cnt == 4)
             {
-                ApplyDefaultDataPointFormat((XlsChartSerie)chartSeries[3]);
+                ApplyDefaultDataPointFormat(chartSeries[3]);
             }
 
             ApplySecondaryCategoryAxis();
@@ -497,13 +497,13 @@ namespace MellaRio.Core.Spreadsheet.Charts
             int i;
             XlsChartSerie serie;
 
-            serie = (XlsChartSerie)chartSeries.Add();
+            serie = chartSeries.Add();
             serie.Values = dataRange[startRow, startColumn, lastRow, startColumn];
             serie.Number = cnt - 1;
             serie.ValueRangeChanged += new XlsEventHandler(this.OnRangeChanged);
             for(i = 1; i < cnt; i++)
             {
-                serie = (XlsChartSerie)chartSeries.Add();
+                serie = chartSeries.Add();
                 serie.Values = dataRange[startRow, startColumn + i, lastRow, startColumn + i];
                 serie.Number = i - 1;
                 serie.ChartGroup = 1;
@@ -512,7 +512,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
             if (cnt == 4)
             {
-                ApplyDefaultDataPointFormat((XlsChartSerie)chartSeries[3]);
+                ApplyDefaultDataPointFormat(chartSeries[3]);
             }
 
             ApplySecondaryCategoryAxis();
