@@ -205,7 +205,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 nBeginCount = hash[nBeginCount];
             }
 
-            XlsChartSerie serie = (XlsChartSerie)chartSeries[nBeginCount];
+            XlsChartSerie serie = chartSeries[nBeginCount];
             if (serie != null)
             {
                 serie.ParseErrorBars(serieRecList);
@@ -401,7 +401,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
                     if (seriesIndex < chartSeries.Count)
                     {
-                        XlsChartSerie serie = (XlsChartSerie)chartSeries[seriesIndex];
+                        XlsChartSerie serie = chartSeries[seriesIndex];
                         XlsChartDataPoint point = (XlsChartDataPoint)serie.DataPoints[pointIndex];
                         point.SetDataLabels(newText);
                     }
