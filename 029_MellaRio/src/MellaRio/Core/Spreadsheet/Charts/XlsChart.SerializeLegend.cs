@@ -345,7 +345,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     ExcelChartType oldType = ChartType;
                     dataRange = value;
                     BindChartDataRange(oldType);
-                    XlsChartSerie oneSeries = (XlsChartSerie)chartSeries[0];
+                    XlsChartSerie oneSeries = chartSeries[0];
                     if(oneSeries.NumRefFormula != null || oneSeries.StrRefFormula != null)
                     {
                         oneSeries.NumRefFormula = null;
