@@ -364,7 +364,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
                 List<BiffRecordRaw> list = pair.Value;
 
-                XlsChartSerie series = (XlsChartSerie)chartSeries[index];
+                XlsChartSerie series = chartSeries[index];
 
                 series.ParseErrorBars(list);
             }
