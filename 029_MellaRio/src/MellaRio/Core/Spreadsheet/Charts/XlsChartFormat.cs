@@ -841,7 +841,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         internal void Serialize(RecordArrayList records)
         {
             records.Add((IRecordStorage)m_chartFormat.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             records.Add((IRecordStorage)m_typeRecord.Clone());
             AddOtherRecords(records, 0);
             if (m_seriesList != null)
@@ -869,7 +869,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (m_dataFormat != null)
                 m_dataFormat.__n5feceb66ffc86f38d952786c(records);
             AddOtherRecords(records, 2);
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
         }
 
         private void AddOtherRecords(RecordArrayList records, int place)
@@ -1238,12 +1238,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
         internal void Serialize(RecordArrayList records)
         {
             records.Add((IRecordStorage)m_record.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             m_border.Serialize(records);
             m_interior.Serialize(records);
             foreach (BiffRecordRaw record in m_otherRecords)
                 records.Add((IRecordStorage)record.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
         }
 
         internal XlsChartDropBar Clone(object parent)
