@@ -183,12 +183,12 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 throw new ArgumentNullException("records");
 
             records.Add((IRecordStorage)m_frame.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             LineProperties.Serialize(records);
             Interior.Serialize(records);
             foreach (BiffRecordRaw record in m_otherRecords)
                 records.Add((IRecordStorage)record.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
         }
 
         internal void ParsePlotFormat(IList<IRecordStorage> records)
