@@ -122,9 +122,9 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             if (m_textArea != null)
             {
-                list.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+                list.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
                 m_textArea.SerializeDataToList(list);
-                list.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+                list.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
             }
         }
         #endregion
