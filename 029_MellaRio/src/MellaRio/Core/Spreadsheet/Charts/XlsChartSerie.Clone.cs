@@ -44,7 +44,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 series.nameRange = ((ICombinedRange)this.nameRange).Clone(series, newNames, series.workbook);
 
             if (m_dataPoints != null)
-                series.m_dataPoints = (XlsChartDataPointsCollection)m_dataPoints.Clone(series, series.workbook, fontIndexes, newNames);
+                series.m_dataPoints = m_dataPoints.Clone(series, series.workbook, fontIndexes, newNames);
 
             series.chartGroupValue = this.chartGroupValue;
             series.chartGroupNumber = this.chartGroupNumber;
