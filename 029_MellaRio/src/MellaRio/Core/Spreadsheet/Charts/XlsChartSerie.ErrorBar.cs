@@ -278,7 +278,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			XlsChartSerieDataFormat dataPoint = new MellaRio.Charts.ChartSerieDataFormat((ExcelObjectFactory)this.ReservedHandle, this);
 
 			// no pointnumber
-			dataPoint.DataFormat.SetPoint((ushort)0xFFFF);
+			dataPoint.DataFormat.SetPoint(0xFFFF);
 			ApplyDataFormat(dataPoint);
             
             serieLabels = new ChartSerieFontSettings(this.ReservedHandle, this);
