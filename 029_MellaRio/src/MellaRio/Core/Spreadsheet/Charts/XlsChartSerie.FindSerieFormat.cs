@@ -39,7 +39,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			XlsChartFormat commonFormat = null;
 			for (int index = 0, maxindex = chartSeries.Count; index < maxindex; ++index)
 			{
-				XlsChartSerie currentSerie = (XlsChartSerie)chartSeries[index];
+				XlsChartSerie currentSerie = chartSeries[index];
 				int currentGroup = currentSerie.ChartGroup;
 
 				//Skip a serie group that was already checked
