@@ -250,7 +250,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			FillLineTypeMap(dictionary);
 			format.ccw(dictionary[type], false);
 			XlsChartDataPoint xlsChartDataPoint = (XlsChartDataPoint)DataPoints.DefaultDataPoint;
-			((XlsChartSerieDataFormat)xlsChartDataPoint.DataFormat).ChangeLineDataFormat(type);
+			xlsChartDataPoint.DataFormat.ChangeLineDataFormat(type);
 		}
 
 		private void FillLineTypeMap(Dictionary<ExcelChartType, ExcelChartType> map)
