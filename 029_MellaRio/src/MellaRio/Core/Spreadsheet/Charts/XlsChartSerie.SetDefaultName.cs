@@ -200,7 +200,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 
             if (datFormatRecord.BarType == BaseFormatType.Circle)
             {
-                if ((int)datFormatRecord.BarTopType == 0)
+                if (datFormatRecord.BarTopType == 0)
                 {
                     strName = "_flat";
                 }
@@ -213,7 +213,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     strName += "";
                 }
             }
-            else if ((int)datFormatRecord.BarTopType != 0)
+            else if (datFormatRecord.BarTopType != 0)
             {
                 strName = "";
                 if (record.IsHorizontalBar)
