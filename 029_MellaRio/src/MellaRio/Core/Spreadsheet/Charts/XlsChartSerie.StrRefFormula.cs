@@ -201,10 +201,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
             ChartAIRecord bridge = this.linkLookup[ChartAIRecord.LinkIndex.LinkToValues];
             WriteLinkRange(bridge, valuesRange, ChartAIRecord.ReferenceType.EnteredDirectly);
             if (valuesRange != null)
-                bridge.SetFlags((ushort)2);
+                bridge.SetFlags(2);
             if (valueRecords.Count != 0)
             {
-                bridge.AddRecord((Ptg[])null);
+                bridge.AddRecord(null);
                 bridge.AddRecord(ChartAIRecord.ReferenceType.EnteredDirectly);
             }
             storage.Add((BiffRecordRaw)bridge.Clone());
@@ -213,7 +213,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             WriteLinkRange(bridge, categoriesRange, ChartAIRecord.ReferenceType.DefaultCategories);
             if (categoryRecords.Count != 0)
             {
-                bridge.AddRecord((Ptg[])null);
+                bridge.AddRecord(null);
                 bridge.AddRecord(ChartAIRecord.ReferenceType.EnteredDirectly);
             }
             storage.Add((BiffRecordRaw)bridge.Clone());
@@ -222,7 +222,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             WriteLinkRange(bridge, bubblesRange, ChartAIRecord.ReferenceType.EnteredDirectly);
             if (bubbleRecords.Count != 0)
             {
-                bridge.AddRecord((Ptg[])null);
+                bridge.AddRecord(null);
                 bridge.AddRecord(ChartAIRecord.ReferenceType.EnteredDirectly);
             }
             storage.Add((BiffRecordRaw)bridge.Clone());
@@ -235,7 +235,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 if (references == null)
                 {
                     serie.AddRecord(refType);
-                    serie.AddRecord((Ptg[])null);
+                    serie.AddRecord(null);
                     return;
                 }
                 serie.AddRecord(ChartAIRecord.ReferenceType.Worksheet);
@@ -346,7 +346,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                     if (legendColl.Contains(iTemp))
                     {
                         XlsChartLegendEntry xlsLE = (XlsChartLegendEntry)legendColl[iTemp];
-                        xlsLE.WriteRecords((IList<IRecordStorage>)storage);
+                        xlsLE.WriteRecords(storage);
                     }
                     iTemp++;
                 }
@@ -356,7 +356,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             if (!legendColl.Contains(Index))
                 return;
             XlsChartLegendEntry xlsLegendEntry = (XlsChartLegendEntry)legendColl[Index];
-            xlsLegendEntry.WriteRecords((IList<IRecordStorage>)storage);
+            xlsLegendEntry.WriteRecords(storage);
         }
 
         private void WriteSeriesText(RecordArrayList storage)
@@ -374,7 +374,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
             }
             else
             {
-                titleOrText1.AddRecord((Ptg[])null);
+                titleOrText1.AddRecord(null);
                 titleOrText1.AddRecord(ChartAIRecord.ReferenceType.EnteredDirectly);
             }
             storage.Add((BiffRecordRaw)titleOrText1.Clone());
