@@ -339,7 +339,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                         throw new NotSupportedException("Y error bars do not exist on 3D charts");
 
                     if (yErrorBars == null)
-                        yErrorBars = new ErrorBars((IApplicationContext)(ExcelObjectFactory)ReservedHandle, this, true);
+                        yErrorBars = new ErrorBars((ExcelObjectFactory)ReservedHandle, this, true);
                 }
                 else
                 {
@@ -373,7 +373,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                         throw new NotSupportedException("X error bars do not exist on Line charts");
 
                     if (xErrorBars == null)
-                        xErrorBars = new ErrorBars((IApplicationContext)(ExcelObjectFactory)ReservedHandle, this, false);
+                        xErrorBars = new ErrorBars((ExcelObjectFactory)ReservedHandle, this, false);
                 }
                 else
                 {
