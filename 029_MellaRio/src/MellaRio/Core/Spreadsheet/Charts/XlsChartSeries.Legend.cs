@@ -737,13 +737,13 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 throw new ArgumentNullException("records");
 
             records.Add((IRecordStorage)m_legend.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.Begin));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.Begin));
             records.Add((IRecordStorage)(m_pos != null ? m_pos.Clone() : RecordFactory.CreateRecord(TBIFFRecord.ChartPos)));
             if (m_textArea != null)
                 m_textArea.SerializeDataToList(records);
             foreach (BiffRecordRaw record in m_otherRecords)
                 records.Add((IRecordStorage)record.Clone());
-            records.Add((IRecordStorage)RecordFactory.CreateRecord(TBIFFRecord.End));
+            records.Add(RecordFactory.CreateRecord(TBIFFRecord.End));
         }
 
         public XlsChartLegend Clone(object parent, Dictionary<int, int> dicFontIndexes, Dictionary<string, string> dicNewSheetNames)
