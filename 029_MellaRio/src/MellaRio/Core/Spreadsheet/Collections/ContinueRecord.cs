@@ -7,7 +7,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		internal ContinueRecord()
 		{
-			Tag((short)77);
+			Tag(77);
 		}
 
 		internal void SetPayload(byte[] payload)
