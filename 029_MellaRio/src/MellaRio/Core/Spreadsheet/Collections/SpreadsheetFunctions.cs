@@ -152,18 +152,18 @@ using MellaRio.Converter;
 				num2 = A_0;
 				num3 = A_1 + (A_1 - A_0);
 			}
-			double num4 = (num3 - num2) / (double)num;
+			double num4 = (num3 - num2) / num;
 			double num5 = num4 / 3.0;
 			double num6 = this.NormalDensity(num2, A_1, A_2) + this.NormalDensity(num3, A_1, A_2);
 			double num7 = 0.0;
 			for (int num8 = 1; num8 < num; num8 += 2)
 			{
-				num7 += 4.0 * this.NormalDensity(num2 + (double)num8 * num4, A_1, A_2);
+				num7 += 4.0 * this.NormalDensity(num2 + num8 * num4, A_1, A_2);
 			}
 			double num9 = 0.0;
 			for (int i = 2; i < num; i += 2)
 			{
-				num9 += 2.0 * this.NormalDensity(num2 + (double)i * num4, A_1, A_2);
+				num9 += 2.0 * this.NormalDensity(num2 + i * num4, A_1, A_2);
 			}
 			double num10 = num5 * (num6 + num9 + num7);
 			double num11 = num10;
@@ -172,12 +172,12 @@ using MellaRio.Converter;
 				num *= 2;
 				num9 += num7 / 2.0;
 				num7 = 0.0;
-				num4 = (num3 - num2) / (double)num;
+				num4 = (num3 - num2) / num;
 				for (int j = 0; j < num; j++)
 				{
 					if (j % 2 == 1)
 					{
-						num7 += this.NormalDensity(num2 + num4 * (double)j, A_1, A_2);
+						num7 += this.NormalDensity(num2 + num4 * j, A_1, A_2);
 					}
 				}
 				num7 = 4.0 * num7;
