@@ -8,7 +8,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	{
 		internal UnicodeStringRecord2(RecordContext context, string text)
 		{
-			Tag((short)4109);
+			Tag(4109);
 			this.context = context;
 			if (text == null || text == "")
 			{
@@ -23,7 +23,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 				}
 				byte[] bytes = Encoding.Unicode.GetBytes(text);
 				Size((short)(4 + bytes.Length));
-				Data = new byte[(int)Size()];
+				Data = new byte[Size()];
 				Data[2] = (byte)text.Length;
 				Data[3] = 1;
 				Array.Copy(bytes, 0, Data, 4, bytes.Length);
