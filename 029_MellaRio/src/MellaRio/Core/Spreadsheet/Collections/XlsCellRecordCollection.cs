@@ -18,7 +18,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             : base(application, parent)
         {
             sheet = FindParent(typeof(XlsWorksheet), true) as XlsWorksheet;
-            owner = sheet != null ? (IInternalWorksheet)sheet : parent as IInternalWorksheet;
+            owner = sheet != null ? sheet : parent as IInternalWorksheet;
         }
 
         internal CellBlock2 Table
