@@ -60,7 +60,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
                     throw new ArgumentException("Cannot remove all sheets from workbook.");
                 }
                 IChart chart = this.hash[name];
-                base.Remove((IChart)chart);
+                base.Remove(chart);
                 this.workbook.Objects.RemoveAt(((XlsChart)chart).RealIndex);
                 return chart;
             }
