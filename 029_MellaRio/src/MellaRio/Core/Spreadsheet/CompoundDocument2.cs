@@ -196,8 +196,8 @@ namespace MellaRio.Core.Spreadsheet
                 return 4294967294u;
             }
             bool useMainStream = this.header.IsMiniStream(source.Length) || forceMainStream;
-            UIntList table = useMainStream ? (UIntList)this.sectorTable : this.miniFat;
-            System.IO.Stream target = useMainStream ? this.baseStream : (System.IO.Stream)this.miniStream;
+            UIntList table = useMainStream ? this.sectorTable : this.miniFat;
+            System.IO.Stream target = useMainStream ? this.baseStream : this.miniStream;
             int sectorSize = useMainStream ? 512 : 64;
             uint startSector = SectorAlignment.OffsetToSector(target.Position, useMainStream);
             source.Position = 0L;
@@ -244,7 +244,7 @@ namespace MellaRio.Core.Spreadsheet
         private System.IO.MemoryStream ReadStream(uint startSector, int length, int maxLength, bool forceMainStream)
         {
             maxLength = System.Math.Min(length, maxLength);
-            bool useMainStream = forceMainStream ? true : this.header.IsMiniStream((long)length);
+            bool useMainStream = forceMainStream ? true : this.header.IsMiniStream(length);
             if (!useMainStream)
             {
                 DirectoryEntry2 rootEntry = this.directory[0u];
@@ -257,14 +257,14 @@ namespace MellaRio.Core.Spreadsheet
                     return new System.IO.MemoryStream();
                 }
             }
-            UIntList table = useMainStream ? (UIntList)this.sectorTable : this.miniFat;
-            System.IO.Stream source = useMainStream ? this.baseStream : (System.IO.Stream)this.miniStream;
-            if ((long)maxLength > source.Length)
+            UIntList table = useMainStream ? this.sectorTable : this.miniFat;
+            System.IO.Stream source = useMainStream ? this.baseStream : this.miniStream;
+            if (maxLength > source.Length)
             {
                 throw new System.InvalidOperationException("Invalid stream size.");
             }
             System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(maxLength);
-            memoryStream.SetLength((long)maxLength);
+            memoryStream.SetLength(maxLength);
             int sectorSize = useMainStream ? 512 : 64;
             int offset = 0;
             long position = source.Position;
