@@ -13,7 +13,7 @@ namespace MellaRio.Core.Spreadsheet.Excel.Record
 
         internal DoubleRecordEncoder()
         {
-            this.Tag((short)0x101F);
+            this.Tag(0x101F);
             this.Size(42);
             data = new byte[42];
             data[40] = 0x1F;
