@@ -158,7 +158,7 @@ namespace MellaRio.Core.Spreadsheet
             if (ParseCellRange(formula, isR1C1, out firstRow, out firstColumn, out lastRow, out lastColumn))
             {
                 token = AreaPtg.TokenFromAreaIndex(ResolveArgumentCount(typeof(AreaPtg), 0, functionInfo, level, options));
-                return CreatePtg(token, row, column, firstRow, firstColumn, lastRow, lastColumn, isR1C1, (IWorkbook)bayu);
+                return CreatePtg(token, row, column, firstRow, firstColumn, lastRow, lastColumn, isR1C1, bayu);
             }
 
             if (IsCell(formula, isR1C1, out firstRow, out firstColumn))
@@ -185,11 +185,11 @@ namespace MellaRio.Core.Spreadsheet
                 return CreatePtg(token, new object[] { row, column, sheetIndex, firstRow, firstColumn, isR1C1 });
             }
 
-            if (IsNameDefined(formula, (IWorkbook)bayu, sheet))
+            if (IsNameDefined(formula, bayu, sheet))
             {
                 token = NameToken.GetNameToken(ResolveArgumentCount(typeof(NameToken), 0, functionInfo, level, options));
                 if (sheet == null)
-                    return CreatePtg(token, formula, (IWorkbook)bayu);
+                    return CreatePtg(token, formula, bayu);
                 return CreatePtg(token, new object[] { formula, bayu, sheet });
             }
 
@@ -214,7 +214,7 @@ namespace MellaRio.Core.Spreadsheet
 
             bayu.Names.Add(formula);
             token = NameToken.GetNameToken(ResolveArgumentCount(typeof(NameToken), 0, functionInfo, level, options));
-            return CreatePtg(token, formula, (IWorkbook)bayu);
+            return CreatePtg(token, formula, bayu);
         }
 
         private static string UnquoteSheetName(string name)
