@@ -289,7 +289,7 @@ namespace MellaRio.Core.Spreadsheet
                 paramIndex++;
             }
 
-            tokens.Add((Ptg)function);
+            tokens.Add(function);
             return tokens.ToArray();
         }
         #endregion
