@@ -133,7 +133,7 @@ namespace MellaRio.Core.Spreadsheet
                 tokens.Add(CreatePtg(FormulaToken.tAttr, new object[] { iSkipType, 3 }));
             }
 
-            tokens.Add((Ptg)function);
+            tokens.Add(function);
             return tokens.ToArray();
         }
 
@@ -201,7 +201,7 @@ namespace MellaRio.Core.Spreadsheet
                     argOptions, iCurrentRow, iCurrentCol));
             }
 
-            tokens.Add((Ptg)function);
+            tokens.Add(function);
             return tokens.ToArray();
         }
 
