@@ -148,7 +148,7 @@ namespace MellaRio
     public class VPageBreak : MellaRio.Core.Spreadsheet.XlsVPageBreak
     {
         internal VPageBreak(ExcelObjectFactory worksheetBase, object parent, VerticalPageBreaksRecord.PageBreakEntry vPageBreak)
-            : base((IApplicationContext)worksheetBase, parent, vPageBreak)
+            : base(worksheetBase, parent, vPageBreak)
         {
         }
     }
