@@ -291,7 +291,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             foreach (var item_loopVariable in InnerList)
             {
                 item = (XlsPivotTable)item_loopVariable;
-                yield return (object)item;
+                yield return item;
             }
         }
 	}
