@@ -165,7 +165,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 		}
 		
 		// A set of property flags.
-		private ushort option = (ushort)(ApplyToSidesFlag | ApplyToFrontFlag | ApplyToEndFlag);
+		private ushort option = (ApplyToSidesFlag | ApplyToFrontFlag | ApplyToEndFlag);
 		// Fill geometry
 		FillPictureType type;
 		// Stretch multiplier 
