@@ -346,7 +346,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         {
             if (_fill == null && Array.IndexOf(s_fillOptions, option.Id) >= 0)
             {
-                _fill = new XlsShapeFill((IApplicationContext)(ExcelObjectFactory)ReservedHandle, this);
+                _fill = new XlsShapeFill((ExcelObjectFactory)ReservedHandle, this);
             }
 
             if (_fill == null)
@@ -493,7 +493,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             }
             else
                 return Color.FromArgb(0, (int)bytes[0], (int)bytes[1],
-                    (int)bytes[2]);
+                    bytes[2]);
         }
 
         internal string ReadString(OptionTable.OptionEntry option)
@@ -846,7 +846,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
                 if (_fill == null)
                 {
-                    _fill = new XlsShapeFill((IApplicationContext)(ExcelObjectFactory)ReservedHandle, this);
+                    _fill = new XlsShapeFill((ExcelObjectFactory)ReservedHandle, this);
                 }
 
                 return _fill;
@@ -1469,7 +1469,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
             if (_fill != null)
             {
                 RemoveFillOptions(options);
-                options = (OptionTable)_fill.SerializeOptions(options);
+                options = _fill.SerializeOptions(options);
             }
 
             if (m_bSupportOptions && _lineFormat != null)
@@ -1621,11 +1621,11 @@ namespace MellaRio.Core.Spreadsheet.Shapes
 
         private void CreateFillLineRecords(OptionTable options)
         {
-            _fill = new XlsShapeFill((IApplicationContext)(ExcelObjectFactory)ReservedHandle, this);
-            ((XlsShapeFill)_fill).Visible = false;
+            _fill = new XlsShapeFill((ExcelObjectFactory)ReservedHandle, this);
+            _fill.Visible = false;
 
             _lineFormat = new XlsShapeLineFormat((ExcelObjectFactory)ReservedHandle, this);
-            ((XlsShapeLineFormat)_lineFormat).Visible = false;
+            _lineFormat.Visible = false;
 
             m_bUpdateLineFill = true;
 
@@ -1697,11 +1697,11 @@ namespace MellaRio.Core.Spreadsheet.Shapes
                 {
                     if (sourceShape._fill != null)
                     {
-                        _fill = (XlsShapeFill)sourceShape._fill.Clone(this);
+                        _fill = sourceShape._fill.Clone(this);
                     }
                     if (sourceShape._lineFormat != null)
                     {
-                        _lineFormat = (XlsShapeLineFormat)sourceShape._lineFormat.Clone(this);
+                        _lineFormat = sourceShape._lineFormat.Clone(this);
                     }
                 }
             }
