@@ -46,7 +46,7 @@ namespace MellaRio.Core.Spreadsheet
             metricsFound = false;
 
             using (var bitmap = new Bitmap(1, 1))
-            using (var graphics = Graphics.FromImage((Image)bitmap))
+            using (var graphics = Graphics.FromImage(bitmap))
             {
                 dpix = (int)graphics.DpiX;
                 dpiy = (int)graphics.DpiY;
@@ -147,7 +147,7 @@ namespace MellaRio.Core.Spreadsheet
                     else
                         pointToPixel = 1;
 
-                    using (var fontTemp = new System.Drawing.Font(fontName, (float)pointToPixel, fontStyle))
+                    using (var fontTemp = new System.Drawing.Font(fontName, pointToPixel, fontStyle))
                         columnWidth2 = StringUtil.MeasureSampleTextWidth(graphics, fontTemp);
                 }
             }
