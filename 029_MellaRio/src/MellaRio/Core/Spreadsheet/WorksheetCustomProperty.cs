@@ -71,7 +71,7 @@ namespace MellaRio.Core.Spreadsheet
             if (records == null)
                 throw new ArgumentNullException("records");
 
-            records.Add((IRecordStorage)m_property);
+            records.Add(m_property);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace MellaRio.Core.Spreadsheet
         public object Clone()
         {
             WorksheetCustomProperty clone = (WorksheetCustomProperty)MemberwiseClone();
-            clone.m_property = (CustomPropertyRecord)ArrayCloner.CloneObject((ICloneable)m_property);
+            clone.m_property = (CustomPropertyRecord)ArrayCloner.CloneObject(m_property);
 
             return clone;
         }
