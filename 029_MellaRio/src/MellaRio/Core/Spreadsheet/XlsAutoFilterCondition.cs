@@ -56,13 +56,13 @@ namespace MellaRio.Core.Spreadsheet
 				{
 				    if (m_autoFilters[i].FirstCondition.DataType == FilterDataType.MatchAllBlanks || m_autoFilters[i].SecondCondition.DataType == FilterDataType.MatchAllBlanks)
                     {
-                        m_filter = (XlsAutoFilter)m_autoFilters[i];
+                        m_filter = m_autoFilters[i];
                         m_filter.EnabledFilter();
                         m_filter.SetOrCreateCondition(FilterConditionType.Equal, m_dataType, string.Empty, i);
                     }
                     if (m_autoFilters[i].FirstCondition.DataType == FilterDataType.MatchAllNonBlanks || m_autoFilters[i].SecondCondition.DataType == FilterDataType.MatchAllNonBlanks)
                     {
-                        m_filter = (XlsAutoFilter)m_autoFilters[i];
+                        m_filter = m_autoFilters[i];
                         m_filter.EnabledFilter();
                         m_filter.SetOrCreateCondition(FilterConditionType.NotEqual, m_dataType, string.Empty, i);
                     }
@@ -108,13 +108,13 @@ namespace MellaRio.Core.Spreadsheet
                     strCondition = m_str;
 					if (m_autoFilters[i].FirstCondition.String == m_str && m_autoFilters[i].FirstCondition.DataType == m_dataType)
 					{
-					    m_filter = (XlsAutoFilter)m_autoFilters[i];
+					    m_filter = m_autoFilters[i];
 					    m_filter.EnabledFilter();
 					    m_filter.SetOrCreateCondition(FilterConditionType.Equal, m_autoFilters[i].FirstCondition.DataType, strCondition, i);
 					}
 					if (m_autoFilters[i].SecondCondition.String == m_str && m_autoFilters[i].SecondCondition.DataType == m_dataType)
 					{
-					    m_filter = (XlsAutoFilter)m_autoFilters[i];
+					    m_filter = m_autoFilters[i];
 					    m_filter.EnabledFilter();
 					    m_filter.SetOrCreateCondition(FilterConditionType.Equal, m_autoFilters[i].FirstCondition.DataType, strCondition, i);
 					}
@@ -179,7 +179,7 @@ namespace MellaRio.Core.Spreadsheet
 						&& m_autoFilters[i].FirstCondition.ConditionOperator == m_conditionOperator)
 					{
 						operatorCondition = m_autoFilters[i].FirstCondition.ConditionOperator;
-                        m_filter = (XlsAutoFilter)(m_autoFilters[i]);
+                        m_filter = (m_autoFilters[i]);
 					    m_filter.EnabledFilter();
 					    m_filter.SetOrCreateCondition(operatorCondition, m_autoFilters[i].FirstCondition.DataType, objValue, i);
 					}
@@ -188,7 +188,7 @@ namespace MellaRio.Core.Spreadsheet
 						&& m_autoFilters[i].SecondCondition.ConditionOperator == m_conditionOperator)
 					{
 						operatorCondition = m_autoFilters[i].SecondCondition.ConditionOperator;
-                        m_filter = (XlsAutoFilter)(m_autoFilters[i]);
+                        m_filter = (m_autoFilters[i]);
 					    m_filter.EnabledFilter();
 					    m_filter.SetOrCreateCondition(operatorCondition, m_autoFilters[i].SecondCondition.DataType, objValue, i);
 					}
