@@ -35,7 +35,7 @@ namespace MellaRio.Core.Spreadsheet
             base.SerializeStartRecords(records);
             PrintHeadersRecord headers = (PrintHeadersRecord)RecordFactory.CreateRecord(TBIFFRecord.PrintHeaders);
             headers.HeaderOptions = (ushort)(IsPrintHeadings ? 1 : 0);
-            records.Add((IRecordStorage)headers);
+            records.Add(headers);
             PrintGridlinesRecord gridlines = (PrintGridlinesRecord)RecordFactory.CreateRecord(TBIFFRecord.PrintGridlines);
             gridlines.Flags((ushort)(IsPrintGridlines ? 1 : 0));
             records.Add(gridlines);
