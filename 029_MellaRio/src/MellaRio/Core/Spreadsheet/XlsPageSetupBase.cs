@@ -304,7 +304,7 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         public int FitToPagesTall
         {
-            get { return (int)m_setup.FitToHeight; }
+            get { return m_setup.FitToHeight; }
             set
             {
                 ushort num = (ushort)value;
@@ -325,7 +325,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return (int)this.m_setup.FitToWidth;
+                return this.m_setup.FitToWidth;
             }
             set
             {
