@@ -22,25 +22,25 @@ namespace MellaRio.Core.Spreadsheet
         return;
       XlsFont font = (XlsFont) innerFonts[0];
       font = font.Clone(innerFonts);
-      this.ApplyFontToRange((IFont) font, firstRow, firstRow, firstColumn, firstColumn);
-      this.ApplyFontToRange((IFont) font, firstRow + 1, lastRow, firstColumn + 1, lastColumn);
+      this.ApplyFontToRange(font, firstRow, firstRow, firstColumn, firstColumn);
+      this.ApplyFontToRange(font, firstRow + 1, lastRow, firstColumn + 1, lastColumn);
       font = font.Clone(innerFonts);
       font.IsItalic = true;
-      this.ApplyFontToRange((IFont) font, firstRow + 1, lastRow - 1, firstColumn, firstColumn);
+      this.ApplyFontToRange(font, firstRow + 1, lastRow - 1, firstColumn, firstColumn);
       font = font.Clone(innerFonts);
       font.Size = 9.0;
-      this.ApplyFontToRange((IFont) font, firstRow, firstRow, firstColumn + 1, lastColumn - 1);
+      this.ApplyFontToRange(font, firstRow, firstRow, firstColumn + 1, lastColumn - 1);
       font = font.Clone(innerFonts);
       font.IsBold = true;
       font.IsItalic = true;
       if (firstColumn != lastColumn)
-        this.ApplyFontToRange((IFont) font, firstRow, firstRow, lastColumn, lastColumn);
+        this.ApplyFontToRange(font, firstRow, firstRow, lastColumn, lastColumn);
       font = font.Clone(innerFonts);
       font.IsBold = true;
       font.IsItalic = false;
       font.Size = 10.0;
       if (firstRow != lastRow)
-        this.ApplyFontToRange((IFont) font, lastRow, lastRow, firstColumn, firstColumn);
+        this.ApplyFontToRange(font, lastRow, lastRow, firstColumn, firstColumn);
     }
 
     private void ApplyUnderlineStyles(bool includeFonts, bool includeOther)
@@ -56,17 +56,17 @@ namespace MellaRio.Core.Spreadsheet
         return;
       XlsFont font = (XlsFont) innerFonts[0];
       font = font.Clone(innerFonts);
-      this.ApplyFontToRange((IFont) font, firstRow, lastRow, firstColumn, firstColumn);
-      this.ApplyFontToRange((IFont) font, firstRow + 1, lastRow - 2, firstColumn + 1, lastColumn);
+      this.ApplyFontToRange(font, firstRow, lastRow, firstColumn, firstColumn);
+      this.ApplyFontToRange(font, firstRow + 1, lastRow - 2, firstColumn + 1, lastColumn);
       font = font.Clone(innerFonts);
       font.Underline = FontUnderlineType.SingleAccounting;
-      this.ApplyFontToRange((IFont) font, firstRow, firstRow, firstColumn + 1, lastColumn);
+      this.ApplyFontToRange(font, firstRow, firstRow, firstColumn + 1, lastColumn);
       if (lastRow - firstRow > 1)
-        this.ApplyFontToRange((IFont) font, lastRow - 1, lastRow - 1, firstColumn + 1, lastColumn);
+        this.ApplyFontToRange(font, lastRow - 1, lastRow - 1, firstColumn + 1, lastColumn);
       font = font.Clone(innerFonts);
       font.Underline = FontUnderlineType.DoubleAccounting;
       if (firstRow != lastRow)
-        this.ApplyFontToRange((IFont) font, lastRow, lastRow, firstColumn + 1, lastColumn);
+        this.ApplyFontToRange(font, lastRow, lastRow, firstColumn + 1, lastColumn);
     }
 
     private void ApplyFontToRange(IFont font, int first, int last, int first1, int last1)
@@ -207,13 +207,13 @@ namespace MellaRio.Core.Spreadsheet
     {
       if (this.cellRanges != null)
         this.cellRanges.Clear();
-      this.cellRanges = (List<CellRange>) null;
+      this.cellRanges = null;
       this.cellsInfilled = false;
     }
 
     public void Dispose()
     {
-      this.m_style = (CellBaseStyle) null;
+      this.m_style = null;
       if (this.m_rtfString == null)
         return;
       this.m_rtfString.Dispose();
@@ -295,8 +295,8 @@ namespace MellaRio.Core.Spreadsheet
     {
       if (!boolErrRecord.IsError)
         return (boolErrRecord.ErrorValue == 1).ToString().ToUpper();
-      if (FormulaUtil.ErrorCodeToName.ContainsKey((int) boolErrRecord.ErrorValue))
-        return FormulaUtil.ErrorCodeToName[(int) boolErrRecord.ErrorValue];
+      if (FormulaUtil.ErrorCodeToName.ContainsKey(boolErrRecord.ErrorValue))
+        return FormulaUtil.ErrorCodeToName[boolErrRecord.ErrorValue];
       return "12";
     }
 
