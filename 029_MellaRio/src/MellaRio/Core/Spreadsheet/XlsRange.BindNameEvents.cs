@@ -34,7 +34,7 @@ namespace MellaRio.Core.Spreadsheet
             lExternalRefIndex = book.GetBookIndex(ptg.Identifier);
             isLocalRef = ptg.Identifier < 0 || book.IsLocalReference(ptg.Identifier);
 
-            key = MakeNameKey(isLocalRef ? -1 : lExternalRefIndex, (int)ptg.NameIndex);
+            key = MakeNameKey(isLocalRef ? -1 : lExternalRefIndex, ptg.NameIndex);
 
             if (dictToAttad.ContainsKey(key))
                 return;
@@ -73,7 +73,7 @@ namespace MellaRio.Core.Spreadsheet
             if (handler == null)
                 throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
 
-            long key = MakeNameKey(-1, (int)token.NameIndex());
+            long key = MakeNameKey(-1, token.NameIndex());
             bool isAllIndexes = oldIndex == -1 && newIndex == -1;
 
             if (dictToAttad.ContainsKey(key))
