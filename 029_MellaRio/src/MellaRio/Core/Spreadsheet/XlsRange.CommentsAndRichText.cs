@@ -573,7 +573,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             get
             {
-                return this.CollectCellRecords((Dictionary<ArrayFormulaRecord, object>)null);
+                return this.CollectCellRecords(null);
             }
         }
     }
