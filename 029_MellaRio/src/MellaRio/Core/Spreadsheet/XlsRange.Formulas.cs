@@ -508,7 +508,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (IsSingleCell)
                     return GetNumberFormatText();
 
-                return CellKeyHelper.GetCommonNumberFormat((IList)CellsList);
+                return CellKeyHelper.GetCommonNumberFormat(CellsList);
             }
             set
             {
