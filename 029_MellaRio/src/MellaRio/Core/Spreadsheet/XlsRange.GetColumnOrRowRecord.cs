@@ -350,7 +350,7 @@ namespace MellaRio.Core.Spreadsheet
             record.IsError = false;
             record.SetValue(value ? (byte)1 : (byte)0);
 
-            Record = (BiffRecordRaw)record;
+            Record = record;
 
             // Convert rich text strings to ordinary ones
             if (m_rtfString != null)
@@ -383,7 +383,7 @@ namespace MellaRio.Core.Spreadsheet
             record.IsError = true;
             record.SetValue((byte)error_code);
 
-            Record = (BiffRecordRaw)record;
+            Record = record;
 
             // Convert rich text strings to ordinary ones
             if (m_rtfString != null)
@@ -433,16 +433,16 @@ namespace MellaRio.Core.Spreadsheet
             int iColumn = Column - 1;
 
             FormulaUtil formulaUtil = m_book.FormulaUtil;
-            Ptg[] ptgs = formulaUtil.ParseFormula(value, (IWorksheet)worksheet, hashWorksheetNames, iRow, iColumn, bR1C1);
+            Ptg[] ptgs = formulaUtil.ParseFormula(value, worksheet, hashWorksheetNames, iRow, iColumn, bR1C1);
 
             FormulaRecord formula = (FormulaRecord)this.CreateRecord(TBIFFRecord.Formula);
             formula.Tokens(ptgs);
             formula.Bit0Flag = true;
             formula.Bit1Flag = true;
 
-            Record = (BiffRecordRaw)formula;
+            Record = formula;
 
-            FormulaUtil.RaiseFormulaEvaluation(this, new EvaluateEventArgs((IXLSRange)this, ptgs));
+            FormulaUtil.RaiseFormulaEvaluation(this, new EvaluateEventArgs(this, ptgs));
         }
 
         [System.CLSCompliant(false)]
@@ -450,7 +450,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (formulaRecord == null)
                 throw new ArgumentNullException("p_frmRecord");
-            Record = (BiffRecordRaw)formulaRecord;
+            Record = formulaRecord;
         }
         #endregion
 
