@@ -255,7 +255,7 @@ namespace MellaRio.Core.Spreadsheet
 					if (record != null)
 					{
 						record.Value = value;
-						Record = (BiffRecordRaw)record;
+						Record = record;
 						return;
 					}
 					throw new NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 11));
@@ -309,7 +309,7 @@ namespace MellaRio.Core.Spreadsheet
 					if (record != null)
 					{
 						record.SetBooleanValue = value;
-						Record = (BiffRecordRaw)record;
+						Record = record;
 						return;
 					}
 					throw new NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
@@ -368,7 +368,7 @@ namespace MellaRio.Core.Spreadsheet
 							errorCode = 0;
 						}
 						record.ErrorCode = (byte)errorCode;
-						Record = (BiffRecordRaw)record;
+						Record = record;
 						return;
 					}
 					throw new NotSupportedException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
