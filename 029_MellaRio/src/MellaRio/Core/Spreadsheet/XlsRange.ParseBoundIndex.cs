@@ -335,7 +335,7 @@ namespace MellaRio.Core.Spreadsheet
                 IOutlineItem next = func(nCurrent + iStep);
                 if (item.GetOutlineLevel() < next.GetOutlineLevel())
                 {
-                    nCurrent = FindOutlineEdgeBounded(nCurrent + iStep, iStep, int.MaxValue, func, (int)next.GetOutlineLevel());
+                    nCurrent = FindOutlineEdgeBounded(nCurrent + iStep, iStep, int.MaxValue, func, next.GetOutlineLevel());
                     item.SetHidden(false);
                 }
                 else
