@@ -257,7 +257,7 @@ namespace MellaRio.Core.Spreadsheet
 				throw new ArgumentOutOfRangeException(RecordTableEnumerator.Decode("帻嬽孧屛峼崝崓嵚庝崠庩庽巀庽嵔嵬峺", _x11), RecordTableEnumerator.Decode("帻嬽孧屛峼崝崓嵚庝崠庩庽巀庽嵔嵬峺", _x11));
 			}
 			ExtendedFormat2 xfExt = m_book.InnerExtFormats.GetAt(index);
-			if ((int)xfExt.GetFormatRecord().GetXfType() != 0)
+			if (xfExt.GetFormatRecord().GetXfType() != 0)
 			{
 				xfExt = xfExt.GetOwnFormat();
 			}
@@ -300,7 +300,7 @@ namespace MellaRio.Core.Spreadsheet
 				}
 				if (style != null)
 				{
-					iValue = (int)style.Index;
+					iValue = style.Index;
 				}
 			}
 			ExtendedFormatIndex = (ushort)iValue;
