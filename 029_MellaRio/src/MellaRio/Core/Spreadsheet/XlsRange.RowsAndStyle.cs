@@ -20,7 +20,7 @@ namespace MellaRio.Core.Spreadsheet
 
                 if (leftRow == row)
                     {
-                    IOutlineItem thisRow = WorksheetHelper.FindCell((IInternalWorksheet)worksheet, leftRow - 1, false);
+                    IOutlineItem thisRow = WorksheetHelper.FindCell(worksheet, leftRow - 1, false);
                     if (thisRow != null)
                         return thisRow.GetOutlineLevel();
 
@@ -180,7 +180,7 @@ namespace MellaRio.Core.Spreadsheet
                 if (IsSingleCell)
                     return GetStyleName();
                 else
-                    return CellKeyHelper.GetCommonStyleName((IList<CellRange>)CellsList);
+                    return CellKeyHelper.GetCommonStyleName(CellsList);
                 }
             set
                 {
@@ -245,7 +245,7 @@ namespace MellaRio.Core.Spreadsheet
                         }
 
                 if (ExtendedFormat.IsVerticalJustify())
-                    text = text.Insert(0, (char)XlsRange.LF + "");
+                    text = text.Insert(0, XlsRange.LF + "");
                 return text;
                 }
             set
