@@ -251,7 +251,7 @@ namespace MellaRio.Core.Spreadsheet
                 int firstColumn;
                 int lastRow;
                 int lastColumn;
-                int type = CellKeyHelper.ParseAddress(name, (IWorkbook)Workbook, out firstRow, out firstColumn, out lastRow, out lastColumn);
+                int type = CellKeyHelper.ParseAddress(name, Workbook, out firstRow, out firstColumn, out lastRow, out lastColumn);
                 
                 // ParseAddress returns 1 for a single cell and 2 for an area. Any other result
                 // means the text was neither a name nor an address, and ends in the
@@ -278,7 +278,7 @@ namespace MellaRio.Core.Spreadsheet
                 // loaded data.
                 worksheet.EnsureParsed();
                 ValidateState();
-                return AppImplementation.Create((ICombinedRange)this); 
+                return AppImplementation.Create(this); 
             } 
         }
 
@@ -301,7 +301,7 @@ namespace MellaRio.Core.Spreadsheet
                 }
 
                 if (pendingValidation == null)
-                    pendingValidation = new Validation(this, AppImplementation.CreateDataValidationRange((IXLSRange)this));
+                    pendingValidation = new Validation(this, AppImplementation.CreateDataValidationRange(this));
 
                 return pendingValidation;
             }
