@@ -69,7 +69,7 @@ namespace MellaRio.Core.Spreadsheet
             {
                 m_record.SetStyleName(name);
             }
-            IExtendedFormat source = baseStyle != null ? (IExtendedFormat)baseStyle.Wrapped : book.InnerExtFormats.GetAt(0);
+            IExtendedFormat source = baseStyle != null ? baseStyle.Wrapped : book.InnerExtFormats.GetAt(0);
             ExtendedFormat2 format = (ExtendedFormat2)book.CreateExtFormat(source, true);
             SetFormatIndex(format.GetExtendedIndex());
         }
