@@ -80,7 +80,7 @@ namespace MellaRio.Core.Spreadsheet
 
             for (int i = 0, count = mWorksheets.Count; i < count; i++)
             {
-                XlsWorksheet sheet = (XlsWorksheet)mWorksheets[i];
+                XlsWorksheet sheet = mWorksheets[i];
                 sheet.UpdateExtendedFormatIndex(maxCount);
             }
             
