@@ -95,7 +95,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             if (storage == null)
                 throw new ArgumentNullException("iStorage");
-            this.pivotCaches = new Collections.XlsPivotCachesCollection((IApplicationContext)this.AppImplementation, this,
+            this.pivotCaches = new Collections.XlsPivotCachesCollection(this.AppImplementation, this,
                 storage, decryptor);
         }
 
@@ -221,7 +221,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private void ReadRecords(BiffRecordReader2 reader)
         {
-            this.ReadRecords(reader, ExcelParseOptions.Default, (string) null);
+            this.ReadRecords(reader, ExcelParseOptions.Default, null);
         }
     }
 }
