@@ -36,7 +36,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.externSheet = (ExternSheetRecord)RecordFactory.CreateRecord(TBIFFRecord.ExternSheet);
 			this.defaultName = RecordTableEnumerator.GetString("", 12);
 			this.throwOnUnknownNames = true;
-			this.maxOutlineLevel = (byte)0x8;
+			this.maxOutlineLevel = 0x8;
 			this.useDefaultSettings = true;
 			this.firstSheetIndex = -0x1;
 			this.lastSheetIndex = -0x1;
@@ -81,7 +81,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.externSheet = (ExternSheetRecord)RecordFactory.CreateRecord(TBIFFRecord.ExternSheet);
 			this.defaultName = RecordTableEnumerator.GetString("", 15);
 			this.throwOnUnknownNames = true;
-			this.maxOutlineLevel = (byte)0x8;
+			this.maxOutlineLevel = 0x8;
 			this.useDefaultSettings = true;
 			this.firstSheetIndex = -0x1;
 			this.lastSheetIndex = -0x1;
@@ -151,7 +151,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.externSheet = (ExternSheetRecord)RecordFactory.CreateRecord(TBIFFRecord.ExternSheet);
 			this.defaultName = RecordTableEnumerator.GetString("", 18);
 			this.throwOnUnknownNames = true;
-			this.maxOutlineLevel = (byte)0x8;
+			this.maxOutlineLevel = 0x8;
 			this.useDefaultSettings = true;
 			this.firstSheetIndex = -0x1;
 			this.lastSheetIndex = -0x1;
@@ -231,7 +231,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.externSheet = (ExternSheetRecord)RecordFactory.CreateRecord(TBIFFRecord.ExternSheet);
 			this.defaultName = RecordTableEnumerator.GetString("", 2);
 			this.throwOnUnknownNames = true;
-			this.maxOutlineLevel = (byte)0x8;
+			this.maxOutlineLevel = 0x8;
 			this.useDefaultSettings = true;
 			this.firstSheetIndex = -0x1;
 			this.lastSheetIndex = -0x1;
@@ -282,7 +282,7 @@ namespace MellaRio.Core.Spreadsheet
 			this.mExtendedFormats = new List<ExtendedFormatRecord>();
 			this.mSecondaryShapeData = new XlsWorkbookShapeData(this.AppImplementation, this, new XlsWorkbook.SaveOperation(this.GetHeaderFooterShapes));
 			this.mWorkBookGroup = new XlsWorksheetCollection(this.AppImplementation, this);
-			this.WindowOne.SetFlags((ushort)0xffff);
+			this.WindowOne.SetFlags(0xffff);
 		}
 
 		private void CreateMeasurementGraphics()
@@ -363,8 +363,8 @@ namespace MellaRio.Core.Spreadsheet
 		{
 			XlsStyle style = null;
 			StyleRecord2 xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x0);
-			xfrecord.SetNameLength((byte)0x0);
+			xfrecord.SetXfIndex(0x0);
+			xfrecord.SetNameLength(0x0);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			if (!this.mStyles.Contains(style.Name))
@@ -372,26 +372,26 @@ namespace MellaRio.Core.Spreadsheet
 				this.mStyles.Add(style, true);
 			}
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x10);
-			xfrecord.SetNameLength((byte)0x3);
+			xfrecord.SetXfIndex(0x10);
+			xfrecord.SetNameLength(0x3);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x11);
-			xfrecord.SetNameLength((byte)0x6);
+			xfrecord.SetXfIndex(0x11);
+			xfrecord.SetNameLength(0x6);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x12);
-			xfrecord.SetNameLength((byte)0x4);
+			xfrecord.SetXfIndex(0x12);
+			xfrecord.SetNameLength(0x4);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x13);
-			xfrecord.SetNameLength((byte)0x7);
+			xfrecord.SetXfIndex(0x13);
+			xfrecord.SetNameLength(0x7);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
@@ -400,8 +400,8 @@ namespace MellaRio.Core.Spreadsheet
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
 			xfrecord = (StyleRecord2)RecordFactory.CreateRecord(TBIFFRecord.Style);
-			xfrecord.SetXfIndex((ushort)0x14);
-			xfrecord.SetNameLength((byte)0x5);
+			xfrecord.SetXfIndex(0x14);
+			xfrecord.SetNameLength(0x5);
 			xfrecord = this.FindMatchingStyle(A_0, xfrecord);
 			style = ((AppHost)this.AppImplementation).CreateStyle(this, xfrecord);
 			this.RegisterStyle(style);
@@ -439,15 +439,15 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIsLocked(true);
 						record.SetParentIndex((ushort)this.MaxXFCount);
 						record.SetXFType(ExtendedFormatRecord.TXFType.XF_CELL);
-						record.SetFillForeground((ushort)0x41);
-						record.SetFillBackground((ushort)0x40);
+						record.SetFillForeground(0x41);
+						record.SetFillBackground(0x40);
 						break;
 					}
 				case 1:
 				case 2:
 					{
 						record = (ExtendedFormatRecord)RecordFactory.CreateRecord(TBIFFRecord.ExtendedFormat);
-						record.SetFontIndex((ushort)0x1);
+						record.SetFontIndex(0x1);
 						record.SetIsLocked(true);
 						record.SetXFType(ExtendedFormatRecord.TXFType.XF_CELL);
 						record.SetParentIndex((ushort)this.MaxXFCount);
@@ -463,7 +463,7 @@ namespace MellaRio.Core.Spreadsheet
 				case 4:
 					{
 						record = (ExtendedFormatRecord)RecordFactory.CreateRecord(TBIFFRecord.ExtendedFormat);
-						record.SetFontIndex((ushort)0x2);
+						record.SetFontIndex(0x2);
 						record.SetIsLocked(true);
 						record.SetXFType(ExtendedFormatRecord.TXFType.XF_CELL);
 						record.SetParentIndex((ushort)this.MaxXFCount);
@@ -504,8 +504,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIsLocked(true);
 						record.SetHAlignment(HorizontalAlignType.General);
 						record.SetVAlignment(VerticalAlignType.Bottom);
-						record.SetFillForeground((ushort)0x41);
-						record.SetFillBackground((ushort)0x40);
+						record.SetFillForeground(0x41);
+						record.SetFillBackground(0x40);
 						break;
 					}
 				case 0x10:
@@ -516,8 +516,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIgnoreBorder(true);
 						record.SetIgnorePattern(true);
 						record.SetIgnoreProtection(true);
-						record.SetFontIndex((ushort)0x1);
-						record.SetFormatIndex((ushort)0x2b);
+						record.SetFontIndex(0x1);
+						record.SetFormatIndex(0x2b);
 						record.SetXFType(ExtendedFormatRecord.TXFType.XF_CELL);
 						record.SetParentIndex((ushort)this.MaxXFCount);
 						break;
@@ -530,8 +530,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIgnoreBorder(true);
 						record.SetIgnorePattern(true);
 						record.SetIgnoreProtection(true);
-						record.SetFontIndex((ushort)0x1);
-						record.SetFormatIndex((ushort)0x29);
+						record.SetFontIndex(0x1);
+						record.SetFormatIndex(0x29);
 						record.SetParentIndex((ushort)this.MaxXFCount);
 						record.SetXFType(ExtendedFormatRecord.TXFType.XF_CELL);
 						break;
@@ -547,8 +547,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIgnoreBorder(true);
 						record.SetIgnorePattern(true);
 						record.SetIgnoreProtection(true);
-						record.SetFontIndex((ushort)0x1);
-						record.SetFormatIndex((ushort)0x2c);
+						record.SetFontIndex(0x1);
+						record.SetFormatIndex(0x2c);
 						break;
 					}
 				case 0x13:
@@ -562,8 +562,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIgnoreBorder(true);
 						record.SetIgnorePattern(true);
 						record.SetIgnoreProtection(true);
-						record.SetFontIndex((ushort)0x1);
-						record.SetFormatIndex((ushort)0x2a);
+						record.SetFontIndex(0x1);
+						record.SetFormatIndex(0x2a);
 						break;
 					}
 				case 0x14:
@@ -577,8 +577,8 @@ namespace MellaRio.Core.Spreadsheet
 						record.SetIgnoreBorder(true);
 						record.SetIgnorePattern(true);
 						record.SetIgnoreProtection(true);
-						record.SetFontIndex((ushort)0x1);
-						record.SetFormatIndex((ushort)0x9);
+						record.SetFontIndex(0x1);
+						record.SetFormatIndex(0x9);
 						break;
 					}
 			}
