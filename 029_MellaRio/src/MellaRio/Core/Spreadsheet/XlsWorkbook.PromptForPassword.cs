@@ -136,7 +136,7 @@ namespace MellaRio.Core.Spreadsheet
                         record.BorderUsed = true;
                     }
                 }
-                ExtendedFormat2 format = new ExtendedFormat2((IApplicationContext)ReservedHandle, this, record, true);
+                ExtendedFormat2 format = new ExtendedFormat2(ReservedHandle, this, record, true);
                 InnerExtFormats.AddEntry(format);
             }
             for (int index = 0; index < count; index++)
@@ -149,7 +149,7 @@ namespace MellaRio.Core.Spreadsheet
         {
             for (int index = 0, count = mWorksheets.Count; index < count; index++)
             {
-                XlsWorksheet worksheet = (XlsWorksheet)mWorksheets[index];
+                XlsWorksheet worksheet = mWorksheets[index];
                 worksheet.ParseAutoFilters();
             }
         }
@@ -264,7 +264,7 @@ namespace MellaRio.Core.Spreadsheet
                     XlsStyle builtInStyle = ((AppHost)AppImplementation).CreateStyle(this, styleRecord);
                     if (!mStyles.Contains(builtInStyle.Name))
                     {
-                        mStyles.Add((IStyle)builtInStyle, true);
+                        mStyles.Add(builtInStyle, true);
                     }
                     continue;
                 }
