@@ -381,7 +381,7 @@ namespace MellaRio.Core.Spreadsheet
                     int wsCount = mWorksheets.Count;
                     for(int i = 0; i < wsCount; i++)
                     {
-                        XlsWorksheet sheet = (XlsWorksheet)mWorksheets[i];
+                        XlsWorksheet sheet = mWorksheets[i];
                         var pivotcols = sheet.PivotTables;
                         if (flag)
                         {
@@ -662,7 +662,7 @@ namespace MellaRio.Core.Spreadsheet
             }
 
 
-            ExtendedFormat2 result = new ExtendedFormat2((IApplicationContext)AppImplementation, this, innerFormatRecord);
+            ExtendedFormat2 result = new ExtendedFormat2(AppImplementation, this, innerFormatRecord);
             result.GetForegroundOColor().CopyFrom(wrapped.GetForegroundOColor(), false);
             result.GetBackgroundOColor().CopyFrom(wrapped.GetBackgroundOColor(), false);
             if (Version != ExcelVersion.Version97to2003)
@@ -673,7 +673,7 @@ namespace MellaRio.Core.Spreadsheet
                 result.GetRightBorderOColor().CopyFrom(wrapped.GetRightBorderOColor(), false);
             }
 
-            result.SetFillGradient((IGradient)newFill);
+            result.SetFillGradient(newFill);
             return result;
         }
 
