@@ -321,9 +321,9 @@ namespace MellaRio.Core.Spreadsheet
             startId++;
             for (int counts = 0; counts < shapesCount; counts++)
             {
-                if (((XlsShape)collection[counts]).ShapeId != 0)
+                if (collection[counts].ShapeId != 0)
                     continue;
-                ((XlsShape)collection[counts]).ShapeId = startId + counts;
+                collection[counts].ShapeId = startId + counts;
             }
         }
         #endregion
