@@ -582,7 +582,7 @@ namespace MellaRio.Core.Spreadsheet
         /// </summary>
         public void Unprotect()
         {
-            Unprotect((string)null);
+            Unprotect(null);
         }
 
         #endregion
