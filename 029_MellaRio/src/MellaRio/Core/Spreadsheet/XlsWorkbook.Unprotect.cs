@@ -84,7 +84,7 @@ namespace MellaRio.Core.Spreadsheet
             result.mExtBooks = (ExternBookCollection)mExtBooks.Clone(result);
             result.objects = (WorkbookObjectsCollection)objects.Clone(result);
             result.mDictionary = (SSTDictionary)mDictionary.Clone(result);
-            result.fCalcProp = (BuiltInStylesSettings)fCalcProp.Clone((object)result);
+            result.fCalcProp = (BuiltInStylesSettings)fCalcProp.Clone(result);
             result.fUserInfo = (BuiltInDocumentProperties)fUserInfo.Clone(result);
             result.fDocumentSummary = (CustomDocumentProperties)fDocumentSummary.Clone(result);
             result.fNames = (NameRangeCollection2)fNames.Clone(result);
@@ -385,7 +385,7 @@ namespace MellaRio.Core.Spreadsheet
                 XlsFont filler = (XlsFont)newFonts[0];
                 for (int i = count; i <= 5; i++)
                 {
-                    filler = (XlsFont)filler.Clone();
+                    filler = filler.Clone();
                     newFonts.ForceAdd(filler);
                 }
             }
@@ -431,7 +431,7 @@ namespace MellaRio.Core.Spreadsheet
         internal void SaveAsExcel97(RecordArrayList records, XlsWorksheet sheet)
         {
             WorkbookExcel97Serializator serializator = new WorkbookExcel97Serializator(null);
-            serializator.SerializeSheet(records, ExcelSaveType.SaveAsXLS, (IEncryptor)null, this, sheet, true);
+            serializator.SerializeSheet(records, ExcelSaveType.SaveAsXLS, null, this, sheet, true);
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace MellaRio.Core.Spreadsheet
 
             for (int index = 0; index < mWorksheets.Count; index++)
             {
-                ((XlsWorksheet)mWorksheets[index]).UpdateNamedRangeIndexes(newIndex);
+                mWorksheets[index].UpdateNamedRangeIndexes(newIndex);
             }
         }
 
@@ -490,7 +490,7 @@ namespace MellaRio.Core.Spreadsheet
 
             for (int index = 0; index < mWorksheets.Count; index++)
             {
-                ((XlsWorksheet)mWorksheets[index]).UpdateNamedRangeIndexes(dicNewIndex);
+                mWorksheets[index].UpdateNamedRangeIndexes(dicNewIndex);
             }
         }
 
