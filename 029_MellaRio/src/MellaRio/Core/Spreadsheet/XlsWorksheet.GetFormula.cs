@@ -33,7 +33,7 @@ namespace MellaRio.Core.Spreadsheet
         // value without the leading '='; the cell keeps its format.
         internal void SetFormula(int row, int column, string value, bool isR1C1)
         {
-            Ptg[] tokens = ParentWorkbook.FormulaUtil.ParseFormula(value, (IWorksheet)this, null, row - 1, column - 1, isR1C1);
+            Ptg[] tokens = ParentWorkbook.FormulaUtil.ParseFormula(value, this, null, row - 1, column - 1, isR1C1);
             FormulaRecord record = (FormulaRecord)CreateCellRecord(TBIFFRecord.Formula, row, column);
             record.Tokens(tokens);
             record.Bit0Flag = true;
