@@ -305,7 +305,7 @@ namespace MellaRio.Core.Spreadsheet
                 throw new ArgumentNullException("columnInfo");
             ColumnInfoRecord[] columns = ColumnInformation;
             int first = columnInfo.GetFirstColumn() + 1;
-            int last = Math.Min((int)columnInfo.GetLastColumn() + 1, columns.Length - 1);
+            int last = Math.Min(columnInfo.GetLastColumn() + 1, columns.Length - 1);
             for (int column = first; column <= last; column++)
             {
                 ColumnInfoRecord info = first == last ? columnInfo : (ColumnInfoRecord)columnInfo.Clone();
