@@ -245,7 +245,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             string italic = null;
             serSeriesName = null;
             MemoryStream output = new MemoryStream();
-            XmlWriter fontElement = UtilityMethods.CreateWriter((Stream)output, Encoding.UTF8);
+            XmlWriter fontElement = UtilityMethods.CreateWriter(output, Encoding.UTF8);
             fontElement.WriteStartElement("tx");
 
             while (readNext)
@@ -309,7 +309,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             fontElement.WriteEndElement();
             fontElement.Flush();
             output.Position = 0L;
-            XmlReader outerXml = UtilityMethods.CreateReader((Stream)output);
+            XmlReader outerXml = UtilityMethods.CreateReader(output);
             if (!outerXml.IsEmptyElement)
             {
                 outerXml.Read();
