@@ -17,7 +17,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 			{
 				throw new ArgumentNullException(RecordTableEnumerator.b("כ护\u2e29벫팭聯छ昣婵\u0bff輩灣⣵\u0dddᄱ婹ॣ⡭䢯Ισ䨳\uf5f7\ue071扻忽봿窽ᖱ儳∵᧷ᒹ", 11));
 			}
-			XlsChartSerie result = (XlsChartSerie)chart.Series.Add(chartType);
+			XlsChartSerie result = chart.Series.Add(chartType);
 			ReadSerieChildren(reader, result, relations);
 			object[] allowedRefs;
 			while (reader.NodeType != XmlNodeType.EndElement)
@@ -88,7 +88,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 			{
 				throw new ArgumentNullException(RecordTableEnumerator.b("溲漳漷油憻氽横樿氁案氅朇昉猋愍紏縑爓椕⌗⺙君∝速", 13));
 			}
-			XlsChartSerie result = (XlsChartSerie)chart.Series.Add(chartType);
+			XlsChartSerie result = chart.Series.Add(chartType);
 			ReadSerieChildren(reader, result, relations);
 			object[] allowedRefs;
 			string name;
@@ -147,7 +147,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 			{
 				throw new XmlException("Unexpected element.");
 			}
-			XlsChartSerie result = (XlsChartSerie)chart.Series.Add(ExcelChartType.Bubble);
+			XlsChartSerie result = chart.Series.Add(ExcelChartType.Bubble);
 			ReadSerieChildren(reader, result, relations);
 			object[] allowedRefs;
 			string name;
@@ -224,7 +224,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 			{
 				type = chartType;
 			}
-			XlsChartSerie result = (XlsChartSerie)chart.Series.Add(type);
+			XlsChartSerie result = chart.Series.Add(type);
 			if (!usePriAxis)
 			{
 				result.UsePrimaryAxis = usePriAxis;
