@@ -108,13 +108,13 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 if (name == ("printOptions"))
                     WorksheetXmlReader.ReadPrintOptions(reader, pageSetup);
                 else if (name == ("pageMargins"))
-                    WorksheetXmlReader.ReadPageMargins(reader, pageSetup, (IPageSetupTarget)context);
+                    WorksheetXmlReader.ReadPageMargins(reader, pageSetup, context);
                 else if (name == ("pageSetup"))
                     WorksheetXmlReader.ReadPageSetup(reader, (XlsPageSetupBase)pageSetup);
                 else if (name == ("headerFooter"))
                     WorksheetXmlReader.ReadHeaderFooter(reader, (XlsPageSetupBase)pageSetup);
                 else if (name == ("legacyDrawingHF"))
-                    WorksheetXmlReader.ReadHeaderFooterShapes(reader, (XlsWorksheetBase)chart, relations);
+                    WorksheetXmlReader.ReadHeaderFooterShapes(reader, chart, relations);
                 else
                     reader.Skip();
             }
@@ -188,7 +188,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
             string id = reader.Value;
             Dictionary<string, object> data = new Dictionary<string, object>();
             NamedFlag relation = relations[id];
-            chart.DataHolder.WriteRelationPart((XlsWorksheetBase)chart, relation, data);
+            chart.DataHolder.WriteRelationPart(chart, relation, data);
         }
 
         private void ReadChartContent(XmlReader reader, XlsChart chart, RelationsCollection relations)
