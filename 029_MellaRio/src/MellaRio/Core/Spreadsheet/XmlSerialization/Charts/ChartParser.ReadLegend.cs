@@ -165,7 +165,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 
             reader.Read();
             Chart3DRecord chart3D = (Chart3DRecord)RecordFactory.CreateRecord(TBIFFRecord.Chart3D);
-            chart3D.Perspective = (ushort)15; // by default
+            chart3D.Perspective = 15; // by default
 
             while (reader.NodeType != XmlNodeType.EndElement)
             {
