@@ -67,7 +67,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 else if (strLocalName == RecordTableEnumerator.b("\u0006&\u0017)3\u001e)2", rn))
                 {
                     if (reader.MoveToAttribute(RecordTableEnumerator.b("", rn)))
-                        serie.InvertNegaColor = (bool?)System.Xml.XmlConvert.ToBoolean(reader.Value);
+                        serie.InvertNegaColor = System.Xml.XmlConvert.ToBoolean(reader.Value);
                     else
                         reader.Skip();
                 }
