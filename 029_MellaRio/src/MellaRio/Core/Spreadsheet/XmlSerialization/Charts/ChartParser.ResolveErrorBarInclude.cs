@@ -196,7 +196,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
 								}
 							case 10:
 								{
-									ReadTrendLineName(reader, (IChartTrendLine)trendLine);
+									ReadTrendLineName(reader, trendLine);
 									break;
 								}
 							default:
