@@ -244,7 +244,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts
                 if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "txPr")
                 {
                     MellaRio.Core.Spreadsheet.XmlReaders.TextSettings settings = ShapeXmlReader.ReadDefaultRunProperties(reader, holder.GetWorksheetReader());
-                    ShapeXmlReader.ApplyFontSettings((IInternalFont)chart.Font, settings);
+                    ShapeXmlReader.ApplyFontSettings(chart.Font, settings);
 
                     SetAxesFont(chart);
 
