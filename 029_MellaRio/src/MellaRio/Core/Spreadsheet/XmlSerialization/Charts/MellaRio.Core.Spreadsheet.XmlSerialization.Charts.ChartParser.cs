@@ -15,7 +15,7 @@ public partial class ChartParser
     {
         bool flag3 = false;
         MemoryStream memoryStream = new MemoryStream();
-        XmlWriter writer = XmlWriter.Create((Stream)memoryStream, new XmlWriterSettings()
+        XmlWriter writer = XmlWriter.Create(memoryStream, new XmlWriterSettings()
         {
             Encoding = Encoding.UTF8
         });
@@ -40,7 +40,7 @@ public partial class ChartParser
         writer.Flush();
         reader.Read();
         memoryStream.Position = 0L;
-        reader = XmlReader.Create((Stream)memoryStream);
+        reader = XmlReader.Create(memoryStream);
         reader.Read();
         return flag3;
     }
@@ -59,8 +59,8 @@ public partial class ChartParser
             throw new ArgumentNullException("chart");
         bool readNext = true;
         bool flag = false;
-        string typeName = (string)null;
-        XlsChartSerie ser = (XlsChartSerie)null;
+        string typeName = null;
+        XlsChartSerie ser = null;
         while (reader.NodeType != XmlNodeType.EndElement && readNext)
         {
             if (reader.NodeType != XmlNodeType.Element)
@@ -117,8 +117,8 @@ public partial class ChartParser
             throw new ArgumentNullException("chart");
         bool readNext = true;
         bool flag = false;
-        string typeName = (string)null;
-        XlsChartSerie xlsChartSerie = (XlsChartSerie)null;
+        string typeName = null;
+        XlsChartSerie xlsChartSerie = null;
         while (reader.NodeType != XmlNodeType.EndElement && readNext)
         {
             if (reader.NodeType != XmlNodeType.Element)
