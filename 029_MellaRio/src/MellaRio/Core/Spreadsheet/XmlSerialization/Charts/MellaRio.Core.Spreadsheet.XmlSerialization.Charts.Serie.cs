@@ -18,7 +18,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts {
             if (chart == null) {
                 throw new ArgumentNullException("");
             }
-            XlsChartSerie serie = (XlsChartSerie)chart.Series.Add(serieType);
+            XlsChartSerie serie = chart.Series.Add(serieType);
             ReadSerieChildren(reader, serie, relations);
             object[] values = null;
             while (reader.NodeType != XmlNodeType.EndElement) {
@@ -125,7 +125,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts {
             if (chart == null) {
                 throw new ArgumentNullException("");
             }
-            XlsChartSerie serie = (XlsChartSerie)chart.Series.Add(serieType);
+            XlsChartSerie serie = chart.Series.Add(serieType);
             ReadSerieChildren(reader, serie, relations);
             object[] values = null;
             while (reader.NodeType != XmlNodeType.EndElement) {
@@ -159,7 +159,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts {
             if (chart == null) {
                 throw new ArgumentNullException("");
             }
-            XlsChartSerie serie = (XlsChartSerie)chart.Series.Add(serieType);
+            XlsChartSerie serie = chart.Series.Add(serieType);
             ReadSerieChildren(reader, serie, relations);
             object[] values = null;
             while (reader.NodeType != XmlNodeType.EndElement) {
@@ -227,7 +227,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts {
             if (chart == null) {
                 throw new ArgumentNullException("");
             }
-            XlsChartSerie serie = (XlsChartSerie)chart.Series.Add(serieType);
+            XlsChartSerie serie = chart.Series.Add(serieType);
             ReadSerieChildren(reader, serie, relations);
             WorkbookDataHolder dataHolder = serie.ParentBook.DataHolder;
             object[] values = null;
@@ -258,7 +258,7 @@ namespace MellaRio.Core.Spreadsheet.XmlSerialization.Charts {
                         switch (index) {
                             case 0:
                                 ChartFormatSnapshot formatSnapshot = new ChartFormatSnapshot(serie.Format.LineProperties, null, null, serie.Format.Shadow, serie.Format.Format3D);
-                                ShapeXmlReader.ReadRelatedContent(reader, (IChartFormat2)formatSnapshot, dataHolder, relations);
+                                ShapeXmlReader.ReadRelatedContent(reader, formatSnapshot, dataHolder, relations);
                                 continue;
                             case 1:
                                 this.ReadSerieFormat(reader, serie, worksheetReader, dataHolder, relations);
