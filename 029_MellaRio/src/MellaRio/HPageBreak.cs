@@ -6,16 +6,16 @@ namespace MellaRio
     {
         #region Constructors
         internal HPageBreak(ExcelObjectFactory worksheetBase, object parent)
-            : base((IApplicationContext)worksheetBase, parent)
+            : base(worksheetBase, parent)
         {
             
         }
         internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, MellaRio.Core.IXLSRange range)
-            : base((IApplicationContext)worksheetBase, parent, range)
+            : base(worksheetBase, parent, range)
         {
         }
         internal HPageBreak(ExcelObjectFactory worksheetBase, object parent, HorizontalPageBreaksRecord.PageBreak hPageBreak)
-            : base((IApplicationContext)worksheetBase, parent, hPageBreak)
+            : base(worksheetBase, parent, hPageBreak)
         {
         
         }
