@@ -118,7 +118,7 @@ namespace MellaRio
 
         public ExcelColors GetKnownColor(Workbook book)
         {
-            return ResolveKnownColor((Core.IWorkbook)book.excelWorkbook);
+            return ResolveKnownColor(book.excelWorkbook);
         }
 
         public void SetKnownColor(ExcelColors value)
