@@ -14,7 +14,7 @@ namespace MellaRio
         /// As in PivotTable: the factory is passed on as the application context.
         /// </summary>
         internal PivotCache(ExcelObjectFactory application, object parent, CellRange range)
-            : base((IApplicationContext)application, parent)
+            : base(application, parent)
         {
             SourceType = DataSourceType.Worksheet;
             SourceRange = range;
