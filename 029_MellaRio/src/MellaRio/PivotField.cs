@@ -5,7 +5,7 @@ namespace MellaRio
     public class PivotField : XlsPivotField
     {
         internal PivotField(ExcelObjectFactory application, object parent)
-            : base((IApplicationContext)application, parent)
+            : base(application, parent)
         {
         }
 
