@@ -15,7 +15,7 @@ namespace MellaRio
         /// factory must also implement IApplicationContext or this throws InvalidCastException.
         /// </summary>
         internal PivotTable(ExcelObjectFactory worksheet, object parentRecord)
-            : base((IApplicationContext)worksheet, parentRecord)
+            : base(worksheet, parentRecord)
         {
         }
 
@@ -23,7 +23,7 @@ namespace MellaRio
         /// Same cast applies; record index and range are passed unchanged to the base pivot table.
         /// </summary>
         internal PivotTable(ExcelObjectFactory worksheet, object parentRecord, int recordIndex, IXLSRange range)
-            : base((IApplicationContext)worksheet, parentRecord, recordIndex, range)
+            : base(worksheet, parentRecord, recordIndex, range)
         {
         }
 
