@@ -10,12 +10,12 @@ namespace MellaRio
         /// InvalidCastException.
         /// </summary>
         internal XlsFontStyle(ExcelObjectFactory application, object parent)
-            : base((IApplicationContext)application, parent)
+            : base(application, parent)
         {
         }
 
         internal XlsFontStyle(ExcelObjectFactory application, object parent, FontFormat fontFormat)
-            : base((IApplicationContext)application, parent, fontFormat)
+            : base(application, parent, fontFormat)
         {
         }
 
