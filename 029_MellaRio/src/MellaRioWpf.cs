@@ -61,21 +61,21 @@ internal partial class HandshakePacket : PacketBase
 {
   internal HandshakePacket(SheetContext context)
   {
-    this.Tag((short) 449);
-    this.Size((short) 8);
-    this.Data = new byte[(int) this.Size()];
-    this.Data[0] = (byte) 193;
-    this.Data[1] = (byte) 1;
-    this.Data[4] = (byte) 34;
-    this.Data[5] = (byte) 190;
-    this.Data[6] = (byte) 1;
+    this.Tag(449);
+    this.Size(8);
+    this.Data = new byte[this.Size()];
+    this.Data[0] = 193;
+    this.Data[1] = 1;
+    this.Data[4] = 34;
+    this.Data[5] = 190;
+    this.Data[6] = 1;
   }
 }
 internal partial class ValuePacket : PacketBase
 {
   internal ValuePacket()
   {
-    this.Tag((short) 60);
+    this.Tag(60);
   }
 
   internal void WriteRawBytes(byte[] source, int start, int count)
@@ -92,7 +92,7 @@ internal partial class ValuePacket : PacketBase
     // The text can be stored one byte per character only if every UTF-16 high byte is zero.
     for (int index = 0; index < bytes.Length / 2; ++index)
     {
-      if (bytes[2 * index + 1] != (byte) 0)
+      if (bytes[2 * index + 1] != 0)
       {
         flag = false;
         break;
@@ -117,32 +117,32 @@ internal partial class ValuePacket : PacketBase
     {
       if (flag)
       {
-        this.Size((short) 8224);
-        this.Data = new byte[(int) this.Size()];
-        this.Data[0] = (byte) 0;
+        this.Size(8224);
+        this.Data = new byte[this.Size()];
+        this.Data[0] = 0;
       }
       else
       {
         // An odd length keeps the UTF-16 payload at 8222 bytes, so no character is split across
         // records.
-        this.Size((short) 8223);
-        this.Data = new byte[(int) this.Size()];
-        this.Data[0] = (byte) 1;
+        this.Size(8223);
+        this.Data = new byte[this.Size()];
+        this.Data[0] = 1;
       }
       Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.Size() - 1);
-      num3 += (int) this.Size() - 1;
+      num3 += this.Size() - 1;
       this.WriteTo(writer);
     }
     // The remainder can be empty, leaving a one-byte record with only the flag.
     this.Size((short) (bytes.Length - num3 + 1));
-    this.Data = new byte[(int) this.Size()];
+    this.Data = new byte[this.Size()];
     this.Data[0] = (byte) (flag ? 0U : 1U);
     Array.Copy((Array) bytes, num3, (Array) this.Data, 1, (int) this.Size() - 1);
   }
 
   internal void WriteAddressPair(ushort first, ushort second)
   {
-    this.Size((short) 16);
+    this.Size(16);
     this.Data = new byte[16];
     Array.Copy((Array) BitConverter.GetBytes(first), 0, (Array) this.Data, 2, 2);
     Array.Copy((Array) BitConverter.GetBytes(second), 0, (Array) this.Data, 8, 2);
@@ -172,7 +172,7 @@ internal class NamePacket : PacketBase
 {
   internal NamePacket()
   {
-    this.Tag((short) 442);
+    this.Tag(442);
   }
 
   internal void WriteName(string name)
@@ -181,11 +181,11 @@ internal class NamePacket : PacketBase
     // character, and offset 2 is marked with 1.
     byte[] numArray = StringCodec.GetCompactBytes(name);
     this.Size((short) (numArray.Length + 3));
-    this.Data = new byte[(int) this.Size()];
+    this.Data = new byte[this.Size()];
     // Only the low two bytes of the character count are kept.
     Array.Copy((Array) BitConverter.GetBytes(name.Length), (Array) this.Data, 2);
     if (numArray.Length != name.Length)
-      this.Data[2] = (byte) 1;
+      this.Data[2] = 1;
     Array.Copy((Array) numArray, 0, (Array) this.Data, 3, (int) this.Size() - 3);
   }
 }
