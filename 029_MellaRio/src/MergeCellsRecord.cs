@@ -52,7 +52,7 @@ internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 	{
 		rangeCount = provider.ReadUInt16(offset);
 		offset += 2;
-		ranges = new CellRange2[(int)rangeCount];
+		ranges = new CellRange2[rangeCount];
 		CheckLength();
 		for (int i = 0; i < rangeCount; i++)
 		{
