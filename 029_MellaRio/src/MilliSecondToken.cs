@@ -46,7 +46,7 @@ internal class MilliSecondToken : FormatPart
         else
         {
             int digits = MilliSecondToken.MillisecondDigits - length;
-            millisecond = (int)NumberFormat2.RoundHalfUp(millisecond / Math.Pow(10.0, (double)digits));
+            millisecond = (int)NumberFormat2.RoundHalfUp(millisecond / Math.Pow(10.0, digits));
             format = Text.Substring(1, length - 1);
         }
         return RecordTableEnumerator.b("", 11) + millisecond.ToString(format) + suffix;
