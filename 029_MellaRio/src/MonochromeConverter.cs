@@ -25,7 +25,7 @@ internal class MonochromeConverter
 			{
 				if (graphics != null)
 				{
-					((IDisposable)graphics).Dispose();
+					graphics.Dispose();
 				}
 			}
 		}
