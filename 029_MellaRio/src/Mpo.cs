@@ -338,7 +338,7 @@ internal class TextureFill
 			RectangleF rectangleF = ImageUtil.GetBounds(A_1);
 			// The tile is scaled to the bounds width and keeps the image's proportions. A 200x100
 			// image in bounds 400 wide gives a 400x200 tile.
-			Bitmap bitmap = new Bitmap((int)rectangleF.Width, (int)(A_0.Height * rectangleF.Width / (float)A_0.Width));
+			Bitmap bitmap = new Bitmap((int)rectangleF.Width, (int)(A_0.Height * rectangleF.Width / A_0.Width));
 			Graphics graphics = Graphics.FromImage(bitmap);
 			RectangleF dstRect = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, A_0.Width, A_0.Height);
@@ -350,7 +350,7 @@ internal class TextureFill
 			int num = (int)rectangleF.Height % bitmap.Height;
 			TextureBrush textureBrush2 = new TextureBrush(bitmap);
 			Matrix matrix2 = new Matrix();
-			matrix2.Translate(rectangleF.X, rectangleF.Y - (float)(bitmap.Height - num));
+			matrix2.Translate(rectangleF.X, rectangleF.Y - (bitmap.Height - num));
 			textureBrush2.Transform = matrix2;
 			matrix2.Dispose();
 			bitmap.Dispose();
@@ -369,7 +369,7 @@ internal class TextureFill
 		int num2 = (int)bounds.Height % bitmap2.Height;
 		TextureBrush textureBrush3 = new TextureBrush(bitmap2);
 		Matrix matrix3 = new Matrix();
-		matrix3.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num2));
+		matrix3.Translate(bounds.X, bounds.Y - (bitmap2.Height - num2));
 		textureBrush3.Transform = matrix3;
 		matrix3.Dispose();
 		bitmap2.Dispose();
