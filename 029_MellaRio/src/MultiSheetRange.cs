@@ -1557,7 +1557,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
 	{
 		get 
 		{
-			return new MultiSheetRange((IApplicationContext)(ExcelObjectFactory)ReservedHandle, m_parentSheets, address, isR1C1);
+			return new MultiSheetRange((ExcelObjectFactory)ReservedHandle, m_parentSheets, address, isR1C1);
 		}
 	}
 
