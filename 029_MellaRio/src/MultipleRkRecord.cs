@@ -10,7 +10,7 @@ internal class MultipleRkRecord : PacketBase
 {
 	public	MultipleRkRecord( UInt16 row, Byte firstColumn, Byte lastColumn, ArrayList styleIndexes, ArrayList values )
 	{
-		Tag( (Int16)189 );
+		Tag( 189 );
 		Size( (Int16)(6 + 6 * styleIndexes.Count) );
 		data = new byte[ Size() ];
 
