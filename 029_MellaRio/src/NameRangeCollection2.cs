@@ -700,7 +700,7 @@ internal class NameRangeCollection2 : CollectionExtended<INamedRange>, INameRang
 		}
 		MergeCellsRecord.CellRange2 shifted = null;
 		Ptg ptg = expression as Ptg;
-		IXLSRange reference = ((IRangeResolver)expression).GetRange(m_book, sheet);
+		IXLSRange reference = expression.GetRange(m_book, sheet);
 		if (reference == null || reference.Worksheet.Name != sheetName)
 		{
 			return ptg;
