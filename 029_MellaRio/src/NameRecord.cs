@@ -265,13 +265,13 @@ internal partial class NameRecord : BiffRecordRaw, IRecordStorage, ICloneable
 		{
 			m_szName = iter.ReadStringUpdateOffset(ref iCurrentOffset, m_iMenuTextLength);
 		}
-		if (Printed && m_szName.Length == 1 && (int)m_szName[0] < PredefinedNames.Length)
+		if (Printed && m_szName.Length == 1 && m_szName[0] < PredefinedNames.Length)
 		{
-			m_szName = PredefinedNames[(int)m_szName[0]];
+			m_szName = PredefinedNames[m_szName[0]];
 		}
 		try
 		{
-			Formula = FormulaUtil.ReadTokensWithOffset(iter, iCurrentOffset, (int)m_iFormLen, out iCurrentOffset, version);
+			Formula = FormulaUtil.ReadTokensWithOffset(iter, iCurrentOffset, m_iFormLen, out iCurrentOffset, version);
 		}
 		catch (Exception)
 		{
