@@ -54,7 +54,7 @@ partial class FixedPointMath
         if(A_0 < 0)
             A_0 = -A_0;
         if(a_1 == 0)
-            Q = (uint)Int32.MaxValue;
+            Q = Int32.MaxValue;
         else
             Q = (uint)(((((long)A_0 << 16) + (a_1 >> 1)) / (a_1)));
         return sign>0 ? (int)Q : -(int)Q;
