@@ -56,7 +56,7 @@ internal class NameTableRecord : PacketBase
 	{
 		byte[] nameBytes = SpreadsheetUtilities.EncodeAsSingleByteChars(name);
 		base.Size((short)(5 + nameBytes.Length));
-		this.data = new byte[(int)base.Size()];
+		this.data = new byte[base.Size()];
 		Array.Copy(BitConverter.GetBytes(name.Length), 0, this.data, 2, 2);
 		this.data[4] = (byte)((name.Length != nameBytes.Length) ? 1 : 0);
 		Array.Copy(nameBytes, 0, this.data, 5, nameBytes.Length);
@@ -85,7 +85,7 @@ internal class NameTableRecord : PacketBase
 			}
 		}
 
-		this.data = new byte[(int)base.Size()];
+		this.data = new byte[base.Size()];
 		Array.Copy(BitConverter.GetBytes((ushort)sheetNames.Length), 0, this.data, 0, 2);
 		Array.Copy(BitConverter.GetBytes((ushort)fileName.Length), 0, this.data, 2, 2);
 		this.data[4] = (byte)((fileName.Length == fileNameBytes.Length) ? 0 : 1);
@@ -181,7 +181,7 @@ internal class NameTableRecord : PacketBase
 		if (parts.Length == 1)
 		{
 			base.Size((short)(7 + parts[0].Length + 9));
-			this.data = new byte[(int)base.Size()];
+			this.data = new byte[base.Size()];
 			ushort length = (ushort)(2 + parts[0].Length);
 			Array.Copy(BitConverter.GetBytes(length), 0, this.data, 2, 2);
 			Array.Copy(Encoding.ASCII.GetBytes(parts[0]), 0, this.data, 7, parts[0].Length);
@@ -195,7 +195,7 @@ internal class NameTableRecord : PacketBase
 			upperPath = upperPath.Replace('\\', '\u0003');
 			upperPath = string.Concat(upperPath[0], upperPath.Substring(3));
 			base.Size((short)(upperPath.Length + 16));
-			this.data = new byte[(int)base.Size()];
+			this.data = new byte[base.Size()];
 			this.data[6] = 1;
 			Array.Copy(BitConverter.GetBytes((ushort)(upperPath.Length + 2)), 0, this.data, 2, 2);
 			Array.Copy(Encoding.ASCII.GetBytes(upperPath), 0, this.data, 7, upperPath.Length);
@@ -207,7 +207,7 @@ internal class NameTableRecord : PacketBase
 		else
 		{
 			base.Size((short)(upperPath.Length + 16));
-			this.data = new byte[(int)base.Size()];
+			this.data = new byte[base.Size()];
 			ushort length = (ushort)(2 + upperPath.Length);
 			Array.Copy(BitConverter.GetBytes(length), 0, this.data, 2, 2);
 			int offset = 7;
