@@ -4,14 +4,14 @@ internal class NameWriter : PacketBase
 {
 	internal NameWriter()
 	{
-		Tag((short)442);
+		Tag(442);
 	}
 
 	internal void WriteName(string name)
 	{
 		byte[] bytes = StringCodec.GetCompactBytes(name);
 		Size((short)(bytes.Length + 3));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		Array.Copy(BitConverter.GetBytes(name.Length), data, 2);
 		// Flag 1 is set when the encoded byte count differs from the character count, meaning
 		// two-byte characters.
