@@ -12,7 +12,7 @@ internal class NotifyPacket : PacketBase
 
 	internal NotifyPacket()
 	{
-		Tag((short)4198);
+		Tag(4198);
 	}
 
 	internal void SetInfo(CellFormat2 format)
