@@ -78,7 +78,7 @@ internal class NumberFormat2 : XlsObject
     #endregion
 
     private NumberFormat2(ExcelObjectFactory application, object parent)
-        : base((IApplicationContext)application, parent)
+        : base(application, parent)
     { }
 
     /// <summary>
@@ -88,7 +88,7 @@ internal class NumberFormat2 : XlsObject
     /// <param name="parent">The parent object.</param>
     /// <param name="tokens">The tokens.</param>
     public NumberFormat2(ExcelObjectFactory application, object parent, List<FormatPart> tokens)
-        : base((IApplicationContext)application, parent)
+        : base(application, parent)
     {
         if (tokens == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 14));
@@ -380,8 +380,8 @@ internal class NumberFormat2 : XlsObject
         long numerator = (long)fraction.Numerator;
         long denominator = (long)fraction.Denominator;
 
-        result += FormatRange((double)numerator, showHidden, m_integerEndIndex + 1, m_fractionIndex, false);
-        result += FormatRange((double)denominator, showHidden, m_fractionIndex + 1, m_denominatorIndex, false);
+        result += FormatRange(numerator, showHidden, m_integerEndIndex + 1, m_fractionIndex, false);
+        result += FormatRange(denominator, showHidden, m_fractionIndex + 1, m_denominatorIndex, false);
         result += FormatRange(0d, showHidden, m_denominatorIndex + 1, count - 1, false);
         return result;
     }
@@ -813,7 +813,7 @@ internal class NumberFormat2 : XlsObject
 
         MonthFormatToken month = new MonthFormatToken();
         month.SetToken(token.GetToken());
-        m_tokens[index] = (FormatPart)month;
+        m_tokens[index] = month;
     }
 
     /// <summary>
@@ -867,7 +867,7 @@ internal class NumberFormat2 : XlsObject
                     milliseconds.SetToken(digits);
                     int length = i - start;
                     m_tokens.RemoveRange(start, length);
-                    m_tokens.Insert(start, (FormatPart)milliseconds);
+                    m_tokens.Insert(start, milliseconds);
                     count -= length - 1;
                     noMilliseconds = false;
                 }
