@@ -25,7 +25,7 @@ internal class NumberFormatCollection
     #region Constructors
 
     protected NumberFormatCollection(ExcelObjectFactory book, object parent)
-        : base((IApplicationContext)book, parent)
+        : base(book, parent)
     {
     }
 
@@ -34,7 +34,7 @@ internal class NumberFormatCollection
 
     public NumberFormatCollection(
         ExcelObjectFactory book, object parent, IList<FormatPart> tokens)
-        : base((IApplicationContext)book, parent)
+        : base(book, parent)
     {
         if(tokens == null)
             throw new ArgumentNullException("tokens");
