@@ -254,7 +254,7 @@ internal class NumberParser : NumberParserBase
                         left++;
                         if (left < right)
                             continue;
-                        value += fraction / Math.Pow(10d, (double)(left - fractionStart));
+                        value += fraction / Math.Pow(10d, (left - fractionStart));
                         if (sb.Length > 0 || chars[left - 1] == '0')
                         {
                             if (sb.Length == formatStart)
@@ -275,7 +275,7 @@ internal class NumberParser : NumberParserBase
                     char placeholder = chars[left - 1] == '0' ? '0' : '#';
                     for (int remaining = left - fractionStart; remaining > 0; remaining--)
                         sb.Append(placeholder);
-                    value += fraction / Math.Pow(10d, (double)(left - fractionStart));
+                    value += fraction / Math.Pow(10d, (left - fractionStart));
                     value = ParseExponent(chars, left, right, value);
                     if (sb.Length == 0)
                         return null;
@@ -423,7 +423,7 @@ internal class NumberParser : NumberParserBase
             return value / Math.Pow(10d, (double)magnitude) * Math.Pow(10d, (double)(magnitude - exponent));
         }
 
-        return value * Math.Pow(10d, (double)(negative ? -exponent : exponent));
+        return value * Math.Pow(10d, (negative ? -exponent : exponent));
     }
 
     public string GetFormatString()
