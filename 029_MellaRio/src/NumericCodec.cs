@@ -95,7 +95,7 @@ internal class NumericCodec
 		{
 			// Arithmetic shift keeps the sign, e.g. encoded 0x0000000E (14) gives 3 with the
 			// integer flag set.
-			num = (double)(BitConverter.ToInt32(data, offset) >> 2);
+			num = (BitConverter.ToInt32(data, offset) >> 2);
 		}
 		// Bit 0 means the stored value was multiplied by 100, e.g. integer 1234 with this flag
 		// decodes to 12.34.
@@ -119,7 +119,7 @@ internal class NumericCodec
 		}
 		else
 		{
-			num = (double)(encoded >> 2);
+			num = (encoded >> 2);
 		}
 		if ((encoded & 1) != 0)
 		{
