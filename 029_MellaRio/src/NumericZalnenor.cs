@@ -104,7 +104,7 @@ internal class NumericZalnenor
 		}
 		// Whole exponents go through repeated squaring, and other exponents go to Math.Pow.
 		int integerExponent = (int)exponent;
-		if (exponent == (double)integerExponent)
+		if (exponent == integerExponent)
 		{
 			return PowerByInteger(value, integerExponent);
 		}
