@@ -41,7 +41,7 @@ internal abstract class NumericalIntegrator
 			for (i = 0; i <= n - 1; i++)
 			{
 				// Only new midpoints are evaluated; earlier points are carried in aold.
-				y = lower + ((double)(i) + 0.5) * h;
+				y = lower + ((i) + 0.5) * h;
 				s = s + Integrand(y);
 			}
 			result = (aold + h * s) / 2.0;
@@ -83,7 +83,7 @@ internal abstract class NumericalIntegrator
 			s = 0.0;
 			for (i = 0; i <= n - 1; i++)
 			{
-				y = lower + ((double)(i) + 0.5) * h;
+				y = lower + ((i) + 0.5) * h;
 				s = s + Integrand(y);
 			}
 			saux = (aold + h * s) / 2.0;
@@ -191,7 +191,7 @@ internal abstract class NumericalIntegrator
 			x = 0.0;
 			for (i = 0; i <= n - 1; i++)
 			{
-				y = lower + ((double)(i) + 0.5) * h;
+				y = lower + ((i) + 0.5) * h;
 				x = x + Integrand(y);
 			}
 	
@@ -260,7 +260,7 @@ internal abstract class NumericalIntegrator
 			x = 0.0;
 			for (i = 0; i <= n - 1; i++)
 			{
-				y = lower + ((double)(i) + 0.5) * h;
+				y = lower + ((i) + 0.5) * h;
 				x = x + Integrand(y);
 			}
 	
@@ -366,8 +366,8 @@ internal abstract class NumericalIntegrator
 			// k is frequency to the power l+1 in int arithmetic, so it wraps for large frequency
 			// or termCount.
 			k = k * frequency;
-			result[0] = result[0] + (upperDerivatives[l] * u[i] - lowerDerivatives[l] * s[i]) / ((double)(k) * 1.0);
-			result[1] = result[1] + (upperDerivatives[l] * v[i] - lowerDerivatives[l] * t[i]) / ((double)(k) * 1.0);
+			result[0] = result[0] + (upperDerivatives[l] * u[i] - lowerDerivatives[l] * s[i]) / ((k) * 1.0);
+			result[1] = result[1] + (upperDerivatives[l] * v[i] - lowerDerivatives[l] * t[i]) / ((k) * 1.0);
 		}
 		// The cosine series carries a sign opposite to the sine one; result[0] holds the sine part
 		// and is also returned.
@@ -411,8 +411,8 @@ internal abstract class NumericalIntegrator
 			s = 0.0;
 			for (j = 1; j <= n; j++)
 			{
-				xl = lower + ((double)(j) - 1.0) * h;
-				xr = lower + (double)(j) * h;
+				xl = lower + ((j) - 1.0) * h;
+				xr = lower + (j) * h;
 				sum = 0.0;
 				for (c = 0; c <= 4; c++)
 				{
@@ -427,7 +427,7 @@ internal abstract class NumericalIntegrator
 			sold = s;
 			n = n + 1;
 			// Panel count grows by one, not doubling: a range of 2 gives h = 1, 0.667, 0.5.
-			h = (upper - lower) / (double)(n);
+			h = (upper - lower) / (n);
 		}
 	
 		return s;
