@@ -24,7 +24,7 @@ internal abstract class NumericalQuadrature
                 double num8 = 0.0;
                 for (int i = 0; i <= num4 - 1; i++)
                 {
-                    double num9 = A_0 + ((double) i + 0.5) * num5;
+                    double num9 = A_0 + (i + 0.5) * num5;
                     num8 += this.Evaluate(num9);
                 }
                 // Halving the step reuses the previous sum; only the new midpoints are evaluated,
@@ -51,7 +51,7 @@ internal abstract class NumericalQuadrature
                 double num8 = 0.0;
                 for (int i = 0; i <= num2 - 1; i++)
                 {
-                    double num9 = A_0 + ((double) i + 0.5) * num3;
+                    double num9 = A_0 + (i + 0.5) * num3;
                     num8 += this.Evaluate(num9);
                 }
                 double num7 = (num4 + num3 * num8) / 2.0;
@@ -133,7 +133,7 @@ internal abstract class NumericalQuadrature
                 int num6 = 0;
                 while (num6 <= num4 - 1)
                 {
-                    double num7 = A_0 + ((double)num6 + 0.5) * num2;
+                    double num7 = A_0 + (num6 + 0.5) * num2;
                     num10 += this.Evaluate(num7);
                     num6++;
                 }
@@ -181,7 +181,7 @@ internal abstract class NumericalQuadrature
                 int num10 = 0;
                 while (num10 <= num2 - 1)
                 {
-                    double num11 = A_0 + ((double)num10 + 0.5) * num3;
+                    double num11 = A_0 + (num10 + 0.5) * num3;
                     num9 += this.Evaluate(num11);
                     num10++;
                 }
@@ -315,8 +315,8 @@ internal abstract class NumericalQuadrature
                 num = 0.0;
                 for (int i = 1; i <= num2; i++)
                 {
-                    double num7 = A_0 + ((double)i - 1.0) * num3;
-                    double num8 = A_0 + (double)i * num3;
+                    double num7 = A_0 + (i - 1.0) * num3;
+                    double num8 = A_0 + i * num3;
                     double num9 = 0.0;
                     for (int j = 0; j <= 4; j++)
                     {
@@ -335,7 +335,7 @@ internal abstract class NumericalQuadrature
                 num2++;
                 // Panel count grows by one per pass, not doubling, so earlier evaluations are not
                 // reused.
-                num3 = (A_1 - A_0) / (double)num2;
+                num3 = (A_1 - A_0) / num2;
             }
             return num;
         }
