@@ -184,7 +184,7 @@ internal class ObjectFormat
 			}
 			else
 			{
-				PrimaryType = (AnchorType)0;
+				PrimaryType = 0;
 			}
 			if (state.IsEnabled)
 			{
