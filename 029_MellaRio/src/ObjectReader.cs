@@ -81,7 +81,7 @@ internal class ObjectReader
             // Unknown records are skipped using their length prefix.
             default:
                 this.recordLength = this.reader.ReadVarUInt();
-                this.reader.Skip((long)this.recordLength);
+                this.reader.Skip(this.recordLength);
                 break;
             }
         }
@@ -124,7 +124,7 @@ internal class ObjectReader
                 return;
             default:
                 this.recordLength = this.reader.ReadVarUInt();
-                this.reader.Skip((long)this.recordLength);
+                this.reader.Skip(this.recordLength);
                 break;
             }
         }
@@ -175,7 +175,7 @@ internal class ObjectReader
         // the auto setting is left as it was.
         if ((this.buffer[18] & 16) != 0)
         {
-            setup.FirstPageNumber((int)BitConverter.ToInt16(this.buffer, 16));
+            setup.FirstPageNumber(BitConverter.ToInt16(this.buffer, 16));
             setup.AutoFirstPageNumber = false;
         }
         // Black-and-white (4) and draft (32) are always applied, whatever the other bits say.
