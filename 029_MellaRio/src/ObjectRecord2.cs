@@ -4,7 +4,7 @@ internal class ObjectRecord2 : PacketBase
 {
     internal ObjectRecord2()
     {
-        this.Tag((short) 0xc5);
+        this.Tag(0xc5);
     }
 
     internal void WriteObjectData(NameIdentity identity)
@@ -16,7 +16,7 @@ internal class ObjectRecord2 : PacketBase
         }
         int size = 14 + nameSize;
         this.Size((short) size);
-        this.data = new byte[(int) this.Size()];
+        this.data = new byte[this.Size()];
         int index = 0;
         Array.Copy(BitConverter.GetBytes((short) identity.Source.GetParentIndex()), 0, this.data, index, 2);
         Array.Copy(BitConverter.GetBytes((short) identity.Scope), 0, this.data, index + 2, 2);
