@@ -5,7 +5,7 @@ internal class OptionPacket : PacketBase
     {
         // Only byte 2 takes the option; bit 4 of byte 0 marks a hidden node, and every other byte
         // stays zero.
-        Tag((short)4146);
+        Tag(4146);
         Size(4);
         data = new byte[4];
         data[2] = option;
