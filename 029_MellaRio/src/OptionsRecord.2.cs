@@ -6,7 +6,7 @@ internal class OptionsRecord : PacketBase
     /// </summary>
     internal OptionsRecord(bool A_0, bool A_1, bool A_2)
     {
-        this.Tag((short)4189);
+        this.Tag(4189);
         this.Size(2);
         this.data = new byte[2];
         if (A_0)
