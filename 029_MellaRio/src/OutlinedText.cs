@@ -52,7 +52,7 @@ internal class OutlinedText : TextEffectBase
 	{
 		using (var graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
+			graphicsPath.AddString(text, family, (int)style, size, origin, format);
 			this.DrawPath(context, graphicsPath);
 		}
 		return true;
@@ -62,7 +62,7 @@ internal class OutlinedText : TextEffectBase
 	{
 		using (var graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
+			graphicsPath.AddString(text, family, (int)style, size, layout, format);
 			this.DrawPath(context, graphicsPath);
 		}
 		return true;
@@ -74,7 +74,7 @@ internal class OutlinedText : TextEffectBase
 		// which builds up a thick, solid outline; a width of zero or less draws no outline.
 		for (var i = 1; i <= this.OutlineWidth; i++)
 		{
-			using (var pen = new Pen(this.OutlineColor, (Single)i))
+			using (var pen = new Pen(this.OutlineColor, i))
 			{
 				pen.LineJoin = LineJoin.Round;
 				context.DrawPath(pen, graphicsPath);
@@ -120,14 +120,14 @@ internal class OutlinedText : TextEffectBase
 	{
 		using (var graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddString(text, family, (int)style, (Single)size, origin, format);
-			width = (Single)origin.X;
-			height = (Single)origin.Y;
+			graphicsPath.AddString(text, family, (int)style, size, origin, format);
+			width = origin.X;
+			height = origin.Y;
 			var single = 0f;
 			var single2 = 0f;
 			if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
 			{
-				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, this.OutlineWidth, 0f, ref single, ref single2))
 				{
 					return false;
 				}
@@ -144,7 +144,7 @@ internal class OutlinedText : TextEffectBase
 	{
 		using (var graphicsPath = new GraphicsPath())
 		{
-			graphicsPath.AddString(text, family, (int)style, (Single)size, layout, format);
+			graphicsPath.AddString(text, family, (int)style, size, layout, format);
 			// This overload starts from the layout size rather than the origin.
 			width = layout.Width;
 			height = layout.Height;
@@ -152,7 +152,7 @@ internal class OutlinedText : TextEffectBase
 			var single2 = 0f;
 			if (GraphicsPathHelper.GetPathMinOffset(context, graphicsPath, ref width, ref height))
 			{
-				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, (Single)this.OutlineWidth, 0f, ref single, ref single2))
+				if (!GraphicsPathHelper.ConvertToDeviceUnits(context, this.OutlineWidth, 0f, ref single, ref single2))
 				{
 					return false;
 				}
