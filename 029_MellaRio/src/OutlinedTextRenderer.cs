@@ -78,16 +78,16 @@ internal class OutlinedTextRenderer : TextEffectBase
         SolidBrush solidBrush;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, origin, format);
+        path.AddString(text, family, (int) style, emSize, origin, format);
 
-        outlinePen = new Pen(OutlineColor, (float) (StrokeWidth + OutlineExtra));
+        outlinePen = new Pen(OutlineColor, (StrokeWidth + OutlineExtra));
         // Round joins stop the wide pen from producing long miter spikes at the sharp corners of
         // glyphs.
         outlinePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(outlinePen, path);
         outlinePen.Dispose();
 
-        strokePen = new Pen(StrokeColor, (float) StrokeWidth);
+        strokePen = new Pen(StrokeColor, StrokeWidth);
         strokePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(strokePen, path);
         strokePen.Dispose();
@@ -119,14 +119,14 @@ internal class OutlinedTextRenderer : TextEffectBase
         SolidBrush solidBrush;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, layout, format);
+        path.AddString(text, family, (int) style, emSize, layout, format);
         
-        outlinePen = new Pen(OutlineColor, (float) (StrokeWidth + OutlineExtra));
+        outlinePen = new Pen(OutlineColor, (StrokeWidth + OutlineExtra));
         outlinePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(outlinePen, path);
         outlinePen.Dispose();
         
-        strokePen = new Pen(StrokeColor, (float) StrokeWidth);
+        strokePen = new Pen(StrokeColor, StrokeWidth);
         strokePen.LineJoin = LineJoin.Round;
         canvas.DrawPath(strokePen, path);
         strokePen.Dispose();
@@ -160,7 +160,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         float penX, penY;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, origin, format);
+        path.AddString(text, family, (int) style, emSize, origin, format);
         
         // The origin seeds the ref values before MeasurePathOrigin updates them.
         extentX = origin.X;
@@ -173,7 +173,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         {
             penX = 0.0f;
             penY = 0.0f;
-            succeeded = TextPathMetrics.ConvertToPixels(canvas, (float) (StrokeWidth + OutlineExtra), 0.0f, ref penX, ref penY);
+            succeeded = TextPathMetrics.ConvertToPixels(canvas, (StrokeWidth + OutlineExtra), 0.0f, ref penX, ref penY);
 
             if (succeeded)
             {
@@ -197,7 +197,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         float penX, penY;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, layout, format);
+        path.AddString(text, family, (int) style, emSize, layout, format);
         
         // This overload seeds the extent with the layout size, not its position.
         extentX = layout.Width;
@@ -210,7 +210,7 @@ internal class OutlinedTextRenderer : TextEffectBase
         {
             penX = 0.0f;
             penY = 0.0f;
-            succeeded = TextPathMetrics.ConvertToPixels(canvas, (float) (StrokeWidth + OutlineExtra), 0.0f, ref penX, ref penY);
+            succeeded = TextPathMetrics.ConvertToPixels(canvas, (StrokeWidth + OutlineExtra), 0.0f, ref penX, ref penY);
 
             if (succeeded)
             {
