@@ -38,13 +38,13 @@ internal class OutlinedTextStyle : TextEffectBase
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)size, origin, format);
+        path.AddString(text, family, (int)style, size, origin, format);
 
         // Strokes from width 1 up to outlineWidth, all in the same colour, with round joins so
         // corners stay smooth; outlineWidth 0 or less draws no outline.
         for (int pen_width = 1; pen_width <= outlineWidth; pen_width++)
         {
-            System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
+            System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
             pen.Dispose();
@@ -69,11 +69,11 @@ internal class OutlinedTextStyle : TextEffectBase
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)size, layout, format);
+        path.AddString(text, family, (int)style, size, layout, format);
 
         for (int pen_width = 1; pen_width <= outlineWidth; pen_width++)
         {
-            System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, (float)pen_width);
+            System.Drawing.Pen pen = new System.Drawing.Pen(outlineColor, pen_width);
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
             pen.Dispose();
@@ -96,7 +96,7 @@ internal class OutlinedTextStyle : TextEffectBase
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)size, origin, format);
+        path.AddString(text, family, (int)style, size, origin, format);
         // The origin is passed as the start value for the path measurement, which writes its
         // result back into the same pair.
         resultX = origin.X;
@@ -113,7 +113,7 @@ internal class OutlinedTextStyle : TextEffectBase
         float point_y = 0f;
         // Converts outlineWidth along X only into pixels, so the outline extent can be added to
         // the measured size.
-        calculation_result = TextPathMetrics.ConvertToPixels(canvas, (float)outlineWidth, 0f, ref point_x, ref point_y);
+        calculation_result = TextPathMetrics.ConvertToPixels(canvas, outlineWidth, 0f, ref point_x, ref point_y);
         if (!calculation_result)
         {
             return false;
@@ -128,7 +128,7 @@ internal class OutlinedTextStyle : TextEffectBase
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int size, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float resultX, ref float resultY)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)size, layout, format);
+        path.AddString(text, family, (int)style, size, layout, format);
         // In this overload the start values are the layout width and height, not its position.
         resultX = layout.Width;
         resultY = layout.Height;
@@ -142,7 +142,7 @@ internal class OutlinedTextStyle : TextEffectBase
 
         float point_x = 0f;
         float point_y = 0f;
-        calculation_result = TextPathMetrics.ConvertToPixels(canvas, (float)outlineWidth, 0f, ref point_x, ref point_y);
+        calculation_result = TextPathMetrics.ConvertToPixels(canvas, outlineWidth, 0f, ref point_x, ref point_y);
         if (!calculation_result)
         {
             return false;
