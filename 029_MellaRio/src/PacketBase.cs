@@ -122,7 +122,7 @@ abstract class PacketBase
 	internal void CopyFrom(PacketBase source)
 	{
 		Size(source.Size());
-		data = new byte[(int)Size()];
-		Array.Copy(source.data, data, (int)Size());
+		data = new byte[Size()];
+		Array.Copy(source.data, data, Size());
 	}
 }
