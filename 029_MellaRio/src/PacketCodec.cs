@@ -12,7 +12,7 @@ internal class PacketCodec : PacketBase
     #region Constructor
     internal PacketCodec(Worksheet2 sheet)
     {
-        Tag((short)446);
+        Tag(446);
         worksheet = sheet;
     }
     #endregion
