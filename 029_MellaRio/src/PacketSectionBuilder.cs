@@ -11,7 +11,7 @@ internal class PacketSectionBuilder : PacketBase
     /// </summary>
     internal PacketSectionBuilder()
     {
-        Tag((short)438);
+        Tag(438);
         Size(18);
         data = new byte[18];
         data[1] = 2;
