@@ -7,7 +7,7 @@ internal class PacketWriter : PacketBase {
 
 	internal PacketWriter()
 	{
-		this.Tag((short)93);
+		this.Tag(93);
 	}
 
 	internal void WriteItem(DrawingObject item, int objectId)
