@@ -130,7 +130,7 @@ internal partial class PageMargins
 				return true;
 			}
 		}
-		return Store().GetEntry((ushort)383) != null;
+		return Store().GetEntry(383) != null;
 	}
 	internal int CountOptions()
 	{
