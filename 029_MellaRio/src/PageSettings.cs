@@ -64,7 +64,7 @@ internal class PageSettings
     {
         if (Source != null)
         {
-            PageSettings.ParseLayout(Source, (DrawingObject)shape, resolution);
+            PageSettings.ParseLayout(Source, shape, resolution);
         }
 
         if (Left > 0)
