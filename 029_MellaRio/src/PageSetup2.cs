@@ -883,7 +883,7 @@ internal partial class PageSetup2
 
         ArrayList parsed = RichTextRun.ParseRuns(worksheet.Records().rgl(), text);
         RichTextRun[] runs = new RichTextRun[parsed.Count];
-        FontInfo2 defaultFont = new FontInfo2(worksheet.Records(), (object)null, false);
+        FontInfo2 defaultFont = new FontInfo2(worksheet.Records(), null, false);
         defaultFont.CopyFrom(worksheet.Records().rid());
         for (int i = 0; i < parsed.Count; i++)
         {
@@ -1630,7 +1630,7 @@ internal partial class PageSetup2
         picture.PartCount(HeaderFooterShapes.RegisterWithData(picture, stream));
         picture.set_Link(null);
         stream.Close();
-        picture.get_Context().aubf().axqi(50048, PropertyKind.String, (object)name);
+        picture.get_Context().aubf().axqi(50048, PropertyKind.String, name);
         picture.get_Context().aubk().Kind(ScaleMode.None);
         picture.get_Context().aubk().Index(0);
         picture.get_Context().aubk().Level(0);
