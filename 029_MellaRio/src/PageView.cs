@@ -162,7 +162,7 @@ internal class PageView : ItemBase {
         ratio = A_0;
     }
     internal int IndexInSheet() {
-        return GetWorksheet().Items.IndexOf((object)this);
+        return GetWorksheet().Items.IndexOf(this);
     }
     public int GetPosition() {
         return position;
@@ -181,7 +181,7 @@ internal class PageView : ItemBase {
     }
     public void Dispose() {
         Dispose(true);
-        System.GC.SuppressFinalize((object)this);
+        System.GC.SuppressFinalize(this);
     }
     protected virtual void Dispose(bool A_0) {
         if (disposed) {
