@@ -27,7 +27,7 @@ internal class PageWriter2 : PacketBase
 
 	internal PageWriter2(WorkbookContext context, int reserved)
 	{
-		Tag((short)235);
+		Tag(235);
 		this.context = context;
 		// Each record's body holds at most 8224 bytes, so the reserved bytes come off that limit;
 		// with reserved 0 a chunk is 8224 bytes.
@@ -60,7 +60,7 @@ internal class PageWriter2 : PacketBase
 			// what is left.
 			remaining -= Size();
 		}
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		buffer = data;
 		buffer[bufferPos] = 15;
 		buffer[bufferPos + 2] = 0;
@@ -204,7 +204,7 @@ internal class PageWriter2 : PacketBase
 		}
 		if (remaining > maxChunk)
 		{
-			buffer = new byte[(int)maxChunk];
+			buffer = new byte[maxChunk];
 			remaining -= maxChunk;
 		}
 		else
