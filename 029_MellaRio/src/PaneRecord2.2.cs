@@ -146,11 +146,11 @@ internal class PaneRecord2 : BiffRecordRaw, IRecordStorage
     #region Methods
     public override void ParseStructure(DataProvider DataProvider, int iOff, int iLen, ExcelVersion iVer)
     {
-        m_iXmm = (int)DataProvider.ReadUInt16(iOff);
-        m_iYmm = (int)DataProvider.ReadUInt16(iOff + 2);
-        m_iWActive = (int)DataProvider.ReadUInt16(iOff + 4);
-        m_iPane = (int)DataProvider.ReadUInt16(iOff + 6);
-        m_iPnNum = (UInt16)DataProvider.ReadUInt16(iOff + 8);
+        m_iXmm = DataProvider.ReadUInt16(iOff);
+        m_iYmm = DataProvider.ReadUInt16(iOff + 2);
+        m_iWActive = DataProvider.ReadUInt16(iOff + 4);
+        m_iPane = DataProvider.ReadUInt16(iOff + 6);
+        m_iPnNum = DataProvider.ReadUInt16(iOff + 8);
     }
 
     public override void InfillInternalData(DataProvider DataProvider, int iOffset, ExcelVersion iExcelVersion)
