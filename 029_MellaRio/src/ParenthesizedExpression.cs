@@ -47,7 +47,7 @@ if (inner != null)
 {
 return(inner.ToArea(context, kind));
 }
-return new EmptyResult((Operand)null);
+return new EmptyResult(null);
 }
 public override void AppendTo(StringBuilder builder, ParseContext context)
 {
