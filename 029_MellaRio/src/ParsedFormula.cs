@@ -219,7 +219,7 @@ internal partial class ParsedFormula : FormulaBase
                             int row = BitConverter.ToUInt16(m_data, index + 3);
                             byte column = m_data[index + 5];
                             sheet = m_book.rgm(sheetIndex).Context();
-                            if (sheet.GetRowHeight(row) != 0d && sheet.GetColumnWidthChars((int)column) != 0d)
+                            if (sheet.GetRowHeight(row) != 0d && sheet.GetColumnWidthChars(column) != 0d)
                                 return true;
                             index += 7;
                         }
@@ -259,7 +259,7 @@ internal partial class ParsedFormula : FormulaBase
                             sheet = m_book.rgm(sheetIndex).Context();
                             if (firstRow != lastRow)
                             {
-                                if (sheet.GetColumnWidthChars((int)firstColumn) != 0d)
+                                if (sheet.GetColumnWidthChars(firstColumn) != 0d)
                                 {
                                     for (; firstRow <= lastRow; firstRow++)
                                     {
@@ -272,7 +272,7 @@ internal partial class ParsedFormula : FormulaBase
                             {
                                 for (; firstColumn <= lastColumn; firstColumn++)
                                 {
-                                    if (sheet.GetColumnWidthChars((int)firstColumn) != 0d)
+                                    if (sheet.GetColumnWidthChars(firstColumn) != 0d)
                                         return true;
                                 }
                             }
@@ -684,7 +684,7 @@ internal partial class ParsedFormula : FormulaBase
                     {
                         ArrayList result = new ArrayList();
                         foreach (object value in m_values)
-                            result.Add(new CellValue2(value, 0, (string)null));
+                            result.Add(new CellValue2(value, 0, null));
                         return result;
                     }
                     ArrayList external = new ArrayList();
@@ -698,7 +698,7 @@ internal partial class ParsedFormula : FormulaBase
                         return null;
                     ArrayList result = new ArrayList();
                     foreach (object value in m_values)
-                        result.Add(new CellValue2(value, 0, (string)null));
+                        result.Add(new CellValue2(value, 0, null));
                     return result;
                 }
 
@@ -807,7 +807,7 @@ internal partial class ParsedFormula : FormulaBase
                             else if (!(grid[i][j] is double))
                                 values.Add(new CellValue2((object)0d, 0, (string)null));
                             else
-                                values.Add(new CellValue2(grid[i][j], 0, (string)null));
+                                values.Add(new CellValue2(grid[i][j], 0, null));
                         }
                         else if (!asNumbers)
                         {
@@ -911,8 +911,8 @@ internal partial class ParsedFormula : FormulaBase
                         if (range == null)
                         {
                             StorageProxy2 storage = new StorageProxy2(m_book.rgl());
-                            DocumentNode node = m_book.rhn().kkk(record, (Cell)null);
-                            object entry = storage.ReadEntry(node, (Cell)null);
+                            DocumentNode node = m_book.rhn().kkk(record, null);
+                            object entry = storage.ReadEntry(node, null);
                             if (entry is Array)
                             {
                                 Array rows = (Array)entry;
@@ -922,7 +922,7 @@ internal partial class ParsedFormula : FormulaBase
                                     if (row == null)
                                         continue;
                                     for (int j = 0; j < row.Length; j++)
-                                        values.Add(new CellValue2(row.GetValue(j), 0, (string)null));
+                                        values.Add(new CellValue2(row.GetValue(j), 0, null));
                                 }
                                 index += 7;
                                 break;
@@ -945,7 +945,7 @@ internal partial class ParsedFormula : FormulaBase
                             if (m_values != null)
                             {
                                 foreach (object value in m_values)
-                                    values.Add(new CellValue2(value, 0, (string)null));
+                                    values.Add(new CellValue2(value, 0, null));
                                 return values;
                             }
                             if (sheetIndex > m_book.Count)
@@ -1002,7 +1002,7 @@ internal partial class ParsedFormula : FormulaBase
                             if (sheetIndex >= 0 && sheetIndex < m_book.Count)
                             {
                                 sheet = m_book.rgm(sheetIndex).Context();
-                                ReadCell(values, sheet, row, (int)column, asNumbers);
+                                ReadCell(values, sheet, row, column, asNumbers);
                             }
                             else
                             {
@@ -1052,17 +1052,17 @@ internal partial class ParsedFormula : FormulaBase
                                     {
                                         if (firstRow <= lastUsedRow)
                                         {
-                                            ReadCell(values, sheet, firstRow, (int)firstColumn, asNumbers);
+                                            ReadCell(values, sheet, firstRow, firstColumn, asNumbers);
                                             continue;
                                         }
                                         CellFormat7 format = null;
                                         CellValue2 value = new CellValue2();
                                         values.Add(value);
-                                        if (sheet.GetRowHeight(firstRow) == 0d || sheet.GetColumnWidthChars((int)firstColumn) == 0d)
+                                        if (sheet.GetRowHeight(firstRow) == 0d || sheet.GetColumnWidthChars(firstColumn) == 0d)
                                             value.IsVisible = false;
                                         value.IsNull = true;
                                         value.ValueKind = ValueKind8.Blank;
-                                        format = FormulaHelpers2.FindCell(sheet, firstRow, (int)firstColumn);
+                                        format = FormulaHelpers2.FindCell(sheet, firstRow, firstColumn);
                                         if (!asNumbers)
                                             value.Value = "";
                                         else
@@ -1078,7 +1078,7 @@ internal partial class ParsedFormula : FormulaBase
                                 else
                                 {
                                     for (; firstColumn <= lastColumn; firstColumn++)
-                                        ReadCell(values, sheet, firstRow, (int)firstColumn, asNumbers);
+                                        ReadCell(values, sheet, firstRow, firstColumn, asNumbers);
                                 }
                             }
                             else
