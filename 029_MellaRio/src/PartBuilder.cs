@@ -72,7 +72,7 @@ internal class PartBuilder
             record.EndRow=(short)format.Rules().Index();
             record.IsPercent=true;
         }
-        if((int)format.PatternKind() !=0 || format.IsSuperscript())
+        if(format.PatternKind() !=0 || format.IsSuperscript())
         {
             record.StartColumn=GetFormatIndex(format);
             record.IsBottom=true;
@@ -132,7 +132,7 @@ internal class PartBuilder
     }
     private short GetFormatIndex(CellFormat7 format)
     {
-        if((int)format.PatternKind() ==0 && !format.IsSuperscript())
+        if(format.PatternKind() ==0 && !format.IsSuperscript())
         {
             return 0;
         }
