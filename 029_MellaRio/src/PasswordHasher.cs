@@ -24,7 +24,7 @@ class PasswordHasher
         hash ^= hashedPasswords.Length;
         hash ^= 0xCE4B;
 
-        return (int)hash;
+        return hash;
     }
 
     private static int[] RotateBytes(byte[] bytes)
