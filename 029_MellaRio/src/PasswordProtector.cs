@@ -18,11 +18,11 @@ internal class PasswordProtector
 
 	public byte[] Encrypt(byte[] data, int position, short count)
 	{
-		byte keyIndex = (byte)(position + (int)count & 15);
-		byte[] result = new byte[(int)count];
-		for (int i = 0; i < (int)count; i++)
+		byte keyIndex = (byte)(position + count & 15);
+		byte[] result = new byte[count];
+		for (int i = 0; i < count; i++)
 		{
-			byte value = (byte)(data[i] ^ this.key[(int)keyIndex]);
+			byte value = (byte)(data[i] ^ this.key[keyIndex]);
 			byte high = (byte)(value << 5);
 			value = (byte)(value >> 3 | high);
 			result[i] = value;
@@ -33,14 +33,14 @@ internal class PasswordProtector
 
 	public byte[] Decrypt(byte[] data, int position, short count)
 	{
-		byte keyIndex = (byte)(position + (int)count & 15);
-		byte[] result = new byte[(int)count];
-		for (int i = 0; i < (int)count; i++)
+		byte keyIndex = (byte)(position + count & 15);
+		byte[] result = new byte[count];
+		for (int i = 0; i < count; i++)
 		{
 			byte value = data[i];
 			byte low = (byte)(value >> 5);
 			value = (byte)(value << 3 | low);
-			result[i] = (byte)(value ^ this.key[(int)keyIndex]);
+			result[i] = (byte)(value ^ this.key[keyIndex]);
 			keyIndex = (byte)(keyIndex + 1 & 15);
 		}
 		return result;
@@ -57,7 +57,7 @@ internal class PasswordProtector
 		int index = 0;
 		while (index < password.Length)
 		{
-			ushort value = (ushort)password[index];
+			ushort value = password[index];
 			index++;
 			ushort highBit = (ushort)(value & 32768);
 			int shift = index % 15;
