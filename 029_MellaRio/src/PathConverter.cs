@@ -17,7 +17,7 @@ internal class PathConverter
         bool closed;
         while (iterator.NextSubpath(out subpathStart, out subpathEnd, out closed) > 0)
         {
-            if (((PaintTarget)group).GetItems().Count > 0)
+            if (group.GetItems().Count > 0)
             {
                 group = new PathSegmentGroup();
                 group.SetFilled(false);
@@ -29,8 +29,8 @@ internal class PathConverter
             int end;
             while (iterator.NextPathType(out type, out start, out end) > 0)
             {
-                if (((PaintTarget)group).GetItems() == null
-                    || ((PaintTarget)group).GetItems().Count == 0)
+                if (group.GetItems() == null
+                    || group.GetItems().Count == 0)
                 {
                     group.SetStartPoint(new PointF(graphics.ConvertUnit(path.PathPoints[subpathStart].X), graphics.ConvertUnit(path.PathPoints[subpathStart].Y)));
                 }
