@@ -55,7 +55,7 @@ internal sealed class PathGeometry2
 	private static readonly Point[] DefaultCorners;
 
 	internal PathGeometry2(Point[] anchors, ushort[] weights, ShapeGuide[] entries, int[] indices, PointPair[] bounds, int width, int height, int reserved1, int reserved2, Point[] corners)
-		: this(anchors, weights, entries, indices, bounds, width, height, reserved1, reserved2, corners, (CellBorderStyle[])null)
+		: this(anchors, weights, entries, indices, bounds, width, height, reserved1, reserved2, corners, null)
 	{
 	}
 
