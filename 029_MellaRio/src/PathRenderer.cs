@@ -59,7 +59,7 @@ internal class PathRenderer : ShapeRenderer7
 				}
 				switch (item.Style)
 				{
-				case (PathCommand)0:
+				case 0:
 					x1 = points[1].X * width / extentX + left;
 					y1 = points[1].Y * height / extentY + top;
 					graphicsPath.AddLine(currentX, currentY, x1, y1);
