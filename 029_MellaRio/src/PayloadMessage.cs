@@ -2,7 +2,7 @@ internal class PayloadMessage : PacketBase
 {
 	internal PayloadMessage()
 	{
-		Tag((short)144);
+		Tag(144);
 	}
 
 	private byte[] payload;
