@@ -111,17 +111,17 @@ internal class LayoutRect
     public int Height { get { return _Height; } set { _Height = value; } }
     public double DpiX { get { return _HorizontalResolution; } set { _HorizontalResolution = value; } }
     public double DpiY { get { return _VerticalResolution; } set { _VerticalResolution = value; } }
-    public double ScaledWidth { get { return UnitConverter2.PixelsToPoints((double)_Width, _HorizontalResolution); } }
-    public double ScaledHeight { get { return UnitConverter2.PixelsToPoints((double)_Height, _VerticalResolution); } }
+    public double ScaledWidth { get { return UnitConverter2.PixelsToPoints(_Width, _HorizontalResolution); } }
+    public double ScaledHeight { get { return UnitConverter2.PixelsToPoints(_Height, _VerticalResolution); } }
 
     /// <summary>
     /// Both pixel sizes use the same two-step conversion; the Truncated pair below uses a single
     /// different call.
     /// </summary>
-    public int PixelWidth { get { double scaled = UnitConverter2.PixelsToPoints((double)Width, DpiX); return UnitConverter2.PointsToEmu(scaled); } }
-    public int PixelHeight { get { double scaled = UnitConverter2.PixelsToPoints((double)Height, DpiY); return UnitConverter2.PointsToEmu(scaled); } }
-    public int PixelWidthTruncated { get { return UnitConverter2.PixelsToTwips((double)Width, DpiX); } }
-    public int PixelHeightTruncated { get { return UnitConverter2.PixelsToTwips((double)Height, DpiY); } }
+    public int PixelWidth { get { double scaled = UnitConverter2.PixelsToPoints(Width, DpiX); return UnitConverter2.PointsToEmu(scaled); } }
+    public int PixelHeight { get { double scaled = UnitConverter2.PixelsToPoints(Height, DpiY); return UnitConverter2.PointsToEmu(scaled); } }
+    public int PixelWidthTruncated { get { return UnitConverter2.PixelsToTwips(Width, DpiX); } }
+    public int PixelHeightTruncated { get { return UnitConverter2.PixelsToTwips(Height, DpiY); } }
 }
 
 #if MELLARIO_CACHEERROR_UNUSED // the three exceptions repeat ReaderStateException, ReaderLimitException and ReaderValueException (same Guids, same constructors) and are named by no file
