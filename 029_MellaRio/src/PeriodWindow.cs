@@ -175,11 +175,11 @@ internal class PeriodWindow
 			{
 				// Math.Ceiling(month / 3) maps months 1-3 to quarter 1 ... 10-12 to quarter 4;
 				// e.g. month 11 gives ceil(3.67) = 4.
-				if (dateTime.Year + 1 != now.Year || Math.Ceiling((double)dateTime.Month / 3.0) != 4.0)
+				if (dateTime.Year + 1 != now.Year || Math.Ceiling(dateTime.Month / 3.0) != 4.0)
 				{
 					return false;
 				}
-				return Math.Ceiling((double)now.Month / 3.0) == 1.0;
+				return Math.Ceiling(now.Month / 3.0) == 1.0;
 			}
 			return Math.Ceiling((double)dateTime.Month / 3.0) + 1.0 == Math.Ceiling((double)now.Month / 3.0);
 		case FontSizeIndex.LastWeek:
@@ -233,11 +233,11 @@ internal class PeriodWindow
 		case FontSizeIndex.NextQuarter:
 			if (dateTime.Year != now.Year)
 			{
-				if (dateTime.Year - 1 != now.Year || Math.Ceiling((double)dateTime.Month / 3.0) != 1.0)
+				if (dateTime.Year - 1 != now.Year || Math.Ceiling(dateTime.Month / 3.0) != 1.0)
 				{
 					return false;
 				}
-				return Math.Ceiling((double)now.Month / 3.0) == 4.0;
+				return Math.Ceiling(now.Month / 3.0) == 4.0;
 			}
 			return Math.Ceiling((double)dateTime.Month / 3.0) - 1.0 == Math.Ceiling((double)now.Month / 3.0);
 		case FontSizeIndex.NextYear:
@@ -335,11 +335,11 @@ internal class PeriodWindow
 		case FontSizeIndex.LastQuarter:
 			if (dateTime.Year != now.Year)
 			{
-				if (dateTime.Year + 1 != now.Year || Math.Ceiling((double)dateTime.Month / 3.0) != 4.0)
+				if (dateTime.Year + 1 != now.Year || Math.Ceiling(dateTime.Month / 3.0) != 4.0)
 				{
 					return false;
 				}
-				return Math.Ceiling((double)now.Month / 3.0) == 1.0;
+				return Math.Ceiling(now.Month / 3.0) == 1.0;
 			}
 			return Math.Ceiling((double)dateTime.Month / 3.0) + 1.0 == Math.Ceiling((double)now.Month / 3.0);
 		case FontSizeIndex.LastWeek:
@@ -390,11 +390,11 @@ internal class PeriodWindow
 		case FontSizeIndex.NextQuarter:
 			if (dateTime.Year != now.Year)
 			{
-				if (dateTime.Year - 1 != now.Year || Math.Ceiling((double)dateTime.Month / 3.0) != 1.0)
+				if (dateTime.Year - 1 != now.Year || Math.Ceiling(dateTime.Month / 3.0) != 1.0)
 				{
 					return false;
 				}
-				return Math.Ceiling((double)now.Month / 3.0) == 4.0;
+				return Math.Ceiling(now.Month / 3.0) == 4.0;
 			}
 			return Math.Ceiling((double)dateTime.Month / 3.0) - 1.0 == Math.Ceiling((double)now.Month / 3.0);
 		case FontSizeIndex.NextYear:
