@@ -351,7 +351,7 @@ internal class Picture2 {
 	internal void WriteBytes(byte[] buffer)
 	{
 		ushort header = 2;
-		header |= (ushort)((int)this.kind << 4);
+		header |= (ushort)(this.kind << 4);
 		System.Array.Copy(System.BitConverter.GetBytes(header), 0, buffer, 0, 2);
 		buffer[2] = 7;
 		buffer[3] = 240;
@@ -380,7 +380,7 @@ internal class Picture2 {
 		{
 			return;
 		}
-		ushort recordHeader = (ushort)((int)GetRecord().RecordVersion() << 4);
+		ushort recordHeader = (ushort)(GetRecord().RecordVersion() << 4);
 		System.Array.Copy(System.BitConverter.GetBytes(recordHeader), 0, buffer, offset, 2);
 		recordHeader = GetRecord().RecordType();
 		System.Array.Copy(System.BitConverter.GetBytes(recordHeader), 0, buffer, offset + 2, 2);
@@ -434,7 +434,7 @@ internal class Picture2 {
 		uint recordSize = GetRecord().TotalSize();
 		byte[] array = new byte[(int)recordSize + 8];
 		int offset = 0;
-		ushort recordHeader = (ushort)((int)GetRecord().RecordVersion() << 4);
+		ushort recordHeader = (ushort)(GetRecord().RecordVersion() << 4);
 		System.Array.Copy(System.BitConverter.GetBytes(recordHeader), 0, array, offset, 2);
 		recordHeader = GetRecord().RecordType();
 		System.Array.Copy(System.BitConverter.GetBytes(recordHeader), 0, array, offset + 2, 2);
@@ -504,27 +504,27 @@ internal class Picture2 {
 		{
 		case 534:
 		case 535:
-			this.SetKind((byte)3);
+			this.SetKind(3);
 			break;
 		case 980:
 		case 981:
-			this.SetKind((byte)2);
+			this.SetKind(2);
 			break;
 		case 1130:
 		case 1131:
-			this.SetKind((byte)5);
+			this.SetKind(5);
 			break;
 		case 1346:
 		case 1347:
-			this.SetKind((byte)4);
+			this.SetKind(4);
 			break;
 		case 1760:
 		case 1761:
-			this.SetKind((byte)6);
+			this.SetKind(6);
 			break;
 		case 1960:
 		case 1961:
-			this.SetKind((byte)7);
+			this.SetKind(7);
 			break;
 		}
 		System.BitConverter.ToInt32(data, offset + 4);
