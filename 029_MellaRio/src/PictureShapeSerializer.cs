@@ -47,9 +47,9 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 			writer.WriteStartElement("oneCellAnchor", "xdr");
 			WriteCellAnchor(writer, "from", shape.LeftColumn, shape.LeftColumnOffset, shape.TopRow, shape.TopRowOffset, shape.Worksheet, "xdr");
 			writer.WriteStartElement("ext", "xdr");
-			size = (int)UnitConverter.ConvertLength((double)shape.Width, MeasureUnits.EMU);
+			size = (int)UnitConverter.ConvertLength(shape.Width, MeasureUnits.EMU);
 			writer.WriteAttributeString("cx", size.ToString());
-			size = (int)UnitConverter.ConvertLength((double)shape.Height, MeasureUnits.EMU);
+			size = (int)UnitConverter.ConvertLength(shape.Height, MeasureUnits.EMU);
 			writer.WriteAttributeString("cy", size.ToString());
 			writer.WriteEndElement();
 			this.SerializePicture(writer, imageShape, relationId, partWriter, anchorNamespace);
@@ -148,7 +148,7 @@ internal class PictureShapeSerializer : ShapeXmlWriter
 		}
 		if (pictureShape.ShapePropertiesStream != null)
 		{
-			WorksheetXmlWriter5.CopyNodes(writer, pictureShape.ShapePropertiesStream, (string)null);
+			WorksheetXmlWriter5.CopyNodes(writer, pictureShape.ShapePropertiesStream, null);
 			return;
 		}
 		writer.WriteStartElement("spPr", pictureNamespace);
