@@ -652,7 +652,7 @@ internal class PieChart : IDisposable
     }
     else
     {
-     point.X = (float)GetData().Sheet.Width();
+     point.X = GetData().Sheet.Width();
      AvoidOverlap(ref point, false, size);
     }
     AvoidOverlap(ref point, true, size);
@@ -677,7 +677,7 @@ internal class PieChart : IDisposable
     }
     else
     {
-     point.Y = (float)GetData().Sheet.Height();
+     point.Y = GetData().Sheet.Height();
      AvoidOverlap(ref point, true, size);
     }
     AvoidOverlap(ref point, false, size);
@@ -1044,7 +1044,7 @@ internal class PieChart : IDisposable
     // label rectangle means the label sticks out of its slice.
     region.Xor(slicePath);
     slicePath.Dispose();
-    if ((int)slice.DataPoint().GetFooterElement().Source().Fill().FillType == 0
+    if (slice.DataPoint().GetFooterElement().Source().Fill().FillType == 0
      || slice.DataPoint().GetFooterElement().Source().Fill().ForeColor.IsEmpty)
     {
      // Labels without a box kind, or with an empty one, are shrunk by the text padding before the
