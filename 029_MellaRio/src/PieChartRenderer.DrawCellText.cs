@@ -232,7 +232,7 @@ internal partial struct PieChartRenderer
         else if (testAngle == 90)
         {
             canvas.TranslateTransform((float)(rect.Left + rect.Width / 2), (float)(rect.Top + rect.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             rect = new Rectangle(-rect.Height / 2, -rect.Width / 2, rect.Height, rect.Width);
             canvas.DrawString(txtValue, font, b, rect, stringFormat);
             canvas.ResetTransform();
@@ -243,7 +243,7 @@ internal partial struct PieChartRenderer
             stringFormat.FormatFlags = StringFormatFlags.NoWrap;
             SizeF maxSize = canvas.MeasureString(txtValue, font, (int)hypotenuse, stringFormat);
             canvas.TranslateTransform((float)(rect.Left + rect.Width / 2), (float)(rect.Top + rect.Height / 2));
-            canvas.RotateTransform((float)(-angle));
+            canvas.RotateTransform((-angle));
             RectangleF myRect = new RectangleF(-maxSize.Width / 2f, -maxSize.Height / 2f, maxSize.Width, maxSize.Height);
             canvas.DrawString(txtValue, font, b, myRect, stringFormat);
             canvas.ResetTransform();
