@@ -90,7 +90,7 @@ internal partial struct PieChartRenderer
         double sweep = 0d;
         // The radius is shrunk so the slice with the largest explosion still fits within
         // pieRadius. For example, a maximum explosion of 25 gives pieRadius / 1.25.
-        double radius = (double)pieRadius / (double)(1f + series.Width() / 100f);
+        double radius = pieRadius / (double)(1f + series.Width() / 100f);
         RectangleF pieRect = new RectangleF((float)(pieCenterX - radius), (float)(pieCenterY - radius),
             (float)(2d * radius), (float)(2d * radius));
         double rotation = -startAngle;
@@ -203,8 +203,8 @@ internal partial struct PieChartRenderer
             // and asin(barSize/d) tilts it towards the bar's ends.
             if (Math.Abs(mainValues[0]) / mainTotal * 2d * Math.PI > Math.PI)
             {
-                double centerDistance = Math.Sqrt(Math.Pow((double)(barCenterY - pieCenterY), 2d)
-                    + Math.Pow((double)(barLeft - pieCenterX), 2d));
+                double centerDistance = Math.Sqrt(Math.Pow((barCenterY - pieCenterY), 2d)
+                    + Math.Pow((barLeft - pieCenterX), 2d));
                 angle = Math.Acos(radius / centerDistance) + Math.Asin(barSize / centerDistance);
             }
             else
@@ -321,14 +321,14 @@ internal partial struct PieChartRenderer
                         PieChartRenderer2.OffsetPointByInnerAngle(ref labelX, ref labelY, middleAngle, labelSize);
                         RectangleF candidate = new RectangleF((float)labelX, (float)labelY, labelSize.Width, labelSize.Height);
                         if (IsLabelVisible(canvas, (float)labelStartAngle, (float)startAngle, (float)sweep,
-                            (float)pieRadius, (float)offset, candidate, labels))
+                            pieRadius, (float)offset, candidate, labels))
                         {
                             placed = true;
                         }
                         else
                         {
                             PointF location = FindLabelLocation(canvas, (float)labelStartAngle, (float)startAngle, (float)sweep,
-                                (float)pieRadius, (float)offset, labelSize, labels);
+                                pieRadius, (float)offset, labelSize, labels);
                             if (!location.IsEmpty)
                             {
                                 labelX = location.X;
