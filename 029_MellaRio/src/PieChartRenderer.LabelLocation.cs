@@ -29,7 +29,7 @@ internal partial struct PieChartRenderer
 		region.Xor(piePath);
 		// Labels with no fill, or with an empty fore colour, are shrunk by the cell text padding,
 		// so blank margins do not count as overlap.
-		if ((int)label.Source().Fill().FillType == 0 || label.Source().Fill().ForeColor.IsEmpty)
+		if (label.Source().Fill().FillType == 0 || label.Source().Fill().ForeColor.IsEmpty)
 		{
 			labelBounds.Inflate((float)(-CellTextRenderer.Padding), (float)(-CellTextRenderer.Padding));
 		}
