@@ -39,11 +39,11 @@ internal partial struct PieChartRenderer
     string valueFormat = options.GetIsDirty() ? "" : options.GetText();
     string valueText;
     if (A_3 == -1)
-      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_7, valueFormat, options.GetIsExpanded());
+      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), A_7, valueFormat, options.GetIsExpanded());
     else if (useSourceFormat)
-      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
+      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), point.GetWidthValue(), point.GetSubtitleText(), point.GetIsEnabled());
     else
-      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) point.GetWidthValue(), valueFormat, options.GetIsExpanded());
+      valueText = CellTextRenderer.FormatValue(workbook.RendererHost(), point.GetWidthValue(), valueFormat, options.GetIsExpanded());
     string percentText;
     if (options.GetIsActive())
     {
@@ -52,7 +52,7 @@ internal partial struct PieChartRenderer
     else
     {
       string percentFormat = options.GetText() == "" ? MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) : options.GetText();
-      percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), (object) A_4, percentFormat, options.GetIsExpanded());
+      percentText = CellTextRenderer.FormatValue(workbook.RendererHost(), A_4, percentFormat, options.GetIsExpanded());
     }
     string separator = CellTextRenderer.FormatCellText(options);
     System.Drawing.Font font = options.Source().Font();
