@@ -35,7 +35,7 @@ internal partial struct PieChartRenderer
         }
         else
         {
-            if ((int)series.MarkerShape() == 0 || series.BubbleSize() <= 0d)
+            if (series.MarkerShape() == 0 || series.BubbleSize() <= 0d)
             {
                 // With no split setting, a third of the points, rounded up, go to the second pie.
                 // Example: 7 points gives ceiling(2.33) = 3.
@@ -95,7 +95,7 @@ internal partial struct PieChartRenderer
         double sweepAngle = 0d;
         // The drawn radius shrinks by the explosion percentage so exploded slices still fit within
         // mainRadius. Example: radius 150 with explosion 25 gives 120.
-        double mainPieRadius = (double)mainRadius / (double)(1f + series.Width() / 100f);
+        double mainPieRadius = mainRadius / (double)(1f + series.Width() / 100f);
         RectangleF mainBounds = new RectangleF((float)(mainCenterX - mainPieRadius), (float)(mainCenterY - mainPieRadius),
             (float)(2d * mainPieRadius), (float)(2d * mainPieRadius));
         double remaining = -startAngle;
@@ -214,7 +214,7 @@ internal partial struct PieChartRenderer
         {
             startAngle = 0d;
         }
-        double secondPieRadius = (double)secondRadius / (double)(1f + series.Width() / 100f);
+        double secondPieRadius = secondRadius / (double)(1f + series.Width() / 100f);
         RectangleF secondBounds = new RectangleF((float)(secondCenterX - secondPieRadius), (float)(secondCenterY - secondPieRadius),
             (float)(2d * secondPieRadius), (float)(2d * secondPieRadius));
         remaining = -startAngle;
