@@ -275,7 +275,7 @@ internal partial struct PieChartRenderer2
 		{
 			// Only overlays whose anchor is 0 start a cluster or join one, although overlap with
 			// any anchor still marks the index as found.
-			if ((int)samples.GetItem(index).GetOverlay().GetAnchor() != 0)
+			if (samples.GetItem(index).GetOverlay().GetAnchor() != 0)
 			{
 				continue;
 			}
@@ -292,7 +292,7 @@ internal partial struct PieChartRenderer2
 					continue;
 				}
 				found = true;
-				if ((int)samples.GetItem(other).GetOverlay().GetAnchor() == 0)
+				if (samples.GetItem(other).GetOverlay().GetAnchor() == 0)
 				{
 					cluster.Add(other);
 				}
