@@ -19,7 +19,7 @@ internal partial struct PieChartRenderer2
 		{
 			if (pen != null)
 			{
-				((IDisposable)pen).Dispose();
+				pen.Dispose();
 			}
 		}
 	}
@@ -173,7 +173,7 @@ internal partial struct PieChartRenderer2
 		SizeF sizeF1;
 		if (label.GetIsCollapsed())
 		{
-			sizeF1 = new SizeF(size.Width + sizeF.Width, (float)size.Height);
+			sizeF1 = new SizeF(size.Width + sizeF.Width, size.Height);
 		}
 		else
 		{
