@@ -38,7 +38,7 @@ internal partial struct PieChartRenderer2
         }
         else
         {
-            if ((int)group.MarkerShape() == 0 || group.BubbleSize() <= 0d)
+            if (group.MarkerShape() == 0 || group.BubbleSize() <= 0d)
             {
                 // With no explicit split size, a third of the points, rounded up, go to the
                 // secondary pie. For example, 7 points give 3 there and 5 slots in the main pie.
@@ -94,7 +94,7 @@ internal partial struct PieChartRenderer2
         double sweepAngle = 0d;
         // The radius shrinks by the percentage from Offset(), the explosion. For example, a
         // size of 100 and a value of 25 give a radius of 80.
-        double primaryRadius = (double)primarySize / (double)(1f + group.Offset() / 100f);
+        double primaryRadius = primarySize / (double)(1f + group.Offset() / 100f);
         RectangleF primaryBounds = new RectangleF((float)(primaryCenterX - primaryRadius), (float)(primaryCenterY - primaryRadius), (float)(2d * primaryRadius), (float)(2d * primaryRadius));
         // remainingAngle runs opposite to startAngle, and ScaleLabelToFit receives it together
         // with the slice's own angles.
@@ -245,7 +245,7 @@ internal partial struct PieChartRenderer2
         {
             startAngle = 0d;
         }
-        double secondaryRadius = (double)secondarySize / (double)(1f + group.Offset() / 100f);
+        double secondaryRadius = secondarySize / (double)(1f + group.Offset() / 100f);
         RectangleF secondaryBounds = new RectangleF((float)(secondaryCenterX - secondaryRadius), (float)(secondaryCenterY - secondaryRadius), (float)(2d * secondaryRadius), (float)(2d * secondaryRadius));
         remainingAngle = -startAngle;
         for (int index = 0; index < secondaryValues.Length; index++)
