@@ -136,12 +136,12 @@ internal partial struct PieChartRenderer2
       // sense. Both step by each sweep so they stay on the same slice edge.
       double startAngle = (double) (group.Rotation() - 90f);
       double sweep = 0;
-      double angle = (double) (90 - group.Rotation());
+      double angle = (90 - group.Rotation());
       GraphicsPath outline = new GraphicsPath();
       ArrayList slicePaths = new ArrayList();
       // The radius is reduced so pulled-out slices still fit. With an explosion of 25, the radius
       // is the shorter side/2/1.25.
-      double radius = (double) Math.Min(bounds.Width, bounds.Height) / 2d / (1f + group.Offset() / 100f);
+      double radius = Math.Min(bounds.Width, bounds.Height) / 2d / (1f + group.Offset() / 100f);
       double centerX = (double) bounds.X + (double) bounds.Width / 2d;
       double centerY = (double) bounds.Y + (double) bounds.Height / 2d;
       RectangleF pieRect = new RectangleF((float) (centerX - radius), (float) (centerY - radius), (float) (2d * radius), (float) (2d * radius));
@@ -188,7 +188,7 @@ internal partial struct PieChartRenderer2
       PointF startPoint = PointF.Empty;
       PointF endPoint = PointF.Empty;
       PointF center = new PointF((float) centerX, (float) centerY);
-      angle = (double) (90 - group.Rotation());
+      angle = (90 - group.Rotation());
       bool centerDrawn = false;
       for (int k = 0; k < samples.Count; k++)
       {
@@ -259,7 +259,7 @@ internal partial struct PieChartRenderer2
       // angle variable of the fill pass.
       startAngle = (double) (90f - group.Rotation());
       sweep = 0;
-      float arrowInset = (float) (radius * (double) DefaultInset);
+      float arrowInset = (float) (radius * DefaultInset);
       RectangleF outlineBounds = GraphicsUtilities.GetPathBounds(outline);
       outline.Dispose();
       for (int tr = 0; tr < samples.Count; tr++)
