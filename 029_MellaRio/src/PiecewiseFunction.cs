@@ -59,7 +59,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 		switch (typeCode)
 		{
 			case TypeCode.Int32:
-				return FormatNumber(context, (double)(int)oValue);
+				return FormatNumber(context, (int)oValue);
 			case TypeCode.Double:
 				return FormatNumber(context, (double)oValue);
 			case TypeCode.DateTime:
@@ -116,7 +116,7 @@ internal partial class PiecewiseFunction : ValueWriterBase
 		switch (typeCode)
 		{
 			case TypeCode.Int32:
-				return SelectPiece(context, (double)(int)oValue);
+				return SelectPiece(context, (int)oValue);
 			case TypeCode.Double:
 				return SelectPiece(context, (double)oValue);
 			case TypeCode.DateTime:
