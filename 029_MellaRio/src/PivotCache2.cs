@@ -203,7 +203,7 @@ internal partial class PivotCache2
         for (int i = 0; i < references.Count; i++)
         {
             CellReference3 reference = (CellReference3)references[i];
-            if (((SheetRecord)fields[(int)reference.Index]).antd.ToUpper().Equals(name))
+            if (((SheetRecord)fields[reference.Index]).antd.ToUpper().Equals(name))
             {
                 return i;
             }
@@ -235,9 +235,9 @@ internal partial class PivotCache2
         Fields.Add(calculatedField);
         RecordCount++;
         WorkbookContext context = Workbook.Document;
-        context.SetFormulaSource((object)this);
+        context.SetFormulaSource(this);
         calculatedField.anth = context.rhn().kkk(formula, 0, 0, GridlineMode.None, OperandKind.Value, false, false);
-        context.SetFormulaSource((object)null);
+        context.SetFormulaSource(null);
 
         foreach (Worksheet2 sheet in Workbook.Document)
         {
@@ -247,7 +247,7 @@ internal partial class PivotCache2
             }
             for (int j = 0; j < sheet.Colors.Count; j++)
             {
-                if (sheet.Colors.roc(j).Data != (object)this)
+                if (sheet.Colors.roc(j).Data != this)
                 {
                     continue;
                 }
@@ -461,7 +461,7 @@ internal partial class PivotCache2
         }
         ArrayList references = CurrentField.anti;
         CellReference3 reference = (CellReference3)references[index];
-        SheetRecord field = (SheetRecord)Fields[(int)reference.Index];
+        SheetRecord field = (SheetRecord)Fields[reference.Index];
         string fieldName = field.antd;
         string name;
         if (fieldName != null)
@@ -487,7 +487,7 @@ internal partial class PivotCache2
         }
         ArrayList references = CurrentField.anti;
         CellReference3 reference = (CellReference3)references[index];
-        SheetRecord field = (SheetRecord)Fields[(int)reference.Index];
+        SheetRecord field = (SheetRecord)Fields[reference.Index];
         string fieldName = field.antd;
         string name;
         if (fieldName != null)
@@ -692,7 +692,7 @@ internal partial class PivotCache2
     internal void LoadFieldItems(SheetRecord field)
     {
         int fieldIndex = 0;
-        while (fieldIndex < RecordCount && Fields[fieldIndex] != (object)field)
+        while (fieldIndex < RecordCount && Fields[fieldIndex] != field)
         {
             fieldIndex++;
         }
@@ -1509,7 +1509,7 @@ internal partial class PivotCache2
         buffer[offset++] = 0;
         buffer[offset++] = 2;
         buffer[offset++] = 0;
-        Array.Copy(BitConverter.GetBytes((short)(byte)kind), 0, buffer, offset, 2);
+        Array.Copy(BitConverter.GetBytes((byte)kind), 0, buffer, offset, 2);
         return 6;
     }
 
