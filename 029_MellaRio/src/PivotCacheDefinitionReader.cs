@@ -289,9 +289,9 @@ internal class PivotCacheDefinitionReader
 				if (reader.NamespaceURI == "" && reader.LocalName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key))
 				{
 					reference.Span((ushort)EnumTextConverter2.ParseShort(reader.Value));
-					item.SheetIndex = (int)EnumTextConverter2.ParseShort(reader.Value);
+					item.SheetIndex = EnumTextConverter2.ParseShort(reader.Value);
 					reference.Options = (ushort)(item.SheetIndex | 1024);
-					reference.ApplyFlags((ushort)1);
+					reference.ApplyFlags(1);
 				}
 			}
 			reader.MoveToElement();
