@@ -510,7 +510,7 @@ internal partial class PivotCacheWriter
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4));
 				}
-				if ((int)range.groupLevel != 0)
+				if (range.groupLevel != 0)
 				{
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.startDate.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
 					writer.WriteAttributeString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), range.endDate.ToString(RecordTableEnumerator.b("坁坄坣坫坱坩坣坒坿坅坮坲坥", 4), CultureInfo.InvariantCulture));
