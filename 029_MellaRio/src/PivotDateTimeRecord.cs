@@ -181,7 +181,7 @@ internal class PivotDateTimeRecord : BiffRecordRaw, IValueHolder2, IRecordStorag
         {
             DateTime dateTime = (DateTime)value;
             this.SetYear((ushort)dateTime.Year);
-            this.SetMonth((ushort)((byte)dateTime.Month));
+            this.SetMonth(((byte)dateTime.Month));
             this.SetDay((byte)dateTime.Day);
             this.SetHour((byte)dateTime.Hour);
             this.SetMinute((byte)dateTime.Minute);
