@@ -142,11 +142,11 @@ internal partial class PivotField2
 		{
 			return false;
 		}
-		if ((object)sheet.anyq(0) == this)
+		if (sheet.anyq(0) == this)
 		{
 			return scanner.IsStateValid();
 		}
-		if ((object)sheet.anyq(sheet.Count() - 1) != this)
+		if (sheet.anyq(sheet.Count() - 1) != this)
 		{
 			return false;
 		}
@@ -994,12 +994,12 @@ internal partial class PivotField2
 		EnsureNotPlaceholder();
 		if (!IsRootRecord())
 		{
-			optionSet.Title((string)null);
+			optionSet.Title(null);
 			optionSet.Weight = (short)value;
 		}
 		else
 		{
-			attributes.Alias((string)null);
+			attributes.Alias(null);
 			attributes.Kind = (short)value;
 		}
 		sheet.owner.IsLocked = false;
