@@ -636,7 +636,7 @@ internal class PivotTableReader
                 if (fieldIndex == DataFieldPosition)
                     pivotTable.ShowDataFieldInRow = true;
                 else
-                    pivotTable.PivotRowFields.Add((IPivotField)pivotTable.PivotFields[fieldIndex]);
+                    pivotTable.PivotRowFields.Add(pivotTable.PivotFields[fieldIndex]);
                 reader.Read();
             }
             else
@@ -670,7 +670,7 @@ internal class PivotTableReader
             if (reader.LocalName == RecordTableEnumerator.b("", 8))
             {
                 if (reader.MoveToAttribute(RecordTableEnumerator.b("", 8)))
-                    pivotTable.ColFieldsOrder.Add((int)Convert.ToInt16(reader.Value));
+                    pivotTable.ColFieldsOrder.Add(Convert.ToInt16(reader.Value));
             }
             reader.Read();
         }
@@ -728,7 +728,7 @@ internal class PivotTableReader
             xlsPivotField.ItemIndex = XmlConvert.ToInt32(reader.Value);
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 19)))
             xlsPivotField.Hierarchy = XmlConvert.ToInt32(reader.Value);
-        pivotTable.PivotPageFields.Add((IPivotField)xlsPivotField);
+        pivotTable.PivotPageFields.Add(xlsPivotField);
     }
 
     private static void ReadDataFields(XmlReader reader, XlsPivotTable pivotTable)
