@@ -336,7 +336,7 @@ internal class PivotViewDefinitionRecord : RawDataRecord
 		m_usRowCaptionLength = ReadUInt16(40);
 		m_usColumnCaptionLength = ReadUInt16(42);
 		int nDataPosition = 44;
-		m_sRowFieldCaption = ReadString(ref nDataPosition, (int)m_usRowCaptionLength);
+		m_sRowFieldCaption = ReadString(ref nDataPosition, m_usRowCaptionLength);
 		m_sColumnFieldCaption = ReadCharacters(nDataPosition, m_usColumnCaptionLength);
 	}
 
