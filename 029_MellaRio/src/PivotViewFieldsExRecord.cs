@@ -35,14 +35,14 @@ internal class PivotViewFieldsExRecord : RawDataRecord
   {
     // Default sort order is 10 and the field starts hidden, both for new records and ones sized
     // for reading.
-    this.m_sortOrder = (byte) 10;
+    this.m_sortOrder = 10;
     this.m_isHidden = true;
   }
 
   public PivotViewFieldsExRecord(int itemSize)
     : base(itemSize)
   {
-    this.m_sortOrder = (byte) 10;
+    this.m_sortOrder = 10;
     this.m_isHidden = true;
   }
 
@@ -236,7 +236,7 @@ internal class PivotViewFieldsExRecord : RawDataRecord
     if (length != 0)
       this.WriteUInt16(m_iLength, (ushort) length);
     else
-      this.WriteUInt16(m_iLength, (ushort) 65535);
+      this.WriteUInt16(m_iLength, 65535);
     m_iLength += 2;
     this.WriteInt32(m_iLength, 0);
     m_iLength += 4;
@@ -247,7 +247,7 @@ internal class PivotViewFieldsExRecord : RawDataRecord
     if (this.m_caption != null && this.m_caption.Length > 0)
     {
       byte[] bytes;
-      this.WriteByte(m_iLength, (byte) 1);
+      this.WriteByte(m_iLength, 1);
       ++m_iLength;
       bytes = Encoding.Unicode.GetBytes(this.m_caption);
       this.WriteByteArray(m_iLength, bytes);
