@@ -114,7 +114,7 @@ internal class PivotViewFieldsRecord : RawDataRecord
         if (nameLength != 65535)
         {
             int size;
-            name = ReadCharacters(10, (int)nameLength, out size, false);
+            name = ReadCharacters(10, nameLength, out size, false);
         }
     }
 
