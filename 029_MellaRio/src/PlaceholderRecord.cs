@@ -2,12 +2,12 @@ internal class PlaceholderRecord : PacketBase
 {
   internal PlaceholderRecord()
   {
-    this.Tag((short) 425);
+    this.Tag(425);
   }
 
   internal void ClearPayload()
   {
-    this.Size((short) 87);
+    this.Size(87);
     this.data = new byte[0];
   }
 }
