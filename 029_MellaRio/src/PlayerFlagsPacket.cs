@@ -2,7 +2,7 @@ internal class PlayerFlagsPacket : PacketBase
 {
     internal PlayerFlagsPacket()
     {
-        Tag((short)2151);
+        Tag(2151);
     }
     internal void BuildFlags(EntryRecord entry)
     {
