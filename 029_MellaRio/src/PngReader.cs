@@ -66,7 +66,7 @@ internal abstract class PngReader
 	protected void SkipChunk()
 	{
 		int length = this.ReadBigEndianInt() + 4;
-		this.Skip((long)length);
+		this.Skip(length);
 	}
 
 	protected void Skip(long count)
