@@ -339,7 +339,7 @@ internal struct PointGeometry
         {
             canvas.RotateTransform(0.01f);
         }
-        else if ((object)canvas is EmfExporter)
+        else if (canvas is EmfExporter)
         {
             EmfExporter exporter = (EmfExporter)(object)canvas;
             int height = exporter.auge;
@@ -351,23 +351,23 @@ internal struct PointGeometry
             ShapeStyle5 owner = (object)exporter.augh as ShapeStyle5;
             if (owner != null)
             {
-                if ((int)owner.aorz() == 0)
+                if (owner.aorz() == 0)
                 {
                     canvas.TranslateTransform(bounds.X, bounds.Y);
                     canvas.TranslateTransform(halfWidth, halfHeight);
-                    canvas.RotateTransform((float)style.Rotation());
+                    canvas.RotateTransform(style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                     canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
                     canvas.TranslateTransform(centerX, centerY);
-                    canvas.RotateTransform((float)style.Rotation());
+                    canvas.RotateTransform(style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
         }
-        else if ((object)canvas is EmfImageExporter)
+        else if (canvas is EmfImageExporter)
         {
             EmfImageExporter imageExporter = (EmfImageExporter)(object)canvas;
             float clipHeight = imageExporter.VisibleClipBounds().Height;
@@ -379,25 +379,25 @@ internal struct PointGeometry
             ShapeStyle5 owner = (object)imageExporter.aofm as ShapeStyle5;
             if (owner != null)
             {
-                if ((int)owner.aorz() == 0)
+                if (owner.aorz() == 0)
                 {
                     canvas.TranslateTransform(bounds.X, bounds.Y);
                     canvas.TranslateTransform(halfWidth, halfHeight);
-                    canvas.RotateTransform((float)style.Rotation());
+                    canvas.RotateTransform(style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                     canvas.TranslateTransform(-bounds.X, -bounds.Y);
                 }
                 else
                 {
                     canvas.TranslateTransform(centerX, centerY);
-                    canvas.RotateTransform((float)style.Rotation());
+                    canvas.RotateTransform(style.Rotation());
                     canvas.TranslateTransform(-halfWidth, -halfHeight);
                 }
             }
         }
         else
         {
-            canvas.RotateTransform((float)style.Rotation());
+            canvas.RotateTransform(style.Rotation());
         }
         if (!style.aosj().absu())
         {
@@ -832,7 +832,7 @@ internal struct PointGeometry
             int halfHeight = (int)(style.aosd() / 2f);
             canvas.TranslateTransform(style.aosf(), style.aosg());
             canvas.TranslateTransform((float)halfWidth, (float)halfHeight);
-            canvas.RotateTransform((float)style.Rotation());
+            canvas.RotateTransform(style.Rotation());
             canvas.TranslateTransform(-style.aosb() / 2f, -style.aosd() / 2f);
             canvas.TranslateTransform(-style.aosf(), -style.aosg());
         }
@@ -864,7 +864,7 @@ internal struct PointGeometry
             {
                 cropped.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
             }
-            canvas.DrawImage((System.Drawing.Image)cropped, bounds, new System.Drawing.RectangleF(0f, 0f, sourceRectangle.Width, sourceRectangle.Height), System.Drawing.GraphicsUnit.Pixel);
+            canvas.DrawImage(cropped, bounds, new System.Drawing.RectangleF(0f, 0f, sourceRectangle.Width, sourceRectangle.Height), System.Drawing.GraphicsUnit.Pixel);
         }
         else
         {
