@@ -164,12 +164,12 @@ internal partial class PresetGeometry
 	}
 	internal float EvaluateWithFlag(double[] values, CellFlags2[] flags, long index, out CellFlags2 flag)
 	{
-		flag = (CellFlags2)0;
+		flag = 0;
 		if (index >= -27273042329600L)
 		{
 			if (index <= 27273042316900L)
 			{
-				return (float)index;
+				return index;
 			}
 			return this.Formulas[(int)(index - 27273042316900L - 1L)].Offset();
 		}
@@ -181,7 +181,7 @@ internal partial class PresetGeometry
 	}
 	private double EvaluateOperand(double[] values, CellFlags2[] flags, long index, out CellFlags2 flag)
 	{
-		flag = (CellFlags2)0;
+		flag = 0;
 		if (index < -27273042329600L)
 		{
 			int num = (int)(-27273042329600L - index - 1L);
