@@ -67,7 +67,7 @@ internal class PresetGeometryShape : ShapeRenderer4
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedConnector3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation, visibility and lock state are copied onto the renderer before drawing, since
 		// it receives only plain values in its constructor.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.FlipHorizontal = Shape.getIsHidden();
 		renderer.FlipVertical = Shape.getIsLocked();
 		renderer.Draw(Canvas, Shape, bounds);
