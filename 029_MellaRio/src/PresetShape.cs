@@ -108,7 +108,7 @@ internal class PresetShape : ShapeRenderer4
         // Rotation is applied after construction and before Draw, so the outline is rotated as it
         // is drawn.
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CloudCallout, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         // Base content is rendered last so it sits on top of the outline.
         base.RenderContent();
