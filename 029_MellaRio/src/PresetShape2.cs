@@ -51,7 +51,7 @@ internal class PresetShape2 : ShapeRenderer4
             Shape.getSelectionHandler().OutlineColor = Color.White;
         }
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracketPair, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, concreteadjvs);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
         Canvas.SetSmoothingMode(smoothingMode);
