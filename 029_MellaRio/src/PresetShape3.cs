@@ -97,7 +97,7 @@ internal class PresetShape3 : ShapeRenderer4
 			this.Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.NoSmoking, x, y, width, height, this.Shape.getHandleStyle().BorderColor(), this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, textShapeGeometry);
-		renderer.Rotation = (float)this.Shape.getAngle();
+		renderer.Rotation = this.Shape.getAngle();
 		renderer.FlipHorizontal = this.Shape.getIsHidden();
 		renderer.FlipVertical = this.Shape.getIsLocked();
 		renderer.Draw(this.Canvas, this.Shape, bounds);
