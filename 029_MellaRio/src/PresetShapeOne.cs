@@ -156,7 +156,7 @@ internal class PresetShapeOne : ShapeRenderer4
 			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BorderCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		// The content is drawn after the outline so that it sits on top.
 		base.RenderContent();
