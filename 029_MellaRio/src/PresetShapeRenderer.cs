@@ -216,7 +216,7 @@ internal class PresetShapeRenderer : ShapeRenderer4 {
         // font height 16 gives a shift of 3.
         if (bounds.Height < Shape.getFont().Height) {
             float shift = (Shape.getFont().Height - bounds.Height) / 2f;
-            bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - shift, bounds.Width, (float)Shape.getFont().Height);
+            bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Shape.getFont().Height);
         }
         GraphicsHelper.DrawTextInBounds(
             Canvas, Shape, bounds, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(),
