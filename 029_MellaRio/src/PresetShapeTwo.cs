@@ -142,7 +142,7 @@ internal class PresetShapeTwo : ShapeRenderer4
 		}
 		// The kind value selects the accent-bar callout drawing in the shared renderer.
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.AccentCallout3, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
