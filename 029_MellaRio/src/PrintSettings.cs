@@ -58,7 +58,7 @@ internal class PrintSettings
 	{
 		// When Mode is 0, height and width are passed in swapped order, so the paper size is
 		// looked up with the dimensions transposed.
-		if (Mode == (FlagKind)0)
+		if (Mode == 0)
 		{
 			Format = SpreadsheetUtilities.GetPaperSizeFromDimensions(Height, Width);
 		}
