@@ -43,7 +43,7 @@ class ProfilePacket : PacketBase
 		int textSize = SpreadsheetUtilities.GetUnicodeStringSize(table.Caption);
 		textSize += SpreadsheetUtilities.GetUnicodeStringSize(table.Label);
 		Size((short)(44 + textSize));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		int offset = 0;
 		CellRangeScanner scanner = table.Context;
 		WriteEntry(data, offset, scanner.ReadBoundsFromData());
