@@ -209,7 +209,7 @@ internal class ProjectWriter
             pageHeader.WriteTo(output);
             switch (entry.Kind())
             {
-                case (ChartType2)0:
+                case 0:
                     CellStyle10 cellStyle = (CellStyle10)entry.Value();
                     NumericValueRecord numericRecord = new NumericValueRecord();
                     numericRecord.WriteNumericValue(cellStyle);
@@ -718,7 +718,7 @@ internal class ProjectWriter
             // value record, but may still write the trailing data record.
             switch (current.ValueKind2())
             {
-                case (FillMode3)0:
+                case 0:
                     ReferenceRecord2 referenceRecord = new ReferenceRecord2();
                     referenceRecord.WriteReference(flag, current, relations);
                     referenceRecord.WriteTo(buffer);
