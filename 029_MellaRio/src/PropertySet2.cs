@@ -85,7 +85,7 @@ internal partial class PropertySet2
 		while (enumerator.MoveNext())
 		{
 			PropertyRecord3 value = (PropertyRecord3)enumerator.Current;
-			arrayList.Add((object)value);
+			arrayList.Add(value);
 		}
 		arrayList.Sort(new EntryComparer());
 		return arrayList;
@@ -277,9 +277,9 @@ internal partial class PropertySet2
 		// 0x00040000 gives false.
 		uint num = (uint)(int)record.GetValue();
 		int num2 = 1 << bit;
-		if (((long)(num >> 16) & num2) == 0)
+		if (((num >> 16) & num2) == 0)
 			return defaultValue;
-		return ((long)num & num2) != 0;
+		return (num & num2) != 0;
 	}
 
 	internal void SetBool(ushort id, int bit, bool value)
@@ -317,14 +317,14 @@ internal partial class PropertySet2
 	{
 		int num = (int)value;
 		// This is the inverse of GetFloat. 1.5 gives (1<<16)+32768, which is 98304.
-		int num2 = (num << 16) + (int)((value - (float)num) * 65536f);
+		int num2 = (num << 16) + (int)((value - num) * 65536f);
 		Set(id, PropertyKind.Int, num2);
 	}
 
 	internal static int ToFixed(float value)
 	{
 		int num = (int)value;
-		return (num << 16) + (int)((value - (float)num) * 65536f);
+		return (num << 16) + (int)((value - num) * 65536f);
 	}
 
 	internal static float FromFixed(int value)
