@@ -16,7 +16,7 @@ internal class ProtocolCode
         // With no bytes stored, the code reads as 0, which Matches treats as no password.
         if (this.Title == null && this.CodeBytes != null)
         {
-            result = (int)BitConverter.ToUInt16(this.CodeBytes, 0);
+            result = BitConverter.ToUInt16(this.CodeBytes, 0);
 
         }
         return result;
