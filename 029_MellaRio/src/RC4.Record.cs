@@ -55,7 +55,7 @@ internal class RecordCipher
 
         if (!_haskey)
         {
-            _reader.Read(results, 0, (uint)tosize);
+            _reader.Read(results, 0, tosize);
             return results;
         }
 
