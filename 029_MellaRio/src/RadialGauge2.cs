@@ -138,7 +138,7 @@ internal class RadialGauge2 : ShapeRenderer4
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BracePair, left, top, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
         // Rotation has to be set before drawing, as the next call paints with whatever angle is
         // current.
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         // Text is drawn after the outline, so it sits on top of the brace strokes.
         RenderContent();
