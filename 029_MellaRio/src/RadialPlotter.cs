@@ -52,7 +52,7 @@ internal struct RadialPlotter
 		// is not used for the radius.
 		double radius = bounds.Width / 2;
 		// A pointCount of 4 gives a step of pi/2: the points sit at 90, 0, -90 and -180 degrees.
-		double step = Math.PI * 2.0 / (double)pointCount;
+		double step = Math.PI * 2.0 / pointCount;
 		int seriesIndex = group.GetIndex();
 		Pen pen = null;
 		ArrayList linePoints = new ArrayList();
@@ -85,7 +85,7 @@ internal struct RadialPlotter
 				PointF pointF = new PointF((float)x, (float)y);
 				linePoints.Add(pointF);
 				areaPoints.Add(pointF);
-				SheetLayout2.DrawMarkerShape(canvas, (float)x, (float)y, group.GetMarker(), (float)group.GetMarker().Size(), false);
+				SheetLayout2.DrawMarkerShape(canvas, (float)x, (float)y, group.GetMarker(), group.GetMarker().Size(), false);
 				arrayList.Add(new object[5]
 				{
 					seriesIndex,
