@@ -82,7 +82,7 @@ internal class RangeLookupEvaluator {
                     // to one below the next power of two of the last used row, e.g. 700 gives 2^10
                     // - 1 = 1023. When the last used row is 0, Log gives 0, Pow gives 1 and the
                     // end becomes 0, which the firstRow check below raises to firstRow if needed.
-                    double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow + 1d, 2d)));
+                    double power = Math.Pow(2d, Math.Ceiling(Math.Log(lastUsedRow + 1d, 2d)));
                     lastUsedRow = (int)power - 1;
                 }
                 lastRow = lastUsedRow;
