@@ -2,7 +2,7 @@ using System;
 
 internal partial class RangeRecordWriter : PacketBase {
     internal RangeRecordWriter() {
-        Tag((short)2169);
+        Tag(2169);
     }
 
     internal void WriteRecord(RecordTable A_0, int A_1, int A_2) {
