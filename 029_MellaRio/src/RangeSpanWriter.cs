@@ -12,7 +12,7 @@ internal class RangeSpanWriter : PacketBase
 {
 	internal RangeSpanWriter()
 	{
-		Tag((short)2175);
+		Tag(2175);
 	}
 
 	internal void amvu(FormulaCell2 entry, RangeBounds bounds)
