@@ -437,7 +437,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
     /// <returns>Return string prefixed with its 8-bit length</returns>
     protected string ReadByteLengthString(int index)
 	{
-		byte num = (byte)this.Data[index];
+		byte num = this.Data[index];
 
 		return this.ReadCharacters(index + 1, num);
 	}
@@ -450,7 +450,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
     /// <returns>Return string prefixed with its 8-bit length</returns>
     protected string ReadByteLengthString(int index, out int realLength)
 	{
-		byte num = (byte)this.Data[index];
+		byte num = this.Data[index];
 
 		return this.ReadCharacters(index + 1, num, out realLength);
 	}
@@ -947,7 +947,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
             {
                 if (!writeEmptyFlag)
                     return 0;
-                this.WriteByte(dataIndex, (byte)0);
+                this.WriteByte(dataIndex, 0);
                 return 1;
             }
 
@@ -1240,7 +1240,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			byte[] unicodeByteCharacters = Encoding.Unicode.GetBytes(byteString);
 
 			WriteByte(position, (byte)byteString.Length);
-			WriteByte(position + 1, (byte)1);
+			WriteByte(position + 1, 1);
 			WriteBytes(position + 2, unicodeByteCharacters, 0, unicodeByteCharacters.Length);
 			return 2 + unicodeByteCharacters.Length;
 		}
@@ -1255,7 +1255,7 @@ internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStora
 			if (charCount > 0)
 			{
 				byte[] unicodeWordCharacters = Encoding.Unicode.GetBytes(wordString);
-				WriteByte(position + 2, (byte)1);
+				WriteByte(position + 2, 1);
 				WriteBytes(position + 3, unicodeWordCharacters, 0, unicodeWordCharacters.Length);
 				length = 3 + unicodeWordCharacters.Length;
 			}
