@@ -38,7 +38,7 @@ internal class RawDataSubRecord : ObjSubRecord, ICloneable
     {
         RawDataSubRecord clone = (RawDataSubRecord)base.Clone();
         clone._array = ArrayCloner.CloneByteArray(_array);
-        return (object)clone;
+        return clone;
     }
 
     public override int GetStoreSize(MellaRio.ExcelVersion version)
