@@ -50,15 +50,15 @@ internal override System.Drawing.Drawing2D.GraphicsPath
     for (loopVariable = 0; loopVariable <= 7; loopVariable++)
     {
         // Two outer points and the inner point between them
-        points[0] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(loopVariable * 45)) *
-            cw / 2d), (float)(int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians(loopVariable * 45)) *
+        points[0] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(loopVariable * 45)) *
+            cw / 2d), (int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians(loopVariable * 45)) *
                 ch / 2d));
-        points[2] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians((loopVariable + 1) * 45)) *
-            cw / 2d), (float)(int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians((loopVariable + 1) * 45)) *
+        points[2] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians((loopVariable + 1) * 45)) *
+            cw / 2d), (int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians((loopVariable + 1) * 45)) *
                 ch / 2d));
         // The inner point sits halfway between the two outer angles, at 22.5 + 45k degrees.
-        points[1] = new System.Drawing.PointF((float)(int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(22.5 +
-            loopVariable * 45)) * widthOfWedge / 2d), (float)(int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians(22.5 +
+        points[1] = new System.Drawing.PointF((int)(cx + cw / 2f + System.Math.Cos(AngleConverter4.DegreesToRadians(22.5 +
+            loopVariable * 45)) * widthOfWedge / 2d), (int)(cy + ch / 2f - System.Math.Sin(AngleConverter4.DegreesToRadians(22.5 +
                 loopVariable * 45)) * heightOfWedge / 2d));
 
         // Add ray
@@ -105,7 +105,7 @@ internal override void RenderContent()
         // Grows the rectangle to one font height, and shifts it up by half the missing height so
         // it stays centred.
         var shift = (Shape.getFont().Height - textBounds.Height) / 2f;
-        textBounds = new System.Drawing.RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, (float)Shape.getFont().Height);
+        textBounds = new System.Drawing.RectangleF(textBounds.X, textBounds.Y - shift, textBounds.Width, Shape.getFont().Height);
     }
 
     GraphicsHelper.DrawTextInBounds(Canvas, Shape, textBounds, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
