@@ -12,7 +12,7 @@ internal class RecordBuilder : PacketBase
 {
 	internal RecordBuilder()
 	{
-		Tag((short)236);
+		Tag(236);
 	}
 
 	internal int Length
@@ -136,7 +136,7 @@ internal class RecordBuilder : PacketBase
 		int offset = 0;
 		do
 		{
-			int count = Math.Min(data.Length - offset, (int)CodeAlpha);
+			int count = Math.Min(data.Length - offset, CodeAlpha);
 			writer.Write(tag);
 			writer.Write((ushort)count);
 			writer.Write(data, offset, count);
