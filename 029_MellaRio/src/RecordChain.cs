@@ -24,15 +24,15 @@ internal class RecordChain
 
     public RecordChain(Stream myFile, CompoundFileHeader myHeader)
     {
-        int difCount = (int)myHeader.DifatSectorCount;
-        int sectorSize = (int)myHeader.SectorSize;
+        int difCount = myHeader.DifatSectorCount;
+        int sectorSize = myHeader.SectorSize;
         ushort shift = myHeader.SectorShift;
         int FATIndexCount = HeaderBlockFATPtrsNumber + (difCount * (sectorSize - 0x4) / 0x4);
         m_rgPointers = new List<int>(FATIndexCount);
         m_rgPointers.AddRange(myHeader.DifatEntries);
         if (difCount > 0)
         {
-            int nextPointer = (int)myHeader.FirstDifatSectorId;
+            int nextPointer = myHeader.FirstDifatSectorId;
 
             byte[] data = new byte[sectorSize];
             int[] items = new int[sectorSize / 4 - 1];
