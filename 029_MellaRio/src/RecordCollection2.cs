@@ -20,7 +20,7 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 			throw new CriteriaException(StatusCode.FileNotFound, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 7));
 		}
 		global::System.IO.FileStream fileStream = global::System.IO.File.OpenRead(fileName);
-		WriteToStream(topRow, leftColumn, bottomRow, rightColumn, (global::System.IO.Stream)fileStream);
+		WriteToStream(topRow, leftColumn, bottomRow, rightColumn, fileStream);
 		fileStream.Close();
 		return Count - 1;
 	}
@@ -37,7 +37,7 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 			throw new CriteriaException(StatusCode.FileNotFound, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6));
 		}
 		global::System.IO.FileStream fileStream = global::System.IO.File.OpenRead(fileName);
-		WriteToStream(topRow, leftColumn, (global::System.IO.Stream)fileStream);
+		WriteToStream(topRow, leftColumn, fileStream);
 		fileStream.Close();
 		return Count - 1;
 	}
@@ -55,7 +55,7 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 			throw new CriteriaException(StatusCode.FileNotFound, global::MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
 		}
 		global::System.IO.FileStream fileStream = global::System.IO.File.OpenRead(fileName);
-		WriteToStream(topRow, leftColumn, (global::System.IO.Stream)fileStream, widthScale, heightScale);
+		WriteToStream(topRow, leftColumn, fileStream, widthScale, heightScale);
 		fileStream.Close();
 		return Count - 1;
 	}
@@ -74,24 +74,24 @@ internal partial class RecordCollection2 : global::System.Collections.Collection
 		while (index < base.InnerList.Count)
 		{
 			PictureShape picture = (PictureShape)base.InnerList[index];
-			shapes.Remove((DrawingObject)picture);
+			shapes.Remove(picture);
 		}
 	}
 
 	public void ReleaseAt(int index)
 	{
 		PictureShape picture = (PictureShape)base.InnerList[index];
-		shapes.Remove((DrawingObject)picture);
+		shapes.Remove(picture);
 	}
 
 	internal int AddItem(PictureShape picture)
 	{
-		base.InnerList.Add((object)picture);
+		base.InnerList.Add(picture);
 		return Count - 1;
 	}
 
 	internal void RemoveItem(PictureShape picture)
 	{
-		base.InnerList.Remove((object)picture);
+		base.InnerList.Remove(picture);
 	}
 }
