@@ -835,7 +835,7 @@ internal partial class RecordCopier
             }
             if (!inserted)
             {
-                arrayList.Add((object)entry);
+                arrayList.Add(entry);
             }
         }
         return arrayList;
@@ -863,7 +863,7 @@ internal partial class RecordCopier
                 {
                     continue;
                 }
-                arrayList.AddRange((ICollection)table.Records);
+                arrayList.AddRange(table.Records);
                 break;
             }
         }
@@ -1067,7 +1067,7 @@ internal partial class RecordCopier
                             single = true;
                             break;
                         default:
-                            return (object)false;
+                            return false;
                     }
                     if (!single)
                     {
