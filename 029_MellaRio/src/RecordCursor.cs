@@ -131,7 +131,7 @@ internal class RecordCursor
         set => this.hint = value;
     }
 
-    internal bool MatchesText(CellFormat7 format) => format.Equals((object)this.text);
+    internal bool MatchesText(CellFormat7 format) => format.Equals(this.text);
 
     internal CellFormat7 ResetSource() => null;
 }
