@@ -309,7 +309,7 @@ internal partial class RecordEncoder
 			node.Payload()[1] = (byte)node.Children().Count;
 		}
 		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload(), 2, 2);
-		return FormulaHelper.GetErrorArray((int)index, mode);
+		return FormulaHelper.GetErrorArray(index, mode);
 	}
 
 	private OperandKind[] EncodeRefOneByteOperand(DocumentNode node, ushort index, OperandKind kind, GridlineMode mode)
@@ -327,7 +327,7 @@ internal partial class RecordEncoder
 				node.Payload()[0] = 33;
 				break;
 			case OperandKind.Value:
-				if (FormulaHelper.GetCellErrorCode((int)index, mode) == OperandKind.Array && node.Parent() != null)
+				if (FormulaHelper.GetCellErrorCode(index, mode) == OperandKind.Array && node.Parent() != null)
 				{
 					node.Payload()[0] = 97;
 				}
@@ -342,7 +342,7 @@ internal partial class RecordEncoder
 			}
 		}
 		Array.Copy(BitConverter.GetBytes(index), 0, node.Payload(), 1, 2);
-		return FormulaHelper.GetErrorArray((int)index, mode);
+		return FormulaHelper.GetErrorArray(index, mode);
 	}
 
 	private void RegisterName(DocumentNode node, string name, OperandKind kind)
