@@ -23,7 +23,7 @@ internal partial class RecordEncoder
                                 if (strLen == 0)
                                 {
                                         node.Payload(new byte[3]);
-                                        node.Payload()[0] = (byte)0x17;
+                                        node.Payload()[0] = 0x17;
                                         return;
                                 }
                                 if (context.Workbook().GetSettings().UnescapeStrings)
@@ -33,7 +33,7 @@ internal partial class RecordEncoder
                                 }
                                 byte[] bytes = System.Text.Encoding.Unicode.GetBytes(text);
                                 node.Payload(new byte[3 + strLen * 2]);
-                                node.Payload()[0] = (byte)0x17;
+                                node.Payload()[0] = 0x17;
                                 Array.Copy(BitConverter.GetBytes(strLen), 0, node.Payload(), 1, 2);
                                 Array.Copy(bytes, 2, node.Payload(), 3, strLen + strLen);
                                 return;
@@ -81,13 +81,13 @@ internal partial class RecordEncoder
                         switch (kind)
                         {
                                 case OperandKind.Reference:
-                                        node.Payload()[0] = (byte)0x39;
+                                        node.Payload()[0] = 0x39;
                                         break;
                                 case OperandKind.Value:
-                                        node.Payload()[0] = (byte)0x59;
+                                        node.Payload()[0] = 0x59;
                                         break;
                                 case OperandKind.Array:
-                                        node.Payload()[0] = (byte)0x79;
+                                        node.Payload()[0] = 0x79;
                                         break;
                         }
                         Array.Copy(BitConverter.GetBytes((ushort)elementNumber[0]), 0, node.Payload(), 1, 2);
@@ -143,8 +143,8 @@ internal partial class RecordEncoder
                         {
                                 // Nothing follows the sheet name: #REF!
                                 arrayReturn = new byte[2];
-                                arrayReturn[0] = (byte)0x1C;
-                                arrayReturn[1] = (byte)0x17;
+                                arrayReturn[0] = 0x1C;
+                                arrayReturn[1] = 0x17;
                                 return arrayReturn;
                         }
 
@@ -184,13 +184,13 @@ internal partial class RecordEncoder
                                         switch (kind)
                                         {
                                                 case OperandKind.Reference:
-                                                        arrayReturn[0] = (byte)0x3A;
+                                                        arrayReturn[0] = 0x3A;
                                                         break;
                                                 case OperandKind.Value:
-                                                        arrayReturn[0] = (byte)0x5A;
+                                                        arrayReturn[0] = 0x5A;
                                                         break;
                                                 case OperandKind.Array:
-                                                        arrayReturn[0] = (byte)0x7A;
+                                                        arrayReturn[0] = 0x7A;
                                                         break;
                                         }
                                 }
@@ -200,13 +200,13 @@ internal partial class RecordEncoder
                                         switch (kind)
                                         {
                                                 case OperandKind.Reference:
-                                                        arrayReturn[0] = (byte)0x3C;
+                                                        arrayReturn[0] = 0x3C;
                                                         break;
                                                 case OperandKind.Value:
-                                                        arrayReturn[0] = (byte)0x5C;
+                                                        arrayReturn[0] = 0x5C;
                                                         break;
                                                 case OperandKind.Array:
-                                                        arrayReturn[0] = (byte)0x7C;
+                                                        arrayReturn[0] = 0x7C;
                                                         break;
                                         }
                                 }
@@ -237,13 +237,13 @@ internal partial class RecordEncoder
                                         switch (kind)
                                         {
                                                 case OperandKind.Reference:
-                                                        arrayReturn[0] = (byte)0x2C;
+                                                        arrayReturn[0] = 0x2C;
                                                         break;
                                                 case OperandKind.Value:
-                                                        arrayReturn[0] = (byte)0x4C;
+                                                        arrayReturn[0] = 0x4C;
                                                         break;
                                                 case OperandKind.Array:
-                                                        arrayReturn[0] = (byte)0x6C;
+                                                        arrayReturn[0] = 0x6C;
                                                         break;
                                         }
                                 }
@@ -252,13 +252,13 @@ internal partial class RecordEncoder
                                         switch (kind)
                                         {
                                                 case OperandKind.Reference:
-                                                        arrayReturn[0] = (byte)0x24;
+                                                        arrayReturn[0] = 0x24;
                                                         break;
                                                 case OperandKind.Value:
-                                                        arrayReturn[0] = (byte)0x44;
+                                                        arrayReturn[0] = 0x44;
                                                         break;
                                                 case OperandKind.Array:
-                                                        arrayReturn[0] = (byte)0x64;
+                                                        arrayReturn[0] = 0x64;
                                                         break;
                                         }
                                 }
@@ -343,7 +343,7 @@ internal partial class RecordEncoder
                         offset += token.Length;
                         if (t != 0)
                         {
-                                arrayReturn[offset++] = (byte)0x11;
+                                arrayReturn[offset++] = 0x11;
                         }
                 }
                 return arrayReturn;
@@ -429,15 +429,15 @@ internal partial class RecordEncoder
                                         kind = OperandKind.Reference;
                                 }
                                 node.Name(sheetString);
-                                node.Payload((byte[])null);
+                                node.Payload(null);
                                 byte[] beginBytes = EncodeSheetReference(node, node.Name(), kind);
                                 node.Name(lowString);
-                                node.Payload((byte[])null);
+                                node.Payload(null);
                                 byte[] endBytes = EncodeSheetReference(node, node.Name(), kind);
                                 arrayReturn = new byte[beginBytes.Length + endBytes.Length + 1];
                                 Array.Copy(beginBytes, 0, arrayReturn, 0, beginBytes.Length);
                                 Array.Copy(endBytes, 0, arrayReturn, beginBytes.Length, endBytes.Length);
-                                arrayReturn[arrayReturn.Length - 1] = (byte)0x11;
+                                arrayReturn[arrayReturn.Length - 1] = 0x11;
                                 return arrayReturn;
                         }
                 }
@@ -451,13 +451,13 @@ internal partial class RecordEncoder
                         switch (kind)
                         {
                                 case OperandKind.Reference:
-                                        arrayReturn[0] = (byte)0x2D;
+                                        arrayReturn[0] = 0x2D;
                                         break;
                                 case OperandKind.Value:
-                                        arrayReturn[0] = (byte)0x4D;
+                                        arrayReturn[0] = 0x4D;
                                         break;
                                 case OperandKind.Array:
-                                        arrayReturn[0] = (byte)0x6D;
+                                        arrayReturn[0] = 0x6D;
                                         break;
                         }
                 }
@@ -466,13 +466,13 @@ internal partial class RecordEncoder
                         switch (kind)
                         {
                                 case OperandKind.Reference:
-                                        arrayReturn[0] = (byte)0x25;
+                                        arrayReturn[0] = 0x25;
                                         break;
                                 case OperandKind.Value:
-                                        arrayReturn[0] = (byte)0x45;
+                                        arrayReturn[0] = 0x45;
                                         break;
                                 case OperandKind.Array:
-                                        arrayReturn[0] = (byte)0x65;
+                                        arrayReturn[0] = 0x65;
                                         break;
                         }
                 }
