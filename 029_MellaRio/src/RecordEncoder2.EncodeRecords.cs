@@ -12,7 +12,7 @@ internal partial class RecordEncoder2
         properties.Build(format, headerFlag, workbook);
         byte[] body = properties.Body();
 
-        Tag((short)0x88D);
+        Tag(0x88D);
         data = new byte[12 + body.Length + 2];
         data[0] = 0x8D;
         data[1] = 8;
