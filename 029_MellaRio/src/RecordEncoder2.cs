@@ -10,7 +10,7 @@ internal partial class RecordEncoder2 : PacketBase
     /// </summary>
     internal RecordEncoder2()
     {
-        Tag((short)180);
+        Tag(180);
     }
 
 
