@@ -36,7 +36,7 @@ internal class RecordIndex3
         }
         for (int i = 0; i < num2; i++)
         {
-            binaryReader.BaseStream.Position = (long)array2[i];
+            binaryReader.BaseStream.Position = array2[i];
             this.records.Add(new RecordTableSerializer(array[i], binaryReader));
         }
     }
