@@ -469,7 +469,7 @@ internal partial class RecordList2
 			owner.Anchor = null;
 			return;
 		}
-		if ((object)field == owner.Anchor && valueCount > 1)
+		if (field == owner.Anchor && valueCount > 1)
 		{
 			owner.CacheFields.ExtraRecords.items.Clear();
 			owner.Anchor = null;
@@ -545,7 +545,7 @@ internal partial class RecordList2
 		foreach (PivotField2 item in items)
 		{
 			num++;
-			if ((object)item == field)
+			if (item == field)
 			{
 				return num;
 			}
