@@ -23,7 +23,7 @@ internal class RecordPacket : BiffRecord
     {
         switch (A_0)
         {
-            case (ErrorValue2)0:
+            case 0:
                 return 7;
             case (ErrorValue2)1:
                 return 0;
