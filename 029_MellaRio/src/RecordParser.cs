@@ -144,7 +144,7 @@ internal class RecordParser
     private void SkipRecord()
     {
         recordLength = reader.ReadVarUInt();
-        reader.Skip((long)recordLength);
+        reader.Skip(recordLength);
     }
 
     private int ReadBlockLength(int offset, int trailing)
@@ -370,7 +370,7 @@ internal class RecordParser
                     entry.SetValue(state);
                     try
                     {
-                        state.Tag = (object)threshold;
+                        state.Tag = threshold;
                     }
                     catch
                     {
@@ -391,9 +391,9 @@ internal class RecordParser
                     double maxValue = BitConverter.ToDouble(data, 13);
                     if (hasMaxValue)
                     {
-                        period.End = (object)maxValue;
+                        period.End = maxValue;
                     }
-                    period.Start = (object)value;
+                    period.Start = value;
                     break;
                 }
                 case 172:
@@ -435,12 +435,12 @@ internal class RecordParser
                     binding.Mode = ContentTypeCatalog.BorderEdgeFromCode(comparison);
                     if (valueType != 6)
                     {
-                        binding.Value = (object)BitConverter.ToDouble(data, 2);
+                        binding.Value = BitConverter.ToDouble(data, 2);
                     }
                     else
                     {
                         string text = BinaryCodec.ReadSizedString(data, 10);
-                        binding.Value = (object)text;
+                        binding.Value = text;
                     }
                     break;
                 }
@@ -482,12 +482,12 @@ internal class RecordParser
                     data = packageReader.ReadPrefixedBytes(reader);
                     DateSpec date = new DateSpec();
                     conditions.AddItem(date);
-                    date.Year((int)BitConverter.ToInt16(data, 0));
-                    date.Month((int)BitConverter.ToInt16(data, 2));
-                    date.Day((int)BitConverter.ToInt16(data, 4));
-                    date.Hour((int)BitConverter.ToInt16(data, 6));
-                    date.Minute((int)BitConverter.ToInt16(data, 8));
-                    date.Second((int)BitConverter.ToInt16(data, 10));
+                    date.Year(BitConverter.ToInt16(data, 0));
+                    date.Month(BitConverter.ToInt16(data, 2));
+                    date.Day(BitConverter.ToInt16(data, 4));
+                    date.Hour(BitConverter.ToInt16(data, 6));
+                    date.Minute(BitConverter.ToInt16(data, 8));
+                    date.Second(BitConverter.ToInt16(data, 10));
                     date.Kind(ContentTypeCatalog.ErrorCodeFromCode(BitConverter.ToInt32(data, 20)));
                     break;
                 }
@@ -531,7 +531,7 @@ internal class RecordParser
                         rule.Encoder.CopyFrom(workbook.Sheets().DifferentialFormats().GetItem(styleIndex));
                     }
                     rule.IsShared = (data[28] & 2) != 0;
-                    rule.Position = (int)BitConverter.ToInt16(data, 12);
+                    rule.Position = BitConverter.ToInt16(data, 12);
                     int formulaLength = BitConverter.ToInt32(data, 30);
                     int valueLength = BitConverter.ToInt32(data, 34);
                     rule.Text = BinaryCodec.ReadSizedString(data, 42);
@@ -634,8 +634,8 @@ internal class RecordParser
         CellValue3 value = null;
         DataBarFormat dataBar = new DataBarFormat(workbook, rule);
         data = packageReader.ReadPrefixedBytes(reader);
-        dataBar.MinimumLength((int)data[0]);
-        dataBar.MaximumLength((int)data[1]);
+        dataBar.MinimumLength(data[0]);
+        dataBar.MaximumLength(data[1]);
         dataBar.ShowValue(data[2] == 1);
         while (true)
         {
@@ -1044,9 +1044,9 @@ internal class RecordParser
         if (relationId != null)
         {
             Hashtable items = itemIndex.ItemsByName;
-            if (items != null && items.ContainsKey((object)relationId))
+            if (items != null && items.ContainsKey(relationId))
             {
-                FilePathInfo file = (FilePathInfo)items[(object)relationId];
+                FilePathInfo file = (FilePathInfo)items[relationId];
                 if (location == null || location == "")
                 {
                     location = file.Path;
@@ -1200,12 +1200,12 @@ internal class RecordParser
                 case 2:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadCell(data, 0, row);
-                    cell.Bind((object)ReadRkNumber(data, 8));
+                    cell.Bind(ReadRkNumber(data, 8));
                     break;
                 case 3:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadCell(data, 0, row);
-                    cell.Bind((object)CodeConverter.ByteToText(data[8]));
+                    cell.Bind(CodeConverter.ByteToText(data[8]));
                     break;
                 case 4:
                     data = packageReader.ReadPrefixedBytes(reader);
@@ -1215,7 +1215,7 @@ internal class RecordParser
                 case 5:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadCell(data, 0, row);
-                    cell.Bind((object)BitConverter.ToDouble(data, 8));
+                    cell.Bind(BitConverter.ToDouble(data, 8));
                     break;
                 case 6:
                     data = packageReader.ReadPrefixedBytes(reader);
@@ -1243,7 +1243,7 @@ internal class RecordParser
                     byte[] formula = new byte[data.Length - 10 - 4 - value.Length * 2];
                     Array.Copy(data, offset, formula, 0, formula.Length);
                     cell.LoadRecord(formula);
-                    cell.Bind((object)value);
+                    cell.Bind(value);
                     break;
                 }
                 case 9:
@@ -1253,7 +1253,7 @@ internal class RecordParser
                     byte[] formula = new byte[data.Length - 18];
                     Array.Copy(data, 18, formula, 0, data.Length - 18);
                     cell.LoadRecord(formula);
-                    cell.Bind((object)BitConverter.ToDouble(data, 8));
+                    cell.Bind(BitConverter.ToDouble(data, 8));
                     break;
                 }
                 case 10:
@@ -1273,7 +1273,7 @@ internal class RecordParser
                     byte[] formula = new byte[data.Length - 11];
                     Array.Copy(data, 11, formula, 0, data.Length - 11);
                     cell.LoadRecord(formula);
-                    cell.Bind((object)CodeConverter.ByteToText(data[8]));
+                    cell.Bind(CodeConverter.ByteToText(data[8]));
                     break;
                 }
                 case 12:
@@ -1283,12 +1283,12 @@ internal class RecordParser
                 case 13:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadNextCell(data, 0, cell);
-                    cell.Bind((object)ReadRkNumber(data, 4));
+                    cell.Bind(ReadRkNumber(data, 4));
                     break;
                 case 14:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadNextCell(data, 0, cell);
-                    cell.Bind((object)CodeConverter.ByteToText(data[4]));
+                    cell.Bind(CodeConverter.ByteToText(data[4]));
                     break;
                 case 15:
                     data = packageReader.ReadPrefixedBytes(reader);
@@ -1298,7 +1298,7 @@ internal class RecordParser
                 case 16:
                     data = packageReader.ReadPrefixedBytes(reader);
                     cell = ReadNextCell(data, 0, cell);
-                    cell.Bind((object)BitConverter.ToDouble(data, 4));
+                    cell.Bind(BitConverter.ToDouble(data, 4));
                     break;
                 case 17:
                     data = packageReader.ReadPrefixedBytes(reader);
@@ -1369,7 +1369,7 @@ internal class RecordParser
 
     private Cell ReadNextCell(byte[] bytes, int offset, Cell previous)
     {
-        int style = (int)recordIndex.Sheets[(object)(BitConverter.ToInt32(bytes, offset) & 16777215)];
+        int style = (int)recordIndex.Sheets[(BitConverter.ToInt32(bytes, offset) & 16777215)];
         Cell cell = allocator.Cells().GetOrCreateCell(previous.Row(), previous.Column() + 1, false, false, false);
         cell.SetState(style);
         return cell;
@@ -1378,7 +1378,7 @@ internal class RecordParser
     private Cell ReadCell(byte[] bytes, int offset, int row)
     {
         int column = BitConverter.ToInt32(bytes, offset);
-        int style = (int)recordIndex.Sheets[(object)(BitConverter.ToInt32(bytes, offset + 4) & 16777215)];
+        int style = (int)recordIndex.Sheets[(BitConverter.ToInt32(bytes, offset + 4) & 16777215)];
         Cell cell = allocator.Cells().GetOrCreateCell(row, column, false, false, false);
         cell.SetState(style);
         return cell;
@@ -1397,7 +1397,7 @@ internal class RecordParser
         track.SetPitchFlag((data[11] & 64) != 0);
         if (track.HasPitch())
         {
-            track.SetVelocity((int)recordIndex.Sheets[(object)BitConverter.ToInt32(data, 4)]);
+            track.SetVelocity((int)recordIndex.Sheets[BitConverter.ToInt32(data, 4)]);
         }
         return row;
     }
@@ -1409,7 +1409,7 @@ internal class RecordParser
         int last = BitConverter.ToInt32(data, 4);
         int width = BitConverter.ToInt32(data, 8);
         int style = BitConverter.ToInt32(data, 12);
-        style = (int)recordIndex.Sheets[(object)style];
+        style = (int)recordIndex.Sheets[style];
         bool hidden = (data[16] & 1) != 0;
         bool collapsed = (data[17] & 16) != 0;
         int level = data[17] & 7;
@@ -1494,7 +1494,7 @@ internal class RecordParser
                     worksheet.SetFirstRow(BitConverter.ToInt32(data, 6));
                     worksheet.SetFirstColumn(BitConverter.ToInt32(data, 10));
                     worksheet.SetTabColorIndex(BitConverter.ToInt32(data, 14));
-                    worksheet.SetDirection((int)BitConverter.ToInt16(data, 18));
+                    worksheet.SetDirection(BitConverter.ToInt16(data, 18));
                     break;
                 case 151:
                 {
