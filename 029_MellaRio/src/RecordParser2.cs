@@ -83,7 +83,7 @@ internal partial class RecordParser2
                     break;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -136,7 +136,7 @@ internal partial class RecordParser2
         scanner.SetSelected(((extraFlags & 3840) >> 8 & 2) == 0);
         scanner.SetRotated(((extraFlags & 4096) >> 12 & 1) != 0);
         scanner.Locked = (extraFlags & 16384) >> 12 == 0;
-        scanner.Level3 = (int)data[13];
+        scanner.Level3 = data[13];
         scanner.IsHidden = true;
         scanner.IsMerged = true;
         scanner.MinIndex = data[14];
@@ -232,7 +232,7 @@ internal partial class RecordParser2
         }
         int format = BitConverter.ToInt32(data, 4);
         field.optionSet.Weight = (short)format;
-        field.optionSet.Label = context.GetFieldName((int)field.optionSet.Weight);
+        field.optionSet.Label = context.GetFieldName(field.optionSet.Weight);
         short flags = BitConverter.ToInt16(data, 1);
         if ((flags & 1) == 0 && (!field.IsSelectedInParent() || field.kind != MellaRio.AxisTypes.Data))
         {
@@ -282,7 +282,7 @@ internal partial class RecordParser2
                     break;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -448,7 +448,7 @@ internal partial class RecordParser2
         identity.Ordinal = BitConverter.ToInt32(data, 12);
         identity.Rank = BitConverter.ToInt32(data, 16);
         identity.Kind = (short)BitConverter.ToInt32(data, 20);
-        identity.alias = context.GetFieldName((int)identity.Kind);
+        identity.alias = context.GetFieldName(identity.Kind);
         int offset = 25;
         if (data[24] == 1)
         {
@@ -480,7 +480,7 @@ internal partial class RecordParser2
                 {
                     line[i] = 32767;
                 }
-                lines.Add((object)line);
+                lines.Add(line);
                 if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == MellaRio.AxisTypes.Row)
                 {
                     line[3] |= 4096;
@@ -531,7 +531,7 @@ internal partial class RecordParser2
                         line[4 + i] = source[4 + i];
                     }
                 }
-                ReadItemIndexes(line, (int)repeated);
+                ReadItemIndexes(line, repeated);
             }
             else if (recordType == 300)
             {
@@ -541,7 +541,7 @@ internal partial class RecordParser2
             else
             {
                 recordLength = reader.ReadVarUInt();
-                reader.Skip((long)recordLength);
+                reader.Skip(recordLength);
             }
         }
     }
@@ -581,7 +581,7 @@ internal partial class RecordParser2
                     return;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -604,7 +604,7 @@ internal partial class RecordParser2
                 {
                     line[i] = 32767;
                 }
-                items.Add((object)line);
+                items.Add(line);
                 if (scanner.CurrentAnchor() != null && scanner.CurrentAnchor().kind == MellaRio.AxisTypes.Column)
                 {
                     line[3] |= 4096;
@@ -657,7 +657,7 @@ internal partial class RecordParser2
                         line[4 + i] = source[4 + i];
                     }
                 }
-                ReadItemIndexes(line, (int)repeated);
+                ReadItemIndexes(line, repeated);
             }
             else if (recordType == 302)
             {
@@ -667,7 +667,7 @@ internal partial class RecordParser2
             else
             {
                 recordLength = reader.ReadVarUInt();
-                reader.Skip((long)recordLength);
+                reader.Skip(recordLength);
             }
         }
     }
@@ -738,7 +738,7 @@ internal partial class RecordParser2
             else
             {
                 recordLength = reader.ReadVarUInt();
-                reader.Skip((long)recordLength);
+                reader.Skip(recordLength);
             }
         }
     }
@@ -784,7 +784,7 @@ internal partial class RecordParser2
                     break;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -814,7 +814,7 @@ internal partial class RecordParser2
                         entry = new StyleEntry2(filter.CellStore(), column, hideArrow, showButton);
                         entry.SetKind(ChartType2.Values);
                         ConditionCollection conditions = new ConditionCollection();
-                        entry.SetValue((object)conditions);
+                        entry.SetValue(conditions);
                         ReadFilters(conditions);
                         break;
                     }
@@ -824,7 +824,7 @@ internal partial class RecordParser2
                         entry = new StyleEntry2(filter.CellStore(), column, hideArrow, showButton);
                         entry.SetKind(ChartType2.Color);
                         CellStyle10 style = new CellStyle10(entry);
-                        entry.SetValue((object)style);
+                        entry.SetValue(style);
                         style.Visible(data[4] == 1);
                         style.ColumnIndex(BitConverter.ToInt32(data, 0));
                         break;
@@ -837,7 +837,7 @@ internal partial class RecordParser2
                         entry = new StyleEntry2(filter.CellStore(), column, hideArrow, showButton);
                         entry.SetKind(ChartType2.Icon);
                         ViewSlot slot = new ViewSlot(entry);
-                        entry.SetValue((object)slot);
+                        entry.SetValue(slot);
                         slot.Target(ContentTypeCatalog.FontFamilyFromCode(iconSet));
                         slot.Index(iconIndex);
                         break;
@@ -858,10 +858,10 @@ internal partial class RecordParser2
                             priority = (int)value;
                         }
                         ItemState state = new ItemState(top, percent, priority);
-                        entry.SetValue((object)state);
+                        entry.SetValue(state);
                         try
                         {
-                            state.Tag = (object)filterValue;
+                            state.Tag = filterValue;
                         }
                         catch
                         {
@@ -874,7 +874,7 @@ internal partial class RecordParser2
                         entry = new StyleEntry2(filter.CellStore(), column, hideArrow, showButton);
                         entry.SetKind(ChartType2.Dynamic);
                         PeriodWindow period = new PeriodWindow();
-                        entry.SetValue((object)period);
+                        entry.SetValue(period);
                         int dynamicType = BitConverter.ToInt32(data, 0);
                         period.FilterType = ContentTypeCatalog.FunctionIdFromCode(dynamicType);
                         bool hasMaximum = data[4] == 1;
@@ -892,13 +892,13 @@ internal partial class RecordParser2
                         entry = new StyleEntry2(filter.CellStore(), column, hideArrow, showButton);
                         entry.SetKind(ChartType2.Custom);
                         CriteriaCollection criteria = new CriteriaCollection();
-                        entry.SetValue((object)criteria);
+                        entry.SetValue(criteria);
                         ReadCustomFilters(criteria);
                         break;
                     }
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -925,12 +925,12 @@ internal partial class RecordParser2
                     binding.Mode = ContentTypeCatalog.BorderEdgeFromCode(comparison);
                     if (valueType != 6)
                     {
-                        binding.Value = (object)BitConverter.ToDouble(data, 2);
+                        binding.Value = BitConverter.ToDouble(data, 2);
                     }
                     else
                     {
                         string text = BinaryCodec.ReadSizedString(data, 10);
-                        binding.Value = (object)text;
+                        binding.Value = text;
                     }
                     break;
                 default:
@@ -965,17 +965,17 @@ internal partial class RecordParser2
                     data = packageReader.ReadPrefixedBytes(reader);
                     DateSpec date = new DateSpec();
                     conditions.AddItem(date);
-                    date.Year((int)BitConverter.ToInt16(data, 0));
-                    date.Month((int)BitConverter.ToInt16(data, 2));
-                    date.Day((int)BitConverter.ToInt16(data, 4));
-                    date.Hour((int)BitConverter.ToInt16(data, 6));
-                    date.Minute((int)BitConverter.ToInt16(data, 8));
-                    date.Second((int)BitConverter.ToInt16(data, 10));
+                    date.Year(BitConverter.ToInt16(data, 0));
+                    date.Month(BitConverter.ToInt16(data, 2));
+                    date.Day(BitConverter.ToInt16(data, 4));
+                    date.Hour(BitConverter.ToInt16(data, 6));
+                    date.Minute(BitConverter.ToInt16(data, 8));
+                    date.Second(BitConverter.ToInt16(data, 10));
                     date.Kind(ContentTypeCatalog.ErrorCodeFromCode(BitConverter.ToInt32(data, 20)));
                     break;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
@@ -999,7 +999,7 @@ internal partial class RecordParser2
         format.ModeCode = ContentTypeCatalog.ProtectionModeFromCode(BitConverter.ToInt32(data, 0));
         format.Sequence = BitConverter.ToInt32(data, 8);
         RecordFlags2 rule = new RecordFlags2();
-        format.Entries.Add((object)rule);
+        format.Entries.Add(rule);
         ReadRule(rule);
     }
 
@@ -1035,7 +1035,7 @@ internal partial class RecordParser2
                     {
                         data = packageReader.ReadPrefixedBytes(reader);
                         format = new CellFormat6();
-                        rule.aluz.Add((object)format);
+                        rule.aluz.Add(format);
                         format.Span((ushort)BitConverter.ToInt32(data, 0));
                         int flags = BitConverter.ToInt16(data, 8);
                         format.Vertical = (flags & 1) != 0;
@@ -1060,11 +1060,11 @@ internal partial class RecordParser2
                     {
                         format.Items = new ArrayList();
                     }
-                    format.Items.Add((object)BitConverter.ToInt32(data, 0));
+                    format.Items.Add(BitConverter.ToInt32(data, 0));
                     break;
                 default:
                     recordLength = reader.ReadVarUInt();
-                    reader.Skip((long)recordLength);
+                    reader.Skip(recordLength);
                     break;
             }
         }
