@@ -238,7 +238,7 @@ internal partial class RecordParser4
             }
             SheetContext sheetContext = new SheetContext(this.CurrentSheet);
             this.CurrentSheet.Children().Add(sheetContext);
-            this.SkipToRecordType((ushort)2057, reader);
+            this.SkipToRecordType(2057, reader);
             reader.SkipBytes(-2);
             SpreadsheetRecordReader recordReader = new SpreadsheetRecordReader(this, reader, this.context, this.CurrentSheet);
             recordReader.ReadRecords(sheetContext);
