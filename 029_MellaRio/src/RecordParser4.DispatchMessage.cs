@@ -7,7 +7,7 @@ internal partial class RecordParser4
         ushort column = System.BitConverter.ToUInt16(recordData, 2);
         ushort state = System.BitConverter.ToUInt16(recordData, 4);
         Cell cell = this.ResolveCellValue((int)row, (int)column);
-        cell.SetState((int)state);
+        cell.SetState(state);
         cell.ReadRecord(recordData, mode);
         recordType = reader.ReadUInt16(headerBuffer);
         ushort nextType = recordType;
@@ -19,7 +19,7 @@ internal partial class RecordParser4
             if (followingType == 519)
             {
                 string text = ReadChunkedString(reader);
-                cell.Bind((object)text);
+                cell.Bind(text);
             }
             else
             {
@@ -47,12 +47,12 @@ internal partial class RecordParser4
                         if ((recordData[2] == 0))
                         {
                             string text = System.Text.Encoding.GetEncoding(28591).GetString(recordData, 3, recordData.Length - 3);
-                            cell.Bind((object)text);
+                            cell.Bind(text);
                         }
                         else
                         {
                             string text = System.Text.Encoding.Unicode.GetString(recordData, 3, recordData.Length - 3);
-                            cell.Bind((object)text);
+                            cell.Bind(text);
                         }
                     }
                     else
@@ -70,7 +70,7 @@ internal partial class RecordParser4
                 if (nextType == 519)
                 {
                     string text = ReadChunkedString(reader);
-                    cell.Bind((object)text);
+                    cell.Bind(text);
                 }
                 else if (nextType == 545)
                 {
@@ -79,7 +79,7 @@ internal partial class RecordParser4
                     if (recordType == 519)
                     {
                         string text = ReadChunkedString(reader);
-                        cell.Bind((object)text);
+                        cell.Bind(text);
                     }
                     else
                     {
@@ -198,15 +198,15 @@ internal partial class RecordParser4
         byte value = recordData[6];
         byte isError = recordData[7];
         Cell cell = this.ResolveCellValue((int)row, (int)column);
-        cell.SetState((int)state);
+        cell.SetState(state);
         if (isError != 0)
         {
-            cell.Bind((object)CodeConverter.ByteToText(value));
+            cell.Bind(CodeConverter.ByteToText(value));
         }
         else
         {
             bool flag = value != 0;
-            cell.Bind((object)flag);
+            cell.Bind(flag);
         }
     }
     private void ReadBasicEntry(BinaryRecordReader reader)
@@ -216,13 +216,13 @@ internal partial class RecordParser4
         byte column = recordData[2];
         ushort state = System.BitConverter.ToUInt16(recordData, 4);
         Cell cell = this.ResolveCellValue((int)row, (int)column);
-        cell.SetState((int)state);
+        cell.SetState(state);
     }
     private void ReadIndexPair(BinaryRecordReader reader)
     {
         ReadRecordPayload(reader);
-        context.rgl().adat().FormatRules(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 0)));
-        context.rgl().adat().ActiveFormat(this.MapCodeToEnum((int)System.BitConverter.ToUInt16(recordData, 2)));
+        context.rgl().adat().FormatRules(this.MapCodeToEnum(System.BitConverter.ToUInt16(recordData, 0)));
+        context.rgl().adat().ActiveFormat(this.MapCodeToEnum(System.BitConverter.ToUInt16(recordData, 2)));
     }
     private CellKind MapCodeToEnum(int code)
     {
@@ -336,7 +336,7 @@ internal partial class RecordParser4
         ReadRecordPayload(reader);
         ushort row = System.BitConverter.ToUInt16(recordData, 0);
         byte firstColumn = recordData[2];
-        EnsureRecord((int)row);
+        EnsureRecord(row);
         ushort defaultState = (ushort)currentRecord.Velocity();
         for (int offset = 0; offset < recordData.Length / 2 - 3 && firstColumn + offset < columnStates.Length; offset++)
         {
@@ -347,7 +347,7 @@ internal partial class RecordParser4
             if (differs)
             {
                 Cell cell = this.ResolveCellValue((int)row, (int)(firstColumn + offset));
-                cell.SetState((int)state);
+                cell.SetState(state);
             }
         }
     }
@@ -407,7 +407,7 @@ internal partial class RecordParser4
         {
             length = System.BitConverter.ToUInt16(recordData, 6);
         }
-        Track track = entityFactory.FindOrInsertBlock((int)index, false, false);
+        Track track = entityFactory.FindOrInsertBlock(index, false, false);
         track.SetLength(length);
         uint options = System.BitConverter.ToUInt32(recordData, 12);
         if ((options & 4026531840u) != 0u)
@@ -454,7 +454,7 @@ internal partial class RecordParser4
         else
         {
             Drawings.FormatTable().Head.LoadFromBytes(recordData);
-            Drawings.FormatTable().Head.SetCode((int)first);
+            Drawings.FormatTable().Head.SetCode(first);
             for (int index = first; index <= 255; index++)
             {
                 states[index] = (ushort)Drawings.FormatTable().Head.GetHandle();
@@ -487,7 +487,7 @@ internal partial class RecordParser4
             }
         }
         Cell cell = this.ResolveCellValue((int)row, (int)column);
-        cell.SetState((int)state);
+        cell.SetState(state);
         cell.ParseAndSetText(value);
     }
 }
