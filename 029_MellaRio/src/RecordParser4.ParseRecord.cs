@@ -77,7 +77,7 @@ internal partial class RecordParser4
 						{
 							throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("蚥嶧쏩ꚫ絭嶯쐱즳ᖵ啷৹ᴻ漽寿䤁㠃㬅㼇搉嘋鐍汏䔑吓㌕ₗ∙⬛㈝㰟㌡Ⰳ콥奧縩틫〭ᄯよǱⱳ\u2df5㈷㸹㔻撽䀿ꌁꑃ꜅꼇딉쨋", stringKey));
 						}
-						PatchStreams((Stream)reader.stream, secondaryDocument, new XorObfuscator(password));
+						PatchStreams(reader.stream, secondaryDocument, new XorObfuscator(password));
 					}
 					else if (recordData[4] != 1)
 					{
@@ -125,7 +125,7 @@ internal partial class RecordParser4
 							{
 								throw new CriteriaException(StatusCode.InvalidPassword, RecordTableEnumerator.b("蚥嶧쏩ꚫ絭嶯쐱즳ᖵ啷৹ᴻ漽寿䤁㠃㬅㼇搉嘋鐍汏䔑吓㌕ₗ∙⬛㈝㰟㌡Ⰳ콥奧縩틫〭ᄯよǱⱳ\u2df5㈷㸹㔻撽䀿ꌁꑃ꜅꼇딉쨋", stringKey));
 							}
-							PatchStreams((Stream)reader.stream, secondaryDocument, cipher);
+							PatchStreams(reader.stream, secondaryDocument, cipher);
 							context.Workbook().ExportFormat(PictureStretch.CryptoApi);
 							context.Workbook().BlockSize = (int)keySize;
 						}
@@ -155,7 +155,7 @@ internal partial class RecordParser4
 								cipher = new RecordCipher(password, salt, verifier, verifierHash);
 							}
 							context.rfo(cipher);
-							PatchStreams((Stream)reader.stream, secondaryDocument, cipher);
+							PatchStreams(reader.stream, secondaryDocument, cipher);
 						}
 						catch
 						{
@@ -185,7 +185,7 @@ internal partial class RecordParser4
 				case 0x00C3:
 				case 0x00E1:
 				case 0x00E2:
-					PrependRecordHeader(reader, (int)recordType);
+					PrependRecordHeader(reader, recordType);
 					if (context.RawRecords().GetExtraRecords() == null)
 					{
 						context.RawRecords().SetExtraRecords(new ArrayList());
@@ -228,7 +228,7 @@ internal partial class RecordParser4
 					recordLength = reader.ReadUInt16(headerBuffer);
 					if (recordLength != 0)
 					{
-						reader.SkipBytes((int)recordLength);
+						reader.SkipBytes(recordLength);
 					}
 					context.SetHasVbaProject(true);
 					break;
@@ -289,7 +289,7 @@ internal partial class RecordParser4
 					recordLength = reader.ReadUInt16(headerBuffer);
 					if (recordLength != 0)
 					{
-						reader.SkipBytes((int)recordLength);
+						reader.SkipBytes(recordLength);
 					}
 					context.SetHasExtensionRecord(true);
 					break;
@@ -331,7 +331,7 @@ internal partial class RecordParser4
 					break;
 				default:
 					recordLength = reader.ReadUInt16(headerBuffer);
-					reader.SkipBytes((int)recordLength);
+					reader.SkipBytes(recordLength);
 					break;
 			}
 		}
