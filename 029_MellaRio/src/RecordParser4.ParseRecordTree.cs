@@ -132,7 +132,7 @@ internal partial class RecordParser4
 			case 1:
 				if (data[offset + 1] < 64)
 				{
-					color.SetColor(FormulaErrorKind.Indexed, (int)data[offset + 1]);
+					color.SetColor(FormulaErrorKind.Indexed, data[offset + 1]);
 				}
 				else
 				{
@@ -146,7 +146,7 @@ internal partial class RecordParser4
 			case 3:
 				if (data[offset + 1] < 64)
 				{
-					color.SetColor(FormulaErrorKind.Theme, (int)data[offset + 1]);
+					color.SetColor(FormulaErrorKind.Theme, data[offset + 1]);
 				}
 				else
 				{
@@ -240,10 +240,10 @@ internal partial class RecordParser4
 					wrapper.Inner.Alignment(ContentTypeCatalog.PatternTypeFromCode(recordData[position + 4]));
 					break;
 				case 17:
-					wrapper.Inner.Rotation((int)recordData[position + 4]);
+					wrapper.Inner.Rotation(recordData[position + 4]);
 					break;
 				case 18:
-					wrapper.Inner.Indent((int)BitConverter.ToInt16(recordData, position + 4));
+					wrapper.Inner.Indent(BitConverter.ToInt16(recordData, position + 4));
 					break;
 				case 19:
 					switch (recordData[position + 4])
@@ -269,7 +269,7 @@ internal partial class RecordParser4
 					wrapper.Content().SetName(BinaryCodec.ReadShortString(recordData, position + 4), ConnectorKind2.Default);
 					break;
 				case 25:
-					wrapper.Content().SetWeight((int)BitConverter.ToInt16(recordData, position + 4));
+					wrapper.Content().SetWeight(BitConverter.ToInt16(recordData, position + 4));
 					break;
 				case 26:
 					wrapper.Content().SetUnderline(ContentTypeCatalog.ReferenceTypeFromCode(BitConverter.ToInt16(recordData, position + 4)));
@@ -298,7 +298,7 @@ internal partial class RecordParser4
 					wrapper.Content().SetFamily(recordData[position + 4]);
 					break;
 				case 36:
-					wrapper.Content().SetSize((int)BitConverter.ToInt16(recordData, position + 4));
+					wrapper.Content().SetSize(BitConverter.ToInt16(recordData, position + 4));
 					break;
 				case 37:
 					wrapper.Content().LineMode = ContentTypeCatalog.CompressionMethodFromByte(recordData[position + 4]);
@@ -308,7 +308,7 @@ internal partial class RecordParser4
 					wrapper.Inner.Name2(BinaryCodec.ReadShortString(recordData, formatOffset));
 					break;
 				case 41:
-					wrapper.Inner.TagId((int)BitConverter.ToInt16(recordData, position + 4));
+					wrapper.Inner.TagId(BitConverter.ToInt16(recordData, position + 4));
 					break;
 				case 43:
 					wrapper.Inner.IsLocked(recordData[position + 4] != 0);
