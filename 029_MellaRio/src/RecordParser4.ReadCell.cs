@@ -30,7 +30,7 @@ internal partial class RecordParser4
 				break;
 			case 6:
 			{
-				int length = (int)this.recordData[offset + 6];
+				int length = this.recordData[offset + 6];
 				if (this.recordData[textOffset] == 0)
 				{
 					format.Text = Encoding.ASCII.GetString(this.recordData, textOffset + 1, length);
@@ -123,7 +123,7 @@ internal partial class RecordParser4
 				break;
 			case 6:
 			{
-				int length = (int)this.recordData[offset + 6];
+				int length = this.recordData[offset + 6];
 				if (this.recordData[textOffset] == 0)
 				{
 					format.Value = Encoding.ASCII.GetString(this.recordData, textOffset + 1, length);
@@ -213,7 +213,7 @@ internal partial class RecordParser4
 	{
 		this.ReadRecordPayload(reader);
 		ushort key = BitConverter.ToUInt16(this.recordData, 12);
-		StyleEntry2 entry = new StyleEntry2(state.Cells, (int)key);
+		StyleEntry2 entry = new StyleEntry2(state.Cells, key);
 		entry.Hidden = BitConverter.ToInt32(this.recordData, 14) == 1;
 		int first = BitConverter.ToInt32(this.recordData, 18);
 		int second = BitConverter.ToInt32(this.recordData, 22);
@@ -240,11 +240,11 @@ internal partial class RecordParser4
 				{
 					if (this.recordData[22] == 0)
 					{
-						conditions.AddName(Encoding.ASCII.GetString(this.recordData, 23, (int)this.recordData[14]));
+						conditions.AddName(Encoding.ASCII.GetString(this.recordData, 23, this.recordData[14]));
 					}
 					else
 					{
-						conditions.AddName(Encoding.Unicode.GetString(this.recordData, 23, (int)this.recordData[14] * 2));
+						conditions.AddName(Encoding.Unicode.GetString(this.recordData, 23, this.recordData[14] * 2));
 					}
 				}
 			}
@@ -263,12 +263,12 @@ internal partial class RecordParser4
 			}
 			this.ReadRecordPayload(reader);
 			DateSpec date = new DateSpec();
-			date.Year((int)BitConverter.ToInt16(this.recordData, 12));
-			date.Month((int)BitConverter.ToInt16(this.recordData, 14));
+			date.Year(BitConverter.ToInt16(this.recordData, 12));
+			date.Month(BitConverter.ToInt16(this.recordData, 14));
 			date.Day(BitConverter.ToInt32(this.recordData, 16));
-			date.Hour((int)BitConverter.ToInt16(this.recordData, 20));
-			date.Minute((int)BitConverter.ToInt16(this.recordData, 22));
-			date.Second((int)BitConverter.ToInt16(this.recordData, 24));
+			date.Hour(BitConverter.ToInt16(this.recordData, 20));
+			date.Minute(BitConverter.ToInt16(this.recordData, 22));
+			date.Second(BitConverter.ToInt16(this.recordData, 24));
 			switch (this.recordData[32])
 			{
 			case 1:
@@ -300,7 +300,7 @@ internal partial class RecordParser4
 	private void ReadFormulaBlock(BinaryRecordReader reader)
 	{
 		this.ReadRecordPayload(reader);
-		int objectId = (int)BitConverter.ToUInt16(this.recordData, 6);
+		int objectId = BitConverter.ToUInt16(this.recordData, 6);
 		DrawingObject found = null;
 		IEnumerator enumerator = this.CurrentSheet.Sorting().GetEnumerator();
 		try
@@ -325,13 +325,13 @@ internal partial class RecordParser4
 		}
 		if (found != null)
 		{
-			if ((object)found is ShapeWrapper)
+			if (found is ShapeWrapper)
 			{
 				CellEntry2 target = ((ShapeWrapper)(object)found).GetTarget();
-				target.Span = (int)BitConverter.ToUInt16(this.recordData, 0);
-				target.Width = (int)this.recordData[2];
+				target.Span = BitConverter.ToUInt16(this.recordData, 0);
+				target.Width = this.recordData[2];
 				target.IsSpanned = true;
-				int length = (int)BitConverter.ToUInt16(this.recordData, 8);
+				int length = BitConverter.ToUInt16(this.recordData, 8);
 				if (this.recordData[10] == 0)
 				{
 					string value = Encoding.ASCII.GetString(this.recordData, 11, length);
@@ -393,9 +393,9 @@ internal partial class RecordParser4
 		this.ReadRecordPayload(reader);
 		CellSelection selection = new CellSelection(this.recordData[0]);
 		selection.Kind2 = this.recordData[0];
-		selection.Row2 = (int)BitConverter.ToUInt16(this.recordData, 1);
-		selection.Column2 = (int)BitConverter.ToInt16(this.recordData, 3);
-		selection.Index2 = (int)BitConverter.ToUInt16(this.recordData, 5);
+		selection.Row2 = BitConverter.ToUInt16(this.recordData, 1);
+		selection.Column2 = BitConverter.ToInt16(this.recordData, 3);
+		selection.Index2 = BitConverter.ToUInt16(this.recordData, 5);
 		int offset = 9;
 		while (offset + 6 <= this.recordData.Length)
 		{
