@@ -185,7 +185,7 @@ internal partial class RecordParser4
                 {
                     continue;
                 }
-                stream.Root().Remove((object)storageName);
+                stream.Root().Remove(storageName);
                 embedded.SetClassId(storage.ContainerId);
                 embedded.SetModified(false);
                 if (embedded.IsLinked())
