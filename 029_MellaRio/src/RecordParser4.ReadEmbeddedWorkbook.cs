@@ -103,7 +103,7 @@ internal partial class RecordParser4
 		context.rgr().Clear();
 		if (count * 6 + 2 <= 8224)
 		{
-			int available = Math.Min((int)count, (recordData.Length - 2) / 6);
+			int available = Math.Min(count, (recordData.Length - 2) / 6);
 			for (int i = 0; i < available; i++)
 			{
 				ushort first = BitConverter.ToUInt16(recordData, 6 * i + 2);
