@@ -10,9 +10,9 @@ internal partial class RecordParser4
 		{
 			CurrentSheet.SetTextDirection(SheetState.Hidden);
 		}
-		CurrentSheet.SetFirstRow((int)BitConverter.ToUInt16(recordData, 2));
+		CurrentSheet.SetFirstRow(BitConverter.ToUInt16(recordData, 2));
 		CurrentSheet.SetFirstColumn(recordData[4] & 255);
-		CurrentSheet.SetTabColorIndex((int)recordData[6]);
+		CurrentSheet.SetTabColorIndex(recordData[6]);
 		if (recordLength <= 10)
 		{
 			return;
@@ -36,7 +36,7 @@ internal partial class RecordParser4
 		do
 		{
 			recordType = reader.ReadUInt16(headerBuffer);
-			PrependRecordHeader(reader, (int)recordType);
+			PrependRecordHeader(reader, recordType);
 			CurrentSheet.Merges().Add(recordData);
 		}
 		while (recordType != 427);
@@ -45,7 +45,7 @@ internal partial class RecordParser4
 	internal void ReadContinuation(BinaryRecordReader reader)
 	{
 		recordType = reader.ReadUInt16(headerBuffer);
-		PrependRecordHeader(reader, (int)recordType);
+		PrependRecordHeader(reader, recordType);
 	}
 
 	internal void PrependRecordHeader(BinaryRecordReader reader, int type)
@@ -76,7 +76,7 @@ internal partial class RecordParser4
 		int key = BitConverter.ToUInt16(recordData, offset + 2) >> 1;
 		offsetMap[key] = index;
 		offset += 12;
-		int rangeCount = Math.Min((int)BitConverter.ToUInt16(recordData, offset), (recordLength - offset - 2) / 8);
+		int rangeCount = Math.Min(BitConverter.ToUInt16(recordData, offset), (recordLength - offset - 2) / 8);
 		offset += 2;
 		for (int i = 0; i < rangeCount; i++)
 		{
@@ -178,7 +178,7 @@ internal partial class RecordParser4
 		offset += 2 + length;
 		cell.IsShared = (recordData[offset] & 2) != 0;
 		offset++;
-		cell.Position = (int)BitConverter.ToUInt16(recordData, offset);
+		cell.Position = BitConverter.ToUInt16(recordData, offset);
 		offset += 2;
 		if (cell.Position > cell.Host.Counter.Zoom2())
 		{
@@ -195,7 +195,7 @@ internal partial class RecordParser4
 		}
 		int template = BitConverter.ToUInt16(recordData, offset);
 		offset += 2;
-		ReadCellValue(cell, template, offset, true, (int)recordData[12]);
+		ReadCellValue(cell, template, offset, true, recordData[12]);
 	}
 
 	private void ReadCellValue(FormulaCell3 cell, int template, int offset, bool readExtension, int ruleType)
@@ -240,7 +240,7 @@ internal partial class RecordParser4
 				cell.Layout = options;
 				options.Visible = (recordData[offset] & 1) == 0;
 				options.Enabled = (recordData[offset] & 2) != 0;
-				options.Limit = (int)BitConverter.ToUInt16(recordData, offset + 1);
+				options.Limit = BitConverter.ToUInt16(recordData, offset + 1);
 				break;
 			}
 			case 7:
@@ -370,13 +370,13 @@ internal partial class RecordParser4
 				cell.ValueType = RecordKind.AboveAverage;
 				cell.Options.SetAboveAverage(true);
 				cell.Options.SetEqualAverage(false);
-				cell.Options.SetStdDev((int)BitConverter.ToUInt16(recordData, offset));
+				cell.Options.SetStdDev(BitConverter.ToUInt16(recordData, offset));
 				break;
 			case 26:
 				cell.ValueType = RecordKind.AboveAverage;
 				cell.Options.SetAboveAverage(false);
 				cell.Options.SetEqualAverage(false);
-				cell.Options.SetStdDev((int)BitConverter.ToUInt16(recordData, offset));
+				cell.Options.SetStdDev(BitConverter.ToUInt16(recordData, offset));
 				break;
 			case 27:
 				cell.ValueType = RecordKind.DuplicateValues;
@@ -385,13 +385,13 @@ internal partial class RecordParser4
 				cell.ValueType = RecordKind.AboveAverage;
 				cell.Options.SetAboveAverage(true);
 				cell.Options.SetEqualAverage(true);
-				cell.Options.SetStdDev((int)BitConverter.ToUInt16(recordData, offset));
+				cell.Options.SetStdDev(BitConverter.ToUInt16(recordData, offset));
 				break;
 			case 30:
 				cell.ValueType = RecordKind.AboveAverage;
 				cell.Options.SetAboveAverage(false);
 				cell.Options.SetEqualAverage(true);
-				cell.Options.SetStdDev((int)BitConverter.ToUInt16(recordData, offset));
+				cell.Options.SetStdDev(BitConverter.ToUInt16(recordData, offset));
 				break;
 		}
 		offset += 16;
@@ -478,8 +478,8 @@ internal partial class RecordParser4
 				offset += 3;
 				dataBar.ShowValue((recordData[offset] & 2) == 0);
 				offset++;
-				dataBar.MinimumLength((int)recordData[offset]);
-				dataBar.MaximumLength((int)recordData[offset + 1]);
+				dataBar.MinimumLength(recordData[offset]);
+				dataBar.MaximumLength(recordData[offset + 1]);
 				offset += 2;
 				dataBar.FillColorObject(DecodeValue(recordData, offset));
 				offset += 16;
@@ -504,7 +504,7 @@ internal partial class RecordParser4
 				cell.Layout.Visible = (recordData[offset] & 1) == 0;
 				cell.Layout.Enabled = (recordData[offset] & 2) != 0;
 				offset++;
-				cell.Layout.Limit = (int)BitConverter.ToUInt16(recordData, offset);
+				cell.Layout.Limit = BitConverter.ToUInt16(recordData, offset);
 				offset += 2;
 				return;
 			}
@@ -519,7 +519,7 @@ internal partial class RecordParser4
 				offset += 3;
 				int count = recordData[offset];
 				offset++;
-				cell.Rules.SetValueType(CodeConverter.IntToCategory((int)recordData[offset]));
+				cell.Rules.SetValueType(CodeConverter.IntToCategory(recordData[offset]));
 				offset++;
 				cell.Rules.ShowValue((recordData[offset] & 1) == 0);
 				cell.Rules.IsCustom((recordData[offset] & 4) != 0);
