@@ -249,7 +249,7 @@ internal partial class RecordParser4
 
     private void AddFont(byte[] data)
     {
-        FontInfo2 font = new FontInfo2(context, (object)null, false);
+        FontInfo2 font = new FontInfo2(context, null, false);
         font.LoadFromBytes(data);
         if (context.Fonts().Count <= 3)
         {
@@ -265,10 +265,10 @@ internal partial class RecordParser4
     private void ReadWindowSettings(BinaryRecordReader reader)
     {
         ReadRecordPayload(reader);
-        context.GetSettings().SetWindowLeft((int)BitConverter.ToUInt16(recordData, 0));
-        context.GetSettings().SetWindowTop((int)BitConverter.ToUInt16(recordData, 2));
-        context.GetSettings().SetWindowWidth((int)BitConverter.ToUInt16(recordData, 4));
-        context.GetSettings().SetWindowHeight((int)BitConverter.ToUInt16(recordData, 6));
+        context.GetSettings().SetWindowLeft(BitConverter.ToUInt16(recordData, 0));
+        context.GetSettings().SetWindowTop(BitConverter.ToUInt16(recordData, 2));
+        context.GetSettings().SetWindowWidth(BitConverter.ToUInt16(recordData, 4));
+        context.GetSettings().SetWindowHeight(BitConverter.ToUInt16(recordData, 6));
 
         byte flags = recordData[8];
         context.GetSettings().SetHidden((flags & 1) != 0);
@@ -277,9 +277,9 @@ internal partial class RecordParser4
         context.GetSettings().xjr((flags & 16) != 0);
         context.GetSettings().SetTabsVisible((flags & 32) != 0);
 
-        context.SetActiveSheetIndex((int)BitConverter.ToUInt16(recordData, 10));
-        context.SetFirstVisibleSheet((int)BitConverter.ToUInt16(recordData, 12));
-        context.GetSettings().Padding((int)BitConverter.ToUInt16(recordData, 16));
+        context.SetActiveSheetIndex(BitConverter.ToUInt16(recordData, 10));
+        context.SetFirstVisibleSheet(BitConverter.ToUInt16(recordData, 12));
+        context.GetSettings().Padding(BitConverter.ToUInt16(recordData, 16));
     }
 
     private void ReadNameComment(BinaryRecordReader reader)
