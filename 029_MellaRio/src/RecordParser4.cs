@@ -208,7 +208,7 @@ internal partial class RecordParser4
 				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)2);
 				break;
 			case 6:
-				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)0);
+				context.rgm(sheetIndex).SetPrintMode(0);
 				break;
 			default:
 				context.rgm(sheetIndex).SetPrintMode((BoundSheetType)4);
