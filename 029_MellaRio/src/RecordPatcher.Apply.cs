@@ -71,9 +71,9 @@ internal partial class RecordPatcher
                 case 23:
                     length = data[offset + 1];
                     if (data[offset + 2] != 0)
-                        offset += (ushort)((int)length * 2 + 3);
+                        offset += (ushort)(length * 2 + 3);
                     else
-                        offset += (ushort)((int)length + 3);
+                        offset += (ushort)(length + 3);
                     break;
                 case 24:
                     if (data[offset + 1] == 25)
