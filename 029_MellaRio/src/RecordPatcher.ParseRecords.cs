@@ -100,11 +100,11 @@ internal partial class RecordPatcher
                         {
                             int row = BitConverter.ToUInt16(data, offset + 3);
                             int column = data[offset + 5];
-                            Allocator allocator = (Allocator)target.rgm(sheet).jvi();
-                            Cell cell = (Cell)allocator.GetCellOrCreate(row, column);
+                            Allocator allocator = target.rgm(sheet).jvi();
+                            Cell cell = allocator.GetCellOrCreate(row, column);
                             if (cell != null)
                             {
-                                SortedRecordList2 values = (SortedRecordList2)details.GetOrCreateDetail(sheet);
+                                SortedRecordList2 values = details.GetOrCreateDetail(sheet);
                                 values.SetValue(row, column, cell.ComputedValue());
                             }
                         }
@@ -121,20 +121,20 @@ internal partial class RecordPatcher
                             int lastRow = BitConverter.ToUInt16(data, offset + 5);
                             int firstColumn = data[offset + 7];
                             int lastColumn = data[offset + 9];
-                            Allocator allocator = (Allocator)target.rgm(sheet).jvi();
+                            Allocator allocator = target.rgm(sheet).jvi();
                             for (int row = firstRow; row <= lastRow && row >= firstRow; row++)
                             {
-                                Track track = (Track)allocator.GetRowHandle(row);
+                                Track track = allocator.GetRowHandle(row);
                                 if (track == null)
                                 {
                                     continue;
                                 }
                                 for (int column = firstColumn; column <= lastColumn; column++)
                                 {
-                                    Cell cell = (Cell)track.FindEventAtOrAfter(column);
+                                    Cell cell = track.FindEventAtOrAfter(column);
                                     if (cell != null)
                                     {
-                                        SortedRecordList2 values = (SortedRecordList2)details.GetOrCreateDetail(sheet);
+                                        SortedRecordList2 values = details.GetOrCreateDetail(sheet);
                                         values.SetValue(row, column, cell.ComputedValue());
                                     }
                                 }
