@@ -152,7 +152,7 @@ internal partial class RecordPatcher {
                         bool removed;
                         // Row bounds sit at offsets 1 and 3 and column bounds at 5 and 7, each
                         // column byte followed by a byte that is left as is.
-                        RangeBounds clipped = ClipBounds(bounds, count, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
+                        RangeBounds clipped = ClipBounds(bounds, count, firstRow, firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
                             if (data[offset] != 43 && data[offset] != 75 && data[offset] != 107) {
                                 data[offset] = (byte)(data[offset] + 6);
@@ -225,7 +225,7 @@ internal partial class RecordPatcher {
                         int lastColumn = data[offset + 9];
                         bool changed;
                         bool removed;
-                        RangeBounds clipped = ClipBounds(bounds, count, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
+                        RangeBounds clipped = ClipBounds(bounds, count, firstRow, firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
                             data[offset] = (byte)(data[offset] + 2);
                         } else if (changed) {
