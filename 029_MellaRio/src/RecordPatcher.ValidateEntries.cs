@@ -351,7 +351,7 @@ internal partial class RecordPatcher {
                     }
                     else if (data[position + 1] == 29)
                     {
-                        result.Add((object)BitConverter.ToInt32(data, position + 2));
+                        result.Add(BitConverter.ToInt32(data, position + 2));
                         position += 6;
                     }
                     else
