@@ -155,7 +155,7 @@ internal partial class RecordPatcher
                     cell = sheet.GetCellOrCreate(firstRow, firstColumn);
                     if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                     {
-                        cell.SetMode((byte)0);
+                        cell.SetMode(0);
                         visitedCells.Add(cell);
                     }
                     pos += 5;
@@ -179,7 +179,7 @@ internal partial class RecordPatcher
                             cell = track.FindEventAtOrAfter(column);
                             if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                             {
-                                cell.SetMode((byte)0);
+                                cell.SetMode(0);
                                 visitedCells.Add(cell);
                             }
                         }
@@ -238,7 +238,7 @@ internal partial class RecordPatcher
                         cell = sheet.GetCellOrCreate(firstRow, firstColumn);
                         if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                         {
-                            cell.SetMode((byte)0);
+                            cell.SetMode(0);
                             visitedCells.Add(cell);
                         }
                         pos += 5;
@@ -296,7 +296,7 @@ internal partial class RecordPatcher
                                 cell = track.FindEventAtOrAfter(column);
                                 if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                                 {
-                                    cell.SetMode((byte)0);
+                                    cell.SetMode(0);
                                     visitedCells.Add(cell);
                                 }
                             }
@@ -323,7 +323,7 @@ internal partial class RecordPatcher
                             cell = context.rgm(sheetIndex).jvi().GetCellOrCreate(firstRow, firstColumn);
                             if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                             {
-                                cell.SetMode((byte)0);
+                                cell.SetMode(0);
                                 visitedCells.Add(cell);
                             }
                         }
@@ -356,7 +356,7 @@ internal partial class RecordPatcher
                                     cell = track.FindEventAtOrAfter(column);
                                     if (cell != null && cell.IsRecord() && cell.Mode() != 2 && !visitedCells.Contains(cell))
                                     {
-                                        cell.SetMode((byte)0);
+                                        cell.SetMode(0);
                                         visitedCells.Add(cell);
                                     }
                                 }
