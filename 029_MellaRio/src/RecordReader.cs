@@ -148,7 +148,7 @@ internal class RecordReader
                 ReadRecordHeader();
                 byte[] merged = new byte[buffer.Length + recordLength];
                 Array.Copy(buffer, 0, merged, 0, buffer.Length);
-                Array.Copy(recordData, 0, merged, buffer.Length, (int)recordLength);
+                Array.Copy(recordData, 0, merged, buffer.Length, recordLength);
                 buffer = merged;
                 recordType = reader.ReadUInt16(headerBuffer);
             }
@@ -161,7 +161,7 @@ internal class RecordReader
             DrawingObject shape = CreateShape(buffer, 0, MapRecordKind(recordData[4]));
             if (shape != null)
             {
-                shapes.AddRaw(shape, (Stream)null);
+                shapes.AddRaw(shape, null);
                 CloseGroups(shape);
             }
         }
@@ -412,7 +412,7 @@ internal class RecordReader
                 break;
             }
             default:
-                shape = new DrawingObject(shapes, kind, (object)shapes);
+                shape = new DrawingObject(shapes, kind, shapes);
                 break;
         }
         return shape;
@@ -425,7 +425,7 @@ internal class RecordReader
             return;
         }
         int depth = groupStack.Count;
-        if ((int)shape.Mode() != 0)
+        if (shape.Mode() != 0)
         {
             ((ShapeGroup2)groupStack[depth - 1]).AddChild(shape);
         }
@@ -811,7 +811,7 @@ internal class RecordReader
                 switch (state)
                 {
                     case 0:
-                        controller.SetState((PriorityKind)0);
+                        controller.SetState(0);
                         break;
                     case 1:
                         controller.SetState((PriorityKind)1);
@@ -950,7 +950,7 @@ internal class RecordReader
             item.IsHidden2((record[offset + 2] & 8) == 0);
             bool hasValues = (record[offset + 2] & 2) != 0;
             offset += 6;
-            item.DefaultWidth((int)BitConverter.ToUInt16(record, offset + 2));
+            item.DefaultWidth(BitConverter.ToUInt16(record, offset + 2));
             offset += 6;
             offset += 4;
             if (!hasValues || dataLength != 0 || count == 0 || offset >= record.Length)
@@ -1011,11 +1011,11 @@ internal class RecordReader
             if (kind == 12)
             {
                 int position = 8;
-                formula.SetSheetIndex((int)BitConverter.ToUInt16(record, position));
-                formula.SetRowOffset2((int)BitConverter.ToUInt16(record, position + 2));
-                formula.SetColumnOffset2((int)BitConverter.ToUInt16(record, position + 4));
-                formula.SetFormatVersion((int)BitConverter.ToUInt16(record, position + 6));
-                formula.SetBufferCapacity((int)BitConverter.ToUInt16(record, position + 8));
+                formula.SetSheetIndex(BitConverter.ToUInt16(record, position));
+                formula.SetRowOffset2(BitConverter.ToUInt16(record, position + 2));
+                formula.SetColumnOffset2(BitConverter.ToUInt16(record, position + 4));
+                formula.SetFormatVersion(BitConverter.ToUInt16(record, position + 6));
+                formula.SetBufferCapacity(BitConverter.ToUInt16(record, position + 8));
                 formula.SetIsShared((record[position + 14] & 128) == 0);
                 continue;
             }
@@ -1050,7 +1050,7 @@ internal class RecordReader
             int style = record[offset + 2] & 48;
             if (style == 0)
             {
-                formula.SetReferenceStyle((AnchorKind)0);
+                formula.SetReferenceStyle(0);
             }
             else if (style == 16)
             {
@@ -1061,13 +1061,13 @@ internal class RecordReader
                 formula.SetReferenceStyle((AnchorKind)2);
             }
             int column = BitConverter.ToUInt16(record, offset) - 1;
-            if (column >= 0 && (int)formula.GetReferenceStyle() == 0)
+            if (column >= 0 && formula.GetReferenceStyle() == 0)
             {
                 formula.ResetColumnIndexes(column);
             }
             offset += 6;
             int span = formula.GetSpanLength();
-            if ((int)formula.GetReferenceStyle() != 0)
+            if (formula.GetReferenceStyle() != 0)
             {
                 formula.SetColumnIndexes(new ArrayList());
                 for (int position = 0; position < span && offset + position < record.Length; position++)
@@ -1094,7 +1094,7 @@ internal class RecordReader
         shape.ZOrder = BitConverter.ToUInt16(header, 6);
         if (shape.ZOrder > shape.Sheet.NextId)
         {
-            shape.Sheet.NextId = (int)shape.ZOrder;
+            shape.Sheet.NextId = shape.ZOrder;
         }
         shape.get_Link().Locked = (header[8] & 1) != 0;
         shape.get_Link().Enabled = (header[8] & 16) != 0;
@@ -1166,7 +1166,7 @@ internal class RecordReader
                     break;
                 case 61450:
                     size = 8;
-                    shape.get_Context().aubl().SetInstance((int)(short)(BitConverter.ToUInt16(data, position) >> 4));
+                    shape.get_Context().aubl().SetInstance((short)(BitConverter.ToUInt16(data, position) >> 4));
                     position += 8;
                     shape.get_Context().aubl().Width = BitConverter.ToInt32(data, position);
                     shape.get_Context().aubl().OptionFlags = BitConverter.ToInt32(data, position + 4);
@@ -1212,7 +1212,7 @@ internal class RecordReader
                                     CheckLength(data, complexOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, complexOffset, value, 0, propertyValue);
-                                    shape.get_Context().aubf().Set(propertyId, (PropertyKind)4, (object)value);
+                                    shape.get_Context().aubf().Set(propertyId, (PropertyKind)4, value);
                                     complexOffset += propertyValue;
                                 }
                                 else
@@ -1234,7 +1234,7 @@ internal class RecordReader
                                     CheckLength(data, complexOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, complexOffset, value, 0, propertyValue);
-                                    shape.get_Context().aubf().Set(propertyId, (PropertyKind)5, (object)value);
+                                    shape.get_Context().aubf().Set(propertyId, (PropertyKind)5, value);
                                     complexOffset += propertyValue;
                                 }
                             }
@@ -1281,22 +1281,22 @@ internal class RecordReader
                     }
                     else
                     {
-                        shape.get_Context().aubk().Margin((int)BitConverter.ToUInt16(data, position));
-                        shape.get_Context().aubk().Index((int)BitConverter.ToUInt16(data, position + 2));
+                        shape.get_Context().aubk().Margin(BitConverter.ToUInt16(data, position));
+                        shape.get_Context().aubk().Index(BitConverter.ToUInt16(data, position + 2));
                         if (shape.get_Context().aubk().Index() > RowFormat.DefaultWidth)
                         {
                             shape.get_Context().aubk().Index((int)RowFormat.DefaultWidth);
                         }
-                        shape.get_Context().aubk().Height((int)BitConverter.ToUInt16(data, position + 4));
-                        shape.get_Context().aubk().Level((int)BitConverter.ToUInt16(data, position + 6));
-                        shape.get_Context().aubk().Padding((int)BitConverter.ToUInt16(data, position + 8));
-                        shape.get_Context().aubk().Span((int)BitConverter.ToUInt16(data, position + 10));
+                        shape.get_Context().aubk().Height(BitConverter.ToUInt16(data, position + 4));
+                        shape.get_Context().aubk().Level(BitConverter.ToUInt16(data, position + 6));
+                        shape.get_Context().aubk().Padding(BitConverter.ToUInt16(data, position + 8));
+                        shape.get_Context().aubk().Span(BitConverter.ToUInt16(data, position + 10));
                         if (shape.get_Context().aubk().Span() > RowFormat.DefaultWidth)
                         {
                             shape.get_Context().aubk().Span((int)RowFormat.DefaultWidth);
                         }
-                        shape.get_Context().aubk().Width((int)BitConverter.ToUInt16(data, position + 12));
-                        shape.get_Context().aubk().Count((int)BitConverter.ToUInt16(data, position + 14));
+                        shape.get_Context().aubk().Width(BitConverter.ToUInt16(data, position + 12));
+                        shape.get_Context().aubk().Count(BitConverter.ToUInt16(data, position + 14));
                         if (shape.get_Context().aubk().Count() > RowFormat.DefaultHeight)
                         {
                             shape.get_Context().aubk().Count((int)RowFormat.DefaultHeight);
@@ -1315,7 +1315,7 @@ internal class RecordReader
                             shape.get_Context().aubk().DefaultKind = (ScaleMode)1;
                             break;
                         case 3:
-                            shape.get_Context().aubk().DefaultKind = (ScaleMode)0;
+                            shape.get_Context().aubk().DefaultKind = 0;
                             break;
                         default:
                             shape.get_Context().aubk().DefaultKind = (ScaleMode)2;
@@ -1356,7 +1356,7 @@ internal class RecordReader
                                     CheckLength(data, valueOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, valueOffset, value, 0, propertyValue);
-                                    target.get_Context().aubi().Set(propertyId, (PropertyKind)4, (object)value);
+                                    target.get_Context().aubi().Set(propertyId, (PropertyKind)4, value);
                                     valueOffset += propertyValue;
                                 }
                                 else
@@ -1369,7 +1369,7 @@ internal class RecordReader
                                     CheckLength(data, valueOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, valueOffset, value, 0, propertyValue);
-                                    target.get_Context().aubi().Set(propertyId, (PropertyKind)5, (object)value);
+                                    target.get_Context().aubi().Set(propertyId, (PropertyKind)5, value);
                                     valueOffset += propertyValue;
                                 }
                             }
@@ -1445,7 +1445,7 @@ internal class RecordReader
                         return shape;
                     }
                     ReadRecordHeader();
-                    shapes.AddRaw(shape, (Stream)null);
+                    shapes.AddRaw(shape, null);
                     CloseGroups(shape);
                     return CreateShape(data, position, MapRecordKind(recordData[4]));
                 case 61445:
@@ -1496,7 +1496,7 @@ internal class RecordReader
                                     CheckLength(data, valueOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, valueOffset, value, 0, propertyValue);
-                                    shape.get_Context().aubi().Set(propertyId, (PropertyKind)4, (object)value);
+                                    shape.get_Context().aubi().Set(propertyId, (PropertyKind)4, value);
                                     valueOffset += propertyValue;
                                 }
                                 else
@@ -1509,7 +1509,7 @@ internal class RecordReader
                                     CheckLength(data, valueOffset, propertyValue);
                                     byte[] value = new byte[propertyValue];
                                     Array.Copy(data, valueOffset, value, 0, propertyValue);
-                                    shape.get_Context().aubi().Set(propertyId, (PropertyKind)5, (object)value);
+                                    shape.get_Context().aubi().Set(propertyId, (PropertyKind)5, value);
                                     valueOffset += propertyValue;
                                 }
                             }
@@ -1537,7 +1537,7 @@ internal class RecordReader
                 return;
             }
             recordLength = reader.ReadUInt16(headerBuffer);
-            reader.SkipBytes((int)recordLength);
+            reader.SkipBytes(recordLength);
         }
         recordType = reader.ReadUInt16(headerBuffer);
         if (recordType != 438)
@@ -1573,7 +1573,7 @@ internal class RecordReader
                 text.Alignment((ItemKind)1);
                 break;
             case 3:
-                text.Alignment((ItemKind)0);
+                text.Alignment(0);
                 break;
             case 4:
                 text.Alignment((ItemKind)6);
@@ -1595,7 +1595,7 @@ internal class RecordReader
                 text.Mode((BlendMode)1);
                 break;
             case 3:
-                text.Mode((BlendMode)0);
+                text.Mode(0);
                 break;
         }
         int textLength = BitConverter.ToUInt16(recordData, 10);
@@ -1630,7 +1630,7 @@ internal class RecordReader
                 return;
             }
             recordLength = reader.ReadUInt16(headerBuffer);
-            reader.SkipBytes((int)recordLength);
+            reader.SkipBytes(recordLength);
             return;
         }
         string content = "";
