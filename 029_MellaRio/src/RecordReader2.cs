@@ -38,7 +38,7 @@ internal partial class RecordReader2
 				return;
 			default:
 				skipLength = reader.ReadVarUInt();
-				reader.Skip((long)skipLength);
+				reader.Skip(skipLength);
 				break;
 			}
 		}
@@ -74,7 +74,7 @@ internal partial class RecordReader2
 				return;
 			default:
 				skipLength = reader.ReadVarUInt();
-				reader.Skip((long)skipLength);
+				reader.Skip(skipLength);
 				break;
 			}
 		}
@@ -121,7 +121,7 @@ internal partial class RecordReader2
 				break;
 			default:
 				skipLength = reader.ReadVarUInt();
-				reader.Skip((long)skipLength);
+				reader.Skip(skipLength);
 				break;
 			}
 		}
