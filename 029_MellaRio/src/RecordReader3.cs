@@ -74,7 +74,7 @@ internal class RecordReader3
                 // Any other record is skipped using its length prefix, so unknown types don't stop
                 // the read.
                 this.recordLength = this.reader.ReadVarUInt();
-                this.reader.Skip((long)this.recordLength);
+                this.reader.Skip(this.recordLength);
                 break;
             }
         }
