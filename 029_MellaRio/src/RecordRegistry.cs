@@ -173,7 +173,7 @@ internal class RecordRegistry
         MSODrawingPtg = new ObjectDataContainer(null);
         prototypes.Add((int)MsoRecords.msofbtClientData, MSODrawingPtg);
         MSODrawingPtg = new UnknownObjRecord(null);
-        prototypes.Add((int)0xFFFF, MSODrawingPtg);
+        prototypes.Add(0xFFFF, MSODrawingPtg);
         MSODrawingPtg = new ChildAnchorRecord(null);
         prototypes.Add((int)MsoRecords.msofbtChildAnchor, MSODrawingPtg);
 
