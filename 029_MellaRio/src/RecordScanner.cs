@@ -251,11 +251,11 @@ partial class RecordScanner
                       }
                       column = ReferenceCodec.ReadUInt14(data, position + 7);
                   }
-                  var allocator = (Allocator)target.rgm(sheet).jvi();
-                  var cell = (Cell)allocator.GetCellOrCreate(row, column);
+                  var allocator = target.rgm(sheet).jvi();
+                  var cell = allocator.GetCellOrCreate(row, column);
                   if (cell != null)
                   {
-                      var values = (SortedRecordList2)details.GetOrCreateDetail(sheet);
+                      var values = details.GetOrCreateDetail(sheet);
                       values.SetValue(row, column, cell.ComputedValue());
                   }
                   position += 9;
@@ -305,20 +305,20 @@ partial class RecordScanner
                       firstColumn = ReferenceCodec.ReadUInt14(data, position + 11);
                       lastColumn = ReferenceCodec.ReadUInt14(data, position + 13);
                   }
-                  var allocator = (Allocator)target.rgm(sheet).jvi();
+                  var allocator = target.rgm(sheet).jvi();
                   for (var row = firstRow; row <= lastRow && row >= firstRow; row++)
                   {
-                      var track = (Track)allocator.GetRowHandle(row);
+                      var track = allocator.GetRowHandle(row);
                       if (track == null)
                       {
                           continue;
                       }
                       for (var column = firstColumn; column <= lastColumn; column++)
                       {
-                          var cell = (Cell)track.FindEventAtOrAfter(column);
+                          var cell = track.FindEventAtOrAfter(column);
                           if (cell != null)
                           {
-                              var values = (SortedRecordList2)details.GetOrCreateDetail(sheet);
+                              var values = details.GetOrCreateDetail(sheet);
                               values.SetValue(row, column, cell.ComputedValue());
                           }
                       }
