@@ -112,13 +112,13 @@ internal class RecordSerializer2
 				if (charCount == 0)
 				{
 					writer.WriteBytes(data, position, 2);
-					writer.WriteByte((byte)0);
+					writer.WriteByte(0);
 					position += 3;
 				}
 				else if (data[position + 2] != 0)
 				{
 					writer.WriteBytes(data, position, 2);
-					writer.WriteByte((byte)0);
+					writer.WriteByte(0);
 					writer.WriteBytes(data, position + 3, charCount * 2);
 					position += charCount * 2 + 3;
 				}
@@ -225,7 +225,7 @@ internal class RecordSerializer2
 				// row has 15 in its high byte.
 				if (data[position + 1] == 0 && data[position + 2] == 0 && data[position + 3] == 255 && data[position + 4] == 255)
 				{
-					writer.WriteByte((byte)15);
+					writer.WriteByte(15);
 					writer.Advance(1);
 				}
 				else
@@ -345,7 +345,7 @@ internal class RecordSerializer2
 				writer.WriteBytes(data, position + 5, 2);
 				if (data[position + 3] == 0 && data[position + 4] == 0 && data[position + 5] == 255 && data[position + 6] == 255)
 				{
-					writer.WriteByte((byte)15);
+					writer.WriteByte(15);
 					writer.Advance(1);
 				}
 				else
@@ -411,7 +411,7 @@ internal class RecordSerializer2
 		else
 		{
 			writer.WriteBytes(data, position, 2);
-			writer.WriteByte((byte)15);
+			writer.WriteByte(15);
 			writer.Advance(1);
 		}
 		position += 2;
@@ -445,7 +445,7 @@ internal class RecordSerializer2
 		else
 		{
 			writer.WriteBytes(data, position, 2);
-			writer.WriteByte((byte)15);
+			writer.WriteByte(15);
 			writer.Advance(1);
 		}
 		position += 2;
@@ -458,7 +458,7 @@ internal class RecordSerializer2
 		else
 		{
 			writer.WriteBytes(data, position, 2);
-			writer.WriteByte((byte)15);
+			writer.WriteByte(15);
 			writer.Advance(1);
 		}
 		position += 2;
@@ -504,13 +504,13 @@ internal class RecordSerializer2
 				// Each source value takes 9 bytes except strings. Output values are narrower, and
 				// types 0 and 2 are both written as type 1.
 				case 0:
-					writer.WriteByte((byte)1);
+					writer.WriteByte(1);
 					writer.Advance(2);
 					position += 9;
 					break;
 				case 1:
 					position++;
-					writer.WriteByte((byte)0);
+					writer.WriteByte(0);
 					writer.WriteBytes(data, position, 8);
 					position += 8;
 					break;
@@ -520,13 +520,13 @@ internal class RecordSerializer2
 					int charCount = BitConverter.ToUInt16(data, position);
 					if (charCount == 0)
 					{
-						writer.WriteByte((byte)1);
+						writer.WriteByte(1);
 						writer.Advance(2);
 						position += 3;
 					}
 					else
 					{
-						writer.WriteByte((byte)1);
+						writer.WriteByte(1);
 						string text;
 						// A nonzero flag means UTF-16 text taking two bytes per character;
 						// otherwise it is one byte per character. Both are written out as UTF-16.
@@ -551,12 +551,12 @@ internal class RecordSerializer2
 					break;
 				}
 				case 4:
-					writer.WriteByte((byte)2);
+					writer.WriteByte(2);
 					writer.WriteByte(data[position + 1]);
 					position += 9;
 					break;
 				case 16:
-					writer.WriteByte((byte)4);
+					writer.WriteByte(4);
 					writer.WriteByte(data[position + 1]);
 					writer.Advance(3);
 					position += 9;
