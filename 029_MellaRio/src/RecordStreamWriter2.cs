@@ -93,7 +93,7 @@ internal class RecordStreamWriter2
         this.entryChain.Add(index);
         try
         {
-            this.reader.BaseStream().Position = (long)(header.Revision + this.offsets[index]);
+            this.reader.BaseStream().Position = (header.Revision + this.offsets[index]);
             short contours = this.reader.ReadShort();
             this.reader.BaseStream().Position -= 2L;
             if (contours < 0)
@@ -259,7 +259,7 @@ internal class RecordStreamWriter2
 
     private void ReadOffsets(PackageHeader header)
     {
-        this.reader.BaseStream().Position = (long)header.Revision;
+        this.reader.BaseStream().Position = header.Revision;
         if (this.shortOffsets)
         {
             int count = header.Length / 2;
@@ -328,7 +328,7 @@ internal class RecordStreamWriter2
                 continue;
             }
             this.newOffsets.Add((int)shapeWriter.BaseStream.Position);
-            this.reader.BaseStream().Position = (long)(header.Revision + this.offsets[index]);
+            this.reader.BaseStream().Position = (header.Revision + this.offsets[index]);
             int length = this.offsets[index + 1] - this.offsets[index];
             int remaining = length;
             short contours = this.reader.ReadShort();
@@ -342,7 +342,7 @@ internal class RecordStreamWriter2
                 }
                 else
                 {
-                    shapeWriter.WriteShort((int)contours);
+                    shapeWriter.WriteShort(contours);
                     byte[] bounds = this.reader.ReadBytes(8);
                     shapeWriter.WriteBytes(bounds, 0, bounds.Length);
                     remaining -= bounds.Length;
