@@ -73,8 +73,8 @@ internal class PropertySetStream
 	private void WriteTo(Stream stream)
 	{
 		StreamBinaryHelper.WriteInt32(stream, 65534);
-		StreamBinaryHelper.WriteInt16(stream, (short)261);
-		StreamBinaryHelper.WriteInt16(stream, (short)2);
+		StreamBinaryHelper.WriteInt16(stream, 261);
+		StreamBinaryHelper.WriteInt16(stream, 2);
 		for (int i = 0; i < 16; i++)
 		{
 			stream.WriteByte(0);
