@@ -106,14 +106,14 @@ internal abstract class RecordTable3 : RawDataRecord, ICloneable
                 {
                     int end = this.RecordOffsets[index];
                     int length = end - start;
-                    encryptor.Encrypt(provider, start, length, (long)streamPosition);
+                    encryptor.Encrypt(provider, start, length, streamPosition);
                     streamPosition += length + 4;
                     start = end + 4;
                 }
             }
             else
             {
-                encryptor.Encrypt(provider, offset, m_iLength - offset, (long)(streamPosition + offset));
+                encryptor.Encrypt(provider, offset, m_iLength - offset, (streamPosition + offset));
             }
         }
         writer.Write(Data, 0, m_iLength);
