@@ -98,7 +98,7 @@ internal partial class RecordTable4
 
 			for ( int i = 0; i < entryCount; ++i )
 			{
-				NamedEntryList props = (NamedEntryList)entries[i];
+				NamedEntryList props = entries[i];
 				props.WriteTo( stream );
 			}
 		}
