@@ -123,10 +123,10 @@ internal partial class RecordTable5 : RecordSerializerBase
                 throw new InvalidOperationException("");
 
             for (int code = startCode; code <= endCode; code++)
-                codeMap.abek(code, (object)glyph++);
+                codeMap.abek(code, glyph++);
         }
 
-        codeMap.abek(65535, (object)0);
+        codeMap.abek(65535, 0);
     }
 
     /// <summary>
