@@ -51,7 +51,7 @@ internal class RecordTableSerializer
 		int num2 = pairs.IndexOfKey(1);
 		if (num2 != -1)
 		{
-			reader.BaseStream.Position = position + (long)num2;
+			reader.BaseStream.Position = position + num2;
 			short num3 = (short)ReadValue(reader, 0);
 			num = (ushort)num3;
 		}
@@ -59,7 +59,7 @@ internal class RecordTableSerializer
 		int num4 = pairs.IndexOfKey(0);
 		if (num4 != -1)
 		{
-			reader.BaseStream.Position = position + (long)num4;
+			reader.BaseStream.Position = position + num4;
 			ReadDictionary(reader, hashtable, num);
 		}
 		for (int j = 0; j < pairs.Count; j++)
@@ -67,7 +67,7 @@ internal class RecordTableSerializer
 			int propertyId = pairs[j].First;
 			if (propertyId != 0 && propertyId != 1)
 			{
-				reader.BaseStream.Position = position + (long)pairs[j].Second;
+				reader.BaseStream.Position = position + pairs[j].Second;
 				object obj = ReadValue(reader, num);
 				if (obj != null)
 				{
