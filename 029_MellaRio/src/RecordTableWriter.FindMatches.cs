@@ -45,7 +45,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     for (int index = SeekRecord(row, out flag5); index < dataLength; index = SkipRecord(index))
     {
       TBIFFRecord tbiffRecord1 = (TBIFFRecord) dataProvider.ReadInt16(index);
-      int num1 = (int) dataProvider.ReadInt16(index + 2);
+      int num1 = dataProvider.ReadInt16(index + 2);
       int num2 = ReadXfIndex(index);
       int num3 = ReadRowIndex(index);
       flag5 = false;
@@ -161,7 +161,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     for (int index = SeekRecord(row, out flag3); index < dataLength; index = SkipRecord(index))
     {
       TBIFFRecord tbiffRecord1 = (TBIFFRecord) dataProvider.ReadInt16(index);
-      int num1 = (int) dataProvider.ReadInt16(index + 2);
+      int num1 = dataProvider.ReadInt16(index + 2);
       int num2 = ReadXfIndex(index);
       int num3 = ReadRowIndex(index);
       flag3 = false;
@@ -229,7 +229,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     for (int index = SeekRecord(row, out flag); index < dataLength; index = SkipRecord(index))
     {
       TBIFFRecord tbiffRecord = (TBIFFRecord) dataProvider.ReadInt16(index);
-      int num1 = (int) dataProvider.ReadInt16(index + 2);
+      int num1 = dataProvider.ReadInt16(index + 2);
       int num2 = ReadXfIndex(index);
       int num3 = ReadRowIndex(index);
       flag = false;
@@ -289,7 +289,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
     TBIFFRecord tbiffRecord;
     do
     {
-      int iRecordLength = (int) dataProvider.ReadInt16(loffset + 2);
+      int iRecordLength = dataProvider.ReadInt16(loffset + 2);
       loffset += 4 + iRecordLength;
       if (loffset >= dataLength)
         return loffset;
