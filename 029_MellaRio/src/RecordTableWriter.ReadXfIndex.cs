@@ -19,7 +19,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 		switch (ExcelVersion)
 		{
 			case ExcelVersion.Version97to2003:
-				return (int)dataProvider.ReadUInt16(iOffset + 4);
+				return dataProvider.ReadUInt16(iOffset + 4);
 			case ExcelVersion.Version2007:
 			case ExcelVersion.Version2010:
 			case ExcelVersion.Version2013:
@@ -55,7 +55,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 		switch (ExcelVersion)
 		{
 			case ExcelVersion.Version97to2003:
-				return (int)dataProvider.ReadUInt16(iOffset + 4 + 2);
+				return dataProvider.ReadUInt16(iOffset + 4 + 2);
 			case ExcelVersion.Version2007:
 			case ExcelVersion.Version2010:
 			case ExcelVersion.Version2013:
