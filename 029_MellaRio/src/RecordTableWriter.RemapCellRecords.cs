@@ -118,7 +118,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             destinationSst.AddIncrease(index);
             return;
         }
-        RichTextString2 text = (RichTextString2)sourceSst[index];
+        RichTextString2 text = sourceSst[index];
         object value;
         if (text.GetRunCount() == 0)
         {
@@ -168,7 +168,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
             }
             IFormulaRenderer reference = (IFormulaRenderer)token;
             ushort referenceIndex = reference.Identifier;
-            string sheetName = sourceWorkbook.GetSheetNameByReference((int)referenceIndex);
+            string sheetName = sourceWorkbook.GetSheetNameByReference(referenceIndex);
             if (sheetNames != null && sheetNames.Contains(sheetName))
             {
                 sheetName = (string)sheetNames[sheetName];
@@ -245,7 +245,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
                 }
                 else
                 {
-                    string sheetName = sourceWorkbook.GetSheetNameByReference((int)referenceIndex);
+                    string sheetName = sourceWorkbook.GetSheetNameByReference(referenceIndex);
                     if (sheetNames != null && sheetNames.ContainsKey(sheetName))
                     {
                         sheetName = sheetNames[sheetName];
