@@ -351,7 +351,7 @@ internal partial class RecordTableWriter : IDisposable, IRecordStorage, ICloneab
 
         dataLength = 0;
 
-        SetFormatIndex((ushort)0);
+        SetFormatIndex(0);
     }
 
     public void WriteString(int column, string text, int block)
