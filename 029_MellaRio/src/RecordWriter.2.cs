@@ -94,7 +94,7 @@ internal class RecordWriter: BiffRecord{
   {
     byte[]a=new byte[22];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
-    a[2]=(byte)22;
+    a[2]=22;
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((double)value),0,(System.Array)a,6,8);
     WriteCellValue(a,14,color,64,workbook);
     return a;
@@ -126,7 +126,7 @@ internal class RecordWriter: BiffRecord{
   {
     byte[]a=new byte[5];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
-    a[2]=(byte)5;
+    a[2]=5;
     a[4]=value;
     return a;
   }
@@ -134,7 +134,7 @@ internal class RecordWriter: BiffRecord{
   {
     byte[]a=new byte[6];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
-    a[2]=(byte)6;
+    a[2]=6;
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)value),0,(System.Array)a,4,2);
     return a;
   }
@@ -142,7 +142,7 @@ internal class RecordWriter: BiffRecord{
   {
     byte[]a=new byte[8];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
-    a[2]=(byte)8;
+    a[2]=8;
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((int)value),0,(System.Array)a,4,4);
     return a;
   }
@@ -150,7 +150,7 @@ internal class RecordWriter: BiffRecord{
   {
     payload=new byte[12];
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)payload,0,2);
-    payload[2]=(byte)12;
+    payload[2]=12;
     if(useDefault){
       payload[4]=4;
       return payload;
@@ -164,7 +164,7 @@ internal class RecordWriter: BiffRecord{
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)code),0,(System.Array)a,0,2);
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)a.Length),0,(System.Array)a,2,2);
     System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)value.Length),0,(System.Array)a,4,2);
-    byte[]b=System.Text.Encoding.Unicode.GetBytes((string)value);
+    byte[]b=System.Text.Encoding.Unicode.GetBytes(value);
     System.Array.Copy((System.Array)b,0,(System.Array)a,6,b.Length);
     return a;
   }
