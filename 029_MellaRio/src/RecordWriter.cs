@@ -20,7 +20,7 @@ internal class ViewFieldExWriter : PacketBase
 		Array.Copy(BitConverter.GetBytes(hyperlink.Priority()), 0, data, dp + 2, 2);
 		Array.Copy(BitConverter.GetBytes(hyperlink.Weight), 0, data, dp + 4, 2);
 		dp += 6;
-		data[dp++] = (byte)255;
-		data[dp++] = (byte)255;
+		data[dp++] = 255;
+		data[dp++] = 255;
 	}
 }
