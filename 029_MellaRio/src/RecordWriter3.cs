@@ -8,7 +8,7 @@ internal class PacketChunk : PacketBase
 {
 	internal PacketChunk()
 	{
-		Tag((short)60);
+		Tag(60);
 	}
 
 	internal void WriteRaw(byte[] source, int offset, int count)
@@ -49,13 +49,13 @@ internal class PacketChunk : PacketBase
 			if (compressed)
 			{
 				Size(8224);
-				data = new byte[(int)Size()];
+				data = new byte[Size()];
 				data[0] = 0;
 			}
 			else
 			{
 				Size(8223);
-				data = new byte[(int)Size()];
+				data = new byte[Size()];
 				data[0] = 1;
 			}
 			Array.Copy(bytes, offset, data, 1, Size() - 1);
@@ -66,7 +66,7 @@ internal class PacketChunk : PacketBase
 			left = bytes.Length - offset;
 		}
 		Size((short)(left + 1));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = (byte)(compressed ? 0 : 1);
 		Array.Copy(bytes, offset, data, 1, Size() - 1);
 	}
@@ -83,7 +83,7 @@ internal class PacketChunk : PacketBase
 	internal void WriteEntries(ArrayList positions)
 	{
 		Size((short)(positions.Count * 8));
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		int pos = 0;
 		foreach (Position2 position in positions)
 		{
