@@ -15,7 +15,7 @@ internal class RecordWriter5 : PacketBase
     /// <param name="format">Cell format</param>
     internal RecordWriter5(CellFormat7 format)
     {
-        Tag((short)244);
+        Tag(244);
         this.format = format;
         // With a null format no size is computed and no data is allocated.
         if (format != null)
