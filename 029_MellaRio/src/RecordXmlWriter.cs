@@ -813,7 +813,7 @@ internal class RecordXmlWriter
                 ColorValue cap = (ColorValue)value;
                 writer.WriteAttributeString("", EnumTextConverter2.DescribeOutcome(cap));
             }
-            value = line.GetFormulaBuffer().pnd((PropertyKey)0);
+            value = line.GetFormulaBuffer().pnd(0);
             if (value != null)
             {
                 DashStyle2 compound = (DashStyle2)value;
@@ -1033,7 +1033,7 @@ internal class RecordXmlWriter
     {
         switch (kind)
         {
-            case (OptionKind2)0:
+            case 0:
                 return "none";
             case (OptionKind2)1:
                 return "average";
