@@ -39,14 +39,14 @@ internal class ReferenceMatcher
                         {
                             if (strName == "")
                             {
-                                if (node.Parent().Children()[0] != (object)node)
+                                if (node.Parent().Children()[0] != node)
                                 {
                                     return MatchesNode(node.Parent(), true);
                                 }
                             }
                             else if (strName == "")
                             {
-                                if (node.Parent().Children()[2] == (object)node)
+                                if (node.Parent().Children()[2] == node)
                                 {
                                     return true;
                                 }
@@ -104,14 +104,14 @@ internal class ReferenceMatcher
                         bFound = true;
                         break;
                     case 2:
-                        if (parent.Children()[0] == (object)node && parent.Payload()[0] == 34)
+                        if (parent.Children()[0] == node && parent.Payload()[0] == 34)
                         {
                             bFound = true;
                         }
                         break;
                     case 3:
                     case 4:
-                        if (parent.Children()[0] == (object)node)
+                        if (parent.Children()[0] == node)
                         {
                             bFound = true;
                         }
@@ -120,7 +120,7 @@ internal class ReferenceMatcher
                     case 6:
                         for (int nOffset = 0; nOffset < parent.Children().Count; nOffset++)
                         {
-                            if (parent.Children()[nOffset] == (object)node && nOffset % 2 == 1)
+                            if (parent.Children()[nOffset] == node && nOffset % 2 == 1)
                             {
                                 return true;
                             }
