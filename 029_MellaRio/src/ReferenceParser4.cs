@@ -17,7 +17,7 @@ internal partial class ReferenceParser4
 		{
 			return false;
 		}
-		int count = (int)BitConverter.ToUInt16(data, offset + 1);
+		int count = BitConverter.ToUInt16(data, offset + 1);
 		// True only when the length covers the tag, the 2-byte count and count 2-byte units; a
 		// count of 5 needs a length of 13.
 		return length == count * 2 + 3;
@@ -42,7 +42,7 @@ internal partial class ReferenceParser4
 			}
 			// Each letter adds its 1-based value in base 26, so "AB" gives 1*26 + 2 = 28; input is
 			// expected in upper case, since the 65 offset only fits 'A' to 'Z'.
-			column = column * 26 + (int)text[index] - 65 + 1;
+			column = column * 26 + text[index] - 65 + 1;
 		}
 		if (column > 0)
 		{
