@@ -3,9 +3,9 @@ internal class RegionHeaderMessage : PacketBase
   internal RegionHeaderMessage(HyperlinkRecord2 A_0)
   {
     // The record is always 16 bytes; bytes 7 and 8 to 15 stay zero unless set below.
-    this.Tag((short) 566);
+    this.Tag(566);
     this.data = new byte[16];
-    this.Size((short) 16);
+    this.Size(16);
     RangeBounds range = A_0.Range;
     System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) range.FirstX), 0, (System.Array) this.data, 0, 2);
     System.Array.Copy((System.Array) System.BitConverter.GetBytes((ushort) range.LastX), 0, (System.Array) this.data, 2, 2);
