@@ -37,7 +37,7 @@ internal class RelativeAreaPtg : AreaPtg
     [System.Runtime.CompilerServices.SpecialName]
     public void FirstRow(short value)
     {
-        FirstColumn = (int)(ushort)value;
+        FirstColumn = (ushort)value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -49,7 +49,7 @@ internal class RelativeAreaPtg : AreaPtg
     [System.Runtime.CompilerServices.SpecialName]
     public void LastRow(short value)
     {
-        LastColumn = (int)(ushort)value;
+        LastColumn = (ushort)value;
     }
 
     public override MellaRio.Core.Parser.Biff_Records.Formula.Ptg ConvertSharedToken(MellaRio.Core.IWorkbook book, int row, int column)
