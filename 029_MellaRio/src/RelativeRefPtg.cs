@@ -487,7 +487,7 @@ class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
             reference.Column = column;
         }
 
-        ((RelativeRefPtg)res).Flags2 = Flags2;
+        res.Flags2 = Flags2;
         return res;
     }
 
@@ -503,7 +503,7 @@ class RelativeRefPtg : Ptg, FormulaHolder, IFormulaCopyable
         if (row < 0 || row > book.MaxRowCount - 1 || column < 0 || column > book.MaxColumnCount - 1)
         {
             FormulaToken errorToken = GetToken();
-            return FormulaUtil.CreatePtg(errorToken, ToString(book.FormulaUtil), (IWorkbook)book);
+            return FormulaUtil.CreatePtg(errorToken, ToString(book.FormulaUtil), book);
         }
 
         res.Row = row;
