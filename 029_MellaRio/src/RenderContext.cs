@@ -21,7 +21,7 @@ partial class RenderContext : IStreamReader
         if (wb.GetRenderContext() != null) dpiX = wb.GetRenderContext().DpiX();
         // Converts 5 points to device pixels, rounding to nearest: at 96 DPI, 5 * 96 / 72 + 0.5 =
         // 7.17, stored as 7; at 120 DPI it gives 8.
-        this.scale = (int)((float)5 * dpiX / 72 + 0.5f);
+        this.scale = (int)(5 * dpiX / 72 + 0.5f);
         this.renderer = new TileStyle(wb);
         this.layout = new ElementStyle(wb);
     }
