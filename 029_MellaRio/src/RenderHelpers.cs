@@ -264,7 +264,7 @@ internal struct RenderHelpers
 					upperText = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 				}
 				upperValue = position + 1;
-				ModelNode upperNode = new ModelNode(null, (object)upperValue);
+				ModelNode upperNode = new ModelNode(null, upperValue);
 				upperNode.SetValue(upperText);
 				labels.Add(upperNode);
 			}
@@ -298,7 +298,7 @@ internal struct RenderHelpers
 					lowerText = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 				}
 				lowerValue = position + 1;
-				ModelNode lowerNode = new ModelNode(null, (object)lowerValue);
+				ModelNode lowerNode = new ModelNode(null, lowerValue);
 				lowerNode.SetValue(lowerText);
 				labels.Add(lowerNode);
 			}
