@@ -26,7 +26,7 @@ internal class RenderSettings
 
     internal int GetLevel()
     {
-        return (int)this.level;
+        return this.level;
     }
 
     internal void SetLevel(int A_0)
@@ -39,7 +39,7 @@ internal class RenderSettings
     {
         if (this.priority != byte.MaxValue)
         {
-            return (int)this.priority;
+            return this.priority;
         }
         return -1;
     }
@@ -63,7 +63,7 @@ internal class RenderSettings
     {
         if (this.order != byte.MaxValue)
         {
-            return (int)this.order;
+            return this.order;
         }
         return -1;
     }
@@ -95,7 +95,7 @@ internal class RenderSettings
 
     private bool GetFlag(int A_0)
     {
-        return ((int)this.flags & A_0) != 0;
+        return (this.flags & A_0) != 0;
     }
 
     private void SetFlag(int A_0, bool A_1)
