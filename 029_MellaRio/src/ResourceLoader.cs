@@ -49,7 +49,7 @@ internal class ResourceLoader
 		MemoryStream memoryStream = new MemoryStream();
 		using (Stream responseStream = response.GetResponseStream())
 		{
-			ByteUtil.CopyStream(responseStream, (Stream)memoryStream);
+			ByteUtil.CopyStream(responseStream, memoryStream);
 		}
 		memoryStream.Position = 0L;
 		return memoryStream;
