@@ -50,7 +50,7 @@ internal partial class SpreadsheetRecordReader
 
       if (kind == DataType2.MovingAverage)
       {
-         shape.ApplyDepth((int)this.recordData[1]);
+         shape.ApplyDepth(this.recordData[1]);
       }
       else if (kind == DataType2.Polynomial)
       {
@@ -79,7 +79,7 @@ internal partial class SpreadsheetRecordReader
    private void ReadRowOffset(CellEntry entry)
    {
       this.ReadPayload();
-      entry.SetCurrentRecord(this.Workbook.pug().AddNew((int)BitConverter.ToUInt16(this.recordData, 0)));
+      entry.SetCurrentRecord(this.Workbook.pug().AddNew(BitConverter.ToUInt16(this.recordData, 0)));
    }
 
    private void ReadRecord(object owner)
@@ -110,11 +110,11 @@ internal partial class SpreadsheetRecordReader
          if (pointIndex == 65535)
          {
             entry.FormatInfo = state;
-            entry.RowIndex = (int)BitConverter.ToUInt16(this.recordData, 4);
+            entry.RowIndex = BitConverter.ToUInt16(this.recordData, 4);
          }
          else
          {
-            TabState point = entry.TextRun().LookupEntry((int)pointIndex);
+            TabState point = entry.TextRun().LookupEntry(pointIndex);
             point.SetSnapshot(state);
             owner = point;
             isPoint = true;
@@ -204,7 +204,7 @@ internal partial class SpreadsheetRecordReader
             break;
          default:
             this.recordLength = this.reader.ReadUInt16(this.buffer);
-            this.reader.SkipBytes((int)this.recordLength);
+            this.reader.SkipBytes(this.recordLength);
             break;
          }
       }
@@ -308,7 +308,7 @@ internal partial class SpreadsheetRecordReader
    private void ReadIndexOffset(CellEntry entry)
    {
       this.ReadPayload();
-      this.sheetIndex = (int)BitConverter.ToUInt16(this.recordData, 6);
+      this.sheetIndex = BitConverter.ToUInt16(this.recordData, 6);
    }
 
    private string ReadString()
@@ -322,17 +322,17 @@ internal partial class SpreadsheetRecordReader
 
       if (this.recordData[3] != 0)
       {
-         return System.Text.Encoding.Unicode.GetString(this.recordData, 4, 2 * (int)b);
+         return System.Text.Encoding.Unicode.GetString(this.recordData, 4, 2 * b);
       }
 
-      return System.Text.Encoding.ASCII.GetString(this.recordData, 4, (int)b);
+      return System.Text.Encoding.ASCII.GetString(this.recordData, 4, b);
    }
 
    private void ReadCellData(CellEntry target)
    {
       this.ReadPayload();
-      int num = (int)BitConverter.ToUInt16(this.recordData, 6);
-      int num2 = (int)BitConverter.ToUInt16(this.recordData, 4);
+      int num = BitConverter.ToUInt16(this.recordData, 6);
+      int num2 = BitConverter.ToUInt16(this.recordData, 4);
       if (num == 0)
       {
          return;
@@ -383,7 +383,7 @@ internal partial class SpreadsheetRecordReader
       switch (this.recordData[0])
       {
       case 0:
-         target.CellValue((object)array);
+         target.CellValue(array);
          return;
       case 1:
          target.SetFormula(formula);
@@ -516,7 +516,7 @@ internal partial class SpreadsheetRecordReader
          break;
       }
 
-      int colorIndex = (int)this.recordData[10];
+      int colorIndex = this.recordData[10];
       if (colorIndex < 64)
       {
          line.aoko(this.Styles.rgk().GetColor(colorIndex));
@@ -557,6 +557,6 @@ internal partial class SpreadsheetRecordReader
    private void ReadIndexValue(ZoomState zoom)
    {
       this.ReadPayload();
-      zoom.SetLevel((int)BitConverter.ToUInt16(this.recordData, 0));
+      zoom.SetLevel(BitConverter.ToUInt16(this.recordData, 0));
    }
 }
