@@ -142,7 +142,7 @@ int adjust8;
 				ShapeRenderer9 renderer;
 				renderer=new ShapeRenderer9(ShapeKind3.Ribbon, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 				// Rotation is applied by the renderer, so bounds stay the unrotated box.
-				renderer.Rotation = ((float) Shape.getAngle());
+				renderer.Rotation = (Shape.getAngle());
 				renderer.Draw(Canvas, Shape, bounds);
 				// Label text is drawn after the outline so it sits on top of the fill.
 				base.RenderContent();
