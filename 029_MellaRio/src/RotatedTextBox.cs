@@ -130,7 +130,7 @@ internal partial class RotatedTextBox : IDocumentSession
         int centerY = viewport.Bounds.Y + viewport.Bounds.Height / 2;
         RectangleF area = new RectangleF((float)(-textSize.Width / 2), (float)(-textSize.Height / 2), (float)textSize.Width, (float)textSize.Height);
         canvas.TranslateTransform((float)centerX, (float)centerY);
-        canvas.RotateTransform((float)(-Rotation()));
+        canvas.RotateTransform((-Rotation()));
         viewport.Line.DrawRectangle(area);
         viewport.Fill().FillArea(area);
 
