@@ -23,7 +23,7 @@ internal class RoundedRectShape : ShapeRenderer7
         }
         else
             this.cornerRadius = Math.Min(bounds.Width, bounds.Height) * (1f / 5f);
-        if ((double)this.cornerRadius <= 0.0)
+        if (this.cornerRadius <= 0.0)
         {
             graphicsPath.AddRectangle(bounds);
             graphicsPath.CloseFigure();
@@ -58,10 +58,10 @@ internal class RoundedRectShape : ShapeRenderer7
         {
             rectangle.Width -= num;
         }
-        if ((double)rectangle.Height < (double)Shape.GetFont().Height)
+        if ((double)rectangle.Height < Shape.GetFont().Height)
         {
-            float num1 = ((float)Shape.GetFont().Height - rectangle.Height) / 2f;
-            rectangle = new RectangleF(rectangle.X, rectangle.Y - num1, rectangle.Width, (float)Shape.GetFont().Height);
+            float num1 = (Shape.GetFont().Height - rectangle.Height) / 2f;
+            rectangle = new RectangleF(rectangle.X, rectangle.Y - num1, rectangle.Width, Shape.GetFont().Height);
         }
         CapRenderer.DrawRotatedText(this.Canvas, this.Shape, rectangle, this.Shape.GetText(), this.Shape.GetTextFormat(), this.Shape.GetFont(), this.Shape.GetTextColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
     }
