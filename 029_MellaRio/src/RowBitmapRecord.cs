@@ -29,7 +29,7 @@ internal class RowBitmapRecord: PacketBase
     {
         byte P_0=(((byte)((A_0/8))));
         byte P_1=(((byte)((A_0%8))));
-        byte P_2=(((byte)((((int)(1)))<<P_1)));
+        byte P_2=(((byte)((((1)))<<P_1)));
         data[2+P_0]=(((byte)((data[2+P_0]-P_2))));
     }
 }
