@@ -81,7 +81,7 @@ internal class RowCollector
     {
         ArrayList result = new ArrayList();
         char[] chars = segment.Text.ToCharArray();
-        CharClassifier classifier = new CharClassifier(chars, 0, segment.Text.Length, (sbyte)0);
+        CharClassifier classifier = new CharClassifier(chars, 0, segment.Text.Length, 0);
         m_cls = new byte[segment.Text.Length];
         m_cs = new int[segment.Text.Length];
         byte[] resolved = classifier.GetLevels();
@@ -168,7 +168,7 @@ internal class RowCollector
         {
             SplitSegment segment = (SplitSegment)segments[index];
             char[] chars = segment.Text.ToCharArray();
-            CharClassifier classifier = new CharClassifier(chars, 0, segment.Text.Length, (sbyte)0);
+            CharClassifier classifier = new CharClassifier(chars, 0, segment.Text.Length, 0);
             m_cls = new byte[segment.Text.Length];
             m_cs = new int[segment.Text.Length];
             byte[] resolved = classifier.GetLevels();
