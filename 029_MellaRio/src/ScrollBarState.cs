@@ -51,11 +51,11 @@ internal class ScrollBarState : DrawingObject
 		}
 		if (newValue < 0)
 		{
-			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText((string)null);
+			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText(null);
 		}
 		else
 		{
-			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).SetInteger((int)currentValue);
+			GetSheetLayout().jvi().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).SetInteger(currentValue);
 		}
 	}
 	internal void SetValue(int newValue)
