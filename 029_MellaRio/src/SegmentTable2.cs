@@ -49,7 +49,7 @@ internal class SegmentTable2
 		}
 		// Table length is the last entry's code capped at ValueLimit, plus one; a last code of 300
 		// with limit 255 gives 256 slots.
-		count = Math.Min(entries.ReadEntry(count - 1).GetCode(), (int)ValueLimit) + 1;
+		count = Math.Min(entries.ReadEntry(count - 1).GetCode(), ValueLimit) + 1;
 		values = new int[count];
 		for (int index = 0; index < values.Length; index++)
 		{
