@@ -81,7 +81,7 @@ firstColumn=(short)value;
 }
 
 internal string RangeText(){
-return DateConverter.ToCellName(firstRow,(int)firstColumn);
+return DateConverter.ToCellName(firstRow,firstColumn);
 }
 
 internal int CurrentIndex(){
