@@ -2,13 +2,13 @@ internal class SequenceRecord : PacketBase
 {
     internal SequenceRecord()
     {
-        Tag((short) 4118 );
-        Size((short) 10 );
+        Tag(4118 );
+        Size(10 );
     }
     internal void WriteSequence( int count)
     {
         Size((short) ( count * 2 + 2 ) );
-        data = new byte[(int) Size()];
+        data = new byte[Size()];
         data[0] = (byte) count;
         for (int i = 1; i <= count; i++)
         {
