@@ -105,7 +105,7 @@ internal partial struct SeriesLayout
             {
                 switch (horizontalBars.Bounds())
                 {
-                    case (StepKind2)0:
+                    case 0:
                         minus = horizontalBars.Items().Count > index ? horizontalBars.ToDouble(horizontalBars.Items()[index]) : 0d;
                         plus = horizontalBars.Values().Count > index ? horizontalBars.ToDouble(horizontalBars.Values()[index]) : 0d;
                         break;
@@ -142,7 +142,7 @@ internal partial struct SeriesLayout
             {
                 switch (verticalBars.Bounds())
                 {
-                    case (StepKind2)0:
+                    case 0:
                         minus = verticalBars.Items().Count > index ? verticalBars.ToDouble(verticalBars.Items()[index]) : 0d;
                         plus = verticalBars.Values().Count > index ? verticalBars.ToDouble(verticalBars.Values()[index]) : 0d;
                         break;
