@@ -12,7 +12,7 @@ internal partial struct SeriesRenderer
 		string[] result = new string[values.Length];
 		for (int i = 0; i < values.Length; i++)
 		{
-			result[i] = NumberFormatter.FormatWithContext(chart.RendererHost(), (object)Math.Abs(values[i]), format);
+			result[i] = NumberFormatter.FormatWithContext(chart.RendererHost(), Math.Abs(values[i]), format);
 		}
 		return result;
 	}
