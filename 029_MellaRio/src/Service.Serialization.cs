@@ -150,7 +150,7 @@ internal partial class WorksheetXmlReader
             throw new ArgumentNullException("reader");
         }
 
-        XlsFont font = new XlsFont((IApplicationContext)aprt.AppImplementation, aprt);
+        XlsFont font = new XlsFont(aprt.AppImplementation, aprt);
         reader.Read();
         ReadFontProperties(reader, font);
         return font;
