@@ -2,7 +2,7 @@ internal class SetPositionCommand : PacketBase
 {
 	internal SetPositionCommand()
 	{
-		Tag((short)2138);
+		Tag(2138);
 	}
 	internal void SetPosition(int first, int second)
 	{
