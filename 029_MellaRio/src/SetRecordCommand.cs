@@ -4,7 +4,7 @@ internal class SetRecordCommand : PacketBase
 {
 	internal SetRecordCommand()
 	{
-		Tag((short)638);
+		Tag(638);
 		Size(10);
 	}
 	internal bool SetRecord(ushort row, ushort column, ushort formatIndex, int value)
@@ -16,7 +16,7 @@ internal class SetRecordCommand : PacketBase
 		this.data[3] = System.BitConverter.GetBytes(column)[1];
 		this.data[4] = System.BitConverter.GetBytes(formatIndex)[0];
 		this.data[5] = System.BitConverter.GetBytes(formatIndex)[1];
-		return WriteValue((double)value);
+		return WriteValue(value);
 	}
 	internal bool SetRecord(ushort row, ushort column, ushort formatIndex, double value)
 	{
