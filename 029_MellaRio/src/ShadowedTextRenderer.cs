@@ -86,12 +86,12 @@ internal class ShadowedTextRenderer : TextEffectBase
                     text,
                     family,
                     (int) style,
-                    (float) emSize,
+                    emSize,
                     new Point(origin.X + step * -ShadowOffsetX / steps,
                               origin.Y + step * -ShadowOffsetY / steps),
                     format);
                 
-                pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
+                pen = new Pen(ShadowOutlineColor, ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
                 pen.Dispose();
@@ -135,12 +135,12 @@ internal class ShadowedTextRenderer : TextEffectBase
                     text,
                     family,
                     (int) style,
-                    (float) emSize,
+                    emSize,
                     new Point(origin.X + step * -ShadowOffsetX / steps,
                               origin.Y + step * -ShadowOffsetY / steps),
                     format);
                 
-                pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
+                pen = new Pen(ShadowOutlineColor, ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
                 pen.Dispose();
@@ -191,14 +191,14 @@ internal class ShadowedTextRenderer : TextEffectBase
                     text,
                     family,
                     (int) style,
-                    (float) emSize,
+                    emSize,
                     new Rectangle(layout.X + step * -ShadowOffsetX / steps,
                                   layout.Y + step * -ShadowOffsetY / steps,
                                   layout.Width,
                                   layout.Height),
                     format);
                 
-                pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
+                pen = new Pen(ShadowOutlineColor, ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
                 pen.Dispose();
@@ -239,14 +239,14 @@ internal class ShadowedTextRenderer : TextEffectBase
                     text,
                     family,
                     (int) style,
-                    (float) emSize,
+                    emSize,
                     new Rectangle(layout.X + step * -ShadowOffsetX / steps,
                                   layout.Y + step * -ShadowOffsetY / steps,
                                   layout.Width,
                                   layout.Height),
                     format);
                 
-                pen = new Pen(ShadowOutlineColor, (float) ShadowOutlineWidth);
+                pen = new Pen(ShadowOutlineColor, ShadowOutlineWidth);
                 pen.LineJoin = LineJoin.Round;
                 canvas.DrawPath(pen, path);
                 pen.Dispose();
@@ -283,7 +283,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         float penX, penY;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, origin, format);
+        path.AddString(text, family, (int) style, emSize, origin, format);
         
         extentX = origin.X;
         extentY = origin.Y;
@@ -295,7 +295,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         {
             penX = 0.0f;
             penY = 0.0f;
-            succeeded = TextPathMetrics.ConvertToPixels(canvas, (float) ShadowOutlineWidth, 0.0f, ref penX, ref penY);
+            succeeded = TextPathMetrics.ConvertToPixels(canvas, ShadowOutlineWidth, 0.0f, ref penX, ref penY);
             
             if (succeeded)
             {
@@ -318,7 +318,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         float penX, penY;
         
         path = new GraphicsPath();
-        path.AddString(text, family, (int) style, (float) emSize, layout, format);
+        path.AddString(text, family, (int) style, emSize, layout, format);
         
         // The layout size is the starting value, as in the outlined renderer.
         extentX = layout.Width;
@@ -331,7 +331,7 @@ internal class ShadowedTextRenderer : TextEffectBase
         {
             penX = 0.0f;
             penY = 0.0f;
-            succeeded = TextPathMetrics.ConvertToPixels(canvas, (float) ShadowOutlineWidth, 0.0f, ref penX, ref penY);
+            succeeded = TextPathMetrics.ConvertToPixels(canvas, ShadowOutlineWidth, 0.0f, ref penX, ref penY);
 
             if (succeeded)
             {
