@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 
 internal class ShapeAnchorRecord : PacketBase {
 	internal ShapeAnchorRecord(bool isAbsolute) {
-		Tag((short)4175);
+		Tag(4175);
 		Size(20);
 		data = new byte[20];
 		if (isAbsolute) {
