@@ -2308,7 +2308,7 @@ internal partial class ShapeCollection : CollectionBase
 			}
 			else if (kind == ShapeKind.Picture || kind == ShapeKind.OleObject)
 			{
-				int pictureId = this[index].Context.Properties().GetInt((ushort)16644, 0);
+				int pictureId = this[index].Context.Properties().GetInt(16644, 0);
 				if (pictureId != 0 && pictureId == id)
 				{
 					return true;
@@ -2345,10 +2345,10 @@ internal partial class ShapeCollection : CollectionBase
 			}
 			else if (kind == ShapeKind.Picture || kind == ShapeKind.OleObject)
 			{
-				int pictureId = this[index].Context.Properties().GetInt((ushort)16644, 0);
+				int pictureId = this[index].Context.Properties().GetInt(16644, 0);
 				if (pictureId != 0 && pictureId > id)
 				{
-					this[index].Context.Properties().SetValue((ushort)16644, PropertyKind.Integer, pictureId - 1);
+					this[index].Context.Properties().SetValue(16644, PropertyKind.Integer, pictureId - 1);
 				}
 			}
 		}
