@@ -103,7 +103,7 @@ internal class ShapeConverter {
         var format = System.Drawing.Imaging.ImageFormat.Bmp;
         format = ImageFormatHelper.GetImageFormat(System.IO.Path.GetExtension(path), format);
         using (System.IO.FileStream img_ss = new System.IO.FileStream(path, System.IO.FileMode.Create)) {
-            Canvas img_sk = CreateCanvas(shape, img, (System.IO.Stream) img_ss, format, setting);
+            Canvas img_sk = CreateCanvas(shape, img, img_ss, format, setting);
             if (img_sk != null)
                 img_sk.Prepare();
         }
@@ -147,7 +147,7 @@ internal class ShapeConverter {
         if (!img.IsPaintable())
             return null;
 
-        var img_sk = CreateCanvas(shape, img, (System.IO.Stream)null, System.Drawing.Imaging.ImageFormat.Bmp, setting);
+        var img_sk = CreateCanvas(shape, img, null, System.Drawing.Imaging.ImageFormat.Bmp, setting);
         if (img_sk == null)
             return null;
         return img_sk.CreateBitmap();
@@ -159,7 +159,7 @@ internal class ShapeConverter {
     /// </summary>
     private static Canvas CreateCanvas(DrawingObject shape, Shape target, System.IO.Stream stream, System.Drawing.Imaging.ImageFormat format, ConverterSetting setting) {
         int mode = EmfExportFactory.ExportModeFlag;
-        Canvas canvas = EmfExportFactory.CreateExport(mode, (int)System.Math.Ceiling((double)target.GetBounds().Width), (int)System.Math.Ceiling((double)target.GetBounds().Height), format, setting, stream, (IObjectReference)target);
+        Canvas canvas = EmfExportFactory.CreateExport(mode, (int)System.Math.Ceiling((double)target.GetBounds().Width), (int)System.Math.Ceiling((double)target.GetBounds().Height), format, setting, stream, target);
         return canvas;
     }
     /// <summary>
@@ -216,7 +216,7 @@ internal class ShapeConverter {
 
         // The angle bounds are read before the position is set. Their width and height entries
         // (indexes 2 and 3) become the size of every shape that is not line-like.
-        int[] bounds = shape.GetAngleBounds((double)shape.Height);
+        int[] bounds = shape.GetAngleBounds(shape.Height);
         // A nested shape is placed by the offset summed over its parent groups, not by its own
         // cell offsets.
         if (shape.IsNestedShape()) {
@@ -225,8 +225,8 @@ internal class ShapeConverter {
             target.setY(offset[1]);
         }
         else {
-            target.setX((float)shape.GetColumnOffset());
-            target.setY((float)shape.GetRowOffset());
+            target.setX(shape.GetColumnOffset());
+            target.setY(shape.GetRowOffset());
         }
 
         // Lines and connectors take the raw pixel size. Their rotated bounds could collapse a
@@ -235,12 +235,12 @@ internal class ShapeConverter {
             case CellErrorValue.Line:
             case CellErrorValue.StraightConnector1:
             case CellErrorValue.NotPrimitive:
-                target.setWidth((float)shape.GetWidthPixels());
-                target.setHeight((float)shape.GetHeightPixels());
+                target.setWidth(shape.GetWidthPixels());
+                target.setHeight(shape.GetHeightPixels());
                 break;
             default:
-                target.setWidth((float)bounds[2]);
-                target.setHeight((float)bounds[3]);
+                target.setWidth(bounds[2]);
+                target.setHeight(bounds[3]);
                 break;
         }
 
@@ -349,7 +349,7 @@ internal class ShapeConverter {
                         _slBeginIndex += 1;
                     }
                     if (_slCellableShape.GetColumnIndexes() != null)
-                        target.setLinks((IList)_slCellableShape.GetColumnIndexes());
+                        target.setLinks(_slCellableShape.GetColumnIndexes());
                 }
                 break;
             case ShapeKind.GroupBox:
@@ -450,7 +450,7 @@ internal class ShapeConverter {
             case FillKind.None:
                 target.getSelectionHandler().IsVisible = false;
                 target.getSelectionHandler().OutlineColor = AdjustColor(0.0, System.Drawing.Color.White);
-                target.getSelectionHandler().Fill = (BrushFactory2)null;
+                target.getSelectionHandler().Fill = null;
                 break;
             case FillKind.Automatic:
                 target.getSelectionHandler().IsVisible = true;
@@ -458,7 +458,7 @@ internal class ShapeConverter {
             case FillKind.Solid:
                 target.getSelectionHandler().IsVisible = false;
                 target.getSelectionHandler().OutlineColor = AdjustColor(_slBlipFill.GetFontHandler().Transparency(), _slBlipFill.GetFontHandler().ForegroundColor());
-                target.getSelectionHandler().Fill = (BrushFactory2)null;
+                target.getSelectionHandler().Fill = null;
                 break;
             case FillKind.Gradient:
                 target.getSelectionHandler().IsVisible = false;
@@ -574,7 +574,7 @@ internal class ShapeConverter {
             return;
 
         var _slFillShape = shape.Drawing().GetFillHandler();
-        builder.SetAngle((float)_slFillShape.Angle());
+        builder.SetAngle(_slFillShape.Angle());
         builder.SetFillKind(MapHorizontalAlign(_slFillShape.Placement()));
         builder.SetShapeKind(MapVerticalAlign(_slFillShape.Pick()));
         for (int _slColorIndex = 0; _slColorIndex < _slFillShape.Stops().Count; _slColorIndex++) {
@@ -629,7 +629,7 @@ internal class ShapeConverter {
         // Line width is converted from points to pixels and rounded. For example, 0.75 pt at 96
         // dpi gives 1.0 px, and (int)(1.0+0.5) = 1. The minimum of 1 px keeps thin lines from
         // disappearing.
-        target.getHandleStyle().BorderWidth((float)(int) (_slOutline.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
+        target.getHandleStyle().BorderWidth((int) (_slOutline.LineWidth() * shape.GetColumnInfo().GetDpiY() / 72d + 0.5));
         if (target.getHandleStyle().BorderWidth() < 1f)
             target.getHandleStyle().BorderWidth(1f);
         target.getHandleStyle().BorderColor(AdjustColor(_slOutline.Transparency(), _slOutline.FillColor()));
@@ -713,7 +713,7 @@ internal class ShapeConverter {
             _slStyle |= FontStyle.Italic;
         if (font.IsStrikeout())
             _slStyle |= FontStyle.Strikeout;
-        if ((int)font.UnderlineKind() != 0)
+        if (font.UnderlineKind() != 0)
             _slStyle |= FontStyle.Underline;
 
         return new System.Drawing.Font(_slFamily, (float)_slSize, _slStyle);
