@@ -97,7 +97,7 @@ internal class ShapeDrawer3 : ShapeRenderer4
 		PathGeometry2 arLGeomObject = new PathGeometry2(vertices, segmentInfo, guides, this.adjustValues, null, 21600, 21600, int.MinValue, int.MinValue, extraPoints);
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BentConnector4, num, num2, num3, num4, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, arLGeomObject);
 		// Angle, hidden and locked state must be set on the renderer before the final draw call.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.FlipHorizontal = Shape.getIsHidden();
 		renderer.FlipVertical = Shape.getIsLocked();
 		renderer.Draw(Canvas, Shape, bounds);
