@@ -109,7 +109,7 @@ internal class ShapeEight : ShapeRenderer4
 			Shape.getSelectionHandler().OutlineColor = Color.White;
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)105, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
