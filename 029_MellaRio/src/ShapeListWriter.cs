@@ -113,7 +113,7 @@ internal class ShapeListWriter
 		writer.WriteAttributeString("", "");
 		writer.WriteAttributeString("", BuildShapeAnchor(shape));
 		writer.WriteStartElement("", null);
-		string relationId = (string)packageWriter.DefinedNames.FormatIds[(object)shape.PartCount()];
+		string relationId = (string)packageWriter.DefinedNames.FormatIds[shape.PartCount()];
 		writer.WriteAttributeString("", null, relationId);
 		if (shape.Handle().Leading() > 0.0)
 		{
