@@ -50,7 +50,7 @@ class ShapePainter3 : ShapeRenderer7
         pathGeometries[0] = new PathGeometry(pointTypes, new long[]{-27273042329608L, -27273042329609L, -27273042329613L, -27273042329609L, -27273042329612L, -27273042329619L, -27273042329612L, -27273042329618L, -27273042329612L
             , -27273042329620L, -27273042329615L, -27273042329617L, -27273042329614L, -27273042329617L, -27273042329616L, -27273042329617L, -27273042329610L, -27273042329621L, -27273042329610L
             , -27273042329611L}, 0L, 0L, FillMode2.Normal, true, true);
-        PresetGeometry geometry = new PresetGeometry(values, formulas, (ArchiveEntry2[])null, handles, pathGeometries,
+        PresetGeometry geometry = new PresetGeometry(values, formulas, null, handles, pathGeometries,
             new SegmentBounds(-27273042329608L, -27273042329609L), new SegmentBounds(-27273042329610L, -27273042329611L));
         geometry.Kind(RenderFlags.None);
         float left = OriginalLeft;
