@@ -222,7 +222,7 @@ class ShapeRenderer10 : ShapeRenderer4
         ShapeRenderer9 cs = new ShapeRenderer9(ShapeKind3.CircularArrow, left, top, width, height, this.Shape.getHandleStyle().BorderColor(),
            this.Shape.getHandleStyle().BorderWidth(), this.Shape.getSelectionHandler().OutlineColor, custom);
         // The rotation must be set before Draw is called for it to apply to this drawing.
-        cs.Rotation = (float)this.Shape.getAngle();
+        cs.Rotation = this.Shape.getAngle();
         cs.Draw(Canvas, Shape, r);
         // This runs after the arrow has been drawn, so the content is drawn over the shape.
         base.RenderContent();
