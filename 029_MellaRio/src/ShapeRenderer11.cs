@@ -52,7 +52,7 @@ internal class ShapeRenderer11 : ShapeRenderer4
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Moon, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation must be set before Draw so the path is transformed when it is drawn.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
