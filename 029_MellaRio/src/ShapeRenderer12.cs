@@ -58,7 +58,7 @@ internal class ShapeRenderer12 : ShapeRenderer4
 
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.LeftBracket, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
         // Rotation is applied before drawing, so the outline is rotated with the shape.
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         Canvas.SetSmoothingMode(smoothingMode);
     }
