@@ -32,7 +32,7 @@ internal class ShapeRenderer13 : ShapeRenderer7
 				-27273042329611L
 			}, 0L, 0L, (FillMode2)1, true, true)
 		}, null, null);
-		geometry.Kind((RenderFlags)0);
+		geometry.Kind(0);
 		float left = 0f;
 		float top = 0f;
 		if (Shape.aord)
