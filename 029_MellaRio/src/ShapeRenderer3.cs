@@ -87,14 +87,14 @@ internal class ShapeRenderer3 : ShapeRenderer4
             }
             this.adjustValues = new int[] { startAngle, thickness };
         }
-        PathGeometry2 geometry = new PathGeometry2(ShapeRenderer3.Vertices, ShapeRenderer3.Segments, ShapeRenderer3.Guides, this.adjustValues, (PointPair[])null, 21600, 21600, UnsetValue, UnsetValue, ShapeRenderer3.TextRectangles);
+        PathGeometry2 geometry = new PathGeometry2(ShapeRenderer3.Vertices, ShapeRenderer3.Segments, ShapeRenderer3.Guides, this.adjustValues, null, 21600, 21600, UnsetValue, UnsetValue, ShapeRenderer3.TextRectangles);
         // A missing fill color is replaced with white before the renderer reads it.
         if (this.Shape.getSelectionHandler().HasFill())
         {
             this.Shape.getSelectionHandler().OutlineColor = Color.White;
         }
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.BlockArc, x, y, width, height, this.Shape.arxi().avif(), this.Shape.arxi().avij(), this.Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)this.Shape.getAngle();
+        renderer.Rotation = this.Shape.getAngle();
         renderer.Draw(this.Canvas, this.Shape, r);
         this.Canvas.SetSmoothingMode(smoothingMode);
     }
