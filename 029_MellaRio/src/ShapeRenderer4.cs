@@ -264,7 +264,7 @@ internal partial class ShapeRenderer4 : IDisposable
 		if (rect.Height < Shape.getFont().Height)
 		{
 			float single = (Shape.getFont().Height - rect.Height) / 2f;
-			rect = new RectangleF(rect.X, rect.Y - single, rect.Width, (float)Shape.getFont().Height);
+			rect = new RectangleF(rect.X, rect.Y - single, rect.Width, Shape.getFont().Height);
 		}
 		GraphicsHelper.DrawTextInBounds(Canvas, Shape, rect, Shape.getLabel(), Shape.getAlignment(), Shape.getFont(), Shape.getColor(), Shape.getStartCap(), Shape.getEndCap());
 	}
@@ -278,7 +278,7 @@ internal partial class ShapeRenderer4 : IDisposable
 		RectangleF area = new System.Drawing.RectangleF(OriginX, OriginY, Shape.getBoundsRect().Width, Shape.getBoundsRect().Height);
 		PointF pointF = new System.Drawing.PointF(area.X + area.Width / 2f, area.Y + area.Height / 2f);
 		Canvas.TranslateTransform(pointF.X, pointF.Y);
-		Canvas.RotateTransform((float)angle);
+		Canvas.RotateTransform(angle);
 		Canvas.TranslateTransform(-pointF.X, -pointF.Y);
 	}
 
@@ -301,7 +301,7 @@ internal partial class ShapeRenderer4 : IDisposable
 			centerX = shape.getX() + shape.getWidth() / 2f;
 			centerY = shape.getY() + shape.getHeight() / 2f;
 		}
-		matrix.RotateAt((float)angle, new System.Drawing.PointF(centerX, centerY));
+		matrix.RotateAt(angle, new System.Drawing.PointF(centerX, centerY));
 		if (sideways)
 		{
 			// After a sideways turn the box is shifted by half the width/height difference so its
@@ -330,14 +330,14 @@ internal partial class ShapeRenderer4 : IDisposable
 		int scaleX = shape.getIsHidden() ? -1 : 1;
 		// The matrix mirrors X when getIsHidden is true and Y when getIsLocked is true, offset by
 		// twice the centre so the mirror is taken about the centre.
-		Matrix result = new Matrix((float)scaleX, 0f, 0f, shape.getIsLocked() ? -1f : 1f, shape.getIsHidden() ? (centerX * 2f) : 0f, shape.getIsLocked() ? (centerY * 2f) : 0f);
+		Matrix result = new Matrix(scaleX, 0f, 0f, shape.getIsLocked() ? -1f : 1f, shape.getIsHidden() ? (centerX * 2f) : 0f, shape.getIsLocked() ? (centerY * 2f) : 0f);
 		// Exactly one flip reverses the sense of rotation, so the angle is negated; two flips
 		// cancel.
 		if (shape.getIsHidden() ^ shape.getIsLocked())
 		{
 			angle = -angle;
 		}
-		result.RotateAt((float)angle, new System.Drawing.PointF(centerX, centerY));
+		result.RotateAt(angle, new System.Drawing.PointF(centerX, centerY));
 		if (sideways)
 		{
 			result.Translate(shape.getHeight() / 2f - shape.getWidth() / 2f, shape.getWidth() / 2f - shape.getHeight() / 2f);
