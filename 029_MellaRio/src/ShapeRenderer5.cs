@@ -25,7 +25,7 @@ internal class ShapeRenderer5 : ShapeRenderer7
         if (bounds.Height < Shape.aosl().Height)
         {
             float shift = (Shape.aosl().Height - bounds.Height) / 2f;
-            bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, (float)Shape.aosl().Height);
+            bounds = new RectangleF(bounds.X, bounds.Y - shift, bounds.Width, Shape.aosl().Height);
         }
         float padding = CapRenderer.MeasureFontPadding(Shape.aosl());
         // Alignment values 7 and 9 pad on the left, 0 and 8 trim the right; others get no padding.
@@ -33,7 +33,7 @@ internal class ShapeRenderer5 : ShapeRenderer7
         {
             bounds.X += padding;
         }
-        else if ((int)Shape.aosn() == 0 || (int)Shape.aosn() == 8)
+        else if (Shape.aosn() == 0 || (int)Shape.aosn() == 8)
         {
             bounds.Width -= padding;
         }
@@ -47,10 +47,10 @@ internal class ShapeRenderer5 : ShapeRenderer7
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
             PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
             PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);
@@ -73,10 +73,10 @@ internal class ShapeRenderer5 : ShapeRenderer7
             float centerY = bounds.Y + bounds.Height / 2f;
             PointF[] corners = new PointF[4]
             {
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
-                PointGeometry.RotatePoint((float)Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X, bounds.Y + bounds.Height), new PointF(centerX, centerY)),
+                PointGeometry.RotatePoint(Shape.Rotation(), new PointF(bounds.X + bounds.Width, bounds.Y + bounds.Height), new PointF(centerX, centerY))
             };
             PointF topLeft = PointGeometry.GetTopLeftCorner(corners);
             PointF bottomRight = PointGeometry.GetBottomRightCorner(corners);
