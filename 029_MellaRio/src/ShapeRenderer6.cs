@@ -110,7 +110,7 @@ internal partial class ShapeRenderer6 : ShapeRenderer4
 		}
 		geometry = new PathGeometry2(ShapeRenderer6.Vertices, ShapeRenderer6.Segments, ShapeRenderer6.Guides, this.Adjustments, ShapeRenderer6.TextRects, 21600, 21600, int.MinValue, int.MinValue, ShapeRenderer6.Handles);
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.CurvedLeftArrow, a, b, c, d, this.Shape.arxi().avif(), this.Shape.arxi().avij(), this.Shape.getSelectionHandler().OutlineColor, geometry);
-		renderer.Rotation = (float)this.Shape.getAngle();
+		renderer.Rotation = this.Shape.getAngle();
 		renderer.Draw(this.Canvas, this.Shape, rectangleF);
 		base.RenderContent();
 		this.Canvas.SetSmoothingMode(smoothingMode);
