@@ -159,7 +159,7 @@ internal class ShapeRenderer7 : IDisposable
             centerX = shape.X() + shape.Width() / 2.0f;
             centerY = shape.Y() + shape.Height() / 2.0f;
         }
-        matrix.RotateAt((float)rotation, new PointF(centerX, centerY));
+        matrix.RotateAt(rotation, new PointF(centerX, centerY));
         if (isSideways)
         {
             // After a quarter turn the box is shifted by half the difference of its sides; for
@@ -357,7 +357,7 @@ internal class ShapeRenderer7 : IDisposable
         if (bounds.Height < this.Shape.Font().Height)
         {
             float offset = (this.Shape.Font().Height - bounds.Height) / 2.0f;
-            bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - offset, bounds.Width, (float)this.Shape.Font().Height);
+            bounds = new System.Drawing.RectangleF(bounds.X, bounds.Y - offset, bounds.Width, this.Shape.Font().Height);
         }
         CapRenderer.DrawRotatedText(this.Canvas, this.Shape, bounds, this.Shape.Text(), this.Shape.GetTextFormat(), this.Shape.Font(), this.Shape.TextColor(), this.Shape.GetHorizontalAlignment(), this.Shape.GetVerticalAlignment());
     }
@@ -368,7 +368,7 @@ internal class ShapeRenderer7 : IDisposable
         System.Drawing.PointF center = new System.Drawing.PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
         // The rotation happens about the box centre, computed from the current Left and Top.
         Canvas.TranslateTransform(center.X, center.Y);
-        Canvas.RotateTransform((float)angle);
+        Canvas.RotateTransform(angle);
         Canvas.TranslateTransform(-center.X, -center.Y);
     }
 
@@ -398,7 +398,7 @@ internal class ShapeRenderer7 : IDisposable
             shape.IsFlipVertical() ? centerY * 2f : 0f);
         // One flip reverses the direction of rotation; two flips cancel each other, so the angle
         // keeps its sign.
-        matrix.RotateAt((float)(shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -rotation : rotation), new PointF(centerX, centerY));
+        matrix.RotateAt((shape.IsFlipHorizontal() ^ shape.IsFlipVertical() ? -rotation : rotation), new PointF(centerX, centerY));
         if (isSideways)
         {
             if (shape.isRotatable || shape.swapOnRotation)
