@@ -92,7 +92,7 @@ internal class ShapeRenderer9
 			int num = this.Geometry.Width;
 			if ((num & -2147483648) != 0 && num < -1073741824)
 			{
-				return (int)this.ResolveValue((short)(num & 65535), (float)this.Width, this.Height);
+				return (int)this.ResolveValue((short)(num & 65535), this.Width, this.Height);
 			}
 			return num;
 		}
@@ -105,7 +105,7 @@ internal class ShapeRenderer9
 			int num = this.Geometry.Height;
 			if ((num & -2147483648) != 0 && num < -1073741824)
 			{
-				return (int)this.ResolveValue((short)(num & 65535), (float)this.Width, this.Height);
+				return (int)this.ResolveValue((short)(num & 65535), this.Width, this.Height);
 			}
 			return num;
 		}
