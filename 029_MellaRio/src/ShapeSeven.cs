@@ -113,7 +113,7 @@ internal class ShapeSeven : ShapeRenderer4
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9((ShapeKind3)104, x, y, width, height, Shape.arxi().avif(), Shape.arxi().avij(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// The angle is set before drawing so the rotation applies to the path that is rendered.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
