@@ -96,9 +96,9 @@ internal class ShapeTypeRenderer : ShapeRenderer4
         this.adjustValues = new int[] { firstAdjust, secondAdjust };
         // The outline is defined in a 21600 x 21600 coordinate space; the geometry scales it to
         // the shape's width and height.
-        PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, adjustValues, (PointPair[])null, 21600, 21600, int.MinValue, int.MinValue, ConnectionPoints);
+        PathGeometry2 geometry = new PathGeometry2(Vertices, SegmentInfo, Guides, adjustValues, null, 21600, 21600, int.MinValue, int.MinValue, ConnectionPoints);
         ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Arc, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, bounds);
         Canvas.SetSmoothingMode(smoothingMode);
     }
