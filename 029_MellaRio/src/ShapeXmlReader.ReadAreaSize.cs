@@ -193,10 +193,10 @@ internal partial class ShapeXmlReader {
         reader.Read();
 
         if (convert.GetActiveWorksheet() == null) {
-            ApplyFontSettings((MellaRio.Core.Interfaces.IInternalFont)settings, textSettings);
+            ApplyFontSettings(settings, textSettings);
         } else {
             MellaRio.Core.IWorkbook workbook = convert.GetActiveWorksheet().Workbook;
-            ApplyFontSettingsToWorkbook((MellaRio.Core.Interfaces.IInternalFont)settings, textSettings, workbook);
+            ApplyFontSettingsToWorkbook(settings, textSettings, workbook);
         }
 
         while (reader.NodeType != System.Xml.XmlNodeType.EndElement) {
@@ -209,7 +209,7 @@ internal partial class ShapeXmlReader {
             if (localName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15)) {
                 ReadRunProperties(reader, settings, convert, textSettings);
             } else if (localName == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15)) {
-                ushort startIndex = (ushort)0;
+                ushort startIndex = 0;
                 if (settings.Text != null) {
                     startIndex = (ushort)settings.Text.Length;
                 }
