@@ -166,7 +166,7 @@ internal partial class ShapeXmlReader
             if (preset >= 0)
             {
                 colorType = global::MellaRio.GradientColorType.Preset;
-                ((IShapeFill)fill).PresetGradient(preset);
+                fill.PresetGradient(preset);
             }
         }
         if (colorType < 0)
@@ -185,7 +185,7 @@ internal partial class ShapeXmlReader
         global::MellaRio.GradientStyleType style;
         fill.GradientStyle = style = ResolveStyle(stops);
         fill.GradientVariant = GetGradientVariants(stops, style, colorType, isInverted);
-        ApplyGradientDegree(stops, colorType, (IShapeFill)fill);
+        ApplyGradientDegree(stops, colorType, fill);
     }
 
     internal static void ApplyTextAreaDefaults(global::MellaRio.Core.Spreadsheet.Charts.XlsChartTextArea
