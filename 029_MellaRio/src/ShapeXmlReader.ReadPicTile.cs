@@ -227,11 +227,11 @@ internal partial class ShapeXmlReader
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                ReadTextRotation(reader, (IChartTextArea)textArea);
+                ReadTextRotation(reader, textArea);
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
-                ReadTextAreaProperties(reader, (IChartTextArea)textArea);
+                ReadTextAreaProperties(reader, textArea);
             }
             else if (name == RecordTableEnumerator.b("", 16))
             {
