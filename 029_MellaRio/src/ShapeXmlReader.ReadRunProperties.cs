@@ -22,7 +22,7 @@ internal partial class ShapeXmlReader
             throw new ArgumentNullException("textArea");
         }
 
-        ApplyFontSettings((IInternalFont)textArea, settings);
+        ApplyFontSettings(textArea, settings);
 
         if (reader.MoveToAttribute("lang"))
         {
