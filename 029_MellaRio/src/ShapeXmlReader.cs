@@ -162,7 +162,7 @@ internal partial class ShapeXmlReader
 
             if (reader.LocalName == "plotArea")
             {
-                ReadRunProperties(reader, shape, parser, (TextSettings)null);
+                ReadRunProperties(reader, shape, parser, null);
 
                 while (reader.LocalName != "plotArea")
                     reader.Read();
