@@ -30,9 +30,9 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
       if (anchor.GetUnusedFlag()) {
         int size;
         writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9));
-        size = (int)UnitConverter.ConvertLength((double)shape.Width, MellaRio.MeasureUnits.EMU);
+        size = (int)UnitConverter.ConvertLength(shape.Width, MellaRio.MeasureUnits.EMU);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), size.ToString());
-        size = (int)UnitConverter.ConvertLength((double)shape.Height, MellaRio.MeasureUnits.EMU);
+        size = (int)UnitConverter.ConvertLength(shape.Height, MellaRio.MeasureUnits.EMU);
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("Y\\c", 9), size.ToString());
         writer.WriteEndElement();
       } else {
@@ -307,7 +307,7 @@ internal partial class ShapeXmlWriter : ShapeXmlWriter3 {
     }
     if (shape.ShapeType == MellaRio.ExcelShapeType.Line || shape.HasLineFormat && shape.Line.Visible) {
       line = shape.Line;
-      WriteLine(writer, line, (MellaRio.Core.IWorkbook)holder.GetWorkbook());
+      WriteLine(writer, line, holder.GetWorkbook());
     }
   }
   protected void WriteLine(System.Xml.XmlWriter writer, MellaRio.Core.IShapeLineFormat line, MellaRio.Core.IWorkbook workbook) {
