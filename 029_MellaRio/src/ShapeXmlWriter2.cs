@@ -1105,7 +1105,7 @@ internal partial class ShapeXmlWriter2
 
     private void WriteFill(XmlTextWriter writer)
     {
-        if ((int)m_shape.Drawing().aygw() == 0 && m_shape.Drawing().Dirty)
+        if (m_shape.Drawing().aygw() == 0 && m_shape.Drawing().Dirty)
         {
             m_shape.Drawing().SetMode(FillKind.Solid);
             m_shape.Drawing().GetFontHandler().SetForegroundColor(Color.White);
@@ -1261,18 +1261,18 @@ internal partial class ShapeXmlWriter2
         if (head)
         {
             type = borders.HorizontalAlign();
-            if (borders.PropertyTable().axqm((ushort)466) != null)
+            if (borders.PropertyTable().axqm(466) != null)
                 width = borders.VerticalAlign();
-            if (borders.PropertyTable().axqm((ushort)467) != null)
+            if (borders.PropertyTable().axqm(467) != null)
                 length = borders.Rotation();
             suffix = RecordTableEnumerator.b("", key);
         }
         else
         {
             type = borders.TextWrap();
-            if (borders.PropertyTable().axqm((ushort)466) != null)
+            if (borders.PropertyTable().axqm(466) != null)
                 width = borders.VerticalJustify();
-            if (borders.PropertyTable().axqm((ushort)467) != null)
+            if (borders.PropertyTable().axqm(467) != null)
                 length = borders.Indent();
             suffix = RecordTableEnumerator.b("", key);
         }
