@@ -406,7 +406,7 @@ internal abstract partial class ShapeXmlWriter3
     protected string FormatColor(Color clr)
     {
         int value = 0;
-        value = clr.ToArgb() & unchecked((int)0xffffff);
+        value = clr.ToArgb() & unchecked(0xffffff);
         return '#' + ColorToString(value.ToString(tulStringFormatPattern));
     }
 
