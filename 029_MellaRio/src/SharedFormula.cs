@@ -211,7 +211,7 @@ internal class SharedFormula {
 		default:
 			return null;
 		}
-		if (Math.Abs(num - (double)(int)num) < double.Epsilon) {
+		if (Math.Abs(num - (int)num) < double.Epsilon) {
 			int num2 = (int)num;
 			if (num2 >= 0 && num2 <= 65535) {
 				result = new byte[3]
@@ -535,7 +535,7 @@ internal class SharedFormula {
 		Ranges.Add(range);
 		WorkbookContext sPR = source.owner.Owner.Records();
 		WorkbookContext sPR2 = owner.Owner.Records();
-		if ((object)sPR == sPR2) {
+		if (sPR == sPR2) {
 			if (source.TextBytes != null) {
 				TextBytes = CellFormulaCodec.ConvertBytesBetweenVersions(sPR, sPR2, source.TextBytes, 0, range.FirstX, range.FirstY);
 				text = DecodeText(sheet.Records(), TextBytes, 0, ValueKind, range.FirstX, range.FirstY);
@@ -896,7 +896,7 @@ internal class SharedFormula {
 				if (SpreadsheetUtilities.IsNumericLiteral(text4)) {
 					double num6 = 86400.0 * double.Parse(text4, CultureInfo.InvariantCulture);
 					int num7 = (int)num6 / 3600;
-					int num8 = (int)(num6 - (double)(num7 * 3600)) / 60;
+					int num8 = (int)(num6 - (num7 * 3600)) / 60;
 					int num9 = (int)(num6 - (double)(num7 * 3600) - (double)(num8 * 60));
 					text = num7.ToString() + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) + num8 + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 15) + num9;
 				}
