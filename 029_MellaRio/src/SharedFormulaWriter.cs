@@ -109,7 +109,7 @@ internal class SharedFormulaWriter
                 }
                 if (track.Pitch() != 0)
                 {
-                    track.SetPitch((byte)0);
+                    track.SetPitch(0);
                     levelsCleared = true;
                 }
                 for (int index = 0; index < totalColumns.Length; index++)
