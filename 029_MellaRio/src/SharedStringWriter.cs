@@ -116,7 +116,7 @@ internal class SharedStringWriter : PacketBase
         for (int i = 0; i < count; i++)
         {
             RecordKey entry = this.entries[i];
-            if (i % (long)this.bucketSize == 0L)
+            if (i % this.bucketSize == 0L)
             {
                 Stamp stamp = default(Stamp);
                 stamp.Timestamp = (uint)(this.streamBase + this.recordOffset);
