@@ -152,7 +152,7 @@ class SheetCipher
 
         while (ok && remaining > 0)
         {
-            var count = (uint)Math.Min(remaining, (uint)buffer.Length);
+            var count = Math.Min(remaining, (uint)buffer.Length);
 
             ok = EncryptBlock(buffer, 0, count, buffer, 0, count);
 
