@@ -521,7 +521,7 @@ internal class ColumnRange2 : DrawingObject
 		}
 		if (value < 0)
 		{
-			GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText((string)null);
+			GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).ParseAndSetText(null);
 			return;
 		}
 		GetSheetLayout().Context().GetCellFlagged(bounds.FirstX, bounds.FirstY, false).SetInteger(current + 1);
