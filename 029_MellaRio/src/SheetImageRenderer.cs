@@ -297,7 +297,7 @@ internal partial class SheetImageRenderer
             section = 2;
         }
 
-        bool isHeader = (int)Options.VerticalAlignment != 0;
+        bool isHeader = Options.VerticalAlignment != 0;
         if (shapes == null)
         {
             return picture;
