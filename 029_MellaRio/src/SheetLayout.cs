@@ -890,7 +890,7 @@ struct SheetLayout
         {
             int availableWidth = element.Metrics().Bounds.Width - innerPadding;
             int textWidth = availableWidth - (int)boxSize.Width;
-            textArea = new System.Drawing.SizeF((float)textWidth, maxTextHeight);
+            textArea = new System.Drawing.SizeF(textWidth, maxTextHeight);
             textSize = MeasureFitSize(canvas, element, textArea);
             cellWidth = (int)(boxSize.Width + textSize.Width);
             columns = RenderHelpers.FloorToInt((float)availableWidth / (float)cellWidth);
