@@ -58,7 +58,7 @@ internal struct SheetLayout2
         if (nameSize.Width == 0f)
         {
             if (lineKeys)
-                return new SizeF(28f, (float)layout.GetRowHeight());
+                return new SizeF(28f, layout.GetRowHeight());
             return new SizeF((float)layout.GetPadding(), (float)layout.GetRowHeight());
         }
         float width = nameSize.Height * LineSpacingFactor;
@@ -166,7 +166,7 @@ internal struct SheetLayout2
             markerSize = bounds.Height * LineSpacingFactor;
         }
         group.GetMarker().SetScale((int)markerSize);
-        DrawMarkerShape(canvas, centerX, centerY, group.GetMarker(), (float)group.GetMarker().Scale, true);
+        DrawMarkerShape(canvas, centerX, centerY, group.GetMarker(), group.GetMarker().Scale, true);
     }
 
     internal static ImageFormat2 GetMarkerKind(ChartSeriesGroup group, int index)
@@ -386,7 +386,7 @@ internal struct SheetLayout2
         float maxTextHeight = chart.get_Height() / 3f;
         SizeF keySize = MeasureContent(canvas, layout);
         int textWidth = layout.Metrics().currentBounds.Width - CellPadding - (int)keySize.Width;
-        SizeF textBox = new SizeF((float)textWidth, maxTextHeight);
+        SizeF textBox = new SizeF(textWidth, maxTextHeight);
         SizeF itemSize = MeasureItemsInBox(canvas, layout, group, textBox);
         int entryWidth = (int)(keySize.Width + itemSize.Width);
         int areaWidth = layout.Metrics().currentBounds.Width;
@@ -445,12 +445,12 @@ internal struct SheetLayout2
             if (top + keySize.Height > bottom)
                 cellHeight -= top + keySize.Height - bottom;
             RectangleF cell = new RectangleF(left + keySize.Width, top, cellWidth, cellHeight);
-            SizeF textSize = canvas.MeasureString(text, layout.Metrics().CellFont(), new SizeF((float)textWidth, maxTextHeight));
+            SizeF textSize = canvas.MeasureString(text, layout.Metrics().CellFont(), new SizeF(textWidth, maxTextHeight));
             SizeF fitSize = canvas.MeasureString(text, layout.Metrics().CellFont(), new SizeF(cellWidth - textInset * 2f, maxTextHeight), format);
             float middle = cell.Y + keySize.Height / 2f;
             RectangleF textBounds = new RectangleF(cell.X + textInset, middle - lineHeight / 2f - 0.5f, fitSize.Width, fitSize.Height);
             textBounds.Height += 1f;
-            canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textBounds, format);
+            canvas.DrawString(text, layout.Metrics().CellFont(), new SolidBrush(layout.Metrics().FontColor()), textBounds, format);
             if (totalWidth > areaWidth - CellPadding)
             {
                 left += entryWidth;
@@ -503,7 +503,7 @@ internal struct SheetLayout2
         {
             int availableWidth = layout.Metrics().currentBounds.Width - border - markerSize;
             int textWidth = availableWidth - (int)keySize.Width;
-            textBox = new SizeF((float)textWidth, maxTextHeight);
+            textBox = new SizeF(textWidth, maxTextHeight);
             itemSize = MeasureWithinSize(canvas, layout, group, textBox);
             entryWidth = (int)(keySize.Width + itemSize.Width + 2 * markerSize);
             columns = DrawingUtils.RoundDown((float)availableWidth / (float)entryWidth);
@@ -567,7 +567,7 @@ internal struct SheetLayout2
                 float cellWidth = DrawingUtils.RoundUp(textBox.Width);
                 float cellHeight = DrawingUtils.RoundUp(textBox.Height);
                 RectangleF cell = new RectangleF(textOrigin.X, textOrigin.Y, cellWidth, cellHeight);
-                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), cell, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), new SolidBrush(layout.Metrics().FontColor()), cell, format);
                 left += entryWidth;
                 left += columnGap;
                 if (number % columns == 0)
@@ -579,7 +579,7 @@ internal struct SheetLayout2
             }
             else
             {
-                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
                 SizeF textSize = TextMeasure.MeasureWrappedTextInSize(canvas, text, layout.Metrics().CellFont(), layout.Metrics().currentBounds.Size);
                 left += keySize.Width + textSize.Width + 2 * markerSize;
                 left += columnGap;
@@ -691,7 +691,7 @@ internal struct SheetLayout2
         }
         if (result.Width != 0f)
             return result;
-        return new SizeF(0f, (float)layout.GetRowHeight());
+        return new SizeF(0f, layout.GetRowHeight());
     }
 
     private static string FormatCategory(ChartView chart, TreeNode3 category, bool use1904)
@@ -701,7 +701,7 @@ internal struct SheetLayout2
         {
             double serial = Convert.ToDouble(category.Value);
             DateTime date = DrawingUtils.ConvertFromSerialDate(serial, use1904);
-            return NumberFormatter.FormatWithContext(chart.RendererHost(), (object)date, format);
+            return NumberFormatter.FormatWithContext(chart.RendererHost(), date, format);
         }
         return NumberFormatter.FormatWithContext(chart.RendererHost(), category.Value, format);
     }
@@ -751,7 +751,7 @@ internal struct SheetLayout2
 
     internal static SizeF MeasureBulletArea(Canvas canvas, ShapeLayout layout, ChartSeriesGroup group)
     {
-        SizeF size = MeasureItemsInBox(canvas, layout, group, new SizeF((float)layout.Workbook().Width, layout.Workbook().get_Height() / 3f));
+        SizeF size = MeasureItemsInBox(canvas, layout, group, new SizeF(layout.Workbook().Width, layout.Workbook().get_Height() / 3f));
         float width = size.Height * LineSpacingFactor;
         float height = size.Height;
         return new SizeF(width, height);
@@ -1144,7 +1144,7 @@ internal struct SheetLayout2
     {
         if (layout.PendingShapes().HasMatch())
             return layout.GetSize();
-        return new SizeF((float)layout.GetPadding(), layout.Metrics().ComputeScale());
+        return new SizeF(layout.GetPadding(), layout.Metrics().ComputeScale());
     }
 
     internal static SizeF MeasureEntries(Canvas canvas, ShapeLayout layout, SizeF box)
@@ -1197,7 +1197,7 @@ internal struct SheetLayout2
         {
             int availableWidth = layout.Metrics().currentBounds.Width - border;
             int textWidth = availableWidth - (int)keySize.Width;
-            textBox = new SizeF((float)textWidth, maxTextHeight);
+            textBox = new SizeF(textWidth, maxTextHeight);
             itemSize = MeasureEntries(canvas, layout, textBox);
             entryWidth = (int)(keySize.Width + itemSize.Width);
             if (entryWidth == 0)
@@ -1259,7 +1259,7 @@ internal struct SheetLayout2
                 float cellWidth = DrawingUtils.RoundUp(textBox.Width);
                 float cellHeight = DrawingUtils.RoundUp(textBox.Height);
                 RectangleF cell = new RectangleF(textOrigin.X, textOrigin.Y, cellWidth, cellHeight);
-                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), cell, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), new SolidBrush(layout.Metrics().FontColor()), cell, format);
                 left += entryWidth;
                 left += columnGap;
                 if ((index + 1) % columns == 0)
@@ -1271,7 +1271,7 @@ internal struct SheetLayout2
             }
             else
             {
-                canvas.DrawString(text, layout.Metrics().CellFont(), (Brush)new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
+                canvas.DrawString(text, layout.Metrics().CellFont(), new SolidBrush(layout.Metrics().FontColor()), textOrigin.X, textOrigin.Y, format);
                 Size measureBox = layout.Metrics().currentBounds.Size;
                 if (measureBox.Height < layout.Metrics().ComputeScale())
                     measureBox.Height = DrawingUtils.RoundHalfUp(layout.Metrics().ComputeScale() + 1f);
