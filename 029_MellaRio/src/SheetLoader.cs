@@ -25,7 +25,7 @@ internal class SheetLoader
         this.stream = reader;
         while (true)
         {
-            this.recordType = (int)this.stream.ReadVarInt();
+            this.recordType = this.stream.ReadVarInt();
             switch (this.recordType)
             {
                 case 135:
@@ -56,10 +56,10 @@ internal class SheetLoader
                     this.stream.Skip(1L);
                     return;
                 default:
-                    this.recordLength = (int)this.stream.ReadVarUInt();
+                    this.recordLength = this.stream.ReadVarUInt();
                     if (this.recordLength != 0)
                     {
-                        this.stream.Skip((long)this.recordLength);
+                        this.stream.Skip(this.recordLength);
                     }
                     break;
             }
@@ -104,7 +104,7 @@ internal class SheetLoader
         record.Mode = this.buffer[4];
         record.Index(BitConverter.ToInt32(this.buffer, 5) + 1);
         int num = 9;
-        if ((int)record.Alignment != 0)
+        if (record.Alignment != 0)
         {
             record.Caption(BinaryCodec.ReadString(this.buffer, ref num));
         }
@@ -134,7 +134,7 @@ internal class SheetLoader
             record.Hint = BinaryCodec.ReadString(this.buffer, ref num);
         }
         this.context.rft().ouo(record, false);
-        if ((int)record.Alignment != 0)
+        if (record.Alignment != 0)
         {
             return;
         }
@@ -180,7 +180,7 @@ internal class SheetLoader
         bool flag = false;
         while (true)
         {
-            this.recordType = (int)this.stream.ReadVarInt();
+            this.recordType = this.stream.ReadVarInt();
             switch (this.recordType)
             {
                 case 354:
@@ -243,8 +243,8 @@ internal class SheetLoader
                     names.AddEntry(book);
                     break;
                 default:
-                    this.recordLength = (int)this.stream.ReadVarUInt();
-                    this.stream.Skip((long)this.recordLength);
+                    this.recordLength = this.stream.ReadVarUInt();
+                    this.stream.Skip(this.recordLength);
                     break;
             }
         }
@@ -291,7 +291,7 @@ internal class SheetLoader
         this.stream.Skip(1L);
         while (true)
         {
-            this.recordType = (int)this.stream.ReadVarInt();
+            this.recordType = this.stream.ReadVarInt();
             if (this.recordType == 136)
             {
                 this.stream.Skip(1L);
@@ -331,7 +331,7 @@ internal class SheetLoader
         int index = 0;
         while (true)
         {
-            this.recordType = (int)this.stream.ReadVarInt();
+            this.recordType = this.stream.ReadVarInt();
             if (this.recordType == 144)
             {
                 this.stream.Skip(1L);
