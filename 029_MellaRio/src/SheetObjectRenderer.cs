@@ -124,7 +124,7 @@ internal class SheetObjectRenderer : CellContent
             return group;
         }
 
-        ((PaintTarget)iconGroup).Add(icon);
+        iconGroup.Add(icon);
         float scale = (float)Math.Min(scales[0], scales[1]);
         float top = 0f;
         float left = rectangle.Left;
@@ -146,7 +146,7 @@ internal class SheetObjectRenderer : CellContent
         }
         iconGroup.SetTransform(new TransformMatrix(scale, 0f, 0f, scale, left, top));
         group.SetClip(ClipPath.CreateClip(rectangle));
-        ((PaintTarget)group).Add(iconGroup);
+        group.Add(iconGroup);
         return group;
     }
 
