@@ -43,7 +43,7 @@ internal class SheetPainter
 			{
 				fontStyle |= FontStyle.Strikeout;
 			}
-			if ((int)font.UnderlineKind() != 0)
+			if (font.UnderlineKind() != 0)
 			{
 				fontStyle |= FontStyle.Underline;
 			}
@@ -71,7 +71,7 @@ internal class SheetPainter
 		}
 		for (int i = 0; i < text.Length; i++)
 		{
-			width += (int)measurer.GlyphAdvance(text[i], (float)fontSize);
+			width += (int)measurer.GlyphAdvance(text[i], fontSize);
 		}
 		return width + digitWidth * 4 + 1;
 	}
@@ -108,7 +108,7 @@ internal class SheetPainter
 			int width = digitWidth * 4 + 1;
 			for (int i = 0; i < text.Length; i++)
 			{
-				width += (int)measurer.GlyphAdvance(text[i], (float)style.FontSize);
+				width += (int)measurer.GlyphAdvance(text[i], style.FontSize);
 			}
 			if (maxWidth < width)
 			{
@@ -313,7 +313,7 @@ internal class SheetPainter
 			{
 				fontStyle |= FontStyle.Strikeout;
 			}
-			if ((int)font.UnderlineKind() != 0)
+			if (font.UnderlineKind() != 0)
 			{
 				fontStyle |= FontStyle.Underline;
 			}
