@@ -44,7 +44,7 @@ internal struct SheetPrinter
 			{
 				TextCell spr2 = (TextCell)arrayList[i];
 				ChartSeriesGroup spr3 = spr2.get_SeriesGroup();
-				num += (float)spr3.cachedSize.Height;
+				num += spr3.cachedSize.Height;
 				LineStyleRenderer.DrawLineCoords(A_0, destinationRect.Left, num, destinationRect.Right, num, A_1.TextLayout());
 			}
 		}
@@ -86,7 +86,7 @@ internal struct SheetPrinter
 			{
 				TextCell spr4 = (TextCell)arrayList[k];
 				ChartSeriesGroup spr5 = spr4.get_SeriesGroup();
-				PointF location = new PointF((float)(destinationRect.Left + A_1.PreferredHeight()), num3 + A_1.PreferredWidth());
+				PointF location = new PointF((destinationRect.Left + A_1.PreferredHeight()), num3 + A_1.PreferredWidth());
 				float width2 = spr5.cachedSize.Width;
 				float height2 = spr5.cachedSize.Height;
 				if (A_1.Visible())
@@ -114,7 +114,7 @@ internal struct SheetPrinter
 						continue;
 					}
 					string value = CellRenderer2.FormatValue(spr.RendererHost(), spr6.GetWidthValue(), spr6.GetSubtitleText(), spr6.GetIsEnabled());
-					RectangleF rectangleF3 = new RectangleF(x + m * num2, num3 + A_1.PreferredWidth(), num2, (float)(spr5.cachedSize.Height - 2 * A_1.PreferredWidth()));
+					RectangleF rectangleF3 = new RectangleF(x + m * num2, num3 + A_1.PreferredWidth(), num2, (spr5.cachedSize.Height - 2 * A_1.PreferredWidth()));
 					StringFormat stringFormat3 = new StringFormat(StringFormat.GenericTypographic);
 					stringFormat3.Alignment = StringAlignment.Center;
 					stringFormat3.LineAlignment = StringAlignment.Near;
@@ -163,7 +163,7 @@ internal struct SheetPrinter
 			{
 				if (pen != null)
 				{
-					((IDisposable)pen).Dispose();
+					pen.Dispose();
 				}
 			}
 			return;
