@@ -736,7 +736,7 @@ internal partial class SheetRecord
             }
             else if (value is int)
             {
-                offset += WriteDouble(buffer, offset, (double)(int)value);
+                offset += WriteDouble(buffer, offset, (int)value);
             }
             else if (value is short)
             {
@@ -792,7 +792,7 @@ internal partial class SheetRecord
         rangeRecord.WriteTo(writer);
         ArrayList list = new ArrayList();
         SharedState item;
-        if ((int)this.range.groupLevel != 0)
+        if (this.range.groupLevel != 0)
         {
             item = new SharedState();
             item.Payload = this.range.startDate;
