@@ -1,7 +1,7 @@
 internal class SheetRecord2 : ExtendedFormat2
 {
     internal SheetRecord2(ExcelObjectFactory factory, object parent)
-        : base((IApplicationContext)factory, parent)
+        : base(factory, parent)
     {
     }
 }
