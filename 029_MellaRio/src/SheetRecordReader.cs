@@ -79,19 +79,19 @@ internal class SheetRecordReader
                     break;
                 case 617:
                     this.recordLength = this.reader.ReadVarUInt();
-                    this.reader.Skip((long)this.recordLength);
+                    this.reader.Skip(this.recordLength);
                     formats = this.cellFormats;
                     isCellFormat = true;
                     break;
                 case 626:
                     this.recordLength = this.reader.ReadVarUInt();
-                    this.reader.Skip((long)this.recordLength);
+                    this.reader.Skip(this.recordLength);
                     formats = this.styleFormats;
                     isCellFormat = false;
                     break;
                 default:
                     this.recordLength = this.reader.ReadVarUInt();
-                    this.reader.Skip((long)this.recordLength);
+                    this.reader.Skip(this.recordLength);
                     break;
             }
         }
@@ -113,7 +113,7 @@ internal class SheetRecordReader
         {
             CellFormat8 source = (CellFormat8)this.styleFormats[i];
             CellFormat7 style = new CellFormat7(this.context);
-            style.Flags((byte)0);
+            style.Flags(0);
             this.FillCellFormat(source, style, false);
             style.SetMerged(false);
             style.SheetIndex(-1);
@@ -141,7 +141,7 @@ internal class SheetRecordReader
                 style.SetText(name);
                 if (name.Equals(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1)))
                 {
-                    style.Flags((byte)252);
+                    style.Flags(252);
                     records.SetRecordAt(0, style);
                     styleIndexes[i] = 0;
                 }
@@ -162,7 +162,7 @@ internal class SheetRecordReader
                 parentIndex = (int)styleIndexes[(int)source.ColorIndex];
             }
             CellFormat7 format = new CellFormat7(this.context);
-            format.Flags((byte)0);
+            format.Flags(0);
             format.SetMerged(true);
             format.SheetIndex(parentIndex);
             this.FillCellFormat(source, format, true);
@@ -214,7 +214,7 @@ internal class SheetRecordReader
 
         if (isCellFormat || source.IsBorderSet)
         {
-            StyleBundle border = (StyleBundle)this.borders[(int)source.BorderBottom];
+            StyleBundle border = (StyleBundle)this.borders[source.BorderBottom];
             if (border.right != null)
             {
                 this.ApplyBorder(target.Annotation2().ysb((BorderEdge)1), border.right);
@@ -247,7 +247,7 @@ internal class SheetRecordReader
 
         if (isCellFormat || source.IsNumberFormatSet)
         {
-            SessionState2 fill = (SessionState2)this.fills[(int)source.BorderRight];
+            SessionState2 fill = (SessionState2)this.fills[source.BorderRight];
             target.PatternKind(fill.Parent);
             target.FillProps.CopyFrom(fill.Left);
             target.amhr.CopyFrom(fill.Right);
@@ -256,14 +256,14 @@ internal class SheetRecordReader
 
         if (isCellFormat || source.IsNumberFormatSet)
         {
-            target.Rules().CopyFrom((FontInfo2)this.fonts[(int)source.BorderTop]);
+            target.Rules().CopyFrom((FontInfo2)this.fonts[source.BorderTop]);
         }
         target.HasBottomBorder(source.IsNumberFormatSet);
 
         if (isCellFormat || source.IsStyleApplied)
         {
-            target.Name2(this.workbook.Sheets().GetFieldName((int)source.BorderLeft));
-            target.TagId((int)source.BorderLeft);
+            target.Name2(this.workbook.Sheets().GetFieldName(source.BorderLeft));
+            target.TagId(source.BorderLeft);
         }
         target.HasTopBorder(source.IsStyleApplied);
 
@@ -322,7 +322,7 @@ internal class SheetRecordReader
             else
             {
                 this.recordLength = this.reader.ReadVarUInt();
-                this.reader.Skip((long)this.recordLength);
+                this.reader.Skip(this.recordLength);
             }
         }
     }
@@ -449,10 +449,10 @@ internal class SheetRecordReader
                     wrapper.Inner.Alignment(ContentTypeCatalog.PatternTypeFromCode(this.buffer[offset + 4]));
                     break;
                 case 17:
-                    wrapper.Inner.Rotation((int)this.buffer[offset + 4]);
+                    wrapper.Inner.Rotation(this.buffer[offset + 4]);
                     break;
                 case 18:
-                    wrapper.Inner.Indent((int)BitConverter.ToInt16(this.buffer, offset + 4));
+                    wrapper.Inner.Indent(BitConverter.ToInt16(this.buffer, offset + 4));
                     break;
                 case 19:
                     switch (this.buffer[offset + 4])
@@ -464,7 +464,7 @@ internal class SheetRecordReader
                             wrapper.Inner.ReadingOrder((LockMode)2);
                             break;
                         default:
-                            wrapper.Inner.ReadingOrder((LockMode)0);
+                            wrapper.Inner.ReadingOrder(0);
                             break;
                     }
                     break;
@@ -475,10 +475,10 @@ internal class SheetRecordReader
                     wrapper.Inner.IsUnderlined(this.buffer[offset + 4] != 0);
                     break;
                 case 24:
-                    wrapper.Content().SetNameMode(BinaryCodec.ReadShortString(this.buffer, offset + 4), (ConnectorKind2)0);
+                    wrapper.Content().SetNameMode(BinaryCodec.ReadShortString(this.buffer, offset + 4), 0);
                     break;
                 case 25:
-                    wrapper.Content().Weight = (int)BitConverter.ToInt16(this.buffer, offset + 4);
+                    wrapper.Content().Weight = BitConverter.ToInt16(this.buffer, offset + 4);
                     break;
                 case 26:
                     wrapper.Content().SetUnderlineKind(ContentTypeCatalog.ReferenceTypeFromCode(BitConverter.ToInt16(this.buffer, offset + 4)));
@@ -507,7 +507,7 @@ internal class SheetRecordReader
                     wrapper.Content().FontFamily = this.buffer[offset + 4];
                     break;
                 case 36:
-                    wrapper.Content().HeightTwips = (int)BitConverter.ToInt16(this.buffer, offset + 4);
+                    wrapper.Content().HeightTwips = BitConverter.ToInt16(this.buffer, offset + 4);
                     break;
                 case 37:
                     wrapper.Content().StyleName = ContentTypeCatalog.GetCompressionLabel(this.buffer[offset + 4]);
@@ -516,7 +516,7 @@ internal class SheetRecordReader
                     wrapper.Inner.Name2(BinaryCodec.ReadShortString(this.buffer, offset + 4));
                     break;
                 case 41:
-                    wrapper.Inner.TagId((int)BitConverter.ToInt16(this.buffer, offset + 4));
+                    wrapper.Inner.TagId(BitConverter.ToInt16(this.buffer, offset + 4));
                     break;
                 case 43:
                     wrapper.Inner.IsLocked(this.buffer[offset + 4] != 0);
@@ -578,7 +578,7 @@ internal class SheetRecordReader
                 format.Font = (LockMode)2;
                 break;
             default:
-                format.Font = (LockMode)0;
+                format.Font = 0;
                 break;
         }
         format.IsLocked = (this.buffer[offset] & 16) != 0;
@@ -685,12 +685,12 @@ internal class SheetRecordReader
         FontInfo2 font = new FontInfo2(this.context, null, false);
         this.fonts.Add(font);
         int offset = 0;
-        font.HeightTwips = (int)BitConverter.ToInt16(this.buffer, offset);
+        font.HeightTwips = BitConverter.ToInt16(this.buffer, offset);
         offset += 2;
         font.SetIsItalic((this.buffer[offset] & 2) != 0);
         font.SetIsStrikeout((this.buffer[offset] & 8) != 0);
         offset += 2;
-        font.Weight = (int)BitConverter.ToInt16(this.buffer, offset);
+        font.Weight = BitConverter.ToInt16(this.buffer, offset);
         offset += 2;
         switch (this.buffer[offset])
         {
@@ -755,7 +755,7 @@ internal class SheetRecordReader
             else
             {
                 this.recordLength = this.reader.ReadVarUInt();
-                this.reader.Skip((long)this.recordLength);
+                this.reader.Skip(this.recordLength);
             }
         }
     }
@@ -774,7 +774,7 @@ internal class SheetRecordReader
             case 1:
                 if (data[offset + 1] < 64)
                 {
-                    color.SetColor((FormulaErrorKind)3, (int)data[offset + 1]);
+                    color.SetColor((FormulaErrorKind)3, data[offset + 1]);
                 }
                 else
                 {
@@ -788,7 +788,7 @@ internal class SheetRecordReader
             case 3:
                 if (data[offset + 1] < 64)
                 {
-                    color.SetColor((FormulaErrorKind)4, (int)data[offset + 1]);
+                    color.SetColor((FormulaErrorKind)4, data[offset + 1]);
                 }
                 else
                 {
@@ -825,7 +825,7 @@ internal class SheetRecordReader
             case 1:
                 if (data[offset + 1] < 64)
                 {
-                    color.SetColor((FormulaErrorKind)3, (int)data[offset + 1]);
+                    color.SetColor((FormulaErrorKind)3, data[offset + 1]);
                 }
                 else
                 {
@@ -839,7 +839,7 @@ internal class SheetRecordReader
             case 3:
                 if (data[offset + 1] < 64)
                 {
-                    color.SetColor((FormulaErrorKind)4, (int)data[offset + 1]);
+                    color.SetColor((FormulaErrorKind)4, data[offset + 1]);
                 }
                 else
                 {
