@@ -575,7 +575,7 @@ internal class SheetRecordReader2
                         this.cache.Items = new EntryList2();
                     }
                     this.cache.Items.Add(formula);
-                    int length = Math.Max(0, Math.Min((int) BitConverter.ToUInt16(this.recordData, 0), this.recordData.Length - 4));
+                    int length = Math.Max(0, Math.Min(BitConverter.ToUInt16(this.recordData, 0), this.recordData.Length - 4));
                     formula.CompiledFormula = new byte[length];
                     Array.Copy(this.recordData, 4, formula.CompiledFormula, 0, length);
                     break;
@@ -771,7 +771,7 @@ internal class SheetRecordReader2
                 case 249:
                 {
                     this.ReadRecordData();
-                    int length = Math.Max(0, Math.Min((int) BitConverter.ToUInt16(this.recordData, 0), this.recordData.Length - 4));
+                    int length = Math.Max(0, Math.Min(BitConverter.ToUInt16(this.recordData, 0), this.recordData.Length - 4));
                     field.FormulaData = new byte[length];
                     Array.Copy(this.recordData, 4, field.FormulaData, 0, length);
                     field.References = new ArrayList();
