@@ -59,7 +59,7 @@ internal partial class SheetRecordWriter
     CellFormat7 endTime = StyleFactory.CreateSecondOnly4(worksheet);
     for (int row = firstRow; row < this.columnCount2; ++row)
     {
-      string format = (string) this.columnLabels[(object) (row - firstRow)];
+      string format = (string) this.columnLabels[(row - firstRow)];
       if (format == null)
         continue;
       if (format.StartsWith("SimpleDateTime."))
@@ -156,7 +156,7 @@ internal partial class SheetRecordWriter
     int firstRow = this.context.AnchorBottom - this.context.BaseColumn;
     for (int row = firstRow; row < this.columnCount2; ++row)
     {
-      string format = (string) this.columnLabels[(object) (row - firstRow)];
+      string format = (string) this.columnLabels[(row - firstRow)];
       if (format == null || !format.StartsWith("SimpleDateTime."))
         continue;
       int[] dateFields = this.ParseIntegers(format.Substring("SimpleDateTime.".Length).Split('+'));
@@ -198,7 +198,7 @@ internal partial class SheetRecordWriter
     int num3 = this.context.AnchorRight - this.context.BaseIndex;
     for (int col = num3; col < this.columnCount2; ++col)
     {
-      string format = (string) this.rowLabels[(object) (col - num3)];
+      string format = (string) this.rowLabels[(col - num3)];
       if (format == null || !format.StartsWith("SimpleDateTime."))
         continue;
       int[] dateFieldStr = this.ParseIntegers(format.Substring("SimpleDateTime.".Length).Split('+'));
@@ -219,7 +219,7 @@ internal partial class SheetRecordWriter
     int num3 = this.context.AnchorRight - this.context.BaseIndex;
     for (int col = num3; col < this.columnCount; ++col)
     {
-      string format = (string) this.rowLabels[(object) (col - num3)];
+      string format = (string) this.rowLabels[(col - num3)];
       if (format == null || !format.StartsWith("SimpleDateTime."))
         continue;
       int[] dateFieldStr = this.ParseIntegers(format.Substring("SimpleDateTime.".Length).Split('+'));
@@ -243,7 +243,7 @@ internal partial class SheetRecordWriter
     int num3 = this.context.AnchorRight - this.context.BaseIndex;
     for (int row = num2; row < this.columnCount2; ++row)
     {
-      string format = (string) this.columnLabels[(object) (row - num2)];
+      string format = (string) this.columnLabels[(row - num2)];
       if (format == null || !format.StartsWith("SimpleDateTime."))
         continue;
       for (int col = num3; col < this.columnCount; ++col)
@@ -265,7 +265,7 @@ internal partial class SheetRecordWriter
     {
       for (int col = num3; col < this.columnCount; ++col)
       {
-        string format = (string) this.rowLabels[(object) (col - num3)];
+        string format = (string) this.rowLabels[(col - num3)];
         if (format != null && (format.StartsWith("SimpleDateTime.") || format == "SimpleDateTime.General"))
           continue;
         RecordFlags option = new RecordFlags();
