@@ -193,7 +193,7 @@ internal partial class SheetRecordWriter
 				if (!field.GetIsModified() || field.GetItems().Count() - field.GetItems().CountMatching() == 1)
 				{
 					cell = allocator.GetCellOrCreate(rowOffset + nameIndex, context.BaseColumn + 1);
-					cell.SetObject(field.GetItems().ItemAt((int)field.GetOffset()).GetValue());
+					cell.SetObject(field.GetItems().ItemAt(field.GetOffset()).GetValue());
 				}
 				else
 				{
