@@ -91,7 +91,7 @@ internal partial class SheetRecordWriter
 			// This test matches the counting pass, which leaves out an offset equal to oqv().
 			if (field.GetOffset() >= 0 && field.GetOffset() < field.GetItems().oqv())
 			{
-				CellRecord4 item = field.GetItems().oqu((int)field.GetOffset());
+				CellRecord4 item = field.GetItems().oqu(field.GetOffset());
 				paths[pathIndex] = new int[2];
 				paths[pathIndex][0] = field.parent.GetIndex();
 				paths[pathIndex][1] = item.ItemIndex();
@@ -122,7 +122,7 @@ internal partial class SheetRecordWriter
 		{
 			return null;
 		}
-		SheetRecord record = (SheetRecord)context.Data.ajng[(int)reference.Index];
+		SheetRecord record = (SheetRecord)context.Data.ajng[reference.Index];
 		if (bindings == null)
 		{
 			return null;
@@ -136,7 +136,7 @@ internal partial class SheetRecordWriter
 		System.Collections.ArrayList items;
 		// Column bindings filter the current record's entries against columns; other bindings
 		// filter against the target cell object and rows.
-		if (context.Cells().anyq((int)reference.Index).kind == MellaRio.AxisTypes.Column)
+		if (context.Cells().anyq(reference.Index).kind == MellaRio.AxisTypes.Column)
 		{
 			items = FilterItems(current.Entries, current, mode == MellaRio.AxisTypes.Column, context.Columns());
 		}
