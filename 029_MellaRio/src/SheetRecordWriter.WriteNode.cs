@@ -182,7 +182,7 @@ internal partial class SheetRecordWriter
                         if (field.IsOption128Set())
                             AddRowWithCells(iterator, child.Pending);
                         else
-                            AddRowWithCells(iterator, (ArrayList)null);
+                            AddRowWithCells(iterator, null);
 
                         iterator[0]++;
                         bAdvanced = true;
