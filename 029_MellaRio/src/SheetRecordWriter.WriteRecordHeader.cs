@@ -6,7 +6,7 @@ internal partial class SheetRecordWriter
 
 	private void WriteRecordHeader(int[] path, int level, RecordList2 list, PivotField2 field)
 	{
-		if (field.HasFlag((Flag)0))
+		if (field.HasFlag(0))
 		{
 			return;
 		}
@@ -98,7 +98,7 @@ internal partial class SheetRecordWriter
 		{
 			WriteRecordHeader(path, level, list, field);
 		}
-		else if (!field.HasFlag((Flag)0))
+		else if (!field.HasFlag(0))
 		{
 			if (isDirty || field.IsVisible())
 			{
