@@ -46,7 +46,7 @@ internal partial class SheetRecordWriter
     int firstColumn = context.AnchorBottom - context.BaseColumn;
     for (int column = firstColumn; column < columnCount2; ++column)
     {
-      string label = (string)columnLabels[(object)(column - firstColumn)];
+      string label = (string)columnLabels[(column - firstColumn)];
       if (label == null)
         continue;
       if (!label.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 18)))
@@ -111,7 +111,7 @@ internal partial class SheetRecordWriter
     int firstRow = context.AnchorRight - context.BaseIndex;
     for (int row = firstRow; row < columnCount; ++row)
     {
-      string label = (string)rowLabels[(object)(row - firstRow)];
+      string label = (string)rowLabels[(row - firstRow)];
       if (label == null)
         continue;
       if (!(label == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 1)))
@@ -135,7 +135,7 @@ internal partial class SheetRecordWriter
     int firstRow = context.AnchorRight - context.BaseIndex;
     for (int row = firstRow; row < columnCount; ++row)
     {
-      string label = (string)rowLabels[(object)(row - firstRow)];
+      string label = (string)rowLabels[(row - firstRow)];
       if (label == null)
         continue;
       if (!label.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 13)))
@@ -166,7 +166,7 @@ internal partial class SheetRecordWriter
     int firstRow = context.AnchorRight - context.BaseIndex;
     for (int row = firstRow; row < columnCount; ++row)
     {
-      string label = (string)rowLabels[(object)(row - firstRow)];
+      string label = (string)rowLabels[(row - firstRow)];
       if (label == null)
         continue;
       if (!label.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 7)))
@@ -198,7 +198,7 @@ internal partial class SheetRecordWriter
     int firstRow = context.AnchorRight - context.BaseIndex;
     for (int row = firstRow; row < columnCount; ++row)
     {
-      string label = (string)rowLabels[(object)(row - firstRow)];
+      string label = (string)rowLabels[(row - firstRow)];
       if (label == null)
         continue;
       if (!label.StartsWith(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decode("", 13)))
