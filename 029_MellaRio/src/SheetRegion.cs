@@ -589,7 +589,7 @@ internal class SheetRegion
 	{
 		switch (kind)
 		{
-		case (ChangeKind)0:
+		case 0:
 			if (range.FirstY > FirstColumn() || range.LastY < LastColumn())
 			{
 				return false;
@@ -1118,7 +1118,7 @@ internal class SheetRegion
 		{
 			inData = row >= firstRow && row <= lastRow;
 		}
-		format = ApplyEntry(format, style, (CommentKind)0, row, column, -1, -1, edges);
+		format = ApplyEntry(format, style, 0, row, column, -1, -1, edges);
 		if (IsTemporary())
 		{
 			CellReference2 firstStripe = style.Entries().FindByKey((CommentKind)3);
@@ -1386,7 +1386,7 @@ internal class SheetRegion
 	{
 		if (valueTag == null)
 		{
-			return (FunctionCode2)0;
+			return 0;
 		}
 		if (valueTag is string)
 		{
