@@ -9,7 +9,7 @@ internal class SheetTableRecord
         this.Label = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 4);
         this.OptionFlags = 0x20f;
         this.FormatVersion = 1;
-        this.PrimaryRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 0);
+        this.PrimaryRecords = new RecordList2(this.Context, 0);
         this.TrailRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 2);
         this.LeadRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 1);
         this.ExtraRecords = new RecordList2(this.Context, (MellaRio.AxisTypes) 8);
