@@ -139,7 +139,7 @@ internal class SheetXmlParser
       }
       reader.MoveToElement();
     }
-    if (key != null && context.avwr[(object) key] == null)
+    if (key != null && context.avwr[key] == null)
       context.avwr.Add((object) key, (object) value);
     reader.Skip();
   }
@@ -258,7 +258,7 @@ internal class SheetXmlParser
     if (formula != null && formula != "")
     {
       CellRecord cellRecord = new CellRecord(workbook.Sheets(), name);
-      cellRecord.Formula2 = WorksheetReader8.ExpandSheetReference(formula, (string) null);
+      cellRecord.Formula2 = WorksheetReader8.ExpandSheetReference(formula, null);
       workbook.Sheets().rft().ouo(cellRecord, false);
       return;
     }
