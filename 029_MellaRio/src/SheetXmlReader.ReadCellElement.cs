@@ -127,7 +127,7 @@ internal partial class SheetXmlReader {
                     }
                     case 4:
                         identity.Kind = EnumTextConverter2.ParseShort(reader.Value);
-                        identity.alias = parseContext.Context.Sheets().GetFieldName((int)identity.Kind);
+                        identity.alias = parseContext.Context.Sheets().GetFieldName(identity.Kind);
                         break;
                     case 5:
                         identity.Scope = EnumTextConverter2.ParseKind2(reader.Value);
