@@ -10,7 +10,7 @@ internal partial class SheetXmlReader
 			PivotField2 field = null;
 			CellFormat6 format = new CellFormat6();
 			row.Formats.Add(format);
-			format.ApplyFlags((ushort)1);
+			format.ApplyFlags(1);
 			if (reader.HasAttributes)
 			{
 				while (reader.MoveToNextAttribute())
@@ -54,23 +54,23 @@ internal partial class SheetXmlReader
 						format.Span((ushort)EnumTextConverter2.ParseUInt(reader.Value));
 						if (format.Span() != 65534)
 						{
-							field = this.Context.Cells().GetField((int)format.Span());
+							field = this.Context.Cells().GetField(format.Span());
 							if (field.kind == MellaRio.AxisTypes.Row)
 							{
-								format.Code((byte)1);
+								format.Code(1);
 							}
 							else if (field.kind == MellaRio.AxisTypes.Column)
 							{
-								format.Code((byte)2);
+								format.Code(2);
 							}
 							else if (field.kind == MellaRio.AxisTypes.Page)
 							{
-								format.Code((byte)4);
+								format.Code(4);
 							}
 						}
 						else
 						{
-							format.Code((byte)8);
+							format.Code(8);
 						}
 						break;
 					case 1:
@@ -157,7 +157,7 @@ internal partial class SheetXmlReader
 			}
 			if (format.BuildFlags() == 0)
 			{
-				format.ApplyFlags((ushort)1);
+				format.ApplyFlags(1);
 			}
 			if (reader.IsEmptyElement)
 			{
