@@ -181,7 +181,7 @@ internal partial class SheetXmlReader
 					break;
 				case 13:
 					field.optionSet.Weight = EnumTextConverter2.ParseShort(reader.Value);
-					field.optionSet.Label = parseContext.Context.adbc().GetFieldName((int)field.optionSet.Weight);
+					field.optionSet.Label = parseContext.Context.adbc().GetFieldName(field.optionSet.Weight);
 					break;
 				case 14:
 					field.SetOption64(EnumTextConverter2.IsBooleanText(reader.Value));
