@@ -49,13 +49,13 @@ internal partial class SheetXmlReader
                         break;
                     case 2:
                         if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)2);
+                            record.OrFlags(2);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)4);
+                            record.OrFlags(4);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)1);
+                            record.OrFlags(1);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)8);
+                            record.OrFlags(8);
                         break;
                     case 3:
                         record.alve = reader.Value == RecordTableEnumerator.b("", stringKey);
@@ -85,19 +85,19 @@ internal partial class SheetXmlReader
                         break;
                     case 10:
                         if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)6);
+                            record.SetGroup(6);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)5);
+                            record.SetGroup(5);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)4);
+                            record.SetGroup(4);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)3);
+                            record.SetGroup(3);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)2);
+                            record.SetGroup(2);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)1);
+                            record.SetGroup(1);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)0);
+                            record.SetGroup(0);
                         break;
                 }
             }
@@ -199,13 +199,13 @@ internal partial class SheetXmlReader
                         break;
                     case 2:
                         if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)2);
+                            record.OrFlags(2);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)4);
+                            record.OrFlags(4);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)1);
+                            record.OrFlags(1);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.OrFlags((byte)8);
+                            record.OrFlags(8);
                         break;
                     case 3:
                         record.alve = reader.Value == RecordTableEnumerator.b("", stringKey);
@@ -235,13 +235,13 @@ internal partial class SheetXmlReader
                         break;
                     case 10:
                         if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)6);
+                            record.SetGroup(6);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)5);
+                            record.SetGroup(5);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)4);
+                            record.SetGroup(4);
                         else if (reader.Value == RecordTableEnumerator.b("", stringKey))
-                            record.SetGroup((byte)3);
+                            record.SetGroup(3);
                         break;
                 }
             }
