@@ -36,7 +36,7 @@ internal class SheetXmlReader2
       this.reader.Skip();
       return;
     }
-    string str1 = (string) null;
+    string str1 = null;
     if (this.reader.HasAttributes)
     {
       while (this.reader.MoveToNextAttribute())
@@ -139,7 +139,7 @@ internal class SheetXmlReader2
 
   private void ReadWorksheet()
   {
-    Worksheet2 sheet = (Worksheet2) null;
+    Worksheet2 sheet = null;
     if (this.reader.HasAttributes)
     {
       while (this.reader.MoveToNextAttribute())
@@ -154,8 +154,8 @@ internal class SheetXmlReader2
       this.reader.Skip();
       return;
     }
-    string optionName = (string) null;
-    string optionValue = (string) null;
+    string optionName = null;
+    string optionValue = null;
     int activeColumn = 0;
     int activeRow = 0;
     int splitMode = 0;
@@ -299,16 +299,16 @@ internal class SheetXmlReader2
       switch (activePane)
       {
         case 0:
-          layout.SetAlignment((byte) 3);
+          layout.SetAlignment(3);
           break;
         case 1:
-          layout.SetAlignment((byte) 1);
+          layout.SetAlignment(1);
           break;
         case 2:
-          layout.SetAlignment((byte) 2);
+          layout.SetAlignment(2);
           break;
         case 3:
-          layout.SetAlignment((byte) 0);
+          layout.SetAlignment(0);
           break;
       }
     }
@@ -322,10 +322,10 @@ internal class SheetXmlReader2
       switch (activePane)
       {
         case 0:
-          layout.SetAlignment((byte) 3);
+          layout.SetAlignment(3);
           break;
         case 2:
-          layout.SetAlignment((byte) 2);
+          layout.SetAlignment(2);
           break;
       }
     }
@@ -339,10 +339,10 @@ internal class SheetXmlReader2
       switch (activePane)
       {
         case 2:
-          layout.SetAlignment((byte) 3);
+          layout.SetAlignment(3);
           break;
         case 3:
-          layout.SetAlignment((byte) 1);
+          layout.SetAlignment(1);
           break;
       }
     }
@@ -356,7 +356,7 @@ internal class SheetXmlReader2
       this.reader.Skip();
       return;
     }
-    string optionName = (string) null;
+    string optionName = null;
     if (this.reader.HasAttributes)
     {
       while (this.reader.MoveToNextAttribute())
