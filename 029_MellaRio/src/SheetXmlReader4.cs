@@ -141,7 +141,7 @@ internal class SheetXmlReader4
 			if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 			{
 				SheetRecord3 record = sheet.Sorting().tro(row, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], column, (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)], (int)elementAttributes[MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17)]);
-				ReadShapeProperties((DrawingObject)record, elementAttributes, reader);
+				ReadShapeProperties(record, elementAttributes, reader);
 			}
 			else if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 17))
 			{
@@ -552,7 +552,7 @@ internal class SheetXmlReader4
 		if (settings.HyperlinkText != null && settings.HyperlinkText != MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2))
 		{
 			shape.Borders().Placement(LookupHelpers.ParseBoolFlag(settings.HyperlinkText));
-			shape.Borders().LineWidth((double)SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Comment));
+			shape.Borders().LineWidth(SpreadsheetHelpers.ConvertToPixels(context.DefaultRowHeight, settings.Comment));
 			shape.Borders().FillColor(settings.FillColor);
 			if (settings.Prefix != null)
 			{
