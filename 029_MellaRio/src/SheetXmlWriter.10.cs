@@ -91,7 +91,7 @@ partial class RecordWriter2 {
 		if (LookupKey == null) {
 			LookupKey = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key);
 		}
-		PrintSettings settings = (PrintSettings)context.Palette.NameIndex[(object)LookupKey];
+		PrintSettings settings = (PrintSettings)context.Palette.NameIndex[LookupKey];
 		settings.WriteTo(pageSetup);
 
 		if (AttributeValues != null) {
