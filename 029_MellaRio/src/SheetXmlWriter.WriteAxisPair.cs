@@ -53,7 +53,7 @@ internal partial class SheetXmlWriter
     private void WriteAxis(XmlTextWriter writer, ChartElementFormat format)
     {
         writer.WriteStartElement("c", null);
-        if ((int)format.LinkedSeries() != 0)
+        if (format.LinkedSeries() != 0)
         {
             WriteValueElement(writer, "s", EnumTextConverter2.ToText(format.LinkedSeries()));
         }
