@@ -54,10 +54,10 @@ internal partial class SheetXmlWriter
     {
         this.BuildCellIndex();
         io_xmlWriter.WriteStartDocument(true);
-        io_xmlWriter.WriteStartElement("html", (string)null);
-        io_xmlWriter.WriteAttributeString("xmlns", "v", (string)null, "urn:schemas-microsoft-com:vml");
-        io_xmlWriter.WriteAttributeString("xmlns", "o", (string)null, "urn:schemas-microsoft-com:office:office");
-        io_xmlWriter.WriteAttributeString("xmlns", "x", (string)null, "urn:schemas-microsoft-com:office:excel");
+        io_xmlWriter.WriteStartElement("html", null);
+        io_xmlWriter.WriteAttributeString("xmlns", "v", null, "urn:schemas-microsoft-com:vml");
+        io_xmlWriter.WriteAttributeString("xmlns", "o", null, "urn:schemas-microsoft-com:office:office");
+        io_xmlWriter.WriteAttributeString("xmlns", "x", null, "urn:schemas-microsoft-com:office:excel");
         WriteValueElement(io_xmlWriter, RecordTableEnumerator.b("", 8), this.chartModel.IsHeaderShown ? RecordTableEnumerator.b("", 8) : RecordTableEnumerator.b("", 8));
         this.WriteRawHeader(io_xmlWriter);
         if (this.chartModel.ReferenceText != null)
@@ -109,8 +109,8 @@ internal partial class SheetXmlWriter
 
     private void WriteStringValue(XmlTextWriter io_writer)
     {
-        io_writer.WriteStartElement("p", (string)null);
-        io_writer.WriteStartElement("font", (string)null);
+        io_writer.WriteStartElement("p", null);
+        io_writer.WriteStartElement("font", null);
         io_writer.WriteString("This sheet does not have any contents at present.\n" + this.chartModel.ReferenceText);
         io_writer.WriteEndElement();
         io_writer.WriteEndElement();
@@ -120,14 +120,14 @@ internal partial class SheetXmlWriter
     {
         if (this.workbookContext.Cache == null)
             return;
-        io_writer.WriteStartElement("title", (string)null);
+        io_writer.WriteStartElement("title", null);
         io_writer.WriteAttributeString("charset", "");
         io_writer.WriteEndElement();
     }
 
     private void WriteBodyElements(XmlTextWriter io_writer)
     {
-        io_writer.WriteStartElement("head", (string)null);
+        io_writer.WriteStartElement("head", null);
         if (this.chartModel.PeekTextBlock() != null)
             this.WriteNode(io_writer, this.chartModel.PeekTextBlock(), true);
         this.WriteSectionGroup(io_writer);
