@@ -43,7 +43,7 @@ internal partial class SheetXmlWriter5
     private void ComputeDimensions()
     {
         maxRow = cells.GetOffset(0);
-        maxColumn = cells.ResolveWidth((short)0);
+        maxColumn = cells.ResolveWidth(0);
 
         for (int i = 0; i < cells.Notifier().Count; i++)
         {
@@ -146,7 +146,7 @@ internal partial class SheetXmlWriter5
 
     private void WriteColumns()
     {
-        builder.SheetAllocator.ResolveWidth((short)0);
+        builder.SheetAllocator.ResolveWidth(0);
         EntryList3 columns = builder.SheetAllocator.FormatTable();
         int lastWritten = -1;
         int start = 0;
