@@ -199,7 +199,7 @@ internal partial class SheetXmlWriter6
     private void WriteCell(XmlNode A_0, XmlNode A_1, XmlNode A_2, XmlNode A_3, XmlNode A_4, CellEntry2 A_5)
     {
 
-        string cellAddress = this.BuildShapeAnchor((DrawingObject)A_5.Body);
+        string cellAddress = this.BuildShapeAnchor(A_5.Body);
         XmlAttribute tableAttribute = XmlHelper2.FindAttributeByLocalName((XmlElement)A_0, "");
         if (tableAttribute != null)
         {
@@ -210,7 +210,7 @@ internal partial class SheetXmlWriter6
             this.AddAttribute((XmlElement)A_0, "", cellAddress);
         }
 
-        string text = this.BuildTextRuns((DrawingObject)A_5.Body);
+        string text = this.BuildTextRuns(A_5.Body);
         if (A_2 == null)
         {
             A_2 = xmlDocument.CreateElement("", ((XmlElement)A_3).NamespaceURI);
@@ -240,7 +240,7 @@ internal partial class SheetXmlWriter6
             }
         }
 
-        string styleName = cellWriter.ImageRelations.FindImageId((DrawingObject)A_5.Body);
+        string styleName = cellWriter.ImageRelations.FindImageId(A_5.Body);
         if (styleName == null)
         {
             return;
