@@ -49,7 +49,7 @@ internal partial class SheetXmlWriter7
 	private void WritePageSetup(PageSetup2 pageSetup)
 	{
 		writer.WriteStartElement(RecordTableEnumerator.b("", 14));
-		if ((int)pageSetup.Orientation() != 0)
+		if (pageSetup.Orientation() != 0)
 		{
 			writer.WriteAttributeString(RecordTableEnumerator.b("", 14), RecordTableEnumerator.b("", 14), (string)null, RecordTableEnumerator.b("", 14));
 		}
