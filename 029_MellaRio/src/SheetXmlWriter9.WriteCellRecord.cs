@@ -234,7 +234,7 @@ internal partial class SheetXmlWriter9
                         {
                             writer.WriteStartElement("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
 
-                            if (currentRecord.MatchesValue((Cell)null))
+                            if (currentRecord.MatchesValue(null))
                             {
                                 writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25",
                                     "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
@@ -278,7 +278,7 @@ internal partial class SheetXmlWriter9
 
         writer.WriteStartElement("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
 
-        if (cell.MatchesValue((Cell)null))
+        if (cell.MatchesValue(null))
         {
             writer.WriteAttributeString("TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25", "TAGA_NAB8avalc9T4noEKB9oGe7cDG6x25");
         }
