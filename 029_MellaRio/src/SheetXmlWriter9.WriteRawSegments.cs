@@ -56,7 +56,7 @@ internal partial class SheetXmlWriter9
 				writer.WriteStartElement("");
 				if (definition.SheetIndex != 0)
 				{
-					writer.WriteAttributeString("", ValueConverter2.IntegerToTrimmedString((int)definition.SheetIndex));
+					writer.WriteAttributeString("", ValueConverter2.IntegerToTrimmedString(definition.SheetIndex));
 				}
 				string value = EnumTextConverter2.JoinRangeWithSeparator(definition.Areas, 0, definition.Areas.Count);
 				writer.WriteAttributeString("", value);
