@@ -41,7 +41,7 @@ internal partial class SheetXmlWriter9 {
       case RecordKind.Error:
         return RecordTableEnumerator.b("謷謖謳諮謷讈講讈講", key);
       default:
-        return (string) null;
+        return null;
     }
   }
 
