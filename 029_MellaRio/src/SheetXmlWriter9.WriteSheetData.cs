@@ -97,7 +97,7 @@ internal partial class SheetXmlWriter9
         double num1 = value.GetAmount();
         if (num1 > 1.0)
         {
-            int num3 = (int)(num1 * (double)context.rif() + 0.5);
+            int num3 = (int)(num1 * context.rif() + 0.5);
             int num2 = (int)(context.rif() * context.rie() / 256.0 + 0.5);
             return num3 + num2;
         }
