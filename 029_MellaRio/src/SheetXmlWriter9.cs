@@ -21,13 +21,13 @@ internal partial class SheetXmlWriter9
         this.workbook = package.ContentRegistry;
         this.worksheet = package.Workbook;
         this.partBuilder = builder;
-        if (this.worksheet.Context().ResolveWidth((short)0) <= 0)
+        if (this.worksheet.Context().ResolveWidth(0) <= 0)
         {
             this.columnNameCache = new Hashtable();
         }
         else
         {
-            this.columnNameCache = new Hashtable(this.worksheet.Context().ResolveWidth((short)0));
+            this.columnNameCache = new Hashtable(this.worksheet.Context().ResolveWidth(0));
         }
         this.exportSettings = settings;
         this.settingsEnabled = settings.IsActive;
