@@ -118,7 +118,7 @@ class SimplePathShape : ShapeRenderer4
 		// The geometry is in 21600 units, and the renderer scales it to the left, top, width and
 		// height given here.
 		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.AccentCallout1, left, top, width, height, base.Shape.arxi().avif(), base.Shape.arxi().avij(), base.Shape.getSelectionHandler().OutlineColor, geometry);
-		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Rotation = base.Shape.getAngle();
 		shapeRenderer.Draw(base.Canvas, base.Shape, rect);
 		base.RenderContent();
 		base.Canvas.SetSmoothingMode(smoothingMode);
