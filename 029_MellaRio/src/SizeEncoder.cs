@@ -4,7 +4,7 @@ internal class SizeEncoder : PacketBase
 {
     internal SizeEncoder()
     {
-        Tag((short)2173);
+        Tag(2173);
     }
 
     /// <summary>
