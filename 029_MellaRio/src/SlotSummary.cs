@@ -7,7 +7,7 @@ internal class SlotSummary : PacketBase
 
     internal SlotSummary(double value, int offset)
     {
-        Tag((short)0x0099);
+        Tag(0x0099);
         Size(2);
         
         #region 初始化字段
