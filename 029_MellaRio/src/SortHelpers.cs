@@ -72,7 +72,7 @@ internal struct SortHelpers
         }
         if (sum == 0)
         {
-            L = (CalcMode3)0;
+            L = 0;
         }
         return L;
     }
