@@ -5,15 +5,15 @@ internal class SortedIndexRecord : PacketBase
 {
   internal SortedIndexRecord()
   {
-    this.Tag((short) 146);
-    this.Size((short) 226);
+    this.Tag(146);
+    this.Size(226);
   }
 
   internal void WriteSortedIndexes(ColorPalette2 palette)
   {
     SortedList sortedList = palette.IndexedColors();
-    this.data = new byte[(int) this.Size()];
-    this.data[0] = (byte) 56;
+    this.data = new byte[this.Size()];
+    this.data[0] = 56;
     int offset = 2;
     for (int index = 8; index < 64; ++index)
     {
