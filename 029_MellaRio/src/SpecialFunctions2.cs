@@ -9,7 +9,7 @@ internal class SpecialFunctions2
 		double power = 1d;
 		for (int i = 0; i < coefficients.Length; i++)
 		{
-			power = Math.Pow(x, n + (double)i * m);
+			power = Math.Pow(x, n + i * m);
 			sum += coefficients[i] * power;
 		}
 		return sum;
@@ -145,7 +145,7 @@ internal class SpecialFunctions2
 		double result = values[0];
 		for (int i = 1; i < values.Length; i++)
 		{
-			result = result * values[i] / (double)gcd;
+			result = result * values[i] / gcd;
 		}
 		return result;
 	}
@@ -190,7 +190,7 @@ internal class SpecialFunctions2
 		double result = 1d;
 		while (n > 1)
 		{
-			result *= (double)n;
+			result *= n;
 			n -= 2;
 		}
 		return result;
@@ -202,7 +202,7 @@ internal class SpecialFunctions2
 		int i = 2;
 		while (i <= n)
 		{
-			result *= (double)i;
+			result *= i;
 			i++;
 		}
 		return result;
