@@ -1,7 +1,7 @@
 internal class SpreadsheetConstants {
-    public const byte MaxByte = (byte)255;
+    public const byte MaxByte = 255;
 
-    public const ushort MaxUShort = (ushort)65535;
+    public const ushort MaxUShort = 65535;
 
     internal const string DivZeroError = "#DIV/0!";
 
@@ -159,7 +159,7 @@ internal class SpreadsheetConstants {
         FalseValue = false;
         ZeroInt = 0;
         ZeroDouble = 0.0;
-        EmusPerPoint = (double)12700;
+        EmusPerPoint = 12700;
         MillisecondsPerMinute = 60000;
         MaxScaleFactor = 100000;
         LotusEpoch = new System.DateTime(1900, 3, 1);
