@@ -390,21 +390,21 @@ internal class SpreadsheetDateFunctions
 		{
 			if (count <= 5)
 			{
-				return date.AddDays((double)(1 + count));
+				return date.AddDays((1 + count));
 			}
-			return date.AddDays((double)(count + 2));
+			return date.AddDays((count + 2));
 		}
 		if (dayOfWeek == DayOfWeek.Saturday)
 		{
-			return date.AddDays((double)(count + 2));
+			return date.AddDays((count + 2));
 		}
 		// The step lands past a weekend once Saturday falls inside the count.
 		int daysToSaturday = 6 - (int)date.DayOfWeek;
 		if (daysToSaturday <= count)
 		{
-			return date.AddDays((double)(count + 2));
+			return date.AddDays((count + 2));
 		}
-		return date.AddDays((double)count);
+		return date.AddDays(count);
 	}
 
 	/// <summary>
@@ -416,19 +416,19 @@ internal class SpreadsheetDateFunctions
 		switch (dayOfWeek)
 		{
 		case DayOfWeek.Sunday:
-			return date.AddDays((double)(-(count + 2)));
+			return date.AddDays((-(count + 2)));
 		case DayOfWeek.Monday:
-			return date.AddDays((double)(-(count + 2)));
+			return date.AddDays((-(count + 2)));
 		case DayOfWeek.Saturday:
-			return date.AddDays((double)(-(count + 1)));
+			return date.AddDays((-(count + 1)));
 		default:
 		{
 			int weekDay = (int)date.DayOfWeek;
 			if (weekDay <= count)
 			{
-				return date.AddDays((double)(-(count + 2)));
+				return date.AddDays((-(count + 2)));
 			}
-			return date.AddDays((double)(-count));
+			return date.AddDays((-count));
 		}
 		}
 	}
@@ -537,7 +537,7 @@ internal class SpreadsheetDateFunctions
 		}
 		if (SpansWeekend(startDate, endDate, startSerial, endSerial))
 		{
-			if ((int)startDate.DayOfWeek == 0)
+			if (startDate.DayOfWeek == 0)
 			{
 				days--;
 			}
@@ -713,7 +713,7 @@ internal class SpreadsheetDateFunctions
 			// Months and days outside their normal ranges roll over. For example, month 14 gives
 			// February of the next year and day 0 gives the last day of the previous month. Any
 			// out-of-range result gives #NUM.
-			DateTime date = DateTime.MinValue.AddYears(year - 1).AddMonths(month - 1).AddDays((double)(day - 1));
+			DateTime date = DateTime.MinValue.AddYears(year - 1).AddMonths(month - 1).AddDays((day - 1));
 			if (date.Year >= 1900)
 			{
 				result = FormatDetector.ToSerialDate(date, workbook.Document().IsReadOnly());
