@@ -175,7 +175,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         double[] values = ParseNumericValues(tokens[0]);
         int length = values.GetLength(0);
-        int trimmed = (int)((double)length * percent);
+        int trimmed = (int)(length * percent);
         trimmed /= 2;
         if (trimmed < 1)
         {
@@ -192,7 +192,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             sum += values[i];
         }
-        double mean = sum / (double)(length - trimmed);
+        double mean = sum / (length - trimmed);
         return mean.ToString();
     }
 
@@ -227,7 +227,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             sign = -1;
         }
-        double result = (double)sign * (Math.Floor(scale * Math.Abs(number)) / scale);
+        double result = sign * (Math.Floor(scale * Math.Abs(number)) / scale);
         return result.ToString(format);
     }
 
@@ -338,7 +338,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             }
             else if (period - endPeriod < 0.99 && period - endPeriod > 0.0)
             {
-                total += amount * (endPeriod - (double)period + 1.0);
+                total += amount * (endPeriod - period + 1.0);
             }
         }
         return total.ToString();
