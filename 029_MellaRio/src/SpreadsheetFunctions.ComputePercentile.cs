@@ -136,7 +136,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             for (int i = 2; i <= num3; i++) {
                 num4 *= i;
             }
-            num5 = Math.Exp (-num2) * Math.Pow (num2, (double)num3) / num4;
+            num5 = Math.Exp (-num2) * Math.Pow (num2, num3) / num4;
         } else {
             double num7 = 1.0;
             double num8 = 0.0;
