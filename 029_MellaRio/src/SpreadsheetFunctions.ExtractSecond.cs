@@ -186,8 +186,8 @@ internal partial class SpreadsheetFunctions : IDisposable
 				num3 += fD[i];
 				num4 += fI[i];
 			}
-			num3 /= (double)num2;
-			num4 /= (double)num2;
+			num3 /= num2;
+			num4 /= num2;
 			double num5 = 0.0;
 			double num6 = 0.0;
 			for (int i = 0; i < num2; i++)
@@ -335,8 +335,8 @@ internal partial class SpreadsheetFunctions : IDisposable
 				num3 += fD[i];
 				num4 += fI[i];
 			}
-			num3 /= (double)num2;
-			num4 /= (double)num2;
+			num3 /= num2;
+			num4 /= num2;
 			double num5 = 0.0;
 			double num6 = 0.0;
 			double num7 = 0.0;
@@ -350,7 +350,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 			}
 			// Standard error of the predicted y: sqrt((Syy - Sxy²/Sxx)/(n-2)), with the second
 			// argument as x. At least three pairs are required, so n-2 is never zero here.
-			double result = Math.Sqrt((num7 - num5 * num5 / num6) / (double)(num2 - 2));
+			double result = Math.Sqrt((num7 - num5 * num5 / num6) / (num2 - 2));
 			return result.ToString();
 		}
 		return this.afpl[this.ResultIndex];
