@@ -114,7 +114,7 @@ internal partial class SpreadsheetFunctions : IDisposable
     private double IntegrateGammaDensity(double A_0, double A_1, double A_2)
     {
         int num = 4;
-        double x = A_2 / (double)num;
+        double x = A_2 / num;
         double num2 = A_2 / 12.0;
         double y = this.GammaDensity(A_0, A_1, A_2);
         double num3 = 4.0 * (this.GammaDensity(A_0, A_1, x) + this.GammaDensity(A_0, A_1, 3.0 * x));
@@ -128,12 +128,12 @@ internal partial class SpreadsheetFunctions : IDisposable
             num = num * 2;
             y2 += num3 / 2.0;
             num3 = 0.0;
-            x = A_2 / (double)num;
+            x = A_2 / num;
             for (int num8 = 0; num8 < num; num8++)
             {
                 if (num8 % 2 == 1)
                 {
-                    double x2 = this.GammaDensity(A_0, A_1, x * (double)num8);
+                    double x2 = this.GammaDensity(A_0, A_1, x * num8);
                     num3 += x2;
                 }
             }
@@ -371,7 +371,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             A_0--;
         }
-        return this.afox.AddDays((double)A_0);
+        return this.afox.AddDays(A_0);
     }
 
     private double[] ParseNumericValues(string A_0)
@@ -398,7 +398,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                     catch
                     {
                     }
-                    if (text.Length > 0 && double.TryParse(text, NumberStyles.Float | NumberStyles.AllowTrailingSign | NumberStyles.AllowThousands, (IFormatProvider)null, out num))
+                    if (text.Length > 0 && double.TryParse(text, NumberStyles.Float | NumberStyles.AllowTrailingSign | NumberStyles.AllowThousands, null, out num))
                     {
                         arrayList.Add(num);
                     }
@@ -417,7 +417,7 @@ internal partial class SpreadsheetFunctions : IDisposable
                 {
                     arrayList.Add(0.0);
                 }
-                else if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowTrailingSign | NumberStyles.AllowThousands, (IFormatProvider)null, out num))
+                else if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowTrailingSign | NumberStyles.AllowThousands, null, out num))
                 {
                     arrayList.Add(num);
                 }
