@@ -290,7 +290,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             A_1 = A_1 + A_0[i];
         }
 
-        A_1 = A_1 / (double)length;
+        A_1 = A_1 / length;
         double num = 0.0;
         double num2 = 0.0;
         for (int j = 0; j < length; j++)
@@ -299,7 +299,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             num = num + num2 * num2;
         }
 
-        return Math.Sqrt(num / (double)(length - 1));
+        return Math.Sqrt(num / (length - 1));
     }
     #region Replace Back
     private void ReplaceNames(ref string A_0, Hashtable A_1)
