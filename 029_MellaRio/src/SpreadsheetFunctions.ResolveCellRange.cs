@@ -264,7 +264,7 @@ internal partial class SpreadsheetFunctions : IDisposable
         }
         num6 = -num6 * num8;
         num7 *= 1.0 + num2;
-        double num10 = Math.Pow(num6 / num7, 1.0 / ((double)num4 - 1.0)) - 1.0;
+        double num10 = Math.Pow(num6 / num7, 1.0 / (num4 - 1.0)) - 1.0;
         return num10.ToString();
     }
 
