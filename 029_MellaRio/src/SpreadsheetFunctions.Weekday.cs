@@ -326,12 +326,12 @@ internal partial class SpreadsheetFunctions : IDisposable
         double num7 = 0.0;
         for (int i = 1; i < num; i += 2)
         {
-            num7 += 4.0 * this.FDensity((double)i * num4 + num2, A_1, A_2);
+            num7 += 4.0 * this.FDensity(i * num4 + num2, A_1, A_2);
         }
         double num8 = 0.0;
         for (int i = 2; i < num; i += 2)
         {
-            num8 += 2.0 * this.FDensity((double)i * num4 + num2, A_1, A_2);
+            num8 += 2.0 * this.FDensity(i * num4 + num2, A_1, A_2);
         }
         double num9 = num5 * (num6 + num8 + num7);
         double num10 = num9;
@@ -344,7 +344,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             num4 = (num3 - num2) / num;
             for (int k = 1; k < num; k += 2)
             {
-                double num13 = this.FDensity((double)k * num4 + num2, A_1, A_2);
+                double num13 = this.FDensity(k * num4 + num2, A_1, A_2);
                 num7 += num13;
             }
             num7 = 4.0 * num7;
