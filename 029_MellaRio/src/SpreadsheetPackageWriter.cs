@@ -883,7 +883,7 @@ internal partial class SpreadsheetPackageWriter
       entry.SetDateTime(DateTime.Now);
 
       XmlTextWriter xmlWriter;
-      xmlWriter = new XmlTextWriter((Stream)writer, Encoding.UTF8);
+      xmlWriter = new XmlTextWriter(writer, Encoding.UTF8);
 
       xmlWriter.Formatting = Formatting.Indented;
 
