@@ -29,9 +29,9 @@ internal partial class SpreadsheetRecordReader
 		{
 			ReadPayload();
 			node.SetLeftRaw(BitConverter.ToInt16(recordData, 4));
-			node.SetTopRaw((int)BitConverter.ToInt16(recordData, 8));
+			node.SetTopRaw(BitConverter.ToInt16(recordData, 8));
 			node.SetBottomRaw(BitConverter.ToInt16(recordData, 12));
-			node.SetRightRaw((int)BitConverter.ToInt16(recordData, 16));
+			node.SetRightRaw(BitConverter.ToInt16(recordData, 16));
 			return;
 		}
 		reader.SkipBytes(22);
@@ -70,7 +70,7 @@ internal partial class SpreadsheetRecordReader
 		else if (rotation == 254)
 			cell.linked = true;
 		else if (rotation <= 90)
-			cell.SetRotation((int)rotation);
+			cell.SetRotation(rotation);
 		else
 			cell.SetRotation(90 - rotation);
 
@@ -173,7 +173,7 @@ internal partial class SpreadsheetRecordReader
 				case 574:
 					throw new IOException("");
 				case 4102:
-					ReadRecord((object)entry);
+					ReadRecord(entry);
 					break;
 				case 4109:
 				{
@@ -210,7 +210,7 @@ internal partial class SpreadsheetRecordReader
 					break;
 				default:
 					recordLength = reader.ReadUInt16(buffer);
-					reader.SkipBytes((int)recordLength);
+					reader.SkipBytes(recordLength);
 					break;
 			}
 		}
@@ -260,7 +260,7 @@ internal partial class SpreadsheetRecordReader
 					break;
 				default:
 					recordLength = reader.ReadUInt16(buffer);
-					reader.SkipBytes((int)recordLength);
+					reader.SkipBytes(recordLength);
 					break;
 			}
 		}
@@ -283,13 +283,13 @@ internal partial class SpreadsheetRecordReader
 			recordId = reader.ReadUInt16(buffer);
 			if (recordId == 4171)
 			{
-				ReadCellFormat(owner, entry, (BufferState)null);
+				ReadCellFormat(owner, entry, null);
 				mergeCount++;
 				return;
 			}
 			if (recordId == 4187)
 			{
-				ReadCellValue(owner, entry, (BufferState)null);
+				ReadCellValue(owner, entry, null);
 				return;
 			}
 			reader.SkipBytes(-2);
