@@ -100,7 +100,7 @@ internal partial class SpreadsheetRecordReader
         options.Reversed(!((this.recordData[4] & 4) == 0));
         options.SizeWithWindow(!((this.recordData[4] & 2) == 0));
         options.SetKind(FunctionId.Bubble);
-        options.ScalePercent((int)BitConverter.ToUInt16(this.recordData, 0));
+        options.ScalePercent(BitConverter.ToUInt16(this.recordData, 0));
         sizeMode = this.recordData[2];
         if (sizeMode == 1)
         {
@@ -135,7 +135,7 @@ internal partial class SpreadsheetRecordReader
             {
                 case 0:
                     options.FillFormat(ViewMode4.Position);
-                    options.ScaleFactor((double)BitConverter.ToInt16(this.recordData, 4));
+                    options.ScaleFactor(BitConverter.ToInt16(this.recordData, 4));
                     break;
                 case 1:
                     options.FillFormat(ViewMode4.Value);
@@ -143,7 +143,7 @@ internal partial class SpreadsheetRecordReader
                     break;
                 case 2:
                     options.FillFormat(ViewMode4.Percent);
-                    options.ScaleFactor((double)BitConverter.ToInt16(this.recordData, 6));
+                    options.ScaleFactor(BitConverter.ToInt16(this.recordData, 6));
                     break;
                 case 3:
                     options.FillFormat(ViewMode4.Custom);
@@ -151,16 +151,16 @@ internal partial class SpreadsheetRecordReader
                     break;
             }
         }
-        options.HoleSizePercent((int)BitConverter.ToUInt16(this.recordData, 8));
-        options.ZoomPercent((int)BitConverter.ToUInt16(this.recordData, 10));
+        options.HoleSizePercent(BitConverter.ToUInt16(this.recordData, 8));
+        options.ZoomPercent(BitConverter.ToUInt16(this.recordData, 10));
         options.Reversed(!((this.recordData[20] & 1) == 0));
     }
 
     private void ProcessDimensionRecord(ChartOptions options)
     {
         this.ReadPayload();
-        options.Rotation((int)BitConverter.ToUInt16(this.recordData, 0));
-        options.DepthPercent((int)BitConverter.ToUInt16(this.recordData, 2));
+        options.Rotation(BitConverter.ToUInt16(this.recordData, 0));
+        options.DepthPercent(BitConverter.ToUInt16(this.recordData, 2));
         options.Reversed(!((this.recordData[4] & 1) == 0));
         options.ShowLabels(!((this.recordData[4] & 2) == 0));
         if (options.DepthPercent() == 0)
@@ -200,12 +200,12 @@ internal partial class SpreadsheetRecordReader
     private void ProcessCellRecord(ChartOptions options)
     {
         this.ReadPayload();
-        this.Workbook.pva((int)BitConverter.ToInt16(this.recordData, 0));
-        this.Workbook.ptj((int)BitConverter.ToInt16(this.recordData, 2));
+        this.Workbook.pva(BitConverter.ToInt16(this.recordData, 0));
+        this.Workbook.ptj(BitConverter.ToInt16(this.recordData, 2));
         this.Workbook.ptz(BitConverter.ToInt16(this.recordData, 4));
         this.Workbook.ptd(BitConverter.ToInt16(this.recordData, 6));
-        this.Workbook.ptm((int)BitConverter.ToInt16(this.recordData, 8));
-        this.Workbook.pve((int)BitConverter.ToInt16(this.recordData, 10));
+        this.Workbook.ptm(BitConverter.ToInt16(this.recordData, 8));
+        this.Workbook.pve(BitConverter.ToInt16(this.recordData, 10));
         this.Workbook.pvw(!((this.recordData[12] & 4) == 0));
         this.Workbook.ptm(!((this.recordData[12] & 32) == 0));
         this.Workbook.pta((this.recordData[12] & 1) == 0);
@@ -278,7 +278,7 @@ internal partial class SpreadsheetRecordReader
     {
         this.ReadPayload();
         options.Overlap(-BitConverter.ToInt16(this.recordData, 0));
-        options.ZoomPercent((int)BitConverter.ToInt16(this.recordData, 2));
+        options.ZoomPercent(BitConverter.ToInt16(this.recordData, 2));
         bool transposed = !((this.recordData[4] & 1) == 0);
         bool stacked = !((this.recordData[4] & 2) == 0);
         bool percent = !((this.recordData[4] & 4) == 0);
@@ -332,13 +332,13 @@ internal partial class SpreadsheetRecordReader
                     throw new IOException("");
                 case 2205:
                     this.ReadPayload();
-                    styledCell.leadingBytes = new byte[(int)this.recordLength];
-                    Array.Copy(this.recordData, 0, styledCell.leadingBytes, 0, (int)this.recordLength);
+                    styledCell.leadingBytes = new byte[this.recordLength];
+                    Array.Copy(this.recordData, 0, styledCell.leadingBytes, 0, this.recordLength);
                     break;
                 case 2213:
                     this.ReadPayload();
-                    styledCell.trailingBytes = new byte[(int)this.recordLength];
-                    Array.Copy(this.recordData, 0, styledCell.trailingBytes, 0, (int)this.recordLength);
+                    styledCell.trailingBytes = new byte[this.recordLength];
+                    Array.Copy(this.recordData, 0, styledCell.trailingBytes, 0, this.recordLength);
                     break;
                 case 4133:
                     this.ReadRecordValue(styledCell, false);
@@ -364,7 +364,7 @@ internal partial class SpreadsheetRecordReader
                     break;
                 default:
                     this.recordLength = this.reader.ReadUInt16(this.buffer);
-                    this.reader.SkipBytes((int)this.recordLength);
+                    this.reader.SkipBytes(this.recordLength);
                     break;
             }
         }
@@ -433,7 +433,7 @@ internal partial class SpreadsheetRecordReader
         {
             throw new IOException("");
         }
-        this.ReadRecordChain((ViewNode)this.Workbook.pul());
+        this.ReadRecordChain(this.Workbook.pul());
     }
 
     private void ProcessDoubleRecord(ChartElementFormat format)
