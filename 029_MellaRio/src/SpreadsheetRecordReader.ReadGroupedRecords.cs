@@ -218,7 +218,7 @@ internal partial class SpreadsheetRecordReader
                 throw new IOException(RecordTableEnumerator.GetString("", 18));
             }
             this.recordLength = this.reader.ReadUInt16(this.buffer);
-            this.reader.SkipBytes((int) this.recordLength);
+            this.reader.SkipBytes(this.recordLength);
         }
     }
 
@@ -285,7 +285,7 @@ internal partial class SpreadsheetRecordReader
                 case 2132:
                 case 2133:
                     this.recordLength = this.reader.ReadUInt16(this.buffer);
-                    this.reader.SkipBytes((int) this.recordLength);
+                    this.reader.SkipBytes(this.recordLength);
                     break;
 
                 default:
