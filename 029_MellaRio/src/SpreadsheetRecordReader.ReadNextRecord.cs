@@ -32,7 +32,7 @@ internal partial class SpreadsheetRecordReader
 					break;
 				default:
 					this.recordLength = this.reader.ReadUInt16(this.buffer);
-					this.reader.SkipBytes((int)this.recordLength);
+					this.reader.SkipBytes(this.recordLength);
 					break;
 			}
 		}
