@@ -9,12 +9,12 @@ internal partial class SpreadsheetRecordReader
 	private void WriteEndOfBlock()
 	{
 		this.recordLength = this.reader.ReadUInt16(this.buffer);
-		this.reader.SkipBytes((int)this.recordLength);
+		this.reader.SkipBytes(this.recordLength);
 	}
 
 	private void WriteTerminator()
 	{
 		this.recordLength = this.reader.ReadUInt16(this.buffer);
-		this.reader.SkipBytes((int)this.recordLength);
+		this.reader.SkipBytes(this.recordLength);
 	}
 }
