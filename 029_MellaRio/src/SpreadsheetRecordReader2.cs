@@ -635,12 +635,12 @@ internal class SpreadsheetRecordReader2
             case 293:
                 return CreateFunctionNode(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1), 4, stack, cell);
         }
-        RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+        RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
         if (definition == null)
         {
             throw new CriteriaException(StatusCode.UnknownFunction, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1) + code.ToString());
         }
-        return CreateFunctionNode(definition.Name, (int)definition.MaxArgs, stack, cell);
+        return CreateFunctionNode(definition.Name, definition.MaxArgs, stack, cell);
     }
 
     private DocumentNode ReadVariableFunction(byte[] data, int offset, System.Collections.ArrayList stack, Cell cell)
@@ -742,15 +742,15 @@ internal class SpreadsheetRecordReader2
                     }
                     Hyperlink3 book = books.GetEntry(bookIndex);
                     CellRecord3 entry = (CellRecord3)book.Entries()[entryIndex - 1];
-                    return CreateExternalFunctionNode(entry.Text().ToUpper(), (int)argCount, stack, cell);
+                    return CreateExternalFunctionNode(entry.Text().ToUpper(), argCount, stack, cell);
                 }
         }
-        RecordDefinition definition = RecordDefinition.FindRecordByCode((int)code);
+        RecordDefinition definition = RecordDefinition.FindRecordByCode(code);
         if (definition == null)
         {
             throw new CriteriaException(StatusCode.UnknownFunction, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 0) + code.ToString());
         }
-        return CreateFunctionNode(definition.Name, (int)argCount, stack, cell);
+        return CreateFunctionNode(definition.Name, argCount, stack, cell);
     }
 
     private void CombineAsFunction(DocumentNode node, System.Collections.ArrayList stack)
