@@ -990,7 +990,7 @@ internal class SpreadsheetRecordWriter
       scaledAnchor.WriteTo(this.writer);
     }
     ChannelPacket channelPacket = new ChannelPacket(this.session);
-    int[] layout = channelPacket.SetNaming((ViewNode) this.sheet.Part());
+    int[] layout = channelPacket.SetNaming(this.sheet.Part());
     channelPacket.WriteTo(this.writer);
     this.writer.Write(4147);
     ShapeAnchorRecord anchor = new ShapeAnchorRecord(false);
