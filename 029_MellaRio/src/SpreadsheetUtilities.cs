@@ -332,7 +332,7 @@ internal class SpreadsheetUtilities
 			height = Math.Round(11.692913385826772, 2);
 			break;
 		}
-		if ((int)pageSetup.Orientation() == 0)
+		if (pageSetup.Orientation() == 0)
 		{
 			double swap = width;
 			width = height;
@@ -770,7 +770,7 @@ internal class SpreadsheetUtilities
 	{
 		if (document.Root().FindStream(RecordTableEnumerator.b("", 8)) != null)
 		{
-			return (EmbedState)0;
+			return 0;
 		}
 		if (document.Root().FindStream(RecordTableEnumerator.b("", 8)) != null)
 		{
@@ -1832,7 +1832,7 @@ internal class SpreadsheetUtilities
 	{
 		switch (error)
 		{
-		case (ErrorValue2)0:
+		case 0:
 			return 6;
 		case (ErrorValue2)1:
 			return 0;
