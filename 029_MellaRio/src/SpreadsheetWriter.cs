@@ -29,7 +29,7 @@ internal class SpreadsheetWriter
     this.WriteCustomParts();
     this.Context.Build();
     TextPair textPair = new TextPair(RecordTableEnumerator.b(";CC=<@z,E8", num), RecordTableEnumerator.b(";CC=<@z,E8", num));
-    this.Parts.Add((object) textPair);
+    this.Parts.Add(textPair);
     this.WriteRootPart();
     SpreadsheetXmlWriter spreadsheetXmlWriter = new SpreadsheetXmlWriter(this.Context);
     spreadsheetXmlWriter.WriteDocument(this.Parts, this.package);
@@ -44,7 +44,7 @@ internal class SpreadsheetWriter
   internal void WriteToFile(string A_0)
   {
     FileStream fileStream = File.Create(A_0);
-    this.WriteToStream((Stream) fileStream);
+    this.WriteToStream(fileStream);
     fileStream.Close();
   }
 
@@ -53,7 +53,7 @@ internal class SpreadsheetWriter
     int num = 8;
     this.writer = SpreadsheetWriter.CreateXmlPart(RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num), this.package);
     TextPair textPair = new TextPair(RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num), RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num));
-    this.Parts.Add((object) textPair);
+    this.Parts.Add(textPair);
     this.writer.WriteStartDocument();
     this.writer.WriteStartElement(RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num));
     this.writer.WriteAttributeString(RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num), RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num), (string) null, RecordTableEnumerator.b(", M>ABJL$AV...)i}|VyWuo", num));
@@ -223,7 +223,7 @@ internal class SpreadsheetWriter
               case ShapeKind.Picture:
               {
                 PictureShape picture = (PictureShape) (object) shape;
-                if (written[(object) picture.PartCount()] != null)
+                if (written[picture.PartCount()] != null)
                   break;
                 this.WriteBinaryPart(string.Concat(RecordTableEnumerator.b("\u013787;8~8\u00159,", num), picture.PartCount(), RecordTableEnumerator.b("\u013787;8~8\u00159,", num), picture.ImageFormat()), picture.ImageData());
                 this.Parts.Add((object) new TextPair(RecordTableEnumerator.b("\u013787;8~8\u00159,", num), string.Concat(RecordTableEnumerator.b("\u013787;8~8\u00159,", num), picture.PartCount(), RecordTableEnumerator.b("\u013787;8~8\u00159,", num), picture.ImageFormat())));
@@ -243,7 +243,7 @@ internal class SpreadsheetWriter
                   this.WriteBinaryPart(objectPath, embedded.Payload());
                   this.Parts.Add((object) new TextPair(RecordTableEnumerator.b("\u013787;8~8\u00159,", num), objectPath));
                 }
-                if (written[(object) embedded.GetEntryIndex()] != null)
+                if (written[embedded.GetEntryIndex()] != null)
                   break;
                 this.WriteBinaryPart(string.Concat((object) RecordTableEnumerator.b("\u013787;8~8\u00159,", num), (object) embedded.GetEntryIndex()), embedded.GetEntryBytes());
                 this.Parts.Add((object) new TextPair(RecordTableEnumerator.b("\u013787;8~8\u00159,", num), string.Concat((object) RecordTableEnumerator.b("\u013787;8~8\u00159,", num), (object) embedded.GetEntryIndex())));
@@ -275,9 +275,9 @@ internal class SpreadsheetWriter
     if (A_1 == null)
       return false;
     MemoryStream memoryStream = new MemoryStream(A_1);
-    if (!SpreadsheetUtilities.IsZipSignature((Stream) memoryStream))
+    if (!SpreadsheetUtilities.IsZipSignature(memoryStream))
       return false;
-    RecordTable6 recordTable = RecordTable6.fdk((Stream) memoryStream);
+    RecordTable6 recordTable = RecordTable6.fdk(memoryStream);
     IEnumerator enumerator = recordTable.GetEnumerator();
     while (enumerator.MoveNext())
     {
@@ -315,7 +315,7 @@ internal class SpreadsheetWriter
   {
     ArchiveEntry entry = A_1.ause(A_0);
     entry.fja(DateTime.Now);
-    XmlTextWriter xmlTextWriter = new XmlTextWriter((Stream) A_1, Encoding.UTF8);
+    XmlTextWriter xmlTextWriter = new XmlTextWriter(A_1, Encoding.UTF8);
     return xmlTextWriter;
   }
 
@@ -332,7 +332,7 @@ internal class SpreadsheetWriter
       entry.fja(DateTime.Now);
       this.package.Write(data, 0, data.Length);
       TextPair textPair = new TextPair(RecordTableEnumerator.b(":\u0018\u0012Z\u0012\u0019\u0017\u0013\u00169G-E-)\u0014*)\u001f-", num), (string) enumerator.Key);
-      this.Parts.Add((object) textPair);
+      this.Parts.Add(textPair);
     }
   }
 }
