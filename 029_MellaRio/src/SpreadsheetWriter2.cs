@@ -37,7 +37,7 @@ internal class SpreadsheetWriter2
     if (this.fFormatIndexes.BasePath == null)
     {
       MemoryStream memoryStream = new MemoryStream();
-      this.saveDataToStream((Stream) memoryStream);
+      this.saveDataToStream(memoryStream);
       this.Table.rfv().Save(stream);
       this.restoreState();
       memoryStream.Close();
@@ -46,7 +46,7 @@ internal class SpreadsheetWriter2
     string filepath = this.fFormatIndexes.BasePath + RecordTableEnumerator.b("", 12);
     using (FileStream fileStream = File.Create(filepath))
     {
-      this.saveDataToStream((Stream) fileStream);
+      this.saveDataToStream(fileStream);
       this.Table.rfv().Save(stream);
       this.restoreState();
     }
@@ -74,7 +74,7 @@ internal class SpreadsheetWriter2
     if (this.Table.rhy().Count > 0 && this.Table.rfv().Root().FindStream(RecordTableEnumerator.b("", 5)) == null)
     {
       MemoryStream xmlStream = new MemoryStream();
-      XmlTextWriter xmlWriter = new XmlTextWriter((Stream) xmlStream, Encoding.UTF8);
+      XmlTextWriter xmlWriter = new XmlTextWriter(xmlStream, Encoding.UTF8);
       this.Table.rhy().aqde = "";
       SheetXmlWriter11 sheetXmlWriter = new SheetXmlWriter11(this.Table.rgl());
       sheetXmlWriter.WriteWorkbook(xmlWriter);
@@ -128,7 +128,7 @@ internal class SpreadsheetWriter2
     else if (this.Table.rfv().Root().FindStream(RecordTableEnumerator.b("", 5)) == null)
     {
       MemoryStream templateStream = new MemoryStream(ResourceLoader.LoadFirstTemplate());
-      Workbook2 template = new Workbook2((Stream) templateStream);
+      Workbook2 template = new Workbook2(templateStream);
       MemoryStream part = template.Sheets().rfv().Root().FindStream(RecordTableEnumerator.b("", 5));
       this.Table.rfv().Root()[RecordTableEnumerator.b("", 5)] = part;
       part = template.Sheets().rfv().Root().FindStream(RecordTableEnumerator.b("", 5));
@@ -179,7 +179,7 @@ internal class SpreadsheetWriter2
         else
         {
           MemoryStream payload = new MemoryStream(embedded.Payload());
-          CompoundDocument2 document = new CompoundDocument2((Stream) payload);
+          CompoundDocument2 document = new CompoundDocument2(payload);
           StreamStore store = document.Root();
           if (store.ContainerId == Guid.Empty)
           {
@@ -216,7 +216,7 @@ internal class SpreadsheetWriter2
     {
       this.fFormatIndexes.Resolver.Source.CheckEncryption();
       long position = writer.GetPosition();
-      writer.SetPosition((long) offsets[index]);
+      writer.SetPosition(offsets[index]);
       writer.Write((uint) position);
       writer.SetPosition(position);
       Worksheet2 sheet = this.Table.rgm(index);
@@ -284,13 +284,13 @@ internal class SpreadsheetWriter2
       this.shapeElementsStore[index].Offset = total;
       if (sheet.CurrentSorting() != null)
       {
-        int end = this.Table.SheetDrawingGroup().Resolver().ExtendBlock((int) sheet.Sorting().Writer.FormatInfo().Column, total);
+        int end = this.Table.SheetDrawingGroup().Resolver().ExtendBlock(sheet.Sorting().Writer.FormatInfo().Column, total);
         if (end != -1)
           sheet.Sorting().Writer.FormatInfo().End = end;
       }
       if (sheet.FilterCount() != 0)
       {
-        SharedString filterShape = new SharedString(sheet.Sorting(), (object) sheet.Filters());
+        SharedString filterShape = new SharedString(sheet.Sorting(), sheet.Filters());
         sheet.Sorting().trq(filterShape);
         int filters = sheet.FilterCount();
         ShapeCollection shapes = sheet.Sorting();
@@ -299,13 +299,13 @@ internal class SpreadsheetWriter2
         endCursor.End = endCursor.End + (filters - 1);
         ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
         startCursor.Start = startCursor.Start + (filters - 1);
-        this.Table.SheetDrawingGroup().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
+        this.Table.SheetDrawingGroup().Resolver().ResizeBlock(sheet.Sorting().Writer.FormatInfo().Column, filters - 1);
       }
       if (sheet.Rows2().HasOverlap)
       {
-        SharedString rowsShape = new SharedString(sheet.Sorting(), (object) sheet.Rows2());
+        SharedString rowsShape = new SharedString(sheet.Sorting(), sheet.Rows2());
         sheet.Sorting().trq(rowsShape);
-        sheet.Rows2().CachedIndex = (int) rowsShape.ZOrder;
+        sheet.Rows2().CachedIndex = rowsShape.ZOrder;
       }
       if (sheet.Colors != null && sheet.Colors.Count > 0)
       {
@@ -314,7 +314,7 @@ internal class SpreadsheetWriter2
           RecordList2 names = scanner.Names();
           if (names.Count() == 0)
             continue;
-          SharedString scannerShape = new SharedString(sheet.Sorting(), (object) scanner);
+          SharedString scannerShape = new SharedString(sheet.Sorting(), scanner);
           sheet.Sorting().trq(scannerShape);
           names.tag = scannerShape.ZOrder;
           ShapeCollection shapes = sheet.Sorting();
@@ -323,7 +323,7 @@ internal class SpreadsheetWriter2
           endCursor.End = endCursor.End + (names.Count() - 1);
           ColumnCursor startCursor = sheet.Sorting().Writer.FormatInfo();
           startCursor.Start = startCursor.Start + (names.Count() - 1);
-          this.Table.SheetDrawingGroup().Resolver().ResizeBlock((int) sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
+          this.Table.SheetDrawingGroup().Resolver().ResizeBlock(sheet.Sorting().Writer.FormatInfo().Column, names.Count() - 1);
         }
       }
     }
@@ -363,7 +363,7 @@ internal class SpreadsheetWriter2
         if (context.Settings != null)
           shapes.Writer.FormatInfo().CopyFrom(context.Settings);
         else
-          sheet.SetSorting((ShapeCollection) null);
+          sheet.SetSorting(null);
       }
       for (int shapeIndex = 0; shapeIndex < shapes.Count; ++shapeIndex)
       {
@@ -395,7 +395,7 @@ internal class SpreadsheetWriter2
     for (int index = 0; index < store.Count; ++index)
     {
       MemoryStream part = (MemoryStream) store.GetByIndex(index);
-      patcher.PatchSections((Stream) part, obfuscator);
+      patcher.PatchSections(part, obfuscator);
       part.Position = 0L;
     }
   }
@@ -412,7 +412,7 @@ internal class SpreadsheetWriter2
     for (int index = 0; index < store.Count; ++index)
     {
       MemoryStream part = (MemoryStream) store.GetByIndex(index);
-      patcher.PatchCipherSections((Stream) part, cipher);
+      patcher.PatchCipherSections(part, cipher);
       part.Position = 0L;
     }
   }
@@ -430,7 +430,7 @@ internal class SpreadsheetWriter2
     {
       MemoryStream part = (MemoryStream) store.GetByIndex(index);
       cipher.ResetOffsets();
-      patcher.PatchChunks((Stream) part, cipher);
+      patcher.PatchChunks(part, cipher);
       part.Position = 0L;
     }
   }
