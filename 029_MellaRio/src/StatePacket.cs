@@ -4,7 +4,7 @@
 /// </summary>
 internal class StatePacket : PacketBase {
     internal StatePacket(Session session) {
-        Tag((short)4117);
+        Tag(4117);
         kind = session;
         Size(20);
         data = new byte[20];
@@ -69,7 +69,7 @@ internal class StatePacket : PacketBase {
 }
 internal class EmptyPacket2 : PacketBase {
     internal EmptyPacket2() {
-        Tag((short)10);
+        Tag(10);
         Size(0);
     }
 }
