@@ -8,7 +8,7 @@ internal partial class StatsPacket : PacketBase
 	/// </summary>
 	internal StatsPacket(PivotCache2 A_0)
 	{
-		Tag((short)290);
+		Tag(290);
 		Size(12);
 		data = new byte[12];
 		double value = FormatDetector.ToSerialDate(A_0.LastRefresh, false);
