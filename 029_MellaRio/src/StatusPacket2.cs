@@ -7,7 +7,7 @@ internal class StatusPacket2 : PacketBase
     {
         // The first two data bytes repeat the tag 0x862 in little-endian order. Extended colours
         // need the 40-byte form with the colour at offset 24; other colours use 20 bytes.
-        Tag((short)0x862);
+        Tag(0x862);
         if (color.Kind() == FormulaErrorKind.Name)
         {
             Size(40);
