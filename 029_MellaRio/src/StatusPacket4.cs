@@ -6,7 +6,7 @@ internal class StatusPacket4 : PacketBase
     /// </summary>
     internal StatusPacket4()
     {
-        Tag((short)4159);
+        Tag(4159);
         Size(2);
         data = new byte[2];
         data[0] = 1;
