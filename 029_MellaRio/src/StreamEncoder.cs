@@ -178,7 +178,7 @@ internal class StreamEncoder
                         int column = ReferenceCodec.ReadUInt14(data, offset + 5);
                         if (row > 65535 || column > 255)
                         {
-                            writer.WriteByte((byte)42);
+                            writer.WriteByte(42);
                             writer.Advance(4);
                         }
                         else
@@ -194,7 +194,7 @@ internal class StreamEncoder
                         int charCount = BitConverter.ToUInt16(data, offset + 1);
                         writer.WriteByte(data[offset]);
                         writer.WriteByte(data[offset + 1]);
-                        writer.WriteByte((byte)1);
+                        writer.WriteByte(1);
                         writer.WriteBytes(data, offset + 3, charCount * 2);
                         offset += (ushort)(charCount * 2 + 3);
                         break;
@@ -512,18 +512,18 @@ internal class StreamEncoder
                     switch (data[offset])
                     {
                         case 0:
-                            writer.WriteByte((byte)1);
+                            writer.WriteByte(1);
                             writer.WriteBytes(data, offset + 1, 8);
                             offset += 9;
                             break;
                         case 1:
                             {
                                 int charCount = BitConverter.ToUInt16(data, offset + 1);
-                                writer.WriteByte((byte)2);
+                                writer.WriteByte(2);
                                 if (charCount != 0)
                                 {
                                     writer.WriteBytes(data, offset + 1, 2);
-                                    writer.WriteByte((byte)1);
+                                    writer.WriteByte(1);
                                     writer.WriteBytes(data, offset + 3, charCount * 2);
                                 }
                                 else
@@ -534,13 +534,13 @@ internal class StreamEncoder
                                 break;
                             }
                         case 2:
-                            writer.WriteByte((byte)4);
+                            writer.WriteByte(4);
                             writer.WriteByte(data[offset + 1]);
                             writer.Advance(7);
                             offset += 2;
                             break;
                         case 4:
-                            writer.WriteByte((byte)16);
+                            writer.WriteByte(16);
                             writer.WriteByte(data[offset + 1]);
                             writer.Advance(7);
                             offset += 5;
