@@ -4,16 +4,16 @@ internal class StringHeaderRecord : PacketBase
 {
   internal StringHeaderRecord(ObjectNameCollection names)
   {
-    this.Tag((short) 2190);
-    this.Size((short) 20);
+    this.Tag(2190);
+    this.Size(20);
     if (names.Text() != null)
-      this.Size((short) ((int) this.Size() + names.Text().Length * 2));
+      this.Size((short) (this.Size() + names.Text().Length * 2));
     if (names.BaseName() != null)
-      this.Size((short) ((int) this.Size() + names.BaseName().Length * 2));
-    this.data = new byte[(int) this.Size()];
-    this.data[0] = (byte) 142;
-    this.data[1] = (byte) 8;
-    this.data[12] = (byte) 145;
+      this.Size((short) (this.Size() + names.BaseName().Length * 2));
+    this.data = new byte[this.Size()];
+    this.data[0] = 142;
+    this.data[1] = 8;
+    this.data[12] = 145;
     int offset = 20;
     if (names.Text() != null)
     {
