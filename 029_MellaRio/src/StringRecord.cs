@@ -11,7 +11,7 @@ internal class FileSharingPacket : PacketBase
 			text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8);
 		}
 		byte[] bytes = Encoding.ASCII.GetBytes(text);
-		Tag((short)91);
+		Tag(91);
 		Size((short)(7 + bytes.Length));
 		data = new byte[Size()];
 		if (workbook.Document().IsReadOnlyRecommended())
