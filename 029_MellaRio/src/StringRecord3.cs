@@ -52,7 +52,7 @@ internal class StringRecord3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw,
         bytesRead;
         text = provider.ReadString(offset +
                              2,
-                            (int)textLength,
+                            textLength,
                             out bytesRead,
                             false);
         // The bytes read include the one-byte flag, so more than one byte per character means
