@@ -24,7 +24,7 @@ internal class ChatPacket : PacketBase
 		short index = 18;
 		if (title.Length > 0)
 		{
-			index += (short)StringCodec.WritePrefixedString(data, (int)index, title);
+			index += (short)StringCodec.WritePrefixedString(data, index, title);
 		}
 		Array.Copy(BitConverter.GetBytes((short)chartText.Visibility), 0, data, index, 2);
 	}
@@ -45,7 +45,7 @@ internal class ChatPacket : PacketBase
 		this.data[14] = 0x10;
 		Array.Copy(BitConverter.GetBytes((short)str.Length), 0, data, 16, 2);
 		short index = 18;
-		index += (short)StringCodec.WritePrefixedString(data, (int)index, str);
+		index += (short)StringCodec.WritePrefixedString(data, index, str);
 		int flags = (isDisplay ? 0 : 1);
 		Array.Copy(BitConverter.GetBytes((short)flags), 0, data, index, 2);
 	}
