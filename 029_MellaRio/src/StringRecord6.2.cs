@@ -11,7 +11,7 @@ internal class StringRecord6 : PacketBase
 
     internal StringRecord6()
     {
-        Tag((short)0x041E);
+        Tag(0x041E);
     }
 
     internal void SetContent(string val, ushort idx)
