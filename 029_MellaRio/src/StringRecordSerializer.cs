@@ -5,7 +5,7 @@ internal class StringRecordSerializer : PacketBase
 {
 internal StringRecordSerializer()
 {
-	this.Tag((Int16)49);
+	this.Tag(49);
 }
 
 private int GetColorIndex(FontInfo2 font, out bool isAutomatic)
@@ -68,7 +68,7 @@ internal EntryCollection5 BuildRecord(FontInfo2 font, Session session)
 	}
 
 	Array.Copy(BitConverter.GetBytes((Int16)font.Weight), 0, this.data, 6, 2);
-	Array.Copy(BitConverter.GetBytes((Int16)font.ScriptDirection), 0, this.data, 8, 2);
+	Array.Copy(BitConverter.GetBytes(font.ScriptDirection), 0, this.data, 8, 2);
 
 	switch (font.UnderlineKind())
 	{
