@@ -40,7 +40,7 @@ internal class StyleProperties2
 
 	internal void WidthRaw(int value)
 	{
-			GetFormat().Set(129, PropertyKind.Integer, (object)value);
+			GetFormat().Set(129, PropertyKind.Integer, value);
 		}
 
 	public double Width()
@@ -60,7 +60,7 @@ internal class StyleProperties2
 
 	internal void HeightRaw(int value)
 	{
-			GetFormat().Set(131, PropertyKind.Integer, (object)value);
+			GetFormat().Set(131, PropertyKind.Integer, value);
 		}
 
 	public double Height()
@@ -80,7 +80,7 @@ internal class StyleProperties2
 
 	internal void SpacingRaw(int value)
 	{
-			GetFormat().Set(130, PropertyKind.Integer, (object)value);
+			GetFormat().Set(130, PropertyKind.Integer, value);
 		}
 
 	public double Spacing()
@@ -100,7 +100,7 @@ internal class StyleProperties2
 
 	internal void PaddingRaw(int value)
 	{
-			GetFormat().Set(132, PropertyKind.Integer, (object)value);
+			GetFormat().Set(132, PropertyKind.Integer, value);
 		}
 
 	public double Padding()
