@@ -33,7 +33,7 @@ internal class StyledBrushBuilder
 		switch (gradientFill.Placement())
 		{
 		case SizeMode.Linear:
-			return new LinearGradientBrush(rectangleF, Color.Red, Color.Green, (float)gradientFill.Angle())
+			return new LinearGradientBrush(rectangleF, Color.Red, Color.Green, gradientFill.Angle())
 			{
 				InterpolationColors = colorBlend
 			};
@@ -67,9 +67,9 @@ internal class StyledBrushBuilder
 	private ColorBlend CreateColorBlend(Worksheet2 worksheet, float brightness)
 	{
 		ArrayList arrayList = new ArrayList();
-		arrayList.AddRange((ICollection)gradientFill.Stops());
+		arrayList.AddRange(gradientFill.Stops());
 		PositionComparer positionComparer = new PositionComparer();
-		arrayList.Sort((IComparer)positionComparer);
+		arrayList.Sort(positionComparer);
 		int count = arrayList.Count;
 		ArrayList arrayList2 = new ArrayList();
 		ArrayList arrayList3 = new ArrayList();
