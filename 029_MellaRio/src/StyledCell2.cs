@@ -239,7 +239,7 @@ internal class StyledCell2 : TextBlock2
         }
         else
         {
-            block.AssignText((string) null);
+            block.AssignText(null);
         }
         block.SetAppearance(GetAppearance());
         block.SetLeadingStyle(GetLeadingStyle());
@@ -326,7 +326,7 @@ internal class StyledCell2 : TextBlock2
             {
                 Cursor.Row = (ushort) rowIndex;
                 Cursor.Column = 65535;
-                WriteSpan(entry.MergeRegion(), -1, (System.Collections.ArrayList) null);
+                WriteSpan(entry.MergeRegion(), -1, null);
             }
         }
     }
@@ -342,7 +342,7 @@ internal class StyledCell2 : TextBlock2
         {
             return;
         }
-        BufferState state = (BufferState) rows[(int) Cursor.Row];
+        BufferState state = (BufferState) rows[Cursor.Row];
         // A state with flags 0 is a cell entry and flags 1 is a shape; any other flag value is
         // skipped. A null state is skipped as well.
         if (state == null)
@@ -360,7 +360,7 @@ internal class StyledCell2 : TextBlock2
                 // row's merge region and records the row, so runs are collected at the end.
                 if (Cursor.Column != 65535)
                 {
-                    TabState tab = entry.TextRun().LookupEntry((int) Cursor.Column);
+                    TabState tab = entry.TextRun().LookupEntry(Cursor.Column);
                     format = tab.Adapter();
                 }
                 else
