@@ -230,7 +230,7 @@ internal class StyledText
         int[] array = this.cells;
         array[A_0] &= -65536;
         int[] array2 = this.cells;
-        array2[A_0] |= (int)A_1;
+        array2[A_0] |= A_1;
     }
 
     internal static int PackCell(bool A_0, int A_1, char A_2)
@@ -246,7 +246,7 @@ internal class StyledText
         }
         int num3 = num2;
         num3 |= A_1 << 16;
-        return num3 | (int)A_2;
+        return num3 | A_2;
     }
 
     private System.Drawing.Color backColor = System.Drawing.Color.Empty;
