@@ -129,7 +129,7 @@ internal class SupBookRecord : ContinuedRecordBase
         sheetName = name = DataStore.ReadString16Bit(offset, out size);
         externalName = name;
         offset += size;
-        nameList = new List<string>((int)itemCount);
+        nameList = new List<string>(itemCount);
         for (int i = 0; i < itemCount; i++)
         {
             nameList.Add(DataStore.ReadString16BitUpdateOffset(ref offset));
