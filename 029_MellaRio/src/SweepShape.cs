@@ -71,7 +71,7 @@ internal class SweepShape : ShapeRenderer4
 		// the geometry.
 		PathGeometry2 shapePath = new PathGeometry2(SweepShape.shapePoints, SweepShape.shapeSegInfo, SweepShape.shapeParam, this.mAdjData, null, 21600, 21600, int.MinValue, int.MinValue, SweepShape.shapeAdj);
 		ShapeRenderer9 shapeRenderer = new ShapeRenderer9(ShapeKind3.Type40, num, num2, w, h, base.Shape.getHandleStyle().BorderColor(), base.Shape.getHandleStyle().BorderWidth(), base.Shape.getSelectionHandler().OutlineColor, shapePath);
-		shapeRenderer.Rotation = (float)base.Shape.getAngle();
+		shapeRenderer.Rotation = base.Shape.getAngle();
 		// Hidden and locked state are passed to the renderer here, which the other arc shape does
 		// not do.
 		shapeRenderer.FlipHorizontal = base.Shape.getIsHidden();
