@@ -133,20 +133,20 @@ internal class TableEncoder
                         {
                             case 0:
                                 // A number keeps its 8-byte value under the new type byte 1.
-                                ms.WriteByte((byte)1);
+                                ms.WriteByte(1);
                                 ms.WriteBytes(data, offset + 1, 8);
                                 offset += 9;
                                 break;
                             case 1:
                                 nLen = BitConverter.ToUInt16(data, offset + 1);
-                                ms.WriteByte((byte)2);
+                                ms.WriteByte(2);
                                 // A non-empty string gets a flag byte of 1 after its 2-byte
                                 // length. An empty string keeps only the 2-byte length space with
                                 // no flag.
                                 if (nLen != 0)
                                 {
                                     ms.WriteBytes(data, offset + 1, 2);
-                                    ms.WriteByte((byte)1);
+                                    ms.WriteByte(1);
                                     ms.WriteBytes(data, offset + 3, nLen * 2);
                                 }
                                 else
@@ -156,7 +156,7 @@ internal class TableEncoder
                                 offset += 3 + nLen * 2;
                                 break;
                             case 2:
-                                ms.WriteByte((byte)4);
+                                ms.WriteByte(4);
                                 ms.WriteByte(data[offset + 1]);
                                 // A boolean, and an error below, are padded to 8 bytes. The source
                                 // boolean takes 2 bytes and the source error takes 5.
@@ -164,7 +164,7 @@ internal class TableEncoder
                                 offset += 2;
                                 break;
                             case 4:
-                                ms.WriteByte((byte)16);
+                                ms.WriteByte(16);
                                 ms.WriteByte(data[offset + 1]);
                                 ms.Advance(7);
                                 offset += 5;
@@ -225,7 +225,7 @@ internal class TableEncoder
                         // becomes token 42 followed by 4 bytes of space.
                         if (rowFirst > 65535 || colFirst > 255)
                         {
-                            ms.WriteByte((byte)42);
+                            ms.WriteByte(42);
                             ms.Advance(4);
                         }
                         else
@@ -244,7 +244,7 @@ internal class TableEncoder
                         l = BitConverter.ToUInt16(data, offset + 1);
                         ms.WriteByte(data[offset]);
                         ms.WriteByte(data[offset + 1]);
-                        ms.WriteByte((byte)1);
+                        ms.WriteByte(1);
                         ms.WriteBytes(data, offset + 3, l * 2);
                         offset += (ushort)(l * 2 + 3);
                         break;
