@@ -187,7 +187,7 @@ internal class TableLoader
                 case 32:
                 default:
                     this.length = this.reader.ReadVarUInt();
-                    this.reader.Skip((long)this.length);
+                    this.reader.Skip(this.length);
                     break;
             }
         }
