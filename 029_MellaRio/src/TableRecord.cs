@@ -108,7 +108,7 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
         // dsi takes options with the bit count 12, and the result is shifted right by 2 to drop
         // the two flag bits.
         return (ushort)(MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.GetBits(options,
-                            (ushort)12) >>
+                            12) >>
                   2);
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -121,7 +121,7 @@ internal class TableRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw
         }
         // The value is shifted past the two flag bits before dsi combines it into options.
         MellaRio.Core.Parser.Biff_Records.BiffRecordRaw.SetBits(ref options,
-                  (ushort)12,
+                  12,
                   (ushort)(value << 2));
     }
     [System.Runtime.CompilerServices.SpecialName]
