@@ -14,7 +14,7 @@ internal class TableRecordWriter : BiffRecord
 		int num3 = 5;
 		switch (A_0.ValueKind())
 		{
-		case (ValueKind8)0:
+		case 0:
 			base.recordId = 10;
 			base.data = new byte[11 + num2];
 			if ((bool)obj)
