@@ -115,7 +115,7 @@ internal class TableRenderer
 
         int edgeKey = (row << 11) + (column << 1) + 1;
         int cellKey = (row << 10) + column;
-        bool styled = BottomBorders.ContainsKey(cellKey) && (int)(ImageLayer)(BottomBorders[cellKey] as ArrayList)[2] != 0;
+        bool styled = BottomBorders.ContainsKey(cellKey) && (ImageLayer)(BottomBorders[cellKey] as ArrayList)[2] != 0;
         if (!styled)
         {
           if (column == StartColumn)
@@ -126,7 +126,7 @@ internal class TableRenderer
 
         edgeKey = (row << 11) + (column << 1);
         cellKey = (row << 10) + column;
-        styled = TopBorders.ContainsKey(cellKey) && (int)(ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
+        styled = TopBorders.ContainsKey(cellKey) && (ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
         if (!styled)
         {
           if (row == StartRow)
@@ -137,7 +137,7 @@ internal class TableRenderer
 
         edgeKey = (row << 11) + (column + 1 << 1) + 1;
         cellKey = (row << 10) + column + 1;
-        styled = TopBorders.ContainsKey(cellKey) && (int)(ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
+        styled = TopBorders.ContainsKey(cellKey) && (ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
         if (!styled)
         {
           if (column == EndColumn)
@@ -148,7 +148,7 @@ internal class TableRenderer
 
         edgeKey = (row + 1 << 11) + (column << 1);
         cellKey = (row + 1 << 10) + column;
-        styled = TopBorders.ContainsKey(cellKey) && (int)(ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
+        styled = TopBorders.ContainsKey(cellKey) && (ImageLayer)(TopBorders[cellKey] as ArrayList)[2] != 0;
         if (!styled)
         {
           if (row == EndRow)
@@ -177,8 +177,8 @@ internal class TableRenderer
       group.SetClip((ClipRegion)null);
     group.SetClip(ClipPath.CreateClip(area));
     foreach (ClipPath outline in outlines)
-      ((PaintTarget)group).Add(outline);
-    ((PaintTarget)this.BorderGroup).Add(group);
+      group.Add(outline);
+    this.BorderGroup.Add(group);
   }
 
   private BrushBase GetBrush(Color color)
@@ -206,12 +206,12 @@ internal class TableRenderer
     color = Color.FromArgb(255, this.BorderColor);
     frame.SetBrush(this.GetBrush(color));
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).Add(frame);
+    group.Add(frame);
     if (!IsPrinting)
       group.SetClip(new ClipRegion(area));
     else
       group.SetClip((ClipRegion)null);
-    ((PaintTarget)this.BorderGroup).Add(group);
+    this.BorderGroup.Add(group);
   }
 
   internal void DrawHatchFill(RectangleF area)
@@ -223,14 +223,14 @@ internal class TableRenderer
     if (CurrentCell.Parent().amhr.fqf())
       color2 = Color.White;
     HatchBrush2 brush = new HatchBrush2(hatch, ColorConverter.FromColor(color1), ColorConverter.FromColor(color2));
-    fill.SetBrush((BrushBase)brush);
+    fill.SetBrush(brush);
     ShapeGroup s = new ShapeGroup();
-    ((PaintTarget)s).Add(fill);
+    s.Add(fill);
     if (!IsPrinting)
       s.SetClip(new ClipRegion(area));
     else
       s.SetClip((ClipRegion)null);
-    ((PaintTarget)this.BorderGroup).Add(s);
+    this.BorderGroup.Add(s);
   }
 
   internal void DrawRowContent()
@@ -243,7 +243,7 @@ internal class TableRenderer
       this.DrawContentBox(area);
       return;
     }
-    if ((int)this.CurrentCell.Parent().PatternKind() == 0 || this.CurrentCell.Parent().PatternKind() == (FillPattern3)1)
+    if (this.CurrentCell.Parent().PatternKind() == 0 || this.CurrentCell.Parent().PatternKind() == (FillPattern3)1)
     {
       this.DrawBorderRect(area);
       return;
@@ -275,7 +275,7 @@ internal class TableRenderer
   {
     if (this.TextMeasurer.Comments().PrintGridlines)
       this.DrawCellGrid(x, y);
-    ((PaintTarget)this.OutputGroup).Add(this.ContentGroup);
+    this.OutputGroup.Add(this.ContentGroup);
     this.DrawnKeys.Clear();
   }
 
@@ -415,18 +415,18 @@ internal class TableRenderer
 
   internal void FlushOutput()
   {
-    ((PaintTarget)this.OutputGroup).Add(this.BorderGroup);
+    this.OutputGroup.Add(this.BorderGroup);
   }
 
   internal void FlushHighlight()
   {
     if (this.HighlightGroup != null)
-      ((PaintTarget)this.OutputGroup).Add(this.HighlightGroup);
+      this.OutputGroup.Add(this.HighlightGroup);
   }
 
   internal void FlushFrame()
   {
-    ((PaintTarget)this.OutputGroup).Add(this.FrameGroup);
+    this.OutputGroup.Add(this.FrameGroup);
   }
 
   internal void BuildCells()
@@ -467,22 +467,22 @@ internal class TableRenderer
         if (parent != null && parent.Annotation2() != null && ((CurrentCell.Step() == 1 && CurrentCell.Span() == 1) || CurrentCell.IsCollapsed()))
         {
           CellBorders source = parent.Annotation2();
-          if ((int)source.ysb((BorderEdge)1).Style() != 0)
+          if (source.ysb((BorderEdge)1).Style() != 0)
           {
             borders.ysb((BorderEdge)1).Style(source.ysb((BorderEdge)1).Style());
             borders.ysb((BorderEdge)1).Color = source.ysb((BorderEdge)1).Color;
           }
-          if ((int)source.ysb((BorderEdge)4).Style() != 0)
+          if (source.ysb((BorderEdge)4).Style() != 0)
           {
             borders.ysb((BorderEdge)4).Style(source.ysb((BorderEdge)4).Style());
             borders.ysb((BorderEdge)4).Color = source.ysb((BorderEdge)4).Color;
           }
-          if ((int)source.ysb((BorderEdge)2).Style() != 0)
+          if (source.ysb((BorderEdge)2).Style() != 0)
           {
             borders.ysb((BorderEdge)2).Style(source.ysb((BorderEdge)2).Style());
             borders.ysb((BorderEdge)2).Color = source.ysb((BorderEdge)2).Color;
           }
-          if ((int)source.ysb((BorderEdge)8).Style() != 0)
+          if (source.ysb((BorderEdge)8).Style() != 0)
           {
             borders.ysb((BorderEdge)8).Style(source.ysb((BorderEdge)8).Style());
             borders.ysb((BorderEdge)8).Color = source.ysb((BorderEdge)8).Color;
@@ -496,14 +496,14 @@ internal class TableRenderer
             key = (row << 11) + (column << 1) + 1;
             if (!DrawnKeys.Contains(key))
               DrawnKeys[key] = 1;
-            borders.ysb((BorderEdge)1).Style((ImageLayer)0);
+            borders.ysb((BorderEdge)1).Style(0);
           }
           if (column != firstColumn + CurrentCell.Step() - 1 + hiddenColumns)
           {
             key = (row << 11) + (column + 1 << 1) + 1;
             if (!DrawnKeys.Contains(key))
               DrawnKeys[key] = 1;
-            borders.ysb((BorderEdge)2).Style((ImageLayer)0);
+            borders.ysb((BorderEdge)2).Style(0);
           }
         }
         if (CurrentCell.Span() > 1)
@@ -513,44 +513,44 @@ internal class TableRenderer
             key = (row << 11) + (column << 1);
             if (!DrawnKeys.Contains(key))
               DrawnKeys[key] = 1;
-            borders.ysb((BorderEdge)4).Style((ImageLayer)0);
+            borders.ysb((BorderEdge)4).Style(0);
           }
           if (row != CurrentCell.Row2() + CurrentCell.Span() - 1 + hiddenRows)
           {
             key = (row + 1 << 11) + (column << 1);
             if (!DrawnKeys.Contains(key))
               DrawnKeys[key] = 1;
-            borders.ysb((BorderEdge)8).Style((ImageLayer)0);
+            borders.ysb((BorderEdge)8).Style(0);
           }
         }
         if (CurrentCell.Parent() != null && CurrentCell.Parent().BackColor() != Color.Empty)
         {
           key = (row << 11) + (column << 1);
           bool exists = edgeStates.Contains(key);
-          if (!exists && (int)borders.ysb((BorderEdge)4).Style() == 0)
+          if (!exists && borders.ysb((BorderEdge)4).Style() == 0)
             edgeStates[key] = 1;
-          else if (exists && (int)borders.ysb((BorderEdge)4).Style() != 0)
+          else if (exists && borders.ysb((BorderEdge)4).Style() != 0)
             edgeStates[key] = 0;
 
           key = (row << 11) + (column << 1) + 1;
           exists = edgeStates.Contains(key);
-          if (!exists && (int)borders.ysb((BorderEdge)1).Style() == 0)
+          if (!exists && borders.ysb((BorderEdge)1).Style() == 0)
             edgeStates[key] = 1;
-          else if (exists && (int)borders.ysb((BorderEdge)1).Style() != 0)
+          else if (exists && borders.ysb((BorderEdge)1).Style() != 0)
             edgeStates[key] = 0;
 
           key = (row + 1 << 11) + (column << 1);
           exists = edgeStates.Contains(key);
-          if (!exists && (int)borders.ysb((BorderEdge)8).Style() == 0)
+          if (!exists && borders.ysb((BorderEdge)8).Style() == 0)
             edgeStates[key] = 1;
-          else if (exists && (int)borders.ysb((BorderEdge)8).Style() != 0)
+          else if (exists && borders.ysb((BorderEdge)8).Style() != 0)
             edgeStates[key] = 0;
 
           key = (row << 11) + (column + 1 << 1) + 1;
           exists = edgeStates.Contains(key);
-          if (!exists && (int)borders.ysb((BorderEdge)2).Style() == 0)
+          if (!exists && borders.ysb((BorderEdge)2).Style() == 0)
             edgeStates[key] = 1;
-          else if (exists && (int)borders.ysb((BorderEdge)2).Style() != 0)
+          else if (exists && borders.ysb((BorderEdge)2).Style() != 0)
             edgeStates[key] = 0;
         }
         ArrayList segments = CollectEdgeSegments(borders);
@@ -602,16 +602,16 @@ internal class TableRenderer
     if (BottomBorders == null || TopBorders == null)
       return result;
     int key = (row << 10) + column + 1;
-    if (BottomBorders.Contains(key) && (int)(ImageLayer)(BottomBorders[key] as ArrayList)[2] != 0)
+    if (BottomBorders.Contains(key) && (ImageLayer)(BottomBorders[key] as ArrayList)[2] != 0)
       right = true;
     key = (row << 10) + column;
-    if (BottomBorders.Contains(key) && (int)(ImageLayer)(BottomBorders[key] as ArrayList)[2] != 0)
+    if (BottomBorders.Contains(key) && (ImageLayer)(BottomBorders[key] as ArrayList)[2] != 0)
       left = true;
     key = (row + 1 << 10) + column;
-    if (TopBorders.Contains(key) && (int)(ImageLayer)(TopBorders[key] as ArrayList)[2] != 0)
+    if (TopBorders.Contains(key) && (ImageLayer)(TopBorders[key] as ArrayList)[2] != 0)
       bottom = true;
     key = (row << 10) + column;
-    if (TopBorders.Contains(key) && (int)(ImageLayer)(TopBorders[key] as ArrayList)[2] != 0)
+    if (TopBorders.Contains(key) && (ImageLayer)(TopBorders[key] as ArrayList)[2] != 0)
       top = true;
     if (side == 1 && top && !bottom && !left && !right)
       result = true;
@@ -663,7 +663,7 @@ internal class TableRenderer
               ArrayList other = TopBorders[nextKey] as ArrayList;
               if (other == null)
                 differs = true;
-              else if ((int)(ImageLayer)line[2] != 0 && ((ImageLayer)line[2] != (ImageLayer)other[2] || (float)line[0] != (float)other[0] || (Color)line[1] != (Color)other[1]))
+              else if ((ImageLayer)line[2] != 0 && ((ImageLayer)line[2] != (ImageLayer)other[2] || (float)line[0] != (float)other[0] || (Color)line[1] != (Color)other[1]))
                 differs = true;
             }
             if (differs)
@@ -747,7 +747,7 @@ internal class TableRenderer
             ArrayList other = BottomBorders[nextKey] as ArrayList;
             if (other == null)
               differs = true;
-            else if ((int)(ImageLayer)line[2] != 0 && ((ImageLayer)line[2] != (ImageLayer)other[2] || (float)line[0] != (float)other[0] || (Color)line[1] != (Color)other[1]))
+            else if ((ImageLayer)line[2] != 0 && ((ImageLayer)line[2] != (ImageLayer)other[2] || (float)line[0] != (float)other[0] || (Color)line[1] != (Color)other[1]))
               differs = true;
           }
           if (differs)
@@ -832,13 +832,13 @@ internal class TableRenderer
     Segments = new ArrayList(6);
     for (int i = 0; i < 6; i++)
       Segments.Add(null);
-    if ((int)borders.ysb((BorderEdge)4).Style() != 0)
+    if (borders.ysb((BorderEdge)4).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)4), 1);
-    if ((int)borders.ysb((BorderEdge)8).Style() != 0)
+    if (borders.ysb((BorderEdge)8).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)8), 3);
-    if ((int)borders.ysb((BorderEdge)1).Style() != 0)
+    if (borders.ysb((BorderEdge)1).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)1), 0);
-    if ((int)borders.ysb((BorderEdge)2).Style() != 0)
+    if (borders.ysb((BorderEdge)2).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)2), 2);
     return Segments;
   }
@@ -848,9 +848,9 @@ internal class TableRenderer
     Segments = new ArrayList(6);
     for (int i = 0; i < 6; i++)
       Segments.Add(null);
-    if ((int)borders.ysb((BorderEdge)32).Style() != 0)
+    if (borders.ysb((BorderEdge)32).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)32), 4);
-    if ((int)borders.ysb((BorderEdge)16).Style() != 0)
+    if (borders.ysb((BorderEdge)16).Style() != 0)
       AddSegment(borders.ysb((BorderEdge)16), 5);
     return Segments;
   }
@@ -983,7 +983,7 @@ internal class TableRenderer
       if (segment == null)
         return;
       segment.SetPen(pen);
-      ((PaintTarget)target).Add(segment);
+      target.Add(segment);
       return;
     }
 
@@ -1069,12 +1069,12 @@ internal class TableRenderer
     }
     firstLine.SetPen(pen);
     secondLine.SetPen(pen);
-    ((PaintTarget)target).Add(firstLine);
-    ((PaintTarget)target).Add(secondLine);
+    target.Add(firstLine);
+    target.Add(secondLine);
     DashedPen gapPen = new DashedPen(Color.White, lineWidth / 1.6f);
     gapPen.SetLineCap(LineCap.Flat, LineCap.Flat, DashCap.Flat);
     middleLine.SetPen(gapPen);
-    ((PaintTarget)target).Add(middleLine);
+    target.Add(middleLine);
   }
 
   private void DrawSegments(ArrayList segments, int row, int column, float x, float y, float width, float height)
@@ -1114,7 +1114,7 @@ internal class TableRenderer
     }
     switch (AnchorSide)
     {
-      case (ItemKind)0:
+      case 0:
         top = Y + Height - height - 1f;
         break;
       case (ItemKind)1:
@@ -1161,7 +1161,7 @@ internal class TableRenderer
   public void ApplyTransform()
   {
     float angle = 0f;
-    TransformGroup.SetTransform((TransformMatrix)null);
+    TransformGroup.SetTransform(null);
     if (RotationAngle < -float.Epsilon)
     {
       angle = -RotationAngle;
@@ -1214,7 +1214,7 @@ internal class TableRenderer
     }
     column = startColumn + 1;
     remaining = (textWidth - cellWidth) / 2f + 1f;
-    while (column <= TextMeasurer.ResolveWidth((short)0) && TextMeasurer.GetCellFlagged(row, column, false).FormatValue().Length == 0)
+    while (column <= TextMeasurer.ResolveWidth(0) && TextMeasurer.GetCellFlagged(row, column, false).FormatValue().Length == 0)
     {
       columnWidth = (float)(TextMeasurer.GetColumnWidthInches(column) * 72d * Scale[0]);
       if (remaining < columnWidth)
@@ -1239,20 +1239,20 @@ internal class TableRenderer
       style |= FontStyle.Italic;
     if (text.Token.IsStrikeout())
       style |= FontStyle.Strikeout;
-    if ((int)text.Token.UnderlineKind() != 0)
+    if (text.Token.UnderlineKind() != 0)
       style |= FontStyle.Underline;
     FontCache font = FontCache.GetCached(text.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(X, Y + Height - font.Descent2), text.Text, text.Token.IsSuperscript(), text.Token.IsSubscript());
     TransformGroup = new ShapeGroup();
-    ((PaintTarget)TransformGroup).Add(element);
+    TransformGroup.Add(element);
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).Add(TransformGroup);
+    group.Add(TransformGroup);
     group.SetClip(ClipPath.CreateClip(new RectangleF(X, Y, Width, Height)));
     if (!IsPrinting)
       group.SetClip(new ClipRegion(X, Y, Width, Height));
     else
       group.SetClip((ClipRegion)null);
-    ((PaintTarget)FrameGroup).Add(group);
+    FrameGroup.Add(group);
   }
 
   public void DrawPageContent()
@@ -1281,12 +1281,12 @@ internal class TableRenderer
     if (NeedsRedraw)
     {
       ChartLayoutItem label = new ChartLayoutItem(Bounds, Label);
-      ((PaintTarget)FrameGroup).Add(label);
+      FrameGroup.Add(label);
       NeedsRedraw = false;
     }
     ApplyTransform();
     ShapeGroup group = new ShapeGroup();
-    ((PaintTarget)group).Add(TransformGroup);
+    group.Add(TransformGroup);
     float leftOverflow = 0f;
     float rightOverflow = 0f;
     if (CurrentSide == (ItemKind)1 && !CurrentCell.IsCollapsed())
@@ -1297,7 +1297,7 @@ internal class TableRenderer
       group.SetClip((ClipRegion)null);
     else if (RotationAngle == 0f)
       group.SetClip(new ClipRegion(area));
-    ((PaintTarget)FrameGroup).Add(group);
+    FrameGroup.Add(group);
   }
 
   public SizeF MeasureText(string text, FontInfo2 font)
@@ -1313,7 +1313,7 @@ internal class TableRenderer
       style |= FontStyle.Italic;
     if (run.Token.IsStrikeout())
       style |= FontStyle.Strikeout;
-    if ((int)run.Token.UnderlineKind() != 0)
+    if (run.Token.UnderlineKind() != 0)
       style |= FontStyle.Underline;
     FontCache cached = FontCache.GetCached(run.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(cached.ToDescriptor(), Color.Black, new PointF(0f, 0f), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
@@ -1330,7 +1330,7 @@ internal class TableRenderer
       style |= FontStyle.Italic;
     if (run.Token.IsStrikeout())
       style |= FontStyle.Strikeout;
-    if ((int)run.Token.UnderlineKind() != 0)
+    if (run.Token.UnderlineKind() != 0)
       style |= FontStyle.Underline;
     FontCache cached = FontCache.GetCached(run.Token.FontName(), size, style);
     TextElement2 element = new TextElement2(cached.ToDescriptor(), Color.Black, new PointF(0f, 0f), run.Text, run.Token.IsSuperscript(), run.Token.IsSubscript());
@@ -1354,7 +1354,7 @@ internal class TableRenderer
 
   public void AddElement(ChartPageData element)
   {
-    ((PaintTarget)ImageGroup).Add(element);
+    ImageGroup.Add(element);
   }
 
   public void AddImage(Stream stream)
@@ -1363,7 +1363,7 @@ internal class TableRenderer
     RectangleF area = new RectangleF(X + OffsetX, Y + OffsetY, Width, Height);
     if (CurrentCell == null)
     {
-      ((PaintTarget)ImageGroup).Add(image);
+      ImageGroup.Add(image);
       return;
     }
     if (!IsPrinting)
@@ -1385,11 +1385,11 @@ internal class TableRenderer
     {
       ShapeGroup group = new ShapeGroup();
       ImageContent image = (ImageContent)imageTable.abek(i);
-      ((PaintTarget)group).Add(image);
+      group.Add(image);
       group.SetClip(image.GetBounds());
-      ((PaintTarget)ImageGroup).Add(group);
+      ImageGroup.Add(group);
     }
-    ((PaintTarget)OutputGroup).Add(ImageGroup);
+    OutputGroup.Add(ImageGroup);
     imageTable = new ByteTableReader();
   }
 
@@ -1424,7 +1424,7 @@ internal class TableRenderer
         continue;
       if (HighlightGroup == null)
         HighlightGroup = new ShapeGroup();
-      ((PaintTarget)HighlightGroup).Add(group);
+      HighlightGroup.Add(group);
       if (content.HasContent())
         continue;
       if (CurrentCell.Children() != null)
