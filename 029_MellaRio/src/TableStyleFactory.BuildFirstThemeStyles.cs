@@ -85,7 +85,7 @@ internal partial class TableStyleFactory
 		format.apam(4, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eð\u0002ÿK\fìň\u000e¹\t¹\u000e÷\u000e÷\u000f÷\u0016ÿ\u001a÷\u0017÷\n½\u000bÌ\u001b÷\u0019÷\u0010÷\u0005ÿ\u0018ÉU§", key), (ColorKind)4, 7, 0.5999938962981048);
 		format.apam(8, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eð\u0002ÿK\fìň\u000e¹\t¹\u000e÷\u000e÷\u000f÷\u0016ÿ\u001a÷\u0017÷\n½\u000bÌ\u001b÷\u0019÷\u0010÷\u0005ÿ\u0018ÉU§", key), (ColorKind)4, 7, 0.5999938962981048);
 		TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("S\rÙ\u0010é\u001b\u000fûK\f\ngÛ\u001c÷ãC®Û7fn\u0002Ç\u0015\u001b\n\u000f", key));
-		style.ldl((TableStyleElementType)0, 1, formats[12]);
+		style.ldl(0, 1, formats[12]);
 		style.ldl((TableStyleElementType)9, 1, formats[11]);
 		style.ldl((TableStyleElementType)29, 1, formats[10]);
 		style.ldl((TableStyleElementType)5, 1, formats[9]);
@@ -175,7 +175,7 @@ internal partial class TableStyleFactory
 		format.apam(0, (ColorKind)4, 1, 0.0);
 		format.apam(7, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eë\u0002ó\fÿ\r÷I³\u0015\u001d«aÄ\u000fÇ`\u0001y\u0002x\u0004P", key), (ColorKind)4, 4, 0.7999816888943144);
 		TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("^@£P\u001cï}ÇG?\t¢v¤Z\u001cÿb²ha°x-Bÿa", key));
-		style.ldl((TableStyleElementType)0, 1, formats[12]);
+		style.ldl(0, 1, formats[12]);
 		style.ldl((TableStyleElementType)9, 1, formats[11]);
 		style.ldl((TableStyleElementType)29, 1, formats[10]);
 		style.ldl((TableStyleElementType)5, 1, formats[9]);
@@ -276,7 +276,7 @@ internal partial class TableStyleFactory
 		format.apam(4, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eó\u0002\u007f\u0018¹\u000fÓ\u001c£¹O¼ßÀ\u001c£\u000e°", key), (ColorKind)4, 8, 0.5999938962981048);
 		format.apam(8, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eó\u0002\u007f\u0018¹\u000fÓ\u001c£¹O¼ßÀ\u001c£\u000e°", key), (ColorKind)4, 8, 0.5999938962981048);
 		TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("¢²¶uµÒ¤ôä²²¤J¢Ñ£è©õ¢¤²\u008cÇ¤Ê¬Ñ¢M¤", key));
-		style.ldl((TableStyleElementType)0, 1, formats[12]);
+		style.ldl(0, 1, formats[12]);
 		style.ldl((TableStyleElementType)9, 1, formats[11]);
 		style.ldl((TableStyleElementType)29, 1, formats[10]);
 		style.ldl((TableStyleElementType)5, 1, formats[9]);
@@ -377,7 +377,7 @@ internal partial class TableStyleFactory
 		format.apam(4, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eó\u0002\u007f\u0018¹\u000fÔ\u001c¥¶H¿º¦Ù\u001e\u0018\u001f\u0019\u0006#\u0016\u001f\u001a¤", key), (ColorKind)4, 9, 0.5999938962981048);
 		format.apam(8, MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("Ð\u000eð\u0001ÿ\u000eó\u0002\u007f\u0018¹\u000fÔ\u001c¥¶H¿º¦Ù\u001e\u0018\u001f\u0019\u0006#\u0016\u001f\u001a¤", key), (ColorKind)4, 9, 0.5999938962981048);
 		TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("£³×x¶Ó¥õå³³¥?£ÜÉ8ñ¦±¶²¼µù£\u007f¥", key));
-		style.ldl((TableStyleElementType)0, 1, formats[12]);
+		style.ldl(0, 1, formats[12]);
 		style.ldl((TableStyleElementType)9, 1, formats[11]);
 		style.ldl((TableStyleElementType)29, 1, formats[10]);
 		style.ldl((TableStyleElementType)5, 1, formats[9]);
