@@ -3,7 +3,7 @@ internal partial class TableStyleFactory
   internal static TableStyle CreateDefaultPalette(Workbook2 workbook)
   {
     int num = 17;
-    CellFormat7 format = (CellFormat7) null;
+    CellFormat7 format = null;
     CellFormat7[] formats = new CellFormat7[12];
     int index1 = 0;
     format = new CellFormat7(workbook);
@@ -84,7 +84,7 @@ internal partial class TableStyleFactory
     formats[index12] = format;
     format.apam(0, (ColorKind) 4, 1, 0.0);
     TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
-    style.ldl((TableStyleElementType) 0, 1, formats[11]);
+    style.ldl(0, 1, formats[11]);
     style.ldl((TableStyleElementType) 9, 1, formats[10]);
     style.ldl((TableStyleElementType) 29, 1, formats[9]);
     style.ldl((TableStyleElementType) 5, 1, formats[8]);
@@ -102,7 +102,7 @@ internal partial class TableStyleFactory
   internal static TableStyle CreateAlternatePalette(Workbook2 workbook)
   {
     int num = 9;
-    CellFormat7 format = (CellFormat7) null;
+    CellFormat7 format = null;
     CellFormat7[] formats = new CellFormat7[12];
     int index1 = 0;
     format = new CellFormat7(workbook);
@@ -183,7 +183,7 @@ internal partial class TableStyleFactory
     formats[index12] = format;
     format.apam(0, (ColorKind) 4, 1, 0.0);
     TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
-    style.ldl((TableStyleElementType) 0, 1, formats[11]);
+    style.ldl(0, 1, formats[11]);
     style.ldl((TableStyleElementType) 9, 1, formats[10]);
     style.ldl((TableStyleElementType) 29, 1, formats[9]);
     style.ldl((TableStyleElementType) 5, 1, formats[8]);
@@ -201,7 +201,7 @@ internal partial class TableStyleFactory
   internal static TableStyle CreateCompactPalette(Workbook2 workbook)
   {
     int num = 7;
-    CellFormat7 format = (CellFormat7) null;
+    CellFormat7 format = null;
     CellFormat7[] formats = new CellFormat7[12];
     int index1 = 0;
     format = new CellFormat7(workbook);
@@ -282,7 +282,7 @@ internal partial class TableStyleFactory
     formats[index12] = format;
     format.apam(0, (ColorKind) 4, 1, 0.0);
     TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
-    style.ldl((TableStyleElementType) 0, 1, formats[11]);
+    style.ldl(0, 1, formats[11]);
     style.ldl((TableStyleElementType) 9, 1, formats[10]);
     style.ldl((TableStyleElementType) 29, 1, formats[9]);
     style.ldl((TableStyleElementType) 5, 1, formats[8]);
@@ -300,7 +300,7 @@ internal partial class TableStyleFactory
   internal static TableStyle CreateWidePalette(Workbook2 workbook)
   {
     int num = 12;
-    CellFormat7 format = (CellFormat7) null;
+    CellFormat7 format = null;
     CellFormat7[] formats = new CellFormat7[12];
     int index1 = 0;
     format = new CellFormat7(workbook);
@@ -381,7 +381,7 @@ internal partial class TableStyleFactory
     formats[index12] = format;
     format.apam(0, (ColorKind) 4, 1, 0.0);
     TableStyle style = new TableStyle(workbook.fhi(), MellaRio.Core.Converter.Spreadsheet.ExcelStyle.CellsColor.b("", num));
-    style.ldl((TableStyleElementType) 0, 1, formats[11]);
+    style.ldl(0, 1, formats[11]);
     style.ldl((TableStyleElementType) 9, 1, formats[10]);
     style.ldl((TableStyleElementType) 29, 1, formats[9]);
     style.ldl((TableStyleElementType) 5, 1, formats[8]);
