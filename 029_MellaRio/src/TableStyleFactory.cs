@@ -22,7 +22,7 @@ internal partial class TableStyleFactory
         format.apam(7, "", (ColorKind) 2, Color.Black.ToArgb(), 0.0);
         
         TableStyle xlsStyle = new TableStyle(workbook.fhi(), "");
-        xlsStyle.ldl((TableStyleElementType) 0, 1, formats[0]);
+        xlsStyle.ldl(0, 1, formats[0]);
         xlsStyle.ldl((TableStyleElementType) 1, 1, formats[1]);
         xlsStyle.ldl((TableStyleElementType) 2, 1, formats[1]);
         xlsStyle.ldl((TableStyleElementType) 8, 1, formats[0]);
@@ -114,7 +114,7 @@ internal partial class TableStyleFactory
         format.apam(7, "", (ColorKind) 4, 0, -0.1499984740745262);
         
         TableStyle xlsStyle = new TableStyle(workbook.fhi(), "");
-        xlsStyle.ldl((TableStyleElementType) 0, 1, formats[9]);
+        xlsStyle.ldl(0, 1, formats[9]);
         xlsStyle.ldl((TableStyleElementType) 9, 1, formats[8]);
         xlsStyle.ldl((TableStyleElementType) 29, 1, formats[7]);
         xlsStyle.ldl((TableStyleElementType) 6, 1, formats[6]);
@@ -205,7 +205,7 @@ internal partial class TableStyleFactory
         format.apam(0, "", (ColorKind) 4, 1, 0.499984740745262);
         
         TableStyle xlsStyle = new TableStyle(workbook.fhi(), "");
-        xlsStyle.ldl((TableStyleElementType) 0, 1, formats[12]);
+        xlsStyle.ldl(0, 1, formats[12]);
         xlsStyle.ldl((TableStyleElementType) 9, 1, formats[11]);
         xlsStyle.ldl((TableStyleElementType) 29, 1, formats[10]);
         xlsStyle.ldl((TableStyleElementType) 6, 1, formats[9]);
@@ -299,7 +299,7 @@ internal partial class TableStyleFactory
         format.apam(0, "", (ColorKind) 4, 1, 0.499984740745262);
         
         TableStyle xlsStyle = new TableStyle(workbook.fhi(), "");
-        xlsStyle.ldl((TableStyleElementType) 0, 1, formats[12]);
+        xlsStyle.ldl(0, 1, formats[12]);
         xlsStyle.ldl((TableStyleElementType) 9, 1, formats[11]);
         xlsStyle.ldl((TableStyleElementType) 29, 1, formats[10]);
         xlsStyle.ldl((TableStyleElementType) 6, 1, formats[9]);
