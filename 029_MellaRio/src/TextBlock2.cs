@@ -72,7 +72,7 @@ internal partial class TextBlock2 : ViewNode
 	{
 		switch (value)
 		{
-		case (ItemKind)0:
+		case 0:
 		case (ItemKind)1:
 		case (ItemKind)3:
 		case (ItemKind)6:
@@ -300,7 +300,7 @@ internal partial class TextBlock2 : ViewNode
 		}
 		switch (format.Kind())
 		{
-		case (RowHeightMode)0:
+		case 0:
 			extent[0] = 2000;
 			extent[1] = 3500;
 			break;
@@ -324,7 +324,7 @@ internal partial class TextBlock2 : ViewNode
 
 	internal void CopyFrom(TextBlock2 source, PropertyBag properties)
 	{
-		CopyFrom((ViewNode)source);
+		CopyFrom(source);
 		SetTextLocked(source.GetTextLocked());
 		rotation = source.rotation;
 		leadingStyle = source.leadingStyle;
