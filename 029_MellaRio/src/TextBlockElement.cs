@@ -53,16 +53,16 @@ internal class TextBlockElement : PositionedElement
 		source.Text = source.Text.Replace('\r', ' ');
 		TextElement2 element = new TextElement2(font.ToDescriptor(), color, new PointF(location.X, location.Y - font.Descent2), source.Text, source.Owner.IsSuperscript(), source.Owner.IsSubscript());
 		element.Underline = (int)source.Owner.UnderlineKind();
-		((PaintTarget)context).Add(element);
+		context.Add(element);
 	}
 
 	private FontCache CreateFont(SplitSegment source)
 	{
-		float size = Math.Max(1f, (float)source.Owner.IntegerSize());
+		float size = Math.Max(1f, source.Owner.IntegerSize());
 		FontStyle style = (source.Owner.IsBold() ? FontStyle.Bold : FontStyle.Regular)
 			| (source.Owner.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
 			| (source.Owner.IsStrikeout() ? FontStyle.Strikeout : FontStyle.Regular)
-			| (((int)source.Owner.UnderlineKind() != 0) ? FontStyle.Underline : FontStyle.Regular);
+			| ((source.Owner.UnderlineKind() != 0) ? FontStyle.Underline : FontStyle.Regular);
 		return FontCache.GetCached(source.Owner.FontName(), size, style);
 	}
 }
