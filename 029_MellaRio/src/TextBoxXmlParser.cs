@@ -636,7 +636,7 @@ internal class TextBoxXmlParser
 		}
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("曻爽绿楽", 5)))
 		{
-			xlsFont.Size = (double)int.Parse(reader.Value) / 100.0;
+			xlsFont.Size = int.Parse(reader.Value) / 100.0;
 		}
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("朦朧柩枫榭栯昱Ҭ伮", 5)))
 		{
@@ -709,7 +709,7 @@ internal class TextBoxXmlParser
 		bool isEmptyElement = reader.IsEmptyElement;
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("㑼搾捀搂㱄爆戈", 14)))
 		{
-			int weight = (int)Math.Round((double)int.Parse(reader.Value) / 12700.0);
+			int weight = (int)Math.Round(int.Parse(reader.Value) / 12700.0);
 			lineFormat.Weight = weight;
 		}
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("㑼搾捀搂㱄搆㹈搊戌瑎㵐捒", 14)))
