@@ -217,7 +217,7 @@ internal partial class TextHelpers
                         charWidth = MeasureTextWidth(graphics, measureFont);
                     }
                     int rangeSize = fontSize > 1f ? (int)fontSize / 2 : 1;
-                    using (Font rangeFont = new Font(fontName, (float)rangeSize, style))
+                    using (Font rangeFont = new Font(fontName, rangeSize, style))
                     {
                         rangeWidth = MeasureRangeWidth(graphics, rangeFont);
                     }
@@ -430,7 +430,7 @@ internal partial class TextHelpers
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.UnderlineKind() != 0)
+            if (format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
@@ -465,7 +465,7 @@ internal partial class TextHelpers
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.UnderlineKind() != 0)
+            if (format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
@@ -475,11 +475,11 @@ internal partial class TextHelpers
         Font font;
         try
         {
-            font = new Font(fontName, (float)size, style, GraphicsUnit.Point);
+            font = new Font(fontName, size, style, GraphicsUnit.Point);
         }
         catch
         {
-            font = new Font(fontName, (float)size);
+            font = new Font(fontName, size);
         }
         return (int)(font.GetHeight(graphics) * 1.1 + 0.5) + 6;
     }
@@ -528,7 +528,7 @@ internal partial class TextHelpers
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)format.UnderlineKind() != 0)
+            if (format.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
@@ -538,17 +538,17 @@ internal partial class TextHelpers
         Font font;
         try
         {
-            font = new Font(fontName, (float)size, style, GraphicsUnit.Point);
+            font = new Font(fontName, size, style, GraphicsUnit.Point);
         }
         catch
         {
-            font = new Font(fontName, (float)size);
+            font = new Font(fontName, size);
         }
         if (angle == 90)
         {
             return (int)(font.GetHeight(graphics) * 1.1 + 0.5) + 6;
         }
-        SizeF measured = graphics.MeasureString(text, font, layoutSize, (StringFormat)null);
+        SizeF measured = graphics.MeasureString(text, font, layoutSize, null);
         if (angle == 0 || angle == 255)
         {
             if (measured.Width < 400f)
