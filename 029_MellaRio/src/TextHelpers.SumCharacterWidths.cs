@@ -24,7 +24,7 @@ internal partial class TextHelpers
             {
                 style |= FontStyle.Strikeout;
             }
-            if ((int)font.UnderlineKind() != 0)
+            if (font.UnderlineKind() != 0)
             {
                 style |= FontStyle.Underline;
             }
