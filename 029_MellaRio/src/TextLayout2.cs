@@ -64,7 +64,7 @@ internal class TextLayout2
 				if (segment.Text != null && segment.Text.Length > 0)
 				{
 					measurer = XlsWorkbookLoader.LoadSheetByName(segment.Token.FontName(), segment.Token.ToFontStyle(), false);
-					float size = ScaleValue((float)segment.Token.IntegerSize(), scales);
+					float size = ScaleValue(segment.Token.IntegerSize(), scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
 					{
@@ -93,7 +93,7 @@ internal class TextLayout2
 			else if (breakChar == int.MaxValue)
 			{
 				measurer = XlsWorkbookLoader.LoadSheetByName(last.Token.FontName(), last.Token.ToFontStyle(), false);
-				float size = ScaleValue((float)last.Token.IntegerSize(), scales);
+				float size = ScaleValue(last.Token.IntegerSize(), scales);
 				float ascent = measurer.GetAscent(size);
 				if (Ascent < ascent)
 				{
@@ -128,7 +128,7 @@ internal class TextLayout2
 				if (head.Text.Length != 0)
 				{
 					measurer = XlsWorkbookLoader.LoadSheetByName(head.Token.FontName(), head.Token.ToFontStyle(), false);
-					float size = ScaleValue((float)last.Token.IntegerSize(), scales);
+					float size = ScaleValue(last.Token.IntegerSize(), scales);
 					float ascent = measurer.GetAscent(size);
 					if (Ascent < ascent)
 					{
@@ -163,7 +163,7 @@ internal class TextLayout2
 				{
 					segment.Token.SetFontName(measurer.FontFileName);
 				}
-				float size = ScaleValue((float)segment.Token.IntegerSize(), scales);
+				float size = ScaleValue(segment.Token.IntegerSize(), scales);
 				float ascent = measurer.GetAscent(size);
 				if (Ascent < ascent)
 				{
@@ -244,7 +244,7 @@ internal class TextLayout2
 				current.Token = defaultFont;
 			}
 			TextMeasurer measurer = XlsWorkbookLoader.LoadSheetByName(current.Token.FontName(), current.Token.ToFontStyle(), false);
-			float descent = measurer.ScaledDescent((float)current.Token.IntegerSize());
+			float descent = measurer.ScaledDescent(current.Token.IntegerSize());
 			if (maxDescent < descent)
 			{
 				maxDescent = descent;
