@@ -100,7 +100,7 @@ internal class TextLayout4
             list = SplitSegments(str, list);
             for (int i = 0; i < list.Count; i++)
             {
-                float width = A_0.MeasureString(list[i], new System.Drawing.Font(A_2.Rules().FontName(), (float)A_2.Rules().IntegerSize(), System.Drawing.FontStyle.Regular)).Width;
+                float width = A_0.MeasureString(list[i], new System.Drawing.Font(A_2.Rules().FontName(), A_2.Rules().IntegerSize(), System.Drawing.FontStyle.Regular)).Width;
                 if (list[i] != "<br/>")
                 {
                     num += ((int)width / (A_4 + 4)) + 1;
@@ -141,7 +141,7 @@ internal class TextLayout4
             {
                 regular |= System.Drawing.FontStyle.Strikeout;
             }
-            if ((int)a.UnderlineKind() != 0)
+            if (a.UnderlineKind() != 0)
             {
                 regular |= System.Drawing.FontStyle.Underline;
             }
@@ -150,7 +150,7 @@ internal class TextLayout4
                 A_2 = UnescapeText(A_2);
             }
             int descentHeight;
-            System.Drawing.Font font = new System.Drawing.Font(a.FontName(), (float)num6, regular);
+            System.Drawing.Font font = new System.Drawing.Font(a.FontName(), num6, regular);
             try
             {
                 System.Drawing.CharacterRange[] ranges = new System.Drawing.CharacterRange[] { new System.Drawing.CharacterRange(0, A_2.Length) };
@@ -249,7 +249,7 @@ internal class TextLayout4
             {
 
                 if (font != null)
-                    ((IDisposable)font).Dispose();
+                    font.Dispose();
 
             }
 
@@ -272,7 +272,7 @@ internal class TextLayout4
                 }
             }
             int num2 = 0;
-            System.Drawing.Font font = new System.Drawing.Font(A_1.Rules().FontName(), (float)num);
+            System.Drawing.Font font = new System.Drawing.Font(A_1.Rules().FontName(), num);
             try
             {
                 System.Drawing.CharacterRange[] ranges = new System.Drawing.CharacterRange[] { new System.Drawing.CharacterRange(0, A_2.Length) };
@@ -295,7 +295,7 @@ internal class TextLayout4
             finally
             {
                 if (font != null)
-                    ((IDisposable)font).Dispose();
+                    font.Dispose();
             }
             return num2;
         }
@@ -324,7 +324,7 @@ internal class TextLayout4
             {
                 regular |= System.Drawing.FontStyle.Italic;
             }
-            if ((int)A_1.UnderlineKind() != 0)
+            if (A_1.UnderlineKind() != 0)
             {
                 regular |= System.Drawing.FontStyle.Underline;
             }
@@ -333,7 +333,7 @@ internal class TextLayout4
                 regular |= System.Drawing.FontStyle.Strikeout;
             }
             string text1 = A_1.FontName();
-            System.Drawing.Font font1 = new System.Drawing.Font(text1, (float)num5, regular);
+            System.Drawing.Font font1 = new System.Drawing.Font(text1, num5, regular);
             try
             {
 
@@ -356,7 +356,7 @@ internal class TextLayout4
             finally
             {
                 if (font1 != null)
-                    ((IDisposable)font1).Dispose();
+                    font1.Dispose();
             }
         }
 
@@ -372,7 +372,7 @@ internal class TextLayout4
             {
                 regular |= System.Drawing.FontStyle.Italic;
             }
-            if ((int)A_1.UnderlineKind() != 0)
+            if (A_1.UnderlineKind() != 0)
             {
                 regular |= System.Drawing.FontStyle.Underline;
             }
@@ -381,7 +381,7 @@ internal class TextLayout4
                 regular |= System.Drawing.FontStyle.Strikeout;
             }
             string text1 = A_1.FontName();
-            System.Drawing.Font font1 = new System.Drawing.Font(text1, (float)num6, regular);
+            System.Drawing.Font font1 = new System.Drawing.Font(text1, num6, regular);
             try
             {
                 float height = font1.GetHeight(A_0);
@@ -390,7 +390,7 @@ internal class TextLayout4
             finally
             {
                 if (font1 != null)
-                    ((IDisposable)font1).Dispose();
+                    font1.Dispose();
             }
         }
 
@@ -626,7 +626,7 @@ internal class TextLayout4
                         }
                         if (format.Rotation() != 0)
                         {
-                            cellHeight = MeasureTextHeight(A_0, format, str, (float)num1, lastIndex, cell.ValueKind() == ValueKind8.String);
+                            cellHeight = MeasureTextHeight(A_0, format, str, num1, lastIndex, cell.ValueKind() == ValueKind8.String);
                         }
                         else
                         {
