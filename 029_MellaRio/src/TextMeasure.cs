@@ -295,8 +295,8 @@ internal struct TextMeasure
         for (int index = 0; index < text_splited.Length; ++index)
         {
             size = TextMeasure.MeasureTextSize(_page, text_splited[index], font);
-            if ((double)size.Width > (double)num)
-                num = (float)size.Width;
+            if (size.Width > (double)num)
+                num = size.Width;
 
         }
         return num;
