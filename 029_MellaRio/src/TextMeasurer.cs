@@ -111,7 +111,7 @@ internal partial class TextMeasurer
 	/// <param name="pointSize">The desired point size in points.</param>
 	public float ScaledBaseline(float pointSize)
 	{			
-		return this.ToUnits((float)Baseline,pointSize);
+		return this.ToUnits(Baseline,pointSize);
 	}
 	public int Leading
 	{
@@ -121,7 +121,7 @@ internal partial class TextMeasurer
 	/// <param name="pointSize">The desired point size in points.</param>
 	public float ScaledDescent(float pointSize)
 	{			
-		return this.ToUnits((float)Descent,pointSize);
+		return this.ToUnits(Descent,pointSize);
 	}
 
 	public int Spacing
@@ -249,7 +249,7 @@ internal partial class TextMeasurer
 			GlyphInfo metric = this.RenderGlyph(-emHeight,ch,(int)pointSize);
 			w += metric.audj;
 		}
-		return (float)w/1.3333f;
+		return w/1.3333f;
 	}
 	public int MeasureTextPixels(string text, float pointSize)
 	{
@@ -268,7 +268,7 @@ internal partial class TextMeasurer
 	}
 	public float TextWidthUnits(string text, float pointSize)
 	{						
-		return this.ToUnits((float)this.TextUnits(text),pointSize);
+		return this.ToUnits(this.TextUnits(text),pointSize);
 	}
 	public float ToUnits(float width, float pointSize)
 	{
@@ -588,7 +588,7 @@ internal partial class TextMeasurer
 			EndianReader reader = new EndianReader(zippedSubset);
 
 			reader.BaseStream().Position = 
-				(long)(Layout.Revision);
+				(Layout.Revision);
 
 			if(IsLoaded)
 			{
@@ -610,7 +610,7 @@ internal partial class TextMeasurer
 			int chInt = this.GlyphIndex(uniChar);
 			if(chInt<0 || chInt+1>=glyphOffsets.Length)
 				return new TextRunBounds();
-			reader.BaseStream().Position = (long)(Preview.Revision+glyphOffsets[chInt]);
+			reader.BaseStream().Position = (Preview.Revision+glyphOffsets[chInt]);
 
 			// number of bytes in glyph
 			int wChar2 = glyphOffsets[chInt+1]-glyphOffsets[chInt];
