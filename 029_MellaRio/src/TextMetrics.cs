@@ -120,7 +120,7 @@ internal class TextMetrics
 
 	public float ScaleCellSize(float size)
 	{
-		return ConvertUnits((float)CellSize(), size);
+		return ConvertUnits(CellSize(), size);
 	}
 
 	public int OriginX()
@@ -131,7 +131,7 @@ internal class TextMetrics
 
 	public float ScaleDescent(float size)
 	{
-		return ConvertUnits((float)Descent(), size);
+		return ConvertUnits(Descent(), size);
 	}
 
 	public int ClipLeft()
@@ -208,7 +208,7 @@ internal class TextMetrics
 
 	public int GetGlyphIndex(char ch)
 	{
-		return glyphMapper.FindItem((int)ch).FirstColumn();
+		return glyphMapper.FindItem(ch).FirstColumn();
 	}
 
 	public int MeasureStringWidth(string text)
@@ -216,7 +216,7 @@ internal class TextMetrics
 		int width = 0;
 		for (int i = 0; i < text.Length; i++)
 		{
-			Region2 margins = glyphMapper.FindItem((int)text[i]);
+			Region2 margins = glyphMapper.FindItem(text[i]);
 			width += margins.LastRow();
 		}
 		return width;
@@ -224,7 +224,7 @@ internal class TextMetrics
 
 	public float GetCharWidth(char ch, float size)
 	{
-		Region2 margins = glyphMapper.FindItem((int)ch);
+		Region2 margins = glyphMapper.FindItem(ch);
 		return (float)margins.LastRow() * size / (float)EmSize * 1.3334f;
 	}
 
@@ -268,12 +268,12 @@ internal class TextMetrics
 
 	public float ScaleStringWidth(string text, float size)
 	{
-		return ConvertUnits((float)MeasureStringWidth(text), size);
+		return ConvertUnits(MeasureStringWidth(text), size);
 	}
 
 	public float ConvertUnits(float value, float size)
 	{
-		float unitsPerPoint = (float)EmSize / size;
+		float unitsPerPoint = EmSize / size;
 		return value / unitsPerPoint;
 	}
 
@@ -369,7 +369,7 @@ internal class TextMetrics
 		}
 		else
 		{
-			Region2 margins = GlyphMapper().FindItem((int)ch);
+			Region2 margins = GlyphMapper().FindItem(ch);
 			int width = margins.LastRow();
 			width = FixedPointMath.FixedMultiply(width, result.audd);
 			width = FixedPointMath.RoundTo64(width);
@@ -575,7 +575,7 @@ internal class TextMetrics
 		try
 		{
 			BinaryStreamReader2 reader = new BinaryStreamReader2(stream);
-			reader.Source().Position = (long)CmapTable().Revision;
+			reader.Source().Position = CmapTable().Revision;
 			if (!isVertical)
 			{
 				int count = CmapTable().Length / 2;
@@ -595,7 +595,7 @@ internal class TextMetrics
 				}
 			}
 			int glyphIndex = GetGlyphIndex(ch);
-			reader.Source().Position = (long)(KernTable().Revision + glyphOffsets[glyphIndex]);
+			reader.Source().Position = (KernTable().Revision + glyphOffsets[glyphIndex]);
 			int remaining = glyphOffsets[glyphIndex + 1] - glyphOffsets[glyphIndex];
 			short contourCount = reader.ReadShort();
 			if (remaining <= 0)
@@ -656,7 +656,7 @@ internal class TextMetrics
 			endPoints[i] = reader.ReadUShort();
 		}
 		ushort instructionLength = reader.ReadUShort();
-		byte[] instructions = new byte[(int)instructionLength];
+		byte[] instructions = new byte[instructionLength];
 		for (int k = 0; k < instructionLength; k++)
 		{
 			instructions[k] = reader.ReadByte();
