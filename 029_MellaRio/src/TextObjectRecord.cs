@@ -25,14 +25,14 @@ internal class TextObjectRecord : RawDataRecord
 
     public CommentHAlignType HorizontalAlignment
     {
-        get { return (CommentHAlignType)(BiffRecordRaw.GetBits(options, (ushort)0x000E) >> 1); }
-        set { BiffRecordRaw.SetBits(ref options, (ushort)0x000E, (ushort)((ushort)value << 1)); }
+        get { return (CommentHAlignType)(BiffRecordRaw.GetBits(options, 0x000E) >> 1); }
+        set { BiffRecordRaw.SetBits(ref options, 0x000E, (ushort)((ushort)value << 1)); }
     }
 
     public CommentVAlignType VerticalAlignment
     {
-        get { return (CommentVAlignType)(BiffRecordRaw.GetBits(options, (ushort)0x0070) >> 4); }
-        set { BiffRecordRaw.SetBits(ref options, (ushort)0x0070, (ushort)((ushort)value << 4)); }
+        get { return (CommentVAlignType)(BiffRecordRaw.GetBits(options, 0x0070) >> 4); }
+        set { BiffRecordRaw.SetBits(ref options, 0x0070, (ushort)((ushort)value << 4)); }
     }
 
     public bool IsLocked
