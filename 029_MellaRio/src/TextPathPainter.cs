@@ -50,7 +50,7 @@ internal class TextPathPainter : TextEffectBase {
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)emSize, origin, format);
+        path.AddString(text, family, (int)style, emSize, origin, format);
         PaintPath(canvas, path);
         path.Dispose();
         return true;
@@ -59,7 +59,7 @@ internal class TextPathPainter : TextEffectBase {
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)emSize, layout, format);
+        path.AddString(text, family, (int)style, emSize, layout, format);
         PaintPath(canvas, path);
         path.Dispose();
         return true;
@@ -68,7 +68,7 @@ internal class TextPathPainter : TextEffectBase {
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float x, ref float y)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)emSize, origin, format);
+        path.AddString(text, family, (int)style, emSize, origin, format);
         // x and y start at the origin. When measuring fails the method returns false, and they may
         // already hold changed values.
         x = origin.X;
@@ -81,7 +81,7 @@ internal class TextPathPainter : TextEffectBase {
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily family, System.Drawing.FontStyle style, int emSize, string text, System.Drawing.Rectangle layout, System.Drawing.StringFormat format, ref float x, ref float y)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, family, (int)style, (float)emSize, layout, format);
+        path.AddString(text, family, (int)style, emSize, layout, format);
         x = layout.Width;
         y = layout.Height;
         bool measured = ApplyOutlineOffset(canvas, path, ref x, ref y);
@@ -96,7 +96,7 @@ internal class TextPathPainter : TextEffectBase {
         // draws no outline.
         for (int width = 1; width <= OutlineWidth; width++)
         {
-            System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, (float)width);
+            System.Drawing.Pen pen = new System.Drawing.Pen(OutlineColor, width);
             // Round joins stop sharp glyph corners from spiking outward on the wider strokes.
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
@@ -123,7 +123,7 @@ internal class TextPathPainter : TextEffectBase {
         if (UseSolidColor)
         {
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(FillColor);
-            canvas.FillPath((System.Drawing.Brush)brush, path);
+            canvas.FillPath(brush, path);
             brush.Dispose();
         }
         else
@@ -144,7 +144,7 @@ internal class TextPathPainter : TextEffectBase {
         }
         float offsetX = 0f;
         float offsetY = 0f;
-        if (!TextPathMetrics.ConvertToPixels(canvas, (float)OutlineWidth, 0f, ref offsetX, ref offsetY))
+        if (!TextPathMetrics.ConvertToPixels(canvas, OutlineWidth, 0f, ref offsetX, ref offsetY))
         {
             return false;
         }
