@@ -105,7 +105,7 @@ internal class TextPathRenderer : TextEffectBase
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), origin, format);
+        path.AddString(text, fontFamily, ((int)(fontStyle)), ((fontSize)), origin, format);
         // Shear, Scale and Translate prepend by default, so points are translated first, then
         // scaled, then sheared. With the colour style, (0,0) goes to (130,88), then (130,44), then
         // x = 130 - 1.5*44 = 64, giving (64,44).
@@ -132,7 +132,7 @@ internal class TextPathRenderer : TextEffectBase
         // outline. Round joins keep the thicker strokes from spiking at sharp corners.
         for (int width = 1; width <= this.outlineWidth; width++)
         {
-            System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((float)(width)));
+            System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((width)));
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
             pen.Dispose();
@@ -160,10 +160,10 @@ internal class TextPathRenderer : TextEffectBase
     public override bool DrawText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Rectangle bounds, System.Drawing.StringFormat format)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), bounds, format);
+        path.AddString(text, fontFamily, ((int)(fontStyle)), ((fontSize)), bounds, format);
         for (int width = 1; width <= this.outlineWidth; width++)
         {
-            System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((float)(width)));
+            System.Drawing.Pen pen = new System.Drawing.Pen(this.outlineColor, ((width)));
             pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             canvas.DrawPath(pen, path);
             pen.Dispose();
@@ -189,7 +189,7 @@ internal class TextPathRenderer : TextEffectBase
     public override bool MeasureText(Canvas canvas, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle fontStyle, int fontSize, string text, System.Drawing.Point origin, System.Drawing.StringFormat format, ref float width, ref float height)
     {
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), origin, format);
+        path.AddString(text, fontFamily, ((int)(fontStyle)), ((fontSize)), origin, format);
         // The origin is passed in so MeasurePathOrigin can subtract it from the path extent.
         width = origin.X;
         height = origin.Y;
@@ -203,7 +203,7 @@ internal class TextPathRenderer : TextEffectBase
         float outlineY = 0.0f;
         // The outline width is converted as an x distance and added to both sizes; outlineY is not
         // used.
-        succeeded = TextPathMetrics.ConvertToPixels(canvas, ((float)(this.outlineWidth)), 0.0f, ref outlineX, ref outlineY);
+        succeeded = TextPathMetrics.ConvertToPixels(canvas, ((this.outlineWidth)), 0.0f, ref outlineX, ref outlineY);
         if (!succeeded)
         {
             return false;
@@ -218,9 +218,9 @@ internal class TextPathRenderer : TextEffectBase
         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
         // The rectangle size goes in as x and y and is subtracted from the measured extent before
         // conversion.
-        path.AddString(text, fontFamily, ((int)(fontStyle)), ((float)(fontSize)), bounds, format);
-        width = ((float)(bounds.Width));
-        height = ((float)(bounds.Height));
+        path.AddString(text, fontFamily, ((int)(fontStyle)), ((fontSize)), bounds, format);
+        width = ((bounds.Width));
+        height = ((bounds.Height));
         bool succeeded = TextPathMetrics.MeasurePathOrigin(canvas, path, ref width, ref height);
         path.Dispose();
         if (!succeeded)
@@ -229,7 +229,7 @@ internal class TextPathRenderer : TextEffectBase
         }
         float outlineX = 0.0f;
         float outlineY = 0.0f;
-        succeeded = TextPathMetrics.ConvertToPixels(canvas, ((float)(this.outlineWidth)), 0.0f, ref outlineX, ref outlineY);
+        succeeded = TextPathMetrics.ConvertToPixels(canvas, ((this.outlineWidth)), 0.0f, ref outlineX, ref outlineY);
         if (!succeeded)
         {
             return false;
