@@ -60,8 +60,8 @@ internal class TextRunRenderer : DrawableElement
   private FontCache GetFont
   (Segment2 run)
   {
-    float size = (float)System.Math.Max(1, run.Token.IntegerSize());
-    System.Drawing.FontStyle style = (((run.Token.IsBold() ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular) | (run.Token.IsItalic() ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular)) | (run.Token.IsStrikeout() ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular)) | ((int)run.Token.UnderlineKind() != 0 ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
+    float size = System.Math.Max(1, run.Token.IntegerSize());
+    System.Drawing.FontStyle style = (((run.Token.IsBold() ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular) | (run.Token.IsItalic() ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular)) | (run.Token.IsStrikeout() ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular)) | (run.Token.UnderlineKind() != 0 ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
 
     return FontCache.GetCached(run.Token.FontName(), size, style);
   }
