@@ -191,7 +191,7 @@ internal partial class TextStyle : IDisplayItem
 	public void Dispose()
 	{
 		ReleaseManaged(true);
-		System.GC.SuppressFinalize((object)this);
+		System.GC.SuppressFinalize(this);
 	}
 
 	protected virtual void ReleaseManaged(bool disposing)
