@@ -37,7 +37,7 @@ internal class TextWidthMeasurer : AutoFitBase
 				}
 				else
 				{
-					this.availableWidth = (double)this.cell.Context().GetColumnWidthChars(this.cell.Column());
+					this.availableWidth = this.cell.Context().GetColumnWidthChars(this.cell.Column());
 				}
 			}
 			return this.availableWidth;
