@@ -302,7 +302,7 @@ internal class TextureSettings
 		{
 			// Width matches bounds and height keeps the aspect ratio: a 100x50 picture in 300 wide
 			// bounds gives 300x150.
-			Bitmap bitmap = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / (float)image.Width));
+			Bitmap bitmap = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width));
 			Graphics graphics = Graphics.FromImage(bitmap);
 			RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
@@ -314,7 +314,7 @@ internal class TextureSettings
 			int num2 = (int)bounds.Height % bitmap.Height;
 			TextureBrush textureBrush = new TextureBrush(bitmap);
 			Matrix matrix = new Matrix();
-			matrix.Translate(bounds.X, bounds.Y - (float)(bitmap.Height - num2));
+			matrix.Translate(bounds.X, bounds.Y - (bitmap.Height - num2));
 			textureBrush.Transform = matrix;
 			matrix.Dispose();
 			bitmap.Dispose();
@@ -322,7 +322,7 @@ internal class TextureSettings
 		}
 		// Same as the width fit but the height is divided by scale: scale 2 halves the tile
 		// height.
-		Bitmap bitmap2 = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / (float)image.Width / this.scale));
+		Bitmap bitmap2 = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / this.scale));
 		Graphics graphics2 = Graphics.FromImage(bitmap2);
 		RectangleF destRect2 = new RectangleF(0f, 0f, (float)bitmap2.Width, (float)bitmap2.Height);
 		RectangleF srcRect2 = new RectangleF(0f, 0f, (float)image.Width, (float)image.Height);
@@ -331,7 +331,7 @@ internal class TextureSettings
 		int num3 = (int)bounds.Height % bitmap2.Height;
 		TextureBrush textureBrush2 = new TextureBrush(bitmap2);
 		Matrix matrix2 = new Matrix();
-		matrix2.Translate(bounds.X, bounds.Y - (float)(bitmap2.Height - num3));
+		matrix2.Translate(bounds.X, bounds.Y - (bitmap2.Height - num3));
 		textureBrush2.Transform = matrix2;
 		matrix2.Dispose();
 		bitmap2.Dispose();
