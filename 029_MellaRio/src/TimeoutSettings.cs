@@ -30,7 +30,7 @@ internal class TimeoutSettings
 	}
 	public double TimeoutSeconds()
 	{
-		return (float)timeoutMilliseconds / 1000f;
+		return timeoutMilliseconds / 1000f;
 	}
 	public void SetTimeoutSeconds(double seconds)
 	{
@@ -38,7 +38,7 @@ internal class TimeoutSettings
 	}
 	public double IntervalMinutes()
 	{
-		return (float)intervalMilliseconds / 60000f;
+		return intervalMilliseconds / 60000f;
 	}
 	public void SetIntervalMinutes(double minutes)
 	{
