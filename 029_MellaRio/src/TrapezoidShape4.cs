@@ -93,7 +93,7 @@ internal class TrapezoidShape4 : ShapeRenderer4
 			textBounds.X += fontScale + quarterWidth;
 			textBounds.Width -= fontScale + quarterWidth;
 		}
-		else if (Shape.getStartCap() == (ShapeStyleKind)0 || Shape.getStartCap() == (ShapeStyleKind)8)
+		else if (Shape.getStartCap() == 0 || Shape.getStartCap() == (ShapeStyleKind)8)
 		{
 			textBounds.Width -= fontScale + quarterWidth;
 		}
