@@ -144,7 +144,7 @@ internal class TrendChartRenderer : IDisposable
                 this.canvas.RotateTransform(180f);
                 this.canvas.TranslateTransform(0f, 0f);
                 this.canvas.ScaleTransform(-1f, 1f);
-                this.canvas.TranslateTransform(0f, (float) (-this.totalHeight));
+                this.canvas.TranslateTransform(0f, (-this.totalHeight));
                 baseline = Math.Abs((float) ((this.plotHeight * this.values[this.values.Length - 1]) / this.range)) + 4f;
                 break;
         }
@@ -273,7 +273,7 @@ internal class TrendChartRenderer : IDisposable
         if (this.settings.GetHasLine() && this.mode == CalcMode3.Decreasing)
         {
             Pen linePen = new Pen(Color.FromArgb(0xff, this.settings.GetLineColor().Color), 0.5f);
-            this.canvas.DrawLine(linePen, 0f, baseline, (float) this.totalWidth, baseline);
+            this.canvas.DrawLine(linePen, 0f, baseline, this.totalWidth, baseline);
             linePen.Dispose();
         }
         this.settings.GetHasShadow();
