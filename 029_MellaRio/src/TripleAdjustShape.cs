@@ -32,10 +32,10 @@ internal class TripleAdjustShape : ShapeRenderer4
         int d = (int) Shape.getHeight();
         RectangleF e =
             new RectangleF(
-                (float) a,
-                (float) b,
-                (float) c,
-                (float) d);
+                a,
+                b,
+                c,
+                d);
         SmoothingMode smoothingMode = Canvas.SmoothingMode();
         Canvas.SetSmoothingMode(
             SmoothingMode.AntiAlias);
