@@ -15,7 +15,7 @@ internal class Triplet
 
 	public bool Equals(Triplet other)
 	{
-		if ((object)other == this)
+		if (other == this)
 		{
 			return true;
 		}
