@@ -2,7 +2,7 @@ internal class TripletPacket : PacketBase
 {
     internal TripletPacket(ushort A_0, ushort A_1, ushort A_2)
     {
-        base.Tag((short)513);
+        base.Tag(513);
         base.Size(6);
         this.first = A_0;
         this.second = A_1;
