@@ -4,7 +4,7 @@ internal class TypedContextWrapper : PivotCacheFieldCollection
 	/// The factory is cast to IApplicationContext; a factory lacking that interface throws
 	/// InvalidCastException here.
 	/// </summary>
-	internal TypedContextWrapper(ExcelObjectFactory factory, object source) : base((IApplicationContext)factory, source)
+	internal TypedContextWrapper(ExcelObjectFactory factory, object source) : base(factory, source)
 	{
 	}
 }
