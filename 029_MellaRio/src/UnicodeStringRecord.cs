@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 
 internal class UnicodeStringRecord : PacketBase {
 	internal UnicodeStringRecord(Session session, string text) {
-		Tag((short)4109);
+		Tag(4109);
 		kind = session;
 		if (text == null) {
 			Size(4);
@@ -23,7 +23,7 @@ internal class UnicodeStringRecord : PacketBase {
 				}
 				byte[] bytes = System.Text.Encoding.Unicode.GetBytes(text);
 				Size((short)(4 + bytes.Length));
-				data = new byte[(int)Size()];
+				data = new byte[Size()];
 				data[2] = (byte)text.Length;
 				data[3] = 1;
 				System.Array.Copy((System.Array)bytes, 0, (System.Array)data, 4, bytes.Length);
