@@ -231,7 +231,7 @@ internal partial class UnitConverter
 	/// </summary>
 	public static int ScaleByTwoPointFour(int value)
 	{
-		return (int)((double)value * 240.0 / 100.0);
+		return (int)(value * 240.0 / 100.0);
 	}
 
 	public static double PointsToPicas(double points)
@@ -246,7 +246,7 @@ internal partial class UnitConverter
 
 	public static double HalvesToUnits(int value)
 	{
-		return (double)value / 2.0;
+		return value / 2.0;
 	}
 
 	public static int UnitsToEighths(double value)
@@ -256,12 +256,12 @@ internal partial class UnitConverter
 
 	public static double EighthsToUnits(int value)
 	{
-		return (double)value / 8.0;
+		return value / 8.0;
 	}
 
 	public static int ScaleByTwoAndHalf(int value)
 	{
-		return (int)((double)value * 2.5);
+		return (int)(value * 2.5);
 	}
 
 	public static int PointsToTwips(double points)
@@ -271,7 +271,7 @@ internal partial class UnitConverter
 
 	public static double TwipsToPoints(int twips)
 	{
-		return (double)twips / 20.0;
+		return twips / 20.0;
 	}
 
 	public static double TwipsToPointsExact(double twips)
@@ -281,12 +281,12 @@ internal partial class UnitConverter
 
 	public static double TwipsToMillimeters(int twips)
 	{
-		return (double)twips / 56.692913385826778;
+		return twips / 56.692913385826778;
 	}
 
 	public static double ScaledUnitsToInches(int value)
 	{
-		return (double)value / 240.0;
+		return value / 240.0;
 	}
 
 	public static int TwipsToDeviceUnits(int twips)
@@ -310,7 +310,7 @@ internal partial class UnitConverter
 
 	public static int TwipsToEmu(int twips)
 	{
-		return (int)((double)twips * 635.0);
+		return (int)(twips * 635.0);
 	}
 
 	public static int PointsToEmu(double points)
@@ -320,17 +320,17 @@ internal partial class UnitConverter
 
 	public static double EmuToPoints(int emu)
 	{
-		return (double)emu / 12700.0;
+		return emu / 12700.0;
 	}
 
 	public static double EmuToInches(int emu)
 	{
-		return (double)emu / 914400.0;
+		return emu / 914400.0;
 	}
 
 	public static float EmuToDeviceUnitsFloat(int emu)
 	{
-		return (float)PointsToDeviceUnits((double)emu / 12700.0);
+		return (float)PointsToDeviceUnits(emu / 12700.0);
 	}
 
 	/// <summary>
@@ -338,7 +338,7 @@ internal partial class UnitConverter
 	/// </summary>
 	public static double AngleUnitsToDegrees(int value)
 	{
-		return (double)value / 36000.000000000007;
+		return value / 36000.000000000007;
 	}
 
 	public static float ScaleByMilliPointsPerInch(float value, float unitsPerInch)
@@ -390,7 +390,7 @@ internal partial class UnitConverter
 
 	public static float ThousandthsToUnits(int value)
 	{
-		return (float)value / 1000f;
+		return value / 1000f;
 	}
 
 	public static int UnitsToFiftieths(float value)
@@ -400,7 +400,7 @@ internal partial class UnitConverter
 
 	public static float FiftiethsToUnits(int value)
 	{
-		return (float)value / 50f;
+		return value / 50f;
 	}
 
 	public static int UnitsToFiveHundredths(float value)
@@ -410,7 +410,7 @@ internal partial class UnitConverter
 
 	public static float FiveHundredthsToUnits(int value)
 	{
-		return (float)value / 500f;
+		return value / 500f;
 	}
 
 	/// <summary>
@@ -447,7 +447,7 @@ internal partial class UnitConverter
 	/// </summary>
 	public static float MilliPicasToUnits(int value)
 	{
-		return (float)value / 1000f / 12f;
+		return value / 1000f / 12f;
 	}
 
 	/// <summary>
@@ -464,7 +464,7 @@ internal partial class UnitConverter
 	/// </summary>
 	public static double FixedToDouble(int value)
 	{
-		return (double)value / 65536.0;
+		return value / 65536.0;
 	}
 
 	/// <summary>
