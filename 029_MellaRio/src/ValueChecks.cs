@@ -68,12 +68,12 @@ internal class ValueChecks
             case ValueKind8.Boolean:
                 System.Collections.ArrayList target = values;
                 double flag = cell.ToBoolean() ? 1d : 0d;
-                target.Add((object)flag);
+                target.Add(flag);
                 count = count + 1;
                 return true;
             case ValueKind8.Number:
             case ValueKind8.DateTime:
-                values.Add((object)cell.ToDouble());
+                values.Add(cell.ToDouble());
                 count = count + 1;
                 return true;
             case ValueKind8.Error:
@@ -148,7 +148,7 @@ internal class ValueChecks
                 }
                 else if (item is int)
                 {
-                    values.Add((object)(double)(int)item);
+                    values.Add((double)(int)item);
                     valueCount = valueCount + 1;
                 }
                 else if (item is double)
@@ -158,7 +158,7 @@ internal class ValueChecks
                 }
                 else if (item is System.DateTime)
                 {
-                    values.Add((object)FormatDetector.ToSerialDate((System.DateTime)item, false));
+                    values.Add(FormatDetector.ToSerialDate((System.DateTime)item, false));
                     valueCount = valueCount + 1;
                 }
                 else
@@ -192,7 +192,7 @@ internal class ValueChecks
             }
             else if (value is int)
             {
-                values.Add((object)(double)(int)value);
+                values.Add((double)(int)value);
                 valueCount = valueCount + 1;
             }
             else if (value is double)
@@ -202,7 +202,7 @@ internal class ValueChecks
             }
             else if (value is System.DateTime)
             {
-                values.Add((object)FormatDetector.ToSerialDate((System.DateTime)value, false));
+                values.Add(FormatDetector.ToSerialDate((System.DateTime)value, false));
                 valueCount = valueCount + 1;
             }
             else
