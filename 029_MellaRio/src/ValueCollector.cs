@@ -64,7 +64,7 @@ internal class ValueCollector
                 break;
             // Int32 is widened to double so that integers and doubles sort together in one list.
             case TypeCode.Int32:
-                Add((double)(int)value, index);
+                Add((int)value, index);
                 break;
             case TypeCode.Double:
                 Add((double)value, index);
