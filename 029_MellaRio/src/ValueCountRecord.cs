@@ -4,7 +4,7 @@ internal class ValueCountRecord : PacketBase
 {
 	internal ValueCountRecord(ArrayTable A_0)
 	{
-		Tag((short)290);
+		Tag(290);
 		Size(12);
 		data = new byte[12];
 		double val = DateConverter.asia(A_0.LastRefresh, false);
