@@ -4,7 +4,7 @@ internal partial class ValuePacket : PacketBase
 {
     public ValuePacket(int A_0)
     {
-        Tag((short)4157);
+        Tag(4157);
         Size(2);
         data = new byte[2];
         // Only the low 16 bits of A_0 are stored.
