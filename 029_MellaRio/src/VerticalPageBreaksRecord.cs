@@ -32,7 +32,7 @@ internal class VerticalPageBreaksRecord : MellaRio.Core.Parser.Biff_Records.Biff
     public override void ParseStructure(MellaRio.Core.Parser.Biff_Records.DataProvider A_0, int A_1, int A_2, MellaRio.ExcelVersion A_3) {
         breakCount = A_0.ReadUInt16(A_1);
         // Each entry is 6 bytes after the 2-byte count, e.g. 3 breaks occupy 2 + 18 = 20 bytes.
-        breaks = new VerticalPageBreaksRecord.PageBreakEntry[(int)breakCount];
+        breaks = new VerticalPageBreaksRecord.PageBreakEntry[breakCount];
         A_1 += 2;
         int index = 0;
         while (index < breakCount) {
