@@ -8,11 +8,11 @@ using MellaRio.Core.Spreadsheet;
 
 internal class ViewRecord2 : PacketBase {
 	internal ViewRecord2() {
-		Tag((short)2131);
+		Tag(2131);
 	}
 	internal void WriteBounds(int first, int second, int third, int fourth) {
 		Size(12);
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 83;
 		data[1] = 8;
 		System.Array.Copy((System.Array)System.BitConverter.GetBytes((ushort)first), 0, (System.Array)data, 4, 2);
@@ -22,14 +22,14 @@ internal class ViewRecord2 : PacketBase {
 	}
 	internal void WriteSelection(int value) {
 		Size(12);
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 83;
 		data[1] = 8;
 		data[4] = (byte)value;
 	}
 	internal void WriteState(int value) {
 		Size(12);
-		data = new byte[(int)Size()];
+		data = new byte[Size()];
 		data[0] = 83;
 		data[1] = 8;
 		data[4] = (byte)value;
