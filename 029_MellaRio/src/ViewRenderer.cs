@@ -143,13 +143,13 @@ internal partial class ViewRenderer : ISessionHost
 		float size = 0f;
 		if (useMargin)
 		{
-			size = Margin() / (float)divisor;
+			size = Margin() / divisor;
 		}
 		else
 		{
-			size = OffsetY() / (float)divisor;
+			size = OffsetY() / divisor;
 		}
-		return size / ((float)count + spacing);
+		return size / (count + spacing);
 	}
 
 	internal float ComputeFitWidth()
@@ -169,7 +169,7 @@ internal partial class ViewRenderer : ISessionHost
 	public void Dispose()
 	{
 		ReleaseManaged(true);
-		System.GC.SuppressFinalize((object)this);
+		System.GC.SuppressFinalize(this);
 	}
 
 	/// <summary>
