@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class VisibilityController : DrawingObject
 {
-	private PriorityKind state = (PriorityKind)0;
+	private PriorityKind state = 0;
 
 	private bool queued;
 
@@ -19,7 +19,7 @@ internal class VisibilityController : DrawingObject
 			TransitionTo((PriorityKind)1);
 			return;
 		}
-		TransitionTo((PriorityKind)0);
+		TransitionTo(0);
 	}
 
 	public PriorityKind State3()
@@ -94,7 +94,7 @@ internal class VisibilityController : DrawingObject
 	}
 
 	internal VisibilityController(ShapeCollection shapes)
-		: base(shapes, (ShapeKind)11, (object)shapes)
+		: base(shapes, (ShapeKind)11, shapes)
 	{
 		Body = new RangeSegmenter(this);
 	}
