@@ -139,7 +139,7 @@ int adjust8;
 				}
 				ShapeRenderer9 renderer;
 				renderer=new ShapeRenderer9(ShapeKind3.Type52, left, top, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
-				renderer.Rotation = ((float) Shape.getAngle());
+				renderer.Rotation = (Shape.getAngle());
 				renderer.Draw(Canvas, Shape, bounds);
 				base.RenderContent();
 				Canvas.SetSmoothingMode(smoothingMode);
