@@ -174,7 +174,7 @@ internal class WaveShape2 : ShapeRenderer4
 		}
 		ShapeRenderer9 renderer = new ShapeRenderer9(ShapeKind3.Sun, x, y, width, height, Shape.getHandleStyle().BorderColor(), Shape.getHandleStyle().BorderWidth(), Shape.getSelectionHandler().OutlineColor, geometry);
 		// Rotation is applied by the renderer; the bounds handed to Draw stay unrotated.
-		renderer.Rotation = (float)Shape.getAngle();
+		renderer.Rotation = Shape.getAngle();
 		renderer.Draw(Canvas, Shape, bounds);
 		base.RenderContent();
 		Canvas.SetSmoothingMode(smoothingMode);
