@@ -9,7 +9,7 @@ internal class WordPacket : PacketBase
         {
             A_0 = 8;
         }
-        this.Tag((short)85);
+        this.Tag(85);
         this.Size(2);
         this.data = BitConverter.GetBytes(A_0);
     }
