@@ -174,7 +174,7 @@ internal partial class Workbook2
                 {
                     Cell cell = (Cell)cells.Current;
                     if (cell.IsRecord() && cell.GetRecord().Content == null)
-                        Sheets().rhn().WriteFormulaToCell(cell, cell.GetRecord().Name, (byte)0, false);
+                        Sheets().rhn().WriteFormulaToCell(cell, cell.GetRecord().Name, 0, false);
                 }
             }
         }
@@ -338,7 +338,7 @@ internal partial class Workbook2
             stream.Seek(0L, SeekOrigin.Begin);
             bool recognized = false;
             int recordCode = 0;
-            loadOptions.Format = SpreadsheetUtilities.DetectFileFormat((string)null, stream, out recognized, out recordCode);
+            loadOptions.Format = SpreadsheetUtilities.DetectFileFormat(null, stream, out recognized, out recordCode);
             if (recognized)
             {
                 if (loadOptions.Format == FileFormat2.Xlsx)
@@ -512,7 +512,7 @@ internal partial class Workbook2
 
     public void Save(Stream stream, BuiltinFormat format)
     {
-        ConfigBase handler = FormatResolver.CreateHandler((string)null, format, saveOptions);
+        ConfigBase handler = FormatResolver.CreateHandler(null, format, saveOptions);
         handler.CopyFrom(saveOptions);
         SaveWithOptions(stream, handler);
     }
@@ -635,7 +635,7 @@ internal partial class Workbook2
                 else
                 {
                     MemoryStream buffer = new MemoryStream();
-                    new SpreadsheetWriter2(this).SaveDataToStream((Stream)buffer);
+                    new SpreadsheetWriter2(this).SaveDataToStream(buffer);
                     buffer.WriteTo(stream);
                 }
                 if (!SaveOptions().IsLocked)
@@ -689,12 +689,12 @@ internal partial class Workbook2
 
     public void Recalculate()
     {
-        RecalculateSheets(false, (CustomFunctionHandler)null);
+        RecalculateSheets(false, null);
     }
 
     public void RecalculateForced(bool ignoreErrors)
     {
-        RecalculateSheets(ignoreErrors, (CustomFunctionHandler)null);
+        RecalculateSheets(ignoreErrors, null);
     }
 
     internal void RecalculateSheets(bool ignoreErrors, CustomFunctionHandler formatOptions)
@@ -719,7 +719,7 @@ internal partial class Workbook2
                         if (cell.HasData())
                             CellFormulaCodec.FillRangeValues(value, cell);
                         else
-                            cell.ApplyValue(value, (byte)2);
+                            cell.ApplyValue(value, 2);
                     }
                 }
                 catch (Exception ex)
@@ -753,7 +753,7 @@ internal partial class Workbook2
                 {
                     Cell cell = track.GetEvent(k);
                     if (cell.IsRecord())
-                        cell.SetMode((byte)0);
+                        cell.SetMode(0);
                 }
             }
         }
@@ -1434,7 +1434,7 @@ internal partial class Workbook2
         offset = 12 + length;
         length = BitConverter.ToInt32(info, offset);
         offset += 4;
-        if (length < 0 || (long)offset + 2L * length + 4L > info.Length)
+        if (length < 0 || offset + 2L * length + 4L > info.Length)
             throw new CriteriaException(StatusCode.UnsupportedFormat, RecordTableEnumerator.b("", 11));
         byte[] salt = new byte[length];
         byte[] verifier = new byte[length];
@@ -1513,10 +1513,10 @@ internal partial class Workbook2
         ShapeData = new RecordList4();
         RecordList4 list = ShapeData;
         string header = EnumTextConverter2.BuildRecordHeader(xml, list);
-        list.Items.Add((object)header);
+        list.Items.Add(header);
         ConditionalFormatInfo info = new ConditionalFormatInfo();
         info.Priority = Sheets().GetConditionalFormats().Count + 1;
-        Sheets().GetConditionalFormats().Priorities.Add((object)EnumTextConverter2.WrapValue(Sheets().GetConditionalFormats().Count + 1));
+        Sheets().GetConditionalFormats().Priorities.Add(EnumTextConverter2.WrapValue(Sheets().GetConditionalFormats().Count + 1));
         Sheets().GetConditionalFormats().Name = "";
         info.Suffix = string.Concat(RecordTableEnumerator.b("", 8), Sheets().GetConditionalFormats().Count + 1);
         info.style = new TextContainer();
