@@ -100,7 +100,7 @@ internal class WorkbookEncryption
 		case 15:
 			return (ChannelKind)19;
 		case 16:
-			return (ChannelKind)0;
+			return 0;
 		case 17:
 			return (ChannelKind)15;
 		case 18:
@@ -229,7 +229,7 @@ internal class WorkbookEncryption
 	{
 		if (this.GetStandardInfo() == null)
 		{
-			return (AlignmentMode2)0;
+			return 0;
 		}
 		return this.GetStandardInfo().Fill;
 	}
@@ -283,7 +283,7 @@ internal class WorkbookEncryption
 
 	public double GetSpinDiscount()
 	{
-		return Math.Round((double)(100 - GetSpinCountInThousands()) / 100.0, 2);
+		return Math.Round((100 - GetSpinCountInThousands()) / 100.0, 2);
 	}
 
 	public void SetSpinDiscount(double discount)
