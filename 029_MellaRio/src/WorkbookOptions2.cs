@@ -714,7 +714,7 @@ internal partial class WorkbookOptions2
 
 	internal double HeightPoints()
 	{
-		return (double)HeightTwips() / 20.0;
+		return HeightTwips() / 20.0;
 	}
 
 	internal void HeightPoints(double P_0)
@@ -754,7 +754,7 @@ internal partial class WorkbookOptions2
 
 	internal double SpacingPoints()
 	{
-		return (double)SpacingTwips() / 20.0;
+		return SpacingTwips() / 20.0;
 	}
 
 	internal void SpacingPoints(double P_0)
@@ -794,7 +794,7 @@ internal partial class WorkbookOptions2
 
 	internal double OffsetPoints()
 	{
-		return (double)OffsetTwips() / 20.0;
+		return OffsetTwips() / 20.0;
 	}
 
 	internal void OffsetPoints(double P_0)
@@ -834,7 +834,7 @@ internal partial class WorkbookOptions2
 
 	internal double MarginPoints()
 	{
-		return (double)MarginTwips() / 20.0;
+		return MarginTwips() / 20.0;
 	}
 
 	internal void MarginPoints(double P_0)
