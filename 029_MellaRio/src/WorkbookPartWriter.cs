@@ -58,7 +58,7 @@ internal class WorkbookPartWriter
                 str = "";
             }
             writer.WriteAttributeString("val", str);
-            writer.WriteAttributeString("val", ValueConverter2.IntegerToPaddedString((int) this.workbook.Document().ParsedValue()));
+            writer.WriteAttributeString("val", ValueConverter2.IntegerToPaddedString(this.workbook.Document().ParsedValue()));
             writer.WriteEndElement();
         }
     }
@@ -350,7 +350,7 @@ internal class WorkbookPartWriter
             writer.WriteStartElement("dataValidations");
             if (this.workbook.Sheets().PasswordHash() != 0)
             {
-                writer.WriteAttributeString("count", ValueConverter2.IntegerToTrimmedString((int) this.workbook.Sheets().PasswordHash()));
+                writer.WriteAttributeString("count", ValueConverter2.IntegerToTrimmedString(this.workbook.Sheets().PasswordHash()));
             }
             if (this.workbook.Sheets().ProtectsStructure())
             {
