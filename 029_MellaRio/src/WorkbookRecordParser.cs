@@ -229,7 +229,7 @@ internal class WorkbookRecordParser
             if (italicSet)
                 format.Rules().SetItalic((buffer[offset + 68] & 2) != 0);
             if (weightSet)
-                format.Rules().SetWeight((int)BitConverter.ToUInt16(buffer, offset + 72));
+                format.Rules().SetWeight(BitConverter.ToUInt16(buffer, offset + 72));
             if (strikeoutSet)
                 format.Rules().SetStrikeout((buffer[offset + 68] & 128) != 0);
             if (escapementSet)
@@ -276,7 +276,7 @@ internal class WorkbookRecordParser
             if ((flags & 4) == 0)
                 format.IsShrunk((buffer[offset] & 8) != 0);
             if ((flags & 8) == 0)
-                format.Rotation((int)buffer[offset + 1]);
+                format.Rotation(buffer[offset + 1]);
             if ((flags & 32) == 0)
             {
                 int indent = buffer[offset + 2] & 15;
@@ -702,17 +702,17 @@ internal class WorkbookRecordParser
         int offset = 24;
 
         if (titleLength != -1)
-            settings.Title = ReadString(ref offset, (int)titleLength);
+            settings.Title = ReadString(ref offset, titleLength);
         if (authorLength != -1)
-            settings.Author = ReadString(ref offset, (int)authorLength);
+            settings.Author = ReadString(ref offset, authorLength);
         if (companyLength != -1)
-            settings.Company = ReadString(ref offset, (int)companyLength);
+            settings.Company = ReadString(ref offset, companyLength);
         if (commentsLength != -1)
-            settings.Comments = ReadString(ref offset, (int)commentsLength);
+            settings.Comments = ReadString(ref offset, commentsLength);
         if (keywordsLength != -1)
-            settings.Keywords = ReadString(ref offset, (int)keywordsLength);
+            settings.Keywords = ReadString(ref offset, keywordsLength);
         if (subjectLength != -1)
-            settings.Subject = ReadString(ref offset, (int)subjectLength);
+            settings.Subject = ReadString(ref offset, subjectLength);
 
         if (settings.Version + settings.Revision == 0)
             return;
@@ -774,7 +774,7 @@ internal class WorkbookRecordParser
         ReadRecord();
         for (int offset = 0; offset < data.Length; offset += 6)
         {
-            PivotField2 field = view.Cells().GetAt((int)BitConverter.ToUInt16(data, offset));
+            PivotField2 field = view.Cells().GetAt(BitConverter.ToUInt16(data, offset));
             view.Names().Append(field);
             field.extension = new SheetSpan(field);
             field.extension.Flags = BitConverter.ToInt16(data, offset + 2);
@@ -805,14 +805,14 @@ internal class WorkbookRecordParser
         identity.Ordinal = BitConverter.ToInt16(data, 6);
         identity.Rank = BitConverter.ToInt16(data, 8);
         identity.Kind = BitConverter.ToInt16(data, 10);
-        identity.alias = workbook.GetFieldName((int)identity.Kind);
+        identity.alias = workbook.GetFieldName(identity.Kind);
         ushort nameLength = BitConverter.ToUInt16(data, 12);
         if (nameLength != 65535)
         {
             if (data[14] != 0)
                 identity.BaseName = Encoding.Unicode.GetString(data, 15, nameLength * 2);
             else
-                identity.BaseName = Encoding.ASCII.GetString(data, 15, (int)nameLength);
+                identity.BaseName = Encoding.ASCII.GetString(data, 15, nameLength);
         }
 
         if (dataField != null)
@@ -853,7 +853,7 @@ internal class WorkbookRecordParser
             if (data[10] != 0)
                 field.flagSet.Label = Encoding.Unicode.GetString(data, 11, nameLength * 2);
             else
-                field.flagSet.Label = Encoding.ASCII.GetString(data, 11, (int)nameLength);
+                field.flagSet.Label = Encoding.ASCII.GetString(data, 11, nameLength);
         }
 
         for (int i = 0; i < itemCount; i++)
@@ -870,14 +870,14 @@ internal class WorkbookRecordParser
             CellRecord4 item = new CellRecord4(field.GetItems());
             field.GetItems().Add(item);
             item.Flags = BitConverter.ToUInt16(data, 2);
-            item.SetItemIndex((int)BitConverter.ToUInt16(data, 4));
+            item.SetItemIndex(BitConverter.ToUInt16(data, 4));
             ushort textLength = BitConverter.ToUInt16(data, 6);
             if (textLength != 65535)
             {
                 if (data[8] != 0)
                     item.SharedText = Encoding.Unicode.GetString(data, 9, textLength * 2);
                 else
-                    item.SharedText = Encoding.ASCII.GetString(data, 9, (int)textLength);
+                    item.SharedText = Encoding.ASCII.GetString(data, 9, textLength);
             }
         }
 
@@ -895,7 +895,7 @@ internal class WorkbookRecordParser
         info.RawOrder = BitConverter.ToInt16(data, 4);
         info.RawPriority = BitConverter.ToInt16(data, 6);
         info.Weight = BitConverter.ToInt16(data, 8);
-        info.Label = workbook.GetFieldName((int)info.Weight);
+        info.Label = workbook.GetFieldName(info.Weight);
         if (data.Length <= 10)
             return;
         short subNameLength = BitConverter.ToInt16(data, 10);
@@ -923,7 +923,7 @@ internal class WorkbookRecordParser
 
     private void ReadRawRecord()
     {
-        recordParser.PrependRecordHeader(reader, (int)recordType);
+        recordParser.PrependRecordHeader(reader, recordType);
         data = recordParser.RecordData();
     }
     #endregion
