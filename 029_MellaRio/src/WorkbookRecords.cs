@@ -70,21 +70,21 @@ internal class FixedRecord
     internal void WriteTo(EndianWriter dump)
     {
         dump.WriteUInt(Version);
-        dump.WriteShort((int)Value1);
-        dump.WriteShort((int)Value2);
-        dump.WriteShort((int)Value3);
+        dump.WriteShort(Value1);
+        dump.WriteShort(Value2);
+        dump.WriteShort(Value3);
         dump.WriteUShort(Value4);
-        dump.WriteShort((int)Value5);
-        dump.WriteShort((int)Value6);
-        dump.WriteShort((int)Value7);
-        dump.WriteShort((int)Value8);
-        dump.WriteShort((int)Value9);
-        dump.WriteShort((int)Value10);
-        dump.WriteShort((int)Value11);
-        dump.WriteShort((int)Value12);
-        dump.WriteShort((int)Value13);
-        dump.WriteShort((int)Value14);
-        dump.WriteShort((int)Value15);
+        dump.WriteShort(Value5);
+        dump.WriteShort(Value6);
+        dump.WriteShort(Value7);
+        dump.WriteShort(Value8);
+        dump.WriteShort(Value9);
+        dump.WriteShort(Value10);
+        dump.WriteShort(Value11);
+        dump.WriteShort(Value12);
+        dump.WriteShort(Value13);
+        dump.WriteShort(Value14);
+        dump.WriteShort(Value15);
         dump.WriteUShort(Value16);
     }
 
