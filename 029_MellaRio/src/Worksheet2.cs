@@ -178,7 +178,7 @@ internal partial class Worksheet2
             {
                 entry = cellRanges.EntryAt(i);
                 if (entry.Span > 65535 || entry.Width > 255)
-                    Sorting().Remove((DrawingObject)entry.Body);
+                    Sorting().Remove(entry.Body);
             }
         }
 
@@ -720,12 +720,12 @@ internal partial class Worksheet2
     {
         SpreadsheetUtilities.ValidateColumnIndex(column);
         SpreadsheetUtilities.ValidateRowRange(firstRow, lastRow);
-        SheetPainter.RenderSheet(context, firstRow, lastRow, column, column, (FlagSet)null);
+        SheetPainter.RenderSheet(context, firstRow, lastRow, column, column, null);
     }
 
     internal void ClearAll()
     {
-        SheetPainter.RenderSheet(context, 0, 1048575, 0, 16383, (FlagSet)null);
+        SheetPainter.RenderSheet(context, 0, 1048575, 0, 16383, null);
     }
 
     internal void SetOptions(FlagSet options)
@@ -736,14 +736,14 @@ internal partial class Worksheet2
     internal void SetWidth(int column)
     {
         SpreadsheetUtilities.ValidateColumnIndex(column);
-        SheetPainter.RenderSheet(context, 0, 1048575, column, column, (FlagSet)null);
+        SheetPainter.RenderSheet(context, 0, 1048575, column, column, null);
     }
 
     internal void SetHeight(int firstColumn, int lastColumn)
     {
         SpreadsheetUtilities.ValidateColumnIndex(firstColumn);
         SpreadsheetUtilities.ValidateColumnIndex(lastColumn);
-        SheetPainter.RenderSheet(context, 0, 1048575, firstColumn, lastColumn, (FlagSet)null);
+        SheetPainter.RenderSheet(context, 0, 1048575, firstColumn, lastColumn, null);
     }
 
     internal void SetRect(int firstColumn, int lastColumn, FlagSet options)
@@ -757,7 +757,7 @@ internal partial class Worksheet2
     {
         SpreadsheetUtilities.ValidateColumnIndex(firstColumn);
         SpreadsheetUtilities.ValidateColumnIndex(lastColumn);
-        SheetPainter.RenderSheet(context, firstRow, lastRow, firstColumn, lastColumn, (FlagSet)null);
+        SheetPainter.RenderSheet(context, firstRow, lastRow, firstColumn, lastColumn, null);
     }
 
     internal void SetRow(int row, int firstColumn, int lastColumn)
@@ -780,7 +780,7 @@ internal partial class Worksheet2
             return;
         Track last = context.Cells().BlockAt(context.Cells().Count - 1);
         FlagSet options = new FlagSet();
-        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth((short)0), options);
+        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth(0), options);
     }
 
     internal void Reset()
@@ -811,7 +811,7 @@ internal partial class Worksheet2
         Track last = context.Cells().BlockAt(context.Cells().Count - 1);
         FlagSet options = new FlagSet();
         options.Italic(value);
-        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth((short)0), options);
+        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth(0), options);
     }
 
     internal void SetSelection(FlagSet options)
@@ -819,7 +819,7 @@ internal partial class Worksheet2
         if (context.Cells().Count == 0)
             return;
         Track last = context.Cells().BlockAt(context.Cells().Count - 1);
-        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth((short)0), options);
+        TextLayout4.RenderSheet(context, 0, last.channel, 0, context.ResolveWidth(0), options);
     }
 
     internal void SetSpanIndex(int firstRow, int lastRow)
@@ -929,19 +929,19 @@ internal partial class Worksheet2
         switch (alignment)
         {
             case 0:
-                return (ViewMode3)0;
+                return 0;
             case 1:
                 return (ViewMode3)1;
             case 2:
                 return (ViewMode3)2;
             default:
-                return (ViewMode3)0;
+                return 0;
         }
     }
 
     internal void SetBorderStyle(ViewMode3 value)
     {
-        if (value == (ViewMode3)0)
+        if (value == 0)
         {
             alignment = 0;
             workbook.SetActiveSheetIndex(RowCount());
@@ -1117,7 +1117,7 @@ internal partial class Worksheet2
             case (BookData)1:
                 record.SetIsVisibleFlag(false);
                 return;
-            case (BookData)0:
+            case 0:
                 record.SetIsVisibleFlag(false);
                 record.SetIsEnabled(false);
                 record.SetIsPinned(false);
@@ -1147,7 +1147,7 @@ internal partial class Worksheet2
 
     internal void Clear()
     {
-        Reset((string)null);
+        Reset(null);
     }
 
     internal void Reset(string password)
@@ -1228,7 +1228,7 @@ internal partial class Worksheet2
     {
         switch (textDirection)
         {
-            case (SheetState)0:
+            case 0:
                 return margins[0];
             case (SheetState)1:
                 return margins[1];
@@ -1245,7 +1245,7 @@ internal partial class Worksheet2
             return;
         switch (textDirection)
         {
-            case (SheetState)0:
+            case 0:
                 margins[0] = value;
                 return;
             case (SheetState)1:
@@ -1277,7 +1277,7 @@ internal partial class Worksheet2
         if (value)
             textDirection = (SheetState)1;
         else
-            textDirection = (SheetState)0;
+            textDirection = 0;
     }
 
     public bool IsRowSelectable()
@@ -1488,7 +1488,7 @@ internal partial class Worksheet2
     /// </summary>
     public object Evaluate(string formula)
     {
-        Cell cell = new Cell(0, (short)0, context);
+        Cell cell = new Cell(0, 0, context);
         cell.AssignText(formula);
         StorageProxy2 proxy = new StorageProxy2(Records().rgl());
         proxy.Backend = (PrintOrientation)1;
@@ -1535,12 +1535,12 @@ internal partial class Worksheet2
                     DocumentNode node = workbook.rhn().ParseCellFormula(cell);
                     if (node == null)
                         continue;
-                    cell.SetMode((byte)1);
+                    cell.SetMode(1);
                     object value = proxy.ReadEntry(node, cell);
                     if (cell.Locked)
                     {
                         cell.Locked = false;
-                        cell.SetMode((byte)2);
+                        cell.SetMode(2);
                     }
                     else if (cell.HasData())
                     {
@@ -1548,7 +1548,7 @@ internal partial class Worksheet2
                     }
                     else
                     {
-                        cell.ApplyValue(value, (byte)2);
+                        cell.ApplyValue(value, 2);
                     }
                 }
                 catch (Exception ex)
