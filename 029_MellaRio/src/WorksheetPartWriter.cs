@@ -1048,7 +1048,7 @@ internal class WorksheetPartWriter : IDisposable
 		MemoryStream ms = new MemoryStream();
 		StreamWriter sw = new StreamWriter(ms);
 		XmlWriter writer = UtilityMethods.CreateWriter(sw, true);
-		serializator.Serialize(writer, (ShapeCollectionBase)sheet.InnerShapes, this, serializator.GetWriters(), relations);
+		serializator.Serialize(writer, sheet.InnerShapes, this, serializator.GetWriters(), relations);
 		sw.Flush();
 		ms.Flush();
 		m_book.GetArchive().SetEntryStream(item, ms, true, FileAttributes.Archive);
