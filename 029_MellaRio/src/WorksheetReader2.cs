@@ -78,8 +78,8 @@ internal class WorksheetReader2
 
   private void ReadEntry()
   {
-    string str1 = (string) null;
-    string str2 = (string) null;
+    string str1 = null;
+    string str2 = null;
     if (this.reader.HasAttributes)
     {
       while (this.reader.MoveToNextAttribute())
@@ -93,7 +93,7 @@ internal class WorksheetReader2
           str2 = this.reader.Value;
       }
     }
-    if (str1 != null && this.context.avwr[(object) str1] == null)
+    if (str1 != null && this.context.avwr[str1] == null)
       this.context.avwr.Add((object) str1, (object) str2);
     this.reader.Skip();
   }
