@@ -1397,7 +1397,7 @@ internal class WorksheetReader3
                 string value = reader.GetAttribute(RecordTableEnumerator.b("", 14), "");
                 if (value != null)
                 {
-                    font.Depth = (int)Convert.ToInt16(value);
+                    font.Depth = Convert.ToInt16(value);
                 }
                 reader.Skip();
             }
