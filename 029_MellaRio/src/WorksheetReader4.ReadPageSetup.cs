@@ -159,7 +159,7 @@ internal partial class WorksheetReader4 : MellaRio.Core.Spreadsheet.XlsObject
 			reader.MoveToAttribute("Value", SpreadsheetNamespace);
 			PendingNames.Add(reader.Value);
 			nameRecord.DataLength = (ushort)sheetIndex;
-			XlsName range = new XlsName(ReservedHandle, (object)nameRanges, nameRecord);
+			XlsName range = new XlsName(ReservedHandle, nameRanges, nameRecord);
 			string formula = reader.Value;
 			if (formula[0] == '=')
 				formula = reader.Value.Substring(1);
