@@ -100,7 +100,7 @@ internal partial class WorksheetReader4 : XlsObject
 			throw new ArgumentNullException("");
 		if (!reader.MoveToAttribute("", "") || reader.Value == null || reader.Value.Length <= 0)
 			throw new XmlFormatException("", "");
-		worksheet = (XlsWorksheet)book.InnerWorksheets.Add(reader.Value);
+		worksheet = book.InnerWorksheets.Add(reader.Value);
 		if (reader.MoveToAttribute("", ""))
 			worksheet.IsRightToLeft = XmlConvert.ToBoolean(reader.Value);
 		reader.MoveToElement();
