@@ -122,11 +122,11 @@ internal partial class WorksheetReader6
 				period.FilterType = EnumTextConverter2.ParseFunctionCode(typeText);
 				if (valueText != null && SpreadsheetUtilities.IsNumericLiteral(valueText))
 				{
-					period.Start = (object)EnumTextConverter2.ParseDouble(valueText);
+					period.Start = EnumTextConverter2.ParseDouble(valueText);
 				}
 				if (maxValueText != null && SpreadsheetUtilities.IsNumericLiteral(maxValueText))
 				{
-					period.End = (object)EnumTextConverter2.ParseDouble(maxValueText);
+					period.End = EnumTextConverter2.ParseDouble(maxValueText);
 				}
 				reader.Skip();
 				break;
