@@ -155,7 +155,7 @@ internal partial class WorksheetReader6
       if (str.Length > 0)
       {
         RangeBounds range = EnumTextConverter2.ParseRange(str);
-        ranges.Add((object) range);
+        ranges.Add(range);
       }
     }
   }
@@ -196,8 +196,8 @@ internal partial class WorksheetReader6
         {
           if (from == -1)
             from = 0;
-          if (to == -1 || to > (int) byte.MaxValue)
-            to = (int) byte.MaxValue;
+          if (to == -1 || to > byte.MaxValue)
+            to = byte.MaxValue;
           this.Context.Calculator().InsertEntry(index, from, to);
         }
       }
@@ -211,8 +211,8 @@ internal partial class WorksheetReader6
         {
           if (from == -1)
             from = 0;
-          if (to == -1 || to > (int) ushort.MaxValue)
-            to = (int) ushort.MaxValue;
+          if (to == -1 || to > ushort.MaxValue)
+            to = ushort.MaxValue;
           this.Context.Styles2().AddRange(from, to, index);
         }
       }
