@@ -225,7 +225,7 @@ internal partial class WorksheetReader6
 			items[i] = table.GetRecord(i);
 		}
 		System.Collections.IComparer comparer = new ValueComparer();
-		Array.Sort((Array)items, comparer);
+		Array.Sort(items, comparer);
 		table.Records.Clear();
 		for (int i = 0; i < count; i++)
 		{
