@@ -49,7 +49,7 @@ internal partial class WorksheetReader6
         int formatIndex = 15;
         if (styleIndex != -1)
         {
-            object format = WorkbookContext.Sheets[(object)styleIndex];
+            object format = WorkbookContext.Sheets[styleIndex];
             if (format != null)
             {
                 formatIndex = (int)format;
@@ -62,7 +62,7 @@ internal partial class WorksheetReader6
             reader.Skip();
             if (hasExtensionList)
             {
-                if (hasSharedStrings && WorkbookContext.Names[(object)styleIndex] != null)
+                if (hasSharedStrings && WorkbookContext.Names[styleIndex] != null)
                 {
                     return lastColumn;
                 }
