@@ -572,7 +572,7 @@ internal class WorksheetReader8
                         case 0:
                             if (useBind)
                             {
-                                cell.Bind((object) (data.ToLower() == "1"));
+                                cell.Bind((data.ToLower() == "1"));
                             }
                             else
                             {
@@ -585,7 +585,7 @@ internal class WorksheetReader8
                             {
                                 if (useBind)
                                 {
-                                    cell.Bind((object) DateTime.Parse(data));
+                                    cell.Bind(DateTime.Parse(data));
                                 }
                                 else
                                 {
@@ -603,7 +603,7 @@ internal class WorksheetReader8
                             {
                                 if (useBind)
                                 {
-                                    cell.Bind((object) SpreadsheetHelpers.ParseTimeOfDay(data));
+                                    cell.Bind(SpreadsheetHelpers.ParseTimeOfDay(data));
                                 }
                                 else
                                 {
@@ -622,7 +622,7 @@ internal class WorksheetReader8
                             {
                                 if (useBind)
                                 {
-                                    cell.Bind((object) SpreadsheetHelpers.ParseDouble(data));
+                                    cell.Bind(SpreadsheetHelpers.ParseDouble(data));
                                 }
                                 else
                                 {
@@ -639,7 +639,7 @@ internal class WorksheetReader8
                             {
                                 if (useBind)
                                 {
-                                    cell.Bind((object) data);
+                                    cell.Bind(data);
                                 }
                                 else
                                 {
@@ -768,7 +768,7 @@ internal class WorksheetReader8
                     break;
 
                 case 4:
-                    this.sheetReader.ReadSheetElement(this.sheet, (string) null, this.rowIndex, this.columnIndex, this.reader);
+                    this.sheetReader.ReadSheetElement(this.sheet, null, this.rowIndex, this.columnIndex, this.reader);
                     break;
 
                 case 5:
@@ -785,7 +785,7 @@ internal class WorksheetReader8
                 case 6:
                 {
                     int index = this.sheet.Rows().AppendCell(this.rowIndex, this.columnIndex);
-                    this.formulaReader.ReadSheet((DrawingObject) this.sheet.Rows().EntryAt(index).Body, this.reader);
+                    this.formulaReader.ReadSheet(this.sheet.Rows().EntryAt(index).Body, this.reader);
                     break;
                 }
                 default:
