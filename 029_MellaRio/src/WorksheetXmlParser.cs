@@ -174,7 +174,7 @@ internal class WorksheetXmlParser
                     string left = EnumTextConverter2.GetAttributeValue(element, "startX");
                     if (!this.IsNullOrEmpty(left))
                     {
-                        ((ViewNode)target.pui()).SetLeft((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
+                        target.pui().SetLeft((int)this.ToHorizontalUnits(target, SpreadsheetHelpers.CentimetersToInches(this.ParseLength(left))));
                     }
                     string top = EnumTextConverter2.GetAttributeValue(element, "startY");
                     if (!this.IsNullOrEmpty(top))
@@ -243,7 +243,7 @@ internal class WorksheetXmlParser
                             target.ptd((FunctionId)45);
                         }
                     }
-                    else if (kind == (FunctionId)0)
+                    else if (kind == 0)
                     {
                         target.ptd((FunctionId)3);
                     }
@@ -474,7 +474,7 @@ internal class WorksheetXmlParser
                         }
                         if (cellStyle.Index != 0)
                         {
-                            cell.MaxBound.aole((double)cellStyle.Index);
+                            cell.MaxBound.aole(cellStyle.Index);
                         }
                         if (cellStyle.DisplayMode != (RecordKind3)8)
                         {
@@ -1065,7 +1065,7 @@ internal class WorksheetXmlParser
     {
         if (text == null)
         {
-            return (TypeKind)0;
+            return 0;
         }
         if (text == "")
         {
@@ -1079,7 +1079,7 @@ internal class WorksheetXmlParser
         {
             return (TypeKind)4;
         }
-        return (TypeKind)0;
+        return 0;
     }
 
     private FunctionId ParseFunctionId(string text)
@@ -1109,7 +1109,7 @@ internal class WorksheetXmlParser
         switch (index)
         {
             case 0:
-                return (FunctionId)0;
+                return 0;
             case 1:
                 return (FunctionId)37;
             case 2:
@@ -1160,7 +1160,7 @@ internal class WorksheetXmlParser
             case 0:
                 if (!isDirty)
                 {
-                    result = (FunctionId)0;
+                    result = 0;
                     if (style.IsEnabled)
                     {
                         result = (FunctionId)1;
@@ -1284,7 +1284,7 @@ internal class WorksheetXmlParser
         FunctionId result = current;
         switch (cellStyle.Format)
         {
-            case (TypeKind)0:
+            case 0:
                 if (cellStyle.IsVisible)
                 {
                     result = (FunctionId)9;
@@ -1548,7 +1548,7 @@ internal class WorksheetXmlParser
     {
         if (text == null)
         {
-            return (FontWeight)0;
+            return 0;
         }
         if (LookupTables.LookupTable198 == null)
         {
@@ -1569,7 +1569,7 @@ internal class WorksheetXmlParser
         int index;
         if (!LookupTables.LookupTable198.TryGetValue(text, out index))
         {
-            return (FontWeight)0;
+            return 0;
         }
         switch (index)
         {
@@ -1594,7 +1594,7 @@ internal class WorksheetXmlParser
             case 10:
                 return (FontWeight)10;
         }
-        return (FontWeight)0;
+        return 0;
     }
 
     private Stream OpenEntry(string path)
@@ -1649,7 +1649,7 @@ internal class WorksheetXmlParser
         }
         if (text == "0.07")
         {
-            return (ChartMarkerKind)0;
+            return 0;
         }
         if (text == "0.16")
         {
@@ -1687,7 +1687,7 @@ internal class WorksheetXmlParser
         }
         if (text == "separate")
         {
-            return (AlignmentKind)0;
+            return 0;
         }
         if (text == "transparent")
         {
