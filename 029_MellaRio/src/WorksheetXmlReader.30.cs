@@ -233,7 +233,7 @@ internal partial class WorksheetXmlReader
 	{
 		if (fill.FillType == ShapeFillType.Gradient)
 		{
-			IApplicationContext appImplementation = (IApplicationContext)format.AppImplementation;
+			IApplicationContext appImplementation = format.AppImplementation;
 			object parent = format;
 			format.SetFillGradient(new XlsShapeFill(appImplementation, parent, ShapeFillType.Gradient));
 			IGradient gradient = format.GetFillGradient();
