@@ -12,7 +12,7 @@ internal partial class WorksheetXmlReader
     private List<int> BuildDefaultXfList()
     {
         List<int> AF = new List<int>();
-        ExtendedFormat2 s_XF = new ExtendedFormat2((IApplicationContext)aprt.AppImplementation, aprt);
+        ExtendedFormat2 s_XF = new ExtendedFormat2(aprt.AppImplementation, aprt);
         s_XF.SetIsStyleRecord(true);
         ExtendedFormatRecord rv = s_XF.GetFormatRecord();
         rv.ParentIndex = (ushort)aprt.MaxXFCount;
@@ -37,7 +37,7 @@ internal partial class WorksheetXmlReader
         if (reader.LocalName != RecordTableEnumerator.b("", 2))
             throw new XmlException(RecordTableEnumerator.b("", 2) + reader.LocalName);
 
-        ExtendedFormat2 xf = new ExtendedFormat2((IApplicationContext)aprt.AppImplementation, aprt);
+        ExtendedFormat2 xf = new ExtendedFormat2(aprt.AppImplementation, aprt);
         xf.SetIsStyleRecord(true);
         ExtendedFormatRecord rvXF = xf.GetFormatRecord();
 
