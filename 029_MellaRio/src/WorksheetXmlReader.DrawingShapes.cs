@@ -96,7 +96,7 @@ internal partial class WorksheetXmlReader
 				System.IO.Stream typeStream = CaptureNodeToStream(reader);
 				if (shape == null)
 				{
-					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape(sheet.AppImplementation, sheet.InnerShapes);
 					sheet.InnerShapes.AddShape(shape);
 				}
 				if (shape.typeStreams == null)
@@ -109,7 +109,7 @@ internal partial class WorksheetXmlReader
 				xmlData = CaptureNodeToStream(reader);
 				if (shape == null)
 				{
-					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape(sheet.AppImplementation, sheet.InnerShapes);
 					sheet.InnerShapes.AddShape(shape);
 				}
 				break;
@@ -122,7 +122,7 @@ internal partial class WorksheetXmlReader
 				}
 				else
 				{
-					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape(sheet.AppImplementation, sheet.InnerShapes);
 					sheet.InnerShapes.AddShape(shape);
 				}
 				break;
@@ -135,7 +135,7 @@ internal partial class WorksheetXmlReader
 				}
 				else
 				{
-					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+					shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape(sheet.AppImplementation, sheet.InnerShapes);
 					sheet.InnerShapes.AddShape(shape);
 				}
 				break;
@@ -304,7 +304,7 @@ internal partial class WorksheetXmlReader
 
 		if (shapeType == MellaRio.ExcelShapeType.Unknown)
 		{
-			shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+			shape = new MellaRio.Core.Spreadsheet.Shapes.XlsShape(sheet.AppImplementation, sheet.InnerShapes);
 			if (shapeId.HasValue)
 			{
 				shape.ShapeId = shapeId.Value;
@@ -328,7 +328,7 @@ internal partial class WorksheetXmlReader
 			textBox.FormulaLink = string.Format(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey), formulaLink);
 		}
 		shape = (MellaRio.Core.Spreadsheet.Shapes.XlsShape)textBox;
-		TextBoxXmlParser.ReadTextBoxShape((MellaRio.Core.ITextBox)textBox, reader, relations, parentPath, relationIds, context, this);
+		TextBoxXmlParser.ReadTextBoxShape(textBox, reader, relations, parentPath, relationIds, context, this);
 		if (shapeId.HasValue)
 		{
 			shape.ShapeId = shapeId.Value;
@@ -379,7 +379,7 @@ internal partial class WorksheetXmlReader
 			MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations = partWriter.GetShapeRelations();
 			chart.DataHolder = partWriter;
 			ReadChartRelations(reader, chart, relations, context, parentPath);
-			((MellaRio.Core.Spreadsheet.XlsWorksheetBase)chart).DataHolder = null;
+			chart.DataHolder = null;
 			if (shapeName != null)
 			{
 				chartShape.Name = shapeName;
