@@ -248,7 +248,7 @@ internal partial class WorksheetXmlReader
 		XlsWorksheetBase xlsWorksheetBase;
 		if (relationType == RecordTableEnumerator.b("扲扵承找扷扼扵", 12))
 		{
-			xlsWorksheetBase = (XlsWorksheetBase)this.aprt.InnerWorksheets.Add(name);
+			xlsWorksheetBase = this.aprt.InnerWorksheets.Add(name);
 		}
 		else if (relationType == RecordTableEnumerator.b("扶扵扵扼扰扷扵扼", 12))
 		{
