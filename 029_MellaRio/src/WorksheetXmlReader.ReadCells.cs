@@ -117,12 +117,12 @@ internal partial class WorksheetXmlReader
     if (reader == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("$\u00109F", 17));
     MemoryStream stream = new MemoryStream();
-    XmlWriter xmlWriter = UtilityMethods.CreateWriter((Stream) stream, Encoding.UTF8);
+    XmlWriter xmlWriter = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
     xmlWriter.WriteNode(reader, false);
     xmlWriter.Flush();
     worksheet.ExtLstStream = stream;
     stream.Position = 0L;
-    XmlReader extensionReader = UtilityMethods.CreateReader((Stream) stream);
+    XmlReader extensionReader = UtilityMethods.CreateReader(stream);
     this.ReadColumnBreaks(extensionReader, worksheet);
     stream.Position = 0L;
   }
@@ -137,10 +137,10 @@ internal partial class WorksheetXmlReader
       throw new XmlException();
     WorksheetPartWriter dataHolder = worksheet.DataHolder;
     MemoryStream stream = new MemoryStream();
-    XmlWriter xmlWriter = UtilityMethods.CreateWriter((Stream) stream, Encoding.UTF8);
+    XmlWriter xmlWriter = UtilityMethods.CreateWriter(stream, Encoding.UTF8);
     xmlWriter.WriteNode(reader, false);
     xmlWriter.Flush();
-    dataHolder.SetExternalStream((Stream) stream);
+    dataHolder.SetExternalStream(stream);
   }
 
   private void ReadSheetProtection(XmlReader reader, XlsWorksheetBase sheet, string contentsAttribute)
