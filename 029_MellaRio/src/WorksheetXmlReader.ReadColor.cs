@@ -26,7 +26,7 @@ internal partial class WorksheetXmlReader
 		if (reader.MoveToAttribute("theme"))
 		{
 			int themeIndex = System.Convert.ToInt32(reader.Value);
-			color.SetTheme(themeIndex, (MellaRio.Core.IWorkbook)aprt, tint);
+			color.SetTheme(themeIndex, aprt, tint);
 			return;
 		}
 		if (reader.MoveToAttribute("val"))
