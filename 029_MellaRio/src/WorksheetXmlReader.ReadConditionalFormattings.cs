@@ -30,7 +30,7 @@ internal partial class WorksheetXmlReader
 		{
 			if (reader.LocalName == "conditionalFormatting")
 			{
-				formats = new XlsConditionalFormats((IApplicationContext)aprt.AppImplementation, conditionalFormats);
+				formats = new XlsConditionalFormats(aprt.AppImplementation, conditionalFormats);
 				haveFormats = this.ReadConditionalFormatting(reader, formats, diffFormats);
 
 				if (haveFormats && formats.Count != 0)
