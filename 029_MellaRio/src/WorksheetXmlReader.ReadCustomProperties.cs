@@ -190,7 +190,7 @@ internal partial class WorksheetXmlReader
         {
             str = reader.Value;
         }
-        MellaRio.Core.Spreadsheet.XlsExternWorkbook current = this.ResolveExternWorkbook(relations, str, (List<string>) null);
+        MellaRio.Core.Spreadsheet.XlsExternWorkbook current = this.ResolveExternWorkbook(relations, str, null);
         int index = current.ExternNames.AddExternName(RecordTableEnumerator.b(@"Cosgka", 1));
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 1)))
         {
