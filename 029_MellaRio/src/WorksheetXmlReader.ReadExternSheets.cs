@@ -176,7 +176,7 @@ internal partial class WorksheetXmlReader
 				{
 					pageBreak.Type = PageBreakType.Manual;
 				}
-				pageBreaks.Add((XlsHPageBreak)pageBreak);
+				pageBreaks.Add(pageBreak);
 			}
 			reader.Skip();
 		}
@@ -208,7 +208,7 @@ internal partial class WorksheetXmlReader
 				{
 					pageBreak.Type = PageBreakType.Manual;
 				}
-				pageBreaks.Add((XlsVPageBreak)pageBreak);
+				pageBreaks.Add(pageBreak);
 			}
 			reader.Skip();
 		}
