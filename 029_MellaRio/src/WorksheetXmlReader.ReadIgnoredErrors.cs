@@ -186,7 +186,7 @@ internal partial class WorksheetXmlReader
         WorksheetPartWriter holder = worksheet.DataHolder;
 
         holder.SetShapesRelationId(dataID);
-        holder.WriteShapes((ShapeCollectionBase)worksheet.HeaderFooterShapes, dataID, relations);
+        holder.WriteShapes(worksheet.HeaderFooterShapes, dataID, relations);
 
         reader.MoveToElement();
 
@@ -209,7 +209,7 @@ internal partial class WorksheetXmlReader
         string dataID = reader.Value;
         WorksheetPartWriter holder = worksheet.DataHolder;
 
-        holder.WriteRelation((XlsWorksheetBase)worksheet, dataID, dicSRFonts);
+        holder.WriteRelation(worksheet, dataID, dicSRFonts);
         holder.SetChartRelationId(dataID);
 
         reader.MoveToElement();
@@ -233,7 +233,7 @@ internal partial class WorksheetXmlReader
         string dataID = reader.Value;
 
         WorksheetPartWriter holder = worksheet.DataHolder;
-        holder.WriteShapes((ShapeCollectionBase)worksheet.InnerShapes, dataID, null);
+        holder.WriteShapes(worksheet.InnerShapes, dataID, null);
         holder.SetDrawingRelationId(dataID);
 
         reader.MoveToElement();
