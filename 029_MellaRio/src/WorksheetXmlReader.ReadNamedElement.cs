@@ -108,7 +108,7 @@ internal partial class WorksheetXmlReader
         reader.Read();
         string s = System.Xml.XmlConvert.DecodeName(reader.Value);
         s = s.Replace("_", string.Empty);
-        int i = dic.AddIncrease((object)s, writetoSST);
+        int i = dic.AddIncrease(s, writetoSST);
         reader.Skip();
         if (!string.IsNullOrEmpty(s))
         {
@@ -133,14 +133,14 @@ internal partial class WorksheetXmlReader
         {
             text = string.Empty;
             reader.Skip();
-            return aprt.InnerSST.AddIncrease((object)string.Empty, true);
+            return aprt.InnerSST.AddIncrease(string.Empty, true);
         }
 
         text = System.Xml.XmlConvert.DecodeName(reader.Value);
         string b = text;
         b = b.Replace("_", string.Empty);
 
-        int t = dic.AddIncrease((object)b, writetoSST);
+        int t = dic.AddIncrease(b, writetoSST);
         reader.Skip();
         reader.Skip();
         return t;
