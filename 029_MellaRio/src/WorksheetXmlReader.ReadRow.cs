@@ -394,12 +394,12 @@ internal partial class WorksheetXmlReader
                 if (formula.Length > 0)
                 {
                     FormulaRecord record = (FormulaRecord)(RecordFactory.CreateRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Formula));
-                    record.Tokens(apru.ParseFormula(formula, (MellaRio.Core.IWorksheet)sheet, (System.Collections.Generic.Dictionary<string, string>)null));
+                    record.Tokens(apru.ParseFormula(formula, (MellaRio.Core.IWorksheet)sheet, null));
                     record.FirstValue = rowIndex - 1;
                     record.Priority = columnIndex - 1;
                     record.ShortValue = (ushort)xfIndex;
                     record.Bit1Flag = bit1Flag;
-                    cells.SetCellRecord(rowIndex, columnIndex, (BiffRecord3)record);
+                    cells.SetCellRecord(rowIndex, columnIndex, record);
                 }
 
                 break;
