@@ -40,13 +40,13 @@ internal partial class WorksheetXmlReader
         {
             throw new ArgumentNullException(RecordTableEnumerator.b(1690, 52));
         }
-        shapeStream.Position = (long)0;
+        shapeStream.Position = 0;
         xmlReader = UtilityMethods.CreateReader(shapeStream);
         xmlReader.Read();
         shapeInitializationType = null;
         shapeLocalName = RecordTableEnumerator.b(1090, 52);
         xlsChartShape = null;
-        xlsShape = sheet.InnerShapes.AddShape(new XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes));
+        xlsShape = sheet.InnerShapes.AddShape(new XlsShape(sheet.AppImplementation, sheet.InnerShapes));
         flag = false;
 
         while (xmlReader.NodeType != XmlNodeType.None)
@@ -115,9 +115,9 @@ internal partial class WorksheetXmlReader
                                 {
                                     xlsShape.xmlStreams = new List<Stream>();
                                 }
-                                if (stream2 != null && stream2.Length > (long)0)
+                                if (stream2 != null && stream2.Length > 0)
                                 {
-                                    stream2.Position = (long)0;
+                                    stream2.Position = 0;
                                     XmlReader xmlReader1 = UtilityMethods.CreateReader(stream2);
                                     XlsShape xlsShape1 = ReadShape(xmlReader1, sheet, path, names, values);
                                     if (xlsShape.relationIndexMap == null)
@@ -173,7 +173,7 @@ internal partial class WorksheetXmlReader
                                 {
                                     if (xlsChartShape == null)
                                     {
-                                        xlsChartShape = new XlsChartShape((IApplicationContext)sheet.AppImplementation, xlsShape);
+                                        xlsChartShape = new XlsChartShape(sheet.AppImplementation, xlsShape);
                                     }
                                     xlsShape.ChildShapes.Add(xlsChartShape);
                                     XlsChart chartObject = xlsChartShape.ChartObject;
@@ -196,7 +196,7 @@ internal partial class WorksheetXmlReader
                             }
                         case 7:
                             {
-                                xlsChartShape = new XlsChartShape((IApplicationContext)sheet.AppImplementation, xlsShape);
+                                xlsChartShape = new XlsChartShape(sheet.AppImplementation, xlsShape);
                                 if (xmlReader.LocalName == RecordTableEnumerator.b(1311, 52))
                                 {
                                     if (xmlReader.MoveToAttribute(RecordTableEnumerator.b(1335, 52)))
@@ -214,7 +214,7 @@ internal partial class WorksheetXmlReader
                             {
                                 if (xlsChartShape == null)
                                 {
-                                    xlsChartShape = new XlsChartShape((IApplicationContext)sheet.AppImplementation, xlsShape);
+                                    xlsChartShape = new XlsChartShape(sheet.AppImplementation, xlsShape);
                                 }
                                 if (xmlReader.LocalName == RecordTableEnumerator.b(1205, 52))
                                 {
@@ -234,7 +234,7 @@ internal partial class WorksheetXmlReader
                                 Stream extraStream = CaptureNodeToStream(xmlReader);
                                 if (xlsShape == null)
                                 {
-                                    xlsShape = new XlsShape((IApplicationContext)sheet.AppImplementation, sheet.InnerShapes);
+                                    xlsShape = new XlsShape(sheet.AppImplementation, sheet.InnerShapes);
                                     sheet.InnerShapes.AddShape(xlsShape);
                                 }
                                 if (xlsShape.extraStreams == null)
@@ -285,8 +285,8 @@ internal partial class WorksheetXmlReader
         {
             num1 = int.Parse(reader.Value);
         }
-        num = (int)Math.Round(UnitConverter.ConvertLength((double)num, MeasureUnits.EMU, MeasureUnits.Pixel));
-        num1 = (int)Math.Round(UnitConverter.ConvertLength((double)num1, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num = (int)Math.Round(UnitConverter.ConvertLength(num, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num1 = (int)Math.Round(UnitConverter.ConvertLength(num1, MeasureUnits.EMU, MeasureUnits.Pixel));
         return new Size(num, num1);
     }
 
@@ -309,8 +309,8 @@ internal partial class WorksheetXmlReader
         {
             num1 = int.Parse(reader.Value);
         }
-        num = (int)Math.Round(UnitConverter.ConvertLength((double)num, MeasureUnits.EMU, MeasureUnits.Pixel));
-        num1 = (int)Math.Round(UnitConverter.ConvertLength((double)num1, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num = (int)Math.Round(UnitConverter.ConvertLength(num, MeasureUnits.EMU, MeasureUnits.Pixel));
+        num1 = (int)Math.Round(UnitConverter.ConvertLength(num1, MeasureUnits.EMU, MeasureUnits.Pixel));
         return new Size(num, num1);
     }
 
@@ -400,10 +400,10 @@ internal partial class WorksheetXmlReader
         num2 = rect.Top + 1;
         if (num2 <= sheet.Workbook.MaxRowCount)
         {
-            height1 = (double)rect.Height;
+            height1 = rect.Height;
             height1 = UnitConverter.ConvertLength(height1, MeasureUnits.EMU, MeasureUnits.Pixel);
             height = (sheet as XlsWorksheet).GetRowHeightPixels(num2);
-            height = height != 0 ? (int)Math.Round(height1 * 256 / ((double)height)) : 0;
+            height = height != 0 ? (int)Math.Round(height1 * 256 / (height)) : 0;
         }
         else
         {
@@ -412,10 +412,10 @@ internal partial class WorksheetXmlReader
         }
         if (width <= sheet.Workbook.MaxColumnCount)
         {
-            num1 = (double)rect.Width;
+            num1 = rect.Width;
             num1 = UnitConverter.ConvertLength(num1, MeasureUnits.EMU, MeasureUnits.Pixel);
             num = (sheet as XlsWorksheet).GetColumnWidthPixels(width);
-            num = num != 0 ? (int)Math.Round(num1 * 1024 / ((double)num)) : 0;
+            num = num != 0 ? (int)Math.Round(num1 * 1024 / (num)) : 0;
         }
         else
         {
