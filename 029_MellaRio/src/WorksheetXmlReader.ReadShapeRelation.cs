@@ -151,7 +151,7 @@ internal partial class WorksheetXmlReader
 		reader = UtilityMethods.CreateReader(shapeStream);
 		int instance = shapeModel.Instance;
 		Stream xmlTypeStream = shapeModel.XmlTypeStream;
-		shapeModel = new XlsShape((IApplicationContext)shapeModel.AppImplementation, shapeModel.Parent);
+		shapeModel = new XlsShape(shapeModel.AppImplementation, shapeModel.Parent);
 		shapeModel.VmlShape = true;
 		shapeModel.XmlTypeStream = xmlTypeStream;
 		shapeModel.SetShapeInstance(instance);
@@ -243,7 +243,7 @@ internal partial class WorksheetXmlReader
 		reader = UtilityMethods.CreateReader(shapeStream);
 		int instance = shapeModel.Instance;
 		Stream xmlTypeStream = shapeModel.XmlTypeStream;
-		shapeModel = new XlsShape((IApplicationContext)shapeModel.AppImplementation, shapeModel.Parent);
+		shapeModel = new XlsShape(shapeModel.AppImplementation, shapeModel.Parent);
 		shapeModel.VmlShape = true;
 		shapeModel.XmlTypeStream = xmlTypeStream;
 		shapeModel.SetShapeInstance(instance);
