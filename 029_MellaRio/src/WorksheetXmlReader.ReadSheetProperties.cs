@@ -260,7 +260,7 @@ internal partial class WorksheetXmlReader
                     properties.Template = this.ReadElementText(reader);
                     break;
                 case 11:
-                    properties.EditTime = System.TimeSpan.FromMinutes((double)System.Xml.XmlConvert.ToInt32(this.ReadElementText(reader)));
+                    properties.EditTime = System.TimeSpan.FromMinutes(System.Xml.XmlConvert.ToInt32(this.ReadElementText(reader)));
                     break;
                 case 12:
                     properties.WordCount = System.Xml.XmlConvert.ToInt32(this.ReadElementText(reader));
