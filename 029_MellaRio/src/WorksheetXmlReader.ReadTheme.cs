@@ -18,7 +18,7 @@ internal partial class WorksheetXmlReader
     if (reader.LocalName != RecordTableEnumerator.b("", 12))
       throw new XmlException(RecordTableEnumerator.b("", 12));
     if (reader.IsEmptyElement)
-      return (List<Color>) null;
+      return null;
     reader.Read();
     while (reader.NodeType != XmlNodeType.EndElement)
     {
@@ -36,7 +36,7 @@ internal partial class WorksheetXmlReader
     if (reader == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 1));
     if (reader.IsEmptyElement)
-      return (List<Color>) null;
+      return null;
     List<Color> colorList = new List<Color>();
     reader.Read();
     while (reader.NodeType != XmlNodeType.EndElement)
@@ -82,7 +82,7 @@ internal partial class WorksheetXmlReader
     if (reader == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 5));
     reader.Read();
-    XlsFont comFont = (XlsFont) null;
+    XlsFont comFont = null;
     dataDict = new Dictionary<string, XlsFont>();
     while (reader.NodeType != XmlNodeType.EndElement)
     {
@@ -118,7 +118,7 @@ internal partial class WorksheetXmlReader
     if (reader == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 11));
     reader.Read();
-    XlsFont comFont = (XlsFont) null;
+    XlsFont comFont = null;
     fontFamilyDict = new Dictionary<string, XlsFont>();
     while (reader.NodeType != XmlNodeType.EndElement)
     {
@@ -151,10 +151,10 @@ internal partial class WorksheetXmlReader
 
   internal XlsFont ReadFont2(XmlReader reader)
   {
-    XlsFont xlsFont = (XlsFont) null;
+    XlsFont xlsFont = null;
     if (reader.MoveToAttribute(RecordTableEnumerator.b("", 9)))
     {
-      xlsFont = (XlsFont) this.aprt.CreateFont((IFont) null, false);
+      xlsFont = (XlsFont) this.aprt.CreateFont(null, false);
       xlsFont.FontName = reader.Value;
     }
     return xlsFont;
@@ -166,9 +166,9 @@ internal partial class WorksheetXmlReader
   {
     if (reader == null)
       throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
-    colorDict = (Dictionary<string, Color>) null;
+    colorDict = null;
     if (reader.IsEmptyElement)
-      return (List<Color>) null;
+      return null;
     reader.Read();
     List<Color> colorList = new List<Color>();
     colorDict = new Dictionary<string, Color>();
@@ -261,9 +261,9 @@ internal partial class WorksheetXmlReader
       else if (localName == RecordTableEnumerator.b("", 17))
       {
         int formatIndex = -1;
-        string formatCode = (string) null;
+        string formatCode = null;
         this.ReadNumberFormatEntry(reader, out formatIndex, out formatCode);
-        CellNumberFormat numberFormat = new CellNumberFormat((IApplicationContext) this.aprt.AppImplementation, this.aprt.InnerFormats, formatIndex, formatCode);
+        CellNumberFormat numberFormat = new CellNumberFormat(this.aprt.AppImplementation, this.aprt.InnerFormats, formatIndex, formatCode);
         cellStyle.StyleExtension(numberFormat);
       }
       else
