@@ -97,7 +97,7 @@ partial class WorksheetXmlReader
             if (_n_LocalName == "sparklineGroup")
 
             {
-                worksheet.SparklineGroups.Add((MellaRio.Core.Spreadsheet.ISparklineGroup)ReadSparklineGroup(reader, worksheet));
+                worksheet.SparklineGroups.Add(ReadSparklineGroup(reader, worksheet));
 
                 reader.Read();
             }
@@ -283,35 +283,35 @@ partial class WorksheetXmlReader
             {
                 case "sparklineColor":
 
-                    _n_SparklineGroup.SparklineColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.SparklineColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorNegative":
 
-                    _n_SparklineGroup.NegativePointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.NegativePointColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorAxis":
 
-                    _n_SparklineGroup.HorizontalAxisColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.HorizontalAxisColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorMarkers":
 
-                    _n_SparklineGroup.MarkersColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.MarkersColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorHigh":
 
-                    _n_SparklineGroup.FirstPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.FirstPointColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorMid":
 
-                    _n_SparklineGroup.LastPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.LastPointColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "":
 
-                    _n_SparklineGroup.HighPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.HighPointColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "colorLow":
 
-                    _n_SparklineGroup.LowPointColor = ReadColor(reader).ToDrawingColor((MellaRio.Core.IWorkbook)aprt);
+                    _n_SparklineGroup.LowPointColor = ReadColor(reader).ToDrawingColor(aprt);
                     break;
                 case "f":
 
@@ -331,7 +331,7 @@ partial class WorksheetXmlReader
                     break;
                 case "sparklineGroup":
 
-                    _n_SparklineGroup.Add((MellaRio.Core.Spreadsheet.ISparklines)ReadSparklines(reader, worksheet));
+                    _n_SparklineGroup.Add(ReadSparklines(reader, worksheet));
                     break;
                 default:
 
