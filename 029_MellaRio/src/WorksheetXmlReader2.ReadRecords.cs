@@ -186,7 +186,7 @@ internal partial class WorksheetXmlReader2
         {
             if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 1))
             {
-                style.Border = ColorParser.Read(reader, (BindingCollection)null);
+                style.Border = ColorParser.Read(reader, null);
             }
             else if (reader.LocalName == RecordTableEnumerator.ToSmallString("", 1))
             {
