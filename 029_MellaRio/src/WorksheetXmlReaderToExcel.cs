@@ -149,7 +149,7 @@ internal partial class WorksheetXmlReader {
         XlsAutoFilter filterColumn;
         if (reader.MoveToAttribute(RecordTableEnumerator.b("", 12))) {
             int count3 = XmlConvert.ToInt32(reader.Value);
-            filterColumn = (XlsAutoFilter)filterColumnCollection[count3];
+            filterColumn = filterColumnCollection[count3];
             filterColumn.Index = count3;
             reader.Read();
         }
