@@ -128,7 +128,7 @@ internal partial class WorksheetXmlWriter
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.ToInvariantString(setup.PrintQuality));
         }
         writer.WriteAttributeString(RecordTableEnumerator.b("", num), CellTokenMapper.GetOrientationName(setup.Orientation()));
-        if ((int)setup.Order != 0)
+        if (setup.Order != 0)
         {
             writer.WriteAttributeString(RecordTableEnumerator.b("", num), EnumTextConverter2.FormatSheetScope(setup.Order));
         }
