@@ -538,7 +538,7 @@ internal class WorksheetXmlWriter2 {
         writer.WriteAttributeString(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key), EnumTextConverter2.ToInvariantString(count));
         for (int i = 0; i < formats.Count; i++) {
             CellFormat7 format = formats.GetFormat(i);
-            WriteCellStyle(writer, format, (string)null);
+            WriteCellStyle(writer, format, null);
         }
         writer.WriteEndElement();
     }
