@@ -77,8 +77,8 @@ internal partial class WorksheetXmlWriter5
         int width = size.Width;
         int height = size.Height;
 
-        width = (int)UnitConverter.ConvertLength((double)width, MeasureUnits.EMU);
-        height = (int)UnitConverter.ConvertLength((double)height, MeasureUnits.EMU);
+        width = (int)UnitConverter.ConvertLength(width, MeasureUnits.EMU);
+        height = (int)UnitConverter.ConvertLength(height, MeasureUnits.EMU);
 
         writer.WriteStartElement(XmlConst.SheetSize, SpreadsheetDrawingNamespace);
 
@@ -136,7 +136,7 @@ internal partial class WorksheetXmlWriter5
             dic = new SortedList<int, List<XlsHPageBreak>>();
             for (int i = 0; i < count; i++)
             {
-                XlsHPageBreak hpageBreak = (XlsHPageBreak)hPageBreaks[i];
+                XlsHPageBreak hpageBreak = hPageBreaks[i];
                 int row = hpageBreak.HPageBreak.GetRow();
 
                 List<XlsHPageBreak> pageBreaks = null;
@@ -156,7 +156,7 @@ internal partial class WorksheetXmlWriter5
                     XlsHPageBreak hPageBreak = hpageBreaks[j];
                     HorizontalPageBreaksRecord.PageBreak pageBreak = hPageBreak.HPageBreak;
                     SerializePageBreak(writer, (int)pageBreak.GetRow(), (int)pageBreak.GetColumnLast(),
-                        (int)pageBreak.GetColumnFirst(), hPageBreak.Type);
+                        pageBreak.GetColumnFirst(), hPageBreak.Type);
                 }
             }
             writer.WriteEndElement();
@@ -185,7 +185,7 @@ internal partial class WorksheetXmlWriter5
             dic = new SortedList<int, List<XlsVPageBreak>>();
             for (int i = 0; i < count; i++)
             {
-                XlsVPageBreak vpageBreak = (XlsVPageBreak)vPageBreaks[i];
+                XlsVPageBreak vpageBreak = vPageBreaks[i];
                 int col = vpageBreak.VPageBreak.Column;
 
                 List<XlsVPageBreak> pageBreaks = null;
@@ -204,7 +204,7 @@ internal partial class WorksheetXmlWriter5
                 {
                     XlsVPageBreak vPageBreak = vpageBreaks[j];
                     VerticalPageBreaksRecord.PageBreakEntry pageBreak = vPageBreak.VPageBreak;
-                    SerializePageBreak(writer, (int)pageBreak.Column, (int)pageBreak.FirstRow,
+                    SerializePageBreak(writer, pageBreak.Column, (int)pageBreak.FirstRow,
                         (int)pageBreak.LastRow, vPageBreak.Type);
                 }
             }
