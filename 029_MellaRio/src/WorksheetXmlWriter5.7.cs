@@ -67,7 +67,7 @@ internal partial class WorksheetXmlWriter5
 
         for (int i = 0, count = shapes.Count; i < count; i++)
         {
-            MellaRio.Core.Spreadsheet.Shapes.XlsShape shape = (MellaRio.Core.Spreadsheet.Shapes.XlsShape)shapes[i];
+            MellaRio.Core.Spreadsheet.Shapes.XlsShape shape = shapes[i];
             shape.PrepareShapeId();
             int instance = shape.Instance;
             if (!shape.VmlShape && !(shape.Parent is XlsHeaderFooterShapeCollection))
@@ -104,7 +104,7 @@ internal partial class WorksheetXmlWriter5
         if (shapes == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 1));
 
-        if (shapes.Count - shapes.WorksheetBase.VmlShapesCount <= 0 && !CheckChartNecessary((MellaRio.Core.IShapes)shapes))
+        if (shapes.Count - shapes.WorksheetBase.VmlShapesCount <= 0 && !CheckChartNecessary(shapes))
             return;
 
         bool isChartsheet = shapes.Worksheet == null;
@@ -124,7 +124,7 @@ internal partial class WorksheetXmlWriter5
 
         for (int i = 0, count = shapes.Count; i < count; i++)
         {
-            MellaRio.Core.Spreadsheet.Shapes.XlsShape shape = (MellaRio.Core.Spreadsheet.Shapes.XlsShape)shapes[i];
+            MellaRio.Core.Spreadsheet.Shapes.XlsShape shape = shapes[i];
 
             if (shape.VmlShape && !shape.EnableAlternateContent)
             {
