@@ -181,9 +181,9 @@ internal partial class WorksheetXmlWriter5
 		{
 			WriteStringAttribute(writer, "t", "", "");
 			WriteIntAttribute(writer, "si", record.SharedFormulaIndex, -1);
-			if (record.SharedFormulaState == 1 && collection.Table.GetSharedFormulas().ContainsKey((long)record.SharedFormulaIndex))
+			if (record.SharedFormulaState == 1 && collection.Table.GetSharedFormulas().ContainsKey(record.SharedFormulaIndex))
 			{
-				SharedFormulaRecord2 shared = collection.Table.GetSharedFormulas()[(long)record.SharedFormulaIndex];
+				SharedFormulaRecord2 shared = collection.Table.GetSharedFormulas()[record.SharedFormulaIndex];
 				string range = CellKeyHelper.GetAddressLocal(shared.GetFirstRow(), shared.GetFirstCol(), shared.GetLastRow(), shared.GetLastCol());
 				WriteStringAttribute(writer, "ref", range, "");
 			}
