@@ -164,7 +164,7 @@ internal partial class WorksheetXmlWriter5
                 if (name.Name == null || name.Name.IndexOf('[') != -1)
                     continue;
                 if (!name.Record.Modified)
-                    this.WriteDefinedName(writer, (INamedRange)name);
+                    this.WriteDefinedName(writer, name);
             }
 
             writer.WriteEndElement();
@@ -200,7 +200,7 @@ internal partial class WorksheetXmlWriter5
             int sheetsCount = workSheets.Count;
             for (int i = 0; i < sheetsCount; i++)
             {
-                XlsWorksheet workSheet = (XlsWorksheet)workSheets[i];
+                XlsWorksheet workSheet = workSheets[i];
                 var worksheetConditionalFormats = workSheet.ConditionalFormats;
                 var writeStream = this.SerializeStandards(ref workbookStream, worksheetConditionalFormats, ref xfsCount);
                 StreamList.Add(writeStream);
