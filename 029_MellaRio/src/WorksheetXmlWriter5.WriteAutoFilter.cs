@@ -196,7 +196,7 @@ internal partial class WorksheetXmlWriter5
 				return "0";
 
 			case FilterDataType.ErrorCode:
-				return FormulaUtil.ErrorCodeToName[(int)autoFilter.ErrorCode];
+				return FormulaUtil.ErrorCodeToName[autoFilter.ErrorCode];
 			default:
 				throw new ArgumentOutOfRangeException("autoFilter");
 		};
