@@ -195,7 +195,7 @@ internal partial class WorksheetXmlWriter5
 			return;
 		}
 		writer.WriteStartElement("alignment");
-		if ((int)format.GetHorizontalAlignment() != 0)
+		if (format.GetHorizontalAlignment() != 0)
 		{
 			string value = ((HAlign2007)format.GetHorizontalAlignment()).ToString();
 			writer.WriteAttributeString("horizontal", value);
@@ -210,13 +210,13 @@ internal partial class WorksheetXmlWriter5
 		WriteIntAttribute(writer, "textRotation", format.GetRotation(), 0);
 		WriteAttribute(writer, "justifyLastLine", format.IsJustifyLast(), false);
 		WriteAttribute(writer, "shrinkToFit", format.IsShrinkToFit(), false);
-		WriteIntAttribute(writer, "indent", (int)format.GetIndent(), 0);
+		WriteIntAttribute(writer, "indent", format.GetIndent(), 0);
 		writer.WriteEndElement();
 	}
 
 	private bool IsDefaultAlignment(ExtendedFormat2 format)
 	{
-		if ((int)format.GetHorizontalAlignment() != 0)
+		if (format.GetHorizontalAlignment() != 0)
 		{
 			return false;
 		}
@@ -228,7 +228,7 @@ internal partial class WorksheetXmlWriter5
 		{
 			return false;
 		}
-		if ((int)format.GetIndent() != 0)
+		if (format.GetIndent() != 0)
 		{
 			return false;
 		}
