@@ -82,7 +82,7 @@ internal partial class WorksheetXmlWriter5
 				column.GetCollapsed() , false  );
 
 			WriteIntAttribute(writer, RecordTableEnumerator .b("", 10), 
-				(int)column.GetOutlineLevel(), 0);
+				column.GetOutlineLevel(), 0);
 
 			writer.WriteEndElement();
 
