@@ -37,10 +37,10 @@ internal partial class WorksheetXmlWriter5
         string evenFooter = setup.EvenFooterString;
 
         writer.WriteStartElement("pageMargins", record.Key());
-        WriteIntAttribute(writer, "pageMargins", (int)setup.AlignWithMargins, 1);
-        WriteIntAttribute(writer, "pageMargins", (int)setup.DifferentOddEven, 0);
-        WriteIntAttribute(writer, "pageMargins", (int)setup.DifferentFirst, 0);
-        WriteIntAttribute(writer, "pageMargins", (int)setup.ScaleWithDoc, 1);
+        WriteIntAttribute(writer, "pageMargins", setup.AlignWithMargins, 1);
+        WriteIntAttribute(writer, "pageMargins", setup.DifferentOddEven, 0);
+        WriteIntAttribute(writer, "pageMargins", setup.DifferentFirst, 0);
+        WriteIntAttribute(writer, "pageMargins", setup.ScaleWithDoc, 1);
 
         if (setup.DifferentOddEven != 0)
         {
