@@ -239,9 +239,9 @@ internal partial class WorksheetXmlWriter5
             WriteStringAttribute(writer, cFormatAttributeName, Index, string.Empty);
         }
 
-        if (styleIndexMap != null && styleIndexMap.ContainsKey((int)rowStorage.GetFormatIndex()))
+        if (styleIndexMap != null && styleIndexMap.ContainsKey(rowStorage.GetFormatIndex()))
         {
-            WriteIntAttribute(writer, cStyleAttributeName, styleIndexMap[(int)rowStorage.GetFormatIndex()], 0);
+            WriteIntAttribute(writer, cStyleAttributeName, styleIndexMap[rowStorage.GetFormatIndex()], 0);
             WriteAttribute(writer, cFormattedAttributeName, rowStorage.IsFormatted, false);
         }
 
@@ -253,7 +253,7 @@ internal partial class WorksheetXmlWriter5
         WriteAttribute(writer, cCollapsedAttributeName, rowStorage.GetCollapsed(), false);
         WriteAttribute(writer, cBadFontHeightAttributeName, rowStorage.HasBadFontHeight, false);
         WriteAttribute(writer, cZeroHeightAttributeName, rowStorage.HasZeroHeight, false);
-        WriteIntAttribute(writer, cOutlineLevelAttributeName, (int)rowStorage.OutlineLevel, 0);
+        WriteIntAttribute(writer, cOutlineLevelAttributeName, rowStorage.OutlineLevel, 0);
         WriteAttribute(writer, cSpaceAboveAttributeName, rowStorage.HasSpaceAbove, false);
         WriteAttribute(writer, cSpaceBelowAttributeName, rowStorage.HasSpaceBelow, false);
 
@@ -292,7 +292,7 @@ internal partial class WorksheetXmlWriter5
                     break;
                 case TBIFFRecord.Blank:
                     ChartBlankRecord blank = (ChartBlankRecord)record;
-                    this.Serialize(writer, blank.FirstValue + 1, blank.Priority + 1, (int)blank.ShortValue, styleIndexMap);
+                    this.Serialize(writer, blank.FirstValue + 1, blank.Priority + 1, blank.ShortValue, styleIndexMap);
                     break;
                 default:
                     this.Serialize(writer, record, enumerator, table, styleIndexMap, format);
