@@ -47,7 +47,7 @@ internal partial class WriteQueue
 		}
 		keys[key] = 0;
 		items.Add(cell);
-		cell.SetMode((byte)0);
+		cell.SetMode(0);
 	}
 
 	public void MarkSeen(Cell cell)
@@ -94,7 +94,7 @@ internal partial class WriteQueue
 			while (seen.MoveNext())
 			{
 				Cell cell = (Cell)seen.Current;
-				cell.SetMode((byte)0);
+				cell.SetMode(0);
 				Enqueue(cell);
 			}
 		}
