@@ -459,7 +459,7 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		XlsWorkbook xlsWorkbook = formats[0].GetParentWorkbook();
 		XlsWorkbook xlsWorkbook2 = (XlsWorkbook)FindParent(typeof(XlsWorkbook));
 		XlsFontsCollection xlsFontsCollection = xlsWorkbook2.InnerFonts;
-		return xlsFontsCollection.AddRange((ICollection<int>)dictionary.Keys, xlsWorkbook.InnerFonts);
+		return xlsFontsCollection.AddRange(dictionary.Keys, xlsWorkbook.InnerFonts);
 	}
 
 	protected override void OnClearComplete()
@@ -488,6 +488,6 @@ internal class XfCollection : CollectionExtended<XlsExtendedFormat>, ICloneParen
 		}
 		XlsWorkbook xlsWorkbook = formats[0].GetParentWorkbook();
 		XlsWorkbook xlsWorkbook2 = FindParent(typeof(XlsWorkbook)) as XlsWorkbook;
-		return xlsWorkbook2.InnerFormats.BuildIndexMapFrom((IDictionary)dictionary, xlsWorkbook.InnerFormats);
+		return xlsWorkbook2.InnerFormats.BuildIndexMapFrom(dictionary, xlsWorkbook.InnerFormats);
 	}
 }
