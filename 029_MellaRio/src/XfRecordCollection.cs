@@ -489,6 +489,6 @@ internal class XfRecordCollection : CollectionExtended<ExtendedFormat2>, ICloneP
 		XlsWorkbook sourceWorkbook = first.GetWorkbook();
 		XlsWorkbook targetWorkbook = FindParent(typeof(XlsWorkbook)) as XlsWorkbook;
 		DefinedNameCollection innerFormats = targetWorkbook.InnerFormats;
-		return innerFormats.BuildIndexMapFrom((IDictionary)dictionary, sourceWorkbook.InnerFormats);
+		return innerFormats.BuildIndexMapFrom(dictionary, sourceWorkbook.InnerFormats);
 	}
 }
