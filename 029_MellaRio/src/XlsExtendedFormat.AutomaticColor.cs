@@ -166,7 +166,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			xfRecord.Indent = (byte)value;
 			if (value != 0)
 			{
-				xfRecord.Rotation = (ushort)0;
+				xfRecord.Rotation = 0;
 			}
 			MarkUnsaved();
 		}
@@ -532,12 +532,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectivePatternOColor().ToDrawingColor((IWorkbook)workbook);
+			return EffectivePatternOColor().ToDrawingColor(workbook);
 		}
 		set
 		{
 			SetIncludePatterns(true);
-			EffectivePatternOColor().ApplyDrawingColorToBook(value, (IWorkbook)workbook);
+			EffectivePatternOColor().ApplyDrawingColorToBook(value, workbook);
 			if (xfRecord.FillPattern == 0)
 			{
 				xfRecord.FillPattern = (ushort)(xfRecord.FillPattern | 1);
@@ -568,7 +568,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			EffectiveForeOColor().ApplyKnownColorToBook(value, true, workbook);
 			if (xfRecord.FillPattern == 0)
 			{
-				xfRecord.FillPattern = (ushort)1;
+				xfRecord.FillPattern = 1;
 			}
 			MarkUnsaved();
 		}
@@ -578,15 +578,15 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 	{
 		get
 		{
-			return EffectiveForeOColor().ToDrawingColor((IWorkbook)workbook);
+			return EffectiveForeOColor().ToDrawingColor(workbook);
 		}
 		set
 		{
 			SetIncludePatterns(true);
-			EffectiveForeOColor().ApplyDrawingColorToBook(value, (IWorkbook)workbook);
+			EffectiveForeOColor().ApplyDrawingColorToBook(value, workbook);
 			if (xfRecord.FillPattern == 0)
 			{
-				xfRecord.FillPattern = (ushort)1;
+				xfRecord.FillPattern = 1;
 			}
 			MarkUnsaved();
 		}
@@ -640,7 +640,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 			xfRecord.Rotation = (ushort)value;
 			if (value != 0)
 			{
-				xfRecord.Indent = (byte)0;
+				xfRecord.Indent = 0;
 			}
 			MarkUnsaved();
 		}
@@ -1284,7 +1284,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 		record.ForegroundColorIndex = (ushort)GetKnownColor();
 		record.BackgroundColorIndex = (ushort)GetPatternKnownColor();
 		ApplyRecordFields(record);
-		records.Add((IRecordStorage)record);
+		records.Add(record);
 	}
 
 	protected void ApplyRecordFields(XfRecord record)
