@@ -248,11 +248,11 @@ internal class BorderFormatRecord : BiffRecord
 		int value = 0;
 		if (attribute.GetAmount() >= 1.0)
 		{
-			value = (int)((double)attribute.GetAmount() * 256.0 + (double)offset + 0.5);
+			value = (int)((double)attribute.GetAmount() * 256.0 + offset + 0.5);
 		}
 		else
 		{
-			value = (int)((double)attribute.GetAmount() * (256.0 + (double)offset) + 0.5);
+			value = (int)((double)attribute.GetAmount() * (256.0 + offset) + 0.5);
 		}
 		Array.Copy(BitConverter.GetBytes(value), 0, data, 8, 4);
 		int num = (attribute.GetHandle() != -1) ? attribute.GetHandle() : 15;
