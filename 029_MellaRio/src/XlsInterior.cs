@@ -136,7 +136,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 			else
 			{
 				this.gradient = null;
-				this.format.SetFillGradient((IGradient)null);
+				this.format.SetFillGradient(null);
 			}
 			this.EndUpdate();
 		}
@@ -171,7 +171,7 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 	private void OnGradientChanged(object sender, EventArgs e)
 	{
 		this.BeginUpdate();
-		this.format.SetFillGradient((IGradient)this.gradient.ShapeFill());
+		this.format.SetFillGradient(this.gradient.ShapeFill());
 		this.EndUpdate();
 	}
 
@@ -181,13 +181,13 @@ internal partial class XlsInterior : CommonWrapper, IInterior, IOptimizedUpdate
 		XlsShapeFill shapeFill = (XlsShapeFill)this.format.GetFillGradient();
 		if (shapeFill == null)
 		{
-			shapeFill = new XlsShapeFill((IApplicationContext)xlsWorkbook.AppImplementation, this.format);
+			shapeFill = new XlsShapeFill(xlsWorkbook.AppImplementation, this.format);
 			shapeFill.FillType = ShapeFillType.Gradient;
 		}
 		this.gradient = new GradientShapeFill(shapeFill);
 		this.gradient.AddChanged(new EventHandler(this.OnGradientChanged));
 		this.BeginUpdate();
-		this.format.SetFillGradient((IGradient)this.gradient.ShapeFill());
+		this.format.SetFillGradient(this.gradient.ShapeFill());
 		this.EndUpdate();
 	}
 
