@@ -2017,7 +2017,7 @@ internal partial class XlsWorksheetCollection : CollectionExtended<IWorksheet>, 
             XlsWorksheetBase worksheet = List[i] as XlsWorksheetBase;
             worksheet.Unselect(false);
         }
-        workbook.WindowOne.SelectedTabCount = (ushort)0;
+        workbook.WindowOne.SelectedTabCount = 0;
     }
 
     internal bool? GetRangeState(MultiSheetRange range)
