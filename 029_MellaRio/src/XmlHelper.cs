@@ -120,7 +120,7 @@ internal partial class XmlHelper
     // get content from zip according  to their zip path
     internal static System.Xml.XmlTextReader OpenPackageXmlReader(RecordTable6 package, string inZipPath)
     {
-        var zipEntry = (ArchiveEntry) package.ffk(inZipPath);
+        var zipEntry = package.ffk(inZipPath);
         
         if (zipEntry == null)
         {
