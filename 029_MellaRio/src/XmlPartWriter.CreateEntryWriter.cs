@@ -8,7 +8,7 @@ internal partial class XmlPartWriter : PacketBase
 {
 	internal XmlPartWriter()
 	{
-		Tag((short)2198);
+		Tag(2198);
 	}
 
 	private static XmlTextWriter CreateEntryWriter(string entryName, ArchiveWriter package)
