@@ -42,7 +42,7 @@ internal class XmlPartWriter2
 	{
 		if (!m_bIsChart && m_writer.Workbook.PrintMode() == BoundSheetType.Chart)
 		{
-			WritePicture((DrawingObject)m_writer.Workbook.Children()[0].StyledCell, writer);
+			WritePicture(m_writer.Workbook.Children()[0].StyledCell, writer);
 			return;
 		}
 		if (m_cache.Pictures == null || m_cache.Pictures.Length == 0)
