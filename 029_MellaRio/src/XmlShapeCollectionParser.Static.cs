@@ -22,7 +22,7 @@ internal class XmlShapeParser : ShapeParser {
 			int objType = int.Parse(reader.Value);
 			reader.MoveToElement();
 			CreateUnknownObject(objType, reader, impl);
-			XlsShape result = new XlsShape((IApplicationContext)impl.AppImplementation, impl);
+			XlsShape result = new XlsShape(impl.AppImplementation, impl);
 			return result;
 		}
 		throw new XmlException();
