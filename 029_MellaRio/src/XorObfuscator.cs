@@ -18,16 +18,16 @@ internal class XorObfuscator
 	public byte[] Encode(byte[] rgbIn, int offset, short length)
 	{
 		byte byte12 = (byte)(offset + length & 15);
-		byte[] numArray = new byte[(int)length];
+		byte[] numArray = new byte[length];
 		int index = 0;
-		while (index < (int)length)
+		while (index < length)
 		{
 			byte byte22 = (byte)((int)rgbIn[index] ^ (int)this.key[(int)byte12]);
-			byte byte23 = (byte)((int)byte22 << 5);
+			byte byte23 = (byte)(byte22 << 5);
 			byte22 >>= 3;
 			byte22 |= byte23;
 			numArray[index] = byte22;
-			byte12 = (byte)((int)byte12 + 1 & 15);
+			byte12 = (byte)(byte12 + 1 & 15);
 			++index;
 		}
 		return numArray;
@@ -35,17 +35,17 @@ internal class XorObfuscator
 
 	public byte[] Decode(byte[] rgbIn, int offset, short length)
 	{
-		byte byte11 = (byte)(offset + (int)length & 15);
-		byte[] numArray = new byte[(int)length];
+		byte byte11 = (byte)(offset + length & 15);
+		byte[] numArray = new byte[length];
 		int index = 0;
-		while (index < (int)length)
+		while (index < length)
 		{
 			byte byte21 = rgbIn[index];
 			byte byte22 = (byte)((uint)byte21 >> 5);
 			byte21 <<= 3;
 			byte21 |= byte22;
 			numArray[index] = (byte)((uint)byte21 ^ (uint)this.key[(int)byte11]);
-			byte11 = (byte)((int)byte11 + 1 & 15);
+			byte11 = (byte)(byte11 + 1 & 15);
 			++index;
 		}
 		return numArray;
@@ -66,21 +66,21 @@ internal class XorObfuscator
 		{
 			if (num2 < sPassword.Length)
 			{
-				ushort num3 = (ushort)sPassword[num2];
+				ushort num3 = sPassword[num2];
 				++num2;
-				ushort num4 = (ushort)((uint)num3 & 32768U);
+				ushort num4 = (ushort)(num3 & 32768U);
 				int num5 = num2 % 15;
-				ushort num6 = (ushort)((uint)num3 & 32767U);
+				ushort num6 = (ushort)(num3 & 32767U);
 				ushort num7 = (ushort)((uint)num6 >> 15 - num5);
 				ushort num8 = (ushort)((uint)(ushort)((uint)num6 << num5) | (uint)num7);
-				ushort num9 = (ushort)((uint)num8 & 32767U);
+				ushort num9 = (ushort)(num8 & 32767U);
 				ushort num10 = (ushort)((uint)num9 | (uint)num4);
 				num1 ^= num10;
 			}
 			else
 				break;
 		}
-		return (ushort)((uint)num1 ^ (uint)sPassword.Length ^ 52811U);
+		return (ushort)(num1 ^ (uint)sPassword.Length ^ 52811U);
 	}
 
 	public static ushort ComputeCheckHash(string sPassword)
@@ -91,18 +91,18 @@ internal class XorObfuscator
 		int length = sPassword.Length;
 		for (int index = 0; index < length; ++index)
 		{
-			ushort num4 = (ushort)((uint)sPassword[length - 1 - index] & 127U);
+			ushort num4 = (ushort)(sPassword[length - 1 - index] & 127U);
 			for (int bit = 0; bit < 8; ++bit)
 			{
 				ushort carry = (ushort)((uint)num2 >> 15);
 				num2 = (ushort)((uint)(ushort)((uint)num2 << 1) | (uint)carry);
 				if (carry != 0)
-					num2 = (ushort)((uint)num2 ^ 4128U);
+					num2 = (ushort)(num2 ^ 4128U);
 				carry = (ushort)((uint)num3 >> 15);
 				num3 = (ushort)((uint)(ushort)((uint)num3 << 1) | (uint)carry);
 				if (carry != 0)
-					num3 = (ushort)((uint)num3 ^ 4128U);
-				if (((int)num4 & 1 << bit) != 0)
+					num3 = (ushort)(num3 ^ 4128U);
+				if ((num4 & 1 << bit) != 0)
 					num1 = (ushort)((uint)num1 ^ (uint)num2);
 			}
 		}
@@ -117,21 +117,21 @@ internal class XorObfuscator
 			bytes[index1] = (byte)sPassword[index1];
 		byte[] numArray = new byte[15]
 		{
-			(byte) 187,
+			187,
 			byte.MaxValue,
 			byte.MaxValue,
-			(byte) 186,
+			186,
 			byte.MaxValue,
 			byte.MaxValue,
-			(byte) 185,
-			(byte) 128,
-			(byte) 0,
-			(byte) 190,
-			(byte) 15,
-			(byte) 0,
-			(byte) 191,
-			(byte) 15,
-			(byte) 0
+			185,
+			128,
+			0,
+			190,
+			15,
+			0,
+			191,
+			15,
+			0
 		};
 		for (int index2 = length; index2 < 16; ++index2)
 			bytes[index2] = numArray[index2 - length];
