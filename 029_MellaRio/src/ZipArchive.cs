@@ -120,7 +120,7 @@ internal class ZipArchive : System.IDisposable
 			return -1L;
 		}
 		byte[] array = new byte[4];
-		long lowerBound = Math.Max(0L, length - (long)maxSearch);
+		long lowerBound = Math.Max(0L, length - maxSearch);
 		long position = length - 1L - 4L;
 		stream.Position = position;
 		stream.Read(array, 0, 4);
@@ -402,7 +402,7 @@ internal class ZipArchive : System.IDisposable
 		}
 		stream.Position = endPosition + 12L;
 		int directorySize = ZipArchive.ReadInt32(stream);
-		long position = endPosition - (long)directorySize;
+		long position = endPosition - directorySize;
 		stream.Position = position;
 		this.ReadCentralDirectory(stream);
 		this.ReadEntries(stream);
