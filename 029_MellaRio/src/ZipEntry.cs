@@ -175,7 +175,7 @@ internal partial class ZipEntry : IDisposable
 		Char[] cArray = A_0.ToCharArray();
 		foreach (Char c in cArray)
 		{
-			if (((int)c > MaxAsciiCode))	//处理超出单字节范围的字符
+			if ((c > MaxAsciiCode))	//处理超出单字节范围的字符
 			{
 				return true;
 			}
