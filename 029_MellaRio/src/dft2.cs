@@ -301,8 +301,8 @@ internal class HexagonShape : ShapeRenderer7
         rectangleF.Width -= inset * 2f;
         if (rectangleF.Height < Shape.GetFont().Height)
         {
-            float num = ((float)Shape.GetFont().Height - rectangleF.Height) / 2f;
-            rectangleF = new System.Drawing.RectangleF(rectangleF.X, rectangleF.Y - num, rectangleF.Width, (float)Shape.GetFont().Height);
+            float num = (Shape.GetFont().Height - rectangleF.Height) / 2f;
+            rectangleF = new System.Drawing.RectangleF(rectangleF.X, rectangleF.Y - num, rectangleF.Width, Shape.GetFont().Height);
         }
         CapRenderer.DrawRotatedText(Canvas, Shape, rectangleF, Shape.GetText(), Shape.GetTextFormat(), Shape.GetFont(), Shape.GetFontColor(), Shape.GetHorizontalAlignment(), Shape.GetVerticalAlignment());
     }
