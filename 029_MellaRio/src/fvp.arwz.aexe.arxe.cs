@@ -145,7 +145,7 @@ internal class CalloutShape : ShapeRenderer4 {
             Shape.getSelectionHandler().OutlineColor,
             geometry);
         // Rotation must be set before Render, since the renderer draws using it.
-        renderer.Rotation = (float)Shape.getAngle();
+        renderer.Rotation = Shape.getAngle();
         renderer.Draw(Canvas, Shape, rect);
         base.RenderContent();
         Canvas.SetSmoothingMode(smoothingMode);
