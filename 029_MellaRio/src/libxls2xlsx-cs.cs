@@ -38,7 +38,7 @@ internal class AreaErr3dPtg : Area3DPtg, IRangeResolver
     public override string ToString(FormulaUtil formulaUtil, int row, int column, bool bR1C1, NumberFormatInfo nfi, bool bRaiseExceptions)
     {
       IWorkbook workbook = formulaUtil == null ? null : formulaUtil.ParentWorkbook;
-      string arFullAddress = Reference3dToken.GetSheetNameReference(workbook, (int) this.Identifier);
+      string arFullAddress = Reference3dToken.GetSheetNameReference(workbook, this.Identifier);
       return workbook == null ? "#REF!" : string.Format("{0}!#REF!", (object) arFullAddress, (object) "#REF!");
     }
 
@@ -87,7 +87,7 @@ internal class AreaErr3dPtg : Area3DPtg, IRangeResolver
 
     public IXLSRange GetRange(IWorkbook workbook, IWorksheet sheet)
     {
-      return (IXLSRange) null;
+      return null;
     }
 }
 
@@ -97,7 +97,7 @@ internal class PrintedChartSizeRecord : BiffRecordRaw, IRecordStorage
 {
     public const int DataSize = 2;
     [FieldLayout(0, 2)]
-    private ushort usPrintSize = (ushort) 3;
+    private ushort usPrintSize = 3;
 
     public PrintedChartSizeType PrintedChartSize
     {
