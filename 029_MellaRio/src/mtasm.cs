@@ -23,24 +23,24 @@ internal class PageLayout3
 	public double Width
 	{
 		get { return (double)width / (double)ExcelConstants.EmusPerPoint; }
-		set { width = (int)(value * (double)ExcelConstants.EmusPerPoint + 0.5); }
+		set { width = (int)(value * ExcelConstants.EmusPerPoint + 0.5); }
 	}
 
 	public double Height
 	{
 		get { return (double)height / (double)ExcelConstants.EmusPerPoint; }
-		set { height = (int)(value * (double)ExcelConstants.EmusPerPoint + 0.5); }
+		set { height = (int)(value * ExcelConstants.EmusPerPoint + 0.5); }
 	}
 
 	public double HorizontalGap
 	{
-		get { return (double)horizontalGap / 1000.0; }
+		get { return horizontalGap / 1000.0; }
 		set { horizontalGap = (int)(value * 1000.0 + 0.5); }
 	}
 
 	public double VerticalGap
 	{
-		get { return (double)verticalGap / 1000.0; }
+		get { return verticalGap / 1000.0; }
 		set { verticalGap = (int)(value * 1000.0 + 0.5); }
 	}
 
