@@ -402,8 +402,7 @@ namespace MellaRio.Converter
 				SizeF szWith = graph.MeasureString(xS, xFont);
 				SizeF szWithW = graph.MeasureString(xSS, xFont);
 				float dexcelw = szWithW.Width - szWith.Width;
-				float w = (szWith.Width - dexcelw) * (float)0.8;
-				return w;
+				return (szWith.Width - dexcelw) * (float)0.8;
 			}
 
 		}
