@@ -125,8 +125,7 @@ internal partial class Allocator : IEnumerable
 
     internal ArrayList GetNodes()
     {
-        ArrayList nodes = FormulaTable.ToArrayList();
-        return nodes;
+        return FormulaTable.ToArrayList();
     }
 
     /// <summary>
@@ -333,8 +332,7 @@ internal partial class Allocator : IEnumerable
             throw new ArgumentException(RecordTableEnumerator.b("", 0));
 
         SpreadsheetUtilities.ValidateRangeBounds(row, column, row + rowCount - 1, column + columnCount - 1);
-        CellRange6 range = new CellRange6(row, column, rowCount, columnCount, this);
-        return range;
+        return new CellRange6(row, column, rowCount, columnCount, this);
     }
 
     internal CellRange6 ResolveAddress(string address)
@@ -380,13 +378,11 @@ internal partial class Allocator : IEnumerable
         if (isColumn)
         {
             SpreadsheetUtilities.ValidateColumnIndex(start + count - 1);
-            CellRange6 columns = new CellRange6(0, start, 1048576, count, this);
-            return columns;
+            return new CellRange6(0, start, 1048576, count, this);
         }
 
         SpreadsheetUtilities.ValidateRowIndex(start + count - 1);
-        CellRange6 rows = new CellRange6(start, 0, count, 16384, this);
-        return rows;
+        return new CellRange6(start, 0, count, 16384, this);
     }
 
     public Cell ColumnCell(int index)
