@@ -7,13 +7,11 @@ internal struct AngleConverter3
 {
 	internal static double ToRadians(double A_0)
 	{
-		double result = 0.017453292519943295 * A_0;
-		return result;
+		return 0.017453292519943295 * A_0;
 	}
 
 	internal static double ToDegrees(double A_0)
 	{
-		double result = 180.0 * A_0 / 3.141592653589793;
-		return result;
+		return 180.0 * A_0 / 3.141592653589793;
 	}
 }
