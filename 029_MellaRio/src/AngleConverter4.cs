@@ -9,14 +9,12 @@ internal struct AngleConverter4
 {
 	internal static double DegreesToRadians(double degrees)
 	{
-		double radians = 0.017453292519943295 * degrees;
-		return radians;
+		return 0.017453292519943295 * degrees;
 	}
 
 	internal static double RadiansToDegrees(double radians)
 	{
-		double degrees = 180d * radians / 3.141592653589793;
-		return degrees;
+		return 180d * radians / 3.141592653589793;
 	}
 
 }
