@@ -320,8 +320,7 @@ internal partial struct ArrayConstantReader
         value = System.Math.Abs(value);
         if (isPositive)
         {
-            double floor = RenderHelpers.FloorToInt(value);
-            return floor;
+            return RenderHelpers.FloorToInt(value);
         }
         double result = RenderHelpers.FloorToInt(value);
         if (result == value)
