@@ -57,8 +57,7 @@ internal class BinaryOperatorToken : FormulaTokenBase  {
         return token;
     }
     public static string TextFromToken(FormulaTokenCode token) {
-        string text = TextByToken[token];
-        return text;
+        return TextByToken[token];
     }
     public BinaryOperatorToken() {
     }
