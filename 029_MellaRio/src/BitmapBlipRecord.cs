@@ -140,8 +140,7 @@ internal class BitmapBlipRecord : EscherRecord, IDisposable, IBlipData {
         m_imgPicture = UnitConverter.LoadImage ( m_objImageData );
     }
     private int GetExtraHeaderSize ( Stream stream ) {
-        int iLength = 0;
-        return iLength;
+        return 0;
     }
     private uint GetHeaderSize ( Stream stream, int iStart ) {
         const int iReadingUIDOffset = 32;
