@@ -238,8 +238,7 @@ internal class CellLayout
         }
         if (kind == ShapeKind.Comment)
         {
-            string title = ((SheetRecord3)(object)sheet).Title();
-            return title;
+            return ((SheetRecord3)(object)sheet).Title();
         }
         return null;
     }
