@@ -172,8 +172,7 @@ internal partial class CellTokenMapper
 
     internal static string GetLabelText(int A_0)
     {
-        string item = NormalizeName(GetLabel(A_0));
-        return item;
+        return NormalizeName(GetLabel(A_0));
     }
 
     internal static string NormalizeName(string A_0)
