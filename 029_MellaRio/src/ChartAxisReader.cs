@@ -805,8 +805,7 @@ internal class ChartAxisReader
     /// <returns></returns>
     private string GetUnit(string unit)
     {
-        string strUnits = unit.Substring(0, unit.Length - 1);
-        return strUnits;
+        return unit.Substring(0, unit.Length - 1);
     }
 
     #endregion Methods
