@@ -886,8 +886,7 @@ internal partial struct ChartRenderer4
 		{
 			xValues[i] = Math.Log(xValues[i]);
 		}
-		double[] result = FitLinear(yValues, xValues, false, 0.0, out rSquared);
-		return result;
+		return FitLinear(yValues, xValues, false, 0.0, out rSquared);
 	}
 
 	private static double[] FitExponential(double[] yValues, double[] xValues, bool hasIntercept, double intercept, out double rSquared)
