@@ -416,8 +416,7 @@ internal class GlowFormat
 
     public double Scale()
     {
-        double d = this.tintLevel / ExcelConstants.EmusPerPoint;
-        return d;
+        return this.tintLevel / ExcelConstants.EmusPerPoint;
     }
     public void Scale(double A_0)
     {
