@@ -291,8 +291,7 @@ internal partial class ChartXmlWriter
         ChartTextAreaWriter.WriteNamedElement(writer, localName2, value);
         WriteSerieChartType(writer, serie);
         WriteVaryColors(writer, serie);
-        int result = WriteSerieList(writer, chart, serie, new SerieWriter(WriteSeries));
-        return result;
+        return WriteSerieList(writer, chart, serie, new SerieWriter(WriteSeries));
     }
 
     private int WriteSerieList(XmlWriter writer, XlsChart chart, XlsChartSerie serie, SerieWriter serieWriter)
