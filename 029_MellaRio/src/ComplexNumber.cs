@@ -327,8 +327,7 @@ internal class ComplexNumber
 
 	public double Argument()
 	{
-		double result = Math.Atan2(imaginary, real);
-		return result;
+		return Math.Atan2(imaginary, real);
 	}
 
 	public ComplexNumber Conjugate()
