@@ -382,8 +382,7 @@ internal class DefinedNameCollection : XlsObject
         {
             throw new ArgumentNullException("value");
         }
-        int index = this.ImportRecord(format.Record);
-        return index;
+        return this.ImportRecord(format.Record);
     }
 
     private int ImportRecord(FormatRecord2 record)
@@ -393,8 +392,7 @@ internal class DefinedNameCollection : XlsObject
             throw new ArgumentNullException("value");
         }
         string str = record.FormatText;
-        int index = this.GetOrAddIndex(str);
-        return index;
+        return this.GetOrAddIndex(str);
     }
 
     private void AddDefaultFormats()
