@@ -122,8 +122,7 @@ internal class DoubleByteText
 
   internal static object LeftBytes(string text, int count)
   {
-    object value = MidBytes(text, 1, count);
-    return value;
+    return MidBytes(text, 1, count);
   }
 
   internal static object LeftByte(string text)
