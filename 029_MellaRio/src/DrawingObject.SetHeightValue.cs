@@ -40,8 +40,7 @@ internal partial class DrawingObject
 	{
 		get
 		{
-			double angle = get_Context().Primary().axqi(4, 0f);
-			return angle;
+			return get_Context().Primary().axqi(4, 0f);
 		}
 	}
 
