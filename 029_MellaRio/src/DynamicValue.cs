@@ -108,8 +108,7 @@ internal class DynamicValue
                 bool ok;
                 // The success flag from ParseToken is not checked, so the token's result is
                 // returned whether or not parsing succeeded.
-                ErrorValue2 result = CodeConverter.ParseToken((string)rawValue, out ok);
-                return result;
+                return CodeConverter.ParseToken((string)rawValue, out ok);
             }
             // Any value that is not a string must already be an ErrorValue2, or this cast throws.
             return (ErrorValue2)rawValue;
