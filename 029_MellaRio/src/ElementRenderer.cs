@@ -111,8 +111,7 @@ internal struct ElementRenderer
 
     public static Size MeasureText(Canvas canvas, StrokeContext element, SizeF available)
     {
-        Size size = TextMeasure.MeasureRotatedSize(canvas, element.Title(), element.GetIndex(), element.GetRenderer().CellFont(), available, element.GetStartCap(), element.Secondary());
-        return size;
+        return TextMeasure.MeasureRotatedSize(canvas, element.Title(), element.GetIndex(), element.GetRenderer().CellFont(), available, element.GetStartCap(), element.Secondary());
     }
 
     public static void DrawRotatedText(Canvas canvas, Rectangle bounds, string text, int angle, Font font, Color color, PatternKind horizontalAlignment, PatternKind verticalAlignment)
