@@ -116,8 +116,7 @@ internal partial class EntryIndexer : IDisposable
             {
                 continue;
             }
-            object key = item.Key;
-            return key;
+            return item.Key;
         }
         return null;
     }
