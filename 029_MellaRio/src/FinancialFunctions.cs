@@ -389,8 +389,7 @@ internal class FinancialFunctions
 	/// </summary>
 	private static DateTime AddMonths(DateTime date, int months, int basis, bool endOfMonth)
 	{
-		DateTime result = date.AddMonths(months);
-		return result;
+		return date.AddMonths(months);
 	}
 
 	/// <summary>
@@ -1605,8 +1604,7 @@ internal class FinancialFunctions
 			return 0.0;
 		}
 		GrowingAnnuitySolver solver = new GrowingAnnuitySolver();
-		object result = solver.Solve(periods, payment, presentValue, futureValue, type, guess);
-		return result;
+		return solver.Solve(periods, payment, presentValue, futureValue, type, guess);
 	}
 
 	internal static double PeriodCount(double rate, double payment, double presentValue, double futureValue, double type)
