@@ -414,14 +414,12 @@ internal partial class FormulaDecoder3
 			if (workbook.rfn() is FormulaCell4)
 			{
 				FormulaCell4 formulaCell = (FormulaCell4)workbook.rfn();
-				string reference = formulaCell.FormatReference(index, formulaVersion);
-				return reference;
+				return formulaCell.FormatReference(index, formulaVersion);
 			}
 			else if (workbook.rfn() is PivotCache2)
 			{
 				PivotCache2 cache = (PivotCache2)workbook.rfn();
-				string entry = cache.GetSheetName(index);
-				return entry;
+				return cache.GetSheetName(index);
 			}
 			else
 			{
