@@ -91,8 +91,7 @@ internal partial class FormulaEvaluator7 {
                     adjustment = -1;
                 else
                     adjustment = 0;
-                object result = (double)(((endDate.Year - startDate.Year) * 12 + endDate.Month - startDate.Month) + adjustment);
-                return result;
+                return (double)(((endDate.Year - startDate.Year) * 12 + endDate.Month - startDate.Month) + adjustment);
             }
             catch
             {
@@ -117,8 +116,7 @@ internal partial class FormulaEvaluator7 {
                 }
                 else
                     adjustment = 0;
-                object result = (double)((endDate.Year - startDate.Year) + adjustment);
-                return result;
+                return (double)((endDate.Year - startDate.Year) + adjustment);
             }
             catch
             {
