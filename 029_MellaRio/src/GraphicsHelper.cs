@@ -13,8 +13,7 @@ internal struct GraphicsHelper
             return new SolidBrush(Color.Empty);
         if (!format.HasFill())
             return new SolidBrush(format.OutlineColor);
-        Brush current = format.Fill.GetBrush(path, null, false, 1f);
-        return current;
+        return format.Fill.GetBrush(path, null, false, 1f);
     }
 
     internal static Brush CreateFillBrushForPathScaled(ShapeFormat3 format, GraphicsPath path, float factor, float offset)
