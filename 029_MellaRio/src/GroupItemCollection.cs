@@ -74,7 +74,6 @@ internal partial class GroupItemCollection : CollectionBase {
     }
 
     internal GroupItemCollection CreateEmpty(bool deep) {
-        GroupItemCollection result = new GroupItemCollection(owner);
-        return result;
+        return new GroupItemCollection(owner);
     }
 }
