@@ -42,8 +42,7 @@ internal partial class ImageExporter
         Canvas canvas = CreateCanvas(width, height, null, imageFormat, setting, fileContext);
         if (canvas != null)
         {
-            System.Drawing.Bitmap result = canvas.CreateBitmap();
-            return result;
+            return canvas.CreateBitmap();
         }
         // Null comes back when the factory makes no canvas, so callers must check for it.
         return null;
@@ -99,7 +98,6 @@ internal partial class ImageExporter
         // The export mode comes from a shared static flag, so every export takes whatever mode is
         // set at the time.
         int mode = EmfExportFactory.ExportModeFlag;
-        Canvas canvas = EmfExportFactory.CreateExport(mode, width, height, imageFormat, setting, stream, objectReference);
-        return canvas;
+        return EmfExportFactory.CreateExport(mode, width, height, imageFormat, setting, stream, objectReference);
     }
 }
