@@ -925,8 +925,7 @@ internal class ImageHelper
 			binaryWriter.Write(3u);
 			binaryWriter.Write((ushort)0);
 			binaryWriter.Close();
-			byte[] result = memoryStream.ToArray();
-			return result;
+			return memoryStream.ToArray();
 		}
 	}
 
