@@ -69,8 +69,7 @@ internal partial class ItemCollection2: CollectionBase, IElementSet
 		{
 			if (item.Index() != id)
 				continue;
-			CellTextStyle found = item;
-			return found;
+			return item;
 		}
 		return null;
 	}
