@@ -86,8 +86,7 @@ internal partial class ItemIndex
 		{
 			if (ItemsByName.ContainsKey(A_0))
 			{
-				FilePathInfo result = (FilePathInfo)ItemsByName[A_0];
-				return result;
+				return (FilePathInfo)ItemsByName[A_0];
 			}
 		}
 		return null;
