@@ -343,8 +343,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
                 return true;
             }
 
-            bool result = range.LastRow - range.Row <= range.LastColumn - range.Column;
-            return result;
+            return range.LastRow - range.Row <= range.LastColumn - range.Column;
         }
         #endregion
 
