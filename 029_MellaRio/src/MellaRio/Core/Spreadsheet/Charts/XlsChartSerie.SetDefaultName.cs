@@ -30,8 +30,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
         internal ExcelChartType ParseChartType()
         {
             string strRecordName = GetChartTypeName();
-            ExcelChartType type = (ExcelChartType)System.Enum.Parse(typeof(ExcelChartType), strRecordName, true);
-            return type;
+            return (ExcelChartType)System.Enum.Parse(typeof(ExcelChartType), strRecordName, true);
         }
         internal string GetRecordStringType()
         {
