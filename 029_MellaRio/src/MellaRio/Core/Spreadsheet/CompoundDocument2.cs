@@ -215,8 +215,7 @@ namespace MellaRio.Core.Spreadsheet
         private uint WriteStream(System.IO.Stream source, bool forceMainStream)
         {
             int sectorCount;
-            uint result = this.WriteStream(source, forceMainStream, out sectorCount);
-            return result;
+            return this.WriteStream(source, forceMainStream, out sectorCount);
         }
 
         private void ReadDirectory()
