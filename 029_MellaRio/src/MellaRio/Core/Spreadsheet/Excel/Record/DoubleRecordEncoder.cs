@@ -173,8 +173,7 @@ namespace MellaRio.Core.Spreadsheet.Excel.Record
 
             if (positive)
             {
-                double truncated = (int)Math.Floor(d);
-                return truncated;
+                return (int)Math.Floor(d);
             }
 
             double result = (int)Math.Floor(d);
