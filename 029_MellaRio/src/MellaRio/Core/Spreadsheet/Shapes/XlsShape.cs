@@ -1599,8 +1599,7 @@ namespace MellaRio.Core.Spreadsheet.Shapes
         [CLSCompliant(false)]
         internal virtual OptionTable CreateDefaultOptions()
         {
-            OptionTable option = (OptionTable)RecordRegistry.GetRecord(MsoRecords.msofbtOPT);
-            return option;
+            return (OptionTable)RecordRegistry.GetRecord(MsoRecords.msofbtOPT);
         }
 
         private void RemoveFillOptions(OptionTable options)
