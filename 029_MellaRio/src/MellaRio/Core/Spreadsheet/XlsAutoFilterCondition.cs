@@ -285,8 +285,7 @@ namespace MellaRio.Core.Spreadsheet
 
         public XlsAutoFilterCondition Clone(object parent)
         {
-            XlsAutoFilterCondition condition = (XlsAutoFilterCondition)MemberwiseClone();
-            return condition;            
+            return (XlsAutoFilterCondition)MemberwiseClone();
         }
 		#endregion
 
