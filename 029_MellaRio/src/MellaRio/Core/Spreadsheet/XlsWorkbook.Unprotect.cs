@@ -278,8 +278,7 @@ namespace MellaRio.Core.Spreadsheet
 
         private bool HasCustomDefaultXF()
         {
-            bool hasCustomDefault = DefaultXFIndex != 15;
-            return hasCustomDefault;
+            return DefaultXFIndex != 15;
         }
 
         /// <summary>
