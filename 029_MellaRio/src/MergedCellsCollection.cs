@@ -159,8 +159,7 @@ internal class MergedCellsCollection : XlsObject, ICloneParent
             xfIndex = book.DefaultXFIndex;
         }
         XfRecordCollection innerExts = book.InnerExtFormats;
-        ExtendedFormat2 format = innerExts.MergeBorders(xfIndex, lastCellXfIndex);
-        return format;
+        return innerExts.MergeBorders(xfIndex, lastCellXfIndex);
     }
 
 
