@@ -81,8 +81,7 @@ internal partial class MultiSheetRange : MellaRio.Core.Spreadsheet.XlsObject, Me
     private MellaRio.Core.IXLSRange TryGetSheetRange(int index)
     {
         MellaRio.Core.IWorksheet sheet = m_parentSheets[index];
-        MellaRio.Core.IXLSRange range = sheet.AllocatedRange[TopRow, LeftColumn, BottomRow, RightColumn];
-        return range;
+        return sheet.AllocatedRange[TopRow, LeftColumn, BottomRow, RightColumn];
     }
 
 
