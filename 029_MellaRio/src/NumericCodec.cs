@@ -71,8 +71,7 @@ internal class NumericCodec
 		}
 		catch (System.Exception)
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 		return false;
 	}
