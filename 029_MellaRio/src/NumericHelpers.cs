@@ -764,8 +764,7 @@ class NumericHelpers
         varianceFirst = Math.Sqrt(varianceFirst);
         varianceSecond = Math.Sqrt(varianceSecond);
         // Unlike the ArrayList version there is no zero check: a constant input gives 0/0 = NaN.
-        double result = covariance / varianceFirst / varianceSecond;
-        return result;
+        return covariance / varianceFirst / varianceSecond;
     }
 
     /// <summary>
