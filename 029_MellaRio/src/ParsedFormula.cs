@@ -1605,8 +1605,7 @@ internal partial class ParsedFormula : FormulaBase
         bool flag2 = false;
         bool flag3 = false;
         bool flag4 = false;
-        bool result = CellFormulaEncoder.TryParseCellReference(text, out row, out column, allowRelative, ref flag1, ref flag2, ref flag3, ref flag4);
-        return result;
+        return CellFormulaEncoder.TryParseCellReference(text, out row, out column, allowRelative, ref flag1, ref flag2, ref flag3, ref flag4);
     }
 
     /// <summary>
