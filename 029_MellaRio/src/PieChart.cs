@@ -1120,8 +1120,7 @@ internal class PieChart : IDisposable
  }
  private PieSlice RotateSlice(PieSlice slice, float angle)
  {
-  PieSlice rotated = slice.Rotate(angle);
-  return rotated;
+  return slice.Rotate(angle);
  }
  /// <summary>
  /// 计算扇形边缘处数据标签的范围
