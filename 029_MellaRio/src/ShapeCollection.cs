@@ -2409,8 +2409,7 @@ internal partial class ShapeCollection : CollectionBase
 
 	internal ArrayList GetShapesOfKind(ShapeKind kind)
 	{
-		ArrayList list = new ArrayList();
-		return list;
+		return new ArrayList();
 	}
 
 	internal WorkbookContext Workbook
