@@ -159,8 +159,7 @@ internal class ShapeConverter {
     /// </summary>
     private static Canvas CreateCanvas(DrawingObject shape, Shape target, System.IO.Stream stream, System.Drawing.Imaging.ImageFormat format, ConverterSetting setting) {
         int mode = EmfExportFactory.ExportModeFlag;
-        Canvas canvas = EmfExportFactory.CreateExport(mode, (int)System.Math.Ceiling((double)target.GetBounds().Width), (int)System.Math.Ceiling((double)target.GetBounds().Height), format, setting, stream, target);
-        return canvas;
+        return EmfExportFactory.CreateExport(mode, (int)System.Math.Ceiling((double)target.GetBounds().Width), (int)System.Math.Ceiling((double)target.GetBounds().Height), format, setting, stream, target);
     }
     /// <summary>
     /// Walks up through every enclosing group and adds each parent's size scaled by the group scale
