@@ -376,8 +376,7 @@ internal partial class ShapeRenderer4 : IDisposable
 		}
 		// Mirrors about the bounds, translating by the full width or height so the flipped shape
 		// stays in place.
-		Matrix result = new Matrix((float)num, 0f, 0f, (float)(shape.getIsLocked() ? -1 : 1), height, width);
-		return result;
+		return new Matrix((float)num, 0f, 0f, (float)(shape.getIsLocked() ? -1 : 1), height, width);
 	}
 
 	public void Dispose()
