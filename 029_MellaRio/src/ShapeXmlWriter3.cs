@@ -413,8 +413,7 @@ internal abstract partial class ShapeXmlWriter3
     protected string GetPresetGradientType(GradientPresetType type)
     {
         ResourceManager dec = new ResourceManager("MellaRio.Resources.PresetGradientType", typeof(ShapeXmlSerializer).Assembly);
-        string name = dec.GetString(type.ToString(), CultureInfo.CurrentCulture);
-        return name;
+        return dec.GetString(type.ToString(), CultureInfo.CurrentCulture);
     }
 
     protected string GetPatternType(GradientPatternType type)
