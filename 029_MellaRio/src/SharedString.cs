@@ -90,8 +90,7 @@ internal class SharedString : DrawingObject
     internal RangeBounds Range()
     {
         bool failed = default;
-        RangeBounds range = FormulaReaderDispatcher.DispatchParsed(GetColumnInfo(), this.formulaData, 0, 0, 0, out failed);
-        return range;
+        return FormulaReaderDispatcher.DispatchParsed(GetColumnInfo(), this.formulaData, 0, 0, 0, out failed);
     }
     internal int Count()
     {
