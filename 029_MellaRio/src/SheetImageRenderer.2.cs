@@ -329,8 +329,7 @@ internal partial class WorksheetImageRenderer
 		{
 			fractionPart += "0";
 		}
-		string result = value.ToString(integerPart + "." + fractionPart);
-		return result;
+		return value.ToString(integerPart + "." + fractionPart);
 	}
 
 	private void DrawRotatedText(Rectangle bounds, ExtendedFormat2 format, IXLSRange range, string text, Graphics graphics, Font font, Brush brush, StringFormat stringFormat)
