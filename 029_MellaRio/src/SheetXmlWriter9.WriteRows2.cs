@@ -62,8 +62,7 @@ internal partial class SheetXmlWriter9 {
       if (bounds.LastY < firstColumn)
         firstColumn = bounds.LastY;
     }
-    string str = FormatDetector.ColumnNumberToLetters(firstColumn) + EnumTextConverter2.ToInvariantString(firstRow + 1);
-    return str;
+    return FormatDetector.ColumnNumberToLetters(firstColumn) + EnumTextConverter2.ToInvariantString(firstRow + 1);
   }
 
   private void WriteCell(
