@@ -96,8 +96,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
     public string CheckEmptyText(string parms)
     {
-        var result = ParseCellToken(parms).Equals(string.Empty) ? TrueText : FalseText;
-        return result;
+        return ParseCellToken(parms).Equals(string.Empty) ? TrueText : FalseText;
     }
 
     public string CheckLeadingToken(string parms)
@@ -148,8 +147,7 @@ internal partial class SpreadsheetFunctions : IDisposable
 
     public string InvertBooleanResult(string parms)
     {
-        var result = CheckNonNumericText(parms) == TrueText ? FalseText : TrueText;
-        return result;
+        return CheckNonNumericText(parms) == TrueText ? FalseText : TrueText;
     }
 
     public string IsNumericText(string parms)
@@ -198,8 +196,7 @@ internal partial class SpreadsheetFunctions : IDisposable
             if (!double.TryParse(parms2, NumberStyles.Any, null, out value))
                 return TrueText;
         }
-        var result = FalseText;
-        return result;
+        return FalseText;
     }
 
     public string CalculateExcessKurtosis(string parms)
@@ -355,16 +352,14 @@ internal partial class SpreadsheetFunctions : IDisposable
         {
             return ApplyDoubleFunction(parms, new DoubleFunction(Math.Log10)).ToString();
         }
-        var result = (Math.Log10(num2) / Math.Log10(num3)).ToString();
-        return result;
+        return (Math.Log10(num2) / Math.Log10(num3)).ToString();
     }
 
     public string ComputeNaturalLog(string str)
     {
         var param = new DoubleFunction(Math.Log);
         var result = ApplyDoubleFunction(str, param);
-        var result2 = result.ToString();
-        return result2;
+        return result.ToString();
     }
 
     public string ComputeLog10(string str)
