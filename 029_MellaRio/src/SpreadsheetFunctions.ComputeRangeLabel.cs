@@ -306,8 +306,7 @@ internal partial class SpreadsheetFunctions
         {
             return text;
         }
-        string inner = text.Substring(text.IndexOf(afsh) + 1, text.LastIndexOf(afsh) - 1);
-        return inner;
+        return text.Substring(text.IndexOf(afsh) + 1, text.LastIndexOf(afsh) - 1);
     }
 
     public string ComputeStatistic(string arguments)
