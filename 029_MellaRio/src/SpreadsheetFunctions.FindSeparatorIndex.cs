@@ -423,7 +423,6 @@ internal partial class SpreadsheetFunctions : IDisposable
                 }
             }
         }
-        double[] result = (double[])arrayList.ToArray(typeof(double));
-        return result;
+        return (double[])arrayList.ToArray(typeof(double));
     }
 }
