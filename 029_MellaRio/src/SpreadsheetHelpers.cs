@@ -285,15 +285,13 @@ internal class SpreadsheetHelpers
 
     internal static string ColorToArgbHex(Color A_0)
     {
-        string strRgb = "#" + ValueConverter2.IntegerToGroupedString(A_0.R) + ValueConverter2.IntegerToGroupedString(A_0.G) + ValueConverter2.IntegerToGroupedString(A_0.B);
-        return strRgb;
+        return "#" + ValueConverter2.IntegerToGroupedString(A_0.R) + ValueConverter2.IntegerToGroupedString(A_0.G) + ValueConverter2.IntegerToGroupedString(A_0.B);
     }
 
 
     internal static string ColorToRgbHex(Color A_0)
     {
-        string strRgb = "rgb(" + ValueConverter2.IntegerToGroupedString(A_0.R) + ValueConverter2.IntegerToGroupedString(A_0.G) + ValueConverter2.IntegerToGroupedString(A_0.B);
-        return strRgb;
+        return "rgb(" + ValueConverter2.IntegerToGroupedString(A_0.R) + ValueConverter2.IntegerToGroupedString(A_0.G) + ValueConverter2.IntegerToGroupedString(A_0.B);
     }
 
     internal static string ResolveKeywordLiteral(string A_0)
