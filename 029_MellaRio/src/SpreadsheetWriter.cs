@@ -315,8 +315,7 @@ internal class SpreadsheetWriter
   {
     ArchiveEntry entry = A_1.ause(A_0);
     entry.fja(DateTime.Now);
-    XmlTextWriter xmlTextWriter = new XmlTextWriter(A_1, Encoding.UTF8);
-    return xmlTextWriter;
+    return new XmlTextWriter(A_1, Encoding.UTF8);
   }
 
   internal void WriteCustomParts()
