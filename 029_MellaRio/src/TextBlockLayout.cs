@@ -331,8 +331,7 @@ internal partial class TextBlockLayout
 
 	private SizeF MeasureText(string text, Font font)
 	{
-		SizeF size = MeasureText(canvas, text, font, new SizeF(2.14748365E+09f, 2.14748365E+09f));
-		return size;
+		return MeasureText(canvas, text, font, new SizeF(2.14748365E+09f, 2.14748365E+09f));
 	}
 
 	private SizeF MeasureText(Canvas canvas, string text, Font font, SizeF layoutArea)
