@@ -308,8 +308,7 @@ internal class TextLayout4
                 return A_2;
             }
             Track a = A_0.Cells().BlockAt(num);
-            CellFormat7 ahnh = a.GetSelectionEvent();
-            return ahnh;
+            return a.GetSelectionEvent();
         }
 
         private static int GetFontRowHeight(System.Drawing.Graphics A_0, FontInfo2 A_1)
