@@ -157,8 +157,7 @@ internal partial class ViewRenderer : ISessionHost
 		// The page width is shared between the content and a zoom-height fraction. For example,
 		// 200 at 25% gives 200 / 1.25 = 160.
 		float ratio = view.ZoomHeight() / 100f;
-		float width = PageWidth() / (1f + ratio);
-		return width;
+		return PageWidth() / (1f + ratio);
 	}
 
 	~ViewRenderer()
