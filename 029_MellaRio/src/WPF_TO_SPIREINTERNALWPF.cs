@@ -514,8 +514,7 @@ internal class ValueEventArgs : DataEventArgs
 
     internal static ValueEventArgs CreateMessage(string text)
     {
-        ValueEventArgs a = new ValueEventArgs(text, EventKind.ValueMessage);
-        return a;
+        return new ValueEventArgs(text, EventKind.ValueMessage);
     }
 
     internal static ValueEventArgs CreateRange(string text, ArchiveEntry source, long startOffset, long endOffset)
@@ -529,8 +528,7 @@ internal class ValueEventArgs : DataEventArgs
 
     internal static ValueEventArgs CreateSimple(string text)
     {
-        ValueEventArgs a = new ValueEventArgs(text, EventKind.ValueSimple);
-        return a;
+        return new ValueEventArgs(text, EventKind.ValueSimple);
     }
 }
 
@@ -554,14 +552,12 @@ internal class RowEventArgs : DataEventArgs
 
     internal static RowEventArgs CreateEmpty(string text)
     {
-        RowEventArgs a = new RowEventArgs(text, EventKind.RowEmpty);
-        return a;
+        return new RowEventArgs(text, EventKind.RowEmpty);
     }
 
     internal static RowEventArgs CreateBasic(string text)
     {
-        RowEventArgs a = new RowEventArgs(text, EventKind.RowBasic);
-        return a;
+        return new RowEventArgs(text, EventKind.RowBasic);
     }
 }
 
@@ -589,14 +585,12 @@ internal class StyleEventArgs : DataEventArgs
 
     internal static StyleEventArgs CreateFromName(string text)
     {
-        StyleEventArgs a = new StyleEventArgs(text, EventKind.StyleFromName);
-        return a;
+        return new StyleEventArgs(text, EventKind.StyleFromName);
     }
 
     internal static StyleEventArgs CreateSimpleStyle(string text)
     {
-        StyleEventArgs a = new StyleEventArgs(text, EventKind.StyleSimple);
-        return a;
+        return new StyleEventArgs(text, EventKind.StyleSimple);
     }
 
     public int StyleIndex
