@@ -1359,8 +1359,7 @@ internal partial class Worksheet2
         if (objectFlags.IsSystem())
             return 64;
         bool resolved = false;
-        int index = objectFlags.ResolveComponent(workbook, 64, out resolved);
-        return index;
+        return objectFlags.ResolveComponent(workbook, 64, out resolved);
     }
 
     internal Color GridlineColor()
@@ -1492,8 +1491,7 @@ internal partial class Worksheet2
         cell.AssignText(formula);
         StorageProxy2 proxy = new StorageProxy2(Records().rgl());
         proxy.Backend = (PrintOrientation)1;
-        object result = proxy.LoadItem(cell);
-        return result;
+        return proxy.LoadItem(cell);
     }
 
     /// <summary>
