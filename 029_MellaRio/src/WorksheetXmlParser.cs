@@ -1603,8 +1603,7 @@ internal class WorksheetXmlParser
         ArchiveEntry entry = table.ffk(path);
         if (entry != null)
         {
-            Stream stream = table.fer(entry);
-            return stream;
+            return table.fer(entry);
         }
         return null;
     }
