@@ -22,8 +22,7 @@ internal class XmlShapeParser : ShapeParser {
 			int objType = int.Parse(reader.Value);
 			reader.MoveToElement();
 			CreateUnknownObject(objType, reader, impl);
-			XlsShape result = new XlsShape(impl.AppImplementation, impl);
-			return result;
+			return new XlsShape(impl.AppImplementation, impl);
 		}
 		throw new XmlException();
 	}
