@@ -621,8 +621,7 @@ internal partial class ZipEntry : IDisposable
 		value = value.ToLocalTime();
 		ushort num = (ushort)((((int)value.Day & 31) | (((int)value.Month << 5) & 480)) | ((((int)value.Year - 1980) << 9) & 65024));
 		ushort num2 = (ushort)((((int)value.Second / 2 & 31) | (((int)value.Minute << 5) & 2016)) | (((int)value.Hour << 11) & 63488));
-		int num3 = (int)((((uint)num) << 16) | num2);
-		return num3;
+		return (int)((((uint)num) << 16) | num2);
 	}
 
 	/// <summary>
