@@ -384,8 +384,7 @@ internal partial class ImageRenderer : CanvasTarget {
 		return group;
 	}
 	public ClipRegion GetPageSize() {
-		ClipRegion result = new ClipRegion(this.Layout.Bounds);
-		return result;
+		return new ClipRegion(this.Layout.Bounds);
 	}
 	private sealed partial class ItemIterator : System.Collections.Generic.IEnumerable<CellLayout>, System.Collections.Generic.IEnumerator<CellLayout> {
 		private CellLayout current;
