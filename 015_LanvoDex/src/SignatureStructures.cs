@@ -247,7 +247,11 @@ internal class SignatureStructures {
         public bool Verify(byte[] data) {
             bool result;
             try {
-                System.Security.Cryptography.X509Certificates.X509Certificate certificate = certificates[certificates.Count - 1];
+                System.Security.Cryptography.X509Certificates.X509Certificate certificate = null;
+                foreach (System.Security.Cryptography.X509Certificates.X509Certificate candidate in certificates) {
+                    if (BytesEqual(BuildIssuerAndSerial(candidate).GetEncoded(), ((SignatureStructures.SignerInfo)signerInfos[0]).IssuerAndSerial().GetEncoded()))
+                        certificate = candidate;
+                }
                 var keyPair = new EncodedKeyPair(certificate.GetPublicKey());
                 var rsa = new System.Security.Cryptography.RSACryptoServiceProvider();
                 var keyParameters = default(System.Security.Cryptography.RSAParameters);

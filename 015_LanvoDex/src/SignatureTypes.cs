@@ -198,7 +198,11 @@ internal class SignatureTypes {
         public bool Verify(byte[] data) {
             bool result;
             try {
-                System.Security.Cryptography.X509Certificates.X509Certificate certificate = certificates[certificates.Count - 1];
+                System.Security.Cryptography.X509Certificates.X509Certificate certificate = null;
+                foreach (System.Security.Cryptography.X509Certificates.X509Certificate candidate in certificates) {
+                    if (BytesEqual(GetIssuerAndSerial(candidate).GetEncoded(), ((SignatureTypes.SignerInfo)signerInfos[0]).GetIssuerName().GetEncoded()))
+                        certificate = candidate;
+                }
                 RsaPublicKey publicKey = new RsaPublicKey(certificate.GetPublicKey());
                 System.Security.Cryptography.RSACryptoServiceProvider rsa = new System.Security.Cryptography.RSACryptoServiceProvider();
                 System.Security.Cryptography.RSAParameters parameters = default(System.Security.Cryptography.RSAParameters);

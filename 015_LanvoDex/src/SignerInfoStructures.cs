@@ -329,7 +329,12 @@ internal class SignerInfoStructures
 			bool result;
 			try
 			{
-				X509Certificate certificate = this.certificates[this.certificates.Count - 1];
+				X509Certificate certificate = null;
+				foreach (X509Certificate candidate in this.certificates)
+				{
+					if (this.BytesEqual(this.BuildIssuerAndSerialNumber(candidate).GetEncoded(), ((SignerInfoStructures.SignerInfo)this.signerInfos[0]).Issuer().GetEncoded()))
+						certificate = candidate;
+				}
 				RsaPublicKey publicKey = new RsaPublicKey(certificate.GetPublicKey());
 				RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
 				RSAParameters parameters = default(RSAParameters);

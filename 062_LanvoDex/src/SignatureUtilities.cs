@@ -255,7 +255,11 @@ internal class SignatureUtilities {
 
             var key = 16;
             try {
-                System.Security.Cryptography.X509Certificates.X509Certificate certificate = this.certificates[this.certificates.Count - 1];
+                System.Security.Cryptography.X509Certificates.X509Certificate certificate = null;
+                foreach (System.Security.Cryptography.X509Certificates.X509Certificate candidate in this.certificates) {
+                    if (this.BytesEqual(this.BuildIssuerAndSerial(candidate).ToByteArray(), ((SignatureUtilities.SignerInfo)this.signers[0]).Issuer().ToByteArray()))
+                        certificate = candidate;
+                }
                 var publicKey = new PdfFileId(certificate.GetPublicKey());
                 var rsa = new System.Security.Cryptography.RSACryptoServiceProvider();
                 var parameters = default(System.Security.Cryptography.RSAParameters);
