@@ -41,12 +41,16 @@ internal class AttributeRegexCondition : PseudoClassSelector
         bool result;
         try
         {
-            Regex regex = new Regex(pattern);
+            Regex regex = new Regex(pattern, RegexOptions.None, TimeSpan.FromSeconds(1));
             result = !regex.Match(value).Success;
         }
         catch (ArgumentException ex)
         {
             StyleResolver.ReportError(ex);
+            result = false;
+        }
+        catch (RegexMatchTimeoutException)
+        {
             result = false;
         }
         return result;

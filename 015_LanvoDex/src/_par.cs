@@ -408,11 +408,13 @@ internal class RegexAttributeMatcher : PseudoClassSelector {
         }
 
         try {
-            var regex = new System.Text.RegularExpressions.Regex(pattern);
+            var regex = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None, System.TimeSpan.FromSeconds(1));
             return regex.Match(input).Success;
         }
         catch (System.ArgumentException exception) {
             StyleResolver.rbz(exception);
+        }
+        catch (System.Text.RegularExpressions.RegexMatchTimeoutException) {
         }
 
         return false;

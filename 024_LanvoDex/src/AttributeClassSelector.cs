@@ -32,12 +32,16 @@ internal class RegexMatchCondition : AttributeSelector
 
         try
         {
-            Regex regex = new Regex(pattern);
+            Regex regex = new Regex(pattern, RegexOptions.None, TimeSpan.FromSeconds(1));
             return regex.Match(attribute).Success;
         }
         catch (ArgumentException argumentException)
         {
             StyleResolver.Rethrow(argumentException);
+            return false;
+        }
+        catch (RegexMatchTimeoutException)
+        {
             return false;
         }
     }

@@ -49,12 +49,16 @@ internal class AttributeMatchSelector : CompositeSelector
 
         try
         {
-            var regex = new Regex(pattern);
+            var regex = new Regex(pattern, RegexOptions.None, TimeSpan.FromSeconds(1));
             return !regex.Match(value).Success;
         }
         catch (ArgumentException error)
         {
             Logger.tau(error);
+            return false;
+        }
+        catch (RegexMatchTimeoutException)
+        {
             return false;
         }
     }
