@@ -152,7 +152,7 @@ internal partial class BitmapRegionPainter : GdiDeviceBase
 		BitmapData bitmapdata = new BitmapData();
 		Rectangle rect = new Rectangle(0, 0, info.acof, info.acog);
 		bitmap.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bitmapdata);
-		Marshal.Copy(array, 0, bitmapdata.Scan0, array.Length);
+		Marshal.Copy(array, 0, bitmapdata.Scan0, Math.Min(array.Length, Math.Abs(bitmapdata.Stride) * bitmapdata.Height));
 		bitmap.UnlockBits(bitmapdata);
 		bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
 		MemoryStream memoryStream = new MemoryStream();

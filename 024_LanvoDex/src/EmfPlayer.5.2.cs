@@ -410,7 +410,7 @@ internal partial class EmfPlayer : RecordPlayerBase
         System.Drawing.Imaging.BitmapData v_3 = new System.Drawing.Imaging.BitmapData();
         System.Drawing.Rectangle v_4 = new System.Drawing.Rectangle(0, 0, A_4.aqto, A_4.aqtp);
         v_0.LockBits(v_4, System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, v_3);
-        System.Runtime.InteropServices.Marshal.Copy(v_2, 0, v_3.Scan0, v_2.Length);
+        System.Runtime.InteropServices.Marshal.Copy(v_2, 0, v_3.Scan0, System.Math.Min(v_2.Length, System.Math.Abs(v_3.Stride) * v_3.Height));
         v_0.UnlockBits(v_3);
         v_0.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
         System.IO.MemoryStream v_5 = new System.IO.MemoryStream();

@@ -353,7 +353,7 @@ internal partial class EmfPlayer : MetafilePlayerBase
         System.Drawing.Imaging.BitmapData bitmapData = new System.Drawing.Imaging.BitmapData();
         System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.aqug, size.aquh);
         bitmap.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, bitmapData);
-        System.Runtime.InteropServices.Marshal.Copy(array, 0, bitmapData.Scan0, array.Length);
+        System.Runtime.InteropServices.Marshal.Copy(array, 0, bitmapData.Scan0, System.Math.Min(array.Length, System.Math.Abs(bitmapData.Stride) * bitmapData.Height));
         bitmap.UnlockBits(bitmapData);
         bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();

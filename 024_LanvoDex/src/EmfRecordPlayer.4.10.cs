@@ -149,7 +149,7 @@ partial class EmfRecordPlayer : GdiRecordBase
         System.Drawing.Imaging.BitmapData bitmapdata = new System.Drawing.Imaging.BitmapData();
         System.Drawing.Rectangle rect = new Rectangle(0, 0, info.amlx, info.amly);
         image.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bitmapdata);
-        Marshal.Copy(array, 0, bitmapdata.Scan0, array.Length);
+        Marshal.Copy(array, 0, bitmapdata.Scan0, Math.Min(array.Length, Math.Abs(bitmapdata.Stride) * bitmapdata.Height));
         image.UnlockBits(bitmapdata);
         image.RotateFlip(RotateFlipType.Rotate180FlipX);
         System.IO.MemoryStream stream = new System.IO.MemoryStream();

@@ -180,7 +180,7 @@ internal partial class EmfRecordPlayer : DrawingBase
         Rectangle rectImage = new Rectangle(0, 0, dibInfo.afbv, dibInfo.afbw);
         image.LockBits(rectImage, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bitmapData);
 
-        Marshal.Copy(arr, 0, bitmapData.Scan0, arr.Length);
+        Marshal.Copy(arr, 0, bitmapData.Scan0, Math.Min(arr.Length, Math.Abs(bitmapData.Stride) * bitmapData.Height));
         image.UnlockBits(bitmapData);
         image.RotateFlip(RotateFlipType.Rotate180FlipX);
 

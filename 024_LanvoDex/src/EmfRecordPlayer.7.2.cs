@@ -268,7 +268,7 @@ internal partial class EmfRecordPlayer : EmfRecordBase
     System.Drawing.Imaging.BitmapData bitmapdata = new System.Drawing.Imaging.BitmapData();
     Rectangle rect = new Rectangle(0, 0, bitmapHeader.Width, bitmapHeader.Height);
     bitmap.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bitmapdata);
-    Marshal.Copy(destination, 0, bitmapdata.Scan0, destination.Length);
+    Marshal.Copy(destination, 0, bitmapdata.Scan0, Math.Min(destination.Length, Math.Abs(bitmapdata.Stride) * bitmapdata.Height));
     bitmap.UnlockBits(bitmapdata);
     bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
     MemoryStream memoryStream = new MemoryStream();

@@ -301,7 +301,7 @@ internal partial class EmfRecordPlayer2 : MetafileRenderer2
         BitmapData bmd = new BitmapData();
         Rectangle rect = new Rectangle(0, 0, A_4.Width, A_4.Height);
         bmp.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bmd);
-        Marshal.Copy(rawBytes, 0, bmd.Scan0, rawBytes.Length);
+        Marshal.Copy(rawBytes, 0, bmd.Scan0, Math.Min(rawBytes.Length, Math.Abs(bmd.Stride) * bmd.Height));
         bmp.UnlockBits(bmd);
         bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
         MemoryStream str = new MemoryStream();

@@ -155,7 +155,7 @@ internal partial class GdiGraphicsRenderer : GraphicsStateBase
         BitmapData bitmapData = new BitmapData();
         Rectangle area = new Rectangle(0, 0, imageSize.amky, imageSize.amkz);
         bitmap.LockBits(area, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bitmapData);
-        Marshal.Copy(pixels, 0, bitmapData.Scan0, pixels.Length);
+        Marshal.Copy(pixels, 0, bitmapData.Scan0, Math.Min(pixels.Length, Math.Abs(bitmapData.Stride) * bitmapData.Height));
         bitmap.UnlockBits(bitmapData);
         bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
         MemoryStream stream = new MemoryStream();

@@ -136,7 +136,7 @@ internal partial class GdiPainter : GraphicsBase
         System.Drawing.Imaging.BitmapData bmpdata = new System.Drawing.Imaging.BitmapData();
         Rectangle rect = new Rectangle(0, 0, bitmapInfoHeader.biWidth, bitmapInfoHeader.biHeight);
         image.LockBits(rect, System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, bmpdata);
-        Marshal.Copy(buffer, 0, bmpdata.Scan0, buffer.Length);
+        Marshal.Copy(buffer, 0, bmpdata.Scan0, Math.Min(buffer.Length, Math.Abs(bmpdata.Stride) * bmpdata.Height));
         image.UnlockBits(bmpdata);
         image.RotateFlip(RotateFlipType.Rotate180FlipX);
 

@@ -142,7 +142,7 @@ internal partial class MetafileRenderer : ByteSizes
         BitmapData data = new BitmapData();
         Rectangle rect = new Rectangle(0, 0, imageSize.amuv, imageSize.amuw);
         bitmap.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, data);
-        Marshal.Copy(bits, 0, data.Scan0, bits.Length);
+        Marshal.Copy(bits, 0, data.Scan0, Math.Min(bits.Length, Math.Abs(data.Stride) * data.Height));
         bitmap.UnlockBits(data);
         bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
         MemoryStream memoryStream = new MemoryStream();

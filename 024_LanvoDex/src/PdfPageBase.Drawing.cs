@@ -118,7 +118,7 @@ internal partial class EmfRecordPlayer : RenderBase
         System.Drawing.Imaging.BitmapData bitData = new System.Drawing.Imaging.BitmapData();
         Rectangle bitRect = new Rectangle(0, 0, (int)lpInFoHeader.bitmWidth, (int)(lpInFoHeader.bitmHeight));
         bitmap.LockBits(bitRect, System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, bitData);
-        System.Runtime.InteropServices.Marshal.Copy(srcImageByte, 0, bitData.Scan0, srcImageByte.Length);
+        System.Runtime.InteropServices.Marshal.Copy(srcImageByte, 0, bitData.Scan0, System.Math.Min(srcImageByte.Length, System.Math.Abs(bitData.Stride) * bitData.Height));
         bitmap.UnlockBits(bitData);
         bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
         ////PNG picture have transparent part

@@ -223,7 +223,7 @@ internal partial class GdiTextRenderer : GdiRendererBase
         Rectangle rct =new Rectangle(0, 0, rect.Width, rect.Height);
         image.LockBits(rct, System.Drawing.Imaging.ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, data);
 
-        Marshal.Copy(buffer, 0, data.Scan0, buffer.Length);
+        Marshal.Copy(buffer, 0, data.Scan0, Math.Min(buffer.Length, Math.Abs(data.Stride) * data.Height));
 
         image.UnlockBits(data);
         image.RotateFlip(RotateFlipType.Rotate180FlipX);

@@ -312,7 +312,7 @@ internal partial class spr᫋ : tx
 		System.Drawing.Imaging.BitmapData bmpData = new System.Drawing.Imaging.BitmapData();
 		System.Drawing.Rectangle newRect = new System.Drawing.Rectangle( 0, 0, bi.ᜁ, bi.ᜂ );
 		bitmap.LockBits( newRect, System.Drawing.Imaging.ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb, bmpData );
-		System.Runtime.InteropServices.Marshal.Copy(arrayBmp, 0, bmpData.Scan0, arrayBmp.Length); 
+		System.Runtime.InteropServices.Marshal.Copy(arrayBmp, 0, bmpData.Scan0, System.Math.Min(arrayBmp.Length, System.Math.Abs(bmpData.Stride) * bmpData.Height)); 
         bitmap.UnlockBits( bmpData );
 		bitmap.RotateFlip( System.Drawing.RotateFlipType.Rotate180FlipX );
 		System.IO.MemoryStream stream = new System.IO.MemoryStream();
