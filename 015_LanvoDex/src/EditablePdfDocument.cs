@@ -680,7 +680,7 @@ internal class EditablePdfDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray2 byteRange = signature.izy(PdfNamedAction.b("", 19)) as PdfArray2;
             byte[] signedBytes = ReadSignedBytes(byteRange);

@@ -458,7 +458,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
 
             if (va == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

@@ -610,7 +610,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 
 			PdfArrayObject byteRange = signature.GetValue(PdfNamedAction.b("", 14)) as PdfArrayObject;

@@ -529,7 +529,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.ᜈ(PdfNamedAction.b("", 9)) as bz;
 
             if (signature == null)
-                return true;
+                return false;
 
             sprỾ byteRange = signature.ᜈ(PdfNamedAction.b("", 9)) as sprỾ;
             if (byteRange == null)

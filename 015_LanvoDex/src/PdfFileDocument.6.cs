@@ -478,7 +478,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             PdfArrayValue byteRange = signature.GetValue("") as PdfArrayValue;

@@ -502,7 +502,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signatureDictionary[PdfNamedAction.b("", 11)] as PdfArray;
 			if (byteRange == null)

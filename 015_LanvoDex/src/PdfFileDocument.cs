@@ -637,7 +637,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (sigFieldDictionary == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = sigFieldDictionary.GetItem(PdfNamedAction.b("", key)) as PdfArray;

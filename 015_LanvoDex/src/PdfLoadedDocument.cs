@@ -983,7 +983,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

@@ -453,7 +453,7 @@ internal partial class sprᩣ : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			ade byteRange = signatureDictionary.ᜈ("ByteRange") as ade;
 			byte[] signedBytes = ReadByteRange(byteRange);

@@ -509,7 +509,7 @@ internal partial class spr⃜ : PdfDocumentBase, IDisposable
             }
             if (signatureDictionary == null)
             {
-                return true;
+                return false;
             }
             buc byteRange = signatureDictionary.ᜈ(PdfNamedAction.b("", 9)) as buc;
             byte[] file = this.ReadSignedBytes(byteRange);

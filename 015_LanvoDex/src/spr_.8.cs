@@ -494,7 +494,7 @@ internal partial class sprᫎ : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             aza byteRange = signature.ᜈ(PdfNamedAction.b("", 4)) as aza;
             if (byteRange == null)

@@ -508,7 +508,7 @@ internal partial class sprᩡ : PdfDocumentBase, IDisposable
                 signatureDictionary = signatureFieldDictionary.ᜈ(PdfNamedAction.b("", 0)) as sprᝐ;
             if (signatureDictionary == null)
             {
-                result = true;
+                result = false;
                 return result;
             }
             byteRange = signatureDictionary.ᜈ(PdfNamedAction.b("", 0)) as adr;

@@ -503,7 +503,7 @@ internal partial class sprᫍ : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			ayx byteRange = signatureDictionary.ᜈ(PdfNamedAction.b("", 16)) as ayx;
 			if (byteRange == null)

@@ -529,7 +529,7 @@ internal class DocumentFile : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.jeb("ByteRange") as PdfArray;
 			byte[] signedData = ReadByteRange(byteRange);

@@ -351,7 +351,7 @@ internal class ExtendedPdfDocument : PdfDocumentBase, IDisposable
       else
         signatureDictionary = dictionary.GetValue(PdfNamedAction.b("", 13)) as PdfDictionaryObject;
       if (signatureDictionary == null)
-        return true;
+        return false;
       PdfArrayObject byteRange = signatureDictionary.GetValue(PdfNamedAction.b("", 13)) as PdfArrayObject;
       byte[] bytes = this.ReadByteRange(byteRange);
       bool flag = PdfSignatureValidator.Create(signatureDictionary).Verify(bytes);

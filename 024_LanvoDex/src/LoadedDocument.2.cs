@@ -550,7 +550,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
 
             if (signDictionary == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray contents;

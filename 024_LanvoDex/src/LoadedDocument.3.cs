@@ -536,7 +536,7 @@ internal class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable
             else
                 sign = pDictionary.jml(PdfNamedAction.b("", 11)) as PdfDictionary;
             if (sign == null)
-                return true;
+                return false;
 
             PdfArray pByteRange = sign.jml(PdfNamedAction.b("", 11)) as PdfArray;
             byte[] fileCont = GetSignedBytes(pByteRange);

@@ -434,7 +434,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
             }
             if (valDict == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = valDict.jmp(PdfNamedAction.b("skupa158Q128", 14)) as PdfArray;
             byte[] rawData = GetSignedBytes(byteRange);

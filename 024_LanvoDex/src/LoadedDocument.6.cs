@@ -561,7 +561,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

@@ -449,7 +449,7 @@ internal partial class LoadedDocument : PdfDocumentBase, IDisposable
     {
       PdfDictionary signature = dict.GetValue(PdfNamedAction.b("", 9)) is PdfReferenceHolder holder ? holder.GetObject() as PdfDictionary : dict.GetValue(PdfNamedAction.b("", 9)) as PdfDictionary;
       if (signature == null)
-        return true;
+        return false;
       PdfArray byteRange = signature.GetValue(PdfNamedAction.b("", 9)) as PdfArray ?? signature.GetValue(PdfNamedAction.b("", 9)) as PdfArray;
       byte[] byRange = this.ReadByteRange(byteRange);
       PdfSignatureFieldWidget nextField = this.FindNextSignatureField(form1, nm);

@@ -471,7 +471,7 @@ internal partial class LoadedDocument : LanvoDex.PdfDocumentBase, System.IDispos
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.Get(LanvoDex.Actions.PdfNamedAction.b("", 0)) as PdfArray;
             if (byteRange == null)

@@ -622,7 +622,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
             else
                 signatureDictionary = dictionary.ᜈ(PdfNamedAction.b("", 12)) as PdfDictionary;
             if (signatureDictionary == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signatureDictionary.ᜈ(PdfNamedAction.b("", 12)) as PdfArray;
             if (byteRange == null)

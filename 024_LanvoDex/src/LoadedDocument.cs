@@ -615,7 +615,7 @@ internal class LoadedDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

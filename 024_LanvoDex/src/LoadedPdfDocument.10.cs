@@ -447,7 +447,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, System.IDisposable
 
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

@@ -475,7 +475,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			ArrayObject byteRange = signature.GetItem(PdfNamedAction.DecryptString("", 5)) as ArrayObject;
 			byte[] signedBytes = ReadSignedBytes(byteRange);

@@ -506,7 +506,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.jeg(PdfNamedAction.b("", 12)) as PdfArray;
 			byte[] signedBytes = GetSignedBytes(byteRange);

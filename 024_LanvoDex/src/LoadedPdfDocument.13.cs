@@ -510,7 +510,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
 			if (signature == null)
 			{
-				isVerified = true;
+				isVerified = false;
 			}
 			else
 			{

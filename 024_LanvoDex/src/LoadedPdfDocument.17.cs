@@ -499,7 +499,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             }
 
             if (v == null)
-                return true;
+                return false;
 
             sprỂ bytes = v.ᜈ(PdfNamedAction.b("ByteRange", 0)) as sprỂ;
             if (bytes == null)

@@ -537,7 +537,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
             }
             if (signDictionary == null)
             {
-                return true;
+                return false;
             }
 
             rangeArray = signDictionary.ᜈ("ByteRange") as PdfArray;

@@ -533,7 +533,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (dictionary == null)
 			{
-				isVerified = true;
+				isVerified = false;
 			}
 			else
 			{

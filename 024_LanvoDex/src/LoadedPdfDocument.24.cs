@@ -518,7 +518,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

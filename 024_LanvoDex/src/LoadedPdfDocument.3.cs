@@ -643,7 +643,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             IntegerArrayObject byteRange = signature[""] as IntegerArrayObject;

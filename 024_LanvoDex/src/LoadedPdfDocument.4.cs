@@ -540,7 +540,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

@@ -489,7 +489,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable
 			else
 				v = dic.Get("V") as PdfDictionary;
 			if (v == null)
-				return true;
+				return false;
 			PdfArray byteRange = v.Get("ByteRange") as PdfArray;
 			byte[] signedBytes = ReadSignedBytes(byteRange);
 			bool signed = PdfSignatureVerifier.Create(v).Verify(signedBytes);

@@ -559,7 +559,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
 
                 if (signatureDictionary == null)
                 {
-                    result = true;
+                    result = false;
                 }
                 else
                 {

@@ -427,7 +427,7 @@ internal partial class LoadedPdfDocument : PdfDocumentBase, IDisposable {
                 signaturedict = signatureOject.GetValue(PdfNamedAction.b("", 11)) as PdfDictionary;
 
             if (signaturedict == null)
-                return true;
+                return false;
 
             ItemList2 toBeSigned = signaturedict.GetValue(PdfNamedAction.b("", 11)) as ItemList2;
             byte[] data = this.ReadRanges(toBeSigned);

@@ -545,7 +545,7 @@ internal class LoadedPdfDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.GetValue("") as PdfDictionary;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signature.GetValue("") as PdfArray;
             byte[] signedBytes = ReadByteRange(byteRange);

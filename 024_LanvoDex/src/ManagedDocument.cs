@@ -535,7 +535,7 @@ internal class ManagedDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             PdfArrayObject byteRange = signature.GetItem("") as PdfArrayObject;

@@ -536,7 +536,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.GetValue("") as PdfDictionaryObject;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signature.GetValue("") as PdfArray;
             byte[] signedBytes = ReadByteRange(byteRange);

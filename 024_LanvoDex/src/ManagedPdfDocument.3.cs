@@ -538,7 +538,7 @@ internal class ManagedPdfDocument : PdfDocumentBase, IDisposable
                 signature = tmpSigDic.ᜈ(PdfNamedAction.b("", 6)) as PdfDictionaryObject;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArrayObject byteRange = signature.ᜈ(PdfNamedAction.b("", 6)) as PdfArrayObject;
             byte[] bContents = GetSignedData(byteRange);

@@ -496,7 +496,7 @@ internal partial class ManagedPdfDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             sprᤳ byteRange = signature.ᜈ(PdfNamedAction.b("", 12)) as sprᤳ;
             byte[] signedBytes = GetSignedBytes(byteRange);

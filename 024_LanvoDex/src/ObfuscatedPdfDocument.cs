@@ -549,7 +549,7 @@ internal partial class ObfuscatedPdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature[""] as PdfArray;
 			byte[] signedBytes = GetSignedBytes(byteRange);

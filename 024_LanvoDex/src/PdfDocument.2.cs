@@ -535,7 +535,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signatureDictionary.jgg(PdfNamedAction.b(string.Empty, 2)) as PdfArray;
 			byte[] signedBytes = ReadByteRanges(byteRange);

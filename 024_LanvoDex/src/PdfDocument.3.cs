@@ -493,7 +493,7 @@ internal partial class PdfDocument : PdfDocumentBase, IDisposable
 
             if (signatureDictionary == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signatureDictionary.ᜈ("ByteRange") as PdfArray;

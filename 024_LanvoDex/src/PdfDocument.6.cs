@@ -502,7 +502,7 @@ class PdfDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

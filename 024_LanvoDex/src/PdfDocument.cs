@@ -564,7 +564,7 @@ internal class PdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

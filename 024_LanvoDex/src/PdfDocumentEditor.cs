@@ -511,7 +511,7 @@ internal class PdfDocumentEditor : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.jej(PdfNamedAction.b("", 16)) as PdfArray;
             byte[] signedBytes = ReadByteRanges(byteRange);

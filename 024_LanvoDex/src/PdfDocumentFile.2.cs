@@ -482,7 +482,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
 			}
 			if (pdfDictionary2 == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray pdfArray = pdfDictionary2.dsh("ByteRange") as PdfArray;
 			if (pdfArray == null)

@@ -447,7 +447,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
                 : fieldDictionary.GetValue(PdfNamedAction.b("", 0)) as PdfDictionary;
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.GetValue(PdfNamedAction.b("", 0)) as PdfArray;
             if (byteRange == null)

@@ -465,7 +465,7 @@ internal class PdfDocumentFile : PdfDocumentBase, IDisposable
             else
                 dicSig = dict.kjc(PdfNamedAction.b("", key)) as PdfDictionary;
             if (dicSig == null)
-                return true;
+                return false;
             PdfArray byteArray = dicSig.kjc(PdfNamedAction.b("", key)) as PdfArray;
             byte[] signedData = GetSignedBytes(byteArray);
             bool isValid = spr9977.pqk(dicSig).__nef2d127de37b942baad06145(signedData);

@@ -463,7 +463,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
             else
                 signature = fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 12)) as PdfDictionary;
             if (signature == null)
-                return true;
+                return false;
 
             sprệ byteRange = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 12)) as sprệ;
             if (byteRange == null)

@@ -640,7 +640,7 @@ internal class PdfFile : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 8)) as ContentWriter;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfObjectArray byteRange = signature.GetValue(PdfNamedAction.Sample("pdf-objects/pdf-actions/named-action", 8)) as PdfObjectArray;
             byte[] signedBytes = ReadSignedBytes(byteRange);

@@ -979,7 +979,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (signatureDict == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signatureDict.jve("ByteRange") as PdfArray;

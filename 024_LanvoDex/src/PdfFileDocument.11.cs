@@ -571,7 +571,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 : sigField.jwx(PdfNamedAction.b("", 19)) as PdfDictionary;
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.jwx(PdfNamedAction.b("", 19)) as PdfArray;
             byte[] signedData = ReadByteRange(byteRange);

@@ -503,7 +503,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.ᜈ(PdfNamedAction.b("", key)) as ContentWriter;
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

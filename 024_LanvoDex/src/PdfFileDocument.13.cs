@@ -547,7 +547,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
                 if (signature == null)
                 {
-                    result = true;
+                    result = false;
                 }
                 else
                 {

@@ -518,7 +518,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
          }
          if (signatureDictionary == null)
          {
-            return true;
+            return false;
          }
          PdfArray reference = signatureDictionary.jvs(LanvoDex.Actions.PdfNamedAction.b("", 3)) as PdfArray;
          byte[] signedData = ReadSignedBytes(reference);

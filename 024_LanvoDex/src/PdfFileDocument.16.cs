@@ -550,7 +550,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
                     signature = dict.ᜈ(Pdf3DRendermode.b("", 6)) as IPdfDictionary;
 
                 if (signature == null)
-                    return true;
+                    return false;
 
                 PdfArray arr = signature.ᜈ(Pdf3DRendermode.b("", 6)) as PdfArray;
                 byte[] documentBytes = this.ReadSignedBytes(arr);

@@ -539,7 +539,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             else
                 signature = fieldDictionary.GetItem(PdfNamedAction.b("", 15)) as PdfDictionary;
             if (signature == null)
-                return true;
+                return false;
             PdfArray byteRange = signature.GetItem(PdfNamedAction.b("", 15)) as PdfArray;
             byte[] signedBytes = GetSignedBytes(byteRange);
             bool valid = SignatureHelper.Create(signature).Verify(signedBytes);

@@ -592,7 +592,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.GetValue(PdfNamedAction.GetString("", 12)) as IPdfObjectWriter;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArrayObject byteRange = signature.GetValue(PdfNamedAction.GetString("", 12)) as PdfArrayObject;
             byte[] signedBytes = GetSignedBytes(byteRange);

@@ -521,7 +521,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (signatureDictionary == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

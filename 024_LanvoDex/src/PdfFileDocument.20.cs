@@ -696,7 +696,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 result = valid;
             }
             else
-                result = true;
+                result = false;
         }
         catch(Exception)
         {

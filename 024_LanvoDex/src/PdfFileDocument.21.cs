@@ -479,7 +479,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.Get("Contents") as PdfArray;
             byte[] data = ReadByteRange(byteRange);

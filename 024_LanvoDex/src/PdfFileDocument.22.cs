@@ -575,7 +575,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable
 			}
 			if (dictSignature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray arr = (dictSignature.jkg("ByteRange") as PdfArray);
 			byte[] array = this.ReadByteRange(arr);

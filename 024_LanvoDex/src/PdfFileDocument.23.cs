@@ -478,7 +478,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, IDisposable {
 			}
 			
 			if (signature == null) {
-				return true;
+				return false;
 			}
 			
 			PdfArray byteRange = signature.GetEntry(Window.BYTERANGE) as PdfArray;

@@ -503,7 +503,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

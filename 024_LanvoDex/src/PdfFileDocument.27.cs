@@ -419,7 +419,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable {
 			else
 				signature = fieldDictionary.jbs(PdfNamedAction.b("", key)) as PdfDictionary;
 			if (signature == null)
-				return true;
+				return false;
 
 			PdfArray byteRange = signature.jbs(PdfNamedAction.b("", key)) as PdfArray;
 			byte[] signedBytes = ReadSignedBytes(byteRange);

@@ -610,7 +610,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			else
 				signature = fieldDictionary.dhz("V") as PdfDictionary;
 			if (signature == null)
-				return true;
+				return false;
 			PdfArray byteRange = signature.dhz("") as PdfArray;
 			if (byteRange == null)
 				byteRange = signature.dhz("") as PdfArray;

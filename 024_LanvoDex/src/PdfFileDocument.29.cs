@@ -560,7 +560,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.GetItem(byteRangeKey) as PdfArray;
 			byte[] signedBytes = ReadSignedBytes(byteRange);

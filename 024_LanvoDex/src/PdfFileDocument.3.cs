@@ -551,7 +551,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				signatureDictionary = fieldDictionary.ᜈ(PdfNamedAction.b(string.Empty, 16)) as ContentStreamWriter;
 
 			if (signatureDictionary == null)
-				return true;
+				return false;
 
 			PdfArray byteRange = signatureDictionary.ᜈ(PdfNamedAction.b(string.Empty, 16)) as PdfArray;
 			byte[] signedBytes = ReadByteRanges(byteRange);

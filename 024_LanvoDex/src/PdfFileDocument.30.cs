@@ -402,7 +402,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
             }
 
             if (signature == null) {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("529:5661e6323941fc710ac4a3fc", 16)) as PdfArray;

@@ -612,7 +612,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				valueDictionary = dict.GetValue(PdfName.V) as PdfDictionaryObject;
 
 			if (valueDictionary == null)
-				return true;
+				return false;
 
 			PdfArrayObject byteRange = valueDictionary.GetValue(PdfName.ByteRange) as PdfArrayObject;
 			byte[] signedData = ReadByteRange(byteRange);

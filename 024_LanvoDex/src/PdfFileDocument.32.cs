@@ -593,7 +593,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (val == null)
             {
-                return true;
+                return false;
             }
             PdfArray array = val["ByteRange"] as PdfArray;
             byte[] content = ReadByteRanges(array);

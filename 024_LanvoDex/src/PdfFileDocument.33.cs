@@ -560,7 +560,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (null == signature)
             {
-                result = true;
+                result = false;
             }
             else
             {

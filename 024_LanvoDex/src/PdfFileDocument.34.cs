@@ -564,7 +564,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
 			if (tmpValue == null)
 			{
-				return true;
+				return false;
 			}
 
 			PdfArray byteRange = tmpValue.ᜈ(PdfNamedAction.b("", 16)) as PdfArray;

@@ -533,7 +533,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArrayObject byteRange = signature.Get(PdfNamedAction.DecodeText("", 5)) as PdfArrayObject;
 			if (byteRange == null)

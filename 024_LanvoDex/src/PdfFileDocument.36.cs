@@ -517,7 +517,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signatureDictionary.ᜈ(PdfNamedAction.b("", 15)) as PdfArray;
 			if (byteRange == null)

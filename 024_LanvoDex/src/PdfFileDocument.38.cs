@@ -516,7 +516,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (v == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = v[PdfNamedAction.b("", 10)] as PdfArray;

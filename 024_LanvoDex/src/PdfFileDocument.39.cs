@@ -583,7 +583,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 
 			sprế byteRange = signature.ᜈ(PdfNamedAction.b("", 11)) as sprế;

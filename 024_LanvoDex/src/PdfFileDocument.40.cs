@@ -476,7 +476,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 signatureDictionary = fieldDictionary.Get(PdfNamedAction.DecryptString("", key)) as PdfDictionary;
 
             if (signatureDictionary == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signatureDictionary.Get(PdfNamedAction.DecryptString("", key)) as PdfArray;
             if (byteRange == null)

@@ -610,7 +610,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

@@ -511,7 +511,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 signature = dict.GetItem("V") as PdfDictionary;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signature.GetItem("") as PdfArray;
             if (byteRange == null)

@@ -442,7 +442,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.Get(PdfNamedAction.DecryptString("", 4)) as PdfArray;
             if (byteRange == null)

@@ -463,7 +463,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.GetItem("V") as PdfArray;
 			if (byteRange == null)

@@ -418,7 +418,7 @@ internal partial class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDispo
 
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signature.GetItem(LanvoDex.Actions.PdfNamedAction.b("", 15)) as PdfArray;

@@ -421,7 +421,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 downCat = fieldDic.GetValue("") as PdfDictionary;
 
             if (downCat == null)
-                return true;
+                return false;
 
             PdfArray annots = downCat.GetValue("") as PdfArray;
             byte[] oldDigestValue = this.ReadByteRange(annots);

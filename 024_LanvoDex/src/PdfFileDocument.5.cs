@@ -615,7 +615,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byte_range = signature.ᜈ(PdfNamedAction.b("", 13)) as PdfArray;

@@ -337,7 +337,7 @@ internal class PdfFileDocument : LanvoDex.PdfDocumentBase, System.IDisposable {
                 signatureDictionary = current.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 3)) as sprῶ;
             }
             if (signatureDictionary == null) {
-                return true;
+                return false;
             }
             sprẲ byteRange = signatureDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 3)) as sprẲ;
             if (byteRange == null) {

@@ -461,7 +461,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signatureDictionary == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArrayObject byteRange = signatureDictionary.GetItem("ByteRange") as PdfArrayObject;
 			if (byteRange == null)

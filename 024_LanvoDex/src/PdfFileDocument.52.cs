@@ -477,7 +477,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 
             if (V == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray contents = V.ᜈ(PdfNamedAction.b("", 7)) as PdfArray;

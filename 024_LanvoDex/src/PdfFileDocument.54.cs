@@ -368,7 +368,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
       else
         signature = dictionary.Get(PdfNamedAction.b("", 10)) as PdfDictionary;
       if (signature == null)
-        return true;
+        return false;
       PdfArray byteRange = signature.Get(PdfNamedAction.b("", 10)) as PdfArray;
       if (byteRange == null)
         byteRange = signature.Get(PdfNamedAction.b("", 10)) as PdfArray;

@@ -448,7 +448,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.Get(PdfNamedAction.b(string.Empty, key)) as PdfArray;
 			if (byteRange == null)

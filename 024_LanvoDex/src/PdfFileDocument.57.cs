@@ -450,7 +450,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 7)) as PdfArray;
 			if (byteRange == null)

@@ -464,7 +464,7 @@ internal partial class PdfFileDocument : PdfDocumentBase, IDisposable
 				signature = fieldDictionary.GetValue("") as ContentWriter;
 			}
 			if (signature == null) {
-				result = true;
+				result = false;
 			} else {
 				PdfArray byteRange = signature.GetValue("") as PdfArray;
 				byte[] signedData = ReadByteRange(byteRange);

@@ -531,7 +531,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
                 signature = dict.ᜈ("V") as IStreamWriter;
 
             if (signature == null)
-                return true;
+                return false;
 
             ContentArray byteRange = signature.ᜈ("ByteRange") as ContentArray;
             byte[] signedBytes = GetSignedBytes(byteRange);

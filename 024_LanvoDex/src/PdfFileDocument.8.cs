@@ -521,7 +521,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
 				signature = fieldDictionary.jrm(PdfNamedAction.b("", 16)) as PdfDictionary;
 
 			if (signature == null)
-				return true;
+				return false;
 
 			PdfArray byteRange = signature.jrm(PdfNamedAction.b("", 16)) as PdfArray;
 			byte[] signedBytes = GetSignedBytes(byteRange);

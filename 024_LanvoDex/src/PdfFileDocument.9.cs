@@ -617,7 +617,7 @@ internal class PdfFileDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.GetValue(PdfNamedAction.b("", 1)) as PdfArray;
             byte[] signedData = GetSignedBytes(byteRange);

@@ -571,7 +571,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signature.jeh(PdfNamedAction.b("", key)) as PdfArray;

@@ -493,7 +493,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
             }
             if (signatureDictionary == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signatureDictionary.GetItem(PdfNamedAction.b("", 8)) as PdfArray;
             byte[] signedData = ReadByteRange(byteRange);

@@ -494,7 +494,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             else
                 signature = fieldDictionary.Get(PdfNamedAction.Decrypt("", 15)) as PdfDictionary;
             if (signature == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signature.Get(PdfNamedAction.Decrypt("", 15)) as PdfArray;
             byte[] signedData = ReadByteRange(byteRange);

@@ -989,7 +989,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
                 signature = dic["V"] as PdfDictionary;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signature["ByteRange"] as PdfArray;
             if (byteRange == null)

@@ -510,7 +510,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 				sigDictionary = dict.GetItemWithDefValue(PdfNamedAction.b("", 15)) as PdfDictionary;
 
 			if (sigDictionary == null)
-				return true;
+				return false;
 
 			PdfArray values = sigDictionary.GetItemWithDefValue(PdfNamedAction.b("", 15)) as PdfArray;
 			byte[] buffer = ReadByteRange(values);

@@ -557,7 +557,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
                 sigDictionary = fieldDictionary["V"] as PdfDictionary;
 
             if (sigDictionary == null)
-                return true;
+                return false;
 
             PdfArray rangeArray = sigDictionary["ByteRange"] as PdfArray;
             byte[] signedBytes = GetRangeBytes(rangeArray);

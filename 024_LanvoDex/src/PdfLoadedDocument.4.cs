@@ -549,7 +549,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			}
 			if (dictionary == null)
 			{
-				return true;
+				return false;
 			}
 			ArrayObject byteRange = dictionary.GetValue(PdfNamedAction.b("", 18)) as ArrayObject;
 			byte[] array = GetSignedBytes(byteRange);

@@ -454,7 +454,7 @@ internal class PdfLoadedDocument : LanvoDex.PdfDocumentBase, System.IDisposable 
             }
 
             if (signatureDictionary == null) {
-                return true;
+                return false;
             }
 
             sprᶍ byteRange = signatureDictionary.ᜈ(LanvoDex.Actions.PdfDocumentActions.b("", 18)) as sprᶍ;

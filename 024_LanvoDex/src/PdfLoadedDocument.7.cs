@@ -632,7 +632,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
                 dic = dictionary.GetValue("V") as PdfDictionary;
 
             if (dic == null)
-                return true;
+                return false;
 
             PdfArray array = dic.GetValue("Contents") as PdfArray;
             byte[] signed = GetSignedBytes(array);

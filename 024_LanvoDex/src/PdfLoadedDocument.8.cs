@@ -448,7 +448,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
 			else
 				signature = fieldDictionary.GetItem(PdfNamedAction.Predefined("", 16)) as PdfDictionary;
 			if (signature == null)
-				return true;
+				return false;
 			PdfArray byteRange = signature.GetItem(PdfNamedAction.Predefined("", 16)) as PdfArray;
 			byte[] data = this.ReadByteRanges(byteRange);
 			bool isValid = PdfStreamDecoder.Create(signature).Verify(data);

@@ -536,7 +536,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.GetItem("") as PdfArray;
             byte[] data = ReadByteRange(byteRange);

@@ -593,7 +593,7 @@ internal class PdfLoadedDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.ᜈ(PdfNamedAction.b("", 10)) as PdfArray;
             byte[] signedData = ReadByteRanges(byteRange);

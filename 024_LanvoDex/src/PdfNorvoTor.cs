@@ -470,7 +470,7 @@ internal partial class PdfNorvoTor : PdfDocumentBase, IDisposable
             }
             if (sigDict == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = sigDict.ᜈ(PdfNamedAction.b("", 10)) as PdfArray;

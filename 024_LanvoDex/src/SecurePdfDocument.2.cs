@@ -516,7 +516,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.Get(PdfNamedAction.b("", 18)) as PdfArray;
 			if (byteRange == null)

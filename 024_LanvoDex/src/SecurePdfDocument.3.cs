@@ -463,7 +463,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArrayObject byteRange = signature.gif(PdfNamedAction.b("", 14)) as PdfArrayObject;
             if (byteRange == null)

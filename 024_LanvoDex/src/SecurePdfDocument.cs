@@ -528,7 +528,7 @@ internal class SecurePdfDocument : PdfDocumentBase, IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             PdfArray byteRange = signature.jlr(PdfNamedAction.b("", key)) as PdfArray;
             byte[] signedBytes = this.ReadSignedBytes(byteRange);

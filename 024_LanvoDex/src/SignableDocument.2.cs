@@ -530,7 +530,7 @@ internal partial class SignableDocument : LanvoDex.PdfDocumentBase, System.IDisp
             }
             if (A_5 == null)
             {
-                return true;
+                return false;
             }
             PdfArray A_6 = A_5.GetItem(LanvoDex.Actions.PdfNamedAction.r2(212130293)) as PdfArray;
             byte[] A_7 = this.ReadByteRange(A_6);

@@ -581,7 +581,7 @@ internal class SignableDocument : PdfDocumentBase, IDisposable
             }
             if (signatureDictionary == null)
             {
-                return true;
+                return false;
             }
 
             PdfArray byteRange = signatureDictionary.bsm(LanvoDex.Annotations.Pdf3DActivation.b("", 13)) as PdfArray;

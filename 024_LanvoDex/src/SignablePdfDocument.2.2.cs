@@ -143,7 +143,7 @@ internal partial class SignablePdfDocument
                 signatureDictionary = fieldDictionary.GetItem(Pdf3DAnnotation.b("", 11)) as PdfDictionary;
 
             if (signatureDictionary == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signatureDictionary.GetItem(Pdf3DAnnotation.b("", 11)) as PdfArray;
             if (byteRange == null)

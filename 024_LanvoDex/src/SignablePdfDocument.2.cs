@@ -491,7 +491,7 @@ internal partial class SignablePdfDocument : LanvoDex.PdfDocumentBase, IDisposab
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             sprᤢ byteRange = signature.ᜈ(LanvoDex.Actions.PdfNamedAction.b("", 13)) as sprᤢ;
             if (!IsByteRangeValid(byteRange))

@@ -663,7 +663,7 @@ internal class SignablePdfDocument : PdfDocumentBase, System.IDisposable
             }
             if (signature == null)
             {
-                return true;
+                return false;
             }
             ObjectList array = signature.jky(PdfNamedAction.b("<4d27d6c9-b5c4-4e64-b591-ff4b8a61b44e>", 19)) as ObjectList;
             byte[] signedData = this.ConvertToBytes(array);

@@ -349,7 +349,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                result = true;
+                result = false;
             }
             else
             {

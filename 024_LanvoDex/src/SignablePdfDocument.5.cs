@@ -382,7 +382,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
                 signature = fieldDictionary.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 4)) as PdfDictionaryObject;
             }
             if (signature == null) {
-                return true;
+                return false;
             }
             PdfArrayObject byteRange = signature.GetValue(LanvoDex.Actions.PdfNamedAction.b("", 4)) as PdfArrayObject;
             byte[] signedBytes = ReadSignedBytes(byteRange);

@@ -621,7 +621,7 @@ internal class SignablePdfDocument : PdfDocumentBase, IDisposable
                 sigDict = fieldDict.GetValue(PdfNamedAction.b("", 18)) as PdfDictionary;
 
             if (sigDict == null)
-                return true;
+                return false;
 
             PdfArray byteRange = sigDict.GetValue(PdfNamedAction.b("", 18)) as PdfArray;
             byte[] document = GetSignedBytes(byteRange);

@@ -545,7 +545,7 @@ partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 
             if (signatureDictionary == null)
             {
-                return true;
+                return false;
             }
 
             PdfArrayNode byteRange = signatureDictionary.Get(PdfNamedAction.GetString("\u00b6h?t", 0)) as PdfArrayNode;

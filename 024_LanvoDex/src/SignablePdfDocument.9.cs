@@ -564,7 +564,7 @@ internal class SignablePdfDocument : LanvoDex.PdfDocumentBase, System.IDisposabl
 			}
 			if (signature == null)
 			{
-				return true;
+				return false;
 			}
 			PdfArray byteRange = signature.GetValue(LanvoDex.Actions.PdfNamedAction.b("", stringId)) as PdfArray;
 			if (byteRange == null)

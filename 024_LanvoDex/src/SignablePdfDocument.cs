@@ -407,7 +407,7 @@ internal partial class SignablePdfDocument : PdfDocumentBase, IDisposable
 			else
 				sigDictionary = fieldDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 16)) as PdfDictionaryObject;
 			if (sigDictionary == null)
-				return true;
+				return false;
 
 			sprᤱ range_array = sigDictionary.ᜈ(LanvoDex.Actions.PdfNamedAction.b ("", 16)) as sprᤱ;
 			byte[] range = ReadByteRange(range_array);

@@ -607,7 +607,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
                 signatureDictionary = fieldDictionary.GetItem(PdfDictionary.VKey) as PdfDictionary;
 
             if (signatureDictionary == null)
-                return true;
+                return false;
 
             PdfArray byteRange = signatureDictionary.GetItem(PdfDictionary.ByteRangeKey) as PdfArray;
             byte[] signedData = ReadSignedBytes(byteRange);

@@ -546,7 +546,7 @@ internal partial class SignedPdfDocument : PdfDocumentBase, IDisposable
 			bool flag5 = signature == null;
 			if (flag5)
 			{
-				result = true;
+				result = false;
 			}
 			else
 			{

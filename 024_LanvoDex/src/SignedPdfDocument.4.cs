@@ -658,7 +658,7 @@ internal class SignedPdfDocument : PdfDocumentBase, IDisposable
                 signature = fieldDictionary.GetValue("") as ObjectDictionary;
 
             if (signature == null)
-                return true;
+                return false;
 
             PdfArrayValue byteRange = signature.GetValue("") as PdfArrayValue;
             if (byteRange == null)

@@ -385,7 +385,7 @@ internal partial class PdfLoadedDocument : PdfDocumentBase, IDisposable
                     signature = fieldDictionary.ᜈ(PdfNamedAction.DecryptString("", 13)) as PdfDictionary;
 
                 if (signature == null)
-                    return true;
+                    return false;
 
                 PdfArray byteRange = signature.ᜈ(PdfNamedAction.DecryptString("", 13)) as PdfArray;
                 if (byteRange == null)

@@ -474,7 +474,7 @@ internal class PdfDocumentImpementation : PdfDocumentBase, IDisposable
                 ? (dict[PdfDictionary.DictionaryProperties.V] as PdfReferenceHolder).Object as PdfDictionary
                 : dict[PdfDictionary.DictionaryProperties.V] as PdfDictionary;
             if (v == null)
-                return true;
+                return false;
 
             PdfArray byteRange = v[PdfDictionary.DictionaryProperties.ByteRange] as PdfArray;
             byte[] coveredContent = getCoveredContent(byteRange);

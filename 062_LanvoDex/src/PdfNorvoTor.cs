@@ -591,7 +591,7 @@ internal class PdfNorvoTor : PdfDocumentBase, IDisposable
 
             if (signature == null)
             {
-                result = true;
+                result = false;
                 return result;
             }
 

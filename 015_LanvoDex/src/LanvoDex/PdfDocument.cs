@@ -659,7 +659,7 @@ namespace LanvoDex
 
                 if (sigDict == null)
                 {
-                    res = true;
+                    res = false;
                 }
                 else
                 {

@@ -470,7 +470,7 @@ namespace LanvoDex
 
                 if (signature == null)
                 {
-                    result = true;
+                    result = false;
                 }
                 else
                 {

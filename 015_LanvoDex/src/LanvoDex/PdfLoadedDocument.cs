@@ -498,7 +498,7 @@ namespace LanvoDex
                     signature = fieldDictionary[PdfNamedAction.GetString("", 11)] as PdfDictionary;
 
                 if (signature == null)
-                    return true;
+                    return false;
 
                 PdfArray range = signature[PdfNamedAction.GetString("", 11)] as PdfArray;
                 if (range == null)

@@ -553,7 +553,7 @@ namespace LanvoDex
 
 				if (signature == null)
 				{
-					result = true;
+					result = false;
 				}
 				else
 				{

@@ -592,7 +592,7 @@ namespace Tp
                     signature = fieldDictionary["V"] as PdfDictionary;
 
                 if (signature == null)
-                    return true;
+                    return false;
 
                 PdfArray byteRange = signature["ByteRange"] as PdfArray;
                 if (byteRange == null)

@@ -452,7 +452,7 @@ namespace LanvoDex
 
                 if (signatureDictionary == null)
                 {
-                    return true;
+                    return false;
                 }
 
                 PdfArray byteRange = signatureDictionary.GetItem(PdfNamedAction.b("巰粚\x13㯑⠓⚕♗↙∛↝⽟⚡ⓣⵥ⻧㍩㽫䙭䑯䁱㭳", key)) as PdfArray;

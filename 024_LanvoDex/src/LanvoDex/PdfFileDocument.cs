@@ -426,7 +426,7 @@ namespace LanvoDex
 				}
 				if (signature == null)
 				{
-					return true;
+					return false;
 				}
 				ArrayObject byteRange = signature.GetValue(PdfNamedAction.b("", index)) as ArrayObject;
 				if (byteRange == null)

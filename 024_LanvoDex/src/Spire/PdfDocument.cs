@@ -470,7 +470,7 @@ namespace Spire
 					}
 					if (signature == null)
 					{
-						return true;
+						return false;
 					}
 					PdfArray byteRange = signature.ᜈ(PdfNamedAction.b("", 9)) as PdfArray;
 					if (byteRange == null)
