@@ -1829,7 +1829,7 @@ internal partial class PdfMetafileGraphics : DeviceContextPainter
                 Bitmap bitmap = new Bitmap(width, height, pixelFormat);
                 BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height),
                     ImageLockMode.ReadWrite, pixelFormat);
-                Marshal.Copy(pixels, 0, bitmapData.Scan0, length);
+                Marshal.Copy(pixels, 0, bitmapData.Scan0, (int)Math.Min((long)length, (long)Math.Abs(bitmapData.Stride) * height));
                 bitmap.UnlockBits(bitmapData);
 
                 image = bitmap;
