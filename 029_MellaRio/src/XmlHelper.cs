@@ -100,7 +100,9 @@ internal partial class XmlHelper
 
     internal static System.Xml.XmlTextReader CreateXmlReaderFromString(string inQualifier)
     {
-        return new System.Xml.XmlTextReader(inQualifier);
+        var reader = new System.Xml.XmlTextReader(inQualifier);
+        reader.XmlResolver = null;
+        return reader;
     }
 
     internal static System.Xml.XmlTextReader CreateXmlReaderFromStringReader(System.IO.StringReader inStringReader)
