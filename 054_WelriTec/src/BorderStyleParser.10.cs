@@ -243,7 +243,11 @@ internal partial class BorderStyleParser : ConverterBase, IDisposable
                         {
                             value = value.Replace(ClipboardData.GetString("", textKey), string.Empty);
                         }
-                        context.Picture(System.Drawing.Image.FromFile(ExtractBetweenDelimiters(value)));
+                        string imagePath = ExtractBetweenDelimiters(value);
+                        if (System.IO.File.Exists(imagePath))
+                        {
+                            context.Picture(System.Drawing.Image.FromFile(imagePath));
+                        }
                     }
                     break;
                 case 15:

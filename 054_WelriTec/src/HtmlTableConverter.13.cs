@@ -274,7 +274,7 @@ internal partial class HtmlTableConverter : ConverterBase, System.IDisposable
                 if (elementName != WelriTec.BookmarkStart.b("", 2) && elementName != WelriTec.BookmarkStart.b("", 2) && elementName != WelriTec.BookmarkStart.b("", 2))
                 {
                     string imagePath = ExtractBetweenDelimiters(value);
-                    if (!string.IsNullOrEmpty(imagePath))
+                    if (System.IO.File.Exists(imagePath))
                         style.SetBackgroundImage(System.Drawing.Image.FromFile(ExtractBetweenDelimiters(value)));
                 }
 
