@@ -31,7 +31,7 @@ using WelriTec.Documents.Converters.Encryption;
 			{
 				if (!VerifyRc4Password(binaryReader, password))
 				{
-					throw new Exception(BookmarkStart.b("Ɔ", 16) + password + BookmarkStart.b("Ɔ", 16));
+					throw new Exception(BookmarkStart.b("Ɔ", 16) + BookmarkStart.b("Ɔ", 16));
 				}
 				ApplyRc4(reader, tableStreamName);
 				return;
@@ -116,7 +116,7 @@ using WelriTec.Documents.Converters.Encryption;
 
 		private void ThrowPasswordError(string password)
 		{
-			throw new PasswordErrorException(BookmarkStart.b("Ɔ", 5) + password + BookmarkStart.b("Ɔ", 5));
+			throw new PasswordErrorException(BookmarkStart.b("Ɔ", 5) + BookmarkStart.b("Ɔ", 5));
 		}
 
 		private bool VerifyCryptoApiPassword(string password, zu header)

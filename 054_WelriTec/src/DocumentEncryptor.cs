@@ -18,7 +18,7 @@ internal partial class DocumentEncryptor
                 this.EncryptStreams(storage, tableStreamName);
                 return;
             }
-            throw new Exception("無法支援的加密版本... " + password + "。加密被損壞或不支持");
+            throw new Exception("無法支援的加密版本... 。加密被損壞或不支持");
         }
         if (version == EncryptionVersion.CryptoApi2 || version == EncryptionVersion.CryptoApi3 || version == EncryptionVersion.CryptoApi4)
         {
@@ -116,7 +116,7 @@ internal partial class DocumentEncryptor
 
     private void ThrowPasswordError(string password)
     {
-        throw new PasswordErrorException("文件需要輸入密碼打開: " + password + "請重新輸入密碼。");
+        throw new PasswordErrorException("文件需要輸入密碼打開: 請重新輸入密碼。");
     }
 
     private bool VerifyCryptoApiPassword(string password, EncryptionInfo header)

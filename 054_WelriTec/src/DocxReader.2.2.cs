@@ -179,7 +179,7 @@ internal partial class DocxReader : IDisposable
 				standard.Initialize(packageInfo);
 				if (!standard.VerifyPassword(A_1.OpenPassword))
 				{
-					throw new PasswordErrorException(BookmarkStart.b("", 0) + A_1.OpenPassword + BookmarkStart.b("", 0));
+					throw new PasswordErrorException(BookmarkStart.b("", 0) + BookmarkStart.b("", 0));
 				}
 				stream = standard.Decrypt();
 				break;

@@ -29,7 +29,7 @@ internal partial class DocumentEncryptor
                     if (VerifyPassword(reader, password))
                         TransformStreams(storage, streamName);
                     else
-                        throw new Exception(PasswordErrMsg + password + VerifierErrMsg);
+                        throw new Exception(PasswordErrMsg + VerifierErrMsg);
                 }
                 break;
             case VersionInfo.CryptoApi:
@@ -117,7 +117,7 @@ internal partial class DocumentEncryptor
 
     void ThrowPasswordError(string password)
     {
-        throw new PasswordErrorException(PasswordErrMsg + password + VerifierErrMsg);
+        throw new PasswordErrorException(PasswordErrMsg + VerifierErrMsg);
     }
 
     // verify password

@@ -173,7 +173,7 @@ internal partial class DocxReader : IDisposable
                         }
                         else
                         {
-                            throw new PasswordErrorException(string.Concat("Can not open with this password ", A_1.OpenPassword, " !"));
+                            throw new PasswordErrorException("Can not open with this password !");
                         }
                     }
                     break;
