@@ -60,9 +60,14 @@ internal class EncryptedPackageReader
         byte[] salt = info.ᜁ();
         byte[] derived = this.crypto.ᜀ(password, salt, 16);
         byte[] verifier = this.Decrypt(info.ᜀ(), derived);
-        this.Decrypt(info.ᜂ(), derived);
+        byte[] verifierHash = this.Decrypt(info.ᜂ(), derived);
         SHA1 sha = new SHA1Managed();
-        sha.ComputeHash(verifier);
+        byte[] hash = sha.ComputeHash(verifier);
+        for (int i = 0; i < hash.Length; i++)
+        {
+            if (hash[i] != verifierHash[i])
+                return null;
+        }
         return derived;
     }
     private byte[] Decrypt(byte[] data, byte[] keyBytes)
