@@ -69,7 +69,9 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, System.IDisposa
                 picture = GetOrCreateParagraph().AppendPicture(data);
             } else if (System.Uri.IsWellFormedUriString(source, System.UriKind.Absolute)) {
                 using (System.Net.WebClient client = new System.Net.WebClient()) {
-                    client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    if (IsSameOriginAsBase(new System.Uri(source))) {
+                        client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    }
                     client.Headers.Set(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
                     using (System.IO.Stream stream = client.OpenRead(source)) {
                         picture = GetOrCreateParagraph().AppendPicture(System.Drawing.Image.FromStream(stream));
@@ -78,7 +80,9 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, System.IDisposa
             } else if (baseUri != null) {
                 System.Uri uri = new System.Uri(baseUri, source);
                 using (System.Net.WebClient client = new System.Net.WebClient()) {
-                    client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    if (IsSameOriginAsBase(uri)) {
+                        client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    }
                     client.Headers.Set(WelriTec.BookmarkStart.b("", key), WelriTec.BookmarkStart.b("", key));
                     using (System.IO.Stream stream = client.OpenRead(uri)) {
                         picture = GetOrCreateParagraph().AppendPicture(System.Drawing.Image.FromStream(stream));

@@ -88,7 +88,11 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
                 {
                     using (WebClient webClient = new WebClient())
                     {
-                        webClient.Credentials = CredentialCache.DefaultCredentials;
+                        Uri target;
+                        if (Uri.TryCreate(imagePath, UriKind.Absolute, out target) && IsSameOriginAsBase(target))
+                        {
+                            webClient.Credentials = CredentialCache.DefaultCredentials;
+                        }
                         webClient.Headers.Set("User-Agent", "user agent");
                         using (Stream stream = webClient.OpenRead(imagePath))
                         {
@@ -101,7 +105,10 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
                     Uri address = new Uri(baseUri, imagePath);
                     using (WebClient webClient2 = new WebClient())
                     {
-                        webClient2.Credentials = CredentialCache.DefaultCredentials;
+                        if (IsSameOriginAsBase(address))
+                        {
+                            webClient2.Credentials = CredentialCache.DefaultCredentials;
+                        }
                         webClient2.Headers.Set("User-Agent", "user agent");
                         using (Stream stream = webClient2.OpenRead(address))
                         {
@@ -124,6 +131,12 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
         }
 
         return element;
+    }
+
+    private bool IsSameOriginAsBase(Uri uri)
+    {
+        return baseUri != null && uri.IsAbsoluteUri
+            && Uri.Compare(uri, baseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0;
     }
 
     private bool IsColorName(string value)

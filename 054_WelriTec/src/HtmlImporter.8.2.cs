@@ -35,8 +35,9 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
             System.Net.WebClient webClient = new System.Net.WebClient();
             try
                 {
-                webClient.Credentials =
-                    System.Net.CredentialCache.DefaultCredentials;
+                if (IsSameOriginAsBase(new System.Uri(source)))
+                    webClient.Credentials =
+                        System.Net.CredentialCache.DefaultCredentials;
                 webClient.Headers.
                     Set(
                         WelriTec.Collections.ColumnCollection.b("", 9),
@@ -66,9 +67,10 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
             System.Net.WebClient webClient = new System.Net.WebClient();
             try
                 {
-                webClient.Credentials
-                    = System.Net.CredentialCache
-                         .DefaultCredentials;
+                if (IsSameOriginAsBase(uri))
+                    webClient.Credentials
+                        = System.Net.CredentialCache
+                             .DefaultCredentials;
                 webClient.Headers.
                     Set(
                         WelriTec.Collections.ColumnCollection.b("", 9),

@@ -88,7 +88,12 @@ internal partial class HtmlDocumentImporter
                 {
                     using (WebClient d = new WebClient())
                     {
-                        d.Credentials = CredentialCache.DefaultCredentials;
+                        Uri target;
+                        if (this.BaseUri != null && Uri.TryCreate(c, UriKind.Absolute, out target)
+                            && Uri.Compare(target, this.BaseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                        {
+                            d.Credentials = CredentialCache.DefaultCredentials;
+                        }
                         d.Headers.Set("User-Agent", "Mozilla/5.0");
                         using (Stream p = d.OpenRead(c))
                         {
@@ -101,7 +106,10 @@ internal partial class HtmlDocumentImporter
                     Uri s = new Uri(this.BaseUri, c);
                     using (WebClient client = new WebClient())
                     {
-                        client.Credentials = CredentialCache.DefaultCredentials;
+                        if (Uri.Compare(s, this.BaseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                        {
+                            client.Credentials = CredentialCache.DefaultCredentials;
+                        }
                         client.Headers.Set("User-Agent", "Mozilla/5.0");
                         using (Stream stream = client.OpenRead(s))
                         {
