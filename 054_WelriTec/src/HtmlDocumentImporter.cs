@@ -352,7 +352,8 @@ internal partial class HtmlDocumentImporter : ContentWriterBase, IDisposable
             {
                 using (WebClient client = new WebClient())
                 {
-                    client.Credentials = CredentialCache.DefaultCredentials;
+                    if (IsSameOriginAsBase(uri))
+                        client.Credentials = CredentialCache.DefaultCredentials;
                     client.Headers.Set(BookmarkStart.b("", 6), BookmarkStart.b("", 6));
                     using (Stream stream = client.OpenRead(uri))
                     {

@@ -414,7 +414,9 @@ internal partial class HtmlImporter : DocumentImporterBase, System.IDisposable
         if(uri != null) {
             try {
                 using(System.Net.WebClient client = new System.Net.WebClient()) {
-                    client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    if(baseUri != null && System.Uri.Compare(uri, baseUri, System.UriComponents.SchemeAndServer, System.UriFormat.SafeUnescaped, System.StringComparison.OrdinalIgnoreCase) == 0) {
+                        client.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    }
                     client.Headers.Set(WelriTec.Collections.ColumnCollection.b("", 8), WelriTec.Collections.ColumnCollection.b("", 8));
                     using(System.IO.Stream stream = client.OpenRead(uri)) {
                         if(!string.IsNullOrEmpty(charset)) {

@@ -359,7 +359,8 @@ internal partial class HtmlImporter : ConverterBase, IDisposable
 			{
 				using (WebClient client = new WebClient())
 				{
-					client.Credentials = CredentialCache.DefaultCredentials;
+					if (IsSameOriginAsBase(uri))
+						client.Credentials = CredentialCache.DefaultCredentials;
 					client.Headers.Set("", "");
 					using (Stream stream = client.OpenRead(uri))
 					using (StreamReader reader = string.IsNullOrEmpty(charset)

@@ -32,7 +32,10 @@ internal partial class HtmlDocumentImporter
             {
                 using (WebClient webClient = new WebClient())
                 {
-                    webClient.Credentials = CredentialCache.DefaultCredentials;
+                    if (BaseUri != null && Uri.Compare(new Uri(src), BaseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        webClient.Credentials = CredentialCache.DefaultCredentials;
+                    }
                     webClient.Headers.Set(ColumnCollection.b("", 19), ColumnCollection.b("", 19));
                     using (Stream stream = webClient.OpenRead(src))
                     {
@@ -46,7 +49,10 @@ internal partial class HtmlDocumentImporter
 
                 using (WebClient webClient = new WebClient())
                 {
-                    webClient.Credentials = CredentialCache.DefaultCredentials;
+                    if (Uri.Compare(uri, BaseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        webClient.Credentials = CredentialCache.DefaultCredentials;
+                    }
                     webClient.Headers.Set(ColumnCollection.b("", 19), ColumnCollection.b("", 19));
                     using (Stream stream = webClient.OpenRead(uri))
                     {

@@ -328,7 +328,10 @@ internal partial class HtmlDocumentImporter : HtmlImporterBase, IDisposable
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Credentials = CredentialCache.DefaultCredentials;
+                    if (this.BaseUri != null && Uri.Compare(httpFilePath, this.BaseUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        wc.Credentials = CredentialCache.DefaultCredentials;
+                    }
                     wc.Headers.Set("user-agent", "user-agent");
                     using (Stream docStream2 = wc.OpenRead(httpFilePath))
                     {
