@@ -161,7 +161,9 @@ internal partial class HtmlImporter : FormatterBase, IDisposable
                     {
                         if (value.ToLower().Contains(ClipboardData.b("", 5)))
                             value = value.Replace(ClipboardData.b("", 5), string.Empty);
-                        format.Picture(Image.FromFile(ExtractBetweenMarkers(value)));
+                        string imagePath = ExtractBetweenMarkers(value);
+                        if (System.IO.File.Exists(imagePath))
+                            format.Picture(Image.FromFile(imagePath));
                     }
                     break;
                 case 15:

@@ -188,7 +188,10 @@ internal partial class HtmlImporter : ConverterBase, System.IDisposable {
             case 18:
                 elementName = node.Name.ToLower();
                 if ((elementName != WelriTec.Collections.ColumnCollection.b("", 32)) && (elementName != WelriTec.Collections.ColumnCollection.b("", 33)) && (elementName != WelriTec.Collections.ColumnCollection.b("", 34))) {
-                    context.SetPicture(System.Drawing.Image.FromFile(ExtractInnerText(value)));
+                    string imagePath = ExtractInnerText(value);
+                    if (System.IO.File.Exists(imagePath)) {
+                        context.SetPicture(System.Drawing.Image.FromFile(imagePath));
+                    }
                 }
                 break;
             case 19:

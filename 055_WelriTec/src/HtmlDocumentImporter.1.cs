@@ -268,7 +268,11 @@ internal partial class HtmlDocumentImporter : sprᾧ, System.IDisposable {
 					elementName=node.Name.ToLower();
 					if(elementName!=WelriTec.Collections.ColumnCollection.b("",seed)&&elementName!=WelriTec.Collections.ColumnCollection.b("",seed)&&elementName!=WelriTec.Collections.ColumnCollection.b("",seed))
 					{
-						state.Picture(System.Drawing.Image.FromFile(ExtractQuoted(value)));
+						string imagePath=ExtractQuoted(value);
+						if(System.IO.File.Exists(imagePath))
+						{
+							state.Picture(System.Drawing.Image.FromFile(imagePath));
+						}
 					}
 					break;
 				}
