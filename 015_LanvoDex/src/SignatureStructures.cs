@@ -300,6 +300,7 @@ internal class SignatureStructures {
                     byte[] encoded = attributes.GetEncoded();
                     encoded[0] = 49;
                     digest = hasher.ComputeHash(encoded);
+                    mismatch = true;
                     int index = 0;
                     while (index < attributes.GetChildCount()) {
                         if (ObjectIdentifiers.lhj(attributes.GetChild(index).GetChild(0).GetObjectIdentifier()) == LanvoDex.Actions.PdfNamedAction.b("", 0)) {

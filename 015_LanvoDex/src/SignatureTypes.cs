@@ -223,6 +223,7 @@ internal class SignatureTypes {
                     byte[] encoded = attributes.GetEncoded();
                     encoded[0] = 49;
                     hash = hasher.ComputeHash(encoded);
+                    digestMismatch = true;
                     for (int index = 0;index < attributes.GetChildCount();index++) {
                         if (OidDecoder.GetName(attributes.GetChild(index).GetChild(0).DecodeObjectIdentifier()) == "") {
                             digestMismatch = !BytesEqual(attributes.GetChild(index).GetChild(1).GetChild(0).EncodeContent(), hasher.ComputeHash(data));

@@ -397,6 +397,7 @@ internal class SignerInfoStructures
 					byte[] encoded = attributes.GetEncoded();
 					encoded[0] = 49;
 					hash = hashAlgorithm.ComputeHash(encoded);
+					digestMismatch = true;
 					for (int i = 0; i < attributes.Count(); i++)
 					{
 						if (OidDecoder.Decode(attributes.GetChild(i).GetChild(0).GetRawValue()) == PdfNamedAction.GetString("", stringKey))

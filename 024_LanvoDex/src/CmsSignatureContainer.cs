@@ -276,6 +276,7 @@ internal class CmsSignatureContainer {
 					byte[] encodedAttributes = signedAttributes.jtz();
 					encodedAttributes[0] = 49;
 					hash.ComputeHash(encodedAttributes);
+					digestMismatch = true;
 					for (int index = 0; index < signedAttributes.juc(); index++) {
 						if (OidCodec.lyv(signedAttributes.jub(index).jub(0).juh()) == LanvoDex.Actions.PdfNamedAction.b("/2", key)) {
 							digestMismatch = !AreEqual(signedAttributes.jub(index).jub(1).jub(0).jtw(), hash.ComputeHash(data));

@@ -341,6 +341,7 @@ internal class PkcsSignatures
                     byte[] array2 = attributes.ᜐ();
                     array2[0] = 49;
                     hashAlgorithm.ComputeHash(array2);
+                    flag = true;
                     for (int i = 0; i < attributes.ᜌ(); i++)
                     {
                         if (oo.ᜀ(attributes.ᜁ(i).ᜁ(0).ᜏ()) == LanvoDex.Actions.PdfNamedAction.b("", num))

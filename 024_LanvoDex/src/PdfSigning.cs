@@ -309,6 +309,7 @@ internal class PdfSigning
                     byte[] attributeBytes = attributes.Encoded();
                     attributeBytes[0] = 49;
                     hash.ComputeHash(attributeBytes);
+                    digestMismatch = true;
                     for (int i = 0; i < attributes.ChildCount(); i++)
                     {
                         if (OidParser.GetName(attributes.GetChild(i).GetChild(0).ObjectIdentifier()) == PdfNamedAction.b("", 1))

@@ -334,6 +334,7 @@ internal class SignatureStructures
                     byte[] buffer = attributes.ToBytes();
                     buffer[0] = 49;
                     hashAlgorithm.ComputeHash(buffer);
+                    mismatch = true;
                     for (int i = 0; i < attributes.GetChildCount(); i++)
                     {
                         if (ObjectIdentifierCodec.LookupName(attributes.GetChild(i).GetChild(0).DecodeObjectIdentifier()) == PdfNamedAction.b("/1/0/3", key))

@@ -556,6 +556,7 @@ internal class SignatureTypes
                     byte[] attributes = signedAttributes.GetBytes();
                     attributes[0] = 0x31;
                     hash.ComputeHash(attributes);
+                    invalid = true;
                     for (int i = 0; i < signedAttributes.Count; i++)
                     {
                         if (Asn1Oid.Decode(signedAttributes.GetChild(i).GetChild(0).GetContent()) == PdfNamedAction.b("", 15))

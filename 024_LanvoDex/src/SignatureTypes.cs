@@ -235,6 +235,7 @@ internal class SignatureTypes {
           byte[] encoded = signedAttributes.klp();
           encoded[0] = 49;
           hash.ComputeHash(encoded);
+          digestMismatch = true;
           for (int i = 0; i < signedAttributes.klt(); i++) {
             if (OidCodec.LookupActionName(signedAttributes.klr(i).klr(0).kly()) == PdfNamedAction.b("", 8)) {
               digestMismatch = !BytesEqual(signedAttributes.klr(i).klr(1).klr(0).klm(), hash.ComputeHash(data));

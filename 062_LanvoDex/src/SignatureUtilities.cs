@@ -305,6 +305,7 @@ internal class SignatureUtilities {
                     byte[] encoded = signedAttributes.ToByteArray();
                     encoded[0] = 49;
                     hash = hashAlgorithm.ComputeHash(encoded);
+                    mismatch = true;
                     for (int index = 0; index < signedAttributes.ChildCount(); index++) {
                         if (ObjectIdentifiers.GetOidName(signedAttributes.GetChild(index)
                                 .GetChild(0)
